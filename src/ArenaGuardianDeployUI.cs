@@ -1,0 +1,1391 @@
+using Client;
+using UnityEngine;
+
+public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGuardianDeployUIAttribute>
+{
+	public ArenaGuardianManagingUI.RefreshType currentMode;
+
+	private RadeGuardianDeck currentRaidDeck;
+
+	public System.Collections.Generic.List<GuardianInfo> sortedGuardianList = new System.Collections.Generic.List<GuardianInfo>();
+
+	public System.Collections.Generic.Dictionary<GuardianInfo, GameObject> deployableBoxes = new System.Collections.Generic.Dictionary<GuardianInfo, GameObject>();
+
+	private System.Collections.Generic.Dictionary<GuardianInfo, UISprite> selectMarkMap = new System.Collections.Generic.Dictionary<GuardianInfo, UISprite>(5);
+
+	private UISprite[] selectMarks = new UISprite[5];
+
+	private GameObject objectDeployedList;
+
+	private GameObject objectRaidDeployedList;
+
+	private GameObject objectColosseumDeployedList;
+
+	private GameObject textMainGuardianExplanation;
+
+	private GameObject textSubGuardianExplanation;
+
+	private GaurdianBoxSetting[] deployedGuardianBoxes = new GaurdianBoxSetting[5];
+
+	private long[] preDeployedGuardianEids;
+
+	private Transform explanationBackground;
+
+	private UILabel cost;
+
+	private UILabel explanation;
+
+	private SortKeeper sortKeeper = new SortKeeper("ArenaGuardianDeploy", MyGuardianList.SortType.Level);
+
+	public System.Collections.Generic.Dictionary<long, CRUSADE_GUARDIAN> m_guardianInfos = new System.Collections.Generic.Dictionary<long, CRUSADE_GUARDIAN>();
+
+	private static readonly string selectEffectName = "selectEffect2";
+
+	private bool initPrefab;
+
+	private Transform menuMainItemListUI;
+
+	private GameObject m_ItemBox;
+
+	private Transform m_ItemListParent;
+
+	private UIDraggableCamera m_uiDraggableCamera;
+
+	private UIViewport m_uiViewport;
+
+	private UIAnchor m_ItemBoxUIAnchor;
+
+	private Transform m_CameraInitPosTr;
+
+	private Transform m_TopLeft;
+
+	private Transform m_BottomRight;
+
+	private Transform m_TopListDot;
+
+	private Transform m_BotListDot;
+
+	private GameObject m_SelectBox;
+
+	private Vector3 selectMarkPos;
+
+	private UISprite btnIconDown;
+
+	private UISprite btnIconUp;
+
+	private TextMesh m_AlignText;
+
+	private string IsDeployableGuardianDeck()
+	{
+		if (selectMarkMap.Count == 0)
+		{
+			return "_가디언을배치해주세요";
+		}
+		if (!isDeployableCost(0L))
+		{
+			return "가디언_코스트부족";
+		}
+		return null;
+	}
+
+	private bool isDeployableCost(long clickedEid)
+	{
+		// Crusader and raid modes have no point limit, so only arena attack and defence are
+		// checked against the league cost.
+		if (currentMode == ArenaGuardianManagingUI.RefreshType.Crusader || currentMode == ArenaGuardianManagingUI.RefreshType.RaidMainDeck || currentMode == ArenaGuardianManagingUI.RefreshType.RaidSubDeck)
+		{
+			return true;
+		}
+		// The cost is checked as if the clicked guardian were already placed, by appending its eid
+		// to a copy of the current slots. Passing 0 checks only the current line-up, which is what
+		// IsDeployableGuardianDeck does.
+		long[] array = new long[preDeployedGuardianEids.Length + 1];
+		System.Array.Copy(preDeployedGuardianEids, 0, array, 0, preDeployedGuardianEids.Length);
+		array[array.Length - 1] = clickedEid;
+		int sumCost = GHGlobal.GetSumCost(array);
+		int leagueCost = GHGlobal.GetLeagueCost();
+		return sumCost <= leagueCost;
+	}
+
+	private string IsDeployableGuardian(GuardianInfo clickedGuardianInfo, long clickedEid)
+	{
+		// Slot count doubles as the size limit: 5 for arena, 4 for raid, 20 for Crusader. For
+		// example, with 4 marks in a raid deck the fifth pick is refused.
+		if (selectMarkMap.Count >= preDeployedGuardianEids.Length)
+		{
+			return string.Format("최대_{0}마리_배치_가능합니다", (object)preDeployedGuardianEids.Length);
+		}
+		// In raid modes the whole raid deck is scanned, main and sub alike, so the same guardian
+		// cannot appear in both halves. The clicked guardian's own entry is skipped.
+		if (currentMode == ArenaGuardianManagingUI.RefreshType.RaidMainDeck || currentMode == ArenaGuardianManagingUI.RefreshType.RaidSubDeck)
+		{
+			bool flag = false;
+			for (int i = 0; i < currentRaidDeck.guardians.Count; i++)
+			{
+				if (currentRaidDeck.guardians[i].eid != clickedGuardianInfo.itemUID)
+				{
+					GuardianInfo byUID = GHGlobal.instance.guardianInfoMap.GetByUID(currentRaidDeck.guardians[i].eid);
+					if (byUID != null)
+					{
+						flag = GuardianBox.IsSameGuardianCheckForDeck(byUID.guardianID, clickedGuardianInfo.guardianID);
+						if (flag)
+						{
+							return "동일가디언배치시_교체문구";
+						}
+					}
+				}
+			}
+		}
+		// Only slots whose guardian still resolves to a GuardianInfo with a monsterAttribute are
+		// compared. Empty and stale eids are ignored, so the byUID3 lookup below finds a valid
+		// entry.
+		System.Collections.Generic.List<long> list = new System.Collections.Generic.List<long>(preDeployedGuardianEids.Length);
+		for (int j = 0; j < preDeployedGuardianEids.Length; j++)
+		{
+			long num = preDeployedGuardianEids[j];
+			if (num == 0L)
+			{
+				continue;
+			}
+			GuardianInfo byUID2 = GHGlobal.instance.guardianInfoMap.GetByUID(num);
+			if (byUID2 != null && byUID2.monsterAttribute != null)
+			{
+				list.Add(num);
+			}
+		}
+		int id = clickedGuardianInfo.monsterAttribute.Id;
+		for (int k = 0; k < list.Count; k++)
+		{
+			long num2 = list[k];
+			// A guardian that is already placed is unmarked by ClickDeployableGuardianUI before it
+			// gets here, so reaching this branch means the selection state is out of sync.
+			if (num2 == clickedEid)
+			{
+				UnityEngine.Debug.LogError("로직 에러, 이미 배치되어 있는가디언은 해제되어야 한다.");
+				return "가디언_이미배치됨";
+			}
+			GuardianInfo byUID3 = GHGlobal.instance.guardianInfoMap.GetByUID(num2);
+			// Two rules are checked: the same monster attribute id is refused with the replace
+			// message, and a guardian related by IsSameGuardianCheckForDeck is refused as already
+			// placed.
+			if (byUID3.monsterAttribute.Id == id)
+			{
+				return "동일가디언배치시_교체문구";
+			}
+			if (GuardianBox.IsSameGuardianCheckForDeck(byUID3.guardianID, clickedGuardianInfo.guardianID))
+			{
+				return "가디언_이미배치됨";
+			}
+		}
+		// The cost is checked last, so that size and duplicate messages take priority over the
+		// cost message.
+		if (!isDeployableCost(clickedEid))
+		{
+			return "가디언_코스트부족";
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// Clicking a marked guardian unmarks it. Clicking an unmarked one puts it into the first empty
+	/// slot, or shows the rejection balloon. The deployed row is refreshed only when something
+	/// changed, but the cost label is refreshed on every click.
+	/// </summary>
+	private void ClickDeployableGuardianUI(GuardianInfo clickedGuardianInfo)
+	{
+		long itemUID = clickedGuardianInfo.itemUID;
+		bool flag = true;
+		if (selectMarkMap.ContainsKey(clickedGuardianInfo))
+		{
+			RemoveSelectMark(clickedGuardianInfo);
+		}
+		else
+		{
+			string text = IsDeployableGuardian(clickedGuardianInfo, itemUID);
+			if (string.IsNullOrEmpty(text))
+			{
+				int num = -1;
+				// The guardian takes the first empty slot, not the end of the line-up. For
+				// example, slots [a,0,c,0,0] put the new guardian at index 1.
+				if (preDeployedGuardianEids.Length > 0)
+				{
+					for (int i = 0; i < preDeployedGuardianEids.Length; i++)
+					{
+						if (preDeployedGuardianEids[i] == 0L)
+						{
+							preDeployedGuardianEids[i] = clickedGuardianInfo.itemUID;
+							num = i;
+							break;
+						}
+					}
+				}
+				if (num != -1)
+				{
+					if (deployedGuardianBoxes[num] != null)
+					{
+						ShowSelectEffect(deployedGuardianBoxes[num].parentTr);
+					}
+					AddSelectMark(num, clickedGuardianInfo);
+				}
+			}
+			else
+			{
+				flag = false;
+				GHSingleton<ShortTimeMessageGuardianOverLap, ShortTimeMessageGuardianOverLapAttribute>.instance.Init(GetLoc.Get(text), new Vector3(206f, -155f, 0f), 2f, 80f, ShortTimeMessageGuardianOverLap.BalloonDirection.RightDown);
+			}
+		}
+		if (flag)
+		{
+			RefreshDeployedGuardianBox();
+			GHSingleton<ShortTimeMessageGuardianOverLap, ShortTimeMessageGuardianOverLapAttribute>.instance.Close();
+		}
+		RefreshCostUI();
+	}
+
+	internal void ClickDeployableBox(GuardianInfo clickedGuardianInfo)
+	{
+		if (GHGlobal.ShowDebugLog)
+		{
+			UnityEngine.Debug.Log(clickedGuardianInfo.monsterAttribute.Name + " Click");
+		}
+		ClickDeployableGuardianUI(clickedGuardianInfo);
+	}
+
+	/// <summary>
+	/// Ignored while the screen is already open, so a second call cannot reset the mode or its
+	/// selection state.
+	/// </summary>
+	public void Show(ArenaGuardianManagingUI.RefreshType mode)
+	{
+		if (base.gameObject.activeInHierarchy)
+		{
+			return;
+		}
+		if ((bool)StageUIRoot.instance)
+		{
+			StageUIRoot.instance.SetActiveChild(false);
+		}
+		currentMode = mode;
+		// The selection map and mark arrays are resized to the slot count of the mode (5, 4 or
+		// 20). This must happen before InitEveryTime and SetSelectedGuardian index into them.
+		switch (currentMode)
+		{
+		case ArenaGuardianManagingUI.RefreshType.NotInit:
+		case ArenaGuardianManagingUI.RefreshType.Attacker:
+		case ArenaGuardianManagingUI.RefreshType.Defender:
+			MenuBtnTopUI.NextMenuUI = MenuBtnTopUI.topMenuMode;
+			selectMarkMap = new System.Collections.Generic.Dictionary<GuardianInfo, UISprite>(5);
+			selectMarks = new UISprite[5];
+			break;
+		case ArenaGuardianManagingUI.RefreshType.RaidMainDeck:
+		case ArenaGuardianManagingUI.RefreshType.RaidSubDeck:
+			MenuBtnTopUI.NextMenuUI = GHSingleton<BossRaidDeckInfo, BossRaidDeckInfoAttribute>.instance.GetSaveTopMenuMode();
+			selectMarkMap = new System.Collections.Generic.Dictionary<GuardianInfo, UISprite>(4);
+			selectMarks = new UISprite[4];
+			break;
+		case ArenaGuardianManagingUI.RefreshType.Crusader:
+			MenuBtnTopUI.NextMenuUI = MenuBtnTopUI.topMenuMode;
+			selectMarkMap = new System.Collections.Generic.Dictionary<GuardianInfo, UISprite>(20);
+			selectMarks = new UISprite[20];
+			ClearCrusaderValue();
+			break;
+		}
+		MenuBtnTopUI.instance.SetMode(MenuBtnTopUI.TopMenuMode.ArenaDeployUI);
+		if (currentMode == ArenaGuardianManagingUI.RefreshType.Crusader)
+		{
+			cost = base.transform.Find("DeployedList_Colosseum/InfoGroup/LabelGroup/Configuration Num").GetComponent<UILabel>();
+		}
+		else
+		{
+			cost = base.transform.Find("DeployedList/InfoGroup/LabelGroup/Cost").GetComponent<UILabel>();
+		}
+		// Order matters. InitPrefab_ContentsDivision sets explanation and deployedGuardianBoxes,
+		// and InitEveryTime then uses both. RefreshUI reads preDeployedGuardianEids, which
+		// InitEveryTime fills.
+		InitPrefab();
+		InitPrefab_ContentsDivision();
+		InitEveryTime();
+		TG.SetForceActiveTrue(base.transform);
+		RefreshUI();
+		TG.DontDestroyOnLoad(base.gameObject);
+		CreateGuardianList();
+		// The list boxes are built over several frames. Select marks and sorting are applied only
+		// when the coroutine finishes, so deployableBoxes is incomplete until then.
+		StartCoroutine(RefreshDeployableGuardianBox());
+		RefreshDeployedGuardianBox();
+	}
+
+	/// <summary>
+	/// currentRaidDeck must be set before Show, because the raid branches of InitEveryTime and
+	/// SetSelectedGuardian read it.
+	/// </summary>
+	public void ShowRaidDeck(ArenaGuardianManagingUI.RefreshType _mode, RadeGuardianDeck _RaidDeck)
+	{
+		currentRaidDeck = _RaidDeck;
+		Show(_mode);
+	}
+
+	private void RefreshUI()
+	{
+		switch (currentMode)
+		{
+		case ArenaGuardianManagingUI.RefreshType.Attacker:
+			MenuBtnTopUI.instance.SetMenuTitleText(GetLoc.Get("공격 편성"));
+			explanation.text = GetLoc.Get("아레나 공격편성 설명");
+			break;
+		case ArenaGuardianManagingUI.RefreshType.Defender:
+			MenuBtnTopUI.instance.SetMenuTitleText(GetLoc.Get("방어 편성"));
+			explanation.text = GetLoc.Get("아레나 방어편성 설명");
+			break;
+		case ArenaGuardianManagingUI.RefreshType.RaidMainDeck:
+		case ArenaGuardianManagingUI.RefreshType.RaidSubDeck:
+			MenuBtnTopUI.instance.SetMenuTitleText(GetLoc.Get("_레이드 덱 편성"));
+			break;
+		case ArenaGuardianManagingUI.RefreshType.Crusader:
+			MenuBtnTopUI.instance.SetMenuTitleText(GetLoc.Get("_성전 덱 편성"));
+			break;
+		}
+		RefreshCostUI();
+	}
+
+	/// <summary>
+	/// Raid modes have no cost label. Crusader counts each guardian as 1 against a fixed limit of
+	/// 20. Arena sums NeedPopulation against the league cost of the user's max level. A total over
+	/// the limit is drawn in red using NGUI colour tags, for example "[ff0000]23 / 20[-]".
+	/// </summary>
+	private void RefreshCostUI()
+	{
+		if (currentMode != ArenaGuardianManagingUI.RefreshType.RaidMainDeck && currentMode != ArenaGuardianManagingUI.RefreshType.RaidSubDeck)
+		{
+			int num = 0;
+			for (int i = 0; i < preDeployedGuardianEids.Length; i++)
+			{
+				long num2 = preDeployedGuardianEids[i];
+				if (num2 != 0L)
+				{
+					GuardianInfo byUID = GHGlobal.instance.guardianInfoMap.GetByUID(num2);
+					if (byUID != null)
+					{
+						num = ((currentMode != ArenaGuardianManagingUI.RefreshType.Crusader) ? (num + byUID.monsterAttribute.NeedPopulation) : (num + 1));
+					}
+				}
+			}
+			int leagueCost = GlobalData.instance.costAttributeMap[GHGlobal.instance.userInfo.MaxLevel].LeagueCost;
+			if (currentMode == ArenaGuardianManagingUI.RefreshType.Crusader)
+			{
+				if (num > 20)
+				{
+					cost.text = $"[ff0000]{num} / {20}[-]";
+				}
+				else
+				{
+					cost.text = $"{num} / {20}";
+				}
+			}
+			else if (num > leagueCost)
+			{
+				cost.text = $"[ff0000]{num} / {leagueCost}[-]";
+			}
+			else
+			{
+				cost.text = $"{num} / {leagueCost}";
+			}
+		}
+	}
+
+	private void InitEveryTime()
+	{
+		// The list parent and its two dots are created once and kept until CloseUI destroys them.
+		// Camera and viewport links are set again on every open.
+		menuMainItemListUI = GameObject.Find("MenuMainItemListUI2").transform;
+		if (m_ItemListParent == null)
+		{
+			m_ItemListParent = new GameObject("ArenaDeployItemList").GetComponent<Transform>();
+			m_ItemListParent.parent = menuMainItemListUI.Find("AnchorCenter/Panel");
+			m_ItemListParent.localScale = Vector3.one;
+			m_ItemListParent.gameObject.layer = (m_ItemBox.layer = ((Component)menuMainItemListUI).gameObject.layer);
+			AdjustPositionItemListParent();
+			m_TopListDot = CreateDot(m_ItemListParent);
+			m_BotListDot = CreateDot(m_ItemListParent);
+		}
+		m_uiDraggableCamera = menuMainItemListUI.Find("Camera").GetComponent<UIDraggableCamera>();
+		m_uiDraggableCamera.gameObject.SetActive(true);
+		m_uiDraggableCamera.rootForBounds = m_ItemListParent;
+		m_uiViewport = menuMainItemListUI.Find("Camera").GetComponent<UIViewport>();
+		m_ItemBoxUIAnchor = menuMainItemListUI.Find("AnchorCenter").GetComponent<UIAnchor>();
+		SetCamera();
+		GHGlobal.myGuardianListType = GHGlobal.MyGuardianListType.ArenaDeploy;
+		switch (currentMode)
+		{
+		case ArenaGuardianManagingUI.RefreshType.Defender:
+		{
+			preDeployedGuardianEids = new long[5];
+			for (int num2 = 0; num2 < 5; num2++)
+			{
+				long arenaGuardianUID = GHGlobal.instance.userInfo.GetArenaGuardianUID(num2);
+				preDeployedGuardianEids[num2] = arenaGuardianUID;
+			}
+			break;
+		}
+		case ArenaGuardianManagingUI.RefreshType.Attacker:
+		{
+			ArenaGuardianDeckGroup deck = GHGlobal.ArenaGuardianDeckManager.deck;
+			preDeployedGuardianEids = new long[5];
+			for (int i = 0; i < 5; i++)
+			{
+				preDeployedGuardianEids[i] = deck.guardianEids[i];
+			}
+			break;
+		}
+		// A raid deck keeps the main line-up in guardians[0..3] and the sub line-up in
+		// guardians[4..7]. A shorter deck leaves the missing slots at 0.
+		case ArenaGuardianManagingUI.RefreshType.RaidMainDeck:
+		{
+			preDeployedGuardianEids = new long[4];
+			for (int j = 0; j < 4; j++)
+			{
+				if (currentRaidDeck.guardians.Count > j)
+				{
+					long eid = currentRaidDeck.guardians[j].eid;
+					preDeployedGuardianEids[j] = eid;
+				}
+			}
+			break;
+		}
+		case ArenaGuardianManagingUI.RefreshType.RaidSubDeck:
+		{
+			preDeployedGuardianEids = new long[4];
+			for (int k = 0; k < 4; k++)
+			{
+				if (currentRaidDeck.guardians.Count > k + 4)
+				{
+					long eid2 = currentRaidDeck.guardians[k + 4].eid;
+					preDeployedGuardianEids[k] = eid2;
+				}
+			}
+			break;
+		}
+		// The Crusader roster always starts empty, with 20 slots.
+		case ArenaGuardianManagingUI.RefreshType.Crusader:
+			preDeployedGuardianEids = new long[20];
+			break;
+		}
+		// The loaded eids go through ValidateCheckGuardianEid as a List, and the array is rebuilt
+		// from the result.
+		System.Collections.Generic.List<long> list = new System.Collections.Generic.List<long>(preDeployedGuardianEids);
+		GHGlobal.instance.ValidateCheckGuardianEid(list);
+		preDeployedGuardianEids = list.ToArray();
+		float num3 = -360f;
+		float x = 230f;
+		int lineWidth = 200;
+		bool flag = true;
+		string text = GetLoc.Get("아레나 방어가디언 설명");
+		int num4 = 0;
+		switch (currentMode)
+		{
+		case ArenaGuardianManagingUI.RefreshType.Defender:
+			deployedGuardianBoxes[4].parentTr.gameObject.SetActive(flag);
+			num4 = 5;
+			explanation.text = text;
+			break;
+		case ArenaGuardianManagingUI.RefreshType.Attacker:
+			text = GetLoc.Get("아레나 공격가디언 설명");
+			deployedGuardianBoxes[4].parentTr.gameObject.SetActive(flag);
+			num4 = 5;
+			explanation.text = text;
+			break;
+		case ArenaGuardianManagingUI.RefreshType.RaidMainDeck:
+		case ArenaGuardianManagingUI.RefreshType.RaidSubDeck:
+			num4 = 4;
+			lineWidth = 300;
+			x = 330f;
+			break;
+		}
+		// The slot boxes are laid out 100 units apart, starting at x = -360. For example, slot 4
+		// sits at x = 40. Select effects left from the previous opening are removed here. Crusader
+		// has num4 = 0, so it is skipped.
+		for (int l = 0; l < num4; l++)
+		{
+			deployedGuardianBoxes[l].parentTr.localPosition = new Vector3(num3 + (float)(l * 100), 0f, -50f);
+			Transform transform = deployedGuardianBoxes[l].parentTr.Find(selectEffectName);
+			if (transform != null)
+			{
+				GameObject.Destroy(transform.gameObject);
+			}
+		}
+		explanationBackground.localScale = new Vector3(x, 90f, 1f);
+		explanation.lineWidth = lineWidth;
+	}
+
+	private void InitPrefab_ContentsDivision()
+	{
+		string empty = string.Empty;
+		int num = 0;
+		objectColosseumDeployedList = base.transform.Find("DeployedList_Colosseum").gameObject;
+		objectRaidDeployedList = base.transform.Find("DeployedList_Raid").gameObject;
+		objectDeployedList = base.transform.Find("DeployedList").gameObject;
+		textMainGuardianExplanation = base.transform.Find("DeployedList_Raid/InfoGroup/Main Guardians").gameObject;
+		textSubGuardianExplanation = base.transform.Find("DeployedList_Raid/InfoGroup/Shift Guardians").gameObject;
+		switch (currentMode)
+		{
+		case ArenaGuardianManagingUI.RefreshType.Attacker:
+		case ArenaGuardianManagingUI.RefreshType.Defender:
+			empty = "DeployedList";
+			num = 5;
+			objectDeployedList.SetActive(value: true);
+			objectRaidDeployedList.SetActive(value: false);
+			objectColosseumDeployedList.SetActive(value: false);
+			break;
+		case ArenaGuardianManagingUI.RefreshType.RaidMainDeck:
+		case ArenaGuardianManagingUI.RefreshType.RaidSubDeck:
+			empty = "DeployedList_Raid";
+			num = 4;
+			objectDeployedList.SetActive(value: false);
+			objectRaidDeployedList.SetActive(value: true);
+			objectColosseumDeployedList.SetActive(value: false);
+			if (currentMode == ArenaGuardianManagingUI.RefreshType.RaidMainDeck)
+			{
+				textMainGuardianExplanation.SetActive(value: true);
+				textSubGuardianExplanation.SetActive(value: false);
+			}
+			else
+			{
+				textMainGuardianExplanation.SetActive(value: false);
+				textSubGuardianExplanation.SetActive(value: true);
+			}
+			break;
+		case ArenaGuardianManagingUI.RefreshType.Crusader:
+			empty = "DeployedList_Colosseum";
+			num = 20;
+			objectDeployedList.SetActive(value: false);
+			objectRaidDeployedList.SetActive(value: false);
+			objectColosseumDeployedList.SetActive(value: true);
+			break;
+		}
+		explanationBackground = base.transform.Find($"{empty}/InfoGroup/Background");
+		explanation = base.transform.Find($"{empty}/InfoGroup/LabelGroup/_Explanation").GetComponent<UILabel>();
+		// The array is always reallocated here, so the null check below always passes, and the
+		// slot boxes are rebuilt from the active list on every opening.
+		deployedGuardianBoxes = new GaurdianBoxSetting[num];
+		if (deployedGuardianBoxes[0] == null)
+		{
+			for (int i = 0; i < deployedGuardianBoxes.Length; i++)
+			{
+				deployedGuardianBoxes[i] = new GaurdianBoxSetting();
+				deployedGuardianBoxes[i].SetParentTr(base.transform.Find($"{empty}/SelecetedGroup/SelectedGuardianIcon{i}"));
+				deployedGuardianBoxes[i].SetChildTr();
+				deployedGuardianBoxes[i].onClickFn = MessageDeployedBox;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Places two helper transforms at the top-left and bottom-right corners of the BoxCollider on
+	/// m_CameraInitPosTr, in local space. For example, size (400,300) with centre (0,0) gives
+	/// (-200,150) and (200,-150). These bound the scroll viewport.
+	/// </summary>
+	public static void CreateTopLeftBottomRight(ref Transform m_TopLeft, ref Transform m_BottomRight, Transform m_CameraInitPosTr)
+	{
+		if (m_TopLeft == null)
+		{
+			GameObject gameObject = new GameObject("TopLeft");
+			GameObject gameObject2 = new GameObject("BottomRight");
+			m_TopLeft = gameObject.GetComponent<Transform>();
+			m_BottomRight = gameObject2.GetComponent<Transform>();
+		}
+		m_TopLeft.parent = m_CameraInitPosTr;
+		m_BottomRight.parent = m_CameraInitPosTr;
+		BoxCollider component = m_CameraInitPosTr.GetComponent<BoxCollider>();
+		m_TopLeft.localPosition = new Vector3((0f - component.size.x) * 0.5f + component.center.x, component.size.y * 0.5f + component.center.y, component.center.z);
+		m_BottomRight.localPosition = new Vector3(component.size.x * 0.5f + component.center.x, (0f - component.size.y) * 0.5f + component.center.y, component.center.z);
+	}
+
+	private void InitPrefab()
+	{
+		// Template lookups run only once per instance. The templates are hidden and used only as
+		// clone sources.
+		if (!initPrefab)
+		{
+			initPrefab = true;
+			m_AlignText = base.transform.Find("DeployableList/BtnAlign/AlignText").GetComponent<TextMesh>();
+			m_ItemBox = base.transform.Find("DeployableList/DeployableBoxBase").gameObject;
+			m_SelectBox = base.transform.Find("DeployableList/SelectMark").gameObject;
+			selectMarkPos = new Vector3(0f, 0f, m_SelectBox.transform.localPosition.z);
+			m_ItemBox.SetActive(value: false);
+			m_SelectBox.SetActive(value: false);
+			btnIconDown = base.transform.Find("DeployableList/BtnAlign/UpDown/Icon_down").GetComponent<UISprite>();
+			btnIconUp = base.transform.Find("DeployableList/BtnAlign/UpDown/Icon_up").GetComponent<UISprite>();
+			((UIWidget)btnIconDown).alpha = 1f;
+			MyGuardianList.SetScendingIcon(sortKeeper.Order, btnIconUp, btnIconDown);
+			m_CameraInitPosTr = base.transform.Find("DeployableList/ListArea");
+			CreateTopLeftBottomRight(ref m_TopLeft, ref m_BottomRight, m_CameraInitPosTr);
+		}
+	}
+
+	/// <summary>
+	/// Tapping a filled slot clears it visually first, then RemoveSelectMark sets the slot's eid to
+	/// 0.
+	/// </summary>
+	private void MessageDeployedBox(Boxinterface _boxInfo)
+	{
+		GuardianBox_General guardianBox_General = (GuardianBox_General)_boxInfo;
+		if (!(guardianBox_General == null) && guardianBox_General.m_GuardianInfo != null)
+		{
+			long itemUID = guardianBox_General.m_GuardianInfo.itemUID;
+			int deployedIndex = GetDeployedIndex(itemUID);
+			long num = 0L;
+			GaurdianBoxSetting.RefreshGuardianBox(deployedGuardianBoxes, num, deployedIndex, ScaleUp: false);
+			RemoveSelectMark(guardianBox_General.m_GuardianInfo);
+			RefreshCostUI();
+		}
+	}
+
+	private int GetDeployedIndex(long eid)
+	{
+		for (int i = 0; i < preDeployedGuardianEids.Length; i++)
+		{
+			if (eid == preDeployedGuardianEids[i])
+			{
+				return i;
+			}
+		}
+		return -1;
+	}
+
+	private Transform CreateDot(Transform parentTransform)
+	{
+		GameObject obj = new GameObject("dot");
+		UISprite uISprite = obj.AddComponent<UISprite>();
+		uISprite.atlas = AtlasInfo.atlasMap["bigatlas"];
+		uISprite.spriteName = "dot";
+		obj.layer = ((Component)parentTransform).gameObject.layer;
+		obj.transform.parent = parentTransform;
+		obj.transform.localScale = Vector3.one;
+		return obj.transform;
+	}
+
+	private void SetCamera()
+	{
+		m_uiViewport.topLeft = m_TopLeft;
+		m_uiViewport.bottomRight = m_BottomRight;
+		m_uiViewport.sourceCamera = TG.FindParentCamera("Camera", base.transform);
+		m_ItemBoxUIAnchor.uiCamera = TG.FindParentCamera("Camera", base.transform);
+		Util.SetCameraWorldPosition(m_uiDraggableCamera, m_CameraInitPosTr.position, new Vector2(0f, 1f));
+		UIDragCamera uIDragCamera = m_CameraInitPosTr.GetComponent<UIDragCamera>();
+		if (uIDragCamera == null)
+		{
+			uIDragCamera = ((Component)m_CameraInitPosTr).gameObject.AddComponent<UIDragCamera>();
+		}
+		uIDragCamera.draggableCamera = m_uiDraggableCamera;
+	}
+
+	private void OnClickDeployableBox(Boxinterface ibox)
+	{
+		// Clicks are ignored until SetSelectedGuardian has created the marks, that is, until the
+		// list coroutine finishes.
+		if (!(selectMarks[0] == null))
+		{
+			GuardianInfo clickedGuardianInfo = ((GuardianBox_General)ibox).m_GuardianInfo;
+			GHSingleton<ArenaGuardianDeployUI, ArenaGuardianDeployUIAttribute>.instance.ClickDeployableBox(clickedGuardianInfo);
+		}
+	}
+
+	private System.Collections.IEnumerator RefreshDeployableGuardianBox()
+	{
+		int deployedCount = 0;
+		Boxinterface.BoxBasicInfo boxInfo = new Boxinterface.BoxBasicInfo(0);
+		boxInfo.IsScroll = true;
+		boxInfo.cbOnClickFn = OnClickDeployableBox;
+		boxInfo.IsOnBecame = true;
+		int num;
+		for (int i = 0; i < sortedGuardianList.Count; i = num)
+		{
+			GuardianInfo guardianInfo = sortedGuardianList[i];
+			boxInfo.ItemEID = guardianInfo.itemUID;
+			GameObject gameObject = GHGlobal.instance.CreateGuardianBoxGeneral(m_ItemListParent, boxInfo);
+			gameObject.GetComponentInChildren<UIDragCamera>().draggableCamera = m_uiDraggableCamera;
+			gameObject.transform.localPosition = GetLocalPosition(deployedCount);
+			deployableBoxes.Add(guardianInfo, gameObject);
+			deployedCount++;
+			// Yields one frame after every 36 boxes (4 rows of 9) to spread instantiation cost.
+			if (deployedCount % 36 == 0)
+			{
+				yield return null;
+			}
+			num = i + 1;
+		}
+		SetSelectedGuardian();
+		SortAndRearrange();
+	}
+
+	/// <summary>
+	/// Rebuilds the marks from the saved line-up. Raid modes read currentRaidDeck directly and skip
+	/// slots past the end of the deck. Crusader always starts with no marks, because num4 is fixed
+	/// at 0.
+	/// </summary>
+	private void SetSelectedGuardian()
+	{
+		selectMarkMap.Clear();
+		switch (currentMode)
+		{
+		case ArenaGuardianManagingUI.RefreshType.Defender:
+		{
+			for (int k = 0; k < 5; k++)
+			{
+				if (selectMarks[k] == null)
+				{
+					selectMarks[k] = GetSelectMark(k);
+				}
+				long num3 = preDeployedGuardianEids[k];
+				if (num3 == 0L)
+				{
+					RemoveSelectMarkSprite(selectMarks[k]);
+				}
+				else
+				{
+					GuardianInfo _guardian3 = GHGlobal.instance.guardianInfoMap.GetByUID(num3);
+					AddSelectMark(k, _guardian3);
+				}
+			}
+			break;
+		}
+		case ArenaGuardianManagingUI.RefreshType.Attacker:
+		{
+			for (int m = 0; m < 5; m++)
+			{
+				if (selectMarks[m] == null)
+				{
+					selectMarks[m] = GetSelectMark(m);
+				}
+				long num5 = preDeployedGuardianEids[m];
+				if (num5 == 0L)
+				{
+					RemoveSelectMarkSprite(selectMarks[m]);
+				}
+				else
+				{
+					GuardianInfo _guardian5 = GHGlobal.instance.guardianInfoMap.GetByUID(num5);
+					AddSelectMark(m, _guardian5);
+				}
+			}
+			break;
+		}
+		case ArenaGuardianManagingUI.RefreshType.RaidMainDeck:
+		{
+			for (int o = 0; o < 4; o++)
+			{
+				if (selectMarks[o] == null)
+				{
+					selectMarks[o] = GetSelectMark(o);
+				}
+				if (currentRaidDeck.guardians.Count <= o)
+				{
+					continue;
+				}
+				long eid3 = currentRaidDeck.guardians[o].eid;
+				if (eid3 == 0L)
+				{
+					RemoveSelectMarkSprite(selectMarks[o]);
+					continue;
+				}
+				GuardianInfo _guardian7 = GHGlobal.instance.guardianInfoMap.GetByUID(eid3);
+				AddSelectMark(o, _guardian7);
+			}
+			break;
+		}
+		case ArenaGuardianManagingUI.RefreshType.RaidSubDeck:
+		{
+			for (int l = 0; l < 4; l++)
+			{
+				if (selectMarks[l] == null)
+				{
+					selectMarks[l] = GetSelectMark(l);
+				}
+				if (currentRaidDeck.guardians.Count <= l + 4)
+				{
+					continue;
+				}
+				long eid2 = currentRaidDeck.guardians[l + 4].eid;
+				if (eid2 == 0L)
+				{
+					RemoveSelectMarkSprite(selectMarks[l]);
+					continue;
+				}
+				GuardianInfo _guardian6 = GHGlobal.instance.guardianInfoMap.GetByUID(eid2);
+				AddSelectMark(l, _guardian6);
+			}
+			break;
+		}
+		case ArenaGuardianManagingUI.RefreshType.Crusader:
+		{
+			for (int j = 0; j < 20; j++)
+			{
+				if (selectMarks[j] == null)
+				{
+					selectMarks[j] = GetSelectMark(j);
+				}
+				long num4 = 0L;
+				if (num4 == 0L)
+				{
+					RemoveSelectMarkSprite(selectMarks[j]);
+				}
+				else
+				{
+					GuardianInfo _guardian4 = GHGlobal.instance.guardianInfoMap.GetByUID(num4);
+					AddSelectMark(j, _guardian4);
+				}
+			}
+			break;
+		}
+		}
+	}
+
+	private void AddSelectMark(int i, GuardianInfo guardian)
+	{
+		if (guardian == null)
+		{
+			return;
+		}
+		// A mark is shown only if the guardian is currently in a slot. The guardian must also have
+		// a box in deployableBoxes, or the indexer throws.
+		bool flag = false;
+		for (int j = 0; j < preDeployedGuardianEids.Length; j++)
+		{
+			if (preDeployedGuardianEids[j] == guardian.itemUID)
+			{
+				flag = true;
+			}
+		}
+		if (flag)
+		{
+			selectMarks[i].enabled = true;
+			selectMarks[i].transform.parent = deployableBoxes[guardian].transform;
+			selectMarks[i].transform.localPosition = selectMarkPos;
+			selectMarkMap[guardian] = selectMarks[i];
+		}
+	}
+
+	private void RemoveSelectMark(GuardianInfo clickedGuardianInfo)
+	{
+		long itemUID = clickedGuardianInfo.itemUID;
+		// Only the first matching slot is cleared, and the remaining slots keep their positions,
+		// so later slots do not shift left.
+		for (int i = 0; i < preDeployedGuardianEids.Length; i++)
+		{
+			if (preDeployedGuardianEids[i] == itemUID)
+			{
+				preDeployedGuardianEids[i] = 0L;
+				break;
+			}
+		}
+		GuardianInfo byUID = GHGlobal.instance.guardianInfoMap.GetByUID(clickedGuardianInfo.itemUID);
+		if (selectMarkMap.ContainsKey(byUID))
+		{
+			RemoveSelectMarkSprite(selectMarkMap[byUID]);
+			selectMarkMap.Remove(byUID);
+		}
+	}
+
+	private void RemoveSelectMarkSprite(UISprite uISprite)
+	{
+		if (uISprite != null)
+		{
+			// Marks are parked under the list parent instead of being destroyed, so GetSelectMark
+			// can find them by name and reuse them.
+			uISprite.transform.parent = m_ItemListParent;
+			uISprite.enabled = false;
+		}
+	}
+
+	private UISprite GetSelectMark(int selectMarkIndex)
+	{
+		// Marks are found by the name "SelectMark<index>" and created only when missing, so
+		// reopening reuses existing ones.
+		string text = "SelectMark" + selectMarkIndex;
+		Transform transform = m_ItemListParent.Find(text);
+		if (transform == null)
+		{
+			GameObject gameObject = (GameObject)TG.Instantiate(m_SelectBox, true);
+			gameObject.name = text;
+			transform = gameObject.transform;
+			gameObject.layer = ((Component)m_ItemListParent).gameObject.layer;
+			gameObject.SetActive(value: true);
+			Vector3 localScale = gameObject.transform.localScale;
+			gameObject.transform.parent = m_ItemListParent;
+			gameObject.transform.localScale = localScale;
+			gameObject.transform.localPosition = Vector3.zero;
+		}
+		return ((Component)transform).GetComponent<UISprite>();
+	}
+
+	private void MessageShowSortingButton()
+	{
+		GHSingleton<GuardianSortPopup, GuardianSortPopupAttribute>.instance.Init(sortKeeper);
+	}
+
+	private void CreateGuardianList()
+	{
+		sortedGuardianList.Clear();
+		System.Collections.Generic.Dictionary<long, GuardianInfo>.ValueCollection.Enumerator enumerator = GHGlobal.instance.guardianInfoMap.GetEnumerator();
+		while (enumerator.MoveNext())
+		{
+			GuardianInfo current = enumerator.Current;
+			bool flag = true;
+			// Evolution and Enchant kinds are never listed.
+			switch (current.monsterAttribute.MonsterKind)
+			{
+			case MonsterType.Evolution:
+			case MonsterType.Enchant:
+				continue;
+			}
+			if (DeployGuardianList(current) && flag)
+			{
+				sortedGuardianList.Add(current);
+			}
+		}
+	}
+
+	/// <summary>
+	/// This keeps guardians that sit in the other half of the raid deck out of the list.
+	/// RaidSubDeck reads guardians[0..3] without a bounds check, so the deck needs at least 4
+	/// entries.
+	/// </summary>
+	private bool DeployGuardianList(GuardianInfo _guardianInfo)
+	{
+		switch (currentMode)
+		{
+		case ArenaGuardianManagingUI.RefreshType.RaidMainDeck:
+			for (int j = 4; j < currentRaidDeck.guardians.Count; j++)
+			{
+				if (currentRaidDeck.guardians[j].eid == _guardianInfo.itemUID)
+				{
+					return false;
+				}
+			}
+			break;
+		case ArenaGuardianManagingUI.RefreshType.RaidSubDeck:
+		{
+			for (int i = 0; i < 4; i++)
+			{
+				if (currentRaidDeck.guardians[i].eid == _guardianInfo.itemUID)
+				{
+					return false;
+				}
+			}
+			break;
+		}
+		}
+		return true;
+	}
+
+	private void RefreshDeployedGuardianBox()
+	{
+		for (int i = 0; i < preDeployedGuardianEids.Length; i++)
+		{
+			long eid = preDeployedGuardianEids[i];
+			GaurdianBoxSetting.RefreshGuardianBox(deployedGuardianBoxes, eid, i, ScaleUp: false);
+		}
+	}
+
+	public void SortList(SortKeeper _sortType)
+	{
+		ItemSetActiveByFilter();
+		// After sorting, the list is reversed when the up icon is shown, to give the other order.
+		m_AlignText.text = MyGuardianList.ExecuteSortGuardianList(_sortType.LastSortType, sortedGuardianList, OnlyNotDeployedGuardian: true);
+		SetScendingIcon(_sortType.Order);
+		if (btnIconUp.enabled)
+		{
+			sortedGuardianList.Reverse();
+		}
+		RefreshBoxPosition();
+	}
+
+	/// <summary>
+	/// Grid of 9 columns and 96-unit cells. For example, index 20 falls at column 2, row 2, which
+	/// is (192, -192).
+	/// </summary>
+	private Vector3 GetLocalPosition(int deployedCount)
+	{
+		int num = 96;
+		int num2 = 9;
+		int num3 = deployedCount % num2;
+		int num4 = deployedCount / num2;
+		return new Vector3(num * num3, -num * num4, 0f);
+	}
+
+	/// <summary>
+	/// Only visible boxes get positions, so filtered-out boxes leave no gaps. The bottom dot marks
+	/// the next free cell, which sets the scroll bounds.
+	/// </summary>
+	private void RefreshBoxPosition()
+	{
+		m_TopListDot.transform.localPosition = Vector3.zero;
+		int num = 0;
+		for (int i = 0; i < sortedGuardianList.Count; i++)
+		{
+			GuardianInfo key = sortedGuardianList[i];
+			if (deployableBoxes.ContainsKey(key))
+			{
+				GameObject gameObject = deployableBoxes[key].gameObject;
+				if (gameObject.activeInHierarchy)
+				{
+					gameObject.transform.localPosition = GetLocalPosition(num);
+					num++;
+				}
+			}
+		}
+		m_BotListDot.transform.localPosition = GetLocalPosition(num);
+	}
+
+	public override void AllDestroyBox()
+	{
+		for (int i = 0; i < selectMarks.Length; i++)
+		{
+			selectMarks[i] = null;
+		}
+		for (int j = 0; j < deployedGuardianBoxes.Length; j++)
+		{
+			if (deployedGuardianBoxes != null)
+			{
+				deployedGuardianBoxes[j].Clear();
+			}
+		}
+		if (deployableBoxes != null)
+		{
+			foreach (System.Collections.Generic.KeyValuePair<GuardianInfo, GameObject> deployableBox in deployableBoxes)
+			{
+				if (deployableBox.Value != null)
+				{
+					GameObject.Destroy(deployableBox.Value.gameObject);
+				}
+			}
+			deployableBoxes.Clear();
+		}
+	}
+
+	private void MessageConfirm()
+	{
+		string text = IsDeployableGuardianDeck();
+		if (!string.IsNullOrEmpty(text))
+		{
+			GHSingleton<ShortTimeMessageGuardianOverLap, ShortTimeMessageGuardianOverLapAttribute>.instance.Init(GetLoc.Get(text), new Vector3(206f, -155f, 0f), 2f, 80f, ShortTimeMessageGuardianOverLap.BalloonDirection.RightDown);
+			return;
+		}
+		// Confirming completes the listed tutorial steps before the line-up is sent.
+		if ((bool)TutorialProcess.instance && (TutorialProcess.instance.currentStep.Index == 20900 || TutorialProcess.instance.currentStep.Index == 21250 || TutorialProcess.instance.currentStep.Index == 30800))
+		{
+			TutorialProcess.instance.CompleteCondition = true;
+		}
+		if ((bool)TutorialProcess.instance && TutorialProcess.instance.currentStep.Index == 30800)
+		{
+			TutorialProcess.instance.CompleteCondition = true;
+		}
+		// SendChangedInfo returns true when closing is left to a server callback or a follow-up
+		// popup, and false when the screen should close here.
+		if (!SendChangedInfo())
+		{
+			CloseUI();
+		}
+	}
+
+	public void MessageClose()
+	{
+		// Closing outside Crusader requires a valid line-up and is blocked during the listed
+		// tutorial steps. Crusader can always be closed.
+		if (currentMode != ArenaGuardianManagingUI.RefreshType.Crusader)
+		{
+			string text = IsDeployableGuardianDeck();
+			if (!string.IsNullOrEmpty(text))
+			{
+				GHSingleton<ShortTimeMessageGuardianOverLap, ShortTimeMessageGuardianOverLapAttribute>.instance.Init(GetLoc.Get(text), new Vector3(206f, -155f, 0f), 2f, 80f, ShortTimeMessageGuardianOverLap.BalloonDirection.RightDown);
+				return;
+			}
+			if ((bool)TutorialProcess.instance && (TutorialProcess.instance.currentStep.Index == 20900 || TutorialProcess.instance.currentStep.Index == 21250 || TutorialProcess.instance.currentStep.Index == 30800))
+			{
+				ConfirmUI.ShowOnlyConfirm(null, GetLoc.Get("안내"), GetLoc.Get("DisabledDuringTutorial"), Modalable.ModalType.Modal, string.Empty, string.Empty, true);
+				return;
+			}
+		}
+		CloseUI();
+	}
+
+	public void CloseUI()
+	{
+		GHSingleton<ShortTimeMessageGuardianOverLap, ShortTimeMessageGuardianOverLapAttribute>.instance.Close();
+		AllDestroyBox();
+		if (m_TopListDot != null)
+		{
+			UnityEngine.Object.Destroy(m_TopListDot.gameObject);
+		}
+		if (m_BotListDot != null)
+		{
+			UnityEngine.Object.Destroy(m_BotListDot.gameObject);
+		}
+		if (m_ItemListParent != null)
+		{
+			UnityEngine.Object.Destroy(m_ItemListParent.gameObject);
+		}
+		base.gameObject.SetActive(value: false);
+		// The previous mode is read before SetPreviousMode, because the switch below reopens that
+		// screen.
+		MenuBtnTopUI.TopMenuMode previousMode = MenuBtnTopUI.previousMode;
+		MenuBtnTopUI.instance.SetPreviousMode();
+		switch (previousMode)
+		{
+		case MenuBtnTopUI.TopMenuMode.ArenaFindUI:
+			GHSingleton<LeagueInfo, LeagueInfoAttribute>.instance.ChangeUI(MenuBtnTopUI.TopMenuMode.ArenaFindUI);
+			break;
+		case MenuBtnTopUI.TopMenuMode.ArenaManagingUI:
+			GHSingleton<LeagueInfo, LeagueInfoAttribute>.instance.ChangeUI(MenuBtnTopUI.TopMenuMode.ArenaManagingUI);
+			break;
+		case MenuBtnTopUI.TopMenuMode.LeagueInfo:
+			GHSingleton<LeagueInfo, LeagueInfoAttribute>.instance.RefreshDefenceGuardianBox();
+			break;
+		case MenuBtnTopUI.TopMenuMode.BossRaidInfo:
+		case MenuBtnTopUI.TopMenuMode.GuildRaidInfo:
+		case MenuBtnTopUI.TopMenuMode.BossRaidDeckInfo:
+			GHSingleton<BossRaidDeckInfo, BossRaidDeckInfoAttribute>.instance.Init();
+			break;
+		}
+	}
+
+	private bool SendChangedInfo()
+	{
+		switch (currentMode)
+		{
+		case ArenaGuardianManagingUI.RefreshType.Defender:
+		{
+			bool flag2 = false;
+			// The defence line-up is sent only when a slot differs from the stored one. The local
+			// match map is rebuilt only after the server responds.
+			for (int i = 0; i < 5; i++)
+			{
+				long arenaGuardianUID = GHGlobal.instance.userInfo.GetArenaGuardianUID(i);
+				if (preDeployedGuardianEids[i] != arenaGuardianUID)
+				{
+					flag2 = true;
+					break;
+				}
+			}
+			if (flag2)
+			{
+				ServerMessage.instance.SendGuardianConfigChangeRequest(preDeployedGuardianEids, Definition.Protocol.CGNETMESSAGE_RESULT_GUARDIAN_DEPLOY_MONSTER_ARENA, delegate
+				{
+					GHGlobal.instance.userInfo.myMatchGuardianInfoMap.Clear();
+					for (int j = 0; j < preDeployedGuardianEids.Length; j++)
+					{
+						long num3 = preDeployedGuardianEids[j];
+						if (num3 != 0L)
+						{
+							GHGlobal.instance.userInfo.myMatchGuardianInfoMap[num3] = new MyMatchGuardianInfo(GHGlobal.instance.guardianInfoMap.GetByUID(preDeployedGuardianEids[j]), j);
+						}
+					}
+					CloseUI();
+				});
+				return true;
+			}
+			break;
+		}
+		case ArenaGuardianManagingUI.RefreshType.Attacker:
+		{
+			bool flag = false;
+			ArenaGuardianDeckGroup deck = GHGlobal.ArenaGuardianDeckManager.deck;
+			for (int k = 0; k < 5; k++)
+			{
+				long num = deck.guardianEids[k];
+				if (preDeployedGuardianEids[k] != num)
+				{
+					// The attack deck is saved locally only, and the screen closes right away.
+					deck.guardianEids.Clear();
+					deck.guardianEids.AddRange(preDeployedGuardianEids);
+					flag = true;
+					break;
+				}
+			}
+			if (flag)
+			{
+				GHGlobal.ArenaGuardianDeckManager.SaveLocalData();
+				return false;
+			}
+			break;
+		}
+		case ArenaGuardianManagingUI.RefreshType.RaidMainDeck:
+		{
+			for (int l = 0; l < 4; l++)
+			{
+				// Empty or non-positive slots clear the deck entry. The deck is changed in place,
+				// with main slots at indices 0..3 and sub slots at 4..7.
+				if (preDeployedGuardianEids[l] <= 0)
+				{
+					currentRaidDeck.guardians[l].eid = 0L;
+					continue;
+				}
+				long eid2 = currentRaidDeck.guardians[l].eid;
+				if (preDeployedGuardianEids[l] != eid2)
+				{
+					currentRaidDeck.guardians[l].eid = preDeployedGuardianEids[l];
+				}
+			}
+			break;
+		}
+		case ArenaGuardianManagingUI.RefreshType.RaidSubDeck:
+			for (int j = 0; j < 4; j++)
+			{
+				if (preDeployedGuardianEids[j] <= 0)
+				{
+					currentRaidDeck.guardians[j + 4].eid = 0L;
+					continue;
+				}
+				long eid = currentRaidDeck.guardians[j + 4].eid;
+				if (preDeployedGuardianEids[j] != eid)
+				{
+					currentRaidDeck.guardians[j + 4].eid = preDeployedGuardianEids[j];
+				}
+			}
+			break;
+		case ArenaGuardianManagingUI.RefreshType.Crusader:
+		{
+			// The roster goes to m_guardianInfos, and CrusaderSelectConfirm takes over. This
+			// screen stays open.
+			ClearCrusaderValue();
+			for (int i = 0; i < preDeployedGuardianEids.Length; i++)
+			{
+				if (preDeployedGuardianEids[i] > 0)
+				{
+					GuardianInfo byUID = GHGlobal.instance.guardianInfoMap.GetByUID(preDeployedGuardianEids[i]);
+					m_guardianInfos.Add(byUID.itemUID, new CRUSADE_GUARDIAN(byUID, 0, 0, 100f));
+				}
+			}
+			GHSingleton<CrusaderSelectConfirm, CrusaderSelectConfirmAttribute>.instance.Init();
+			return true;
+		}
+		}
+		return false;
+	}
+
+	private void AdjustPositionItemListParent()
+	{
+		try
+		{
+			m_ItemListParent.position = m_ItemBox.transform.position;
+		}
+		catch
+		{
+		}
+	}
+
+	private void OnEnable()
+	{
+		// The list parent is moved after the scale tween, so it lines up with the box template.
+		// Registering on the closer stack sends the back action to MessageClose.
+		GHGlobal.UIScaleTween(base.gameObject, AdjustPositionItemListParent);
+		GHGlobal.PushUiCloserStack(new GHGlobal.UICloser(base.gameObject.GetInstanceID())
+		{
+			closeFn = MessageClose,
+			tr = base.transform
+		});
+	}
+
+	private void OnDisable()
+	{
+		GHGlobal.RemoveUiCloseStack(base.gameObject.GetInstanceID());
+	}
+
+	private void ClickDeployedGuardian()
+	{
+		UnityEngine.Debug.Log("ClickDeployedGuardian");
+	}
+
+	private void MessageClickDeployedGuardian0()
+	{
+		UnityEngine.Debug.Log("MessageClickDeployedGuardian0");
+		ClickDeployedGuardian();
+	}
+
+	private void MessageClickDeployedGuardian1()
+	{
+		UnityEngine.Debug.Log("MessageClickDeployedGuardian1");
+		ClickDeployedGuardian();
+	}
+
+	private void MessageClickDeployedGuardian2()
+	{
+		UnityEngine.Debug.Log("MessageClickDeployedGuardian2");
+		ClickDeployedGuardian();
+	}
+
+	private void MessageClickDeployedGuardian3()
+	{
+		UnityEngine.Debug.Log("MessageClickDeployedGuardian3");
+		ClickDeployedGuardian();
+	}
+
+	private void MessageClickDeployedGuardian4()
+	{
+		UnityEngine.Debug.Log("MessageClickDeployedGuardian4");
+		ClickDeployedGuardian();
+	}
+
+	public void ClickDeployableGuardian(GuardianInfo guardianInfo)
+	{
+	}
+
+	public static GameObject ShowSelectEffect(Transform _parentTransform)
+	{
+		GameObject gameObject = (GameObject)BundleManager.InstantiateObject(selectEffectName);
+		gameObject.layer = ((Component)_parentTransform).gameObject.layer;
+		gameObject.transform.parent = _parentTransform;
+		gameObject.transform.localPosition = new Vector3(0f, 0f, -5f);
+		NGUITools.SetLayer(gameObject, ((Component)_parentTransform).gameObject.layer);
+		return gameObject;
+	}
+
+	private void MessageChangeScending()
+	{
+		SetScendingIcon(sortKeeper.ChangeOrder());
+		SortAndRearrange();
+	}
+
+	public void SetScendingIcon(GuardianSortPopup.ScendingType _type)
+	{
+		sortKeeper.Order = _type;
+		MyGuardianList.SetScendingIcon(_type, btnIconUp, btnIconDown);
+	}
+
+	public void SetFilterType(MyGuardianList.SortType sortType, MyGuardianList.ElementFilterType _type, GuardianGrade _lastSelectGrade = default(GuardianGrade))
+	{
+		sortKeeper.LastElementFilter = _type;
+		sortKeeper.LastSortType = sortType;
+		sortKeeper.LastGradeFilter = _lastSelectGrade;
+		SetScendingIcon(GuardianSortPopup.ScendingType.Ascending);
+		SortAndRearrange();
+		AdjustPositionItemListParent();
+	}
+
+	private void ItemSetActiveByFilter()
+	{
+		if (deployableBoxes != null)
+		{
+			foreach (System.Collections.Generic.KeyValuePair<GuardianInfo, GameObject> deployableBox in deployableBoxes)
+			{
+				Attackable.MonsterElement attributeType = deployableBox.Key._guardianAttribute.AttributeType;
+				deployableBox.Value.SetActive(MyGuardianList.IsVisibleElement(sortKeeper.LastElementFilter, attributeType) && MyGuardianList.IsVisibleGrade(sortKeeper.LastGradeFilter, deployableBox.Key._guardianAttribute.StarGrade));
+			}
+		}
+	}
+
+	private void SortAndRearrange()
+	{
+		SortList(sortKeeper);
+	}
+
+	private void ClearCrusaderValue()
+	{
+		m_guardianInfos.Clear();
+	}
+
+	public ArenaGuardianDeployUI()
+		: base()
+	{
+	}
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+using Data;
+using GameResource;
+
+/// <summary>
+/// No startup logic runs in this scene.
+/// </summary>
+public class DefenceSceneManager : MonoBehaviour
+{
+    void Start()
+    {
+    }
+}

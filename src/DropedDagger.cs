@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses DropedItem unchanged.
+/// </summary>
+public class DropedDagger : DropedItem {
+}

@@ -1,0 +1,44 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class EnemyGuardianSpawnPoint : MonoBehaviour
+{
+	/// <summary>
+	/// Keyed by guardianIndex, so two points sharing an index leave only the later one registered.
+	/// </summary>
+	public static Dictionary<int, EnemyGuardianSpawnPoint> EnemyGuardianSpawnPointMap = new Dictionary<int, EnemyGuardianSpawnPoint>(5);
+	
+	public int guardianIndex;
+	
+	public Transform child;
+	
+	void Awake()
+	{
+		if(EnemyGuardianSpawnPointMap.ContainsKey(guardianIndex))
+		{
+			Debug.LogError("EnemyGuardianSpawnPoint.ContainsKey( guardianIndex)", transform);
+		}
+		// Overwrites after logging, so a duplicate index replaces the earlier point instead of
+		// being skipped.
+		EnemyGuardianSpawnPointMap[guardianIndex] = this;
+	}
+	
+	void OnDestroy()
+	{
+		EnemyGuardianSpawnPointMap.Remove(guardianIndex);
+	}
+
+	/// <summary>
+	/// Returns null when no point is registered, so callers must check for null.
+	/// </summary>
+	internal static EnemyGuardianSpawnPoint GetRandomPoint ()
+	{
+		if(EnemyGuardianSpawnPointMap.Count == 0)
+			return null;
+		
+		// The random number is used as a key, not a position, so this lookup only succeeds when
+		// the indices run 0..Count-1. With indices {1,2}, a roll of 0 throws KeyNotFoundException.
+		return EnemyGuardianSpawnPointMap[UnityEngine.Random.Range(0, EnemyGuardianSpawnPointMap.Count)];
+	}
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+
+
+using Definition;
+using Server.MsgStruct;
+
+/// <summary>
+/// Tells the singleton loader which anchor path and prefab name to use.
+/// </summary>
+public class GuildWarInfoAttribute : GHSingletonAttribute
+{
+	public override string	OrigianlPath	{ get { return MenuContentsUIMiddleAnchor; } }
+	public override string	PrefabName		{ get { return "GuildWarInfo"; } }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no state or behaviour of its own.
+/// </summary>
+public class ItemShopPanel : MonoBehaviour
+{
+}

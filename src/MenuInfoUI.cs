@@ -1,0 +1,18 @@
+using Soomla.Store;
+using UnityEngine;
+using Server;
+using WebUrlData;
+using FowlFriendship;
+
+public class MenuInfoUI : MonoBehaviour
+{
+	#region MONOBEHAVIOUR_METHOD
+	void Awake()
+	{
+		// The item info dialog is switched off and bound to the MenuUI scene type at wake.
+		UnityEngine.Transform panel = transform.FindChild("Camera/Panel/MiddleAnchor");
+
+        TG.ActiveFalse(panel, "ItemInfo").GetComponent<MiniItemInfo>().InitInstance(UISceneType.MenuUI);
+	}
+	#endregion // MONOBEHAVIOUR_METHOD
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+using HutongGames.PlayMaker;
+using Ghost;
+using SimpleJSON;
+
+public class QuestItemBox : MonoBehaviour
+{
+#region Fields
+	public TextMesh title;
+	public TextMesh progressDescription;
+	public UISprite questIcon;
+	public UISprite getRewardButton;
+#endregion
+	
+	void MessageGetRewardQuest()
+	{
+	}
+}
