@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using Server;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 using System;
 
 /// <summary>

@@ -4,12 +4,8 @@ using UnityEngine;
 using System.Collections;
 using System.Linq;
 using Client;
-using ConfirmUI = Boxinterface.ConfirmUI;
-using GuardianBox = Boxinterface.GuardianBox;
 using Id = Definition.Protocol;
-using Obj = Boxinterface.Obj;
 
-[ArenaMatchingUIAttribute]
 public class ArenaMatchingUI : GHSingleton<ArenaMatchingUI, ArenaMatchingUIAttribute>
 {
 	public static bool useCrystalEnterArena = false;
@@ -328,7 +324,7 @@ public class ArenaMatchingUI : GHSingleton<ArenaMatchingUI, ArenaMatchingUIAttri
 		if(!IsDeployedArenaDefenceDeck())
 		{
 			ErrorDefinition.ShowErrorConfirmMessage(2032, (confirmType) => {
-				if (confirmType == ConfirmUI.QueryType.YES)
+				if (confirmType == ConfirmUI.QueryType.Yes)
 				{
 					long[] preDeployedGuardianEids = AutoDeployAreanDeck();
 					
@@ -369,7 +365,7 @@ public class ArenaMatchingUI : GHSingleton<ArenaMatchingUI, ArenaMatchingUIAttri
 		{
 			ConfirmUI.ShowDefaultConfirm((queryTyep)=>
 			{
-				if(queryTyep == ConfirmUI.QueryType.YES)
+				if(queryTyep == ConfirmUI.QueryType.Yes)
 				{
 					long[] guardians = AutoDeployAreanDeck();
 					// Replaces the attack deck with the auto-picked 5 slots and saves it locally,
@@ -401,7 +397,7 @@ public class ArenaMatchingUI : GHSingleton<ArenaMatchingUI, ArenaMatchingUIAttri
 
 			ConfirmUI.ShowDefaultConfirm((queryType) =>
 			{
-				if (queryType == ConfirmUI.QueryType.YES)
+				if (queryType == ConfirmUI.QueryType.Yes)
 				{
 					useCrystalEnterArena = true;
 					ServerMessage.instance.MonsterArenaStart(useCrystalEnterArena, GHGlobal.instance.matchPlayerInfo.matchUserInfo.userUID, Id.CGNETMESSAGE_RESULT_ENTER_MONSTER_ARENA, OnMonsterArenaStartResultCB);

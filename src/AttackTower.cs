@@ -40,7 +40,7 @@ public class AttackTower : AttackableProp {
 		StartCoroutine(DelayAwakeCo());
 	}
 
-	public override void InitAwake()
+	public void InitAwake()
 	{
 		Debug.LogError("이거 호출안되는것일꺼임");
 		transform.parent.gameObject.SetActive(true);
@@ -58,7 +58,7 @@ public class AttackTower : AttackableProp {
 		}
 	}
 
-	public override void OnAttacked(AttackInfo attackInfo, MessageFrom messageFrom = MessageFrom.Direct)
+	public override void OnAttacked(AttackInfo attackInfo, MessageFrom messageFrom = MessageFrom.FromLocal)
 	{
 		// A nonzero forceDamage overrides damage, but the damage tally below always gets the plain
 		// damage.

@@ -25,7 +25,7 @@ public class AttackWall : AttackableProp
 		tag = TagKind.AttackedableProp;
 	}
 
-	public override void OnAttacked(AttackInfo attackInfo, MessageFrom messageFrom = MessageFrom.Direct)
+	public override void OnAttacked(AttackInfo attackInfo, MessageFrom messageFrom = MessageFrom.FromLocal)
 	{
 		float inputValue = attackInfo.forceDamage != 0 ? attackInfo.forceDamage : attackInfo.damage;
 		OnDamge(inputValue, attackInfo.attackPosition);

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using GameTable;
 using GameTable.AttendEvent;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 using UnityEngine;
 using Client;
 using P31RestKit;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 
 public class AwakeningReady : GHSingleton<AwakeningReady, AwakeningReadyAttribute>
 {

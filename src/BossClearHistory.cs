@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Shared;
 using Server;
 using System.Linq;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 
 
 public class BossClearHistoryAttribute : GHSingletonAttribute {

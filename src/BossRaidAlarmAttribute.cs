@@ -1,6 +1,6 @@
 using UnityEngine;
 using Shared;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 using Server;
 using Server.Enum;
 

@@ -3,7 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Server;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 using Data;
 
 public class BossRaidInfo : GHSingleton<BossRaidInfo , BossRaidInfoAttribute>

@@ -4,7 +4,7 @@ using System.Collections;
 using Client;
 using UnityEngine;
 using System.Collections.Generic;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 
 
 public class BossRaidResult : MonoBehaviour

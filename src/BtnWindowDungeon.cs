@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 
-using Server.DataType;
+using static Server.DataType;
 
 /// <summary>
 /// Button for a limited-time dungeon taken from GHGlobal.WindowDungeonList; it stays hidden unless

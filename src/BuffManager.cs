@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using BuffType = BuffManager.BuffType;
-using GlobalData;
+using static GlobalData;
 
 /// <summary>
 /// Holds the good and bad effects on one unit and runs a coroutine per effect type, which applies

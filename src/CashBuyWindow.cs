@@ -5,7 +5,7 @@ using System.Text;
 using System.Collections.Generic;
 
 using Server;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 
 public class CashBuyWindow : MonoBehaviour
 {

@@ -1,4 +1,4 @@
-using Server.MsgStruct;
+using static Server.MsgStruct;
 using System;
 using UnityEngine;
 

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Server;
-using Definition;
+using static Definition;
 
 /// <summary>
 /// 내가 만드는 페이지.

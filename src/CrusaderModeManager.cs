@@ -2,8 +2,8 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Client;
-using Definition;
-using Server.MsgStruct;
+using static Definition;
+using static Server.MsgStruct;
 
 /// <summary>
 /// Singleton holding crusade state: a server-loaded roster (base), up to five chosen fighters

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using Definition;
+using static Definition;
 using Server;
 using UnityEngine;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 
 
 public class CrusaderRewardInfoAttribute : GHSingletonAttribute

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
-using Definition;
+using static Definition;
 using Server;
 using UnityEngine;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 
 public class CrusaderSelectConfirmAttribute : GHSingletonAttribute
 {

@@ -3,10 +3,10 @@
 using System;
 using Data;
 using Server;
-using Server.DataType;
-using Server.MsgStruct;
+using static Server.DataType;
+using static Server.MsgStruct;
 using Client;
-using Definition;
+using static Definition;
 using UnityEngine;
 
 #endregion

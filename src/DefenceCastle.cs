@@ -3,7 +3,7 @@ using Guardian;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using static Client;
+using Client;
 
 public class DefenceCastle : MonoBehaviour
 {

@@ -10,7 +10,7 @@ using System.IO;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Client;
 using ZENRILIA.UI;
-using SimpleSocket;
+using static SimpleSocket;
 
 /// <summary>
 /// ExecuteInEditMode makes Awake, Update and OnGUI run in the editor as well. That is why OnGUI can

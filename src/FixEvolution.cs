@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Game.Network;
-using Definition;
+using static Definition;
 using Client;
 using Server;
 using GlobalDefine;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Client;
 using HutongGames.PlayMaker;
 using Server;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 using UnityEngine;
 
 public class FriendListItemBox : MonoBehaviour

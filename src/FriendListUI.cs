@@ -3,8 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using Client;
 using CodeStage.AntiCheat.ObscuredTypes;
-using Definition;
-using Server.MsgStruct;
+using static Definition;
+using static Server.MsgStruct;
 using UnityEngine;
 
 public class FriendListUI : GHSingleton<FriendListUI, FriendListUIAttribute>

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using GHGlobal;
+using static GHGlobal;
 
 public class GHCameraMove : MonoBehaviour
 {

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 using System.Security.Cryptography;
 
-using NE.Hsp.NativePluginUtil;
+using static NE.Hsp.NativePluginUtil;
 
 using Facebook;
 using Facebook.MiniJSON;

@@ -49,13 +49,6 @@ public partial class GHGlobal : MonoBehaviour
 	}
 
 
-	//길드스킬 능력
-	float increaseGAtk = 0.0f;
-	float increaseGHP = 0.0f;
-	float increaseHAtk = 0.0f;
-	float increaseHHP = 0.0f;
-	GuildAttribute guildAttributeGhStage = null;
-	int activeGuildSkillCount = 0;
 	
 	public float GetincreaseGAtk()
 	{

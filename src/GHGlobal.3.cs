@@ -6,7 +6,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Text;
 using System.Xml.Serialization;
-using Definition;
+using static Definition;
 using HSP;
 using Server;
 using UnityEngine;

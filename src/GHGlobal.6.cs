@@ -1,11 +1,11 @@
 using LitJson;
 using System.Collections;
 using System.Collections.Generic;
-using Attackable;
+using static Attackable;
 using Server;
 using Data;
 using Client;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 using System;
 using System.Linq;
 using System.Security.Cryptography;

@@ -14,7 +14,7 @@ using Newtonsoft.Json.Conversion;
 using NodeState;
 using Kakao;
 using Toast.LogNCrash;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 using GHTask;
 using PathologicalGames;
 using Client;

@@ -225,6 +225,11 @@ public partial class GHGlobal : MonoBehaviour {
 	public class MyPetAttribute{
 		public int petID;
 		public int groupItemID;
+		public long petUID = 0;
+		public long UID = 0;
+		public int lv = 0;
+		public int growthLv = 0;
+		public int exp = 0;
 
 
 		[HideInInspector]
@@ -429,6 +434,7 @@ public partial class GHGlobal : MonoBehaviour {
 	public class LogStruct
 	{
 		public bool showSoundPlayLog = false;
+		public bool visible;
 	}
 
 	public class OptionCheckBoxType{
@@ -598,6 +604,7 @@ public partial class GHGlobal : MonoBehaviour {
 
 		public AlarmType alarmType;
 		Int64DataClass IDs;
+		public bool Visible = false;
 
 		string keyString = string.Empty;
 

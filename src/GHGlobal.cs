@@ -538,23 +538,6 @@ public partial class GHGlobal : MonoBehaviour
 	public List<Client.FriendInfo> recommendFriendInfos = new List<Client.FriendInfo>();
 
 
-	public class MyPetAttribute
-	{
-		public long petUID = 0;
-		public long UID = 0;
-		public int lv = 0;
-		public int growthLv = 0;
-		public int exp = 0;
-
-		public MyPetAttribute()
-		{
-			petUID = 0;
-			UID = 0;
-			lv = 0;
-			exp = 0;
-			growthLv = 0;
-		}
-	}
 
 	[HideInInspector]
 	public MyPetAttribute[] petInfos;
@@ -566,14 +549,6 @@ public partial class GHGlobal : MonoBehaviour
 
 	private const int							DefaultAudioBufferCount = 3;
 
-	public enum	BufferIndex
-	{
-		None,
-		Zero,
-		First,
-		Second,
-		Last,
-	}
 
 	private static Dictionary<int, List<GameObject> >	audioBufferMap = new Dictionary<int, List<GameObject> >();
 	private static Dictionary<int, BufferIndex>			audioBufferIndexMap = new Dictionary<int, BufferIndex>();
@@ -581,21 +556,12 @@ public partial class GHGlobal : MonoBehaviour
 
 
 
-	public class LogStruct
-	{
-		public bool visible;
-	}
 
 	public LogStruct option = new LogStruct();
 
 	public static bool needGrothGuide = false;
 	public static bool needLevelUpAlarm = false;
 	
-	public class NewAlarm
-	{
-		public bool	Visible = false;
-		public int	Count = 0;
-	}
 
 	public Dictionary<Server.ClassType, NewAlarm> newStageAlarm = new Dictionary<Server.ClassType, NewAlarm>((int)3);
 	public NewAlarm newSkillAlarm;
@@ -607,122 +573,13 @@ public partial class GHGlobal : MonoBehaviour
 	public NewAlarm newGemAlarm;
 
 
-	public class KeyValueData
-	{
-		public bool	TryGetValue(string key, out object obj)
-		{
-			return values.TryGetValue(key, out obj);
-		}
 
-		// int
-		public object	this[string key]
-		{
-			get { object t; return TryGetValue(key, out t) ? t : 0; }
-			set { values[key] = value; }
-		}
-
-		public void	Remove(string key)
-		{
-			values.Remove(key);
-		}
-
-		public bool	ContainsKey(string key)
-		{
-			return values.ContainsKey(key);
-		}
-
-		public bool GetBool(string key)
-		{
-			if (ContainsKey(key))
-				return this[key].ToString() == "true";
-
-			return false;
-		}
-
-		public void SetBool(string key, bool value)
-		{
-			if (value)
-				values[key] = "true";
-			else
-				values[key] = "false";
-		}
-
-		public int GetInt32(string key)
-		{
-			if (ContainsKey(key))
-				return System.Convert.ToInt32(this[key]);
-
-			return 0;
-		}
-
-		public void SetInt32(string key, int value)
-		{
-			values[key] = System.Convert.ToInt32(value);
-		}
-
-		public long GetInt64(string key)
-		{
-			if (ContainsKey(key))
-				return long.Parse(this[key].ToString());
-
-			return 0;
-		}
-
-		public void SetInt64(string key, long value)
-		{
-			values[key] = value.ToString();
-		}
-
-		public float GetFloat32(string key)
-		{
-			if (ContainsKey(key))
-				return System.Convert.ToSingle(this[key]);
-
-			return 0;
-		}
-
-		public void SetFloat32(string key, float value)
-		{
-			values[key] = System.Convert.ToSingle(value);
-		}
-
-		public void Load(string data)
-		{
-			if (string.IsNullOrEmpty(data))
-				return;
-
-			var jsonValues = Json.Deserialize(data) as Dictionary<string, object>;
-
-			if(jsonValues == null || jsonValues.Count == 0)
-			{
-				return; 
-			}
-			else
-			{
-				// copy into local values
-				foreach(KeyValuePair<string, object> w in jsonValues)
-				{
-						values[w.Key] = w.Value;  //update original
-				}
-			}
-		}
-
-		public virtual void Save()
-		{
-			string json = Json.Serialize(values);
-			GHGlobal.SetGuiText("JSON" + json);
-		}
-
-		// private
-		private Dictionary<string, object>	values = new Dictionary<string, object>();
-	}
-
-	public KeyValueData	optionData = new KeyValueData();
-	public IntKeyValueData	keepDifficultLevelWarrior = new IntKeyValueData();
-	public IntKeyValueData	keepDifficultLevelArcher = new IntKeyValueData();
-	public IntKeyValueData	keepDifficultLevelWizard = new IntKeyValueData();
+	public KeyValueData	optionData ;
+	public IntKeyValueData	keepDifficultLevelWarrior;
+	public IntKeyValueData	keepDifficultLevelArcher;
+	public IntKeyValueData	keepDifficultLevelWizard;
 	[HideInInspector]
-	public IntKeyValueData androidLocalNotiValues = new IntKeyValueData();
+	public IntKeyValueData androidLocalNotiValues;
 	
 	private float effectSoundVolume = -1;
 	private float bGSoundVolume = -1;

@@ -347,7 +347,7 @@ public class GHMenu : MonoBehaviour
 		// three flag bits.
 		for (int i = 0; i < stageInfo.questInfos.Count; ++i)
 		{
-			StartCoroutine(questInfoUI[i].Init(questState[i] ? QuestInfoUI.QuestStateType.Clear : QuestInfoUI.QuestStateType.Ready, stageInfo.questInfos[i], isStageMenuOn));
+			StartCoroutine(questInfoUI[i].Init(questState[i] ? QuestInfoUI.QuestStateType.AlreadyClear : QuestInfoUI.QuestStateType.NotClear, stageInfo.questInfos[i], isStageMenuOn));
 
 		}
 

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using Server;
 using System.Collections;
 using TGCommonLib;
-using TG;
+using static TG;
 
 public class GHStage : MonoBehaviour
 {

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 using System.IO;
 using UnityEngine;
 using System;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Definition;
+using static Definition;
 
 public class GuardianCompose : GHSingleton<GuardianCompose, GuardianComposeAttribute>
 {

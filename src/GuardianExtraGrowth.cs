@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 using System.Linq;
 using Client;
 

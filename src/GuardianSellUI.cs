@@ -4,7 +4,7 @@
 using Client;
 using GameInfo;
 using Server;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 using System;
 using System.Collections;
 using System.Collections.Generic;

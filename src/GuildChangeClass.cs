@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 using StageInformation;
 using UnityEngine;
 

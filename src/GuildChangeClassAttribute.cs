@@ -1,6 +1,6 @@
 using UnityEngine;
 using Client;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 
 public class GuildChangeClassAttribute : GHSingletonAttribute
 {

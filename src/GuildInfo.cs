@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using TLibrary;
 using UnityEngine;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 using System.Text;
 
 

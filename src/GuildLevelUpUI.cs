@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using TLibrary;
 using UnityEngine;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 
 /// <summary>
 /// Singleton attribute for the guild level-up popup, giving its prefab, parent anchor and position.

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Server.MsgStruct;
-using Definition;
+using static Server.MsgStruct;
+using static Definition;
 
 /// <summary>
 /// Singleton holding the local player's guild state. The rank helpers all read

@@ -1,8 +1,8 @@
-using Server.MsgStruct;
+using static Server.MsgStruct;
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Definition;
+using static Definition;
 
 public class GuildSkill : GHSingleton<GuildSkill, GuildSkillAttribute>
 {

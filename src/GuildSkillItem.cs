@@ -1,5 +1,5 @@
 using UnityEngine;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 using System.Collections;
 using System;
 

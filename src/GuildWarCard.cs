@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Definition;
+using static Definition;
 
 /// <summary>
 /// Defence tactic card picker. It keeps up to maxCardCount chosen cards keyed by CardID, shows them

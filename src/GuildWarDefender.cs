@@ -1,6 +1,6 @@
 using UnityEngine;
-using Definition;
-using Server.MsgStruct;
+using static Definition;
+using static Server.MsgStruct;
 using System.Collections.Generic;
 using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;

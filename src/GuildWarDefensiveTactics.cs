@@ -27,7 +27,6 @@ public class GuildWarDefensiveTacticsAttribute : GHSingletonAttribute {
 /// Singleton screen that hosts the defender, card and ban-list tabs; only one tab's content is
 /// shown at a time, chosen by GuildWarManager.tacticsMode.
 /// </summary>
-[GuildWarDefensiveTactics]
 public class GuildWarDefensiveTactics : GHSingleton<GuildWarDefensiveTactics, GuildWarDefensiveTacticsAttribute>
 {
 	public BetterList<GuildWarMercenaryBox> guildMemberMercenaryItemBoxs = new BetterList<GuildWarMercenaryBox>();

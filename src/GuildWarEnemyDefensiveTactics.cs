@@ -28,7 +28,6 @@ public class GuildWarEnemyDefensiveTacticsAttribute : GHSingletonAttribute {
 /// Read-only view of the enemy guild's up to three chosen cards and three banned guardians, drawn
 /// into fixed slots 0 to 2.
 /// </summary>
-[GuildWarEnemyDefensiveTactics]
 public class GuildWarEnemyDefensiveTactics :  GHSingleton<GuildWarEnemyDefensiveTactics, GuildWarEnemyDefensiveTacticsAttribute>{
 
 

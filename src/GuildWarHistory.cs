@@ -1,8 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using Server.MsgStruct;
-using Definition;
+using static Server.MsgStruct;
+using static Definition;
 
 public class GuildWarHistory : GHSingleton< GuildWarHistory, GuildWarHistoryAttribute >
 {

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using Server.MsgStruct;
+using static Server.MsgStruct;
 
 public class GuildWarHistoryItem : MonoBehaviour
 {

@@ -2,8 +2,8 @@ using UnityEngine;
 
 
 
-using Definition;
-using Server.MsgStruct;
+using static Definition;
+using static Server.MsgStruct;
 
 /// <summary>
 /// Tells the singleton loader which anchor path and prefab name to use.

@@ -1,8 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Client;
-using Definition;
-using Server.MsgStruct;
+using static Definition;
+using static Server.MsgStruct;
 using System;
 
 /// <summary>

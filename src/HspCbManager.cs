@@ -6,7 +6,7 @@ using Debug = UnityEngine.Debug;
 using Random = UnityEngine.Random;
 using System.Linq;
 using Holoville.HOTween;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 using MATSDK;
 
 ///<summary>

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Server;
 using System.Collections.Generic;
-using Definition;
+using static Definition;
 using Protocol_ITEM;
 using MessageType;
 
@@ -24,7 +24,6 @@ public class ItemSellWindowAttribute : GHSingletonAttribute
 }
 
 [AddComponentMenu("Scripts/UI/New/GHSingleton/ItemSellWindow")]
-[ItemSellWindowAttribute]
 public class ItemSellWindow : GHSingleton<ItemSellWindow, ItemSellWindowAttribute>
 {
 	public UITexture itemIcon;

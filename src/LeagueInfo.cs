@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Server;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 
 /// <summary>
 /// Singleton screen for the monster league. It shows the player's record, grade progress, match

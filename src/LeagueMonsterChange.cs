@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using Client;
 using Data;
 using Server;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 
 /// <summary>
 /// Screen for arranging up to five league guardians; every per-slot array is indexed by the slot

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Server;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Definition;
+using static Definition;
 using Server;
 
 /// <summary>

@@ -2,9 +2,9 @@ using System;
 using System.Collections;
 using Client;
 using DarkTonic.MasterAudio;
-using Definition;
+using static Definition;
 using Server;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 using UnityEngine;
 
 /// <summary>

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using Server;
 using Client;
-using Definition;
-using Server.MsgStruct;
+using static Definition;
+using static Server.MsgStruct;
 
 /// <summary>
 /// Main menu button bar. The static instance is assigned in SettingPrefabs and cleared in

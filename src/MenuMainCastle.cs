@@ -3,15 +3,13 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Server;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 using Client;
-using Definition;
+using static Definition;
 using System.Linq;
 using GHMatchData;
 using GameUtility;
 using ItemSlotData = Client.InventorySlotData;
-using GuardianRankData = System.Collections.Generic.List<Server.MsgStruct.SMESSAGE_RESULT_LIST_GUARDIAN_RANKING_ST.RANK_STRUCT>;
-using PlayerRankData = System.Collections.Generic.List<Server.MsgStruct.SMESSAGE_RESULT_LIST_PLAYER_RANKING_ST.RANK_STRUCT>;
 
 //메인 성 Scene 스크립트
 public class MenuMainCastle : MonoBehaviour

@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 using GlobalDefine;
 using GlobalGame;
-using GlobalData;
+using static GlobalData;
 using Game;
 using GlobalDefine.Game;
 using Spine;

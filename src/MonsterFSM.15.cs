@@ -1,7 +1,7 @@
 using System;
 using CreateMonster;
 using Server;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

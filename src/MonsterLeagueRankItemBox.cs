@@ -1,5 +1,5 @@
-using Definition;
-using Server.MsgStruct;
+using static Definition;
+using static Server.MsgStruct;
 using UnityEngine;
 using eGUILayer = MenuUIGUILayer;
 

@@ -7,7 +7,7 @@ using System.Text;
 using UnityEngine;
 using Client;
 using Definebalance;
-using Attackable;
+using static Attackable;
 
 #endregion
 

@@ -3,7 +3,7 @@ using System.IO;
 using System.Text;
 using System;
 using UnityEngine;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 
 class NewAlarmManager
 {

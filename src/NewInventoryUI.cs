@@ -1,5 +1,5 @@
 using Client;
-using Definition;
+using static Definition;
 using System;
 using System.Collections;
 using System.Collections.Generic;

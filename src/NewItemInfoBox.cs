@@ -2,10 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-public class NewItemInfoBoxAttribute : GHSingletonPropertie  // 전역을 조심
-{
-    protected NewItemInfoBoxAttribute() { }
-}
 
 
 /// <summary>

@@ -9,9 +9,9 @@ using Snappy.Sharp;
 
 using UnityEngine;
 
-using Definition;
+using static Definition;
 using Server;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 using GuardianHunter;
 
 using EventType = System.UInt32;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using CodeStage.AntiCheat.ObscuredTypes;
-using Definition;
+using static Definition;
 
 public class NickNameChangeWindowAttribute : GHSingletonAttribute
 {

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Server;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 using Client;
 using NormalItemAttribute = GlobalData.NormalItemAttribute;
 using OptionType = GlobalData.OptionType;

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 
 public class OtherGuildWindowAttribute : GHSingletonAttribute
 {

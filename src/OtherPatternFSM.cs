@@ -4,7 +4,7 @@ using UnityEngine;
 using DamageNumberTbl;
 using Server;
 using CodeStage.AntiCheat.ObscuredTypes;
-using Definition;
+using static Definition;
 
 public class OtherPatternFSM : MonsterFSM
 {

@@ -4,8 +4,8 @@ using System.Collections;
 using System.Collections.Generic;
 using ClientData;
 using GlobalClass;
-using Server.MsgStruct;
-using Definition;
+using static Server.MsgStruct;
+using static Definition;
 using GamePush;
 
 /** @file PartyPlayManager.cs

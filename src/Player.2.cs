@@ -432,7 +432,7 @@ public partial class Player : Attackable
 
 		// The ready state only moves forward from Null, so a state already advanced elsewhere is
 		// not reset.
-		if (readyState == ReadyState.Null)
+		if (readyState == ReadyState.NotReady)
 		{
 			readyState = ReadyState.InitBundle;
 		}

@@ -673,14 +673,6 @@ public partial class Player : Attackable
 		StartCoroutine(LockActionCo(lockTime));
 	}
 
-	public enum HunterTypeEnum : uint
-	{
-		ManualControl,
-		NetworkAuto,
-		NetworkManual,
-		MenuVisiteFriend,
-	}
-
 	/// <summary>
 	/// Rebuilds the weapon in the right hand. It destroys the old one but keeps its local position,
 	/// loads the resolved prefab, and attaches the upgrade-level effect that matches the weapon

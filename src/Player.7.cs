@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
 
-public class Player : Attackable
+public partial class Player : Attackable
 {
 
 
@@ -245,7 +245,7 @@ public class Player : Attackable
 	/// </summary>
 	IEnumerator DrinkHpPotionPlayingAuto()
 	{
-		if(HunterType == HunterTypeEnum.Normal || HunterType == HunterTypeEnum.NetworkManual)
+		if(HunterType == HunterTypeEnum.ManualControl || HunterType == HunterTypeEnum.NetworkManual)
 			yield break;
 		
 		if(!isSetPotionDringWherePercent)
@@ -275,7 +275,7 @@ public class Player : Attackable
 	
 	IEnumerator DrinkMpPotionPlayingAuto()
 	{
-		if(HunterType == HunterTypeEnum.Normal || HunterType == HunterTypeEnum.NetworkManual)
+		if(HunterType == HunterTypeEnum.ManualControl || HunterType == HunterTypeEnum.NetworkManual)
 			yield break;
 			
 		if(!isSetPotionDringWherePercent)
@@ -342,7 +342,7 @@ public class Player : Attackable
 		if(btnDash == null || btnAttack1 == null || btnSkill2 == null)
 			return false;
 	
-		if(HunterType == HunterTypeEnum.Normal || HunterType == HunterTypeEnum.NetworkManual)
+		if(HunterType == HunterTypeEnum.ManualControl || HunterType == HunterTypeEnum.NetworkManual)
 		{
 			return false;
 		}
@@ -510,7 +510,7 @@ public class Player : Attackable
         if (selectAutoMode == StageOption.SelectAutoMode.off || selectAutoMode == StageOption.SelectAutoMode.Guardian)
 			return false;
 		
-		if(HunterType == HunterTypeEnum.Normal || HunterType == HunterTypeEnum.NetworkManual)
+		if(HunterType == HunterTypeEnum.ManualControl || HunterType == HunterTypeEnum.NetworkManual)
 		{
 			return false;
 		}
@@ -801,12 +801,6 @@ public class Player : Attackable
     
     #endregion
     #region[SummonMember]
-    [System.Serializable]
-    public class ScaledObject
-    {
-        public float offsetScale;
-        public string prefabName;
-    }
     #endregion
     #region[EnchantStruct]
     [System.Serializable]

@@ -189,12 +189,6 @@ public partial class Player : Attackable
     //각 스킬 별 등급
     public Dictionary<int, byte> skillGradeMap = new Dictionary<int, byte>();
 
-    [Serializable]
-    public class AnimaintionClipSpeedModifyStruct
-    {
-        public AnimationClip clip;
-        public float speed;
-    }
     public AnimaintionClipSpeedModifyStruct[] modifySpeed;
 
     /// <summary>
@@ -280,18 +274,6 @@ public partial class Player : Attackable
 
     public float runSpped = 1f;
 
-	/// <summary>
-	/// The values run in order from 0; Ready = 0 is the default when no value is assigned, and None
-	/// is last.
-	/// </summary>
-	private enum ReadyState
-	{
-		Ready = 0,
-		Hit,
-		Start,
-		Go,
-		None
-	}
 	private Player.ReadyState readyState;
 
 	public static Player m_selectPlayer;
@@ -318,20 +300,6 @@ public partial class Player : Attackable
 	private bool ingAttackedMove;
 	private AttackedType attackedType;
 
-	/// <summary>
-	/// Keeps the two damage values together in one field so they are stored and passed as a pair.
-	/// </summary>
-	private struct DamageStruct
-	{
-		public float kDamage;
-		public float damage;
-
-		public DamageStruct (float kDamage, float damage)
-		{
-			this.kDamage = kDamage;
-			this.damage = damage;
-		}
-	}
 	private Player.DamageStruct damageStruct;
 
 	public AnimationClip runBlend;

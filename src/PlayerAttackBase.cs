@@ -1267,7 +1267,7 @@ public class PlayerAttackBase : GHObject {
 		
 		// 캐릭터의 회전이 잠김
 		if (attack.lockRotation) {
-			if (player.HunterType == Player.HunterTypeEnum.Manual || player.HunterType == Player.HunterTypeEnum.NetworkManual) {
+			if (player.HunterType == Player.HunterTypeEnum.ManualControl || player.HunterType == Player.HunterTypeEnum.NetworkManual) {
 				float lockTime = attack.lockRotationTime > 0 ? attack.lockRotationTime : clipLength;
 				player.moveControll.LockRatation (lockTime);
 			}
@@ -1275,14 +1275,14 @@ public class PlayerAttackBase : GHObject {
 
         // 캐릭터의 방향키가 잠김
         if (attack.lockDirection) {
-            if (player.HunterType == Player.HunterTypeEnum.Manual || player.HunterType == Player.HunterTypeEnum.NetworkManual) {
+            if (player.HunterType == Player.HunterTypeEnum.ManualControl || player.HunterType == Player.HunterTypeEnum.NetworkManual) {
                 float lockTime = attack.lockDirectionTime > 0 ? attack.lockDirectionTime : clipLength;
                 player.moveControll.LockDirectionDuration(lockTime, attack.lookAtMousePosition, autoTargetDistance != 0);
             }
         }
 
         if (attack.startLockDirection > 0f) {
-            if (player.HunterType == Player.HunterTypeEnum.Manual || player.HunterType == Player.HunterTypeEnum.NetworkManual) {
+            if (player.HunterType == Player.HunterTypeEnum.ManualControl || player.HunterType == Player.HunterTypeEnum.NetworkManual) {
                 player.moveControll.LockDirectionDuration(attack.startLockDirection, attack.lockDirectionDuration, useManualRotation);
             }
         }

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Server;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 
 /// <summary>
 /// Singleton holding quest definitions, reward previews and the player's quest progress, merged

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 using UnityEngine;
 
 public class RandomShop : GHSingleton< RandomShop, RandomShopAttribute >

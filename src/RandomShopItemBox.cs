@@ -1,4 +1,4 @@
-using Server.MsgStruct;
+using static Server.MsgStruct;
 using UnityEngine;
 
 public class RandomShopItemBox : MonoBehaviour

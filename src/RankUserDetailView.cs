@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Server;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 
 public class RankUserDetailView : MonoBehaviour
 {

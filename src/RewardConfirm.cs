@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Server;
-using Boxinterface;
+using static Boxinterface;
 using UI;
 
 /// <summary>

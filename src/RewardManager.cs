@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 using Server;
 using Client;
 

@@ -3,8 +3,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using Server.MsgStruct;
-using Client.MsgStruct;
+using static Server.MsgStruct;
+using static Server.MsgStruct;
 
 #region Single Ton
 

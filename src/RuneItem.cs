@@ -1,5 +1,4 @@
 using UnityEngine;
-using DATA_RUNE_INFO = Server.MsgStruct.DATA_RUNE_INFO;
 
 public class RuneItem : MonoBehaviour
 {

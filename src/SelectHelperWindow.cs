@@ -2,10 +2,10 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 using Client;
 using CodeStage.AntiCheat.ObscuredTypes;
-using Definition;
+using static Definition;
 using Server;
 using GH;
 

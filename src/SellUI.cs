@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System;
 
 using Server;
-using Server.MsgStruct;
-using Definition;
+using static Server.MsgStruct;
+using static Definition;
 using Client;
 
 public partial class SellUI : BasicMainUI<SellUI, SellUIAttribute> {

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.IO;
 using Server;
 using Server.Login.Login_Account;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 using Hanoi;
 
 public partial class ServerMessage : MonoBehaviour
@@ -813,7 +813,7 @@ public partial class ServerMessage : MonoBehaviour
 
 		if (instance != null)
 		{
-			ShowGlobalUI(_isShow ? GlobalUIType.Wait : GlobalUIType.None);
+			ShowGlobalUI(_isShow ? GlobalUIType.ConnectWaitIcon : GlobalUIType.None);
 		}
 	}
 

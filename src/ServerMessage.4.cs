@@ -6,7 +6,7 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using System.Net;
 using System.Net.Sockets;
 using P31RestKit;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 using ITEM;
 using CHARACTER;
 using PET;

@@ -1,10 +1,10 @@
 using Client;
-using Definition;
+using static Definition;
 using Server;
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Util;
+using static Util;
 
 public partial class ServerMessage : MonoBehaviour
 {

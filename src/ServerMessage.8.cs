@@ -3,11 +3,11 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Net.Sockets;
 using System;
-using Definition;
+using static Definition;
 using Data;
 using Server;
 using Client;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 
 public partial class ServerMessage : MonoBehaviour
 {

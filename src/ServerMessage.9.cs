@@ -7,7 +7,7 @@ using System.IO;
 using complete;
 
 using Server;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 using Client;
 
 

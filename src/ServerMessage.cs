@@ -1,4 +1,4 @@
-using SimpleSocket;
+using static SimpleSocket;
 using Server;
 using UnityEngine;
 using System.Collections;
@@ -6,8 +6,8 @@ using System.Collections.Generic;
 using System;
 using System.Net;
 using System.Net.Sockets;
-using Server.MsgStruct;
-using Definition;
+using static Server.MsgStruct;
+using static Definition;
 using Server.item;
 using System.IO;
 using SocialPlatforms.HSP;

@@ -1,10 +1,10 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using Definition;
+using static Definition;
 using ProtocolTable;
 using Server;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 using GHClientMessage;
 
 //스킬 업그레이드 팝업 관련 코드

@@ -959,7 +959,7 @@ public class StageInfoUI : MonoBehaviour
 			int clearedConditionCount = 0;
 			for (int i = 0; i < dungeonAttribute.questInfos.Count; ++i)
 			{
-				StartCoroutine(questInfoUI[i].Init(stageQuestData[i] ? QuestInfoUI.QuestStateType.Cleared : QuestInfoUI.QuestStateType.NoneClear,
+				StartCoroutine(questInfoUI[i].Init(stageQuestData[i] ? QuestInfoUI.QuestStateType.AlreadyClear : QuestInfoUI.QuestStateType.NotClear,
 					dungeonAttribute.questInfos[i]));
 
 				if (stageQuestData[i])

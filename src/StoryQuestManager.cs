@@ -1,5 +1,5 @@
 using Server;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 using MemoryPool;
 using UnityEngine;
 using System.Collections.Generic;

@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Client;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 
 public class GuardianSummonUIAttribute : GHSingletonAttribute
 {

@@ -4,7 +4,7 @@ using System.Text;
 using System;
 using System.Diagnostics;
 using System.Collections.Generic;
-using Definition;
+using static Definition;
 using Debug = UnityEngine.Debug;
 
 public class TG

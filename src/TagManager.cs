@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 using Data;
 
 class TagManager

@@ -1,9 +1,9 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Boxinterface;
+using static Boxinterface;
 using Server;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 
 /// <summary>
 /// 타워 매치 결과 창

@@ -2,7 +2,7 @@ using UnityEngine;
 using QueryType = ConfirmUI.QueryType;
 using Server;
 using Client;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 
 /// <summary>
 /// Singleton purchase popup. One of the Show methods or ExtendInventoryItem must run after the

@@ -1,10 +1,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Definition;
+using static Definition;
 using Server;
-using Server.MsgStruct;
-using Server.MsgStruct.Item;
+using static Server.MsgStruct;
 using UnityEngine;
 using MATSDK;
 

@@ -4,7 +4,7 @@ using System;
 using Hanoi;
 using Server;
 using NetMarbleSDKClientProtocol;
-using Server.MsgStruct;
+using static Server.MsgStruct;
 using Prime31;
 using CodeStage.AntiCheat.ObscuredTypes;
 

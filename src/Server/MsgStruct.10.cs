@@ -1,4 +1,4 @@
-using Definition;
+using static Definition;
 using System;
 using System.IO;
 

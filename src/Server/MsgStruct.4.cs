@@ -2,7 +2,7 @@ using UnityEngine;
 using System.IO;
 using System;
 using System.Linq;
-using Definition;
+using static Definition;
 using GameRule;
 
 namespace Server

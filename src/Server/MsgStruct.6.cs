@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.IO;
-using Definition;
+using static Definition;
 using System.Collections.Generic;
 using ITEM;
 using CHARACTER;

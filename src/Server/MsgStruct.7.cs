@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Security.Cryptography;
-using ResultCode = Definition.ResultCode;
 
 namespace Server
 {

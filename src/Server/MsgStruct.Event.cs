@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Data;
-using Definition;
+using static Definition;
 
 namespace Server
 {

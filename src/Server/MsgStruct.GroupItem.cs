@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Definition;
+using static Definition;
 using System.IO;
 
 namespace Server

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Definition;
+using static Definition;
 
 namespace Server
 {

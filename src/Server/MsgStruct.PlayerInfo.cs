@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using System.Collections.Generic;
 using System.IO;
-using Definition;
+using static Definition;
 
 namespace Server
 {

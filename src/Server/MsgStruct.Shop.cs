@@ -1,5 +1,5 @@
 using System;
-using Definition;
+using static Definition;
 using System.IO;
 
 namespace Server

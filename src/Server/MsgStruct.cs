@@ -9,7 +9,7 @@ namespace Server
 	/// fields in the same order its ByteToClass reads them, so a field added to one side must be
 	/// added at the same spot on the other.
 	/// </summary>
-	public class MsgStruct
+	public partial class MsgStruct
 	{
 		/// <summary>
 		/// Wire header: a 4-byte total length, then the protocol as a 2-byte value. BitConverter

@@ -3,7 +3,7 @@ namespace NE.Hsp {
     using System.Collections;
     using System.Collections.Generic;
     using UnityEngine;
-    using NativePluginUtil;
+    using static NativePluginUtil;
 
     /// <summary>
     /// Unity MonoBehaviour that receives messages from the native plugin. The plugin calls each

@@ -1,0 +1,7 @@
+// Stand-in for the Unity engine (UnityEngine.Object): a plain object model that lets the game's code run.
+namespace UnityEngine
+{
+	public class Object
+	{
+	}
+}
