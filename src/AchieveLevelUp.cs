@@ -1,9 +1,8 @@
 using UnityEngine;
 using Client;
 using Server;
-using Shared.Client;
 
-public class AchieveLevelUpAttribute : Shared.Client.GHSingletonAttribute
+public class AchieveLevelUpAttribute : GHSingletonAttribute
 {
     public override string OrigianlPath
     {
@@ -24,7 +23,7 @@ public class AchieveLevelUpAttribute : Shared.Client.GHSingletonAttribute
     public override bool InitActiveState { get { return false; } }
 }
 
-public class AchieveLevelUp : Shared.Client.GHSingleton<AchieveLevelUp, AchieveLevelUpAttribute>
+public class AchieveLevelUp : GHSingleton<AchieveLevelUp, AchieveLevelUpAttribute>
 {
     private UITexture iconWarrior;
     private UITexture iconArcher;

@@ -1,7 +1,6 @@
 using UnityEngine;
 
-using Shared.Client;
-public class AgreeUIAttribute : Shared.Client.GHSingletonAttribute
+public class AgreeUIAttribute : GHSingletonAttribute
 {
     public override string OrigianlPath
     {

@@ -20,6 +20,11 @@ static class AniKind
 
 
 	public static readonly string runAttack = "runAttack";
+	public static readonly string run_left = "run_left";
+	public static readonly string run_right = "run_right";
+
+	// Prefix of the hunter's combo clips: Combat + the attack's animationName.
+	public static readonly string Combat = "Combat";
 
 	/// <summary>
 	/// The monster_ names share strings with the plain names, so both refer to the same clips.

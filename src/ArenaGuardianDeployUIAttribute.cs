@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using Client;
-using Shared.Client;
 /// <summary>
 /// Placement settings only; active state and position use the base attribute's defaults.
 /// </summary>

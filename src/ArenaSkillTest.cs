@@ -6,7 +6,6 @@ using System.Text;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using Server;
-using Web;
 
 /// <summary>
 /// Developer harness: spawns each guardian from CurrentGuardianID up to (not including)
@@ -317,7 +316,7 @@ public class ArenaSkillTest : MonoBehaviour
 
     private MonsterFSM RegenEnemyMonsterBoss(int _bossMonsterID, Vector3 _spawnPoint)
     {
-        GlobalData.OtherBossAttribute bossAttribute = GlobalData.instance.raidBossAttributeMap[_bossMonsterID];
+        GlobalData.RaidBossAttribute bossAttribute = GlobalData.instance.raidBossAttributeMap[_bossMonsterID];
         var monsterObject = (GameObject)MonsterList.LoadResource(bossAttribute.PrefabName, _spawnPoint);
         // The boss is tagged the same way as the ally guardian.
         monsterObject.tag = TagKind.MyGuardian;

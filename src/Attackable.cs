@@ -352,6 +352,7 @@ public partial class Attackable : GHObject
         AttackerMonster = 8,
         AttackerGuardian = 9,
         AttackerHunter = 10,
+        AttackableProp = 11,
 
         NoBlockEvent = 100,         // 블럭 여부가 필요 없는 이벤트
 
@@ -367,6 +368,8 @@ public partial class Attackable : GHObject
         Die,
         NotAttackedable,
         NotAttackedMotion,
+        Idle,
+        Attack,
     }
 
     [HideInInspector]
@@ -547,6 +550,10 @@ public partial class Attackable : GHObject
         {
             return fsm;
         }
+        set
+        {
+            SetFsm(value);
+        }
     }
 
     /// <summary>
@@ -609,6 +616,10 @@ public partial class Attackable : GHObject
         get
         {
             return stateChange;
+        }
+        set
+        {
+            stateChange = value;
         }
     }
 
@@ -745,7 +756,7 @@ public partial class Attackable : GHObject
     /// confused, is chosen before normal units are even considered, and the winner becomes a locked
     /// target for the finder.
     /// </summary>
-    public static Attackable FindNearestAttackTarget(Attackable finder, Vector3 position, bool findeerIsAlly, float maxDistance, bool _isConfusion = false)
+    public static Attackable FindNearestAttackTarget(Attackable finder, Vector3 position, bool findeerIsAlly, float maxDistance = float.MaxValue, bool _isConfusion = false)
     {
         float minDistance = float.MaxValue;
         Attackable nearestTarget = null;

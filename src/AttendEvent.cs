@@ -1,12 +1,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using GameTable;
-using GameTable.AttendEvent;
 using static Server.MsgStruct;
 using UnityEngine;
 using Client;
-using P31RestKit;
 
 /// <summary>
 /// Attendance reward window. It clones the template ItemBox into a 7- or 28-box grid, marks claimed

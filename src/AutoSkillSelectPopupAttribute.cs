@@ -1,7 +1,5 @@
 using UnityEngine;
 using Server;
-using Bundles;
-using Web;
 
 public class AutoSkillSelectPopupAttribute : GHSingletonAttribute
 {

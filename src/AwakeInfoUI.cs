@@ -107,7 +107,7 @@ public class AwakeInfoUI : BasicMainUI<AwakeInfoUI, AwakeInfoUIAttribute>
 		//-------------------------------------
 
 		// 각성단계 1
-		if(awake.Awake1 != GlobalData.AwakeningName.없음) {
+		if(awake.Awake1 != GlobalData.AwakeningName.None) {
 			// Each rank is shown only when its slot is not 없음; a later slot can be shown while an
 			// earlier one stays hidden.
 			AwakeRankSetActive(0, true);
@@ -117,7 +117,7 @@ public class AwakeInfoUI : BasicMainUI<AwakeInfoUI, AwakeInfoUIAttribute>
 		}
 
 		// 각성단계 2
-		if(awake.Awake2 != GlobalData.AwakeningName.없음) {
+		if(awake.Awake2 != GlobalData.AwakeningName.None) {
 			AwakeRankSetActive(1, true);
 
 			SetAwakeInfo(1, awake.Awake2, awake.Awake2Index);
@@ -125,7 +125,7 @@ public class AwakeInfoUI : BasicMainUI<AwakeInfoUI, AwakeInfoUIAttribute>
 		}
 
 		// 각성단계 3
-		if(awake.Awake3 != GlobalData.AwakeningName.없음) {
+		if(awake.Awake3 != GlobalData.AwakeningName.None) {
 			AwakeRankSetActive(2, true);
 
 			SetAwakeInfo(2, awake.Awake3, awake.Awake3Index);
@@ -134,7 +134,7 @@ public class AwakeInfoUI : BasicMainUI<AwakeInfoUI, AwakeInfoUIAttribute>
 
 
 		// 각성단계 4
-		if(awake.Awake4 != GlobalData.AwakeningName.없음) {
+		if(awake.Awake4 != GlobalData.AwakeningName.None) {
 			AwakeRankSetActive(3, true);
 
 			SetAwakeInfo(3, awake.Awake4, awake.Awake4Index);

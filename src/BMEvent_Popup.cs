@@ -43,7 +43,7 @@ public class BMEvent_Popup : MonoBehaviour
 
         if (isSuccess)
             ConfirmUI.confirmUIMap[ConfirmUI.ConfirmTypes.ItemConfirm].ShowItemConfirmUI((ConfirmUI.QueryType result) => {
-                if (result == ConfirmUI.QueryType.OK)
+                if (result == ConfirmUI.QueryType.Yes)
                 {
                     // Availability is checked again after the dialog, because time may have passed
                     // while it was open.
@@ -409,7 +409,7 @@ public class BMEvent_Popup : MonoBehaviour
 
     void CloseGladiatorBM(ConfirmUI.QueryType query)
     {
-        if (query == ConfirmUI.QueryType.OK)
+        if (query == ConfirmUI.QueryType.Yes)
         {
             MessageClose();
         }

@@ -3,8 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
-using NUtility;
-using MivoLioSingleton.FormatString;
 using Server;
 
 /// <summary>

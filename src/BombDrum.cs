@@ -1,8 +1,4 @@
-using Shared;
 using UnityEngine;
-using Shared.Regulation;
-using Boomlagoon.JSON;
-using Holoville.HOTween;
 using System.Collections;
 
 public class BombDrum : AttackableProp {

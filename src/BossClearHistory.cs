@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Shared;
 using Server;
 using System.Linq;
 using static Server.MsgStruct;

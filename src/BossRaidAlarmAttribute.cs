@@ -1,8 +1,6 @@
 using UnityEngine;
-using Shared;
 using static Server.MsgStruct;
 using Server;
-using Server.Enum;
 
 
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Protocol;
 
 /// <summary>
 /// Placement settings for the boss detail panel under the middle anchor of the contents UI.

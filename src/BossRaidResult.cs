@@ -299,7 +299,7 @@ public class BossRaidResult : MonoBehaviour
 
     private void BossShareCB(ConfirmUI.QueryType quaryType)
     {
-        if (quaryType == ConfirmUI.QueryType.Confirm)
+        if (quaryType == ConfirmUI.QueryType.Yes)
         {
             // The shared flag is set locally before the server replies.
             GHGlobal.bossRaidOpened.bIsShared = true;

@@ -3,8 +3,6 @@ using UnityEngine ;
 
 using Client ;
 using Server ;
-using Fenretec ;
-using StringConverterInternal ;
 
 
 /// <summary>

@@ -86,14 +86,14 @@ public class BundleManager : MonoBehaviour {
             }
         }
         if (SceneDependentInfos.instance && SceneDependentInfos.instance.sceneDependentResourceMap != null && SceneDependentInfos.instance.sceneDependentResourceMap.ContainsKey(bundleName)) {
-            List<ResoruceType> sceneDependentResource = SceneDependentInfos.instance.sceneDependentResourceMap[bundleName];
+            List<ResourceType> sceneDependentResource = SceneDependentInfos.instance.sceneDependentResourceMap[bundleName];
 
-            foreach (ResoruceType resourceName in sceneDependentResource) {
+            foreach (ResourceType resourceName in sceneDependentResource) {
                 string checkBundleName = resourceName.name;
                 if (checkBundleName == "sandolgothicm") continue;
 
                 yield return StartCoroutine(ReadyToLoadAssetBundle(checkBundleName));//번들로 패치되는 리소스는 다운로드
-                Load(checkBundleName, ResoruceType.GetSystemEnum(resourceName.resoruceType));
+                Load(checkBundleName, ResourceType.GetSystemEnum(resourceName.resourceType));
             }
         }
 
@@ -1320,10 +1320,10 @@ public class BundleManager : MonoBehaviour {
 
             if (loadedGatherResourceInfo != null) {
 
-                foreach (ResoruceType resoruceName in loadedGatherResourceInfo.dependentResources) {
+                foreach (ResourceType resoruceName in loadedGatherResourceInfo.dependentResources) {
                     if (resoruceName.name == "sandolgothicm") continue;//번들로 있고 WWW로 다운로드받는 리소스 예외 처리
                     //로드된 객체 하위에 종속 리소스가 있는 경우 불러온다
-                    Load(resoruceName.name, ResoruceType.GetSystemEnum(resoruceName.resoruceType));
+                    Load(resoruceName.name, ResourceType.GetSystemEnum(resoruceName.resourceType));
                 }
             }
         }
@@ -1581,7 +1581,7 @@ public class BundleManager : MonoBehaviour {
     /// <param name="_textureShader"></param>
     /// <param name="_enbled"></param>
     /// <returns></returns>
-    public static IEnumerator BundleTextureLoad(UITexture _iconTexture, string _bundleTextureName, Shader _textureShader, bool _enbled = false) {
+    public static IEnumerator BundleTextureLoad(UITexture _iconTexture, string _bundleTextureName, Shader _textureShader = null, bool _enbled = false) {
         if (_iconTexture == null) { yield break; }
         yield return instance.StartCoroutine(ReadyToLoadAssetBundle(_bundleTextureName));
 

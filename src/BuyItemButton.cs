@@ -48,7 +48,7 @@ public class BuyItemButton : MonoBehaviour
         // and no purchase happens. NO does nothing.
         switch(quaryType)
         {
-            case ConfirmUI.QueryType.YES:
+            case ConfirmUI.QueryType.Yes:
 
                 if(ItemUseMgr.IsEnoughCash(itemAttribute) == false)
                 {
@@ -63,7 +63,7 @@ public class BuyItemButton : MonoBehaviour
                 }
             break;
 
-            case ConfirmUI.QueryType.NO:
+            case ConfirmUI.QueryType.No:
             return;
         }
     }

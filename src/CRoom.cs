@@ -11,6 +11,8 @@ public enum ROOM_USER_STATUS
     NONE        = 0x0000,
     READY       = 0x0001,
     MASTER      = 0x0002,
+    ROOM_USER_STATUS_LOAD         = 0x0004,
+    ROOM_USER_STATUS_DISCONNECTED = 0x0008,
 }
 
 /// <summary>

@@ -237,7 +237,7 @@ public class ChangeGemOptionWindow : GHSingleton<ChangeGemOptionWindow, ChangeGe
 	
 	void ConfirmNormalCB( ConfirmUI.QueryType queryType )
 	{
-		if( queryType != ConfirmUI.QueryType.ok )
+		if( queryType != ConfirmUI.QueryType.Yes )
 			return;
 
 		// The last argument picks the change kind, 0 for normal and 1 for special, matching the
@@ -247,7 +247,7 @@ public class ChangeGemOptionWindow : GHSingleton<ChangeGemOptionWindow, ChangeGe
 	
 	void ConfirmSpecialCB( ConfirmUI.QueryType queryType )
 	{
-		if( queryType != ConfirmUI.QueryType.ok )
+		if( queryType != ConfirmUI.QueryType.Yes )
 			return;
 		
 		MenuMainCastle.instance.ChangeGemOptionStart( gameObject, gemInventorySlotData, 1 );

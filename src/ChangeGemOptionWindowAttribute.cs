@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using H7HUDFramework;
 
 /// <summary>
 /// Placement and prefab of the gem option change window.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Effect;
 using System.Collections.Generic;
 using Client;
 

@@ -559,7 +559,7 @@ public class ConfirmUI : Modalable
 
 	}
 	
-	public void ShowConfirmUI(ExcuteFn excuteFn, string title, string description, ModalType modalType, string confirmBtnString="", string cancelBtnString="", bool useLabel =true)
+	public void ShowConfirmUI(ExcuteFn excuteFn, string title, string description, ModalType modalType = ModalType.Modal, string confirmBtnString="", string cancelBtnString="", bool useLabel =true)
 	{
 		// A pop-up that is already showing is re-shown one frame later through a coroutine run on
 		// GHGlobal.instance. The coroutine gets no useLabel, so the delayed call uses the default

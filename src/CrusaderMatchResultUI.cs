@@ -261,7 +261,7 @@ public class CrusaderMatchResultUI : MonoBehaviour
             _basicInfo = new Boxinterface.BoxBasicInfo();
             _basicInfo.ItemEID = _battleGuardianInfos[i].eid;
             _basicInfo.ItemCID = _battleGuardianInfos[i].cid;
-            _basicInfo.nType = (int)NetConstants.IVEN_TYPE.GUARDIAN;
+            _basicInfo.nType = (int)REWARD_TYPE.eREWARD_GUARDIAN;
             _basicInfo.nCount = 0;
             _basicInfo.cbOnClickFn = null;
             _basicInfo.cbOnPressFn = null;
@@ -394,7 +394,7 @@ public class CrusaderMatchResultUI : MonoBehaviour
         gameObject.SetActive(false);
 
         // Closing always returns to the main menu scene, whatever the result was.
-        SceneLoader.LoadScene(Definition.StageKind.MenuMain);
+        SceneLoader.LoadScene(StageKind.MenuMain);
     }
 
     /// <summary>

@@ -331,6 +331,12 @@ public class DATA_ACCOUNT_INFO_EXT
     public int HuntingRewardCount;
     public SYSTEMTIME StageRaidRewardRefreshTime = new SYSTEMTIME();
 
+    // Arena match search payment state, kept on the client only; not part of the block.
+    public int PaySearchArena;
+    public int MAPayCount;
+    public System.DateTime MAPayDate;
+    public long LastMAEnemyUID;
+
     /// <summary>
     /// Returns the position just past the block. The chapter count of 5 must equal the array
     /// length.

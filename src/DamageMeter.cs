@@ -121,7 +121,7 @@ public class DamageMeter : MonoBehaviour
 	public void DamageMeterAddDamage(Attackable _attacker, float _damageValue)
 	{
 		// Damage is ignored outside a game mode, so nothing accumulates in menus.
-		if (StagePropertie.GameMode == PlayGameMode.None)
+		if (StagePropertie.GameMode == GHGlobal.GameMode.NONE)
 		{
 			return;
 		}

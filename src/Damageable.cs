@@ -264,7 +264,7 @@ public class Damageable : MonoBehaviour
 			monsterAttackOption.skillStunRecoveryTime = stunRecoveryTime;
 			monsterAttackOption.forceDamage = 0;
 			monsterAttackOption.damageOption = damageOption;
-			if(damageableElement != Attackable.MonsterElement.NON)
+			if(damageableElement != Attackable.MonsterElement.None)
 			{
 				monsterAttackOption.SetuseAttackElement(true);
 				monsterAttackOption.SetattackElement(damageableElement);

@@ -253,14 +253,14 @@ public class DamageableProjectile : Damageable
 						}
 						
 						//*** 공격 타입이 지정되지 않았다면 현 오브젝트의 공격 값을 가져옴
-						if (damageable.attackType == AttackedType.DefaultAttack)
+						if (damageable.attackType == Attackable.AttackedType.DefaultAttack)
 							damageable.attackType = attackType;
 						
 						//*** 공격 이펙트는 현 이펙트 그대로 사용함
 						damageable.attackEffect = attackEffect;
 						
 						//******** 스킬별 예외처리
-						if (attackType == AttackedType.MagicPalm)
+						if (attackType == Attackable.AttackedType.MagicPalm)
 						{
 							//*** 마공권 마하펀치
 							damageable.transform.position = new Vector3(damageable.transform.position.x, makePlayer.transform.position.y, damageable.transform.position.z);
@@ -304,7 +304,7 @@ public class DamageableProjectile : Damageable
 	public void OnTriggerEnter(Collider other)
 	{
 		//*** 방전마법은 따로 데미지 체크를 한다
-		if (attackType == AttackedType.ChainLightning)
+		if (attackType == Attackable.AttackedType.ChainLightning)
 			return;
 
 		//*** 콜라이더가 비활성화 되어있으면 무시
@@ -332,7 +332,7 @@ public class DamageableProjectile : Damageable
 					else
 					{
 						//*** 폭발 데미지가 있어도 몬스터가 살아 있다면 그대로 파괴 처리하자
-						if (attackType == AttackedType.MagicPalm)
+						if (attackType == Attackable.AttackedType.MagicPalm)
 						{
 							// With a destroy damage set, only MagicPalm reacts on contact,
 							// spawning the destroy effect at once.
@@ -366,7 +366,7 @@ public class DamageableProjectile : Damageable
 						else
 						{
 							//*** 폭발 데미지가 있어도 몬스터가 살아 있다면 그대로 파괴 처리하자
-							if (attackType == AttackedType.MagicPalm)
+							if (attackType == Attackable.AttackedType.MagicPalm)
 							{
 								OnInstantiateDestroy();
 								Destroy(this.gameObject);
@@ -464,7 +464,7 @@ public class DamageableProjectile : Damageable
 		option.SetFixedDamage(skillFixedDamage);
 		
 		//*** 속성 부여
-		if (damageableElement != Element.NONE)
+		if (damageableElement != Attackable.MonsterElement.None)
 		{
 			option.SetuseAttackElement(true);
 			option.SetattackElement(damageableElement);

@@ -1,7 +1,5 @@
 using UnityEngine;
-using GameResource;
 using UnityEngine.UI;
-using P31RestKit;
 
 public class DataTransferConfirm : MonoBehaviour
 {

@@ -1,8 +1,6 @@
 using UnityEngine;
-using GameResource;
 using UnityEngine.UI;
 using System;
-using P31RestKit;
 
 
 public class DataTransferInfo : MonoBehaviour

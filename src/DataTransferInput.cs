@@ -1,7 +1,5 @@
 using UnityEngine;
-using GameResource;
 using UnityEngine.UI;
-using P31RestKit;
 
 
 public class DataTransferInput : MonoBehaviour
@@ -88,7 +86,7 @@ public class DataTransferInput : MonoBehaviour
         // already exist.
         MessageClose();
 
-        if(queryType == ConfirmUI.QueryType.Confirm)
+        if(queryType == ConfirmUI.QueryType.Yes)
         {
             DataTransferConfirm.instance.Init(nickname, password);
         }

@@ -1165,7 +1165,7 @@ public class DayDungeonInfoUI : GHSingleton<DayDungeonInfoUI, DayDungeonInfoUIAt
     /// </summary>
     private void ShortageStaminaCB(ConfirmUI.QueryType quaryType)
     {
-        if (quaryType == ConfirmUI.QueryType.YES)
+        if (quaryType == ConfirmUI.QueryType.Yes)
         {
             if (GHGlobal.ShowDebugLog) Debug.Log("활동력 구입 창으로 간다");
             CashBuyWindow.Show(REWARD_TYPE.eREWARD_STAMINA, isEnoughGemCB);

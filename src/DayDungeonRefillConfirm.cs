@@ -1,5 +1,4 @@
 using Client;
-using GameResource;
 using UnityEngine;
 
 /// <summary>

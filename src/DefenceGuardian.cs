@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Data;
-using GameResource;
 using UnityEngine;
 
 public class DefenceGuardian : MonoBehaviour

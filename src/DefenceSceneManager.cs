@@ -1,6 +1,5 @@
 using UnityEngine;
 using Data;
-using GameResource;
 
 /// <summary>
 /// No startup logic runs in this scene.

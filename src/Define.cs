@@ -1,6 +1,5 @@
 using UnityEngine;
 using Client;
-using Generic;
 using Server;
 using Prime31;
 

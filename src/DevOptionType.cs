@@ -43,5 +43,8 @@ public enum DevOptionType
     RecordLogString,
     UserNumberFolder,
 	DisableAutoReconnectingMatchingServer,
+	ShowRoyalEnemyDeck,
+	DominateStopRespawn,
+	SaveRigidbody,
 	LastIndex,
 };

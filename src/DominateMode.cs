@@ -3,13 +3,13 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Server;
+using static Server.MsgStruct;
 using System;
 using System.Net;
 using System.Net.Sockets;
 using System.IO;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Client;
-using ZENRILIA.UI;
 using static SimpleSocket;
 
 /// <summary>
@@ -2105,7 +2105,7 @@ public class DominateMode : MonoBehaviour
             return SetLength(GetMemoryStream()).ToArray();
         }
     }
-    public class ResultRoyalLoginData : SMESSAGE_RESULT
+    public class ResultRoyalLoginData : SMESSAGE_HEAD
     {
         public long serverNowTicks = 0;
         public ResultRoyalLoginData()
@@ -2134,7 +2134,7 @@ public class DominateMode : MonoBehaviour
     }
     #endregion
     #region 게임 시작
-    public class NotifyRoyalGameStart : SMESSAGE_RESULT
+    public class NotifyRoyalGameStart : SMESSAGE_HEAD
     {
         public long startTime = 0;
         public MATCH_USER_INFO_2 matchUserInfo1 = new MATCH_USER_INFO_2();

@@ -12,6 +12,22 @@ public class EnemyGuardianSpawnPoint : MonoBehaviour
 	public int guardianIndex;
 	
 	public Transform child;
+
+	// Scale of the guardian spawned here; StageWave treats below 0.5 as unset and uses 1.
+	public float objectScale = 1f;
+
+	// Set once a guardian has been spawned here, so StageWave uses each point once.
+	private bool isEndRegen = false;
+
+	public bool GetIsEndRegen()
+	{
+		return isEndRegen;
+	}
+
+	public void SetIsEndRegen(bool endRegen)
+	{
+		isEndRegen = endRegen;
+	}
 	
 	void Awake()
 	{

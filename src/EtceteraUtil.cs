@@ -45,6 +45,11 @@ public class EtceteraUtil : MonoBehaviour {
 		}
 	}
 
+	public static void ShowWebView( string url )
+	{
+		EtceteraAndroid.showWebView(url);
+	}
+
 	public static void AskForReview( string title, string message, string iTunesAppId  )
 	{
         EtceteraAndroid.askForReviewNow(title, message, false);

@@ -23,7 +23,7 @@ public class FindNextMatchPlayerButton : MonoBehaviour
     // Use this for initialization
     IEnumerator Start()
     {
-        if (StagePropertie.GameMode == GAMEMODE.STORY) {
+        if (StagePropertie.GameMode == GHGlobal.GameMode.Stage) {
             gameObject.SetActive(false);
         }
         if (GHGlobal.instance.matchPlayerInfo.matchGameType == Server.MatchGameType.FriendShipMatch) {

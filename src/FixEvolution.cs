@@ -1,11 +1,9 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Game.Network;
 using static Definition;
 using Client;
 using Server;
-using GlobalDefine;
 
 public class FixEvolution : MonoBehaviour
 {
@@ -568,7 +566,7 @@ public class FixEvolution : MonoBehaviour
 
         evolution_StoneID = GHGlobal.instance.GetStoneID(makeTargetGuardian.AttributeType);
 
-        GlobalData.ItemAttribute _makeElementalAttribute = GlobalData.instance.GetItemAttribute(evolution_StoneID);
+        GlobalData.NormalItemAttribute _makeElementalAttribute = GlobalData.instance.GetItemAttribute(evolution_StoneID);
 
         BundleManager.instance.StartCoroutine(BundleManager.BundleTextureLoad(this.MaterialElemetal, _makeElementalAttribute.IconIndex, StagePropertie.AlphaTest, false));
         BundleManager.instance.StartCoroutine(BundleManager.BundleTextureLoad(this.MaterialElemetalBg, "Icon_Blank", StagePropertie.AlphaTest, false));
@@ -699,7 +697,7 @@ public class FixEvolution : MonoBehaviour
     {
         switch (queryType)
         {
-        case ConfirmUI.QueryType.OK:
+        case ConfirmUI.QueryType.Yes:
             CashBuyWindow.Show(REWARD_TYPE.eREWARD_GOLD);
             break;
         }

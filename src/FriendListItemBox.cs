@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Client;
-using HutongGames.PlayMaker;
 using Server;
 using static Server.MsgStruct;
 using UnityEngine;
@@ -402,7 +401,7 @@ public class FriendListItemBox : MonoBehaviour
     public void DeleteFriendQueryBoxCB(ConfirmUI.QueryType queryType)
     {
         PopupListCamera.Show(true);
-        if (queryType == ConfirmUI.QueryType.Ok)
+        if (queryType == ConfirmUI.QueryType.Yes)
         {
             if (GHGlobal.instance.friendInfos.Find((FriendInfo x) => x.friendUID == this.friendInfo.friendUID) != null)
             {
@@ -449,7 +448,7 @@ public class FriendListItemBox : MonoBehaviour
 
     private void RequestRefuseCB(ConfirmUI.QueryType queryType)
     {
-        if (queryType == ConfirmUI.QueryType.Ok)
+        if (queryType == ConfirmUI.QueryType.Yes)
         {
             ServerMessage.instance.AddFriend(0, this.friendInfo.eidItem, this.friendInfo.friendUID, this.friendInfo.iSenderIndex, false, Definition.Protocol.CGNETMESSAGE_RESULT_FRIEND_ANSWER, new ServerMessage.CallBackFn(this.RefuseFriendResult));
         }

@@ -1,4 +1,3 @@
-using IFacebook;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -7,16 +6,11 @@ using System.IO;
 using System.Text;
 using System.Xml.Serialization;
 using static Definition;
-using HSP;
 using Server;
 using UnityEngine;
-using JsonFx.Json;
-using Talk;
 using System.Security.Cryptography;
-using tumblbug;
 using System.Linq.Expressions;
 using Client;
-using LitJson;
 
 public partial class GHGlobal : MonoBehaviour
 {

@@ -129,7 +129,7 @@ public partial class GHGlobal : MonoBehaviour
         if (ShowDebugLog)
             Debug.Log(queryType);
 
-        if (queryType == ConfirmUI.QueryType.confirm)
+        if (queryType == ConfirmUI.QueryType.Yes)
         {
             SceneLoader.LoadScene(StageKind.FindMatchUser);
         }
@@ -861,7 +861,7 @@ public partial class GHGlobal : MonoBehaviour
         if (ShowDebugLog)
             Debug.Log(queryType);
 
-        if (queryType == ConfirmUI.QueryType.confirm)
+        if (queryType == ConfirmUI.QueryType.Yes)
         {
             SceneLoader.LoadScene(StageKind.SelectStage);
         }
@@ -909,7 +909,7 @@ public partial class GHGlobal : MonoBehaviour
     /// </summary>
     private void RecommendedUserAsking(ConfirmUI.QueryType queryType)
     {
-        if (queryType == ConfirmUI.QueryType.confirm)
+        if (queryType == ConfirmUI.QueryType.Yes)
         {
             GHSingleton<CouponUI, CouponUIAttribute>.instance.Init(CouponUI.CouponUIType.recommender, true);
         }

@@ -9,8 +9,6 @@ using Server;
 using Client;
 using System.Security.Cryptography;
 
-using HSPClientSupport;
-using HSPUnity;
 
 public partial class GHGlobal : MonoBehaviour
 {

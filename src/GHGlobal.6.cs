@@ -1,4 +1,3 @@
-using LitJson;
 using System.Collections;
 using System.Collections.Generic;
 using static Attackable;

@@ -7,19 +7,10 @@ using System.IO;
 using System;
 
 using Server;
-using GlobalMessage;
-using LitJson;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Conversion;
-using NodeState;
-using Kakao;
 using Toast.LogNCrash;
 using static Server.MsgStruct;
-using GHTask;
-using PathologicalGames;
 using Client;
 using MATSDK;
-using AltProg;
 
 public partial class GHGlobal : MonoBehaviour {
 	/// <summary>

@@ -990,6 +990,24 @@ public partial class GHGlobal : MonoBehaviour {
 		{
 			items.Remove (removeID);
 		}
+
+		/// <summary>
+		/// The stored form: the Base64 string that WriteData keeps in PlayerPrefs.
+		/// </summary>
+		internal string GetBase64String ()
+		{
+			WriteData ();
+			return PlayerPrefs.GetString(key);
+		}
+
+		/// <summary>
+		/// Replaces the list with one in the stored form, as GetBase64String gives it.
+		/// </summary>
+		internal void Save (string base64String)
+		{
+			PlayerPrefs.SetString(key, base64String);
+			ReadData ();
+		}
 		
 	}
 

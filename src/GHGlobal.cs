@@ -5,13 +5,10 @@ using System.Collections.Generic;
 using System.Text;
 using System.Security.Cryptography;
 using System.Text.RegularExpressions;
-using P31.AssetBundles;
 using Facebook.MiniJSON;
-using LitJson;
 
 
 #if UNITY_ANDROID
-using Xsdk;
 #endif
 
 
@@ -21,6 +18,29 @@ public partial class GHGlobal : MonoBehaviour
 	{
 		NONE,
 		RAID,
+		Title,
+		Menu,
+		Stage,
+		StageMain,
+		StageNormal,
+		Adventure,
+		Normal,
+		WindowDungeon,
+		BossRaid,
+		StageRaid,
+		StageRaidBoss,
+		UnderPrison,
+		GuardianHunter,
+		BundleTest,
+		UnLoadScene,
+		Error,
+		Hell,
+		MonsterArena,
+		InfiniteWar,
+		ColloseumGame,
+		GuildWar,
+		AttackMonster,
+		AttackUser,
 	}
 
 	public static bool GuardianIgnoreDoor = true;
@@ -124,10 +144,10 @@ public partial class GHGlobal : MonoBehaviour
 		return "100";
 	}
 
-	public static Dictionary<DevOptionType, bool> DevOption = new Dictionary<DevOptionType, bool>((int)DevOptionType.Max);
+	public static Dictionary<DevOptionType, bool> DevOption = new Dictionary<DevOptionType, bool>((int)DevOptionType.LastIndex);
 	public static void InitDevOptionValue()
 	{
-		for (DevOptionType i = DevOptionType.MosnterLog; i < DevOptionType.Max; i++) {
+		for (DevOptionType i = DevOptionType.MosnterLog; i < DevOptionType.LastIndex; i++) {
 			DevOption[i] = TG.IntToBool (PlayerPrefs.GetInt (string.Format ("{0}_{1}", Keys.DevOption, i), 0));
 		}
 	}
@@ -365,7 +385,7 @@ public partial class GHGlobal : MonoBehaviour
 	{
 		switch (quaryType)
 		{
-		case ConfirmUI.QueryType.Ok:
+		case ConfirmUI.QueryType.Yes:
 			{
 				if (GHGlobal.ShowDebugLog)
 					Debug.Log("활동력 구입 창으로 간다");
@@ -728,7 +748,7 @@ public partial class GHGlobal : MonoBehaviour
 
 	public static List<Data.GuardianParameter> GuardianParameterList = new List<Data.GuardianParameter>();
 	public static Dictionary<int, Data.GuardianParameter> GuardianParameterListMap = new Dictionary<int, Data.GuardianParameter>();
-	COUNTRY_LANGUAGE eventGachaLanguage = COUNTRY_LANGUAGE.eCOUNTRY_LANGUAGE_NULL;
+	COUNTRY_LANGUAGE eventGachaLanguage = COUNTRY_LANGUAGE.COUNTRY_LANGUAGE_EMPTY;
 
 	public static List<Data.CGachaMain> EventGachaList = new List<Data.CGachaMain>();
 	public static Data.CGachaMain PremiumGacha = null;

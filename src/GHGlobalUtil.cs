@@ -1,7 +1,6 @@
 using UnityEngine ;
 
 
-using P31RestKit ;
 
 using Server ;
 using Client ;

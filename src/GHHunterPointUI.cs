@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using ClientCommon;
 
 /// <summary>
 /// 유저 헌터 포인트를 표시해 주는 UI Label

@@ -117,9 +117,21 @@ public partial class GHKeyboardMove : MonoBehaviour
 	/// <param name="_speed"></param>
 	/// <param name="functionPointer"></param>
 	/// <returns>속도 변경 여부</returns>
-	public bool SetSpeed( float _speed, FunctionPointer functionPointer )
+	public bool SetSpeed( float _speed, FunctionPointer functionPointer = null )
 	{
 		return this.SetSpeed( _speed, functionPointer, false );
+	}
+
+	/// <summary>
+	/// As above; force sets the speed even while lockSpeed is on.
+	/// </summary>
+	public bool SetSpeed( float _speed, FunctionPointer functionPointer, bool force )
+	{
+		this.keepLastFunctionPointer = functionPointer;
+		if( force == false && this.lockSpeed )
+			return false;
+		this.SetMoveSpeed( _speed, force );
+		return true;
 	}
 
 	/// <summary>

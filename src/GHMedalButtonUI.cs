@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using ClientCommon;
 
 /// <summary>
 /// 메달(유저 레벨)을 표시해 주는 UI Label

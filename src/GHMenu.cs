@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Scene;
 
 /// <summary>
 /// Pause menu showing stage, quest and collected-guardian info, with branches for raid,

@@ -1,10 +1,8 @@
 using UnityEngine;
-using P31RestKit;
 using CodeStage.AntiCheat.ObscuredTypes;
 using System.Collections.Generic;
 using Server;
 using System.Collections;
-using TGCommonLib;
 using static TG;
 
 public class GHStage : MonoBehaviour
@@ -1500,7 +1498,7 @@ public class GHStage : MonoBehaviour
                 GatherResourceInfo gatherResourceInfo = go.GetComponent<GatherResourceInfo>();
                 if (gatherResourceInfo)
                 {
-                    foreach (ResoruceType resoruceType in gatherResourceInfo.dependentResources)
+                    foreach (ResourceType resoruceType in gatherResourceInfo.dependentResources)
                     {
                         if (string.IsNullOrEmpty(resoruceType.name))
                         {
@@ -1514,7 +1512,7 @@ public class GHStage : MonoBehaviour
                         {
                             yield return StartCoroutine(BundleManager.ReadyToLoadAssetBundle(resoruceType.name));
                         }
-                        UnityEngine.Object preLoadDependentObject = BundleManager.Load(resoruceType.name, ResoruceType.GetSystemEnum(resoruceType.resoruceType));
+                        UnityEngine.Object preLoadDependentObject = BundleManager.Load(resoruceType.name, ResourceType.GetSystemEnum(resoruceType.resourceType));
                         AddKeepPreLoadMonsterGameObject(resoruceType.name, preLoadDependentObject, true);
                     }
                 }
@@ -1883,7 +1881,7 @@ public class GHStage : MonoBehaviour
             GatherResourceInfo gatherResourceInfo = go.GetComponent<GatherResourceInfo>();
             if (gatherResourceInfo)
             {
-                foreach (ResoruceType resoruceType in gatherResourceInfo.dependentResources)
+                foreach (ResourceType resoruceType in gatherResourceInfo.dependentResources)
                 {
                     if (string.IsNullOrEmpty(resoruceType.name))
                     {
@@ -1897,7 +1895,7 @@ public class GHStage : MonoBehaviour
                     {
                         yield return StartCoroutine(BundleManager.ReadyToLoadAssetBundle(resoruceType.name));
                     }
-                    UnityEngine.Object preLoadDependentObject = BundleManager.Load(resoruceType.name, ResoruceType.GetSystemEnum(resoruceType.resoruceType));
+                    UnityEngine.Object preLoadDependentObject = BundleManager.Load(resoruceType.name, ResourceType.GetSystemEnum(resoruceType.resourceType));
                     AddKeepPreLoadMonsterGameObject(resoruceType.name, preLoadDependentObject, isKeepStageResource);
                 }
             }
@@ -3030,7 +3028,7 @@ public class GHStage : MonoBehaviour
         }
         Vector3 finalPosition = destoryPrefab.spawnTransform != null ?
             destoryPrefab.spawnTransform.position + destoryPrefab.position : destoryPrefab.spawnPosition;
-        var go = TG.ResourceManager.Instantiate(bundleObject, finalPosition, Quaternion.identity) as GameObject;
+        var go = ResourceManager.Instantiate(bundleObject, finalPosition, Quaternion.identity) as GameObject;
         if (destoryPrefab.scale != 1f)
         {
             go.transform.localScale = go.transform.localScale * destoryPrefab.scale;

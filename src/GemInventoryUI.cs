@@ -17,6 +17,7 @@ public class GemInventoryUI : GHSingleton<GemInventoryUI, GemInventoryUIAttribut
         Default,
         GemComposeMode,
         GemCraftMode,
+        ViewMode,
     }
 
     private SortType sortType;
@@ -911,7 +912,7 @@ public class GemInventoryUI : GHSingleton<GemInventoryUI, GemInventoryUIAttribut
 
                 CompleteUpgradeGem(infoReward);
 
-            }, isLoading: true, isLoadConnect: true);
+            });
         }
         else if (query == ConfirmUI.QueryType.No)
         {

@@ -47,6 +47,14 @@ public class GetLoc
     }
 
     /// <summary>
+    /// The localized text of key, with args put into its {0}, {1}, ... places.
+    /// </summary>
+    public static string Get(string key, params object[] args)
+    {
+        return string.Format(Get(key), args);
+    }
+
+    /// <summary>
     /// Resolves the key first, then passes the localized text to TG.GetLabelString.
     /// </summary>
     internal static string GetLableString(string p)

@@ -191,7 +191,7 @@ public class GetRewardWindow : MonoBehaviour
     public void MessageConfirm()
     {
         // During a game, confirming also moves the stage result screen to its next step.
-        if (StagePropertie.GameMode == GameMode.Game && StageResultUI.instance)
+        if (StagePropertie.GameMode == GHGlobal.GameMode.Stage && StageResultUI.instance)
         {
             GHGlobal.instance.StartCoroutine(StageResultUI.instance.NextCo());
         }

@@ -13,6 +13,20 @@ public class GhHspAnalytics : MonoBehaviour
 
     private bool initAnalytics = false;
 
+    // Money gained or spent (code, sub code, amount, user level). Analytics are not started here,
+    // so these only log.
+    public static void traceMoneyAcquisition(string code, string subCode, int amount, int level)
+    {
+        if (GHGlobal.ShowDebugLog)
+            Debug.Log(string.Format("traceMoneyAcquisition {0}, {1}, {2}, {3}", code, subCode, amount, level));
+    }
+
+    public static void traceMoneyConsumption(string code, string subCode, int amount, int level)
+    {
+        if (GHGlobal.ShowDebugLog)
+            Debug.Log(string.Format("traceMoneyConsumption {0}, {1}, {2}, {3}", code, subCode, amount, level));
+    }
+
     IEnumerator Start()
     {
         // Logs the app version only on the first start.

@@ -5,7 +5,7 @@ using System.Text;
 using System;
 using Server;
 
-public class GlobalData : MonoBehaviour {
+public partial class GlobalData : MonoBehaviour {
 	public static GlobalData instance;
 
 	public int version = 0;
@@ -167,6 +167,7 @@ public class GlobalData : MonoBehaviour {
 
 	public static void InitVariable(GlobalData to, GlobalData from)
 	{
+		InitVariable2(to, from);
 		BonusCrystal.Clear();
 		float iOSRate = from.changeMoneyAttributes[0].Crystal / (float)from.changeMoneyAttributes[0].IosCrystalDollar;
 		float AndroidRate = ((float)from.changeMoneyAttributes[0].Crystal) / from.changeMoneyAttributes[0].AndroidCrystalWon;
@@ -1565,6 +1566,25 @@ public class GlobalData : MonoBehaviour {
     public class MonsterAttribute
     {
         public static readonly int attackCount = 4;
+
+        // Dominate (royal) mode: how many spawn per regen, the points a regen costs, the spawn
+        // scale, the skill damage factor and the kind of royal monster.
+        [SerializeField]
+        private int royalRegenCount;
+        [SerializeField]
+        private int royalRegenPoint;
+        [SerializeField]
+        private float royalScale = 1f;
+        [SerializeField]
+        private float royalSkillDamageRate = 1f;
+        [SerializeField]
+        private DominateMode.RoyalMonsterType royalMonsterType;
+
+        public int RoyalRegenCount { get { return royalRegenCount; } }
+        public int RoyalRegenPoint { get { return royalRegenPoint; } }
+        public float RoyalScale { get { return royalScale; } }
+        public float RoyalSkillDamageRate { get { return royalSkillDamageRate; } }
+        public DominateMode.RoyalMonsterType RoyalMonsterType { get { return royalMonsterType; } }
 
         [SerializeField]
         private float[] monsterSkillDamageRatio = new float[attackCount];
@@ -5778,6 +5798,18 @@ public class GlobalData : MonoBehaviour {
     [System.Serializable]
     public class GuardianAttribute
     {
+        // Exceed: the exp this guardian gives as material, and the two guardians it can exceed.
+        [SerializeField]
+        private int exceedGuardianAddExp;
+        [SerializeField]
+        private int exceedTargetGuardianID1;
+        [SerializeField]
+        private int exceedTargetGuardianID2;
+
+        public int ExceedGuardianAddExp { get { return exceedGuardianAddExp; } }
+        public int ExceedTargetGuardianID1 { get { return exceedTargetGuardianID1; } }
+        public int ExceedTargetGuardianID2 { get { return exceedTargetGuardianID2; } }
+
         [SerializeField]
 		private int id;
         [SerializeField]
@@ -7592,6 +7624,7 @@ public class GlobalData : MonoBehaviour {
 	}
 
 	public enum ItemLobbyUiTabType{
+		NONE = -1,
 		WEAPON = 0,
 		ARMOR = 1,
 		ACCESSORY = 2,
@@ -7620,6 +7653,7 @@ public class GlobalData : MonoBehaviour {
         ActiveTypeD = 10, // 도벽
         ActiveTypeE = 11, // 도벽 2 (ItemBoxCrystalCost 정보가 추가됨.)
         ActiveTypeF = 12, // 듀얼공격
+        HandAttack = 13,
     }
     public enum AwakeningName
     {

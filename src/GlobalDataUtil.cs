@@ -2,7 +2,6 @@ using System ;
 using System.Collections.Generic ;
 
 using Server ;
-using StringConverterInternal ;
 
 
 /// <summary>

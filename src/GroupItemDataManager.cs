@@ -3,6 +3,7 @@ using static Server.MsgStruct;
 using System.IO;
 using UnityEngine;
 using System;
+using Server;
 // 이이템으로 획득 가능한 목록 처리 Class
 
 class GroupItemDataManager

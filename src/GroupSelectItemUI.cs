@@ -556,7 +556,7 @@ public class GroupSelectItemUI : GHSingleton<GroupSelectItemUI, GroupSelectItemU
 
     private void cbRequestSelectGroupItem(ConfirmUI.QueryType queryType)
     {
-        if (queryType == ConfirmUI.QueryType.OK)
+        if (queryType == ConfirmUI.QueryType.Yes)
         {
             RequestSelectGroupItem(GHGlobal.instance.userInfo.startCharacterClassType);
         }

@@ -1305,7 +1305,19 @@ public class GuardianBox : MonoBehaviour
     /// or not in the group, returns false, so callers check an exact guardianID match separately.
     /// _usedID must be a key of guardianGroupMap, or the indexer throws.
     /// </summary>
-    private	bool	SameGuardianCheckForDeck(int _usedID, int _joinID)
+    /// <summary>
+    /// The same guardianID, or a guardian of _usedID's group with another star grade.
+    /// </summary>
+    internal static bool IsSameGuardianCheckForDeck(int _usedID, int _joinID)
+    {
+        if (_usedID == _joinID)
+            return true;
+        if (!GlobalData.instance.guardianGroupMap.ContainsKey(_usedID))
+            return false;
+        return SameGuardianCheckForDeck(_usedID, _joinID);
+    }
+
+    private	static bool	SameGuardianCheckForDeck(int _usedID, int _joinID)
     {
 		List<int>	group = GlobalData.instance.guardianGroupMap[_usedID];
 		

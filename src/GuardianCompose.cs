@@ -566,7 +566,7 @@ public class GuardianCompose : GHSingleton<GuardianCompose, GuardianComposeAttri
 		GameObject[] AnimatObjs = new GameObject[materialGuardianIDs.Count];
 		for(int animatCounter = 0; animatCounter < materialGuardianIDs.Count; animatCounter++)
 		{
-			Definition.GlobalData.MonsterAttribute materialMonsterAttribute = Definition.GlobalData.GetMonsterAttributeByGuardianID(materialGuardianIDs[animatCounter]);
+			GlobalData.MonsterAttribute materialMonsterAttribute = GlobalData.GetMonsterAttributeByGuardianID(materialGuardianIDs[animatCounter]);
 
 			AnimatObjs[animatCounter] = (GameObject)TG.Instantiate(AnimatGuardianSlot);
 			AnimatObjs[animatCounter].transform.parent = this.transform;

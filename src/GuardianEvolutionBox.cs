@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Holoville.HOTween;
 
 public class GuardianEvolutionBox : MonoBehaviour
 {

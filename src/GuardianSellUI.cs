@@ -2,7 +2,6 @@
 /// 가디언 판매 UI 처리.
 /// </summary>
 using Client;
-using GameInfo;
 using Server;
 using static Server.MsgStruct;
 using System;

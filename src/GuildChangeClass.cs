@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using static Server.MsgStruct;
-using StageInformation;
 using UnityEngine;
 
 /// <summary>
@@ -506,7 +505,7 @@ public class GuildChangeClassItem : MonoBehaviour
 
         ConfirmUI.ShowDefaultConfirm(delegate(ConfirmUI.QueryType queryType)
         {
-            if (queryType == ConfirmUI.QueryType.yes)
+            if (queryType == ConfirmUI.QueryType.Yes)
             {
                 // 부길마를 선택했을 때는, 길마가 길드개편 견습을 하지 않았을 경우, 부길마 3명 초과시 부길마 추가 불가 처리.
                 if (clickedItem == GUILD_MEMBER_CLASS.GUILD_MEMBER_CLASS_SUBMASTER)
@@ -606,7 +605,7 @@ public class GuildChangeClassItem : MonoBehaviour
 
     void WithdrawalCB(ConfirmUI.QueryType queryType)
     {
-        if (queryType == ConfirmUI.QueryType.yes)
+        if (queryType == ConfirmUI.QueryType.Yes)
         { 
             // The expelled member's nickname is stored in a static field, where other code can
             // read it after the request.
@@ -617,14 +616,14 @@ public class GuildChangeClassItem : MonoBehaviour
     }
     void RefuseJoinRequestCB(ConfirmUI.QueryType queryType)
     {
-        if (queryType == ConfirmUI.QueryType.yes)
+        if (queryType == ConfirmUI.QueryType.Yes)
         {
             ServerMessage.instance.RefuseJoinRequest(0, _MemberInfo.eidUser, Definition.Protocol.CGNETMESSAGE_RESULT_REFUSE_JOIN_GUILD, RefuseJoinRequestCB);
         }
     }
     void JoinRequestCB(ConfirmUI.QueryType queryType)
     {
-        if (queryType == ConfirmUI.QueryType.yes)
+        if (queryType == ConfirmUI.QueryType.Yes)
         {
             ServerMessage.instance.RefuseJoinRequest(0, _MemberInfo.eidUser, Definition.Protocol.CGNETMESSAGE_RESULT_REFUSE_JOIN_GUILD, RefuseJoinRequestCB);
         }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using TLibrary;
 using UnityEngine;
 using static Server.MsgStruct;
 using System.Text;
@@ -315,11 +314,11 @@ public class GuildInfo : GHSingleton<GuildInfo, GuildInfoAttribute>
             buffInfoStr.Append( string.Format(GetLoc.Get("길드 최대인원 {0}"), (int)GuildSkill.GetSkillValue(GuildSkill.GuildSkillType.GuildSkillMemberCount, nowLevelAttribute)) + ", ");
 
             // 패시브 버프 스킬 문자열 추가
-            for (GuildSkill.GuildSkillType guildSkillType = GuildSkill.GuildSkillType.GuildSkillExp; (int)guildSkillType < (int)GuildSkill.GuildSkillType.GuildSkillTypeNum; guildSkillType++)
+            for (GuildSkill.GuildSkillType guildSkillType = GuildSkill.GuildSkillType.GuildSkillExp; (int)guildSkillType < (int)GuildSkill.GuildSkillType.LastIndex; guildSkillType++)
             {
                 string locKey = GetLoc.Get(string.Format("{0}_Explain",guildSkillType.ToString()));
                 string skillDescStr = string.Format(locKey, GuildSkill.GetSkillValue(guildSkillType, nowLevelAttribute));
-                if ((int)guildSkillType + 1 < (int)GuildSkill.GuildSkillType.GuildSkillTypeNum)
+                if ((int)guildSkillType + 1 < (int)GuildSkill.GuildSkillType.LastIndex)
                 {
                     skillDescStr += ","; // 구분자
                 }
@@ -442,7 +441,7 @@ public class GuildInfo : GHSingleton<GuildInfo, GuildInfoAttribute>
         }
 
         // 길드 길드 탈퇴 하겠습니까? YES 일 경우
-        if (queryType == ConfirmUI.QueryType.YES)
+        if (queryType == ConfirmUI.QueryType.Yes)
         {
             ServerMessage.instance.UnJoinRequest(GHGlobal.UserUID, ReceiveLeaveGuildCB);  // 길드 탈퇴
         }

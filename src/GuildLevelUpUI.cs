@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using TLibrary;
 using UnityEngine;
 using static Server.MsgStruct;
 

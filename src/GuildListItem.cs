@@ -123,7 +123,7 @@ public class GuildListItem: MonoBehaviour
 	{
 		ConfirmUI.confirmUIMap[ConfirmUI.ConfirmTypes.defaultConfirm].ShowConfirmUI( (ConfirmUI.QueryType queryType) => {
 
-				if( queryType == ConfirmUI.QueryType.OK )
+				if( queryType == ConfirmUI.QueryType.Yes )
 				{
 					ServerMessage.instance.CancleRequestJoinGuild(Definition.Protocol.CGNETMESSAGE_RESULT_CANCEL_REQUEST_JOIN_GUILD, (byte[] rByte) => { 
 					
@@ -152,7 +152,7 @@ public class GuildListItem: MonoBehaviour
 	
 	void JoinGuildCB(ConfirmUI.QueryType queryType)
 	{
-		if (queryType == ConfirmUI.QueryType.OK) 
+		if (queryType == ConfirmUI.QueryType.Yes) 
 		{
 			ServerMessage.instance.RequestJoinGuild( _GuildInfo.eidGuild, Definition.Protocol.CGNETMESSAGE_RESULT_REQUEST_JOIN_GUILD, RequestJoinGuildCB );
 		}

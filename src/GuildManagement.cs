@@ -171,7 +171,7 @@ public class GuildManagement : GHSingleton<GuildManagement, GuildManagementAttri
 	
 	void RefuseAllJoinRequestCB(ConfirmUI.QueryType queryType)
 	{
-		if (queryType == ConfirmUI.QueryType.OK) 
+		if (queryType == ConfirmUI.QueryType.Yes) 
 		{
 			// In this request, 1 with a zero user id is the refuse-all form; GuildManagementItem
 			// sends 0 with one user's id.

@@ -111,7 +111,7 @@ public class GuildManagementItem :MonoBehaviour
 	
 	void AcceptCB(ConfirmUI.QueryType queryType)
 	{
-		if (queryType == ConfirmUI.QueryType.OK) 
+		if (queryType == ConfirmUI.QueryType.Yes) 
 		{
 			ServerMessage.instance.AllowJoinRequest( _MemberInfo.eidUser, Definition.Protocol.CGNETMESSAGE_RESULT_ALLOW_JOIN_GUILD, AllowJoinRequestCB );
 		}
@@ -144,7 +144,7 @@ public class GuildManagementItem :MonoBehaviour
 	
 	void RefuseJoinRequestCB(ConfirmUI.QueryType queryType)
 	{
-		if (queryType == ConfirmUI.QueryType.OK) 
+		if (queryType == ConfirmUI.QueryType.Yes) 
 		{
 			ServerMessage.instance.RefuseJoinRequest( 0, _MemberInfo.eidUser, Definition.Protocol.CGNETMESSAGE_RESULT_REFUSE_JOIN_GUILD, RefuseJoinRequestCB );
 		}

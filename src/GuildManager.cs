@@ -22,6 +22,16 @@ public class GuildManager
         MyGuildMember = null;
     }
 
+    /// <summary>
+    /// After the server renamed the guild: the user's guild and the loaded guild info take the new name.
+    /// </summary>
+    public void GuildNameChange(string changeGuildName)
+    {
+        UserGuildInfo.strGuildName = changeGuildName;
+        if (MyGuildInfo != null)
+            MyGuildInfo.strName = changeGuildName;
+    }
+
     public bool isClassOperator()
     {
         return UserGuildInfo.nClass == (short)GUILD_CLASS.MASTER || UserGuildInfo.nClass == (short)GUILD_CLASS.OPERATE;

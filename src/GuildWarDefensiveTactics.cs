@@ -1,5 +1,4 @@
 using UnityEngine;
-using Shared;
 
 public class GuildWarDefensiveTacticsAttribute : GHSingletonAttribute {
     public GuildWarDefensiveTacticsAttribute()

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Shared;
 using System.Collections.Generic;
 
 public class GuildWarEnemyDefensiveTacticsAttribute : GHSingletonAttribute {

@@ -21,17 +21,17 @@ public class HSPBip
 
 	public interface HSPReportConnectedInfoCB
 	{
-		void OnConnectedInfoReport(NE.Hsp.HSPResult result);
+		void OnConnectedInfoReport(HSPResult result);
 	}
 
 	public interface HSPReportGameMetaInfoCB
 	{
-		void OnGameMetaInfoReport(NE.Hsp.HSPResult result);
+		void OnGameMetaInfoReport(HSPResult result);
 	}
 	
 	public interface HSPReportInflowStepCB
 	{
-		void OnInflowStepReport(NE.Hsp.HSPResult result);
+		void OnInflowStepReport(HSPResult result);
 	}
 
 	public enum HSPNeloLogLevel {

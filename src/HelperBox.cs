@@ -92,7 +92,7 @@ public class HelperBox : MonoBehaviour
             guardianName.text = Attribute.Name;
             // The shown level is capped at the player's class level, e.g. class level 30 and
             // friend guardian level 45 gives 30.
-            balancedGuaredianLevel = GH.Math.Min(GHGlobal.classAttributeMap[GHGlobal.instance.userInfo.startCharacterClassType].Level, friendInfo.guardianLevel);
+            balancedGuaredianLevel = System.Math.Min(GHGlobal.classAttributeMap[GHGlobal.instance.userInfo.startCharacterClassType].Level, friendInfo.guardianLevel);
 
             // An inactive box stops here, leaving the nickname and cooldown text unset.
             if (m_go.activeInHierarchy == false)
@@ -159,7 +159,7 @@ public class HelperBox : MonoBehaviour
         friendClass.text = GetLoc.Get("내 가디언");
 
         var guardianInfo = GHGlobal.instance.guardianInfoMap.GetByUID(GHGlobal.instance.userInfo.subAttackGuardianUID);
-        balancedGuaredianLevel = GH.Math.Min(GHGlobal.classAttributeMap[GHGlobal.instance.userInfo.startCharacterClassType].Level, guardianInfo.lev);
+        balancedGuaredianLevel = System.Math.Min(GHGlobal.classAttributeMap[GHGlobal.instance.userInfo.startCharacterClassType].Level, guardianInfo.lev);
         GHGlobal.instance.CreateGuardianBoxGeneral(m_GuardianBoxPosition, guardianInfo, GuardianBox_General.BoxGroupType.eStarGroup);
         guardianName.text = GetLoc.Get(guardianInfo.monsterAttribute.Name);
         GlobalData.GetGuardianAttributeByGuardianID(guardianInfo.guardianID);

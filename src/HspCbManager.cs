@@ -5,7 +5,6 @@ using UnityEngine;
 using Debug = UnityEngine.Debug;
 using Random = UnityEngine.Random;
 using System.Linq;
-using Holoville.HOTween;
 using static Server.MsgStruct;
 using MATSDK;
 

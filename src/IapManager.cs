@@ -1,9 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using ZALDATIAEngineCore.Engine.IO;
-using HoneyFacebook; // 인앱 결제를 위한 네임스페이스 선언
-using LitJson;
 using System.Text;
 using System.Linq;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using pumpkin.ui2;
 
 
 using Hanoi;
@@ -259,7 +258,7 @@ public class ItemEnchantWindow : GHSingleton<ItemEnchantWindow, ItemEnchantWindo
 
     void EnchantByCrystal(ConfirmUI.QueryType quaryType)
     {
-        if(quaryType == ConfirmUI.QueryType.YES)
+        if(quaryType == ConfirmUI.QueryType.Yes)
         {
             gameObject.SetActive(false);
             MenuMainCastle.instance.EnchatStart(this.gameObject, inventorySlotData, true);

@@ -915,7 +915,7 @@ public class ItemInfoBox : GHSingleton<ItemInfoBox, ItemInfoBoxAttribute>
     {
         switch (quaryType)
         {
-            case ConfirmUI.QueryType.yes:
+            case ConfirmUI.QueryType.Yes:
                 NewInventoryUI.instance.MessageExtend();
                 break;
         }

@@ -732,7 +732,7 @@ public class ItemSellUI : BasicMainUI<ItemSellUI, ItemSellUIAttribute>
     {
         switch (queryType)
         {
-            case ConfirmUI.QueryType.Oking:
+            case ConfirmUI.QueryType.Yes:
                 {
                     List<SELL_ITEMS_INFO> items = new List<SELL_ITEMS_INFO>();
 

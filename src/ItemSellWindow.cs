@@ -2,8 +2,6 @@ using UnityEngine;
 using Server;
 using System.Collections.Generic;
 using static Definition;
-using Protocol_ITEM;
-using MessageType;
 
 public class ItemSellWindowAttribute : GHSingletonAttribute
 {

@@ -761,7 +761,7 @@ public class LeagueInfo : GHSingleton<LeagueInfo, LeagueInfoAttribute>
     {
         switch (query)
         {
-            case ConfirmUI.QueryType.OK:
+            case ConfirmUI.QueryType.Yes:
                 // A crystal balance of zero leads to the insufficient-crystal prompt instead of
                 // the match.
                 if (GHGlobal.instance.UserCrystal > 0)

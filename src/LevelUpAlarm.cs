@@ -209,7 +209,7 @@ public class LevelUpAlarm : GHSingleton<LevelUpAlarm, LevelUpAlarmAttribute>
     /// </summary>
     void ConnectAccountCB(ConfirmUI.QueryType quaryType)
     {
-        if (quaryType == ConfirmUI.QueryType.YES)
+        if (quaryType == ConfirmUI.QueryType.Yes)
         {
             OptionGV.instance.Init();
         }

@@ -1,16 +1,15 @@
 using UnityEngine;
 using Server;
 using System;
-using GlobalDefine;
 
 public class LuckyBoxPreviewAttribute : GHSingletonAttribute
 {
 	public override string OrigianlPath {get{return MenuContentsUI2MiddleAnchor;}}
 	public override string PrefabName {get{return "LuckyBoxPreview";}}
-	public override MessagePackage.MessageVector3 LocalPosition
+	public override MessageVector3 LocalPosition
 	{
 		get{
-			return new MessagePackage.MessageVector3(0.0001066327f, -0.0001066923f, -91.84737f);
+			return new MessageVector3(0.0001066327f, -0.0001066923f, -91.84737f);
 		}
 	}
 }
@@ -108,14 +107,14 @@ public class LuckyBoxPreview : GHSingleton<LuckyBoxPreview,LuckyBoxPreviewAttrib
 	/// </summary>
 	private void ShowPreviewBoxList()
 	{
-		CharacterAttribute classAttribute = GHGlobal.classAttributeMap[GHGlobal.instance.userInfo.startCharacterClassType];
+		Client.ClassAttribute classAttribute = GHGlobal.classAttributeMap[GHGlobal.instance.userInfo.startCharacterClassType];
 		int curClassLevel = (int)classAttribute.Level;
 
 		int minLevel = curClassLevel - (int)GlobalData.instance.configDataMap["LuckyBoxShowMinLevel"];
-		minLevel = GH.Math.Max(minLevel, 1);
+		minLevel = Math.Max(minLevel, 1);
 
 		int maxLevel = curClassLevel + (int)GlobalData.instance.configDataMap["LuckyBoxShowMaxLevel"];
-		maxLevel = GH.Math.Min(maxLevel, 50);
+		maxLevel = Math.Min(maxLevel, 50);
 
 		// Crystal-priced boxes are the cash boxes; every other currency takes the coin branch.
 		bool isLuckyBoxCash = luckyBoxAttribute.CashType == REWARD_TYPE.eREWARD_CRYSTAL;

@@ -6,10 +6,10 @@ public class LuckyBoxRatioAttribute : GHSingletonAttribute
 {
 	public override string OrigianlPath {get{return MenuContentsUI2MiddleAnchor;}}
 	public override string PrefabName {get{return "LuckyBoxRatio";}}
-	public override MessagePackage.MessageVector3 LocalPosition
+	public override MessageVector3 LocalPosition
 	{
 		get{
-			return new MessagePackage.MessageVector3(0.0002370477f, -0.0002318621f, -91.85344f);
+			return new MessageVector3(0.0002370477f, -0.0002318621f, -91.85344f);
 		}
 	}
 }

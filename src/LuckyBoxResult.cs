@@ -4,10 +4,10 @@ public class LuckyBoxResultAttribute : GHSingletonAttribute
 {
 	public override string OrigianlPath { get { return "MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor"; } }
 	public override string PrefabName { get { return "LuckyBoxResult"; } }
-	public override MessagePackage.MessageVector3 LocalPosition
+	public override MessageVector3 LocalPosition
 	{
 		get {
-			return new MessagePackage.MessageVector3(-0.0001333952f, 0f, -1442.542f);
+			return new MessageVector3(-0.0001333952f, 0f, -1442.542f);
 		}
 	}
 }

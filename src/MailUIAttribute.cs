@@ -9,10 +9,10 @@ public class MailUIAttribute : GHSingletonAttribute
 	/// </summary>
 	public override string OrigianlPath {get{return GHSingletonAttribute.MenuContentsUIMiddleAnchor;}}
 	public override string PrefabName {get{return "Mail";}}
-	public override MessagePackage.MessageVector3 LocalPosition
+	public override MessageVector3 LocalPosition
 	{
 		get{
-			return new MessagePackage.MessageVector3(0f, 0f, -100f);
+			return new MessageVector3(0f, 0f, -100f);
 		}
 	}
 }

@@ -403,7 +403,7 @@ public class MatchInfoUI : MonoBehaviour
     {
         ConfirmUI.ExcuteFn excuteFnOk = (queryType) =>
         {
-            if (queryType == ConfirmUI.QueryType.Ok)
+            if (queryType == ConfirmUI.QueryType.Yes)
             {
 
                 // Forfeiting reports the match with false. The main menu is only loaded when the

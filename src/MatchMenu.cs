@@ -172,7 +172,7 @@ public class MatchMenu : GHSingleton<MatchMenu, MatchMenuAttribute>
     //=================================================================
     //		메시지
     //=================================================================
-    void MessageMatchInfinite()
+    internal void MessageMatchInfinite()
     {
         // The banner shows only when arriving here from the title scene, so returning from other
         // scenes does not repeat it.
@@ -187,7 +187,7 @@ public class MatchMenu : GHSingleton<MatchMenu, MatchMenuAttribute>
         MessageClose();
     }
 
-    void MessageMatchArena()
+    internal void MessageMatchArena()
     {
         string prevSceneName = SceneLoader.instance.PreviousSceneName.ToLower();
         if (TutorialProcess.instance == null)
@@ -202,7 +202,7 @@ public class MatchMenu : GHSingleton<MatchMenu, MatchMenuAttribute>
         MessageClose();
     }
 
-    void MessageMatchColosseum()
+    internal void MessageMatchColosseum()
     {
         MenuBtnTopUI.instance.SetMode(MenuBtnTopUI.TopMenuMode.Crusader);
         MessageClose();

@@ -1,8 +1,6 @@
-using GameDefinition;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Stage.InputEvent;
 
 public class MatchModeManager : MonoBehaviour
 {
@@ -317,7 +315,7 @@ public class MatchModeManager : MonoBehaviour
 
 	private void GiveUpStageCB(ConfirmUI.QueryType queryType)
     {
-        if (queryType == ConfirmUI.QueryType.OK)
+        if (queryType == ConfirmUI.QueryType.Yes)
         {
             MatchResultUI.instance.MatchResultOpen(false);
         }
@@ -325,7 +323,7 @@ public class MatchModeManager : MonoBehaviour
 
 	private void GiveUpCrusaderCB(ConfirmUI.QueryType queryType)
 	{
-		if (queryType == ConfirmUI.QueryType.OK) 
+		if (queryType == ConfirmUI.QueryType.Yes) 
 		{
 			// Giving up a crusade hides the enemy icons and returns straight to the main menu,
 			// with nothing sent to the server here.
@@ -340,7 +338,7 @@ public class MatchModeManager : MonoBehaviour
 
 	private void GiveUpGuildWarCB(ConfirmUI.QueryType queryType)
 	{
-		if (queryType == ConfirmUI.QueryType.OK) 
+		if (queryType == ConfirmUI.QueryType.Yes) 
 		{
 			GHGlobal.instance.isArenaMatchClear = false;
 			GHGlobal.instance.isCrusaderMatchClear = false;
@@ -794,7 +792,7 @@ public class MatchModeManager : MonoBehaviour
                     userName.text = GHGlobal.instance.userInfo.nickName;
 
                     Transform uiRoot = GameObject.Find("StageUIRoot").transform;
-                    GHUIButtonMessage eButton = uiRoot.FindChild("Camera/NoneStaticPanel/TopLeftAnchor/MatchDefenderMosnter/BtnGiveUp").GetComponent<GHUIButtonMessage>();
+                    GHButtonMessage eButton = uiRoot.FindChild("Camera/NoneStaticPanel/TopLeftAnchor/MatchDefenderMosnter/BtnGiveUp").GetComponent<GHButtonMessage>();
                     // The give-up button sends a message by method name, so it must match one of
                     // the public MatchClear methods in each mode.
                     eButton.functionName = "MatchClear";
@@ -811,7 +809,7 @@ public class MatchModeManager : MonoBehaviour
                     userName.text = GHGlobal.instance.userInfo.nickName;
                     CrusaderModeManager.instance.isFinish = false;
                     Transform uiRoot = GameObject.Find("StageUIRoot").transform;
-                    GHUIButtonMessage eButton = uiRoot.FindChild("Camera/NoneStaticPanel/TopLeftAnchor/MatchDefenderMosnter/BtnGiveUp").GetComponent<GHUIButtonMessage>();
+                    GHButtonMessage eButton = uiRoot.FindChild("Camera/NoneStaticPanel/TopLeftAnchor/MatchDefenderMosnter/BtnGiveUp").GetComponent<GHButtonMessage>();
                     eButton.functionName = "CrusaderMatchClear";
                     break;
                 }
@@ -827,7 +825,7 @@ public class MatchModeManager : MonoBehaviour
                     GuildWarManager.instance.isFinish = false;
                     
                     Transform uiRoot = GameObject.Find("StageUIRoot").transform;
-                    GHUIButtonMessage eButton = uiRoot.FindChild("Camera/NoneStaticPanel/TopLeftAnchor/MatchDefenderMosnter/BtnGiveUp").GetComponent<GHUIButtonMessage>();
+                    GHButtonMessage eButton = uiRoot.FindChild("Camera/NoneStaticPanel/TopLeftAnchor/MatchDefenderMosnter/BtnGiveUp").GetComponent<GHButtonMessage>();
                     eButton.functionName = "GuildWarMatchClear";
                     break;
                 }
@@ -1030,7 +1028,7 @@ public class MatchModeManager : MonoBehaviour
         {
             if (isAlly)
             {
-                level = GH.Math.Min(GHGlobal.classAttributeMap[GHGlobal.instance.userInfo.startCharacterClassType].Level, guardianLevel);
+                level = System.Math.Min(GHGlobal.classAttributeMap[GHGlobal.instance.userInfo.startCharacterClassType].Level, guardianLevel);
             }
         }
         GlobalData.MonsterAttribute monsterAttribute = GlobalData.instance.monsterAttributeMap[GlobalData.GetGuardianAttributeByGuardianID(matchAttackGuardianID).GuardianBaseID];
@@ -1432,8 +1430,8 @@ public class MatchModeManager : MonoBehaviour
                     // Zoom is kept between zoomMinValue and zoomMaxValue and scaled along the
                     // camera's forward axis. Example: 50 × 0.1 moves the camera 5 units.
                     currentZoomDistance -= newCameraDistance;
-                    currentZoomDistance = GH.Math.Min(currentZoomDistance, zoomMaxValue);
-                    currentZoomDistance = GH.Math.Max(currentZoomDistance, zoomMinValue);
+                    currentZoomDistance = System.Math.Min(currentZoomDistance, zoomMaxValue);
+                    currentZoomDistance = System.Math.Max(currentZoomDistance, zoomMinValue);
                     GHCameraMove.instance.transform.position = originalPosition + currentMovePos +
                         GHCameraMove.instance.transform.forward * currentZoomDistance * zoomScale;
                 }
@@ -1452,13 +1450,13 @@ public class MatchModeManager : MonoBehaviour
                 currentMovePos.x += direction.x;
                 currentMovePos.z += direction.z;
 
-                currentMovePos.x = GH.Math.Min(currentMovePos.x, this.maxX);
-                currentMovePos.x = GH.Math.Max(currentMovePos.x, this.minX);
+                currentMovePos.x = System.Math.Min(currentMovePos.x, this.maxX);
+                currentMovePos.x = System.Math.Max(currentMovePos.x, this.minX);
 
                 // The names are swapped: minZ (5) is the upper clamp and maxZ (-20) is the lower
                 // clamp, so z stays within -20 to 5.
-                currentMovePos.z = GH.Math.Min(currentMovePos.z, this.minZ);
-                currentMovePos.z = GH.Math.Max(currentMovePos.z, this.maxZ);
+                currentMovePos.z = System.Math.Min(currentMovePos.z, this.minZ);
+                currentMovePos.z = System.Math.Max(currentMovePos.z, this.maxZ);
 
                 GHCameraMove.instance.transform.position = originalPosition + currentMovePos +
                     GHCameraMove.instance.transform.forward * currentZoomDistance * zoomScale;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using Client;
-using DarkTonic.MasterAudio;
 using static Definition;
 using Server;
 using static Server.MsgStruct;
@@ -421,7 +420,7 @@ public class MatchResultUI : MonoBehaviour {
     void InsufficientStamina(ConfirmUI.QueryType query) {
         // Only confirm acts; any other answer just closes the prompt.
         switch (query) {
-            case ConfirmUI.QueryType.confirm:
+            case ConfirmUI.QueryType.Yes:
                 if (GHGlobal.instance.UserCrystal > 0) {
                     // Must be set before the match search so the entry is charged as a crystal
                     // entry.

@@ -1,10 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using TItem;
-using TMonster;
-using TSkill;
-using GameMessage;
-using Newtonsoft.Json;
 using Server;
 
 public class MenuAttackMonsterConfirmUI : MonoBehaviour {

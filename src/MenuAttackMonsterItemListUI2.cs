@@ -1,11 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using TItem;
-using TMonster;
-using TSkill;
-using TUser;
-using GameMessage;
-using Newtonsoft.Json;
 using Server;
 
 public class MenuAttackMonsterItemListUI2 : MonoBehaviour {

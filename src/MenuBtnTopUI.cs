@@ -78,8 +78,21 @@ public class MenuBtnTopUI : MonoBehaviour
 		, GuildWar
 		, InventoryUI //인벤토리
 		, PartyPlay	// 파티플레이
+		, General
+		, StoryQuestBook
+		, ArenaFindUI
+		, ArenaManagingUI
+		, ArenaDeployUI
+		, BossRaidDeckInfo
+		, TowerMonsterChange
+		, UnderPrison
+		, SellUI
+		, ChangeHero
+		, GuardianExtraGrowth
 	};
 	public static TopMenuMode topMenuMode;
+	// The mode before the last SetMode that changed it; SetPreviousMode returns to it.
+	public static TopMenuMode previousMode = TopMenuMode.MainMenu;
 	private static TopMenuMode nextMenuUI = TopMenuMode.MainMenu;
 
 	public static TopMenuMode NextMenuUI
@@ -184,6 +197,12 @@ public class MenuBtnTopUI : MonoBehaviour
 		BundleManager.instance.StartCoroutine(BundleManager.BundleTextureLoad(faceIcon, "Icon_Profile01"));
 		userName.text = GHGlobal.UserName;
 	}
+
+	// After a nickname change: the top bar shows the new name.
+	public void RefreshMainMenuUserNickName()
+	{
+		userName.text = GHGlobal.UserName;
+	}
 	
 	//친구 초대한 뒤 친구 페이스북 프로필. TopMenuMode.FriendHome 에서만 쓰인다.
 	private void SetFriendProfile()
@@ -249,6 +268,8 @@ public class MenuBtnTopUI : MonoBehaviour
 			return;
 		}
 
+		if (topMenuMode != _topMenuMode)
+			previousMode = topMenuMode;
 		topMenuMode = _topMenuMode;
 		
 		// GameObject.Find only sees active objects. The reference is therefore cached, so it can
@@ -823,6 +844,17 @@ public class MenuBtnTopUI : MonoBehaviour
 	public void Set_MenuTitle(string titleText)
 	{
 		menuTitleText.text = GetLoc.Get(titleText);
+	}
+
+	// The title as given; callers pass text already localized.
+	public void SetMenuTitleText(string titleText)
+	{
+		menuTitleText.text = titleText;
+	}
+
+	public void SetPreviousMode()
+	{
+		SetMode(previousMode);
 	}
 	
 	/// <summary>

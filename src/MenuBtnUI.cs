@@ -956,7 +956,7 @@ public class MenuBtnUI : MonoBehaviour
 	private void EnterStageCB(ConfirmUI.QueryType queryType)
 	{
 		// Only a positive answer opens the attack menu. Any other answer leaves it closed.
-		if (queryType == ConfirmUI.QueryType.Positive)
+		if (queryType == ConfirmUI.QueryType.Yes)
 		{
 			AttackMonsterMenu.instance.ShowMenu();
 		}

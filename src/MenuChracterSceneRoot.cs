@@ -1,7 +1,5 @@
 using UnityEngine;
-using Quest;
 using Server;
-using Soomla.Store;
 
 /// <summary>
 /// Base scene root. The last one to wake becomes sceneRootInstance, and subclasses override OnAwake

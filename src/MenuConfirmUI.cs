@@ -1,10 +1,5 @@
-using Soomla.Store;
 using UnityEngine;
-using Quest;
 using Server;
-using WebUrlData;
-using FowlFriendship;
-using MsgInfoQueue;
 
 public class MenuConfirmUI : MonoBehaviour
 {

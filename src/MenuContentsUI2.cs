@@ -1,10 +1,6 @@
 using System.Collections.Generic;
-using Soomla.Store;
 using UnityEngine;
-using Quest;
 using Server;
-using WebUrlData;
-using FowlFriendship;
 
 public class MenuContentsUI2 : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Quest;
 using Server;
 
 public class MenuDungeonA : MonoBehaviour

@@ -1,8 +1,5 @@
-using Soomla.Store;
 using UnityEngine;
 using Server;
-using WebUrlData;
-using FowlFriendship;
 
 public class MenuInfoUI : MonoBehaviour
 {

@@ -1,7 +1,5 @@
 using UnityEngine;
-using Quest;
 using Server;
-using MsgInfoQueue;
 
 /// <summary>
 /// Holds no members or behaviour.

@@ -7,8 +7,6 @@ using static Server.MsgStruct;
 using Client;
 using static Definition;
 using System.Linq;
-using GHMatchData;
-using GameUtility;
 using ItemSlotData = Client.InventorySlotData;
 
 //메인 성 Scene 스크립트

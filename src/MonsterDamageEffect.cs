@@ -105,7 +105,7 @@ public class MonsterDamageEffect : MonsterDamageable {
 		if(fsm.GetIsBuffOn (MonsterFSM.FsmState.Range_Shield) && damageType == Attackable.DamageType.RangeAttack) {
 			GHGlobal.instance.StartCoroutine(OnShieldFixed(fsm.transform.position));
 			return;
-		} else if(fsm.GetIsBuffOn (MonsterFSM.FsmState.Melee_Shield) && damageType == Attackable.DamageType.Melee) {
+		} else if(fsm.GetIsBuffOn (MonsterFSM.FsmState.Melee_Shield) && damageType == Attackable.DamageType.MeleeAttack) {
 			return;
 		}
 

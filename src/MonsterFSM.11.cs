@@ -3,16 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using GlobalDefine;
-using GlobalGame;
 using static GlobalData;
-using Game;
-using GlobalDefine.Game;
-using Spine;
 using CodeStage.AntiCheat.ObscuredTypes;
-using Stage;
-using Debugs;
-using Map;
 
 public partial class MonsterFSM : AnimateEnemy
 {
@@ -167,7 +159,7 @@ public partial class MonsterFSM : AnimateEnemy
                         {
                             Player.SelectPlayer.MutipleGuardianAwakeningStatusAttackPoint(value1);
                         }
-                        if (StagePropertie.GameMode == GlobalDefine.GHGlobal.GameMode.Menu &&
+                        if (StagePropertie.GameMode == GHGlobal.GameMode.Menu &&
                             MenuContentsUI.instance != null)
                         {
                             foreach (var item in MenuContentsUI.instance.transform.GetComponentsInChildren<AvataStat>(true))
@@ -184,7 +176,7 @@ public partial class MonsterFSM : AnimateEnemy
                         {
                             Player.SelectPlayer.MutipleGuardianAwakeningStatusSpRegen(value1);
                         }
-                        if (StagePropertie.GameMode == GlobalDefine.GHGlobal.GameMode.Menu &&
+                        if (StagePropertie.GameMode == GHGlobal.GameMode.Menu &&
                             MenuContentsUI.instance != null)
                         {
                             foreach (var item in MenuContentsUI.instance.transform.GetComponentsInChildren<AvataStat>(true))
@@ -286,11 +278,11 @@ public partial class MonsterFSM : AnimateEnemy
     {
         switch (GlobalData.StagePropertie.GameMode)
         {
-            case GlobalDefine.GHGlobal.GameMode.Stage:
-            case GlobalDefine.GHGlobal.GameMode.InfiniteWar:
-            case GlobalDefine.GHGlobal.GameMode.WindowDungeon:
-            case GlobalDefine.GHGlobal.GameMode.StageRaid:
-            case GlobalDefine.GHGlobal.GameMode.StageRaidBoss:
+            case GHGlobal.GameMode.Stage:
+            case GHGlobal.GameMode.InfiniteWar:
+            case GHGlobal.GameMode.WindowDungeon:
+            case GHGlobal.GameMode.StageRaid:
+            case GHGlobal.GameMode.StageRaidBoss:
                 {
                     while (GHStage.instance.GetisSetEndMonsterRatio() == false)
                     {
@@ -298,7 +290,7 @@ public partial class MonsterFSM : AnimateEnemy
                     }
                     break;
                 }
-            case GlobalDefine.GHGlobal.GameMode.MonsterArena:
+            case GHGlobal.GameMode.MonsterArena:
                 {
                     while (GHStage.IsFight == false)
                     {
@@ -306,7 +298,7 @@ public partial class MonsterFSM : AnimateEnemy
                     }
                     break;
                 }
-            case GlobalDefine.GHGlobal.GameMode.BossRaid:
+            case GHGlobal.GameMode.BossRaid:
                 {
                     while (isAbleBuff == false)
                     {
@@ -517,7 +509,7 @@ public partial class MonsterFSM : AnimateEnemy
     /// _value 2 selects Value2 and 3 selects Value3. Any other number selects Value1. A missing
     /// perk yields 0.
     /// </summary>
-    public float GetAwakeningPassiveValue(AwakeningName _awakeSkill, int _value)
+    public float GetAwakeningPassiveValue(AwakeningName _awakeSkill, int _value = 1)
     {
         if (!activationAwakeningSkillMap.ContainsKey(_awakeSkill)) return 0;
 

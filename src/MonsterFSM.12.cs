@@ -174,7 +174,7 @@ public partial class MonsterFSM : AnimateEnemy
         sendNetworkAttackInfo.attackIndex = monsterAttacks.FindIndex(x => x == p.customAttack);
         sendNetworkAttackInfo.monsterID = monsterID;
 
-        SendEvent(Server.RealTimeBlockType.UniqueConmmandNumber, Server.RealTimeObjectEventType.MonsterAttackChange
+        SendEvent(RealTimeBlockType.UniqueConmmandNumber, RealTimeObjectEventType.MonsterAttackChange
                 , sendNetworkAttackInfo.ToByte());
 
         // If the FSM is restarted while this waits, fsmChangeIndex changes and the wait is

@@ -4,10 +4,7 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
-using AI;
-using ClassListForSend;
 using Client;
-using P31RestKit;
 
 public partial class MonsterFSM : AnimateEnemy
 {

@@ -1,5 +1,4 @@
 using System;
-using CreateMonster;
 using Server;
 using static Server.MsgStruct;
 using UnityEngine;

@@ -3,12 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 
 using UnityEngine;
-using Alnodex;
 using CodeStage.AntiCheat;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Server;
-using EvleRix.sound;
-using GirlWorld.Helper;
 
 public partial class MonsterFSM : AnimateEnemy {
     public void OnDie() {

@@ -1,13 +1,10 @@
 using CodeStage.AntiCheat.ObscuredTypes;
-using GHAPI;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using Hanoi;
 using UnityEngine;
 using UnityEngine.UI;
-using Hanoi.Common;
-using Sheet.Monster;
 
 public partial class MonsterFSM : AnimateEnemy
 {

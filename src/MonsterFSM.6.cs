@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Collections;
-using GH;
 
 public partial class MonsterFSM : AnimateEnemy
 {
@@ -301,7 +300,7 @@ public partial class MonsterFSM : AnimateEnemy
 			float _moveDistance = 1 / Vector3.Distance(AttackTarget.transform.position, transform.position);
 			// The sideways distance is at least 5, and then a random value between that and twice
 			// that is chosen.
-			_moveDistance = GH.Math.Max(_moveDistance, 5f);
+			_moveDistance = Math.Max(_moveDistance, 5f);
 			
 			moveDistance = GetRandomRange(_moveDistance, _moveDistance * 2);
 			

@@ -619,7 +619,7 @@ public partial class MonsterFSM : AnimateEnemy
 		else
 		{
 			// Enemies in Hell mode chase at once; elsewhere they wander.
-			if (StagePropertie.GameMode == StageGameMode.Hell)
+			if (StagePropertie.GameMode == GHGlobal.GameMode.Hell)
 			{
 				NetworkValueCheckFsm = Chase;
 			}

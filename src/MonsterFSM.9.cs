@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
-using Guardian;
-using Rise.Plugins.Hanoi;
 
 public partial class MonsterFSM : AnimateEnemy
 {
@@ -900,7 +898,7 @@ public partial class MonsterFSM : AnimateEnemy
 	/// Copies the three skills' table values into tempSkillAttribute slots 0 to 2, and the skill
 	/// code reads from those slots afterwards.
 	/// </summary>
-	private void SetNextFSMfromString()
+	internal void SetNextFSMfromString()
 	{
 		if (guardianSkillAttribute != null)
 		{           

@@ -1,7 +1,6 @@
 using static Definition;
 using static Server.MsgStruct;
 using UnityEngine;
-using eGUILayer = MenuUIGUILayer;
 
 public class MonsterLeagueRankItemBox : MonoBehaviour {
 

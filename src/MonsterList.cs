@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using DRG.Data;
 
 public class MonsterList : MonoBehaviour
 {

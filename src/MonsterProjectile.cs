@@ -21,7 +21,7 @@ public class MonsterProjectile : MonoBehaviour {
 
 	public ExplosionType explosionType = ExplosionType.normal;
 
-	public Attackable.DamageOption damageOption = Attackable.DamageOption.normal;
+	public Attackable.DamageOption damageOption = Attackable.DamageOption.None;
 
 	public int forceDamage;
 

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Text;
-using Generic;
 using System.Linq;
 
 #region 클라이언트 구조체 프로토콜

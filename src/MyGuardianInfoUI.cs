@@ -2,9 +2,7 @@ using System.Collections;
 using System;
 using System.Collections.Generic;
 using Client;
-using GlobalDefine;
 using UnityEngine;
-using GlobalEnums;
 using Data;
 
 /// <summary>

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class MyGuardianList : GHSingleton<MyGuardianList, MyGuardianListAttribute>
+public partial class MyGuardianList : GHSingleton<MyGuardianList, MyGuardianListAttribute>
 {
     public enum GuardianShopListType
     {
@@ -66,7 +66,9 @@ public class MyGuardianList : GHSingleton<MyGuardianList, MyGuardianListAttribut
         Element,
         Date,
         Like,
-        Attack
+        Attack,
+        Combat,
+        NotInit
     }
 
     static private SortType currentSortType = SortType.Level;

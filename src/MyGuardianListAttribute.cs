@@ -1,6 +1,4 @@
-using GameHelper;
 using UnityEngine;
-using GameMessage;
 
 public class MyGuardianListAttribute : GHSingletonAttribute
 {

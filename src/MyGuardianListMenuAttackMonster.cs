@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
 using Client;
-using Definebalance;
 using static Attackable;
 
 #endregion

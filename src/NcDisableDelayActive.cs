@@ -1,4 +1,3 @@
-using uExtensions;
 using UnityEngine;
 
 /// <summary>

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System;
+using Server;
 using UnityEngine;
 using static Server.MsgStruct;
 
@@ -15,6 +16,8 @@ class NewAlarmManager
     public readonly NewAlarm Mail = new NewAlarm(GHGlobal.UserDeviceUID, true, NewAlarmType.Mail);
     public readonly NewAlarm Quest = new NewAlarm(GHGlobal.UserDeviceUID, false, NewAlarmType.Quest);
     public readonly NewAlarm UITag = new NewAlarm(GHGlobal.UserDeviceUID, true, NewAlarmType.Tag);
+    // Like Quest, not saved: StoryQuestManager sets it again from the quest state.
+    public readonly NewAlarm StoryQuest = new NewAlarm(GHGlobal.UserDeviceUID, false, NewAlarmType.StoryQuest);
 
     /// <summary>
     /// The icons and callbacks are wired once, inside the singleton constructor, so they live as
@@ -63,7 +66,7 @@ class NewAlarmManager
 
     public enum NewAlarmType
     {
-        Mail, Quest, Tag
+        Mail, Quest, Tag, StoryQuest
     }
 
     /// <summary>

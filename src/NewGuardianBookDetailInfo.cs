@@ -1,5 +1,3 @@
-using LitJson;
-using RestAPI;
 using System;
 using System.Collections;
 using System.Collections.Generic;

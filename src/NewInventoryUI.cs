@@ -731,7 +731,7 @@ public class NewInventoryUI : GHSingleton<NewInventoryUI, NewInventoryUIAttribut
     {
         switch (queryType)
         {
-            case ConfirmUI.QueryType.Confirm:
+            case ConfirmUI.QueryType.Yes:
                 {
                     GlobalData.NormalItemAttribute item = GlobalData.instance.itemAttributesMap[500029];
                     // 충분한 재화인지 확인 - 충분하지 않은 경우 부족하다는 메세지 + 구매창 연결
@@ -747,7 +747,7 @@ public class NewInventoryUI : GHSingleton<NewInventoryUI, NewInventoryUIAttribut
                     ServerMessage.instance.ExtendInventory(Server.InventoryType.ItemInventory, Protocol.CGNETMESSAGE_RESULT_EXTEND_INVENTORY, InventoryExtendResponse);
                 }
                 break;
-            case ConfirmUI.QueryType.Cancel:
+            case ConfirmUI.QueryType.No:
                 {
 
                 }

@@ -603,7 +603,7 @@ public class NewItemInfoBox : GHSingleton<NewItemInfoBox, NewItemInfoBoxAttribut
     /// </summary>
     private void MessageItemInventoryExtend(ConfirmUI.QueryType quaryType)
     {
-        if (quaryType == ConfirmUI.QueryType.CONFIRM)
+        if (quaryType == ConfirmUI.QueryType.Yes)
         {
             GHSingleton<NewInventoryUI, NewInventoryUIAttribute>.instance.MessageExtend();
         }
@@ -911,7 +911,7 @@ public class NewItemInfoBox : GHSingleton<NewItemInfoBox, NewItemInfoBoxAttribut
 
     private void MessageUseEXPItemCB(ConfirmUI.QueryType quaryType)
     {
-        if (quaryType == ConfirmUI.QueryType.CONFIRM)
+        if (quaryType == ConfirmUI.QueryType.Yes)
         {
             // The debounce is checked only after the player confirms, so the prompt itself can
             // open repeatedly.
@@ -984,7 +984,7 @@ public class NewItemInfoBox : GHSingleton<NewItemInfoBox, NewItemInfoBoxAttribut
 
     private void MessageUseInstantEXPItemCB(ConfirmUI.QueryType quaryType)
     {
-        if (quaryType == ConfirmUI.QueryType.CONFIRM)
+        if (quaryType == ConfirmUI.QueryType.Yes)
         {
             GlobalData.NormalItemAttribute item = inventorySlotData.attribute;
 

@@ -2,8 +2,6 @@ using UnityEngine;
 using System.IO;
 using System;
 using System.Text;
-using NUtility;
-using MivoLioSingleton.FormatString;
 using Server;
 
 

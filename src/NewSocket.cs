@@ -12,7 +12,6 @@ using UnityEngine;
 using static Definition;
 using Server;
 using static Server.MsgStruct;
-using GuardianHunter;
 
 using EventType = System.UInt32;
 using Protocol = Definition.Protocol;
@@ -1008,7 +1007,7 @@ public static NewSocket getInstance
         return ret;
     }
 
-    public void Send(SMESSAGE_HEAD msgToSend,Protocol resultProtocol=Protocol.NULL_REQUEST, ServerMessage.CallBackFn waitCallBackFn = null, bool waitResult = false)
+    public void Send(Server.MsgStruct.SMESSAGE_HEAD msgToSend,Protocol resultProtocol=Protocol.NULL_REQUEST, ServerMessage.CallBackFn waitCallBackFn = null, bool waitResult = false)
     {
 		try
 		{
@@ -1188,14 +1187,14 @@ public static NewSocket getInstance
 	protected class _SendPacket
 	{
 		public Socket socket;
-		public SMESSAGE_HEAD msg;
+		public Server.MsgStruct.SMESSAGE_HEAD msg;
 		public Protocol resultProtocol;
 		public List<Protocol> resultProtocols;
 		public SocketAsyncEventArgs saeaSend = new SocketAsyncEventArgs(); //재사용 가능
 
         public ServerMessage.CallBackFn waitCallBackFn;
         static CRC crc = new CRC();
-        public _SendPacket(SMESSAGE_HEAD msg, Protocol resultProtocol, ServerMessage.CallBackFn waitCallBackFn,Action<object, SocketAsyncEventArgs> iO_Completed)
+        public _SendPacket(Server.MsgStruct.SMESSAGE_HEAD msg, Protocol resultProtocol, ServerMessage.CallBackFn waitCallBackFn,Action<object, SocketAsyncEventArgs> iO_Completed)
 		{
 			this.msg = msg;
 			this.resultProtocol = resultProtocol;

@@ -242,7 +242,7 @@ public class NickNameChangeWindow : BasicMainUI<NickNameChangeWindow, NickNameCh
 	private void ClosAndMoveCrystalShop(ConfirmUI.QueryType quaryType)
 	{
 		//닫기 옵션시 상점으로 넘어가도록 합니다.
-		if (quaryType == ConfirmUI.QueryType.OK) {
+		if (quaryType == ConfirmUI.QueryType.Yes) {
 			MessageClose();
 			CashBuyWindow.InsufficientCrystalkFn(quaryType);
 		}
@@ -292,7 +292,7 @@ public class NickNameChangeWindow : BasicMainUI<NickNameChangeWindow, NickNameCh
 						
 						//닉네임 변경이 가능할 경우
 						ConfirmUI.ExcuteFn excuteFn = new ConfirmUI.ExcuteFn ((ConfirmUI.QueryType quaryType) => {
-							if ((int)quaryType == (int)ConfirmUI.QueryType.OK)
+							if ((int)quaryType == (int)ConfirmUI.QueryType.Yes)
 							{
 								ServerMessage.instance.AccountNickNameChange(GHGlobal.UserName, changeUserName, Protocol.CGNETMESSAGE_RESULT_CHANGE_ACCOUNT_NICKNAME, (byte[] resultData) => {
 									
@@ -353,7 +353,7 @@ public class NickNameChangeWindow : BasicMainUI<NickNameChangeWindow, NickNameCh
 					} else {
 						//닉네임 변경이 가능할 경우
 						ConfirmUI.ExcuteFn excuteFn = new ConfirmUI.ExcuteFn ((ConfirmUI.QueryType quaryType) => {
-							if ((int)quaryType == (int)ConfirmUI.QueryType.OK)
+							if ((int)quaryType == (int)ConfirmUI.QueryType.Yes)
 							{
 								ServerMessage.instance.GuildNameChange(changeGuildName, Protocol.CGNETMESSAGE_RESULT_GUILD_NAME_CHANGE, (byte[] resultData) => {
 

@@ -93,7 +93,7 @@ public class NoGuild : GHSingleton<NoGuild, NoGuildAttribute>
 
     public void MessegeMakeGuildPopUp()
     {
-        if (GuildManager.instance.UserGuildInfo.nState != Guild.USER_GUILD_STATE.NONE)
+        if (GuildManager.instance.UserGuildInfo.nState != GUILD.GUILD_STATE_TYPE.GUILD_STATE_NOT_JOIN)
         {
             // 나는 이미 다른 길드에 가입하여 있습니다.
             ConfirmUI.ShowOnlyConfirm(null, GetLoc.Get("안내"), GetLoc.Get("ERROR_REASON_GUILD_ALREADY_MEMBER_IN_ANOTHER_GUILD"), Modalable.ModalType.Modal, string.Empty, string.Empty, true);

@@ -624,7 +624,7 @@ public class OptionGV : GHSingleton<OptionGV, OptionGVAttribute>
     /// </summary>
     private void OverWriteAccountMappingPlay(ConfirmUI.QueryType queryType)
     {
-        if (queryType == ConfirmUI.QueryType.OK)
+        if (queryType == ConfirmUI.QueryType.Yes)
         {
             StartCoroutine(OverWriteAccountMappingPlayCo());
         }
@@ -887,7 +887,7 @@ public class OptionGV : GHSingleton<OptionGV, OptionGVAttribute>
     /// </summary>
     public void hspWithdrawAccount(ConfirmUI.QueryType queryType)
     {
-        if (queryType == ConfirmUI.QueryType.OK)
+        if (queryType == ConfirmUI.QueryType.Yes)
         {
             ServerMessage.instance.DeleteAccount(Definition.Protocol.CGNETMESSAGE_RESULT_DELETE_REDIS_INFO,
                 (byte[] datas) => { });

@@ -132,7 +132,7 @@ public class AccountSetting : GHSingleton<AccountSetting , AccountSettingAttribu
 
     private void ShowGuestDeleteConfirm( ConfirmUI.QueryType queryType ) {
 
-        if( queryType == ConfirmUI.QueryType.positive ) {
+        if( queryType == ConfirmUI.QueryType.Yes ) {
             GHGlobal.instance.StartCoroutine(LoadAccountfn());
         }
         else {

@@ -177,7 +177,7 @@ public class OtherGuildWindow : GHSingleton<OtherGuildWindow, OtherGuildWindowAt
 
 		// Only shown, never hidden here; Init hides it first, so a player already in a guild never
 		// sees it.
-		if ( GuildManager.instance.UserGuildInfo.nState == GuildManager.GUILD_STATE.NONE )
+		if ( GuildManager.instance.UserGuildInfo.nState == GUILD.GUILD_STATE_TYPE.GUILD_STATE_NOT_JOIN )
 		{
 			_btnJoinGuild.SetActive(true);
 		}

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using DamageNumberTbl;
 using Server;
 using CodeStage.AntiCheat.ObscuredTypes;
 using static Definition;
@@ -39,7 +38,7 @@ public class OtherPatternFSM : MonsterFSM
 	
 	public List<OtherPatternCustomAttack> otherPatternAttack;
 
-	public GlobalData.OtherBossAttribute otherPatternMonsterAttribute;
+	public GlobalData.RaidBossAttribute otherPatternMonsterAttribute;
 	public GlobalData.GuardianSkillAttribute[] otherPatternMonsterSkillAttribute;
 
 	public int hpBarStep = 1;

@@ -2,11 +2,8 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using ClientData;
-using GlobalClass;
 using static Server.MsgStruct;
 using static Definition;
-using GamePush;
 
 /** @file PartyPlayManager.cs
  *  @brief 블레이드 게임 로직과 벗어난 파티 플레이에 영향을 미치는 로직을 PartyPlayManager에 기술한다 */

@@ -439,7 +439,7 @@ public class PartyPlayRoomUI : BasicMainUI<PartyPlayRoomUI, PartyPlayRoomUIAttri
 			// blocks the start.
 			if (user == null) 	continue;
 			if (user.Uid == PartyPlayManager.instance.RoomInfo.master)		continue;
-			if (user.Status != Server.ROOM_USER_STATUS.ROOM_USER_STATUS_READY) { isAllReady = false; break; }
+			if (user.Status != ROOM_USER_STATUS.READY) { isAllReady = false; break; }
 		}
 		
 		
@@ -562,7 +562,7 @@ public class PartyPlayRoomUI : BasicMainUI<PartyPlayRoomUI, PartyPlayRoomUIAttri
 			bool isMaster = false;
 			CNetUserInfo user = null;
 			// Status used for empty slots, where no server status exists.
-			ROOM_USER_STATUS userStatus = Server.ROOM_USER_STATUS.ROOM_USER_STATUS_E;
+			ROOM_USER_STATUS userStatus = ROOM_USER_STATUS.NONE;
 			
 			if (JoinUsers.Count > i)
 			{
@@ -636,7 +636,7 @@ public class PartyPlayRoomUI : BasicMainUI<PartyPlayRoomUI, PartyPlayRoomUIAttri
 			p_MemberUI.SwapBtn.SetActive((isMine && !_isReady));
 			// The master never shows the ready marker, because their status is not part of the
 			// ready check.
-			p_MemberUI.ReadyImage.SetActive((!p_isMaster && userStatus== Server.ROOM_USER_STATUS.ROOM_USER_STATUS_READY));
+			p_MemberUI.ReadyImage.SetActive((!p_isMaster && userStatus== ROOM_USER_STATUS.READY));
 		}
 		
 	}

@@ -185,7 +185,7 @@ public class PassiveManager : UnityEngine.MonoBehaviour
 
 	void OnFsmState()
 	{
-		MonsterFSM.MultiSkillAttribute skillAttribute = new MonsterFSM.MultiSkillAttribute();
+		MonsterFSM.TempSkillAttrtbute skillAttribute = new MonsterFSM.TempSkillAttrtbute();
 		skillAttribute.ContinueTime = fsmStateContinueTime;
 		skillAttribute.Value1 = fsmStateActiveValue1;
 		

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Server;
 using Client;
-using Engine;
 
 /// <summary>
 /// Player.cs
@@ -124,7 +123,7 @@ public partial class Player : Attackable
 		}
 		else
 		{
-			if(damageType == DamageType.DefaultAttack && GetIsBuffOn(MonsterFSM.FsmState.Melee_Shield))
+			if(damageType == DamageType.MeleeAttack && GetIsBuffOn(MonsterFSM.FsmState.Melee_Shield))
 			{
 				return;
 			}

@@ -2,9 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Client;
-using ExitGames.Client.Photon;
 using Server;
-using Cmd = ServerCmd;
 using CodeStage.AntiCheat.ObscuredTypes;
 using System;
 

@@ -347,7 +347,7 @@ public partial class Player : Attackable
 			return false;
 		}
 		
-		if(selectAutoMode == StageOption.SelectAutoMode.off || selectAutoMode == StageOption.SelectAutoMode.Guardian)
+		if(selectAutoMode == StageOption.SelectAutoMode.None || selectAutoMode == StageOption.SelectAutoMode.Guardian)
 			return false;
 		
 		// A hero knocked down or launched presses attack first, which may interrupt the hit
@@ -507,7 +507,7 @@ public partial class Player : Attackable
 		if(IsNetworkActor)
 			return false;
 
-        if (selectAutoMode == StageOption.SelectAutoMode.off || selectAutoMode == StageOption.SelectAutoMode.Guardian)
+        if (selectAutoMode == StageOption.SelectAutoMode.None || selectAutoMode == StageOption.SelectAutoMode.Guardian)
 			return false;
 		
 		if(HunterType == HunterTypeEnum.ManualControl || HunterType == HunterTypeEnum.NetworkManual)

@@ -1,8 +1,6 @@
 using UnityEngine;
-using Hanoi.Combat;
 using System.Collections;
 using System.Collections.Generic;
-using Hanoi.Misc;
 
 public partial class Player : Attackable {
 	public enum AiMoveType {

@@ -1360,7 +1360,7 @@ public class PlayerAttackBase : GHObject {
 
 		GameObject effectObject = null;
 
-		effectObject = (GameObject) EVDEFEN.Instantiate(effect.effect, effectPosition, transform.rotation);
+		effectObject = (GameObject) TG.Instantiate(effect.effect, effectPosition, transform.rotation);
 		effectObject.transform.localScale = new Vector3(effect.effectScale, effect.effectScale, effect.effectScale);
 
 		lastestInstiateEffect.Add(effectObject);
@@ -1657,7 +1657,7 @@ public class PlayerAttackBase : GHObject {
 			if (lastChargeAttack.chargeTime < Time.time - chargeKeyPressStartTime) {
 				showHalfTimeChargeEffect = true;
 				if (lastChargeAttack.fullTimeChargeEffect) {
-					GameObject fullChargeEffect = (GameObject) EVDEFEN.Instantiate(lastChargeAttack.fullTimeChargeEffect, transform.position, Quaternion.identity);
+					GameObject fullChargeEffect = (GameObject) TG.Instantiate(lastChargeAttack.fullTimeChargeEffect, transform.position, Quaternion.identity);
 					MoveToTarget test = fullChargeEffect.AddComponent<MoveToTarget>();
 					test.target = player.transform;
 				}

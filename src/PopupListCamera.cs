@@ -21,7 +21,7 @@ public class PopupListCamera : MonoBehaviour
         PopupListCamera.instance.Add(this.gameObject);
     }
 
-    public static void Show(bool visible)
+    public static void Show(bool visible = true)
     {
         foreach (GameObject eachObject in PopupListCamera.instance)
         {

@@ -1,6 +1,4 @@
 using UnityEngine;
-using HutongGames.PlayMaker;
-using Ghost;
 
 /// <summary>
 /// Pulls enemies toward its centre each frame, and when disabled may spawn an effect and strike

@@ -2,10 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System;
 using Client;
-using Server.Mail;
-using SimpleJSON;
 using System.Collections.Generic;
-using GlobalDefine;
 
 /// <summary>
 /// One quest card: title, explanation, progress bar or step stars, reward, and a claim button that

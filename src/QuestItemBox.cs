@@ -1,7 +1,4 @@
 using UnityEngine;
-using HutongGames.PlayMaker;
-using Ghost;
-using SimpleJSON;
 
 public class QuestItemBox : MonoBehaviour
 {

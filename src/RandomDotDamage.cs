@@ -94,7 +94,7 @@ public class RandomDotDamage : Damageable {
 		if (skillFixedDamage > 0)
 			attackOption.SetFixedDamage (skillFixedDamage);
 
-        if (damageableElement != Element.Type.None)
+        if (damageableElement != Attackable.MonsterElement.None)
         {
             attackOption.SetuseAttackElement(true);
             attackOption.SetattackElement(damageableElement);

@@ -14,8 +14,8 @@ public class RandomShop : GHSingleton< RandomShop, RandomShopAttribute >
 	private BetterList< GameObject >			itemBoxs = new BetterList< GameObject >();
 	private List< RandomShopItemBox >			randomShopitemBoxs = new List< RandomShopItemBox >();
 
-	public List< SERVER.BOSSRAIDSHOP_INFO >		gShopUserInfo; 
-	public List< SERVER._BOSSRAIDSHOP_EVENT_INFO_HEAD >	gShopItemInfo;
+	public List< BOSSRAIDSHOP_INFO >		gShopUserInfo; 
+	public List< _BOSSRAIDSHOP_EVENT_INFO_HEAD >	gShopItemInfo;
 	public int									gRefreshCount;
 	private int									gNecessaryCrystal;
 
@@ -77,17 +77,17 @@ public class RandomShop : GHSingleton< RandomShop, RandomShopAttribute >
 	
 		// Both lists are copied out of the parsed message before being published, so the fields
 		// are replaced in one step after parsing.
-		List< SERVER.BOSSRAIDSHOP_INFO >	_ShopUserInfo = new List< SERVER.BOSSRAIDSHOP_INFO >( viewBossraidShop.ShopUserInfo.Count );
-		List< SERVER._BOSSRAIDSHOP_EVENT_INFO_HEAD >	_ShopItemInfo = new List< SERVER._BOSSRAIDSHOP_EVENT_INFO_HEAD >( viewBossraidShop.ShopItemInfo.Count );
+		List< BOSSRAIDSHOP_INFO >	_ShopUserInfo = new List< BOSSRAIDSHOP_INFO >( viewBossraidShop.ShopUserInfo.Count );
+		List< _BOSSRAIDSHOP_EVENT_INFO_HEAD >	_ShopItemInfo = new List< _BOSSRAIDSHOP_EVENT_INFO_HEAD >( viewBossraidShop.ShopItemInfo.Count );
 		
 		int											_View_nRefreshBossShopCount = viewBossraidShop.nRefreshBossShopCount;
 		
-		foreach( SERVER.BOSSRAIDSHOP_INFO item in viewBossraidShop.ShopUserInfo )
+		foreach( BOSSRAIDSHOP_INFO item in viewBossraidShop.ShopUserInfo )
 		{
 			_ShopUserInfo.Add( item );
 		}
 		
-		foreach( SERVER. _BOSSRAIDSHOP_EVENT_INFO_HEAD item in viewBossraidShop.ShopItemInfo )
+		foreach( _BOSSRAIDSHOP_EVENT_INFO_HEAD item in viewBossraidShop.ShopItemInfo )
 		{
 			_ShopItemInfo.Add( item );
 		}
@@ -191,13 +191,13 @@ public class RandomShop : GHSingleton< RandomShop, RandomShopAttribute >
 		if( GHGlobal.instance.userInfo.allCrystal >= gNecessaryCrystal )
 		{
 			ConfirmUI.confirmUIMap[ ConfirmUI.ConfirmTypes.defaultConfirm ].ShowConfirmUI( RefreshItemList, GetLoc.Get( "랜덤상점_리프레시" ),
-			                                                                              string.Format( GetLoc.Get( "랜덤상점_리프레시비용소모알림" ), gNecessaryCrystal.ToString(), StringConverter.ConvertToCashName( SERVER.REWARD_TYPE.eREWARD_CRYSTAL ) ),
+			                                                                              string.Format( GetLoc.Get( "랜덤상점_리프레시비용소모알림" ), gNecessaryCrystal.ToString(), StringConverter.ConvertToCashName( REWARD_TYPE.eREWARD_CRYSTAL ) ),
 			                                                                              Modalable.ModalType.Modal );
 		}
 		else
 		{
 			ConfirmUI.ShowOnlyConfirm( null, GetLoc.Get( "안내" ),
-			                          string.Format( GetLoc.Get( "StageInfoUI_캐쉬부족" ), GetLoc.Get( GlobalData.NormalItemAttribute.GetCashNameFromCashType( SERVER.REWARD_TYPE.eREWARD_CRYSTAL, true ) ) ),
+			                          string.Format( GetLoc.Get( "StageInfoUI_캐쉬부족" ), GetLoc.Get( GlobalData.NormalItemAttribute.GetCashNameFromCashType( REWARD_TYPE.eREWARD_CRYSTAL, true ) ) ),
 			                          Modalable.ModalType.Modal );
 		}
 	}
@@ -212,7 +212,7 @@ public class RandomShop : GHSingleton< RandomShop, RandomShopAttribute >
 
 	private void RefreshPlay()
 	{
-		ServerMessage.instance.RefreshRandomShopItem( SERVER.Definition.Protocol.CGNETMESSAGE_RESULT_REFRESH_COUNT_BOSSRAIDSHOP, ( byte[] datas ) =>
+		ServerMessage.instance.RefreshRandomShopItem( Definition.Protocol.CGNETMESSAGE_RESULT_REFRESH_COUNT_BOSSRAIDSHOP, ( byte[] datas ) =>
     	{
 			SMESSAGE_RESULT_UPDATE_LIST_BOSSRAIDSHOP	bossUpdateList = new SMESSAGE_RESULT_UPDATE_LIST_BOSSRAIDSHOP( datas );
 			
@@ -245,13 +245,13 @@ public class RandomShop : GHSingleton< RandomShop, RandomShopAttribute >
 		gameObject.SetActive( false );
 	}
 	
-	public void BuyRandomShopItem( ConfirmUI.QueryType _quaryType, SERVER._BOSSRAIDSHOP_EVENT_INFO_HEAD _Info )
+	public void BuyRandomShopItem( ConfirmUI.QueryType _quaryType, _BOSSRAIDSHOP_EVENT_INFO_HEAD _Info )
 	{
 		// Only an explicit No cancels; any other answer goes on to the purchase.
 		if( _quaryType == ConfirmUI.QueryType.No )
 			return;
 
-		ServerMessage.instance.BuyRandomShopItem( _Info.nGroupID, _Info.eidUID, SERVER.Definition.Protocol.CGNETMESSAGE_RESULT_BUY_BOSSRAIDSHOP,
+		ServerMessage.instance.BuyRandomShopItem( _Info.nGroupID, _Info.eidUID, Definition.Protocol.CGNETMESSAGE_RESULT_BUY_BOSSRAIDSHOP,
 		                                          ( byte[] datas ) =>
         	{
 			SMESSAGE_RESULT_BUY_BOSSRAIDSHOP	bossBuyGoods = new SMESSAGE_RESULT_BUY_BOSSRAIDSHOP( datas );
@@ -259,12 +259,12 @@ public class RandomShop : GHSingleton< RandomShop, RandomShopAttribute >
 			
 			// Deducts the cost the server reports, not the listed price. Cost types not listed
 			// here leave the local balances unchanged.
-			switch( ( SERVER.REWARD_TYPE )bossBuyGoods.sCost.sType )
+			switch( ( REWARD_TYPE )bossBuyGoods.sCost.sType )
 			{
-			case SERVER.REWARD_TYPE.eREWARD_GOLD:					GHGlobal.instance.UserGold -= bossBuyGoods.sCost.nCost; break;
-			case SERVER.REWARD_TYPE.eREWARD_CRYSTAL:				GHGlobal.instance.UserCrystal -= bossBuyGoods.sCost.nCost; break;
-			case SERVER.REWARD_TYPE.eREWARD_HUNTER_POINT:			GHGlobal.instance.UserHunterPoint -= bossBuyGoods.sCost.nCost; break;
-			case SERVER.REWARD_TYPE.eREWARD_MEDAL:					GHGlobal.instance.UserMedalPoint -= bossBuyGoods.sCost.nCost; break;
+			case REWARD_TYPE.eREWARD_GOLD:					GHGlobal.instance.UserGold -= bossBuyGoods.sCost.nCost; break;
+			case REWARD_TYPE.eREWARD_CRYSTAL:				GHGlobal.instance.UserCrystal -= bossBuyGoods.sCost.nCost; break;
+			case REWARD_TYPE.eREWARD_HUNTER_POINT:			GHGlobal.instance.UserHunterPoint -= bossBuyGoods.sCost.nCost; break;
+			case REWARD_TYPE.eREWARD_MEDAL:					GHGlobal.instance.UserMedalPoint -= bossBuyGoods.sCost.nCost; break;
 			}
 			
 			for( int i = 0; i < randomShopitemBoxs.Count; i++ )

@@ -11,8 +11,8 @@ public class RandomShopItemBox : MonoBehaviour
 	private UISprite											m_DontUsedBG;
 	
 	public	bool												isBought;
-	public SERVER._BOSSRAIDSHOP_EVENT_INFO_HEAD					goodsInfo;
-	private SERVER.SYSTEMTIME									lastBoughtTime;
+	public _BOSSRAIDSHOP_EVENT_INFO_HEAD					goodsInfo;
+	private SYSTEMTIME									lastBoughtTime;
 
 	private void SettingPrefab()
 	{
@@ -26,7 +26,7 @@ public class RandomShopItemBox : MonoBehaviour
 		m_ItemIconTexture = transform.FindChild( "Goods/Icon" ).gameObject.AddComponent< UITexture >();
 	}
 
-	public void Init( SERVER._BOSSRAIDSHOP_EVENT_INFO_HEAD _info )
+	public void Init( _BOSSRAIDSHOP_EVENT_INFO_HEAD _info )
 	{
 		goodsInfo = _info;
 		isBought = false;
@@ -35,12 +35,12 @@ public class RandomShopItemBox : MonoBehaviour
 		
 		m_DontUsedBG.enabled = false;
 
-		switch( ( SERVER.REWARD_TYPE )_info.nRewardType )
+		switch( ( REWARD_TYPE )_info.nRewardType )
 		{
-		case SERVER.REWARD_TYPE.eREWARD_ITEM:
-		case SERVER.REWARD_TYPE.eREWARD_GUARDIAN:
-		case SERVER.REWARD_TYPE.eREWARD_TICKET_GUARDIAN:
-		case SERVER.REWARD_TYPE.eREWARD_GROUPITEM:
+		case REWARD_TYPE.eREWARD_ITEM:
+		case REWARD_TYPE.eREWARD_GUARDIAN:
+		case REWARD_TYPE.eREWARD_TICKET_GUARDIAN:
+		case REWARD_TYPE.eREWARD_GROUPITEM:
 			// Item-like rewards share the item table; an unknown CID falls back to a "type : id"
 			// title and no icon.
 			if( GlobalData.instance.itemAttributesMap.ContainsKey( _info.nRewardCID ) == true )
@@ -50,10 +50,10 @@ public class RandomShopItemBox : MonoBehaviour
 			}
 			else
 			{
-				m_Title.text = string.Format( "{0} : {1}", ( SERVER.REWARD_TYPE )_info.nRewardType, _info.nRewardCID.ToString() );
+				m_Title.text = string.Format( "{0} : {1}", ( REWARD_TYPE )_info.nRewardType, _info.nRewardCID.ToString() );
 			}
 			break;
-		case SERVER.REWARD_TYPE.eREWARD_RUNE:
+		case REWARD_TYPE.eREWARD_RUNE:
 			if( GlobalData.instance.runeInfoAttributeMap.ContainsKey( _info.nRewardCID ) == true )
 			{
 				m_Title.text = GlobalData.instance.runeInfoAttributeMap[ _info.nRewardCID ].Name;
@@ -61,31 +61,31 @@ public class RandomShopItemBox : MonoBehaviour
 			}
 			else
 			{
-				m_Title.text = string.Format( "{0} : {1}", ( SERVER.REWARD_TYPE )_info.nRewardType, _info.nRewardCID.ToString() );
+				m_Title.text = string.Format( "{0} : {1}", ( REWARD_TYPE )_info.nRewardType, _info.nRewardCID.ToString() );
 			}
 			break;
 		default:
-			m_Title.text = string.Format( "{0} : {1}", ( SERVER.REWARD_TYPE )_info.nRewardType, _info.nRewardCID.ToString() );
+			m_Title.text = string.Format( "{0} : {1}", ( REWARD_TYPE )_info.nRewardType, _info.nRewardCID.ToString() );
 			break;
 		}
 
 		// Each currency icon gets its own scale to match its sprite's proportions; any other cash
 		// type keeps the prefab sprite.
-		switch( ( SERVER.REWARD_TYPE )_info.nCashType )
+		switch( ( REWARD_TYPE )_info.nCashType )
 		{
-		case SERVER.REWARD_TYPE.eREWARD_GOLD:
+		case REWARD_TYPE.eREWARD_GOLD:
 			m_GoodsIconSprite.spriteName = "IconGold";
 			m_GoodsIconSprite.transform.localScale = new Vector3( 40.0f, 40.0f, 1.0f );
 			break;
-		case SERVER.REWARD_TYPE.eREWARD_CRYSTAL:
+		case REWARD_TYPE.eREWARD_CRYSTAL:
 			m_GoodsIconSprite.spriteName = "IconCrystal";
 			m_GoodsIconSprite.transform.localScale = new Vector3( 36.0f, 40.0f, 1.0f );
 			break;
-		case SERVER.REWARD_TYPE.eREWARD_HUNTER_POINT:
+		case REWARD_TYPE.eREWARD_HUNTER_POINT:
 			m_GoodsIconSprite.spriteName = "iconRaidPoint";
 			m_GoodsIconSprite.transform.localScale = new Vector3( 43.0f, 43.0f, 1.0f );
 			break;
-		case SERVER.REWARD_TYPE.eREWARD_MEDAL:
+		case REWARD_TYPE.eREWARD_MEDAL:
 			m_GoodsIconSprite.spriteName = "iconMedal";
 			m_GoodsIconSprite.transform.localScale = new Vector3( 33.0f, 40.0f, 1.0f );
 			break;
@@ -127,7 +127,7 @@ public class RandomShopItemBox : MonoBehaviour
 	/// Returns true, meaning still purchasable, only for the exact epoch timestamp, which marks an
 	/// entry that was never bought.
 	/// </summary>
-	private bool CheckAbleGoodsHardCord( SERVER.SYSTEMTIME _lastUpdateTime )
+	private bool CheckAbleGoodsHardCord( SYSTEMTIME _lastUpdateTime )
 	{
 		bool	isAble = false;
 		
@@ -170,25 +170,25 @@ public class RandomShopItemBox : MonoBehaviour
 	{
 		bool	isBuyable = false;
 		
-		SERVER.REWARD_TYPE	cashType = ( SERVER.REWARD_TYPE )goodsInfo.nCashType;
+		REWARD_TYPE	cashType = ( REWARD_TYPE )goodsInfo.nCashType;
 		
 		// Cash types that aren't listed leave isBuyable false, so those goods show the shortage
 		// message.
 		switch( cashType )
 		{
-		case SERVER.REWARD_TYPE.eREWARD_GOLD:
+		case REWARD_TYPE.eREWARD_GOLD:
 			if( GHGlobal.instance.userInfo.Gold >= goodsInfo.nPrice )
 				isBuyable = true;
 			break;
-		case SERVER.REWARD_TYPE.eREWARD_CRYSTAL:
+		case REWARD_TYPE.eREWARD_CRYSTAL:
 			if( GHGlobal.instance.userInfo.allCrystal >= goodsInfo.nPrice )
 				isBuyable = true;
 			break;
-		case SERVER.REWARD_TYPE.eREWARD_HUNTER_POINT:
+		case REWARD_TYPE.eREWARD_HUNTER_POINT:
 			if( GHGlobal.instance.userInfo.HunterPoint >= goodsInfo.nPrice )
 				isBuyable = true;
 			break;
-		case SERVER.REWARD_TYPE.eREWARD_MEDAL:
+		case REWARD_TYPE.eREWARD_MEDAL:
 			if( GHGlobal.instance.userInfo.MedalPoint >= goodsInfo.nPrice )
 				isBuyable = true;
 			break;

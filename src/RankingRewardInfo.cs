@@ -1,4 +1,3 @@
-using GameDefine;
 using System;
 using System.Collections.Generic;
 using System.Text;

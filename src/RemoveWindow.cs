@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using Client;
 
 public class GuardnaiSellWindowAttribute : GHSingletonAttribute
 {

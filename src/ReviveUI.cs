@@ -186,7 +186,7 @@ public class ReviveUI : MonoBehaviour
 
 	private void ConfirmUseCrystalCB(ConfirmUI.QueryType queryType)
 	{
-		if (queryType == ConfirmUI.QueryType.OK)
+		if (queryType == ConfirmUI.QueryType.Yes)
 		{
 			if (GHGlobal.instance.EnoughPrice(REWARD_TYPE.eREWARD_CRYSTAL, (int)GlobalData.instance.configDataMap["CharacterRevival"]) == false)
 			{
@@ -205,7 +205,7 @@ public class ReviveUI : MonoBehaviour
 
 	private void ConfirmUseReviveStoneCB(ConfirmUI.QueryType queryType)
 	{
-		if (queryType == ConfirmUI.QueryType.OK)
+		if (queryType == ConfirmUI.QueryType.Yes)
 		{
 			ServerMessage.instance.SendUseItemEvent(GHGlobal.instance.UserReviveStone.UseItem());
 
@@ -253,7 +253,7 @@ public class ReviveUI : MonoBehaviour
 
 	private void CancelBtnCB(ConfirmUI.QueryType queryType)
 	{
-		if (queryType == ConfirmUI.QueryType.OK)
+		if (queryType == ConfirmUI.QueryType.Yes)
 		{
 			GHStage.instance.SendStageGiveUpRequest(StageKind.MenuMain);
 			gameObject.SetActive(false);

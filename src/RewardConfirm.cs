@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Server;
 using static Boxinterface;
-using UI;
 
 /// <summary>
 /// Singleton window that previews the rewards of the current crusade round and offers giving up or
@@ -309,7 +308,7 @@ public class RewardConfirm : GHSingleton<RewardConfirm, RewardConfirmAttribute>
 
 	void GiveUpCrusaderCB(ConfirmUI.QueryType query)
 	{
-		if(query == ConfirmUI.QueryType.yes)
+		if(query == ConfirmUI.QueryType.Yes)
 		{
 			GHSingleton<CrusaderMatchInfo, CrusaderMatchInfoAttribute>.instance.MessageCloseCompleteWindow();
 		}
@@ -325,7 +324,7 @@ public class RewardConfirm : GHSingleton<RewardConfirm, RewardConfirmAttribute>
 
 	void SetHPRegenCB(ConfirmUI.QueryType query)
 	{
-		if (query == ConfirmUI.QueryType.yes)
+		if (query == ConfirmUI.QueryType.Yes)
 		{
 			GHSingleton<CrusaderMatchInfo, CrusaderMatchInfoAttribute>.instance.MessageHPRegenComplete();
 			MessageCancel();

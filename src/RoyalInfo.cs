@@ -1,5 +1,4 @@
 using Client;
-using GameHelper;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -834,7 +833,7 @@ public class ScrollAlarm : MonoBehaviour
 
 public class SelectHunterAttribute : GHSingletonAttribute
 {
-    public override string OrigianlPath { get { return GameHelper.GHSingletonAttribute.ContentsUI3_MiddleAnchor; } }
+    public override string OrigianlPath { get { return GHSingletonAttribute.ContentsUI3_MiddleAnchor; } }
     public override string PrefabName { get { return "SelectHunter"; } }
     public override MessageVector3 LocalPosition { get { return new Vector3(0f, 0f, -150f); } }
 }

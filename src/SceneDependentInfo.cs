@@ -5,6 +5,6 @@ using UnityEngine;
 public class SceneDependentInfo  {
 
 	public string sceneName = null;
-	public List<ResoruceType> dependentResources = new List<ResoruceType>();
+	public List<ResourceType> dependentResources = new List<ResourceType>();
 	public List<string> exceptDependent = new List<string>();
 }

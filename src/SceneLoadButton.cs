@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using GlobalDefine;
 
 /// <summary>
 /// Scene-change button; runs each gate in order and loads the scene only if none of them return
@@ -45,20 +44,20 @@ public class SceneLoadButton : MonoBehaviour
 
         // Stage give-up only asks for confirmation while the plain menu is open; the request is
         // sent from GiveUpStageCB.
-        if (GHStage.instance && GlobalDefine.GHGlobal.GameMode.Stage == StagePropertie.GameMode && stageKind == StageKind.GiveUpStageAndMoveMain)
+        if (GHStage.instance && GHGlobal.GameMode.Stage == StagePropertie.GameMode && stageKind == StageKind.GiveUpStageAndMoveMain)
         {
             if (UIManager.instance.GetCurrentMenu() != UIManager.MenuType.Menu) return;
             GiveUpStage.instance.Init(new ConfirmUI.ExcuteFn(GiveUpStageCB));
             return;
         }
-        else if (GHStage.instance && GlobalDefine.GHGlobal.GameMode.Stage == StagePropertie.GameMode && stageKind == StageKind.GiveUpStageAndMoveMapSelect)
+        else if (GHStage.instance && GHGlobal.GameMode.Stage == StagePropertie.GameMode && stageKind == StageKind.GiveUpStageAndMoveMapSelect)
         {
             if (UIManager.instance.GetCurrentMenu() != UIManager.MenuType.Menu) return;
 
             GiveUpStage.instance.Init(new ConfirmUI.ExcuteFn(GiveUpStageCB));
             return;
         }
-        else if (GHStage.instance && GlobalDefine.GHGlobal.GameMode.WindowDungeon == StagePropertie.GameMode)
+        else if (GHStage.instance && GHGlobal.GameMode.WindowDungeon == StagePropertie.GameMode)
         {
             WindowDungeonResult.instance.MessageClose();
 
@@ -96,9 +95,9 @@ public class SceneLoadButton : MonoBehaviour
         // In stage modes, MenuMain sets the next top menu to main before loading.
         switch (StagePropertie.GameMode)
         {
-            case GlobalDefine.GHGlobal.GameMode.StageRaid:
-            case GlobalDefine.GHGlobal.GameMode.StageRaidBoss:
-            case GlobalDefine.GHGlobal.GameMode.Stage:
+            case GHGlobal.GameMode.StageRaid:
+            case GHGlobal.GameMode.StageRaidBoss:
+            case GHGlobal.GameMode.Stage:
                 switch (stageKind)
                 {
                     case StageKind.MenuMain:
@@ -110,7 +109,7 @@ public class SceneLoadButton : MonoBehaviour
 
         // After a cleared stage, a discovered boss raid window is shown once per result; the next
         // click continues.
-        if (GlobalDefine.GHGlobal.GameMode.Stage == StagePropertie.GameMode && GHStage.instance.IsStageClear)
+        if (GHGlobal.GameMode.Stage == StagePropertie.GameMode && GHStage.instance.IsStageClear)
         {
             if (StageResultUI.instance && StageResultUI.instance.BossRaidEidDiscovered != 0 &&
                 StageResultUI.instance.IsOpendRaidWindow == false)

@@ -7,7 +7,6 @@ using Client;
 using CodeStage.AntiCheat.ObscuredTypes;
 using static Definition;
 using Server;
-using GH;
 
 public class SelectHelperWindow : MonoBehaviour
 {
@@ -349,7 +348,7 @@ public class SelectHelperWindow : MonoBehaviour
 			// A helper's shown level is capped at the character's level, and it is drawn yellow
 			// when the cap applies. For example, a character at level 30 with a level 35 guardian
 			// shows "Lv 30" in yellow.
-			int minLevel = Math.Min(GHGlobal.classAttributeMap[GHGlobal.instance.userInfo.startCharacterClassType].Level ,myHelperGuardianInfo.lev);
+			int minLevel = System.Math.Min(GHGlobal.classAttributeMap[GHGlobal.instance.userInfo.startCharacterClassType].Level ,myHelperGuardianInfo.lev);
             if (GHGlobal.classAttributeMap[GHGlobal.instance.userInfo.startCharacterClassType].Level < myHelperGuardianInfo.lev)
             {
                 myHelperLevel.text = string.Format("Lv {0}", minLevel);
@@ -1036,8 +1035,8 @@ public class SelectHelperWindow : MonoBehaviour
 
 
         GHGlobal.instance.UpdateCurrentCharacterStamina(sMESSAGE_RESULT_ENTER_STAGE.nUpdateStamina
-            , TG.GetDateTimeFromSystemTime( (SystemTime) sMESSAGE_RESULT_ENTER_STAGE.timeLastRefreshStamina )
-            , TG.GetDateTimeFromSystemTime( (SystemTime)sMESSAGE_RESULT_ENTER_STAGE.timeCurrentTime ));
+            , TG.GetDateTimeFromSystemTime( (SYSTEMTIME) sMESSAGE_RESULT_ENTER_STAGE.timeLastRefreshStamina )
+            , TG.GetDateTimeFromSystemTime( (SYSTEMTIME)sMESSAGE_RESULT_ENTER_STAGE.timeCurrentTime ));
 
         
 		// A helper who is not on the friend list gives 5 medal points and a friend gives 10. The
@@ -1053,7 +1052,7 @@ public class SelectHelperWindow : MonoBehaviour
 			bool isFriend = (GHGlobal.instance.friendInfos.Find(p => p.friendUID == helperUID) != null);
 			int useMedalPoint = isFriend == false ? 5 : 10;
 			GHGlobal.instance.UserMedalPoint += useMedalPoint;
-			GHGlobal.instance.UserMedalPoint = Math.Min(GHGlobal.instance.UserMedalPoint, 10000);
+			GHGlobal.instance.UserMedalPoint = System.Math.Min(GHGlobal.instance.UserMedalPoint, 10000);
 		}
 
         // The stage is removed from the new-stage alarm set of the current class once it is
@@ -1163,7 +1162,7 @@ public class SelectHelperWindow : MonoBehaviour
             
 			BundleManager.instance.StartCoroutine( BundleManager.BundleTextureLoad( friendHelperClassIconM, monster.IconIndex, StagePropertie.AlphaTest, false) );
 			
-			int minLevel = Math.Min(GHGlobal.classAttributeMap[GHGlobal.instance.userInfo.startCharacterClassType].Level, info.lev);
+			int minLevel = System.Math.Min(GHGlobal.classAttributeMap[GHGlobal.instance.userInfo.startCharacterClassType].Level, info.lev);
 			friendHelperLevel.text = string.Format("Lv {0}", minLevel);
 			
 			if (info.skillLev > 1)
@@ -1242,7 +1241,7 @@ public class SelectHelperWindow : MonoBehaviour
 			SetStartButton(true);
 			BundleManager.instance.StartCoroutine( BundleManager.BundleTextureLoad( friendHelperClassIconM, monster.IconIndex, StagePropertie.AlphaTest, false) );
 			
-			int minLevel = Math.Min(GHGlobal.classAttributeMap[GHGlobal.instance.userInfo.startCharacterClassType].Level, this.friendInfo.guardianLevel);
+			int minLevel = System.Math.Min(GHGlobal.classAttributeMap[GHGlobal.instance.userInfo.startCharacterClassType].Level, this.friendInfo.guardianLevel);
 			friendHelperLevel.text = string.Format("Lv {0}", minLevel);
 			
 			if (this.friendInfo.guardianSkillLevel > 1)

@@ -1,4 +1,3 @@
-using DungeonMove;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -109,7 +108,7 @@ public class SelectHunter : BasicMainUI<SelectHunter, SelectHunterAttribute>
         CurrUIType = _uiType;
 
         // Both fields start equal, so closing without a pick counts as "no change" in Clear.
-        ChangeClassType = OriginClassType = GHGlobal.instance.userInfo.StartCharacterClassType;
+        ChangeClassType = OriginClassType = GHGlobal.instance.userInfo.startCharacterClassType;
         HunterUISetting(OriginClassType);
 
         // Tutorial mode hides the per-class levels.

@@ -1,4 +1,3 @@
-using DungeonMove;
 using UnityEngine;
 
 public class SelectLoginTypeUIAttribute : GHSingletonAttribute

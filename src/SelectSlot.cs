@@ -78,7 +78,7 @@ public class SelectSlot : GHSingleton<SelectSlot, SelectSlotAttribute>
 		}
 	}
 
-    public static void Show(bool visible)
+    public static void Show(bool visible = true)
     {
         // Hiding an inactive highlight is skipped, so it is not created just to be hidden.
         if (!IsActive && !visible)

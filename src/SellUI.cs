@@ -304,15 +304,15 @@ public partial class SellUI : BasicMainUI<SellUI, SellUIAttribute> {
 
 		this.uIViewport.topLeft = topLeft;
 		this.uIViewport.bottomRight = bottomRight;
-		this.uIViewport.sourceCamera = EVDEFEN.FindParentCamera("Camera", transform);
+		this.uIViewport.sourceCamera = TG.FindParentCamera("Camera", transform);
 
-		this.m_ItemBoxUIAnchor.uiCamera = EVDEFEN.FindParentCamera("Camera", transform);
+		this.m_ItemBoxUIAnchor.uiCamera = TG.FindParentCamera("Camera", transform);
 
 		this.uICamera2.transform.localPosition = new Vector3(273f, -21f, 0f);
 
 		this.uIViewport2.topLeft = topLeft2;
 		this.uIViewport2.bottomRight = bottomRight2;
-		this.uIViewport2.sourceCamera = EVDEFEN.FindParentCamera("Camera", transform);
+		this.uIViewport2.sourceCamera = TG.FindParentCamera("Camera", transform);
 
 		SpringPosition springPotion = uIDraggableCamera.transform.GetComponent<SpringPosition>();
 		if (springPotion != null)  springPotion.enabled = false;
@@ -804,7 +804,7 @@ public partial class SellUI : BasicMainUI<SellUI, SellUIAttribute> {
 
 			guardianIndex++;
 
-			GameObject _itemBox = (GameObject)EVDEFEN.Instantiate(m_ItemBox, true);
+			GameObject _itemBox = (GameObject)TG.Instantiate(m_ItemBox, true);
 			GuardianBox _guardianBox = _itemBox.GetComponent<GuardianBox>();
 
 			deployableBoxes.Add(sortedGuardianList[i], _guardianBox);
@@ -925,7 +925,7 @@ public partial class SellUI : BasicMainUI<SellUI, SellUIAttribute> {
 		bool _addCount = false;
 		GUARDIAN_SELL_LIST item = new GUARDIAN_SELL_LIST();
 
-		GameObject _itemBox = (GameObject)EVDEFEN.Instantiate(m_ItemBox, true);
+		GameObject _itemBox = (GameObject)TG.Instantiate(m_ItemBox, true);
 		GuardianBox _guardianBox = _itemBox.GetComponent<GuardianBox>();
 
 		item.SlotItemInfo = guardianInfo;
@@ -1507,7 +1507,7 @@ public partial class SellUI : BasicMainUI<SellUI, SellUIAttribute> {
 		bool isVisible = true;
 		
 		for (int i=0; i<itemList.size; i++) {
-			GameObject _itemBox = (GameObject)EVDEFEN.Instantiate(m_ItemBox, true);
+			GameObject _itemBox = (GameObject)TG.Instantiate(m_ItemBox, true);
 			itemBoxs.Add(_itemBox);
 			ShopItemBox _shopItemBox = _itemBox.GetComponent<ShopItemBox>();
 			_shopItemBox.Init(itemList[i], uIDraggableCamera, true);
@@ -1699,7 +1699,7 @@ public partial class SellUI : BasicMainUI<SellUI, SellUIAttribute> {
 	{
 		ITEM_SELL_LIST item = new ITEM_SELL_LIST();
 
-		GameObject _itemBox = (GameObject)EVDEFEN.Instantiate(m_ItemBox, true);
+		GameObject _itemBox = (GameObject)TG.Instantiate(m_ItemBox, true);
 		ShopItemBox _shopItemBox = _itemBox.GetComponent<ShopItemBox>();
 
 		

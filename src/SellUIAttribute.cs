@@ -1,5 +1,4 @@
 using UnityEngine;
-using SERVERDATA;
 using Server;
 
 public class SellUIAttribute : GHSingletonAttribute

@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using Server;
-using Server.Login.Login_Account;
 using static Server.MsgStruct;
 using Hanoi;
 

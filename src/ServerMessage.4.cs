@@ -5,11 +5,9 @@ using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
 using System.Net;
 using System.Net.Sockets;
-using P31RestKit;
 using static Server.MsgStruct;
 using ITEM;
 using CHARACTER;
-using PET;
 using ConfirmType = ConfirmUI.QueryType;
 
 public partial class ServerMessage : MonoBehaviour

@@ -4,35 +4,10 @@ using System.Collections.Generic;
 using Hanoi;
 using Server;
 using static Server.MsgStruct;
-using Client.Nickname;
-using Client.Saga;
-using I2.Loc;
-using Client.Hps;
 using UnityEngine;
 using System.Linq;
 using static Client.UserInfo;
-using Client.CashShop;
-using Client.AccountTransfer;
-using Client.Event;
-using Client.Click;
-using Server.Message.Item;
-using Server.Message.Mail;
-using Client.SupportChat;
-using Client.Maintanance;
-using Client.Server_Message;
 using System.Net.Sockets;
-using Client.FTUEQuest;
-using Client.Boss;
-using Client.AttendCheck;
-using Client.GbpIcon;
-using Client.PairPackage.PairPackageData;
-using Client.AttendCheck.CommonData;
-using Client.Birthday2016;
-using Client.Ranking;
-using Client.WindowDungeon;
-using Client.GuardianSummon;
-using Client.Cheat;
-using Client.Pet;
 
 public partial class ServerMessage : MonoBehaviour
 {
@@ -40,7 +15,7 @@ public partial class ServerMessage : MonoBehaviour
     {
         SMESSAGE_REQUEST_GUILD_ARENA_RANK msg = new SMESSAGE_REQUEST_GUILD_ARENA_RANK();
         if (GHGlobal.ShowDebugLog) Debug.Log(waitProtocal);
-        SendToServer(msg, waitProtocal, cb, isWaitMessage: false);
+        SendToServer(msg, waitProtocal, cb, waitResult: false);
     }
 
     /// <summary>
@@ -95,7 +70,7 @@ public partial class ServerMessage : MonoBehaviour
             // and skipped, and the rest of the batch still goes out.
             switch(kind)
             {
-                case QuestData.Kind.Main:
+                case QuestData.Kind.MainQuest:
                     {
                         instance.SendMainQuestProgress(index, progressValue, questID);
                     }
@@ -197,7 +172,7 @@ public partial class ServerMessage : MonoBehaviour
     internal void SendRequestActiveEventList()
     {
         SMESSAGE_REQUEST_ACTIVE_EVENT_LIST msg = new SMESSAGE_REQUEST_ACTIVE_EVENT_LIST();
-        SendToServer(msg, Definition.Protocol.NULL_REQUEST, isWaitMessage: false);
+        SendToServer(msg, Definition.Protocol.NULL_REQUEST, waitResult: false);
     }
 
     internal void SendRequestNoticList()
@@ -276,7 +251,7 @@ public partial class ServerMessage : MonoBehaviour
     internal void RequestCashGachaRatio(Definition.Protocol protocol, CallBackFn cb)
     {
         var msg = new SMESSAGE_REQUEST_CASH_GUARDIAN_GACHA_RATIO();
-        SendToServer(msg, protocol, cb, isWaitMessage: false);
+        SendToServer(msg, protocol, cb, waitResult: false);
     }
 
     /// <summary>
@@ -319,7 +294,7 @@ public partial class ServerMessage : MonoBehaviour
             return;
         }
 
-        SendToServer(msg, isWaitMessage: false);
+        SendToServer(msg, waitResult: false);
     }
 
     internal void SendDeleteItemEvent(long uid, Definition.Protocol protocol, CallBackFn cb)
@@ -341,7 +316,7 @@ public partial class ServerMessage : MonoBehaviour
 
         ingCheckPopupEvent = false;
         SMESSAGE_REQUEST_NOTI_POPUP_MESSAGE msg = new SMESSAGE_REQUEST_NOTI_POPUP_MESSAGE();
-        SendToServer(msg, isWaitMessage: false);
+        SendToServer(msg, waitResult: false);
     }
 
     internal void RemoveTriggerMessage(Definition.Protocol protocol)
@@ -424,7 +399,7 @@ public partial class ServerMessage : MonoBehaviour
 	{
 		SMESSAGE_REQUEST_BOSS_RAID_SHARED_LIST msg = new SMESSAGE_REQUEST_BOSS_RAID_SHARED_LIST();
 
-		msg.sBossRaidType = (short)Server.MsgStruct.Message_Header.BOSS_RAID_TYPE.BOSS_RAID_TYPE_GUILDRAID;
+		msg.sBossRaidType = (short)Server.BossRaidType.GUILD_BOSSRAID;
 		SendToServer(msg, Definition.Protocol.CGNETMESSAGE_RESULT_BOSS_RAID_SHARED_LIST, cb);
 	}
 
@@ -499,7 +474,7 @@ public partial class ServerMessage : MonoBehaviour
 		msg.eidOpenUser = openUserEid;
 
 		if (_isguildraid)
-			msg.sBossRaidType = (short)Server.MsgStruct.Message_Header.BOSS_RAID_TYPE.BOSS_RAID_TYPE_GUILDRAID;
+			msg.sBossRaidType = (short)Server.BossRaidType.GUILD_BOSSRAID;
 
 		SendToServer(msg, Definition.Protocol.CGNETMESSAGE_RESULT_BOSS_RAID_JOINER_LIST, cb);
 	}
@@ -529,7 +504,7 @@ public partial class ServerMessage : MonoBehaviour
 
 		if (_isGuildRaid)
 		{
-			msg.sBossRaidType = (short)Server.MsgStruct.Message_Header.BOSS_RAID_TYPE.BOSS_RAID_TYPE_GUILDRAID;
+			msg.sBossRaidType = (short)Server.BossRaidType.GUILD_BOSSRAID;
 		}
 
 		SendToServer(msg, Definition.Protocol.CGNETMESSAGE_RESULT_BOSS_RAID_HISTORY, cb);
@@ -540,7 +515,7 @@ public partial class ServerMessage : MonoBehaviour
     {
         SMESSAGE_REQUEST_SET_LANGUAGE msg = new SMESSAGE_REQUEST_SET_LANGUAGE();
         msg.iLanguage = (int)cOUNTRY_LANGUAGE;
-        SendToServer(msg, isWaitMessage: false);
+        SendToServer(msg, waitResult: false);
     }
     #endregion
 

@@ -1,5 +1,4 @@
 using Hanoi;
-using P31RestKit;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -8,7 +7,6 @@ using System.Net.Sockets;
 using System.Text;
 using Server;
 using UnityEngine;
-using Facebook.Unity;
 
 /// <summary>
 /// Server message.
@@ -239,7 +237,7 @@ public partial class ServerMessage : MonoBehaviour
     {
         // Guild messages are dropped unless the user has fully entered a guild; a null guild info
         // does not block the send here.
-        if (chatModeEnum == ChannelTypeEnum.Guild && GuildManager.instance.UserGuildInfo != null && GuildManager.instance.UserGuildInfo.nState != (int)GuildManager.MyGuildState.EnterGuild)
+        if (chatModeEnum == ChannelTypeEnum.Guild && GuildManager.instance.UserGuildInfo != null && GuildManager.instance.UserGuildInfo.nState != GUILD.GUILD_STATE_TYPE.GUILD_STATE_CREATER)
         {
             return;
         }
@@ -347,7 +345,7 @@ public partial class ServerMessage : MonoBehaviour
     // 채팅 서버 연결 시도
     void RequestGuildChatServerAddress()
     {
-        if (GuildManager.instance.UserGuildInfo == null || GuildManager.instance.UserGuildInfo.nState != (int)GuildManager.MyGuildState.EnterGuild)
+        if (GuildManager.instance.UserGuildInfo == null || GuildManager.instance.UserGuildInfo.nState != GUILD.GUILD_STATE_TYPE.GUILD_STATE_CREATER)
             return;
 
         Server.MsgStruct.SMESSAGE_REQUEST_ENTER_CHANNEL msgToSend = new Server.MsgStruct.SMESSAGE_REQUEST_ENTER_CHANNEL();
@@ -358,7 +356,7 @@ public partial class ServerMessage : MonoBehaviour
     }
     void EnterGuildChatRoom()
     {
-        if (GuildManager.instance.UserGuildInfo == null || GuildManager.instance.UserGuildInfo.nState != (int)GuildManager.MyGuildState.EnterGuild)
+        if (GuildManager.instance.UserGuildInfo == null || GuildManager.instance.UserGuildInfo.nState != GUILD.GUILD_STATE_TYPE.GUILD_STATE_CREATER)
             return;
 
         Server.MsgStruct.SMESSAGE_REQUEST_ENTER_CHANNEL msgToSend = new Server.MsgStruct.SMESSAGE_REQUEST_ENTER_CHANNEL();

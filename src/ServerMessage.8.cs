@@ -565,7 +565,7 @@ public partial class ServerMessage : MonoBehaviour
             string strNames = string.Empty;
             for (int ii = 0; ii < notLoadUsers.Count; ii += 1)
             {
-                ROOM_USER_STATUS userStatus = ROOM_USER_STATUS.ROOM_USER_STATUS_NONE;
+                ROOM_USER_STATUS userStatus = ROOM_USER_STATUS.NONE;
                 CRoomUser cRUser = PartyPlayManager.instance.RoomInfo.users.Find(X => X.Uid == notLoadUsers[ii].uid);
                 if (cRUser == null)
                     continue;
@@ -805,7 +805,7 @@ public partial class ServerMessage : MonoBehaviour
 
     }
 
-    IEnumerator DeleaySendMessage(SMESSAGE_HEAD sMsg, float delayTime)
+    IEnumerator DeleaySendMessage(Server.MsgStruct.SMESSAGE_HEAD sMsg, float delayTime)
     {
         yield return new WaitForSeconds(delayTime);
         ToSendBattleServer(sMsg);

@@ -4,7 +4,6 @@ using System.Net;
 using System.Collections;
 using System;
 using System.IO;
-using complete;
 
 using Server;
 using static Server.MsgStruct;

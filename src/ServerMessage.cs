@@ -8,13 +8,7 @@ using System.Net;
 using System.Net.Sockets;
 using static Server.MsgStruct;
 using static Definition;
-using Server.item;
 using System.IO;
-using SocialPlatforms.HSP;
-using HSP.GoblinHunter.Message;
-using Server.Connect;
-using P31NetWork.RestKit.Util;
-using Server.Log;
 
 public partial class ServerMessage : MonoBehaviour
 { 
@@ -800,5 +794,5 @@ public partial class ServerMessage : MonoBehaviour
 
     static CRC crc = new CRC();
 	static bool firstGetLocationRequest = true;
-	List<SMESSAGE_HEAD> onReconnectGameSendDataBuffer = new List<SMESSAGE_HEAD>();
+	List<Server.MsgStruct.SMESSAGE_HEAD> onReconnectGameSendDataBuffer = new List<Server.MsgStruct.SMESSAGE_HEAD>();
 }

@@ -391,8 +391,8 @@ public class ShareBossItem : MonoBehaviour
 
 				// Only the guild leader and second leader see the summon button; everyone else has
 				// it hidden.
-				if (GuildManager.instance.UserGuildInfo.nClass == (byte)GuildManager.GuildUserClass.GUILD_LEADER
-					|| GuildManager.instance.UserGuildInfo.nClass == (byte)GuildManager.GuildUserClass.GUILD_SECOND_LEADER)
+				if (GuildManager.instance.UserGuildInfo.nClass == (byte)GUILD_CLASS.MASTER
+					|| GuildManager.instance.UserGuildInfo.nClass == (byte)GUILD_CLASS.OPERATE)
 				{
 					btnEnter.gameObject.SetActive(true);
 				}
@@ -502,8 +502,8 @@ public class ShareBossItem : MonoBehaviour
 		SendMessageParent tempMessageBtn = transform.FindChild("BtnEnter").GetComponent<SendMessageParent>();
 		tempMessageBtn.functionName = "MessageGuildRaidOpen";
 
-		if (GuildManager.instance.UserGuildInfo.nClass == (byte)GuildManager.GuildUserClass.GUILD_LEADER
-			|| GuildManager.instance.UserGuildInfo.nClass == (byte)GuildManager.GuildUserClass.GUILD_SECOND_LEADER)
+		if (GuildManager.instance.UserGuildInfo.nClass == (byte)GUILD_CLASS.MASTER
+			|| GuildManager.instance.UserGuildInfo.nClass == (byte)GUILD_CLASS.OPERATE)
 		{
 			btnEnter.gameObject.SetActive(true);
 		}
@@ -581,8 +581,8 @@ public class ShareBossItem : MonoBehaviour
 
 			hpBar.transform.localScale = new Vector3(hpBarOriginalSize.x, hpBarOriginalSize.y, hpBarOriginalSize.z);
 
-			if (GuildManager.instance.UserGuildInfo.nClass == (byte)GuildManager.GuildUserClass.GUILD_LEADER
-				|| GuildManager.instance.UserGuildInfo.nClass == (byte)GuildManager.GuildUserClass.GUILD_SECOND_LEADER)
+			if (GuildManager.instance.UserGuildInfo.nClass == (byte)GUILD_CLASS.MASTER
+				|| GuildManager.instance.UserGuildInfo.nClass == (byte)GUILD_CLASS.OPERATE)
 			{
 				btnEnter.gameObject.SetActive(true);
 			}

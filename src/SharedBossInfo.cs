@@ -494,7 +494,7 @@ public class SharedBossInfo : GHSingleton<SharedBossInfo, SharedBossInfoAttribut
 				if (GHGlobal.ShowDebugLog) {
 					Debug.Log(string.Format("SMESSAGE_REQUEST_BOSS_RAID_JOIN SUCCESS recv"));
 				}
-			}, isShowErrorMessageBox: true, isCheckPaycoBy401: true );
+			});
 		}
 	} 
 		
@@ -502,7 +502,7 @@ public class SharedBossInfo : GHSingleton<SharedBossInfo, SharedBossInfoAttribut
 	{
 		switch (query)
 		{
-			case ConfirmUI.QueryType.yes:
+			case ConfirmUI.QueryType.Yes:
 				
 				if (GHGlobal.instance == null)	{ Debug.Log("Global instance null");	return; }
 				if (ServerMessage.instance == null) { Debug.Log("ServerM instance null");	return; }
@@ -783,7 +783,7 @@ public static void OnReceiveEnterBossRaid(byte[] receiveByte)
 	{
 		switch (type)
 		{
-		case ConfirmUI.QueryType.yes :
+		case ConfirmUI.QueryType.Yes :
 			
 			Server.MsgStruct.SMESSAGE_REQUEST_GUILD_BOSS_CALL 	sendMSG = new Server.MsgStruct.SMESSAGE_REQUEST_GUILD_BOSS_CALL();
 			sendMSG.eidBossRaid		= bossUID;
@@ -812,9 +812,9 @@ public static void OnReceiveEnterBossRaid(byte[] receiveByte)
 				
 				// The window closes after any reply, whether the summon succeeded or failed.
 				gameObject.SetActive(false);
-			}, isShowErrorMessageBox:true, isCheckPaycoBy401:true );
+			});
 			break;
-		case ConfirmUI.QueryType.no :
+		case ConfirmUI.QueryType.No :
 			break;
 		}
 	}

@@ -54,7 +54,7 @@ public class ShopItemBox : MonoBehaviour
     /// Tapping clears the new-item marker and alarm entry, then routes the selection to whichever
     /// screen is active.
     /// </summary>
-    void OnClick()
+    internal void OnClick()
     {
         if (newIcon)
         {

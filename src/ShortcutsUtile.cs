@@ -157,7 +157,7 @@ public class ShortcutsUtile
 			{
 				// Gated on the enterable stage number of the starting character's class, not on
 				// player level.
-				if (GHGlobal.classAttributeMap[GHGlobal.instance.userInfo.StartCharacterClassType].GetEnterableStageNumber() < 15)
+				if (GHGlobal.classAttributeMap[GHGlobal.instance.userInfo.startCharacterClassType].GetEnterableStageNumber() < 15)
 				{
 					ConfirmUI.ShowOnlyConfirm(null, GetLoc.Get("안내"), string.Format(GetLoc.Get("_ContentsOpenTip_EventDungeon"), 15), Modalable.ModalType.Modal, string.Empty, string.Empty, true);
 					return;

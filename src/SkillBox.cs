@@ -2,10 +2,8 @@ using UnityEngine;
 using System;
 using System.Collections;
 using static Definition;
-using ProtocolTable;
 using Server;
 using static Server.MsgStruct;
-using GHClientMessage;
 
 //스킬 업그레이드 팝업 관련 코드
 
@@ -162,7 +160,7 @@ public class SkillBox : MonoBehaviour
 		
 		// A zero-width scale is clamped to 0.01, and that exact value then hides the sprite
 		// instead of drawing a collapsed one.
-		guageBarLenth = GH.Math.Max(guageBarLenth,0.01f);
+		guageBarLenth = Math.Max(guageBarLenth,0.01f);
 		
 		if(guageBarLenth == 0.01f)
 		{

@@ -19,7 +19,7 @@ public class SocketClient : SimpleSocket
 	public SocketClient(System.Action<SocketAsyncEventArgs, ConnectState> _onConnectComplete, 
 						System.Action<SocketAsyncEventArgs> _onDisconnectedCB, 
 						System.Action<SocketAsyncEventArgs, byte[]> _onReceive,
-					 	System.Action<string> addLog) 
+					 	System.Action<string> addLog = null) 
 	{
 		onConnectCompleteCB = _onConnectComplete;
 		onDisconnectedCB = _onDisconnectedCB;
@@ -54,7 +54,7 @@ public class SocketClient : SimpleSocket
 
 		SocketAsyncEventArgs connArg = new SocketAsyncEventArgs();
 		connArg.RemoteEndPoint = endServer;
-		connArg.UserToken = new SocketMessage(socket, ServerMessage.ServerType.None);
+		connArg.UserToken = new SocketMessage(socket, null, ServerMessage.ServerType.None);
 		connArg.Completed += new EventHandler<SocketAsyncEventArgs>(Connect_Completed);		
 	    socket.ConnectAsync(connArg);
 	}
@@ -70,7 +70,7 @@ public class SocketClient : SimpleSocket
 			SocketInfo socketInfo = GetSocketInfo(socket, SocketDestinatiion.None);
 
 			SocketAsyncEventArgs recvArg = new SocketAsyncEventArgs();
-			recvArg.UserToken = new SocketMessage(socket, ServerMessage.ServerType.None);			
+			recvArg.UserToken = new SocketMessage(socket, null, ServerMessage.ServerType.None);			
 			recvArg.SetBuffer(socketInfo.receiveBuffer, 0, socketInfo.receiveBuffer.Length);
 			recvArg.Completed += new EventHandler<SocketAsyncEventArgs>(Receive_Complete);
 			// Receiving starts before the connect callback so no incoming data is missed.
@@ -105,7 +105,7 @@ public class SocketClient : SimpleSocket
 		    sendArg.SetBuffer(byteData, 0, byteData.Length);
 		
 		    sendArg.Completed += new EventHandler<SocketAsyncEventArgs>(Send_Completed);
-		    sendArg.UserToken = new SocketMessage(socket, ServerMessage.ServerType.None);
+		    sendArg.UserToken = new SocketMessage(socket, null, ServerMessage.ServerType.None);
 		    
 		    socket.SendAsync(sendArg);
 	    }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using P31RestKit.Domain;
 
 /// <summary>
 /// Registers itself in SpawnMonsterPoints; the list index is the spawner ID used in network spawn

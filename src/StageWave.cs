@@ -173,7 +173,7 @@ public class StageWave : MonoBehaviour
 					{
 						if (GlobalData.instance.raidBossAttributeMap.ContainsKey(getGuardianController.monsterID))
 						{
-							GlobalData.OtherBossAttribute raidBossAttribute = GlobalData.instance.raidBossAttributeMap[getGuardianController.monsterID];
+							GlobalData.RaidBossAttribute raidBossAttribute = GlobalData.instance.raidBossAttributeMap[getGuardianController.monsterID];
 							
 							OtherPatternFSM RealBoss = getGuardianController.GetComponent<OtherPatternFSM>();
 							if (RealBoss != null)

@@ -400,7 +400,7 @@ public class StoryQuestBook : BasicMainUI<StoryQuestBook, StoryQuestBookAttribut
                 CopyLeftTile.SetActive(false);
                 GHSingleton<GroupSelectItemUI, GroupSelectItemUIAttribute>.instance.Init(reward, (Boxinterface.BoxBasicInfo selectBoxInfo) =>
                 {
-                    StoryQuestManager.instance.RequestQuestReward(SelectQuestInfo, GHGlobal.instance.userInfo.StartCharacterClassType, selectBoxInfo.nType, selectBoxInfo.ItemCID, ReciveReward);
+                    StoryQuestManager.instance.RequestQuestReward(SelectQuestInfo, GHGlobal.instance.userInfo.startCharacterClassType, selectBoxInfo.nType, selectBoxInfo.ItemCID, ReciveReward);
                     CopyLeftTile.SetActive(true);
                 }, () =>
                 {
@@ -410,12 +410,12 @@ public class StoryQuestBook : BasicMainUI<StoryQuestBook, StoryQuestBookAttribut
             }
             else
             {
-                StoryQuestManager.instance.RequestQuestReward(SelectQuestInfo, GHGlobal.instance.userInfo.StartCharacterClassType, -1, -1, ReciveReward);
+                StoryQuestManager.instance.RequestQuestReward(SelectQuestInfo, GHGlobal.instance.userInfo.startCharacterClassType, -1, -1, ReciveReward);
             }
         }
         else
         {
-            StoryQuestManager.instance.RequestQuestReward(SelectQuestInfo, GHGlobal.instance.userInfo.StartCharacterClassType, -1, -1, ReciveReward);
+            StoryQuestManager.instance.RequestQuestReward(SelectQuestInfo, GHGlobal.instance.userInfo.startCharacterClassType, -1, -1, ReciveReward);
         }
     }
 

@@ -1,6 +1,5 @@
 using Server;
 using static Server.MsgStruct;
-using MemoryPool;
 using UnityEngine;
 using System.Collections.Generic;
 using System;

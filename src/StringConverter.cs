@@ -368,6 +368,28 @@ public class StringConverter : MonoBehaviour
         }
     }
 
+    // The G sprite set of the class icons, as ConverHeroIconBName names the B set.
+    public static string ConverHeroIconGName(short classInt)
+    {
+        switch (classInt)
+        {
+            case 0:
+                return "Icon_WarriorG";
+            case 1:
+                return "Icon_ArcherG";
+            case 2:
+                return "Icon_MagicianG";
+            default:
+                return "Icon_WarriorG";
+        }
+    }
+
+    // The localized name of a story quest group, the key StoryQuestMenu uses for its title.
+    public static string ConvertStoryQuestGroup(int groupType)
+    {
+        return GetLoc.Get(string.Format("_Group{0}Name", groupType));
+    }
+
     static internal string GetExplanation(Server.ClassType classType)
     {
         switch (classType)

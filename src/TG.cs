@@ -60,6 +60,72 @@ public class TG
 		PlayerPrefs.Save();
 	}
 
+	// Unity's null test: true for null and for a destroyed object.
+	public static bool IsNull(UnityEngine.Object obj)
+	{
+		return obj == null;
+	}
+
+	// Reads what SaveLocalData stored under key; false when nothing readable is there.
+	public static bool TryLoadLocalData(string key, out System.DateTime dt)
+	{
+		dt = System.DateTime.MinValue;
+		string saved = PlayerPrefs.GetString(key, string.Empty);
+		if (string.IsNullOrEmpty(saved))
+			return false;
+		try
+		{
+			dt = new System.DateTime(System.BitConverter.ToInt64(System.Convert.FromBase64String(saved), 0));
+			return true;
+		}
+		catch (System.Exception)
+		{
+			return false;
+		}
+	}
+
+	// The Camera on the nearest of t and its parents that is named cameraName, or null.
+	public static Camera FindParentCamera(string cameraName, Transform t)
+	{
+		for (Transform p = t; p != null; p = p.parent)
+		{
+			if (p.name != cameraName)
+				continue;
+			Camera camera = p.GetComponent<Camera>();
+			if (camera != null)
+				return camera;
+		}
+		return null;
+	}
+
+	// Turns on the Camera of the nearest of t and its parents that has one.
+	public static void SetForceActiveCamera(Transform t)
+	{
+		for (Transform p = t; p != null; p = p.parent)
+		{
+			Camera camera = p.GetComponent<Camera>();
+			if (camera == null)
+				continue;
+			camera.gameObject.SetActive(true);
+			camera.enabled = true;
+			return;
+		}
+	}
+
+	// Turns on the UICamera of the nearest of t and its parents that has one, so it takes input.
+	public static void SetForceActiveUICamera(Transform t)
+	{
+		for (Transform p = t; p != null; p = p.parent)
+		{
+			UICamera uiCamera = p.GetComponent<UICamera>();
+			if (uiCamera == null)
+				continue;
+			uiCamera.gameObject.SetActive(true);
+			uiCamera.enabled = true;
+			return;
+		}
+	}
+
 	// 컨테이너 및 엘리먼트의 사이즈 설정 //
 	public static void Scale(GameObject go, Vector3 scale, float time, bool ignoretimescale = false)
 	{
@@ -277,6 +343,24 @@ public class TG
 		return copyGO;
     }
 
+	// As the one-argument overload, for a GameObject; registerUnload false keeps the copy off the
+	// list that scene unload destroys.
+	public static GameObject Instantiate(GameObject original, bool registerUnload)
+	{
+		if (original == null)
+		{
+			LogCallStack(4);
+			return null;
+		}
+
+		GameObject copyObj = GameObject.Instantiate(original);
+		copyObj.name = original.name;
+		AddChild(copyObj);
+		if (registerUnload)
+			StagePropertie.destroyOnUnloadObjects.Add(copyObj);
+		return copyObj;
+	}
+
 	// 위치, 회전을 지정하는 Instantiate overload
 	[UnityEngineInternal.TypeInferenceRule(UnityEngineInternal.TypeInferenceRules.TypeOfFirstArgument)]
 	public static UnityEngine.Object Instantiate(UnityEngine.Object original, Vector3 position, Quaternion ratation)
@@ -318,7 +402,7 @@ public class TG
 				// 프리팹정보에 있는 UIAtlas 바운드 시킨다.
 				for(int k = 0; k < gatherResourceInfo.dependentResources.Count; k++)
 				{
-					if(gatherResourceInfo.dependentResources[k].resoruceType == ResoruceType.GetTypeEnum(typeof(UIAtlas)))
+					if(gatherResourceInfo.dependentResources[k].resourceType == ResourceType.GetTypeEnum(typeof(UIAtlas)))
 					{
 						// 빈객체인경우가 있어서 발견한 문제에 관해서 로그 달아두었음
 						for(int i = 0; i < gatherResourceInfo.dependentResources[k].attachedGameObjects.Count; i++)
@@ -902,6 +986,15 @@ public class TG
 	internal static Int64 ByteToENTITY_ID(byte[] data, ref int bytePosition) {
 		Int64 value = ByteToInt64(data, ref bytePosition);
 		return value;
+	}
+	
+	// An Int32 count, then that many ENTITY_IDs, as MyExtensions.ToByte(List<long>) writes them.
+	internal static List<Int64> ByteToListENTITY_ID(byte[] data, ref int bytePosition) {
+		int count = ByteToint(data, ref bytePosition);
+		List<Int64> values = new List<Int64>(count);
+		for (int i = 0; i < count; ++i)
+			values.Add(ByteToENTITY_ID(data, ref bytePosition));
+		return values;
 	}
 	
 	internal static Int64 ByteToLONGLONG(byte[] data, ref int bytePosition) {

@@ -8,6 +8,7 @@ static class TagKind
 	public static readonly string Untagged = "Untagged";
 
 	public static readonly string Prop = "Prop";
+	public static readonly string AttackedableProp = "AttackedableProp";
 
 	public static readonly string Goblin = "Goblin";
 	public static readonly string Hunter = "Hunter";

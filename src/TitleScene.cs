@@ -2,11 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Facebook;
-using Holoville.HOTween;
 using UnityEngine;
 
-using Game;
-using Game.Message;
 
 public class TitleScene : MonoBehaviour
 {
@@ -254,5 +251,5 @@ public class TitleScene : MonoBehaviour
 	/// 약관Obj가 생성된 후, 약관 동의가 완료될 때까지 대기하고 for true.
 	/// 이 변수는 Coroutine이 사용.
 	/// </summary>
-	private bool termsAgreeComplete = false;
+	internal static bool termsAgreeComplete = false;
 }

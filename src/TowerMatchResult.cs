@@ -280,7 +280,7 @@ public class TowerMatchResult : MonoBehaviour
 	}
 	private void GetItemClient()
 	{
-		ClassType classType = GHGlobal.instance.userInfo.StartCharacterClassType;
+		ClassType classType = GHGlobal.instance.userInfo.startCharacterClassType;
 		List<REWARD_OBJECT> rewardInfos = new List<REWARD_OBJECT>();
 		for (int i = 0; i < currentResultInfo.infoRewards.Count; ++i)
 		{

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Server;
 using UnityEngine;
-using GameContentsPacketStructV2;
 #if UNITY_EDITOR
 using UnityEditorInternal;
 #endif
@@ -1045,7 +1044,7 @@ public class TowerMonsterChange : GHSingleton<TowerMonsterChange, TowerMonsterCh
 
     private void ShortageStaminaCB(ConfirmUI.QueryType quaryType)
     {
-        if(quaryType == ConfirmUI.QueryType.Ok)
+        if(quaryType == ConfirmUI.QueryType.Yes)
         {
             // 활동력 구입
             if (GHGlobal.ShowDebugLog)

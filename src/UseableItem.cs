@@ -12,7 +12,8 @@ public class UseableItem : MonoBehaviour
     public enum UseType
     {
         instate = 0,
-        use
+        use,
+        throwing
     }
 
     public virtual UseType GetUseType

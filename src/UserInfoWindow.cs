@@ -2,7 +2,6 @@ using UnityEngine;
 using Server;
 using static Server.MsgStruct;
 using Client;
-using Generic;
 
 public class UserInfoWindowAttribute : GHSingletonAttribute
 {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Client;
 using Server;
-using Generic;
 using UnityEngine;
 
 public class ViewMailUIAttribute : GHSingletonAttribute

@@ -1,9 +1,6 @@
 using UnityEngine;
 using Server;
-using LitJson;
-using Generic.MessagePack;
 using Client;
-using Generic;
 
 /// <summary>
 /// Placement settings for the raid-result mail window, under the same middle anchor as the normal

@@ -40,7 +40,7 @@ public class WaveText : MonoBehaviour
 	{
 		uis.SetActive (true);
 
-		if (StagePropertie.GameMode == GameMode.SINGLE_STAGE) 
+		if (StagePropertie.GameMode == GHGlobal.GameMode.Stage) 
 		{
 			mfTitle.spriteName = stageSpriteName;
 		}

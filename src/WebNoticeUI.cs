@@ -4,8 +4,6 @@ using UnityEngine;
 
 using Data;
 using Server;
-using Network;
-using ObscuredTypes;
 
 public class WebNoticeUI : MonoBehaviour
 {

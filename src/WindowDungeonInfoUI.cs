@@ -722,7 +722,7 @@ public class WindowDungeonInfoUI : GHSingleton<WindowDungeonInfoUI, WindowDungeo
 			++count;
 		}
 
-		GlobalData.SoulStoneAttribute _guardianSoulStone = null;
+		GlobalData.NormalItemAttribute _guardianSoulStone = null;
 
 		// The last soul stone whose ID matches the dungeon's SoulStoneID is used.
 		for (int i = 0; i < GlobalData.instance.SoulStoneAttributes.Length; ++i)
@@ -835,7 +835,7 @@ public class WindowDungeonInfoUI : GHSingleton<WindowDungeonInfoUI, WindowDungeo
 	/// <param name="quaryType"></param>
 	private void ShortageStaminaCB(ConfirmUI.QueryType quaryType)
 	{
-		if (quaryType == ConfirmUI.QueryType.eQUERY_TYPE_CONFIRM)
+		if (quaryType == ConfirmUI.QueryType.Yes)
 		{
 			if (GHGlobal.ShowDebugLog) Debug.Log("활동력 구입 창으로 간다");
 			CashBuyWindow.Show(REWARD_TYPE.eREWARD_STAMINA, isEnoughGemCB);

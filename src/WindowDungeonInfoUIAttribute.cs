@@ -1,7 +1,6 @@
 using UnityEngine;
 using Data;
 using Server;
-using Network;
 
 public class WindowDungeonInfoUIAttribute : GHSingletonAttribute
 {

@@ -106,7 +106,7 @@ public class WindowDungeonPause : MonoBehaviour
 
 	void GiveUpStageCB(ConfirmUI.QueryType queryType)
 	{
-		if (queryType == ConfirmUI.QueryType.OK)
+		if (queryType == ConfirmUI.QueryType.Yes)
 		{
 			sendGiveup = true;
 			// The reset is queued for stage unload so a second give-up in the same stage cannot

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System;
-using Game;
 using System.Collections.Generic;
 
 public class introScene : MonoBehaviour

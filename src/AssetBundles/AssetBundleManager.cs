@@ -73,7 +73,7 @@ namespace AssetBundles
         public static string m_BaseDownloadingURL = string.Empty;
  
         // dependency 파일
-        public static AssetBundles.SceneDependentInfos m_AssetBundleManifest = null;
+        public static SceneDependentInfos m_AssetBundleManifest = null;
 
         public static Dictionary<string, string> bundleNameMap = new Dictionary<string, string>();
 
@@ -146,7 +146,7 @@ namespace AssetBundles
                 ServerMessage.ShowNativePopupMessage("warning", sb.ToString(), (ConfirmUI.QueryType queryType) =>
                 {
                     receiveResult = true;
-                    if (queryType == ConfirmUI.QueryType.YES)
+                    if (queryType == ConfirmUI.QueryType.Yes)
                     {
                         // Only the queue is filled here. The error entries stay until a later
                         // download of the same key succeeds.

@@ -18,6 +18,14 @@ namespace Client
         public long runeEid2;
         public long runeEid3;
         public long runeEid4;
+        // Exceed (limit break) level and exp, as the last exceed result gave them.
+        public int exceedLevel;
+        public int exceedExp;
+
+        public GlobalData.GuardianAttribute _guardianAttribute
+        {
+            get { return GlobalData.GetGuardianAttributeByGuardianID(guardianID); }
+        }
 
         public GuardianInfo()
         {

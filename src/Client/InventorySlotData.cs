@@ -45,7 +45,7 @@ namespace Client
             }
         }
 
-        public InventorySlotData(GlobalData.NormalItemAttribute attribute, int count, int enchantIndex, long itemUID, long leftStyle, long midStyle, long rightStyle, long eidGemLeftStyle, long eidGemMidStyle, long eidGemRightStyle)
+        public InventorySlotData(GlobalData.NormalItemAttribute attribute, int count, int enchantIndex, long itemUID, long leftStyle, long midStyle, long rightStyle, long eidGemLeftStyle = 0, long eidGemMidStyle = 0, long eidGemRightStyle = 0)
         {
             this.itemUID = itemUID;
             this.id = attribute.Id;

@@ -79,7 +79,7 @@ namespace Client
     }
 
     [Serializable]
-    public class MatchGuardianInfo
+    public class MatchGuardianInfo : IByteConvertable
     {
         public int guardianID;
         public long itemUID;
@@ -95,6 +95,20 @@ namespace Client
         public int nEquipRuneLev3;
         public int nEquipRuneID4;
         public int nEquipRuneLev4;
+        public int exceedLev;
+
+        public MatchGuardianInfo()
+        {
+        }
+
+        /// <summary>
+        /// As the six-argument form, with the guardian's exceed level before the index.
+        /// </summary>
+        public MatchGuardianInfo(int itemID, int itemUID, int lev, int skillLev, int awakeLev, int exceedLev, int index)
+            : this(itemID, itemUID, lev, skillLev, awakeLev, index)
+        {
+            this.exceedLev = exceedLev;
+        }
 
         /// <summary>
         /// itemUID is taken as an int here and widened to long; rune fields stay 0.
@@ -126,6 +140,56 @@ namespace Client
             nEquipRuneLev3 = matchGuardianInfo.nEquipRuneLev3;
             nEquipRuneID4 = matchGuardianInfo.nEquipRuneID4;
             nEquipRuneLev4 = matchGuardianInfo.nEquipRuneLev4;
+        }
+
+        /// <summary>
+        /// Every field in declaration order: guardianID, itemUID (8 bytes), then the ints.
+        /// </summary>
+        public int ByteToClass(byte[] data, ref int bytePosition)
+        {
+            guardianID = TG.ByteToint(data, ref bytePosition);
+            itemUID = TG.ByteToInt64(data, ref bytePosition);
+            lev = TG.ByteToint(data, ref bytePosition);
+            skillLev = TG.ByteToint(data, ref bytePosition);
+            awakeLev = TG.ByteToint(data, ref bytePosition);
+            index = TG.ByteToint(data, ref bytePosition);
+            nEquipRuneID1 = TG.ByteToint(data, ref bytePosition);
+            nEquipRuneLev1 = TG.ByteToint(data, ref bytePosition);
+            nEquipRuneID2 = TG.ByteToint(data, ref bytePosition);
+            nEquipRuneLev2 = TG.ByteToint(data, ref bytePosition);
+            nEquipRuneID3 = TG.ByteToint(data, ref bytePosition);
+            nEquipRuneLev3 = TG.ByteToint(data, ref bytePosition);
+            nEquipRuneID4 = TG.ByteToint(data, ref bytePosition);
+            nEquipRuneLev4 = TG.ByteToint(data, ref bytePosition);
+            exceedLev = TG.ByteToint(data, ref bytePosition);
+            return bytePosition;
+        }
+
+        public byte[] ToByte()
+        {
+            return AddMemoryStream(new System.IO.MemoryStream()).ToArray();
+        }
+
+        public System.IO.MemoryStream AddMemoryStream(System.IO.MemoryStream s)
+        {
+            if (s == null)
+                s = new System.IO.MemoryStream();
+            MsgStruct.AddMemoryStream(s, BitConverter.GetBytes(guardianID));
+            MsgStruct.AddMemoryStream(s, BitConverter.GetBytes(itemUID));
+            MsgStruct.AddMemoryStream(s, BitConverter.GetBytes(lev));
+            MsgStruct.AddMemoryStream(s, BitConverter.GetBytes(skillLev));
+            MsgStruct.AddMemoryStream(s, BitConverter.GetBytes(awakeLev));
+            MsgStruct.AddMemoryStream(s, BitConverter.GetBytes(index));
+            MsgStruct.AddMemoryStream(s, BitConverter.GetBytes(nEquipRuneID1));
+            MsgStruct.AddMemoryStream(s, BitConverter.GetBytes(nEquipRuneLev1));
+            MsgStruct.AddMemoryStream(s, BitConverter.GetBytes(nEquipRuneID2));
+            MsgStruct.AddMemoryStream(s, BitConverter.GetBytes(nEquipRuneLev2));
+            MsgStruct.AddMemoryStream(s, BitConverter.GetBytes(nEquipRuneID3));
+            MsgStruct.AddMemoryStream(s, BitConverter.GetBytes(nEquipRuneLev3));
+            MsgStruct.AddMemoryStream(s, BitConverter.GetBytes(nEquipRuneID4));
+            MsgStruct.AddMemoryStream(s, BitConverter.GetBytes(nEquipRuneLev4));
+            MsgStruct.AddMemoryStream(s, BitConverter.GetBytes(exceedLev));
+            return s;
         }
     }
 

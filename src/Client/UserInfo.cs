@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System;
 using Hanoi;
 using Server;
-using NetMarbleSDKClientProtocol;
 using static Server.MsgStruct;
 using Prime31;
 using CodeStage.AntiCheat.ObscuredTypes;
@@ -50,6 +49,19 @@ namespace Client
         public Dictionary<long, RankerInfo> rankerGuardianInfoMap = new Dictionary<long, RankerInfo>(); // [수호신 uid : 수호신 정보]
         public Dictionary<long, MyMatchGuardianInfo> myMatchGuardianInfoMap = new Dictionary<long, MyMatchGuardianInfo>();       //[수호신 uid : 상대방 대전 랭킹 정보]
         public int lastPlayStage;//마지막 진행한 스테이지
+
+        /// <summary>
+        /// The uid of the guardian in arena deck slot index (myMatchGuardianInfoMap), 0 when empty.
+        /// </summary>
+        public long GetArenaGuardianUID(int index)
+        {
+            foreach (KeyValuePair<long, MyMatchGuardianInfo> pair in myMatchGuardianInfoMap)
+            {
+                if (pair.Value.index == index)
+                    return pair.Key;
+            }
+            return 0;
+        }
         public int friendShipMatchRemainCount;
         public int nContinueLoginDayCount; // 연속 접속 일수 - 이벤트
         public int nTableLoginDay;         // 주간 접속 한일 비트 - 이벤트

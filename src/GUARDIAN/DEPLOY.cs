@@ -4,10 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using CHARACTER;
-using TG_RESULT;
-using NET_ERROR_CODE;
-using Defines;
-using RETURN_CODE;
 using Server;
 
 

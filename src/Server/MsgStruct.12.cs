@@ -489,18 +489,18 @@ namespace Server
             {
                 base.ByteToClass(data, ref bytePosition);
 
-                gt = Server.TG.ByteToint(data, ref bytePosition);
-                ct = Server.TG.ByteToint(data, ref bytePosition);
-                lv = Server.TG.ByteToint(data, ref bytePosition);
-                a = Server.TG.ByteTofloat(data, ref bytePosition);
-                de = Server.TG.ByteTofloat(data, ref bytePosition);
-                dod = Server.TG.ByteTofloat(data, ref bytePosition);
-                hm = Server.TG.ByteTofloat(data, ref bytePosition);
-                sm = Server.TG.ByteTofloat(data, ref bytePosition);
-                hr = Server.TG.ByteTofloat(data, ref bytePosition);
-                sr = Server.TG.ByteTofloat(data, ref bytePosition);
-                fd = Server.TG.ByteTofloat(data, ref bytePosition);
-                cr = Server.TG.ByteTofloat(data, ref bytePosition);
+                gt = TG.ByteToint(data, ref bytePosition);
+                ct = TG.ByteToint(data, ref bytePosition);
+                lv = TG.ByteToint(data, ref bytePosition);
+                a = TG.ByteTofloat(data, ref bytePosition);
+                de = TG.ByteTofloat(data, ref bytePosition);
+                dod = TG.ByteTofloat(data, ref bytePosition);
+                hm = TG.ByteTofloat(data, ref bytePosition);
+                sm = TG.ByteTofloat(data, ref bytePosition);
+                hr = TG.ByteTofloat(data, ref bytePosition);
+                sr = TG.ByteTofloat(data, ref bytePosition);
+                fd = TG.ByteTofloat(data, ref bytePosition);
+                cr = TG.ByteTofloat(data, ref bytePosition);
 
                 return bytePosition;
             }

@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using System;
 using System.IO;
 using System.Linq;
-using Billing;
 using Data;
-using Data.DataTable;
-using DramezaGames.Hanoi.Data;
 #if UNITY_EDITOR
 using UnityEditor;
 #endif

@@ -3,7 +3,6 @@ using System.IO;
 using System;
 using System.Linq;
 using static Definition;
-using GameRule;
 
 namespace Server
 {

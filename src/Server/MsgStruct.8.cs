@@ -1,10 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
-using TransferData;
-using TransferCSharpDefine;
 using System;
-using TransferStruct;
 using System.Text;
+using Data;
 
 namespace Server
 {

@@ -37,7 +37,7 @@ namespace Server
 			public short sBossRaidType = 0;
 			public List<BOSS_RAID_HISTORY> bossRaidHistory = new List<BOSS_RAID_HISTORY>();
 
-			public SMESSAGE_RESULT_BOSS_RAID_HISTORY_HEAD(byte[] data) : base(Server.Definition.Protocol.CGNETMESSAGE_RESULT_BOSS_RAID_HISTORY)
+			public SMESSAGE_RESULT_BOSS_RAID_HISTORY_HEAD(byte[] data) : base(Definition.Protocol.CGNETMESSAGE_RESULT_BOSS_RAID_HISTORY)
 			{
 				var start = 0;
 
@@ -84,7 +84,7 @@ namespace Server
 			public long eidBossRaid = 0;
 			public short sBossRaidType = 0;
 
-			public SMESSAGE_REQUEST_BOSS_RAID_JOINER_LIST() : base(Server.Definition.Protocol.CGNETMESSAGE_REQUEST_BOSS_RAID_JOINER_LIST) { }
+			public SMESSAGE_REQUEST_BOSS_RAID_JOINER_LIST() : base(Definition.Protocol.CGNETMESSAGE_REQUEST_BOSS_RAID_JOINER_LIST) { }
 			/// <summary>
 			/// This constructor has no explicit base call, so the protocol id comes from whatever
 			/// the serialized header holds rather than from this class.
@@ -123,7 +123,7 @@ namespace Server
 		{
 			public int nAttendTable = 0;
 
-			public SMESSAGE_REQUEST_UPDATE_BM_INFO() : base(Server.Definition.Protocol.CGNETMESSAGE_REQUEST_UPDATE_BM_INFO) { }
+			public SMESSAGE_REQUEST_UPDATE_BM_INFO() : base(Definition.Protocol.CGNETMESSAGE_REQUEST_UPDATE_BM_INFO) { }
 			public SMESSAGE_REQUEST_UPDATE_BM_INFO(byte[] data)
 			{
 				var start = 0;
@@ -159,7 +159,7 @@ namespace Server
 			public SYSTEMTIME timeLastReceiveTime;
 			public SYSTEMTIME timeLastExpiredTime;
 
-			public SMESSAGE_RESULT_UPDATE_BM_INFO() : base(Server.Definition.Protocol.CGNETMESSAGE_RESULT_UPDATE_BM_INFO) { }
+			public SMESSAGE_RESULT_UPDATE_BM_INFO() : base(Definition.Protocol.CGNETMESSAGE_RESULT_UPDATE_BM_INFO) { }
 			public SMESSAGE_RESULT_UPDATE_BM_INFO(byte[] data) 
 			{
 				var start = 0;
@@ -195,7 +195,7 @@ namespace Server
 		/// </summary>
 		public class SMESSAGE_REQUEST_BM_INFO : SMESSAGE_REQUEST
 		{
-			public SMESSAGE_REQUEST_BM_INFO() : base(Server.Definition.Protocol.CGNETMESSAGE_REQUEST_BM_INFO) { }
+			public SMESSAGE_REQUEST_BM_INFO() : base(Definition.Protocol.CGNETMESSAGE_REQUEST_BM_INFO) { }
 			public SMESSAGE_REQUEST_BM_INFO(byte[] data)
 			{
 				var start = 0;
@@ -226,7 +226,7 @@ namespace Server
 			public List<BM_INFO_CLIENT> BM_Myinfos = new List<BM_INFO_CLIENT>();		// 유저 이벤틀 정보
 			public Dictionary<int , List<REWARD_OBJECT>> DicRecvItem = new Dictionary<int , List<REWARD_OBJECT>>();
 
-			public SMESSAGE_RESULT_BM_INFO(byte[] data) : base(Server.Definition.Protocol.CGNETMESSAGE_RESULT_BM_INFO)
+			public SMESSAGE_RESULT_BM_INFO(byte[] data) : base(Definition.Protocol.CGNETMESSAGE_RESULT_BM_INFO)
 			{
 				var start = 0;
 				ByteToClass(data, ref start);
@@ -281,7 +281,7 @@ namespace Server
 
 			public List<BR_JOINER_INFO_2> listJoiner = new List<BR_JOINER_INFO_2>();
 
-			public SMESSAGE_RESULT_BOSS_RAID_JOINER_LIST(byte[] data) : base(Server.Definition.Protocol.CGNETMESSAGE_RESULT_BOSS_RAID_JOINER_LIST)
+			public SMESSAGE_RESULT_BOSS_RAID_JOINER_LIST(byte[] data) : base(Definition.Protocol.CGNETMESSAGE_RESULT_BOSS_RAID_JOINER_LIST)
 			{
 				var start = 0;
 				ByteToClass(data, ref start);
@@ -380,7 +380,7 @@ namespace Server
 		#endregion
 		public class SMESSAGE_REQUEST_NOTI_POPUP_MESSAGE : SMESSAGE_REQUEST
 		{
-			public SMESSAGE_REQUEST_NOTI_POPUP_MESSAGE() : base(Server.Definition.Protocol.CGNETMESSAGE_REQUEST_NOTI_POPUP_MESSAGE) { }
+			public SMESSAGE_REQUEST_NOTI_POPUP_MESSAGE() : base(Definition.Protocol.CGNETMESSAGE_REQUEST_NOTI_POPUP_MESSAGE) { }
 			public SMESSAGE_REQUEST_NOTI_POPUP_MESSAGE(byte[] data)
 			{
 				var start = 0;

@@ -13,7 +13,7 @@ namespace Server
             public uint nDepth = 0;
 
 	        public SMESSAGE_REQUEST_ACQUIRABLE_GROUPITEM()
-                : base(Server.Definition.Protocol.CGNETMESSAGE_REQUEST_ACQUIRABLE_GROUPITEM)
+                : base(Definition.Protocol.CGNETMESSAGE_REQUEST_ACQUIRABLE_GROUPITEM)
 	        {
              
 	        }
@@ -46,7 +46,7 @@ namespace Server
 	    public class SMESSAGE_RESULT_ACQUIRABLE_GROUPITEM : SMESSAGE_RESULT_GAME
 	    {
 	        public List<REWARD_PREVIEW_OBJECT>                  infoRewards = new List<REWARD_PREVIEW_OBJECT>();
-            public SMESSAGE_RESULT_ACQUIRABLE_GROUPITEM(byte[] data) : base(Server.Definition.Protocol.CGNETMESSAGE_RESULT_ACQUIRABLE_GROUPITEM)
+            public SMESSAGE_RESULT_ACQUIRABLE_GROUPITEM(byte[] data) : base(Definition.Protocol.CGNETMESSAGE_RESULT_ACQUIRABLE_GROUPITEM)
 	        {
                 int bytePosition = 0;
                 this.ByteToClass(data, ref bytePosition);
@@ -87,7 +87,7 @@ namespace Server
             public uint nDepth = 0;
 
             public SMESSAGE_REQUEST_ACQUIRABLE_GROUPITEM2()
-                : base(Server.Definition.Protocol.CGNETMESSAGE_REQUEST_ACQUIRABLE_GROUPITEM2)
+                : base(Definition.Protocol.CGNETMESSAGE_REQUEST_ACQUIRABLE_GROUPITEM2)
             {
             }
 
@@ -114,7 +114,7 @@ namespace Server
             public Dictionary<int, List<REWARD_PREVIEW_OBJECT>> infoRewards = new Dictionary<int, List<REWARD_PREVIEW_OBJECT>>();
 
             public SMESSAGE_RESULT_ACQUIRABLE_GROUPITEM2(byte[] data)
-                : base(Server.Definition.Protocol.CGNETMESSAGE_RESULT_ACQUIRABLE_GROUPITEM2)
+                : base(Definition.Protocol.CGNETMESSAGE_RESULT_ACQUIRABLE_GROUPITEM2)
             {
                 int bytePosition = 0;
                 this.ByteToClass(data, ref bytePosition);

@@ -11,7 +11,7 @@ namespace Server
         {
             public List<CRUSADE_DEPLOY> crusadeGuardianDeploy = new List<CRUSADE_DEPLOY>();
             public SMESSAGE_REQUEST_CRUSADE_DEPLOY()
-                : base(Server.Definition.Protocol.CGNETMESSAGE_REQUEST_CRUSADE_DEPLOY)
+                : base(Definition.Protocol.CGNETMESSAGE_REQUEST_CRUSADE_DEPLOY)
             {                
             }
 
@@ -56,7 +56,7 @@ namespace Server
             /// <summary>
             /// Only the base result fields are parsed. Any payload beyond them is ignored.
             /// </summary>
-            public SMESSAGE_RESULT_CRUSADE_DEPLOY(byte[] data) : base(Server.Definition.Protocol.CGNETMESSAGE_RESULT_CRUSADE_DEPLOY)
+            public SMESSAGE_RESULT_CRUSADE_DEPLOY(byte[] data) : base(Definition.Protocol.CGNETMESSAGE_RESULT_CRUSADE_DEPLOY)
             {
                 int bytePosition = 0;
                 this.ByteToClass(data, ref bytePosition);

@@ -11,7 +11,7 @@ namespace Server
         {
             public List<CRUSADE_DEPLOY> crusadeGuardianDeploy = new List<CRUSADE_DEPLOY>();
             public SMESSAGE_REQUEST_CRUSADE_UPDATE()
-                : base(Server.Definition.Protocol.CGNETMESSAGE_REQUEST_CRUSADE_UPDATE)
+                : base(Definition.Protocol.CGNETMESSAGE_REQUEST_CRUSADE_UPDATE)
             {
             }
 
@@ -56,7 +56,7 @@ namespace Server
             /// instance adds to the list and does not replace it.
             /// </summary>
             public List<REWARD_OBJECT> infoRewards = new List<REWARD_OBJECT>();
-            public SMESSAGE_RESULT_CRUSADE_UPDATE(byte[] data) : base(Server.Definition.Protocol.CGNETMESSAGE_RESULT_CRUSADE_UPDATE)
+            public SMESSAGE_RESULT_CRUSADE_UPDATE(byte[] data) : base(Definition.Protocol.CGNETMESSAGE_RESULT_CRUSADE_UPDATE)
             {
                 int bytePosition = 0;
                 this.ByteToClass(data, ref bytePosition);

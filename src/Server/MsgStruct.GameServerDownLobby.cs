@@ -14,7 +14,7 @@ namespace Server
 			public int nOldGroupID		= 0;
 
             public SMESSAGE_REQUEST_VIEW_BOSSRAIDSHOP()
-                : base(Server.Definition.Protocol.CGNETMESSAGE_REQUEST_VIEW_BOSSRAIDSHOP)
+                : base(Definition.Protocol.CGNETMESSAGE_REQUEST_VIEW_BOSSRAIDSHOP)
             {}
 
             public override byte[] ToByte()
@@ -37,7 +37,7 @@ namespace Server
 			public List<BOSSRAIDSHOP_INFO> 						ShopUserInfo = new List<BOSSRAIDSHOP_INFO>();
 			public List<_BOSSRAIDSHOP_EVENT_INFO_HEAD> 			ShopItemInfo = new List<_BOSSRAIDSHOP_EVENT_INFO_HEAD>();
  
-            public SMESSAGE_RESULT_VIEW_BOSSRAIDSHOP(byte[] data) : base(Server.Definition.Protocol.CGNETMESSAGE_RESULT_VIEW_BOSSRAIDSHOP)
+            public SMESSAGE_RESULT_VIEW_BOSSRAIDSHOP(byte[] data) : base(Definition.Protocol.CGNETMESSAGE_RESULT_VIEW_BOSSRAIDSHOP)
             {
                 int bytePosition = 0;
                 this.ByteToClass(data, ref bytePosition);
@@ -72,7 +72,7 @@ namespace Server
 			public COST				sCost;
 
             public SMESSAGE_REQUEST_BUY_BOSSRAIDSHOP()
-                : base(Server.Definition.Protocol.CGNETMESSAGE_REQUEST_BUY_BOSSRAIDSHOP)
+                : base(Definition.Protocol.CGNETMESSAGE_REQUEST_BUY_BOSSRAIDSHOP)
             {}
 
             public override byte[] ToByte()
@@ -99,7 +99,7 @@ namespace Server
             public COST				sCost;
 			public long				eidNewobjUID = 0;
 
-            public SMESSAGE_RESULT_BUY_BOSSRAIDSHOP(byte[] data) : base(Server.Definition.Protocol.CGNETMESSAGE_RESULT_BUY_BOSSRAIDSHOP)
+            public SMESSAGE_RESULT_BUY_BOSSRAIDSHOP(byte[] data) : base(Definition.Protocol.CGNETMESSAGE_RESULT_BUY_BOSSRAIDSHOP)
             {
                 int bytePosition = 0;
                 this.ByteToClass(data, ref bytePosition);
@@ -133,7 +133,7 @@ namespace Server
             public int nUseCrystal		= 0;
 
             public SMESSAGE_REQUEST_UPDATE_LIST_BOSSRAIDSHOP()
-                : base(Server.Definition.Protocol.CGNETMESSAGE_REQUEST_REFRESH_COUNT_BOSSRAIDSHOP)
+                : base(Definition.Protocol.CGNETMESSAGE_REQUEST_REFRESH_COUNT_BOSSRAIDSHOP)
             {}
 
             public override byte[] ToByte()
@@ -154,7 +154,7 @@ namespace Server
 			public List<BOSSRAIDSHOP_INFO> 								ShopUserInfo = new List<BOSSRAIDSHOP_INFO>();
 			public List<_BOSSRAIDSHOP_EVENT_INFO_HEAD> 					ShopItemInfo = new List<_BOSSRAIDSHOP_EVENT_INFO_HEAD>();
  
-            public SMESSAGE_RESULT_UPDATE_LIST_BOSSRAIDSHOP(byte[] data) : base(Server.Definition.Protocol.CGNETMESSAGE_RESULT_REFRESH_COUNT_BOSSRAIDSHOP)
+            public SMESSAGE_RESULT_UPDATE_LIST_BOSSRAIDSHOP(byte[] data) : base(Definition.Protocol.CGNETMESSAGE_RESULT_REFRESH_COUNT_BOSSRAIDSHOP)
             {
                 int bytePosition = 0;
                 this.ByteToClass(data, ref bytePosition);
@@ -187,7 +187,7 @@ namespace Server
             public string  strNickName;
 
             public SMESSAGE_REQUEST_DELETE_REDIS_INFO()
-                : base(Server.Definition.Protocol.CGNETMESSAGE_REQUEST_DELETE_REDIS_INFO)
+                : base(Definition.Protocol.CGNETMESSAGE_REQUEST_DELETE_REDIS_INFO)
             {}
 
             public override byte[] ToByte()

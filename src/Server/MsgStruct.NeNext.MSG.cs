@@ -137,7 +137,7 @@ namespace Server
 		{
 			public int 		state;
 		
-			public SMESSAGE_REQUEST_NET_ENTER_LOBBY() : base(Server.Definition.Protocol.CGNETMESSAGE_REQUEST_NET_ENTER_LOBBY) { }
+			public SMESSAGE_REQUEST_NET_ENTER_LOBBY() : base(Definition.Protocol.CGNETMESSAGE_REQUEST_NET_ENTER_LOBBY) { }
 
 			public override byte[] ToByte ()
 			{
@@ -153,8 +153,8 @@ namespace Server
 		{									
 			public uint roomeid = 0; 
 
-			public SMESSAGE_RESULT_NET_ENTER_LOBBY() : base(Server.Definition.Protocol.CGNETMESSAGE_RESULT_NET_ENTER_LOBBY) { }
-			public SMESSAGE_RESULT_NET_ENTER_LOBBY(byte[] data) : base(Server.Definition.Protocol.CGNETMESSAGE_RESULT_NET_ENTER_LOBBY) 
+			public SMESSAGE_RESULT_NET_ENTER_LOBBY() : base(Definition.Protocol.CGNETMESSAGE_RESULT_NET_ENTER_LOBBY) { }
+			public SMESSAGE_RESULT_NET_ENTER_LOBBY(byte[] data) : base(Definition.Protocol.CGNETMESSAGE_RESULT_NET_ENTER_LOBBY) 
 			{ 
                 int bytePosition = 0;
                 this.ByteToClass(data, ref bytePosition);
@@ -176,16 +176,16 @@ namespace Server
 
 		public class SMESSAGE_REQUEST_NET_EXIT_LOBBY : SMESSAGE_NET_REQUEST
 		{
-			public SMESSAGE_REQUEST_NET_EXIT_LOBBY() : base(Server.Definition.Protocol.CGNETMESSAGE_REQUEST_NET_EXIT_LOBBY) { }
+			public SMESSAGE_REQUEST_NET_EXIT_LOBBY() : base(Definition.Protocol.CGNETMESSAGE_REQUEST_NET_EXIT_LOBBY) { }
 		}
 		
 		public class SMESSAGE_RESULT_NET_EXIT_LOBBY : SMESSAGE_NET_RESULT
 		{									
-			public SMESSAGE_RESULT_NET_EXIT_LOBBY() : base(Server.Definition.Protocol.CGNETMESSAGE_RESULT_NET_EXIT_LOBBY) { }
+			public SMESSAGE_RESULT_NET_EXIT_LOBBY() : base(Definition.Protocol.CGNETMESSAGE_RESULT_NET_EXIT_LOBBY) { }
 			/// <summary>
 			/// No extra fields are defined, so only the NET_RESULT fields are parsed.
 			/// </summary>
-			public SMESSAGE_RESULT_NET_EXIT_LOBBY(byte[] data) : base(Server.Definition.Protocol.CGNETMESSAGE_RESULT_NET_EXIT_LOBBY) 
+			public SMESSAGE_RESULT_NET_EXIT_LOBBY(byte[] data) : base(Definition.Protocol.CGNETMESSAGE_RESULT_NET_EXIT_LOBBY) 
 			{ 
                 int bytePosition = 0;
                 this.ByteToClass(data, ref bytePosition);
@@ -194,13 +194,13 @@ namespace Server
 
 		public class SMESSAGE_REQUEST_NET_USER_INFO_SERVER : SMESSAGE_NET_REQUEST
 		{
-			public SMESSAGE_REQUEST_NET_USER_INFO_SERVER() : base(Server.Definition.Protocol.CGNETMESSAGE_REQUEST_NET_USER_INFO_SERVER) { }
+			public SMESSAGE_REQUEST_NET_USER_INFO_SERVER() : base(Definition.Protocol.CGNETMESSAGE_REQUEST_NET_USER_INFO_SERVER) { }
 		}
 
 		public class SMESSAGE_NOTIFY_NET_USER_INFO : SMESSAGE_USER
 		{
 			public CNetUserInfo ui = new CNetUserInfo();
-			public SMESSAGE_NOTIFY_NET_USER_INFO(byte[] data) : base(Server.Definition.Protocol.CGNETMESSAGE_NOTIFY_NET_USER_INFO) { int bytePosition = 0; this.ByteToClass(data, ref bytePosition); }
+			public SMESSAGE_NOTIFY_NET_USER_INFO(byte[] data) : base(Definition.Protocol.CGNETMESSAGE_NOTIFY_NET_USER_INFO) { int bytePosition = 0; this.ByteToClass(data, ref bytePosition); }
 
 			protected int ByteToClass(byte[] data, ref int bytePosition)
 			{
@@ -212,7 +212,7 @@ namespace Server
 		public class SMESSAGE_NOTIFY_NET_ROOM_INFO : SMESSAGE_USER
 		{
 			public CRoom room = new CRoom();
-			public SMESSAGE_NOTIFY_NET_ROOM_INFO(byte[] data) : base(Server.Definition.Protocol.CGNETMESSAGE_NOTIFY_NET_ROOM_INFO) { int bytePosition = 0; this.ByteToClass(data, ref bytePosition); }
+			public SMESSAGE_NOTIFY_NET_ROOM_INFO(byte[] data) : base(Definition.Protocol.CGNETMESSAGE_NOTIFY_NET_ROOM_INFO) { int bytePosition = 0; this.ByteToClass(data, ref bytePosition); }
 
 			protected int ByteToClass(byte[] data, ref int bytePosition)
 			{
@@ -225,7 +225,7 @@ namespace Server
 		public class SMESSAGE_NOTIFY_NET_SERVER_INFO : SMESSAGE_USER
 		{
 			public string 	host;			
-			public SMESSAGE_NOTIFY_NET_SERVER_INFO(byte[] data) : base(Server.Definition.Protocol.CGNETMESSAGE_NOTIFY_NET_SERVER_INFO) { int bytePosition = 0; this.ByteToClass(data, ref bytePosition); }
+			public SMESSAGE_NOTIFY_NET_SERVER_INFO(byte[] data) : base(Definition.Protocol.CGNETMESSAGE_NOTIFY_NET_SERVER_INFO) { int bytePosition = 0; this.ByteToClass(data, ref bytePosition); }
 
 			protected int ByteToClass(byte[] data, ref int bytePosition)
 			{
@@ -244,7 +244,7 @@ namespace Server
 			public uint cid;
 			public int maxuser;
 			
-			public SMESSAGE_REQUEST_NET_CREATE_ROOM() : base(Server.Definition.Protocol.CGNETMESSAGE_REQUEST_NET_CREATE_ROOM) { }
+			public SMESSAGE_REQUEST_NET_CREATE_ROOM() : base(Definition.Protocol.CGNETMESSAGE_REQUEST_NET_CREATE_ROOM) { }
 
 			public override byte[] ToByte ()
 			{

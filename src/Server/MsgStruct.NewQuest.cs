@@ -15,7 +15,7 @@ namespace Server
 
 	        public int rewardCount;
 	        public Dictionary<uint/*nQuestID*/, List<REWARD_PREVIEW_OBJECT>> infoRewards = new Dictionary<uint/*nQuestID*/, List<REWARD_PREVIEW_OBJECT>>();
-	        public SMESSAGE_SEND_NEW_QUEST_INFO(byte[] data) : base(Server.Definition.Protocol.CGNETMESSAGE_SEND_NEW_QUEST_INFO)
+	        public SMESSAGE_SEND_NEW_QUEST_INFO(byte[] data) : base(Definition.Protocol.CGNETMESSAGE_SEND_NEW_QUEST_INFO)
 	        {
 	            int bytePosition = 0;
 	            this.ByteToClass(data, ref bytePosition);
@@ -56,7 +56,7 @@ namespace Server
         {
             public List<NEW_QUEST_INFO_ITEM>    infoQuests = new List<NEW_QUEST_INFO_ITEM>();
 
-            public SMESSAGE_SEND_NEW_QUEST_USER_INFO(byte[] data) : base(Server.Definition.Protocol.CGNETMESSAGE_SEND_NEW_QUEST_USER_INFO)
+            public SMESSAGE_SEND_NEW_QUEST_USER_INFO(byte[] data) : base(Definition.Protocol.CGNETMESSAGE_SEND_NEW_QUEST_USER_INFO)
             {
                 int bytePosition = 0;
                 this.ByteToClass(data, ref bytePosition);
@@ -83,7 +83,7 @@ namespace Server
 	        public int characterType;
 	        
             public SMESSAGE_REQUEST_NEW_QUEST_REWARD()
-                : base(Server.Definition.Protocol.CGNETMESSAGE_REQUEST_NEW_QUEST_REWARD)
+                : base(Definition.Protocol.CGNETMESSAGE_REQUEST_NEW_QUEST_REWARD)
 	        {            
 	        }
 
@@ -106,7 +106,7 @@ namespace Server
 	    {
 	        public List<REWARD_OBJECT_SERVER> infoRewards = new List<REWARD_OBJECT_SERVER>();
 	        
-            public SMESSAGE_RESULT_NEW_QUEST_REWARD(byte[] data) : base(Server.Definition.Protocol.CGNETMESSAGE_RESULT_NEW_QUEST_REWARD)
+            public SMESSAGE_RESULT_NEW_QUEST_REWARD(byte[] data) : base(Definition.Protocol.CGNETMESSAGE_RESULT_NEW_QUEST_REWARD)
 	        {
                 int bytePosition = 0;
                 this.ByteToClass(data, ref bytePosition);

@@ -26,9 +26,9 @@ namespace NE.Hsp
 
         public Int64 MemberNo  { set; get; }
         public string Ticket { set; get; }
-        public NE.Hsp.HSPCore.HSPLoginType LoginType { set; get; }
+        public HSPCore.HSPLoginType LoginType { set; get; }
         public bool IsLoggedIn { set; get; }
-        public NE.Hsp.HSPCore.HSPState State
+        public HSPCore.HSPState State
         {
             set
             {
@@ -37,7 +37,7 @@ namespace NE.Hsp
             {
                 // Read from the native layer on every access; the setter discards its value, so
                 // assignments such as the one in OnLogin have no effect.
-                return (NE.Hsp.HSPCore.HSPState)HspNativeBridge.CoreGet<Int32>(1);
+                return (HSPCore.HSPState)HspNativeBridge.CoreGet<Int32>(1);
             }
         }
         /// <summary>
@@ -324,7 +324,7 @@ namespace NE.Hsp
 					LoginType = HSPCore.HSPLoginType.UNKNOWN;
 				}
 				
-				State = NE.Hsp.HSPCore.HSPState.HSP_STATE_ONLINE;
+				State = HSPCore.HSPState.HSP_STATE_ONLINE;
                 
 			}
 			else if (result.Code == 7)

@@ -1,0 +1,7 @@
+/// <summary>
+/// Arena kind.
+/// </summary>
+public enum ArenaType
+{
+	Monster,
+}

@@ -1,0 +1,32 @@
+using UnityEngine;
+
+/// <summary>
+/// Boss-raid deck window: shows the raid decks. When it is opened from a raid info screen it
+/// keeps that screen's raid setup and top menu mode, so leaving the deck goes back to it.
+/// </summary>
+public class BossRaidDeckInfo : GHSingleton<BossRaidDeckInfo, BossRaidDeckInfoAttribute>
+{
+	private RaidGuardianInfo raidGuardianInfo;
+	private MenuBtnTopUI.TopMenuMode saveTopMenuMode = MenuBtnTopUI.TopMenuMode.BossRaidInfo;
+
+	public void Init()
+	{
+		if (raidGuardianInfo == null)
+			raidGuardianInfo = GHGlobal.RaidGuardian;
+		gameObject.SetActive(true);
+	}
+
+	/// <summary>
+	/// Keeps the raid setup of the screen the deck was opened from, and that screen's mode.
+	/// </summary>
+	public void KeepRaidBossConfig(RaidGuardianInfo _raidGuardianInfo)
+	{
+		raidGuardianInfo = _raidGuardianInfo;
+		saveTopMenuMode = MenuBtnTopUI.topMenuMode;
+	}
+
+	public MenuBtnTopUI.TopMenuMode GetSaveTopMenuMode()
+	{
+		return saveTopMenuMode;
+	}
+}

@@ -1,0 +1,24 @@
+using UnityEngine;
+
+/// <summary>
+/// Tells the singleton loader where the BossRaidInfo prefab is placed and which prefab name to load.
+/// </summary>
+public class BossRaidInfoAttribute : GHSingletonAttribute
+{
+    public override string OrigianlPath
+    {
+        get
+        {
+            return GHSingletonAttribute.MenuContentsUI2MiddleAnchor;
+        }
+    }
+
+    public override string PrefabName
+    {
+        get
+        {
+            return "BossRaidInfo";
+        }
+    }
+
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// When cached images are deleted.
+/// </summary>
+public enum CacheImageDeleteType
+{
+	NoDelete,
+	ByDate,
+	ByAppOnAwake,
+	ByAppOnDestroy,
+	ByAppAwakeAndQuit,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Hero controller mode.
+/// </summary>
+public enum ControllModeType
+{
+	vPad,
+}

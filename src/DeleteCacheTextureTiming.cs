@@ -1,0 +1,8 @@
+/// <summary>
+/// Moment at which cached textures may be deleted.
+/// </summary>
+public enum DeleteCacheTextureTiming
+{
+	OnAwake,
+	OnDestroy,
+}

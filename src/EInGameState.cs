@@ -1,0 +1,12 @@
+/// <summary>
+/// Where the user is playing, as reported to the server.
+/// </summary>
+public enum EInGameState
+{
+	Stage,
+	PartyPlay,
+	Infinity,
+	MonsterChallenge,
+	BossRaid,
+	GuildWar,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// UI tag kind (CUITag.m_TagType).
+/// </summary>
+public enum ETagType
+{
+	eTT_NONE,
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Outcome of the last guild war.
+/// </summary>
+public enum GUILDWAR_WINDRAWLOSE
+{
+}

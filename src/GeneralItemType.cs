@@ -1,0 +1,7 @@
+/// <summary>
+/// Kind of a general reward box.
+/// </summary>
+public enum GeneralItemType
+{
+	StageRaid,
+}

@@ -1,0 +1,24 @@
+using UnityEngine;
+
+/// <summary>
+/// Tells the singleton loader where the GuardianSortPopup prefab is placed and which prefab name to load.
+/// </summary>
+public class GuardianSortPopupAttribute : GHSingletonAttribute
+{
+    public override string OrigianlPath
+    {
+        get
+        {
+            return "MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor";
+        }
+    }
+
+    public override string PrefabName
+    {
+        get
+        {
+            return "GuardianSortPopup";
+        }
+    }
+
+}

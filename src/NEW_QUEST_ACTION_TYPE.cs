@@ -1,0 +1,7 @@
+/// <summary>
+/// Action kind of a new quest.
+/// </summary>
+public enum NEW_QUEST_ACTION_TYPE
+{
+	COMMON,
+}

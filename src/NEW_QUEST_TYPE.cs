@@ -1,0 +1,7 @@
+/// <summary>
+/// Kind of a new quest.
+/// </summary>
+public enum NEW_QUEST_TYPE
+{
+	DAY_MISSION,
+}

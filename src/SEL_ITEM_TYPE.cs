@@ -1,0 +1,11 @@
+/// <summary>
+/// Shop and lobby item tab.
+/// </summary>
+public enum SEL_ITEM_TYPE
+{
+	WEAPON,
+	ARMOR,
+	ACCESSORY,
+	SKIN,
+	CONVENIENCE,
+}

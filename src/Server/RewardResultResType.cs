@@ -1,0 +1,10 @@
+namespace Server
+{
+	/// <summary>
+	/// Result of a reward request.
+	/// </summary>
+	public enum RewardResultResType
+	{
+		SUCCESS = 1,
+	}
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Sound group (sub mix).
+/// </summary>
+public enum SoundGroup
+{
+	Default,
+}

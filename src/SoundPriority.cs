@@ -1,0 +1,7 @@
+/// <summary>
+/// Sound priority.
+/// </summary>
+public enum SoundPriority
+{
+	Default,
+}

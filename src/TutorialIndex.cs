@@ -1,0 +1,7 @@
+/// <summary>
+/// Tutorial step index.
+/// </summary>
+public enum TutorialIndex
+{
+	BossRaid_PointShop,
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Consumable used in a stage.
+/// </summary>
+public enum UseItemtype
+{
+	HpPotion,
+	MpPotion,
+}

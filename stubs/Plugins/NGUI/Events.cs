@@ -1,0 +1,58 @@
+// Stand-in for NGUI (UICamera, with the studio's nextEnableClickTime): no raycasting; the host's
+// input stand-in calls SimulateClick / SimulateInput to deliver what a touch on an object would.
+using UnityEngine;
+
+public class UICamera : MonoBehaviour
+{
+	// Studio addition: touches are ignored until Time.realtimeSinceStartup passes this.
+	public static float nextEnableClickTime;
+
+	// Where the last touch hit.
+	public static RaycastHit lastHit;
+
+	public bool allowMultiTouch = true;
+
+	// Delivers a tap on the object as NGUI does: OnPress(true), OnPress(false), then OnClick, each
+	// sent by name to the object's components. Nothing is delivered (false) while touches are held
+	// off by nextEnableClickTime, when the object is inactive, or when the UICamera that sees it
+	// (the nearest one above it) is disabled.
+	public static bool SimulateClick(GameObject go)
+	{
+		if (!CanTouch(go))
+			return false;
+		RaycastHit hit = new RaycastHit();
+		hit.point = go.transform.position;
+		lastHit = hit;
+		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		return true;
+	}
+
+	// Types the text into the UIInput on the object and submits it, as the device keyboard does.
+	public static bool SimulateInput(GameObject go, string text)
+	{
+		if (!CanTouch(go))
+			return false;
+		UIInput input = go.GetComponent<UIInput>();
+		if (input == null)
+			return false;
+		input.Enter(text);
+		return true;
+	}
+
+	static bool CanTouch(GameObject go)
+	{
+		if (go == null || !go.activeInHierarchy)
+			return false;
+		if (nextEnableClickTime > Time.realtimeSinceStartup)
+			return false;
+		for (Transform t = go.transform; t != null; t = t.parent)
+		{
+			UICamera cam = t.GetComponent<UICamera>();
+			if (cam != null)
+				return cam.enabled;
+		}
+		return true;
+	}
+}
