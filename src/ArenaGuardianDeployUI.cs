@@ -634,7 +634,7 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 			long itemUID = guardianBox_General.m_GuardianInfo.itemUID;
 			int deployedIndex = GetDeployedIndex(itemUID);
 			long num = 0L;
-			GaurdianBoxSetting.RefreshGuardianBox(deployedGuardianBoxes, num, deployedIndex, ScaleUp: false);
+			GaurdianBoxSetting.RefreshGuardianBox(deployedGuardianBoxes, num, deployedIndex, useSelfPanel: false);
 			RemoveSelectMark(guardianBox_General.m_GuardianInfo);
 			RefreshCostUI();
 		}
@@ -670,7 +670,7 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 		m_uiViewport.bottomRight = m_BottomRight;
 		m_uiViewport.sourceCamera = TG.FindParentCamera("Camera", base.transform);
 		m_ItemBoxUIAnchor.uiCamera = TG.FindParentCamera("Camera", base.transform);
-		Util.SetCameraWorldPosition(m_uiDraggableCamera, m_CameraInitPosTr.position, new Vector2(0f, 1f));
+		m_uiDraggableCamera.transform.position = m_CameraInitPosTr.position;
 		UIDragCamera uIDragCamera = m_CameraInitPosTr.GetComponent<UIDragCamera>();
 		if (uIDragCamera == null)
 		{
@@ -983,7 +983,7 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 		for (int i = 0; i < preDeployedGuardianEids.Length; i++)
 		{
 			long eid = preDeployedGuardianEids[i];
-			GaurdianBoxSetting.RefreshGuardianBox(deployedGuardianBoxes, eid, i, ScaleUp: false);
+			GaurdianBoxSetting.RefreshGuardianBox(deployedGuardianBoxes, eid, i, useSelfPanel: false);
 		}
 	}
 

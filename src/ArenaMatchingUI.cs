@@ -573,7 +573,7 @@ public class ArenaMatchingUI : GHSingleton<ArenaMatchingUI, ArenaMatchingUIAttri
 	internal void MessageReFind()
 	{
 		Debug.Log ("MessageReFind");
-		ServerMessage.instance.FindNextMatchPlayer(false, Id.CGNETMESSAGE_RESULT_FIND_MONSTER_ARENA_MATCH_USER, OnFindMatchPlayer);
+		ServerMessage.instance.FindNextMatchPlayer(false, Server.MatchGameType.MonsterArenaMatch, Id.CGNETMESSAGE_RESULT_FIND_MONSTER_ARENA_MATCH_USER, OnFindMatchPlayer, true);
 	}
 
 	public void OnFindMatchPlayer(byte[] receiveByte)

@@ -46,7 +46,7 @@ public class ArenaSkillTest : MonoBehaviour
         {
             StagePropertie.instance.gameObject.SetActive(false);
 
-            BundleManager.InstantiateSingletonObject("GHGlobal");
+            GHStage.InstantiateSingletonObject("GHGlobal");
         }
 
         var a = GameObject.Find("PreviewMonster/Camera_BF");
@@ -68,7 +68,7 @@ public class ArenaSkillTest : MonoBehaviour
     IEnumerator Start()
     {
         BundleManager.InstantiatePersistObject("BundleManager");
-        BundleManager.instance.BeginCdnUpdate();
+        BundleManager.instance.BeginCdnUpdate(GHGlobal.instance ? GHGlobal.instance.cdnVersion : 0, false);
 
         // BundleManager must finish its CDN update before any InstantiateSingletonObject call can
         // find its bundle.
@@ -78,7 +78,7 @@ public class ArenaSkillTest : MonoBehaviour
         }
 
         var abName = "GlobalData";
-        BundleManager.InstantiateSingletonObject(abName);
+        GHStage.InstantiateSingletonObject(abName);
 
         // Spin until GlobalData is live; MaxGuardianID and RegenMonster both read its attribute
         // tables.
@@ -88,13 +88,13 @@ public class ArenaSkillTest : MonoBehaviour
         }
 
         abName = "GoblinHunterOption";
-        BundleManager.InstantiateSingletonObject(abName);
+        GHStage.InstantiateSingletonObject(abName);
 
         abName = "GHStage";
-        BundleManager.InstantiateSingletonObject(abName);
+        GHStage.InstantiateSingletonObject(abName);
 
         abName = "StageUIRoot";
-        BundleManager.InstantiateSingletonObject(abName);
+        GHStage.InstantiateSingletonObject(abName);
 
         if (gameObject.GetComponent<AudioListener>() == null)
         {
@@ -309,7 +309,7 @@ public class ArenaSkillTest : MonoBehaviour
 
         TG.SetForceActiveTrue(myIcon[_iconIndex].transform);
         fsm.MatchAttackMonster = myIcon[_iconIndex];
-        fsm.MatchAttackMonster.SetIconByFriendGuardianID(_guardianInfo.guardianID, _guardianInfo.lev, _guardianInfo.skillLev, 0, 0, _isAlly, _guardianInfo.itemUID, null, true);
+        fsm.MatchAttackMonster.SetIconByFriendGuardianID(_guardianInfo.guardianID, _guardianInfo.lev, _guardianInfo.skillLev, 0, _isAlly, _guardianInfo.itemUID);
 
         return fsm;
     }

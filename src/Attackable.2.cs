@@ -108,6 +108,60 @@ public partial class Attackable
     }
 
     /// <summary>
+    /// The monster that summoned this one, or null for anything not summoned.
+    /// </summary>
+    public MonsterFSM GetSpawnMonster()
+    {
+        MonsterFSM monster = this as MonsterFSM;
+        return monster != null ? monster.spawnerMonster : null;
+    }
+
+    // Free side: a unit of neither side (a neutral tower), which targets and hits either side.
+    protected bool isFreeSide = false;
+
+    public bool IsFreeSide
+    {
+        get { return isFreeSide; }
+    }
+
+    /// <summary>
+    /// The nearest living unit the finder may attack within maxDistance units of it, any unit
+    /// whose kind is in exceptKinds left out. A free-side finder takes either side.
+    /// </summary>
+    public static Attackable FindNearestAttackTarget(Attackable finder, float maxDistance, System.Collections.Generic.HashSet<Kind> exceptKinds)
+    {
+        float minDistance = float.MaxValue;
+        Attackable nearestTarget = null;
+        Vector3 position = finder.transform.position;
+
+        foreach (Attackable unit in attackables)
+        {
+            if (unit == null || unit == finder)
+                continue;
+
+            if (unit.state == State.Die || unit.state == State.NotAttackedable || exceptKinds.Contains(unit.kind))
+                continue;
+
+            if (!finder.isFreeSide && unit.isAlly == finder.isAlly)
+                continue;
+
+            if (unit.GetIsBuffOn(MonsterFSM.FsmState.Clocking))
+                continue;
+
+            Vector3 unitPosition = unit.transform.position;
+            unitPosition.y = position.y;
+            float distance = Vector3.Distance(position, unitPosition);
+            if (distance <= maxDistance && distance < minDistance)
+            {
+                minDistance = distance;
+                nearestTarget = unit;
+            }
+        }
+
+        return nearestTarget;
+    }
+
+    /// <summary>
     /// True while a dominate (royal) match is running.
     /// </summary>
     public static bool IsDominateMode

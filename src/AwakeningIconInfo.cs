@@ -5,6 +5,7 @@ public class AwakeningIconInfo : MonoBehaviour
 	public GlobalData.AwakeningValue awakeningInfo;
 	public string awakeName;
     private int awakeindex;
+	private GlobalData.ExceedValue exceedInfo;
 	
 	public void SetInfo(GlobalData.AwakeningValue _value, int _index)
 	{
@@ -19,8 +20,25 @@ public class AwakeningIconInfo : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// The icon stands for an extra growth (exceed) step instead; a press shows that step.
+	/// </summary>
+	public void SetExceedInfo(GlobalData.ExceedValue _value)
+	{
+		exceedInfo = _value;
+	}
+
 	void MessageShowAwakeningSkillInfo()
 	{
+		if (exceedInfo != null)
+		{
+			if (GuardianAwakeningInfo.instance)
+			{
+				GuardianAwakeningInfo.instance.ShowExtraGrowthInfo(exceedInfo);
+			}
+			return;
+		}
+
 		if (string.IsNullOrEmpty(awakeName))
 		{
 			return;

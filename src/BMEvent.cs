@@ -289,6 +289,25 @@ public class BMEvent : MonoBehaviour
         return null;
     }
 
+	/// <summary>
+	/// Sets every BM icon up again: an active icon at once, an inactive one when it is next
+	/// enabled.
+	/// </summary>
+	public void BMIconListRefresh()
+	{
+		for (int i = 0; i < bmEventIconList.Count; i++)
+		{
+			BMEvent_Icon icon = bmEventIconList[i];
+			if (icon == null)
+				continue;
+
+			if (icon.gameObject.activeInHierarchy)
+				icon.StartCoroutine(icon.InitUI());
+			else
+				icon.SetisReInitIcon(true);
+		}
+	}
+
 	public void AllPositionMove(float _valueX)
 	{
 		for (int i = 0; i < bmEventIconList.Count; i++)

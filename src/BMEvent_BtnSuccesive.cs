@@ -249,12 +249,12 @@ public class BMEvent_BtnSuccesive : MonoBehaviour
             Debug.Log(timeLastExpiredTime);
         }
 
-        BM_INFO_CLIENT _data = new BM_INFO_CLIENT();
-        _data.nAttendTable = _resultMsg.nAttendTable;
-        _data.nContinueCount = _resultMsg.nContinueCount;
-        _data.nIsUsed = _resultMsg.nIsUsed;
-        _data.timeLastExpiredTime = _resultMsg.timeLastExpiredTime;
-        _data.timeLastReceiveTime = _resultMsg.timeLastReceiveTime;
+        BM_INFO_CLIENT _data2 = new BM_INFO_CLIENT();
+        _data2.nAttendTable = _resultMsg.nAttendTable;
+        _data2.nContinueCount = _resultMsg.nContinueCount;
+        _data2.nIsUsed = _resultMsg.nIsUsed;
+        _data2.timeLastExpiredTime = _resultMsg.timeLastExpiredTime;
+        _data2.timeLastReceiveTime = _resultMsg.timeLastReceiveTime;
 
         string okStr = string.Empty;
 
@@ -276,22 +276,22 @@ public class BMEvent_BtnSuccesive : MonoBehaviour
         {
             for (int i = 0; i < BMEvent.serverDataInfo.BM_Myinfos.Count; i++)
             {
-                if (BMEvent.serverDataInfo.BM_Myinfos[i].nAttendTable == _data.nAttendTable)
+                if (BMEvent.serverDataInfo.BM_Myinfos[i].nAttendTable == _data2.nAttendTable)
                 {
-                    BMEvent.serverDataInfo.BM_Myinfos[i].nContinueCount = _data.nContinueCount;
-                    BMEvent.serverDataInfo.BM_Myinfos[i].nIsUsed = _data.nIsUsed;
-                    BMEvent.serverDataInfo.BM_Myinfos[i].timeLastExpiredTime = _data.timeLastExpiredTime;
-                    BMEvent.serverDataInfo.BM_Myinfos[i].timeLastReceiveTime = _data.timeLastReceiveTime;
+                    BMEvent.serverDataInfo.BM_Myinfos[i].nContinueCount = _data2.nContinueCount;
+                    BMEvent.serverDataInfo.BM_Myinfos[i].nIsUsed = _data2.nIsUsed;
+                    BMEvent.serverDataInfo.BM_Myinfos[i].timeLastExpiredTime = _data2.timeLastExpiredTime;
+                    BMEvent.serverDataInfo.BM_Myinfos[i].timeLastReceiveTime = _data2.timeLastReceiveTime;
                 }
             }
         }
         if (bmInfomation.getCount > 1)
         {
             // When no claims remain, no new countdown starts, so the icon keeps its previous text.
-            if (_data.nIsUsed > 0)
+            if (_data2.nIsUsed > 0)
             {
                 StopCoroutine("ShowGetItemRemainTime");
-                StartCoroutine("ShowGetItemRemainTime", _data);
+                StartCoroutine("ShowGetItemRemainTime", _data2);
             }
         }
     }

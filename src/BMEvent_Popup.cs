@@ -726,6 +726,44 @@ public class BMEvent_Popup : MonoBehaviour
         BuyBMEvent(bmInfomation, 2);
     }
 
+    /// <summary>
+    /// Opens the popup of the BM icon whose offer has bm_Number; false when no such icon exists.
+    /// </summary>
+    public bool ShowBMPopup(int _bmNumber)
+    {
+        BMEvent_Icon icon = BMEvent.bmEventIconList.Find(x => x != null && x.bmInfomation != null && x.bmInfomation.bm_Number == _bmNumber);
+        if (icon == null)
+        {
+            return false;
+        }
+        icon.MessageShowBMPopup();
+        return true;
+    }
+
+    /// <summary>
+    /// Switches the popup to the offer of the left-list entry: that entry's background is on and
+    /// the others' are off, and the popup is filled again with the offer's price from the shop.
+    /// </summary>
+    public void ChangeBmInfo(BMEvent_Popup_LeftItem _leftItem)
+    {
+        foreach (BMEvent_Popup_LeftItem item in GetComponentsInChildren<BMEvent_Popup_LeftItem>(true))
+        {
+            item.OnOffBackGround(item == _leftItem);
+        }
+
+        BMEvent.BMEventInfomation info = BMEvent.GetBMEventInfoFromAttendTableID(_leftItem._info.NAttendTableClient);
+        if (info == null)
+        {
+            return;
+        }
+
+        string price = string.Empty;
+        string currency = string.Empty;
+        string itemName = string.Empty;
+        CashBuyWindow.GetCashItemInfo(info.itemTable.productID, out price, out currency, out itemName);
+        Init(info, currency, price, isShowIAPMenu);
+    }
+
     public void ChangeMessageCloseButtonFuncName(string _str)
     {
         SendMessageParent btnClosefunctionName = this.gameObject.transform.FindChild("BtnClose").GetComponent<SendMessageParent>();

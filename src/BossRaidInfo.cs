@@ -369,7 +369,7 @@ public class BossRaidInfo : GHSingleton<BossRaidInfo , BossRaidInfoAttribute>
             if(deckData.guardians.Count > i && deckData.guardians[i].eid != 0) // 실제 가디언 데이터 이용
             {
                 Client.GuardianInfo guardianInfo = GHGlobal.instance.guardianInfoMap.GetByUID(deckData.guardians[i].eid);
-                guardianBox.InitGuardianInfo(guardianInfo);
+                guardianBox.InitGuardianInfo(guardianInfo, MyGuardianList.SortType.None);
             }
             else // 빈 박스
             {
@@ -718,7 +718,7 @@ public class BossRaidInfo : GHSingleton<BossRaidInfo , BossRaidInfoAttribute>
 
                 CBossRaidInfo bossRaidInfo = GHGlobal.BossRaidList.Find(delegate(CBossRaidInfo param)
                 {
-                    return param.m_UID == (ulong)bossRaidSharedInfo.eidBossRaid;
+                    return param.m_UID == bossRaidSharedInfo.eidBossRaid;
                 });
 
                 GlobalData.RaidBossAttribute Bossinfo = GlobalData.instance.raidBossAttributeMap[bossRaidInfo.m_BossID];

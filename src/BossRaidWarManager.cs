@@ -315,7 +315,7 @@ public class BossRaidWarManager : MonoBehaviour {
 		MatchModeManager.LoadAttackGuardian(
 			enemyGuardian.m_Monster_ID,
 			enemyGuardian.m_Monster_Lev, 
-			MonsterFSM.DRect.Enemy,
+			1,
 			null,
 			spawnPosition,
 			false,

@@ -266,6 +266,33 @@ internal class BoxFctoryManager
 		p_GuardianBox.init( new GuardianInfo(p_GuardianInfo), MyGuardianList.SortType.None, true, p_RewardInfo, GuardianBox_General.BoxGroupType.eStarGroup, 0f ) ;
 	}
 
+	// A friend's guardian: shown from the given info, as it is not among the player's own.
+	public GuardianBox_General		CreateFriendGuardianBox_General( GuardianInfo p_GuardianInfo, Boxinterface.BoxBasicInfo p_RewardInfo, Transform p_Parent )
+	{
+		_FindGuardianBox() ;
+
+		var				simpleitembox_general	= (GameObject)TG.Instantiate( GetGuardianBox_General() ) ;
+
+		simpleitembox_general.SetActive( true ) ;
+
+		var				trans					= simpleitembox_general.transform ;
+		trans.parent							= p_Parent ;
+		trans.localScale						= Vector3.one ;
+		trans.localPosition						= Vector3.zero ;
+		NGUITools.SetLayer( simpleitembox_general, p_Parent.gameObject.layer ) ;
+
+					var	guardianbox_general		= simpleitembox_general.GetComponent< GuardianBox_General >() ;
+
+					InitFriendGuardianBox_General( p_GuardianInfo, p_RewardInfo, guardianbox_general ) ;
+
+		return guardianbox_general ;
+	}
+
+	public void		InitFriendGuardianBox_General( GuardianInfo p_GuardianInfo, Boxinterface.BoxBasicInfo p_RewardInfo, GuardianBox_General p_GuardianBox )
+	{
+		p_GuardianBox.init( p_GuardianInfo, MyGuardianList.SortType.None, true, p_RewardInfo, GuardianBox_General.BoxGroupType.eStarGroup, 0f ) ;
+	}
+
 
 
 

@@ -43,6 +43,11 @@ public abstract class Boxinterface : MonoBehaviour
 		public bool IsScroll;
 		public bool UseSelfPanel;
 		
+		// Every field at its default (no click or press callback). The value is unused: a struct
+		// could not declare a parameterless constructor, so callers pass 0.
+		public BoxBasicInfo (int _unused) : this((OnClickFn)null)
+		{
+		}
 		// 새로 추가되는 생성자(아이템용1)
 		public BoxBasicInfo (OnClickFn _clickFn = null, OnPressFn _cbOnPressFn = null, bool _IsOnBecame = false, bool _IsScroll = false, bool _UsePanel = false)
 		{

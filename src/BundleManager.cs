@@ -1145,6 +1145,7 @@ public class BundleManager : MonoBehaviour {
     }
 
     public static readonly string UseLocalBundle = "UseLocalBundle";
+    public static readonly string UseSimulationBundle = "UseSimulationBundle";
 
     static IEnumerator DownLoadbundle(BundleType bundleInfo) {
 
@@ -1210,6 +1211,8 @@ public class BundleManager : MonoBehaviour {
     }
 
     static bool loadComplete = false;
+    // True only in a build that carries every asset itself; this build loads them as bundles from the CDN.
+    public static bool allAssetIncludeBuild = false;
     static int checkBundle = 0;
     static int downLoadbundleThreadCount = 0;
     static string lastBundleDownLoad = string.Empty;
@@ -1545,6 +1548,29 @@ public class BundleManager : MonoBehaviour {
         BundleType bundle = cachedBundleMap[lowCaseBbundleName];
         string filePath = string.Format("{0}{1}.unity3d", cdnFolderAddress, bundle.filenameWithoutExtension);
         return Caching.IsVersionCached(filePath, bundle.version);
+    }
+
+    /// <summary>
+    /// The version of the bundle in the bundle list, looked up as IsVersionAssetBundle does; 0 when the
+    /// list does not name it.
+    /// </summary>
+    public static int GetAssetVersion(string bundleName) {
+        string lowCaseBbundleName = SceneDependentInfos.GetBundleName(bundleName.ToLower());
+        BundleType bundle;
+        if (cachedBundleMap == null || !cachedBundleMap.TryGetValue(lowCaseBbundleName, out bundle)) {
+            return 0;
+        }
+        return bundle.version;
+    }
+
+    // The space the downloaded bundles take in the bundle cache, in megabytes.
+    public float GetAllBundleFileSize_MB() {
+        return Caching.spaceOccupied / (1024f * 1024f);
+    }
+
+    // True while a CDN update runs (BeginCdnUpdate until OnExitCdnUpdateCo).
+    public static bool IngCdnDownlaod {
+        get { return ingCdnUpdateVersion != -1; }
     }
 
     internal IEnumerator CheckValidateBundle() {

@@ -39,7 +39,7 @@ public class BuyItemButton : MonoBehaviour
     void OnClick()
     {
         ConfirmUI.confirmUIMap[ConfirmUI.ConfirmTypes.ItemBuy].ShowConfirmUI(BuyCallBackFn, GetLoc.Get("아이템 구매"),
-                                                                             string.Format(GetLoc.Get("BuyItemButton_아이템구매확인"), GetLoc.Get(itemAttribute.Name)), itemAttribute.Id);
+                                                                             string.Format(GetLoc.Get("BuyItemButton_아이템구매확인"), GetLoc.Get(itemAttribute.Name)), itemAttribute.Id, Modalable.ModalType.Modal);
     }
 
     void BuyCallBackFn(ConfirmUI.QueryType quaryType)

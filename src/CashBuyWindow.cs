@@ -797,11 +797,11 @@ public class CashBuyWindow : MonoBehaviour
                 {
                     case REWARD_TYPE.eREWARD_GOLD:
                         if(ServerMessage.instance != null)
-                            ServerMessage.instance.BuyCash(REWARD_TYPE.eREWARD_GOLD, shopItemTable.index);
+                            ServerMessage.instance.BuyCash(REWARD_TYPE.eREWARD_GOLD, shopItemTable.index, null, null, null, false);
                         break;
                     case REWARD_TYPE.eREWARD_STAMINA:
                         if (ServerMessage.instance != null)
-                            ServerMessage.instance.BuyCash(REWARD_TYPE.eREWARD_STAMINA, shopItemTable.index);
+                            ServerMessage.instance.BuyCash(REWARD_TYPE.eREWARD_STAMINA, shopItemTable.index, null, null, null, false);
                         break;
                     case REWARD_TYPE.eREWARD_CRYSTAL:
 
@@ -809,7 +809,7 @@ public class CashBuyWindow : MonoBehaviour
                         if(ignoreCompanyAndroidStore)
                         {
                             Debug.LogWarning("재화 결제 테스트를 위해 마켓 서버를 거치지 않고 게임서버에 요청됨");
-                            ServerMessage.instance.BuyCash(REWARD_TYPE.eREWARD_CRYSTAL, shopItemTable.index, shopItemTable.productID, true);
+                            ServerMessage.instance.BuyCash(REWARD_TYPE.eREWARD_CRYSTAL, shopItemTable.index, shopItemTable.productID, null, null, true);
                         }
                         else
                             beginBuyCrystal();

@@ -376,7 +376,7 @@ public class ChangeCharacter : GHSingleton<ChangeCharacter, ChangeCharacterAttri
             {
                 if (GHGemButtonUI.gHGemButtonUIs[i])
                 {
-                    GHGemButtonUI.gHGemButtonUIs[i].RefreshUI();
+                    GHGemButtonUI.gHGemButtonUIs[i].RefreshUI(true);
                 }
             }
         }

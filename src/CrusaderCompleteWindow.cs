@@ -58,7 +58,7 @@ public class CrusaderCompleteWindow : GHSingleton<CrusaderCompleteWindow, Crusad
 		}
 		// A new effect is created on each Init and destroyed in MessageConfirm, so the two calls
 		// must alternate or effects pile up.
-		this.m_effectPrefab = BundleManager.InstantiateObject("CrusadeClearEffect");
+		this.m_effectPrefab = (GameObject)BundleManager.InstantiateObject("CrusadeClearEffect");
 		this.m_effectPrefab.transform.parent = this.m_effectTr;
 		// The effect takes EffectTr's layer so it renders under the same camera culling.
 		this.m_effectPrefab.layer = this.m_effectTr.gameObject.layer;

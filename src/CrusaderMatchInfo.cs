@@ -491,10 +491,10 @@ public class CrusaderMatchInfo : GHSingleton<CrusaderMatchInfo, CrusaderMatchInf
             {
                 boxPrefab = TG.Instantiate(this.m_GuardianBox) as GameObject;
 
-                Boxinterface.BoxBasicInfo boxBasic;
+                Boxinterface.BoxBasicInfo boxBasic = new Boxinterface.BoxBasicInfo();
                 boxBasic.ItemEID = _guardianInfos[i].eid;
                 boxBasic.ItemCID = _guardianInfos[i].cid;
-                boxBasic.nType = (int)Boxinterface.eBoxType.Guardian;
+                boxBasic.nType = (int)Boxinterface.BoxType.eGuardian;
                 boxBasic.nCount = 0;
 
                 boxBasic.cbOnClickFn = SelectBaseGuardianBox;
@@ -606,10 +606,10 @@ public class CrusaderMatchInfo : GHSingleton<CrusaderMatchInfo, CrusaderMatchInf
 
             GameObject boxPrefab = TG.Instantiate(this.m_GuardianBox) as GameObject;
 
-            Boxinterface.BoxBasicInfo boxBasic;
+            Boxinterface.BoxBasicInfo boxBasic = new Boxinterface.BoxBasicInfo();
             boxBasic.ItemEID = _enemyGuardianInfos[i].eid;
             boxBasic.ItemCID = _enemyGuardianInfos[i].cid;
-            boxBasic.nType = (int)Boxinterface.eBoxType.Guardian;
+            boxBasic.nType = (int)Boxinterface.BoxType.eGuardian;
             boxBasic.nCount = 0;
             boxBasic.cbOnClickFn = null;
             boxBasic.cbOnPressFn = null;
@@ -661,10 +661,10 @@ public class CrusaderMatchInfo : GHSingleton<CrusaderMatchInfo, CrusaderMatchInf
 
             GameObject boxPrefab = TG.Instantiate(this.m_GuardianBox) as GameObject;
 
-            Boxinterface.BoxBasicInfo boxBasic;
+            Boxinterface.BoxBasicInfo boxBasic = new Boxinterface.BoxBasicInfo();
             boxBasic.ItemEID = _PlayerGuardianInfos[i].eid;
             boxBasic.ItemCID = _PlayerGuardianInfos[i].cid;
-            boxBasic.nType = (int)Boxinterface.eBoxType.Guardian;
+            boxBasic.nType = (int)Boxinterface.BoxType.eGuardian;
             boxBasic.nCount = 0;
             boxBasic.cbOnClickFn = SelectBettleGuardianBox;
             boxBasic.cbOnPressFn = null;
@@ -704,10 +704,10 @@ public class CrusaderMatchInfo : GHSingleton<CrusaderMatchInfo, CrusaderMatchInf
             return;
         GameObject boxPrefab = TG.Instantiate(this.m_GuardianBox) as GameObject;
 
-        Boxinterface.BoxBasicInfo boxBasic;
+        Boxinterface.BoxBasicInfo boxBasic = new Boxinterface.BoxBasicInfo();
         boxBasic.ItemEID = _PlayerGuardianInfo.itemUID;
         boxBasic.ItemCID = _PlayerGuardianInfo.guardianID;
-        boxBasic.nType = (int)Boxinterface.eBoxType.Guardian;
+        boxBasic.nType = (int)Boxinterface.BoxType.eGuardian;
         boxBasic.nCount = 0;
         boxBasic.cbOnClickFn = SelectBettleGuardianBox;
         boxBasic.cbOnPressFn = null;

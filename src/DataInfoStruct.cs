@@ -186,6 +186,36 @@ public class DATA_GUARDIAN_INFO : DATA_INFO, IByteConvertable
 		ByteToClass(data, ref bytePosition);
 	}
 
+	/// <summary>
+	/// An owned guardian as a record: the reverse of GuardianInfo(DATA_GUARDIAN_INFO).
+	/// </summary>
+	public DATA_GUARDIAN_INFO(Client.GuardianInfo guardianInfo)
+	{
+		eid = guardianInfo.itemUID;
+		cid = guardianInfo.guardianID;
+		iExp = guardianInfo.exp;
+		nLev = guardianInfo.lev;
+		iSkillLev = guardianInfo.skillLev;
+		iAwakeLev = guardianInfo.awakeLev;
+		runeEid1 = guardianInfo.runeEid1;
+		runeEid2 = guardianInfo.runeEid2;
+		runeEid3 = guardianInfo.runeEid3;
+		runeEid4 = guardianInfo.runeEid4;
+	}
+
+	/// <summary>
+	/// A match opponent's guardian as a record; its runes are known by cid only, so no rune eids.
+	/// </summary>
+	public DATA_GUARDIAN_INFO(Client.MatchGuardianInfo matchGuardianInfo)
+	{
+		eid = matchGuardianInfo.itemUID;
+		cid = matchGuardianInfo.guardianID;
+		nLev = matchGuardianInfo.lev;
+		iSkillLev = matchGuardianInfo.skillLev;
+		iAwakeLev = matchGuardianInfo.awakeLev;
+		iDeployIndex = matchGuardianInfo.index;
+	}
+
 	public override int ByteToClass(byte[] data, ref int bytePosition)
 	{
 		base.ByteToClass(data, ref bytePosition);

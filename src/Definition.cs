@@ -262,6 +262,18 @@ public class Definition
 	public readonly byte[] Eg_aArcherSkill = new byte[] { 1, 1, 1, 1, 0, 0, 0, 1, 1, 0, 0, 1, 1, 1, 1, 0, 0, 0, 0, 0 };
 	public readonly byte[] Eg_aMagicianSkill = new byte[] { 1, 1, 1, 1, 0, 0, 0, 1, 1, 0, 0, 0, 0, 1, 1, 0, 0, 0, 0, 0 };
 
+	public class Notice
+	{
+		/// <summary>
+		/// Where a notice is shown. The popup places are Server.NoticePlaceType (0 to 7); the event
+		/// button banner follows them.
+		/// </summary>
+		public enum NoticePlace
+		{
+			btnEvent = 8,
+		}
+	}
+
 	/// <summary>
 	/// Message codes are carried as ints, and the order of the members here does not matter. Each
 	/// member has an explicit value, so moving or adding a member never shifts another code.

@@ -76,7 +76,7 @@ public class DominateMode : MonoBehaviour
         if (StagePropertie.instance)
         {
             StagePropertie.instance.gameObject.SetActive(false);
-            BundleManager.InstantiateSingletonObject("GHGlobal");
+            GHStage.InstantiateSingletonObject("GHGlobal");
         }
         StartCoroutine(ResourceLoadCo());
     }

@@ -45,7 +45,7 @@ public class DropItemBox : MonoBehaviour
         // Random.Range with ints excludes the maximum, so iStyle is either 1 or 2.
         int iStyle = Random.Range(1, 3);
 
-        gemInventorySlotData = new GemInventorySlotData(GlobalData.instance.gemAttributesMap[gemInfo.ID], gemInfo.ID, iStyle);
+        gemInventorySlotData = new GemInventorySlotData(GlobalData.instance.gemAttributesMap[gemInfo.ID], gemInfo.ID, iStyle, 0, 0, 0);
 
         string aAndBorC = string.Empty;
 

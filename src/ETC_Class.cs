@@ -239,6 +239,7 @@ public class REWARD_PREVIEW_OBJECT
 	public int nMaxValue;		// 부가 정보 최대값
 	public string LocalizeKey;
 	public string IconIndex;
+	public short sGroupItemType;	// 그룹 종류: 1이면 목록에서 하나를 골라 받는다
 
 	public REWARD_PREVIEW_OBJECT() { }
 	public REWARD_PREVIEW_OBJECT(byte[] data, ref int bytePosition)
@@ -248,7 +249,7 @@ public class REWARD_PREVIEW_OBJECT
 
 	/// <summary>
 	/// The four ints come first, then two variable-length Unicode strings whose length is read from
-	/// the data, so the record's total size depends on its content.
+	/// the data, so the record's total size depends on its content; the group type (a short) ends it.
 	/// </summary>
 	public int ByteToClass(byte[] data, ref int bytePosition)
 	{
@@ -259,6 +260,7 @@ public class REWARD_PREVIEW_OBJECT
 
 		LocalizeKey = TG.ByteToVariableSizeUnicodeString(data, ref bytePosition);
 		IconIndex = TG.ByteToVariableSizeUnicodeString(data, ref bytePosition);
+		sGroupItemType = TG.ByteToshort(data, ref bytePosition);
 		return bytePosition;
 	}
 
@@ -274,11 +276,12 @@ public class REWARD_PREVIEW_OBJECT
 		// with the matching reader.
 		MsgStruct.AddMemoryStream(s, TG.ToByteVariableSizeUnicodeCharArray(LocalizeKey));
 		MsgStruct.AddMemoryStream(s, TG.ToByteVariableSizeUnicodeCharArray(IconIndex));
+		MsgStruct.AddMemoryStream(s, BitConverter.GetBytes(sGroupItemType));
 		return s.ToArray();
 	}
 
 	/// <summary>
-	/// A shallow copy of all six fields; the strings are shared, not duplicated.
+	/// A shallow copy of all seven fields; the strings are shared, not duplicated.
 	/// </summary>
 	public void Copy(REWARD_PREVIEW_OBJECT a)
 	{
@@ -288,6 +291,7 @@ public class REWARD_PREVIEW_OBJECT
 		nMaxValue = a.nMaxValue;
 		LocalizeKey = a.LocalizeKey;
 		IconIndex = a.IconIndex;
+		sGroupItemType = a.sGroupItemType;
 	}
 	public override string ToString()
 	{
@@ -573,7 +577,7 @@ public class DATA_CHARACTER_INFO : DATA_INFO, IByteConvertable
 		base.AddMemoryStream(s);
 		MsgStruct.AddMemoryStream(s, BitConverter.GetBytes(nClassType));
 		MsgStruct.AddMemoryStream(s, BitConverter.GetBytes(nLev));
-		MsgStruct.AddMemoryStream(s, BitConverter.GetBytes(iExp));
+		MsgStruct.AddMemoryStream(s, BitConverter.GetBytes((int)iExp));
 		MsgStruct.AddMemoryStream(s, BitConverter.GetBytes(i64EquipItemWeapon));
 		MsgStruct.AddMemoryStream(s, BitConverter.GetBytes(i64EquipItemBody));
 		MsgStruct.AddMemoryStream(s, BitConverter.GetBytes(i64EquipItemEarring));

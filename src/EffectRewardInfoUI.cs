@@ -57,7 +57,7 @@ public class EffectRewardInfoUI : BasicMainUI<EffectRewardInfoUI, EffectRewardIn
 
         MainItemBox = BoxFctoryManager.instance.CreateSimpleItemBox_General
         (
-            new Boxinterface.BoxBasicInfo(_rewardInfo, null, null), IconParent
+            new Boxinterface.BoxBasicInfo(new REWARD_OBJECT(_rewardInfo), null, null), IconParent
         );
 
         RewardName.text = MainItemBox.m_ItemName;
@@ -156,7 +156,7 @@ public class EffectRewardInfoUI : BasicMainUI<EffectRewardInfoUI, EffectRewardIn
 
             GroupItemBoxList[i] = BoxFctoryManager.instance.CreateSimpleItemBox_General
             (
-                new Boxinterface.BoxBasicInfo(_rewardList[i], null, null, false, false, true), GroupItemList[i]
+                new Boxinterface.BoxBasicInfo(new REWARD_OBJECT(_rewardList[i]), null, null, false, false, true), GroupItemList[i]
             );
 
             // Contents are drawn at half scale to fit the list rows.

@@ -121,9 +121,10 @@ public class ErrorDefinition
     
     /// <summary>
     /// Only 1 means no error: nothing is shown and false is returned. Any other value is cast to
-    /// ERROR_REASON and shown, and true is returned.
+    /// ERROR_REASON and shown, and true is returned. confirmType picks the dialog (a Yes/No one
+    /// for defaultConfirm).
     /// </summary>
-    internal static bool ShowErrorConfirmMessage(int checkResult, ConfirmUI.ExcuteFn fn = null)
+    internal static bool ShowErrorConfirmMessage(int checkResult, ConfirmUI.ExcuteFn fn = null, ConfirmUI.ConfirmTypes confirmType = ConfirmUI.ConfirmTypes.onlyConfirm)
     {
         if (checkResult == 1)
         {
@@ -135,11 +136,11 @@ public class ErrorDefinition
         string strErrorReason = ErrorDefinition.GetErrorReasonString(eErrorKey);
         string strErrorTitle = ErrorDefinition.GetErrorTitleString(eErrorKey);
 
-        // Without a registered onlyConfirm UI this falls back to a native alert. fn is not passed
+        // Without a registered UI of that type this falls back to a native alert. fn is not passed
         // there, so the callback never runs on that path.
-        if (ConfirmUI.confirmUIMap.ContainsKey(ConfirmUI.ConfirmTypes.onlyConfirm))
+        if (ConfirmUI.confirmUIMap.ContainsKey(confirmType))
         {
-            ConfirmUI.ShowOnlyConfirm(fn, strErrorTitle, strErrorReason, Modalable.ModalType.Modal, string.Empty, string.Empty, true);
+            ConfirmUI.confirmUIMap[confirmType].ShowConfirmUI(fn, strErrorTitle, strErrorReason, Modalable.ModalType.Modal, string.Empty, string.Empty, true);
         }
         else
         {

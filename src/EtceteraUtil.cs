@@ -50,6 +50,16 @@ public class EtceteraUtil : MonoBehaviour {
 		EtceteraAndroid.showWebView(url);
 	}
 
+	public static void ShowToast( string message, bool useShortDuration )
+	{
+		EtceteraAndroid.showToast(message, useShortDuration);
+	}
+
+	public static void showEmailComposer( string toAddress, string subject, string text, bool isHTML )
+	{
+		EtceteraAndroid.showEmailComposer(toAddress, subject, text, isHTML);
+	}
+
 	public static void AskForReview( string title, string message, string iTunesAppId  )
 	{
         EtceteraAndroid.askForReviewNow(title, message, false);
@@ -63,7 +73,7 @@ public class EtceteraUtil : MonoBehaviour {
         {
             ServerMessage.instance.CancleAlert();
         }
-        ServerMessage.DisableUICamera();
+        ServerMessage.DisableUICamera(0.5f);
 	}
 
 	/// <summary>
@@ -84,6 +94,6 @@ public class EtceteraUtil : MonoBehaviour {
         EtceteraAndroidManager.alertCancelledEvent -= AlertCancelEvent;
         EtceteraAndroidManager.promptCancelledEvent -= AlertCancelEvent;
         EtceteraAndroidManager.twoFieldPromptCancelledEvent -= AlertCancelEvent;
-        ServerMessage.DisableUICamera();
+        ServerMessage.DisableUICamera(0.5f);
 	}
 }

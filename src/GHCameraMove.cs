@@ -290,7 +290,7 @@ public class GHCameraMove : MonoBehaviour
 		if (!enableUpdate) return ;
 		
 		if (
-			(MatchModeManager.CameraPanMode == MatchModeManager.ECameraPanMode.TargetCenter_PlayerPriority)
+			(MatchModeManager.CameraPanMode == MatchModeManager.CameraPanModeType.Auto)
 		)
 		{
 			UpdatePosition();

@@ -758,7 +758,7 @@ public partial class GHGlobal : MonoBehaviour
         DoCloseApp();
     }
 
-    static public void ApplicationQuit(string closeMessage, ConfirmUI.ExcuteFn closeCallBackFn, bool deleteData)
+    static public void ApplicationQuit(string closeMessage, ConfirmUI.ExcuteFn closeCallBackFn = null, bool deleteData = false)
     {
         instance.m_ApplicationQuit(closeMessage, closeCallBackFn, deleteData);
     }

@@ -783,6 +783,17 @@ public partial class GHGlobal : MonoBehaviour
         return value;
     }
 
+    // Sets a value in the app info that GetAppInfo reads and WriteAppInfo records.
+    public static void SetAppInfo(string key, string value)
+    {
+        if (appInfoitems.Count == 0) // 처음 init 안되어 있을경우 초기화 해줌
+        {
+            ReadAppInfo();
+        }
+
+        appInfoitems[key] = value;
+    }
+
     public static bool GetAppInfoBool(string key, bool defaultValue)
     {
         bool result = defaultValue;

@@ -247,12 +247,14 @@ public partial class GHGlobal : MonoBehaviour {
 	/// <summary>
 	/// Modes that share a suffix share one saved value. WindowDungeon uses the same keys as Stage,
 	/// and StageRaidBoss the same as StageRaid. Any mode not listed reads and writes the bare key.
+	/// Without a mode, the mode being played is used.
 	/// </summary>
-	static string GetAutoModeKey(string defaltKey)
+	static string GetAutoModeKey(string defaltKey, GameMode? gameMode = null)
 	{
 		string key = defaltKey;
+		GameMode mode = gameMode ?? StagePropertie.GameMode;
 
-		switch( StagePropertie.GameMode ) {
+		switch( mode ) {
 		case GameMode.WindowDungeon:
 		case GameMode.Stage:
 			key = key + "Stage";
@@ -264,35 +266,35 @@ public partial class GHGlobal : MonoBehaviour {
 			
 		case GameMode.BossRaid:
 		case GameMode.InfiniteWar:
-			key = key + StagePropertie.GameMode.ToString();
+			key = key + mode.ToString();
 			break;
 		}
 		return key;
 	}
-	public int GetAutoModeValue( ) {
+	public int GetAutoModeValue( GameMode? _gameMode = null ) {
 
 		int value = 0;
 
-		string key = GetAutoModeKey("selectAutoMode");
+		string key = GetAutoModeKey("selectAutoMode", _gameMode);
 
 		// Without a saved value for this mode, auto mode defaults to 3.
 		value = PlayerPrefs.GetInt(key, 3);
 			
 		return value;
 	}
-	public void SetAutoModeValue( int _selectAutoMode ) {
+	public void SetAutoModeValue( int _selectAutoMode, GameMode? _gameMode = null ) {
 
-		string key = GetAutoModeKey("selectAutoMode");
+		string key = GetAutoModeKey("selectAutoMode", _gameMode);
 
 		PlayerPrefs.SetInt(key, _selectAutoMode);
 		// Saving at once keeps the choice if the app is killed before PlayerPrefs would otherwise
 		// flush.
 		PlayerPrefs.Save();
 	}
-	public float GetAutoModeHPPotionValue( ) {
+	public float GetAutoModeHPPotionValue( GameMode? _gameMode = null ) {
 
 		float value = 0f;
-		string key = GetAutoModeKey("autoUseHPValue");
+		string key = GetAutoModeKey("autoUseHPValue", _gameMode);
 
 		// Both potion thresholds fall back to StageOption.halfAutoPotionDrinkPercent until a value
 		// is saved for the mode.
@@ -300,25 +302,25 @@ public partial class GHGlobal : MonoBehaviour {
 
 		return value;
 	}
-	public float GetAutoModeSPPotionValue( ) {
+	public float GetAutoModeSPPotionValue( GameMode? _gameMode = null ) {
 		
 		float value = 0f;
-		string key = GetAutoModeKey("autoUseSPValue");
+		string key = GetAutoModeKey("autoUseSPValue", _gameMode);
 
 		value = PlayerPrefs.GetFloat(key, StageOption.halfAutoPotionDrinkPercent);
 		
 		return value;
 	}
-	public void SetAutoModeHPPotionValue( float _savevalue ) {
+	public void SetAutoModeHPPotionValue( float _savevalue, GameMode? _gameMode = null ) {
 
-		string key = GetAutoModeKey("autoUseHPValue");
+		string key = GetAutoModeKey("autoUseHPValue", _gameMode);
 
 		PlayerPrefs.SetFloat(key, _savevalue);
 		PlayerPrefs.Save();
 	}
-	public void SetAutoModeSPPotionValue( float _savevalue ) {
+	public void SetAutoModeSPPotionValue( float _savevalue, GameMode? _gameMode = null ) {
 
-		string key = GetAutoModeKey("autoUseSPValue");
+		string key = GetAutoModeKey("autoUseSPValue", _gameMode);
 
 		PlayerPrefs.SetFloat(key, _savevalue);
 		PlayerPrefs.Save();
@@ -842,6 +844,18 @@ public partial class GHGlobal : MonoBehaviour {
 		public void Remove( int instanceID)
 		{
 			previousHistory.Remove( previousHistory.Find( p=> p.instanceID == instanceID) );
+		}
+
+		/// <summary>
+		/// Closes the newest window only when it is a ConfirmUI, the way Pop closes it.
+		/// </summary>
+		public void CloseConfirmUiIfLastUiIsConfirmUI()
+		{
+			if( previousHistory.Count == 0 )
+				return;
+			UICloser item = previousHistory[ previousHistory.Count - 1 ];
+			if( item.tr != null && item.tr.GetComponent<ConfirmUI>() != null && item.CloseUI() == false )
+				previousHistory.RemoveAt( previousHistory.Count - 1 );
 		}
 		
 		public int Count{

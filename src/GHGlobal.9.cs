@@ -164,6 +164,14 @@ public partial class GHGlobal : MonoBehaviour {
 	}
 
 	/// <summary>
+	/// The guardian id as ValidateCheckGuardianEid treats a deck entry: an id the game data does
+	/// not know becomes 0 (no guardian).
+	/// </summary>
+	public static int ValidDateArenaGuardianIDCheck(int guardianID) {
+		return GlobalData.GetGuardianAttributeByGuardianID(guardianID) == null ? 0 : guardianID;
+	}
+
+	/// <summary>
 	/// The arena attack decks, kept per user in PlayerPrefs. deck is the one ArenaAttackerIndex
 	/// selects; a deck never saved starts with four empty slots.
 	/// </summary>

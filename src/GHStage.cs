@@ -118,6 +118,16 @@ public class GHStage : MonoBehaviour
     private float getGuardianNextEnableTime;
     private bool preLoadResource = true;
 
+    // The preload is done once the heroes are gathered, or at once when nothing is preloaded.
+    public bool CompletePreloadResource
+    {
+        get { return !preLoadResource || isokPreLoadHero; }
+    }
+
+    // Whether monsters are restored when the warp gate is entered; a network restore of the
+    // stage raid turns it off.
+    public static bool MonsterRestoreOnWarpGate = true;
+
     /// <summary>
     /// Sends ServerMessage.S() at most once per stage instance. sendState latches true before the
     /// send, so later calls from OnDestroy or the delayed coroutine do nothing.

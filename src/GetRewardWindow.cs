@@ -104,7 +104,7 @@ public class GetRewardWindow : MonoBehaviour
         REWARD_OBJECT rewardObject = new REWARD_OBJECT((int)reward_type, mailInfo.mailUID, mailInfo.attachedItemID, mailInfo.nRewardAdditionalInfo);
 
         // Item count text comes from the reward granted by ReceiveItem.
-        rewardCount.text = GHGlobal.ReceiveItem(string.Empty, rewardObject);
+        rewardCount.text = GHGlobal.ReceiveItem(string.Empty, rewardObject, null, false, string.Empty, new SYSTEMTIME(), string.Empty, false);
     }
 
     /// <summary>

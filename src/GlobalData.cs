@@ -2423,6 +2423,31 @@ public partial class GlobalData : MonoBehaviour {
             }
         }
 
+        // The icon of the offer: its shop item's icon, as the BM icon shows it.
+        public string IconName
+        {
+            get
+            {
+                return itemTable.iconName;
+            }
+        }
+
+        // The configured attend tables in order; a zero ID is an unused slot and is left out.
+        public List<int> AttendTableClient
+        {
+            get
+            {
+                List<int> tables = new List<int>();
+                if (nAttendTableClient != 0)
+                    tables.Add(nAttendTableClient);
+                if (nAttendTableClient2 != 0)
+                    tables.Add(nAttendTableClient2);
+                if (nAttendTableClient3 != 0)
+                    tables.Add(nAttendTableClient3);
+                return tables;
+            }
+        }
+
         internal string GetProductID()
         {
             string str = null;

@@ -66,13 +66,13 @@ public class GlobalDelegate : MonoBehaviour
 	/// <summary>
 	/// Makes sure the bundle is loaded, then instantiates its object and hands it over.
 	/// </summary>
-	public void BundleLoadAndInstantiate(string bundleName, Action<GameObject> action)
+	public void BundleLoadAndInstantiate(string bundleName, Action<GameObject> action, bool downloadMessage = true)
 	{
 		BundleLoadAndExcute(bundleName, name =>
 		{
 			GameObject go = (GameObject)BundleManager.InstantiateObject(name);
 			action(go);
-		});
+		}, downloadMessage);
 	}
 
 	IEnumerator WhileCo(Func<bool> keepWaiting, Action action)

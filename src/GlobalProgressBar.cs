@@ -158,7 +158,12 @@ public class GlobalProgressBar : MonoBehaviour
     #endregion
 
     #region Update File Process
-    internal static void UpdateProgress(string setText, int currentIndex, int allCount, float progress, float progress2)
+    internal static bool isInit
+    {
+        get { return instance != null; }
+    }
+
+    internal static void UpdateProgress(string setText, int currentIndex, int allCount, float progress, float progress2 = 0)
     {
         if (instance != null)
         {

@@ -129,6 +129,37 @@ public class GoblinHunterOption : MonoBehaviour {
 	public List<PrefapInfo> AwakeMakePrefabList = new List<PrefapInfo>();	
 
 	/// <summary>
+	/// Options of one monster skill, found by its name: beAttacked hits the targets near the
+	/// monster, and awakeIndex (-1 for none) names the AwakeMakePrefabList entry it spawns.
+	/// </summary>
+	[System.Serializable]
+	public class SkillInfo
+	{
+		public string skillName;
+		public bool beAttacked;
+		public int awakeIndex = -1;
+	}
+
+	public List<SkillInfo> skillInfoList = new List<SkillInfo>();
+
+	/// <summary>
+	/// A skill without an entry gets blank options. prefapInfo changes only when the entry names
+	/// an awake prefab that exists.
+	/// </summary>
+	public SkillInfo GetSkillInfo(MonsterFSM.MonsterCustomAttack attack, ref PrefapInfo prefapInfo)
+	{
+		SkillInfo info = skillInfoList.Find(x => x.skillName == attack.skillName);
+		if (info == null)
+			return new SkillInfo();
+
+		PrefapInfo prefap = AwakeMakePrefabList.Find(x => x.awakeIndex == info.awakeIndex);
+		if (prefap != null)
+			prefapInfo = prefap;
+
+		return info;
+	}
+
+	/// <summary>
 	/// The first instance to wake keeps the shared slot; any later one destroys its whole
 	/// GameObject and returns before it can overwrite instance.
 	/// </summary>

@@ -48,6 +48,13 @@ public class GroupSelectItemUI : GHSingleton<GroupSelectItemUI, GroupSelectItemU
     private long _MailUID;                      // 현재 수령중인 그룹 메일 UID
 
     /// <summary>
+    /// Set only by the Init without a mail (a quest reward pick): the pick goes to
+    /// _SelectCallBack instead of the mail request, and cancelling calls _CancelCallBack.
+    /// </summary>
+    private System.Action<Boxinterface.BoxBasicInfo> _SelectCallBack;
+    private System.Action _CancelCallBack;
+
+    /// <summary>
     /// Guards the one-time lookup of this popup's own child labels so repeated Init calls do not
     /// append a second set of six attribute pairs.
     /// </summary>
@@ -145,6 +152,9 @@ public class GroupSelectItemUI : GHSingleton<GroupSelectItemUI, GroupSelectItemU
     /// </summary>
     public void Init(List<REWARD_OBJECT> rewardList, long mailUID)
     {
+        _SelectCallBack = null;
+        _CancelCallBack = null;
+
         StagePropertie.RegisteUnload(this, false, null);
 
         SettingPrefabs();
@@ -182,6 +192,25 @@ public class GroupSelectItemUI : GHSingleton<GroupSelectItemUI, GroupSelectItemU
 
         // 리워드 갯수에 따라 생성
         CreateBox(rewardList);
+    }
+
+    /// <summary>
+    /// A pick that no mail stands behind: each preview is shown with its minimum value, the picked
+    /// box's info goes to selectCallBack and cancelling calls cancelCallBack.
+    /// </summary>
+    public void Init(List<REWARD_PREVIEW_OBJECT> rewardList, System.Action<Boxinterface.BoxBasicInfo> selectCallBack, System.Action cancelCallBack)
+    {
+        List<REWARD_OBJECT> rewards = new List<REWARD_OBJECT>(rewardList.Count);
+        for (int i = 0; i < rewardList.Count; i++)
+        {
+            rewards.Add(new REWARD_OBJECT(rewardList[i].nType, 0, rewardList[i].cid, rewardList[i].nMinValue));
+        }
+
+        Init(rewards, 0);
+        MailManager.instance.POP_MailUID_SelectGroup(0);
+
+        _SelectCallBack = selectCallBack;
+        _CancelCallBack = cancelCallBack;
     }
 
     // 상자를 넣어줘
@@ -504,6 +533,13 @@ public class GroupSelectItemUI : GHSingleton<GroupSelectItemUI, GroupSelectItemU
     /// </summary>
     private void MessageCancle()
     {
+        if (_CancelCallBack != null)
+        {
+            System.Action cancelCallBack = _CancelCallBack;
+            MessageClose();
+            cancelCallBack();
+            return;
+        }
         MailManager.instance.POP_MailUID_SelectGroup(_MailUID);
         MessageClose();
     }
@@ -568,6 +604,15 @@ public class GroupSelectItemUI : GHSingleton<GroupSelectItemUI, GroupSelectItemU
     /// </summary>
     private void RequestSelectGroupItem(ClassType __classType)
     {
+        if (_SelectCallBack != null)
+        {
+            Boxinterface.BoxBasicInfo selectBoxInfo = _SelectItemBox.m_BoxInfo;
+            System.Action<Boxinterface.BoxBasicInfo> selectCallBack = _SelectCallBack;
+            MessageClose();
+            selectCallBack(selectBoxInfo);
+            return;
+        }
+
         ServerMessage.instance.SelectGroupitem(_MailUID,
                                                 _SelectItemBox.m_BoxInfo.ItemCID,
                                                 (short)_SelectItemBox.m_BoxInfo.nType,

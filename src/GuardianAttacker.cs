@@ -154,6 +154,36 @@ public class GuardianAwakeningInfo : MonoBehaviour
 	{
 		gameObject.SetActive(false);
 	}
+
+	/// <summary>
+	/// Shows a name and explanation that are already localised, with the level when it is 0 or
+	/// more (a negative level, as in the tutorial, shows none).
+	/// </summary>
+	public void CustomSetting(string _name, string _explanation, int _level)
+	{
+		SettingPrefabs();
+
+		StagePropertie.RegisteUnload(this);
+
+		awakeningName.text = _name;
+		awakeningExplanation.text = _explanation;
+		awakeningLevel.text = _level < 0 ? string.Empty : string.Format("Lv {0}", _level);
+
+		gameObject.SetActive(true);
+	}
+
+	/// <summary>
+	/// Shows one extra growth (exceed) step: its name and explanation, without a level.
+	/// </summary>
+	public void ShowExtraGrowthInfo(GlobalData.ExceedValue _value)
+	{
+		CustomSetting(GetLoc.Get(_value.ExceedName), GetLoc.Get(_value.ExceedExplanation), -1);
+	}
+
+	public void HideExtraGrowthInfo()
+	{
+		HideAwakeningInfo();
+	}
 	#endregion
 }
 

@@ -1514,6 +1514,31 @@ public class GuardianBox : MonoBehaviour
 	/// non-null, because item.itemUID is read before the null check. Visuals are still built later
 	/// by UIVisibleStart.
 	/// </summary>
+	// True while the selection mark is shown.
+	public bool GetisOnOffSelectMark()
+	{
+		return isSelectedMark != null && isSelectedMark.enabled && isSelectedMark.gameObject.activeSelf;
+	}
+
+	/// <summary>
+	/// The same set-up for SellUI's list, done at once: the selection mark mirrors SellUI's
+	/// delete list.
+	/// </summary>
+	internal void InitSellGuardianInfo(GuardianInfo item, bool isAlphaTestShader)
+	{
+		if (faceIcon == null)
+		{
+			faceIcon = transform.FindChild("UI/faceIcon").gameObject.AddComponent<UITexture>() as UITexture;
+		}
+
+		guardianInfo = item;
+		this.isAlphaTestShader = isAlphaTestShader;
+		isSelectedMark.enabled = SellUI.instance.deleteGuardianUIDs.Contains(item.itemUID);
+
+		ui.SetActive(false);
+		isLikeGuardian = GHGlobal.instance.likeGuardianList.Contains(item.itemUID);
+	}
+
 	internal IEnumerator InitSellGuardianInfo(GuardianInfo item, GuardianSellUI.SortType sortType, bool isAlphaTestShader = false)
 	{
         if (faceIcon == null)

@@ -266,6 +266,16 @@ public class GuardianBox_General : Boxinterface
         ChangeAwakeningIconRect(m_AwakeRect, guardian, m_GuardianInfo.awakeLev);
     }
 
+    /// <summary>
+    /// Empties the card: no guardian, no select mark and nothing shown, until init fills it again.
+    /// </summary>
+    public void ClearInfo()
+    {
+        m_GuardianInfo = null;
+        SetSelectMark(false);
+        ShowUI(false);
+    }
+
     protected override void ShowUI(bool _isShow)
     {
         if (m_UI)
@@ -420,9 +430,10 @@ public class GuardianBox_General : Boxinterface
         effectList.Add(EffectPrefab);
     }
 	//용병 레벨 표시를 헌터 레벨보다 높게 안나오게 표시방법을 변경
-	public void DownGuardianLevelCaterForHunterLevel() 
+	// forceCheck caps the level in any mode, for screens that the mode checks below do not cover.
+	public void DownGuardianLevelCaterForHunterLevel(bool forceCheck = false) 
 	{
-		bool check = false ;
+		bool check = forceCheck ;
 		if(GHSingleton<WindowDungeonGuardianChange, WindowDungeonGuardianChangeAttribute>.IsInitInstance && GHSingleton<WindowDungeonGuardianChange, WindowDungeonGuardianChangeAttribute>.instance.gameObject.activeInHierarchy )
 		{
 			check = true ;

@@ -46,7 +46,17 @@ public class GuardianComposeStep : IByteConvertable {
     }
 
     public MemoryStream AddMemoryStream(MemoryStream s) {
-        return null;
+        if (s == null) s = new MemoryStream();
+        TG.AddMemoryStream(s, System.BitConverter.GetBytes(nMaterialCount));
+        TG.AddMemoryStream(s, System.BitConverter.GetBytes(fGreatSuccessWeight));
+        TG.AddMemoryStream(s, System.BitConverter.GetBytes(nSumSourceGuardianExp));
+        TG.AddMemoryStream(s, System.BitConverter.GetBytes(nDestGuardianLev));
+        TG.AddMemoryStream(s, System.BitConverter.GetBytes(nDestGuardianSkillLev));
+        TG.AddMemoryStream(s, System.BitConverter.GetBytes(nDestGuardianLevOrigin));
+        TG.AddMemoryStream(s, System.BitConverter.GetBytes(nDestGuardianSkillLevOrigin));
+        TG.AddMemoryStream(s, System.BitConverter.GetBytes(nFinalExp));
+        TG.AddMemoryStream(s, System.BitConverter.GetBytes(nNeedGold));
+        return s;
     }
 
     /// <summary>

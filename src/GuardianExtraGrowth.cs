@@ -245,7 +245,7 @@ public class GuardianExtraGrowth : GHSingleton<GuardianExtraGrowth, GuardianExtr
 		objectMainGuardian.transform.localScale = Vector3.one;
 		objectMainGuardian.SetActive(true);
 
-		guardianBox.init(currentGuardianInfo, MyGuardianList.SortType.None, true, false, boxInfo, GuardianBox_General.BoxGroupType.eStarGroup, 0.0f);
+		guardianBox.init(currentGuardianInfo, MyGuardianList.SortType.None, true, boxInfo, GuardianBox_General.BoxGroupType.eStarGroup, 0.0f);
 		NGUITools.SetLayer(objectMainGuardian, iconParent.gameObject.layer);
 	}
 
@@ -1009,7 +1009,7 @@ public class GuardianExtraGrowth : GHSingleton<GuardianExtraGrowth, GuardianExtr
 			newObject.transform.localScale = Vector3.one;
 			newObject.SetActive(true);
 			
-			_guardianBox.init(listSelectedMaterial[i].guardianInfo, MyGuardianList.SortType.None, true, false, boxInfo, GuardianBox_General.BoxGroupType.eStarGroup, 0.0f);
+			_guardianBox.init(listSelectedMaterial[i].guardianInfo, MyGuardianList.SortType.None, true, boxInfo, GuardianBox_General.BoxGroupType.eStarGroup, 0.0f);
 			NGUITools.SetLayer(newObject, iconParent.gameObject.layer);		
 			tempExceedMaterialBoxList.Add ( newObject ) ;
 			

@@ -229,7 +229,7 @@ public class GuardianExtraGrowthResult : BasicMainUI<GuardianExtraGrowthResult, 
 		Info.IsOnBecame = false;
 		Info.IsScroll = false;
 
-		guardianBoxGeneral.init(currentInfo, MyGuardianList.SortType.None, true, false, Info, GuardianBox_General.BoxGroupType.eStarGroup, 0);
+		guardianBoxGeneral.init(currentInfo, MyGuardianList.SortType.None, true, Info, GuardianBox_General.BoxGroupType.eStarGroup, 0);
 
 	}
 

@@ -10,7 +10,7 @@ public class GuardianSkillInfo : GHSingleton<GuardianSkillInfo, GuardianSkillInf
 {
 	private Action fnClose;
 
-	public void SkillSet(int skillLev, int coolTime, string explain, string attack, string hp, string defence, string element, string type, string skillName, float x, float y)
+	public void SkillSet(int skillLev, int coolTime, string explain, int attack, int hp, int defence, string element, string type, string skillName, float x, float y)
 	{
 		gameObject.SetActive(true);
 		transform.localPosition = new Vector3(x, y, transform.localPosition.z);
@@ -19,9 +19,9 @@ public class GuardianSkillInfo : GHSingleton<GuardianSkillInfo, GuardianSkillInf
 		SetText("SkillLevel", string.Format("Lv.{0}", skillLev));
 		SetText("CoolTime", coolTime.ToString());
 		SetText("Explain", explain);
-		SetText("Attack", attack);
-		SetText("Hp", hp);
-		SetText("Defence", defence);
+		SetText("Attack", attack.ToString());
+		SetText("Hp", hp.ToString());
+		SetText("Defence", defence.ToString());
 		SetText("Element", element);
 		SetText("Type", type);
 	}

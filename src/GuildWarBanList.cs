@@ -102,7 +102,7 @@ public class GuildWarBanList : MonoBehaviour
         elementalOnOffSort.Add(Attackable.MonsterElement.Darkness, true);
 
         AbleBanGuardianList();
-        GuildWarDefensiveTactics.instance.SetCamera(isOn: false);
+        GuildWarDefensiveTactics.instance.SetCamera(_isScaleX: false);
         gameObject.SetActive(true);
         CreateBanListBox();
 
@@ -172,7 +172,7 @@ public class GuildWarBanList : MonoBehaviour
             obj.transform.localScale = new Vector3(90f, 90f, 1);
             obj.SetActive(true);
             GuildWarDefensiveTacticsListBox box = obj.GetComponent<GuildWarDefensiveTacticsListBox>();
-            box.InitBanItem(guardianId: ableBanGuardianList[index].GuardianBaseID, isBottom: false, isSelect: false, GuildWarManager.GuildWarTacticsMode.BanList);
+            box.InitBanItem(_monsterid: ableBanGuardianList[index].GuardianBaseID, _isBottomBox: false, _isSelectedBox: false, GuildWarManager.GuildWarTacticsMode.BanList);
             ableBanListBox.Add(box);
         }
     }
@@ -331,7 +331,7 @@ public class GuildWarBanList : MonoBehaviour
         // Must come first: it clears the check marks and bottom boxes that InitGuardianListRe
         // fills again. It keeps guardianIDBanList, so bans survive a filter change.
         DestroyItemBox();
-        GuildWarDefensiveTactics.instance.SetCamera(isOn: false);
+        GuildWarDefensiveTactics.instance.SetCamera(_isScaleX: false);
         AbleBanGuardianList();
         CreateBanListBox();
         // Uses the bans kept in guardianIDBanList, not the server list, so unsent picks are kept.
@@ -386,8 +386,8 @@ public class GuildWarBanList : MonoBehaviour
                 {
                     checkMark[markIndex].transform.position = new Vector3(readyBanList[listIndex].transform.position.x, readyBanList[listIndex].transform.position.y, checkMark[markIndex].transform.position.z);
                     checkMark[listIndex].SetActive(true);
-                    readyBanList[listIndex].SetIsSelectedBox(isSelected: true);
-                    bottomBox[markIndex].InitBanItem(guardianId: readyBanList[listIndex].monsterID, isBottom: true, isSelect: true, GuildWarManager.GuildWarTacticsMode.BanList);
+                    readyBanList[listIndex].SetIsSelectedBox(_isB: true);
+                    bottomBox[markIndex].InitBanItem(_monsterid: readyBanList[listIndex].monsterID, _isBottomBox: true, _isSelectedBox: true, GuildWarManager.GuildWarTacticsMode.BanList);
                     break;
                 }
             }
@@ -422,7 +422,7 @@ public class GuildWarBanList : MonoBehaviour
                     // own z.
                     checkMark[index].transform.position = new Vector3(_pos.x, _pos.y, checkMark[index].transform.position.z);
                     checkMark[index].SetActive(true);
-                    bottomBox[index].InitBanItem(guardianId: _id, isBottom: true, isSelect: true, GuildWarManager.GuildWarTacticsMode.BanList);
+                    bottomBox[index].InitBanItem(_monsterid: _id, _isBottomBox: true, _isSelectedBox: true, GuildWarManager.GuildWarTacticsMode.BanList);
                     guardianIDBanList.Add(_id, checkMark[index]);
                     break;
                 }
@@ -447,7 +447,7 @@ public class GuildWarBanList : MonoBehaviour
                 // the ban.
                 if (bottomBox[index].monsterID == _id)
                 {
-                    bottomBox[index].ClickEvent(isSelect: false); /// 아래밴박스 sprite 클리어
+                    bottomBox[index].ClickEvent(isAutoClick: false); /// 아래밴박스 sprite 클리어
                 }
             }
         }
@@ -495,7 +495,7 @@ public class GuildWarBanList : MonoBehaviour
         }
         ServerMessage.instance.GuildWarSetBenList(benList, Definition.Protocol.CGNETMESSAGE_RESULT_GUILDWAR_SET_BEN_LIST, (data) =>
         {
-            ConfirmUI.ShowOnlyConfirm(null, GetLoc.Get("_GuildWarBanListDeploy_Title"), GetLoc.Get("_GuildWarBanListDeploy_Explanation"), Modalable.ModalType.Modal, string.Empty, string.Empty, isTop: true);
+            ConfirmUI.ShowOnlyConfirm(null, GetLoc.Get("_GuildWarBanListDeploy_Title"), GetLoc.Get("_GuildWarBanListDeploy_Explanation"), Modalable.ModalType.Modal, string.Empty, string.Empty, useLabel: true);
             // The local match info is replaced only in the response callback, so a reopened screen
             // shows what the server accepted.
             if (GuildWarManager.instance._ourGuildWarMatchInfo != null)

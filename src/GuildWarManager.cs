@@ -133,6 +133,38 @@ public class GuildWarManager
         }, true, true);
     }
 
+    /// <summary>
+    /// Reads the guild war camp list to learn this user's registered mercenary, the same request
+    /// GuildWindow and GuildWarCamp use. Skipped when it is already known or the user has no guild;
+    /// the callback still runs either way.
+    /// </summary>
+    public void RequestGetGuildWarMercenaryFromServer(Action cbFunction = null)
+    {
+        if (GHGlobal.instance.userInfo.myGuildWarMercenary != 0 || GuildManager.instance.UserGuildInfo.eidGuild <= 0)
+        {
+            if (cbFunction != null)
+            {
+                cbFunction();
+            }
+            return;
+        }
+
+        ServerMessage.instance.GuildWarSetCampGuardian(GuildManager.instance.UserGuildInfo.eidGuild, 0, Definition.Protocol.CGNETMESSAGE_RESULT_GUILDWAR_GET_CAMP_GUARDIAN, delegate (byte[] rByte)
+        {
+            SMESSAGE_RESULT_GUILDWAR_GET_CAMP_GUARDIAN _response = new SMESSAGE_RESULT_GUILDWAR_GET_CAMP_GUARDIAN(rByte);
+
+            if (_response.m_GuildWarCampList.ContainsKey(GHGlobal.instance.userInfo.userUID))
+            {
+                GHGlobal.instance.userInfo.myGuildWarMercenary = _response.m_GuildWarCampList[GHGlobal.instance.userInfo.userUID].eid;
+            }
+
+            if (cbFunction != null)
+            {
+                cbFunction();
+            }
+        });
+    }
+
     public bool IsHaveBaseGuardian(Int64 _guardianUID)
     {
         if (_guardianUID <= 0)

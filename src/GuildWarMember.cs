@@ -99,7 +99,7 @@ public class GuildWarMember : GHSingleton<GuildWarMember, GuildWarMemberAttribut
 
         var guildWarAttackTr = transform.FindChild("GuildWarAttack");
 
-        Transform defender = TG.ActiveFalse(guildWarAttackTr, "GuildWarDefender");
+        GameObject defender = TG.ActiveFalse(guildWarAttackTr, "GuildWarDefender");
         defender.GetComponent<GuildWarDefender>().InitInstance(GuildWarDefender.GuildWarDefenderUIType.Attacker);
 
         defenderList = new List<GUILDWAR_GUARDIAN>();

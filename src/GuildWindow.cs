@@ -338,7 +338,7 @@ public class GuildWindow : BasicMainUI<GuildWindow, GuildWindowAttribute>
 
                 MenuBtnTopUI.instance.SetMode(MenuBtnTopUI.TopMenuMode.GuildWar);
 
-                GuildWarManager.instance.nextSchedulTime = (long)message.timeNext;
+                GuildWarManager.instance.nextSchedulTime = message.timeNext;
 
             });
 

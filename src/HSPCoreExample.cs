@@ -67,7 +67,7 @@ public class HSPCoreExample : MonoBehaviour, HSPCore.HSPLoginCB, HSPCore.HSPLogo
             && HSPCore.IsLoggedIn 
             && (isPaused == false))
         {
-            HSPCore.GetInstance().Login(false);
+            HSPCore.GetInstance().Login(false, this);
         }
     }
 

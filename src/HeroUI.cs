@@ -334,7 +334,7 @@ public class HeroUI : GHSingleton<HeroUI, HeroUIAttribute>
 		float itemListHeight = (float)(120 * listCount);
 		ScrollPosition listScrollPosition = InvenScrollBar.GetComponent<ScrollPosition>();
 		listScrollPosition.SetScrollbarSize(itemListHeight, InvenScrollBar, topLeft, bottomRight, false);
-		PopupListCamera.Show(active: true);
+		PopupListCamera.Show(visible: true);
 		uIViewport.topLeft = topLeft;
 		uIViewport.bottomRight = bottomRight;
 		uIViewport.sourceCamera = TG.FindParent("Camera", base.transform).GetComponent<Camera>();

@@ -182,7 +182,7 @@ public class HspCbManager
                     GHGlobal.AuthTicket = HSPCore.GetInstance().GetTicket();
                     GHGlobal.UserDeviceUID = HSPCore.GetInstance().GetMemberNo().ToString();
                     ServerMessage.SetLastLoginType();
-                    ServerMessage.instance.AccountMappingUpdateMachineUID(prevMemberNo.ToString(), GHGlobal.UserDeviceUID, GHGlobal.AuthTicket);
+                    ServerMessage.instance.AccountMappingUpdateMachineUID(prevMemberNo.ToString(), GHGlobal.UserDeviceUID, GHGlobal.AuthTicket, null);
                     ConfirmUI.ShowOnlyConfirm(ReStartOptionGv, GetLoc.Get("계정연동성공_타이틀"), GetLoc.Get("계정연동성공일반_내용"));
                 }
                 else

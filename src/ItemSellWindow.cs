@@ -375,7 +375,7 @@ public class ItemSellWindow : GHSingleton<ItemSellWindow, ItemSellWindowAttribut
 		ItemInfoBox.instance.ClearItemInfo();
 		
 		// Rune Inventory update
-		GHGlobal.instance.StartCoroutine( RuneInventory.instance.Init() );
+		GHGlobal.instance.StartCoroutine( RuneInventory.instance.Init(null) );
 	}
 
 	void MessageConfirm()

@@ -795,6 +795,38 @@ public class LeagueInfo : GHSingleton<LeagueInfo, LeagueInfoAttribute>
         this.gameObject.SetActive(false);
     }
 
+    /// <summary>
+    /// Opens the arena screen of the mode (match search or guardian managing) in place of the
+    /// league screen; any other mode reopens the league screen itself.
+    /// </summary>
+    public void ChangeUI(MenuBtnTopUI.TopMenuMode mode)
+    {
+        switch (mode)
+        {
+            case MenuBtnTopUI.TopMenuMode.ArenaFindUI:
+                this.gameObject.SetActive(false);
+                GHSingleton<ArenaMatchingUI, ArenaMatchingUIAttribute>.instance.Show();
+                break;
+            case MenuBtnTopUI.TopMenuMode.ArenaManagingUI:
+                this.gameObject.SetActive(false);
+                GHSingleton<ArenaGuardianManagingUI, ArenaGuardianManagingUIAttribute>.instance.Show();
+                break;
+            default:
+                this.gameObject.SetActive(true);
+                Init();
+                break;
+        }
+    }
+
+    /// <summary>
+    /// Back from editing the defence line-up: the league screen is shown again with its record.
+    /// </summary>
+    public void RefreshDefenceGuardianBox()
+    {
+        this.gameObject.SetActive(true);
+        RefreshMyBattelRecord();
+    }
+
     void MessageShowGuardianInfo0()
     {
         if (GHGlobal.ShowDebugLog)           Debug.Log("MessageShowGuardianInfo0");

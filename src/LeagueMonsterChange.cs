@@ -215,7 +215,7 @@ public class LeagueMonsterChange : GHSingleton<LeagueMonsterChange, LeagueMonste
         if (changeArenaGuardianDeployInfo)
         {
             // The server is updated only when duplicates or cost trimming changed the deployment.
-            ServerMessage.instance.SendGuardianConfigRequest(GHGlobal.instance.userInfo.myMatchGuardianInfoMap);
+            ServerMessage.instance.SendGuardianConfigRequest(GHGlobal.instance.userInfo.myMatchGuardianInfoMap, Definition.Protocol.CGNETMESSAGE_RESULT_GUARDIAN_DEPLOY_MONSTER_ARENA, ServerMessage.PrintResultMessage);
         }
 
         foreach (MyMatchGuardianInfo info in GHGlobal.instance.userInfo.myMatchGuardianInfoMap.Values)

@@ -111,7 +111,7 @@ public class LuckyBox : GHSingleton<LuckyBox,LuckyBoxAttribute>
 	}
 
 
-	public void InitInMain(bool isConsume=false)
+	public void InitInMain(bool isConsume=false, bool isItem=false)
 	{
 		NoticePopup.instance.Init( Server.NoticePlaceType.LuckyBox );
 		
@@ -137,7 +137,15 @@ public class LuckyBox : GHSingleton<LuckyBox,LuckyBoxAttribute>
 		
 		if ( isConsume == false )
 		{
-			MessageShowGuardianBox();
+			// isItem opens the item box tab instead of the guardian box.
+			if ( isItem )
+			{
+				MessageShowItemBox();
+			}
+			else
+			{
+				MessageShowGuardianBox();
+			}
 		}
 		else
 		{

@@ -42,7 +42,7 @@ public class LuckyBoxPreviewItem : MonoBehaviour
 	
 	void MessageShowItemInfo()
 	{
-		MiniItemInfo.instance.ShowItemInfo(itemId);
+		MiniItemInfo.instance.ShowItemInfo(itemId, true);
 		
 		// Places the popup 90 units left and up of this row, minus the camera's vertical scroll so
 		// it stays beside the row on screen.

@@ -4,7 +4,7 @@ using Facebook.MiniJSON;
 using Hanoi;
 using UnityEngine;
 
-public class MatchAttackMonster : MonoBehaviour
+public partial class MatchAttackMonster : MonoBehaviour
 {
     public int slotIndex;
     public long attackGuardianUID;

@@ -897,6 +897,28 @@ public class MenuBtnUI : MonoBehaviour
 		GHGlobal.OpenWebView(eventAdressURL, GetLoc.Get("공식카페"));
 	}
 	
+	// True once the menu has been set up on this object.
+	public bool IsExistGameObject()
+	{
+		return m_go != null;
+	}
+
+	/// <summary>
+	/// The alarm buttons in the middle of the menu: the achieve level-up button follows
+	/// GHGlobal.needAchieveLevelUpAlarm, then the raid buttons are refreshed.
+	/// </summary>
+	public void RefreshMenuTopAlarmBtn()
+	{
+		if(m_go == null)
+			return;
+		Transform btnAchieveLevelUp = transform.FindChild("Camera/Panel/CenterAnchor/BtnAchieveLevelUp");
+		if(btnAchieveLevelUp != null)
+		{
+			btnAchieveLevelUp.gameObject.SetActive(GHGlobal.needAchieveLevelUpAlarm);
+		}
+		RefreshRaidAlarmBtn();
+	}
+
 	public void RefreshRaidAlarmBtn()
 	{
 		if(m_go == null)

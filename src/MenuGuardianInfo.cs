@@ -135,7 +135,7 @@ public class MenuGuardianinfo : GHSingleton<MenuGuardianinfo, MenuGuardianinfoAt
 
     void PlayZoomSound()
     {
-		GHGlobal.DelayPlaySound( 0, "reila2" );
+		GHGlobal.DelayPlaySound( 0, "reila2", 1f, 1f, 3, 20 );
     }
 
 

@@ -21,6 +21,7 @@ public class MonsterDamageable : MonoBehaviour {
 
 	public bool GetisConfuse() 						   			{ return isConfuse;	}
 	public void SetIsConfuse (bool _isB) 						{ isConfuse = _isB;	}
+	public void SetIsAlly (bool _isAlly) 						{ isAlly = _isAlly;	}
 
 	/// <summary>
 	/// Children take this object's isAlly so that scattered sub-objects hit the same side.

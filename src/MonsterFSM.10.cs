@@ -613,7 +613,7 @@ public partial class MonsterFSM : AnimateEnemy
             CurrentAttack = activeSkill;
             CurrentAttack.Logic()();
 			// 스킬 시전시간 애니 인터리프 떄문에 애니상대를 변경
-            restargetTime = Time.time + CurrentAttack.customAttackAnimationKind.GetAnimationClip().length;
+            restargetTime = Time.time + CurrentAttack.animationClip.length;
 
 			// 시간이 다되었는데 공격대상이 널이고 스킬을 누르는 상대면 그런 스킬은 죽는다.
 			StartCoroutine(CurrentAttack.WaitCustomAttackExcuteTime(attackTarget==null && ((int)StagePropertie.GameMode<(int)GHGlobal.GameMode.MonsterArena || IsAuthorizedCustomAttack())));

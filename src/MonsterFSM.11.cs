@@ -276,7 +276,7 @@ public partial class MonsterFSM : AnimateEnemy
     /// </summary>
     private IEnumerator BuffSkill(AwakeningName _name, AwakeningValue _value)
     {
-        switch (GlobalData.StagePropertie.GameMode)
+        switch (StagePropertie.GameMode)
         {
             case GHGlobal.GameMode.Stage:
             case GHGlobal.GameMode.InfiniteWar:

@@ -340,7 +340,7 @@ public partial class MonsterFSM : AnimateEnemy
         if (Player.SelectPlayer != null && this.isAlly)
         {
             float MP_Add_Force = Player.SelectPlayer.SpMax * MPper;
-            Player.SelectPlayer.AddSP(MP_Add_Force);
+            Player.SelectPlayer.AddSP(MP_Add_Force, true);
         }
     }
 

@@ -102,6 +102,8 @@ public partial class MonsterFSM : AnimateEnemy
 		public float			attackMoveForward = 7.0f;
 		public float			attackMoveRight;
 		public bool				isRightRandom;
+		[HideInInspector]
+		public float			preSpeed;
 	}
 	
 	[System.Serializable]
@@ -171,6 +173,34 @@ public partial class MonsterFSM : AnimateEnemy
 		
 		[HideInInspector]
 		public float			randomMaxValue;
+
+		public CustomAttackAnimation[]	Animations = new CustomAttackAnimation[0];
+
+		// Time the last cast of this attack ended; 0 while a cast is still running.
+		[HideInInspector]
+		public float			lastActionTime;
+
+		// What the owner runs to fire this attack; MonsterFSM sets it when the attack becomes
+		// its current one.
+		[NonSerialized]
+		public Action			logic;
+
+		public Action			Logic()														{ return logic ?? delegate { }; }
+
+		/// <summary>
+		/// Waits for the cast (the attack's clip length) to end, then stamps lastActionTime so the
+		/// cool time counts from there. A cast that ends without a target gives its cool time back.
+		/// </summary>
+		public IEnumerator WaitCustomAttackExcuteTime(bool noTargetCancel)
+		{
+			lastActionTime = 0f;
+			yield return new WaitForSeconds(animationClip != null ? animationClip.length : 0f);
+			lastActionTime = Time.time;
+			if (noTargetCancel)
+			{
+				nextEnableTime = Time.time;
+			}
+		}
 	}
 #endregion
 	

@@ -108,6 +108,10 @@ public partial class MonsterFSM : AnimateEnemy {
             return;
         }
 
+        if (stageWave != null) {
+            stageWave.MinusRemainMonster();
+        }
+
         if (GetComponent<Collider>() != null) {
             GetComponent<Collider>().enabled = false;
         }

@@ -177,7 +177,7 @@ public partial class MonsterFSM : AnimateEnemy
 			StartCoroutine(matchModeManager.RegenNormalandEliteMonster(regenOnBossHpGuardianList[regenOnBossHpmatchGuardianIndex].monsterAttribute,
 				regenOnBossHpGuardianList[regenOnBossHpmatchGuardianIndex].lev,
 				regenOnBossHpGuardianList[regenOnBossHpmatchGuardianIndex].skillLev, 0, regenOnBossHpGuardianList[regenOnBossHpmatchGuardianIndex].guardianID,
-				0, false ));
+				0, false, null ));
 
 			// The index only grows, so each reinforcement spawns at most once however often HP
 			// moves back and forth.

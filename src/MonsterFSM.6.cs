@@ -475,10 +475,10 @@ public partial class MonsterFSM : AnimateEnemy
 	}
 	
 	private IEnumerator DelayedMoveChangeSpeed(MonserChangeSpeedVariable _changeSpeed) {
-		yield return new WaitForSeconds(_changeSpeed.delayTime);
+		yield return new WaitForSeconds(_changeSpeed.moveDelayTime);
 		// preSpeed records the applied speed so later changes start from it.
-		navMeshAgent.speed = _changeSpeed.destinationSpeed;
-		_changeSpeed.preSpeed = _changeSpeed.destinationSpeed;
+		navMeshAgent.speed = _changeSpeed.attackSpeed;
+		_changeSpeed.preSpeed = _changeSpeed.attackSpeed;
 	}
 	
 	// 일정 시간 후 카메라 흔들기.

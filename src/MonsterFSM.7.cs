@@ -1186,7 +1186,7 @@ public partial class MonsterFSM : AnimateEnemy
 	protected IEnumerator IdleAnimation()
 	{
 		NavAgentUpdate(true);
-		var idleName = idleAni.name;
+		var idleName = idleAniName;
 		PlayAnimation(idleName);
 		navMeshAgent.destination = transform.position;
 
@@ -1197,7 +1197,7 @@ public partial class MonsterFSM : AnimateEnemy
 
 			// An ally idles while a target is close, it is outside the ally zone, it is far from
 			// the owner, or the owner runs a multi-target skill.
-			while ((OwnerPlayer != null) && ((GetTargetDistance() < targetMaxDistance) || (SpawnTrigger.IsInAlly() == false) || (originalMonster != null && Vector3.Distance(OwnerPlayer.transform.position, transform.position) > GetPlayerRadius()) || OwnerPlayer.IsMultitargetSkillCoRunning || priorityChasingChange == true))
+			while ((OwnerPlayer != null) && ((GetTargetDistance() < targetMaxDistance) || (SpawnTrigger.IsInAlly() == false) || (originalBody != null && Vector3.Distance(OwnerPlayer.transform.position, transform.position) > GetPlayerOffsetDistance()) || OwnerPlayer.IsMultitargetSkillCoRunning || priorityChasingChange == true))
 			{
 				if (navMeshAgent.enabled && (Vector3.Distance(transform.position, navMeshAgent.destination) > DistancePtoM || SpawnTrigger.IsInAlly() == false))
 				{
@@ -1205,7 +1205,7 @@ public partial class MonsterFSM : AnimateEnemy
 
 					// Far from its destination it accelerates hard; near it acceleration is capped
 					// at 6 to avoid overshoot.
-					if (Vector3.Distance(transform.position, navMeshAgent.destination) > GetOffsetDistance() * 2)
+					if (Vector3.Distance(transform.position, navMeshAgent.destination) > GetPlayerOffsetDistance() * 2)
 					{
 						navMeshAgent.acceleration = 100;
 					}
@@ -1255,7 +1255,7 @@ public partial class MonsterFSM : AnimateEnemy
 
 		// Returns to the main logic only when the target is beyond toPlayerLength; otherwise it
 		// stays Idle without choosing a new state.
-		if ((monsterOptionPropertie.noCollide) || (priorityChasingChange == false && toPlayerLength > GetTargetDistance()))
+		if ((monsterOptionPropertie.noCollide) || (priorityChasingChange == false && playerMaxDistance > GetTargetDistance()))
 		{
 			MainFSM();
 		}

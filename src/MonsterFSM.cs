@@ -652,6 +652,8 @@ public partial class MonsterFSM : AnimateEnemy
 			}
 
 			currentAttack = value;
+			if (currentAttack != null)
+				currentAttack.logic = ExcuteCustomAttack;
 
 			// Raid bosses cache the skill attribute of each new attack. A null assignment keeps
 			// the previous attribute.

@@ -83,6 +83,53 @@ public class MonsterProjectile : MonoBehaviour {
 	public void SetIsConfuse (bool _isB) {
 		isConfuse = _isB;
 	}
+
+	// A free-side shooter belongs to neither side, so its projectile hits anyone, as a confused
+	// one does.
+	public void SetIsAlly (bool _isAlly, bool _isFreeSide = false) {
+		isAlly = _isAlly;
+		if(_isFreeSide) {
+			isConfuse = true;
+		}
+	}
+
+	// The shooter's own collider, which its projectile passes through.
+	private Collider ignoreCollider = null;
+
+	public void SetIgnoreCollider (Collider _collider) {
+		ignoreCollider = _collider;
+	}
+
+	// Flight range from where the projectile was first moved; 0 is no limit.
+	[HideInInspector]
+	public float maxDixtance = 0f;
+	private Vector3 launchPosition;
+	private bool isLaunchPositionSet = false;
+
+	// A locked target that a straight-flying projectile keeps turning to.
+	[HideInInspector]
+	public Transform lockAttackTarget;
+
+	void LateUpdate() {
+		if(m_go == null || GHGlobal.TimeScale == 0) {
+			return;
+		}
+		if(lockAttackTarget != null && moveType == MoveType.Normal) {
+			Vector3 lockPosition = lockAttackTarget.position;
+			lockPosition.y = transform.position.y;
+			transform.LookAt(lockPosition);
+		}
+		if(maxDixtance > 0f) {
+			if(!isLaunchPositionSet) {
+				launchPosition = transform.position;
+				isLaunchPositionSet = true;
+			}
+			else if(Vector3.Distance(launchPosition, transform.position) > maxDixtance) {
+				InstantiateDestroyEffect();
+				Destroy(gameObject);
+			}
+		}
+	}
 	/// <summary>
 	/// Runs as a coroutine: optional deal delay with the collider off, spread cloning, movement
 	/// setup, then self-destruct after lifeTime seconds.
@@ -258,6 +305,9 @@ public class MonsterProjectile : MonoBehaviour {
 
 	public void OnTriggerEnter(Collider other) { 
 		if(m_go == null) {
+			return;
+		}
+		if(ignoreCollider != null && ignoreCollider == other) {
 			return;
 		}
 		// Skill projectiles ignore the collider of the monster that fired them.

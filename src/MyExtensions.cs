@@ -10,7 +10,7 @@ using UnityEngine;
 public static class MyExtensions
 {
 	/// <summary>Non-zero is true.</summary>
-	public static bool ToBool(int value)
+	public static bool ToBool(this int value)
 	{
 		return value != 0;
 	}
@@ -32,7 +32,7 @@ public static class MyExtensions
 	}
 
 	/// <summary>x, y, z as three floats, the layout ToVector3 reads.</summary>
-	public static byte[] ToByte(Vector3 value)
+	public static byte[] ToByte(this Vector3 value)
 	{
 		MemoryStream s = new MemoryStream();
 		TG.AddMemoryStream(s, BitConverter.GetBytes(value.x));
@@ -41,12 +41,38 @@ public static class MyExtensions
 		return s.ToArray();
 	}
 
-	public static Vector3 ToVector3(byte[] data, ref int bytePosition)
+	public static Vector3 ToVector3(this byte[] data, ref int bytePosition)
 	{
 		float x = TG.ByteTofloat(data, ref bytePosition);
 		float y = TG.ByteTofloat(data, ref bytePosition);
 		float z = TG.ByteTofloat(data, ref bytePosition);
 		return new Vector3(x, y, z);
+	}
+
+	/// <summary>Reads x, y, z at the position into the vector (the NET messages' layout).</summary>
+	public static void Set(this ref Vector3 value, byte[] data, ref int bytePosition)
+	{
+		value = ToVector3(data, ref bytePosition);
+	}
+
+	/// <summary>Reads x, y as two floats at the position into the vector.</summary>
+	public static void Set(this ref Vector2 value, byte[] data, ref int bytePosition)
+	{
+		value.x = TG.ByteTofloat(data, ref bytePosition);
+		value.y = TG.ByteTofloat(data, ref bytePosition);
+	}
+
+	/// <summary>Appends x, y, z as three floats, the layout Set reads.</summary>
+	public static void AddMemoryStream(this Vector3 value, MemoryStream s)
+	{
+		TG.AddMemoryStream(s, value.ToByte());
+	}
+
+	/// <summary>Appends x, y as two floats, the layout Set reads.</summary>
+	public static void AddMemoryStream(this Vector2 value, MemoryStream s)
+	{
+		TG.AddMemoryStream(s, BitConverter.GetBytes(value.x));
+		TG.AddMemoryStream(s, BitConverter.GetBytes(value.y));
 	}
 
 	/// <summary>An Int32 count, then each id as an Int64, as lists travel in messages.</summary>
@@ -70,5 +96,29 @@ public static class MyExtensions
 	public static byte[] ToByte(string byteString)
 	{
 		return Convert.FromBase64String(byteString);
+	}
+
+	/// <summary>Appends every element, in order.</summary>
+	public static void AddArray<T>(this List<T> list, IEnumerable<T> values)
+	{
+		list.AddRange(values);
+	}
+
+	/// <summary>The named child, set inactive (TG.ActiveFalse).</summary>
+	public static GameObject ActiveFalse(this Transform parent, string objName)
+	{
+		return TG.ActiveFalse(parent, objName);
+	}
+
+	/// <summary>Activates the object and its ancestors (TG.SetForceActiveTrue).</summary>
+	public static void SetForceActiveTrue(this Transform tr)
+	{
+		TG.SetForceActiveTrue(tr);
+	}
+
+	/// <summary>Every T on the object and its children, inactive ones included.</summary>
+	public static T[] GetAllChilds<T>(this Transform tr)
+	{
+		return tr.GetComponentsInChildren<T>(true);
 	}
 }

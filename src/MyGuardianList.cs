@@ -399,7 +399,7 @@ public partial class MyGuardianList : GHSingleton<MyGuardianList, MyGuardianList
 		sortedGuardianList.Clear();
 
 		// The list is rebuilt from the map on each Init, and then sorted by StartSort.
-		Dictionary<long, Client.GuardianInfo>.Enumerator guardianInfo = GHGlobal.instance.guardianInfoMap.GetEnumerator();
+		Dictionary<long, Client.GuardianInfo>.ValueCollection.Enumerator guardianInfo = GHGlobal.instance.guardianInfoMap.GetEnumerator();
 		while (guardianInfo.MoveNext())
 		{
 			Client.GuardianInfo item = guardianInfo.Current;
@@ -1184,7 +1184,7 @@ public partial class MyGuardianList : GHSingleton<MyGuardianList, MyGuardianList
 
 				// Re-enables only plain boxes, leaving base, material and used boxes in their
 				// state.
-				if (item.ItemCurrentType == GuardianBox.GuardianBoxItemType.None)
+				if (item.ItemCurrentType == GuardianBox.GuardianListType.Normal)
 				{
 					item.SetActivation(true);
 				}

@@ -175,7 +175,7 @@ public class NoticePopup : GHSingleton<NoticePopup, NoticePopupAttribute>
         // time they are shown.
         for (int i = 0; i < popupNoticeInfos.Count; ++i )
         {
-            GHGlobal.instance.StartCoroutine(GHGlobal.DownLoadTextureCo(popupNoticeInfos[i].bannerURL));
+            GHGlobal.instance.StartCoroutine(GHGlobal.DownLoadTextureCo(popupNoticeInfos[i].bannerURL, null));
         }
 
         int isDontShowOndDay = 0;

@@ -8,7 +8,7 @@ using static Definition;
 /** @file PartyPlayManager.cs
  *  @brief 블레이드 게임 로직과 벗어난 파티 플레이에 영향을 미치는 로직을 PartyPlayManager에 기술한다 */
 //------------------------------------------------------------------------------
-public class PartyPlayManager
+public partial class PartyPlayManager
 {
     // protocol refer::
     // Definition.Protocol or PACKET definition.h
@@ -1057,7 +1057,7 @@ public class PartyPlayManager
         ServerMessage.instance.SendToServer(sendServerData);
         return;
     }
-    public void SendPartyPlayStageRevival(uint p_Target, uint p_UseCrystal, System.Action p_callBack)
+    public void SendPartyPlayStageRevival(uint p_Target, uint p_UseCrystal, System.Action p_callBack = null)
     {
         SMESSAGE_REQUEST_NET_STAGE_RAID_REVIVAL sendMessage = new SMESSAGE_REQUEST_NET_STAGE_RAID_REVIVAL();
         // RoomInfo must be set; a revival outside a room throws here.

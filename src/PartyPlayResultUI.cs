@@ -156,18 +156,18 @@ public class PartyPlayResultUI : BasicMainUI<PartyPlayResultUI, PartyPlayResultU
 
 		// Slots fill in room order with the local player excluded; only the first two other
 		// members are shown.
-		List<CRoomUser> AttendMembers = PartyPlayManager.instance.RoomInfo.users.FindAll(p => p.Uid != GHGlobal.instance.userInfo.userUID);
+		List<CRoomUser> AttendMembers = PartyPlayManager.instance.RoomInfo.users.FindAll(p => (long)p.Uid != GHGlobal.instance.userInfo.userUID);
 		if (AttendMembers != null && AttendMembers.Count > 0 )
 		{
 			_StaticPartyMember1.SetActive(true);
 			_lblMemberName1.gameObject.SetActive(true);
 
-			CNetUserInfo partyMember1 = PartyPlayManager.instance.UserInfoList.Find(p=>p.uid == AttendMembers[0].Uid);
+			CNetUserInfo partyMember1 = PartyPlayManager.instance.UserInfoList.Find(p=>p.uid == (long)AttendMembers[0].Uid);
 			// A missing user info leaves the label with its previous text.
 			if (partyMember1 != null)
 				_lblMemberName1.text = partyMember1.strNickName;
 
-			NetWorkGameReward member1RewardInfo = _ResultData.list.Find(p => p.userUid == AttendMembers[0].Uid);
+			NetWorkGameReward member1RewardInfo = _ResultData.list.Find(p => p.userUid == (long)AttendMembers[0].Uid);
 			// A null reward clears any old icon in this slot and leaves it empty.
 			_CreateRewardSimpleBox(member1RewardInfo, _Member1RewardIconPos, ref _Member1RewardIcon);
 		}
@@ -185,11 +185,11 @@ public class PartyPlayResultUI : BasicMainUI<PartyPlayResultUI, PartyPlayResultU
 			_StaticPartyMember2.SetActive(true);
 			_lblMemberName2.gameObject.SetActive(true);
 
-			CNetUserInfo partyMember2 = PartyPlayManager.instance.UserInfoList.Find(p => p.uid == AttendMembers[1].Uid);
+			CNetUserInfo partyMember2 = PartyPlayManager.instance.UserInfoList.Find(p => p.uid == (long)AttendMembers[1].Uid);
 			if (partyMember2 != null)
 				_lblMemberName2.text = partyMember2.strNickName;
 
-			NetWorkGameReward member2RewardInfo = _ResultData.list.Find(p => p.userUid == AttendMembers[1].Uid);
+			NetWorkGameReward member2RewardInfo = _ResultData.list.Find(p => p.userUid == (long)AttendMembers[1].Uid);
 			_CreateRewardSimpleBox(member2RewardInfo, _Member2RewardIconPos, ref _Member2RewardIcon);
 		}
 		else

@@ -330,7 +330,7 @@ public class PartyPlayRoomUI : BasicMainUI<PartyPlayRoomUI, PartyPlayRoomUIAttri
 		}
 		else
 		{
-			if (PartyPlayManager.instance.RoomInfo.master == GHGlobal.instance.userInfo.userUID)
+			if ((long)PartyPlayManager.instance.RoomInfo.master == GHGlobal.instance.userInfo.userUID)
 			{
 				_RoomState = PartyRoomType.CREATE;
 			}
@@ -421,7 +421,7 @@ public class PartyPlayRoomUI : BasicMainUI<PartyPlayRoomUI, PartyPlayRoomUIAttri
 	/// </summary>
 	static bool IsBtnActive()
 	{
-		if(PartyPlayManager.instance.RoomInfo.master != GHGlobal.UserUID)
+		if((long)PartyPlayManager.instance.RoomInfo.master != GHGlobal.UserUID)
 			return true;
 
 		bool isAllReady = true;
@@ -566,7 +566,7 @@ public class PartyPlayRoomUI : BasicMainUI<PartyPlayRoomUI, PartyPlayRoomUIAttri
 			
 			if (JoinUsers.Count > i)
 			{
-				user = PartyPlayManager.instance.FindUserInfo(JoinUsers[i].Uid);
+				user = PartyPlayManager.instance.FindUserInfo((long)JoinUsers[i].Uid);
 				
 				isMaster = ((long)PartyPlayManager.instance.RoomInfo.master == user.uid);
 				userStatus = JoinUsers[i].Status;

@@ -20,7 +20,7 @@ public partial class Player : Attackable
 		{
 			comboCount++;
 
-			if(Stage.instance != null && comboCount > GHStage.MaxComboCount)
+			if(GHStage.instance != null && comboCount > GHStage.MaxComboCount)
 			{
 				GHStage.MaxComboCount = comboCount;
 			}
@@ -414,7 +414,7 @@ public partial class Player : Attackable
 		// attack, is cancelled.
 		bool cancelSkill = 
 		playerAttackBase.currentUseAttack == null || 
-		playerAttackBase.currentUseAttack.key != 324;
+		(int)playerAttackBase.currentUseAttack.key != 324;
 		if(cancelSkill)
 		{
 			// 스킬 사용중이던 것 취소
@@ -837,7 +837,7 @@ public partial class Player : Attackable
 		if(state == State.Die)
 			yield break;
 
-		float newStartSpeed = startSpeed + GetBuffValue(MonsterFSM.FsmState.Speed);
+		float newStartSpeed = startSpeed + GetBuffSpeedValue();
 
 		if(newStartSpeed > MaxBuffSpeedValue)
 		{
@@ -864,7 +864,7 @@ public partial class Player : Attackable
 
 			float lerpValue = elapsedTime / intervalTime;
 
-			newStartSpeed = Mathf.Lerp(startSpeed, endSpeed, lerpValue) + GetBuffValue(MonsterFSM.FsmState.Speed);
+			newStartSpeed = Mathf.Lerp(startSpeed, endSpeed, lerpValue) + GetBuffSpeedValue();
 
 			if(newStartSpeed > MaxBuffSpeedValue)
 			{
@@ -878,7 +878,7 @@ public partial class Player : Attackable
 
 		// The end speed is set once more after the loop, because the last frame's lerp value can
 		// land just short of 1.
-		newStartSpeed = endSpeed + GetBuffValue(MonsterFSM.FsmState.Speed);
+		newStartSpeed = endSpeed + GetBuffSpeedValue();
 
 		if(newStartSpeed > MaxBuffSpeedValue)
 		{

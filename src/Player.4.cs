@@ -574,7 +574,7 @@ public partial class Player : Attackable
             }
             else
             {
-                return GInput.GetKey(keyCode);
+                return Input.GetKey(keyCode);
             }
         }
         else

@@ -518,7 +518,7 @@ public partial class Player : Attackable
         ///// 몬스터들 걷는소리 냄, 보완용, 2방향으로퍼지는 사운드 활용
         if (!stateChange && navMeshAgent.remainingDistance > navMeshAgent.radius)
         {
-            PlaySoundLoop(runAudioClip, runVolume, runPitch, 2, 120, transform);
+            PlaySoundLoop(runAudioClip, runVolume, runPitch, 2, 120, transform, 0);
         }
 
         while (!stateChange && navMeshAgent.remainingDistance > navMeshAgent.radius)

@@ -861,6 +861,16 @@ public class PlayerAttackBase : GHObject {
 		StartCoroutine(ProcessCustomAttackCo(attack));
 	}
 
+	// The attack that plays clipName, as a state that runs it; null when no attack plays that clip.
+	public Attackable.StateDelegator UseSelectAttack(string clipName) {
+		foreach(CustomAttack attack in attacks) {
+			if(attack.aniClipName == clipName) {
+				return delegate { return ProcessCustomAttackCo(attack); };
+			}
+		}
+		return null;
+	}
+
 	IEnumerator ProcessCustomAttackCo(CustomAttack attack) {
 
 		// In auto-control the attack waits until the action lock is released.

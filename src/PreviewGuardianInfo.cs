@@ -8,7 +8,21 @@ using System.Collections;
 public class PreviewGuardianInfo : MonoBehaviour {
 #region Fields
 	public int guardianId;
+	// The level, skill level and stat weights of the guardian shown, set by SettingInfo.
+	public int guardianLevel;
+	public int skillLevel;
+	public float attackRatio = 1f;
+	public float hpRatio = 1f;
 #endregion
+
+	public void SettingInfo(int _guardianId, int _level, int _skillLevel, float _attackRatio, float _hpRatio)
+	{
+		guardianId = _guardianId;
+		guardianLevel = _level;
+		skillLevel = _skillLevel;
+		attackRatio = _attackRatio;
+		hpRatio = _hpRatio;
+	}
 	void MessageShowGuardianInfo()
 	{
 		if(guardianId == 0)

@@ -95,6 +95,24 @@ public class RaidBossStateUI : MonoBehaviour {
 
 	public void Init(RaidBossFSM raidBossFSM, int _hpBarStep)
 	{
+		Init(raidBossFSM, raidBossFSM.raidBossAttribute, _hpBarStep);
+	}
+
+	public void Init(OtherPatternFSM otherPatternFSM, int _hpBarStep)
+	{
+		Init(otherPatternFSM, otherPatternFSM.otherPatternMonsterAttribute, _hpBarStep);
+	}
+
+	/// <summary>
+	/// A normal monster shown with the boss bar has no raid boss attribute, so no element icon.
+	/// </summary>
+	public void InitNormalMonster(MonsterFSM monsterFSM, int _hpBarStep)
+	{
+		Init(monsterFSM, null, _hpBarStep);
+	}
+
+	void Init(MonsterFSM raidBossFSM, GlobalData.RaidBossAttribute raidBossAttribute, int _hpBarStep)
+	{
 		StagePropertie.RegisteUnload(this, false);
 
 		// SettingPrefabs runs once, from whichever of Init or ShowTime is called first.
@@ -125,7 +143,7 @@ public class RaidBossStateUI : MonoBehaviour {
 		InitMaxHP((int)raidBossFSM.HpMax);
 		SetHp((int)raidBossFSM.HpMax, 1);
 
-		Attackable.MonsterElement curruntAttr = (Attackable.MonsterElement)raidBossFSM.raidBossAttribute.AttributeType;
+		Attackable.MonsterElement curruntAttr = raidBossAttribute != null ? (Attackable.MonsterElement)raidBossAttribute.AttributeType : Attackable.MonsterElement.None;
 		switch(curruntAttr)
 		{
 			case Attackable.MonsterElement.None:

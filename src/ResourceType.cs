@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -11,6 +12,9 @@ public class ResourceType
 
 	public EResourceType resourceType;
 
+	// The objects of the prefab that use this resource (the sprites bound to an atlas).
+	public List<GameObject> attachedGameObjects = new List<GameObject>();
+
 	public ResourceType(UnityEngine.Object obj, GameObject go)
 	{
 		// A null object leaves name null and resourceType at its default.
@@ -20,6 +24,7 @@ public class ResourceType
 		}
 		this.name = obj.name;
 		this.resourceType = ResourceType.GetTypeEnum(obj.GetType());
+		this.attachedGameObjects.Add(go);
 	}
 
 	public static bool IsDependencyType(Type type)

@@ -160,7 +160,7 @@ public partial class SellUI : BasicMainUI<SellUI, SellUIAttribute> {
 		// This registers a close handler keyed by the instance id. OnDisable removes the same key.
 		GHGlobal.PushUiCloserStack(new GHGlobal.UICloser(gameObject.GetInstanceID())
 		{
-			closeFn = new Action(MenuBtnTopUI.instance.MessageHome),
+			closeFn = new GHGlobal.ReturnVoidFn(MenuBtnTopUI.instance.MessageHome),
 			tr = this.transform
 		});
 	}

@@ -17,7 +17,7 @@ public partial class ServerMessage : MonoBehaviour
         // 로그인 안한 상태라면 바로 재시도 
         if (!HspCbManager.LoginCB.loginSuccess)
         {
-            instance.DelayHspLogin();
+            instance.DelayHspLogin(false);
             yield break;
         }
 

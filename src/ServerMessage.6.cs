@@ -126,9 +126,9 @@ public partial class ServerMessage : MonoBehaviour
     public static void PrintResultMessage(byte[] receiveByte)
     {
         int tempPosition = 0;
-        var packetLength = receiveByte.ByteToshort(ref tempPosition);
-        var resultProtocol = (Definition.Protocol)receiveByte.ByteToshort(ref tempPosition);
-        var resultReason = receiveByte.ByteToint(ref tempPosition);
+        var packetLength = TG.ByteToshort(receiveByte, ref tempPosition);
+        var resultProtocol = (Definition.Protocol)TG.ByteToshort(receiveByte, ref tempPosition);
+        var resultReason = TG.ByteToint(receiveByte, ref tempPosition);
         if (GHGlobal.ShowDebugLog) Debug.Log(string.Format("{0}, {1}, {2}", packetLength, resultProtocol, resultReason));
     }
 
@@ -259,7 +259,7 @@ public partial class ServerMessage : MonoBehaviour
     /// </summary>
     public void RequestLuckyBoxList()
     {
-        GHGlobal.instance.EventGachaLanguage = Localization.LoadCurrentLanguage().GetLanguage();
+        GHGlobal.instance.EventGachaLanguage = CommonEnum.GetLanguage(Localization.LoadCurrentLanguage());
 
         Server.MsgStruct.SMESSAGE_REQUEST_LUCKY_BOX_LIST msg = new Server.MsgStruct.SMESSAGE_REQUEST_LUCKY_BOX_LIST();
         SendToServer(msg);

@@ -368,7 +368,7 @@ public partial class ServerMessage : MonoBehaviour
                                                     string strNames = string.Empty;
                                                     for (int ii = 0; ii < notLoadUsers.Count; ii += 1)
                                                     {
-                                                        CRoomUser cruser = PartyPlayManager.instance.RoomInfo.users.Find(X => X.Uid == notLoadUsers[ii].uid);
+                                                        CRoomUser cruser = PartyPlayManager.instance.RoomInfo.users.Find(X => (long)X.Uid == notLoadUsers[ii].uid);
                                                         if (cruser == null)
                                                         {
                                                             Debug.LogWarning("notLoadUsers[i].uid : " + notLoadUsers[ii].uid);
@@ -566,13 +566,13 @@ public partial class ServerMessage : MonoBehaviour
             for (int ii = 0; ii < notLoadUsers.Count; ii += 1)
             {
                 ROOM_USER_STATUS userStatus = ROOM_USER_STATUS.NONE;
-                CRoomUser cRUser = PartyPlayManager.instance.RoomInfo.users.Find(X => X.Uid == notLoadUsers[ii].uid);
+                CRoomUser cRUser = PartyPlayManager.instance.RoomInfo.users.Find(X => (long)X.Uid == notLoadUsers[ii].uid);
                 if (cRUser == null)
                     continue;
                 userStatus = cRUser.Status;
                 if (userStatus == ROOM_USER_STATUS.ROOM_USER_STATUS_DISCONNECTED)
                     continue;
-                if (cRUser.Uid == GHGlobal.UserUID)
+                if ((long)cRUser.Uid == GHGlobal.UserUID)
                     continue;
                 if (!string.IsNullOrEmpty(strNames))
                     strNames += ", ";
@@ -693,7 +693,7 @@ public partial class ServerMessage : MonoBehaviour
 
         MonsterFSM kMonsterFSM = spawnObject.GetComponent<MonsterFSM>();
 
-        kMonsterFSM.SetNetworkActor(null);
+        kMonsterFSM.SetNetworkActor(null, false);
         kMonsterFSM.isBoss = isBoss;
         kMonsterFSM.fightArea = fightArea;
         kMonsterFSM.SetScale(scale);
@@ -829,7 +829,7 @@ public partial class ServerMessage : MonoBehaviour
 
     static void SetOfflineUserActor(CRoomUser exitUser)
     {
-        CNetUserInfo netUser = PartyPlayManager.instance.UserInfoList.Find(x => x.uid == exitUser.Uid);
+        CNetUserInfo netUser = PartyPlayManager.instance.UserInfoList.Find(x => x.uid == (long)exitUser.Uid);
         if (netUser == null)
         {
             Debug.LogError("netUser == null: " + exitUser.Uid);

@@ -141,6 +141,26 @@ public class ShopItemBox : MonoBehaviour
     /// Coroutine: fills the slot from inventory data, waiting for the icon's asset bundle before
     /// assigning the texture.
     /// </summary>
+    /// <summary>
+    /// Init for a list dragged by draggableCamera (null keeps the box's own); the fill runs as a
+    /// coroutine on BundleManager, as the icon loads do.
+    /// </summary>
+    internal void Init(Client.InventorySlotData inventorySlotData, UIDraggableCamera draggableCamera, bool isScroll)
+    {
+        if (draggableCamera != null)
+        {
+            GetComponent<UIDragCamera>().draggableCamera = draggableCamera;
+        }
+        BundleManager.instance.StartCoroutine(Init(inventorySlotData, isScroll));
+    }
+
+    // True while the "IsSelectedMark" child (set by the sell list) is shown.
+    public bool GetisOnOffSelectMark()
+    {
+        Transform mark = transform.Find("IsSelectedMark");
+        return mark != null && mark.gameObject.activeSelf;
+    }
+
     internal IEnumerator Init(Client.InventorySlotData inventorySlotData, bool isScroll)
     {
         StagePropertie.RegisteUnload(this);

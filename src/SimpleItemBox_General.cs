@@ -144,6 +144,12 @@ public class SimpleItemBox_General : Boxinterface
 		}
 	}
 
+	// Shows _count on the count label, whatever the reward type.
+	public void SetCount(int _count)
+	{
+		m_lblCount.text = _count.ToString();
+	}
+
 	/// <summary>
 	/// Returns false when the icon was never created, that is before the tile was set up.
 	/// </summary>

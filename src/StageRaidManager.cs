@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 
-public class StageRaidManager : MonoBehaviour
+public partial class StageRaidManager : MonoBehaviour
 {
 
     [HideInInspector] public int scalingLevel = 1;
@@ -469,6 +469,8 @@ public class StageRaidManager : MonoBehaviour
         stagePlayInfo.UserInfoList = PartyPlayManager.instance.UserInfoList; //유저들의 정보
         stagePlayInfo.activeSpawnTriggerID = SpawnTrigger.playerInTrigger == null ? -1 : SpawnTrigger.playerInTrigger.networkID;
         stagePlayInfo.ingSpawnPointID = SpawnPoint.ingSpawnMonsterInfo;
+        stagePlayInfo.madeTicks = GHGlobal.SetStageStartTimeOffset;
+        stagePlayInfo.currentAreaName = FightArea.activeFightArea == null ? string.Empty : TG.GetAbsolutePath(FightArea.activeFightArea.transform);
 
         stagePlayInfo.netUserInfoClientOnly = new List<NetUserInfoClientOnly>(stagePlayInfo.UserInfoList.Count);
         for (int i = 0; i < stagePlayInfo.UserInfoList.Count; i++)
@@ -671,6 +673,8 @@ public class StageRaidManager : MonoBehaviour
         public List<NetworkMonsterInfo> monsterInfos = new List<NetworkMonsterInfo>(); //결과치를 요청한 시점의 몬스터정보들
         public List<NetworkMonsterInfo> guardianInfos = new List<NetworkMonsterInfo>(); //결과치를 요청한 시점의 가디언 정보들
         public List<NetworkHunterInfo> hunterInfos = new List<NetworkHunterInfo>(); //결과치를 요청한 시점의 헌터 정보 
+        public long madeTicks; //스테이지 시간 기준 ticks (GHGlobal.SetStageStartTimeOffset)
+        public string currentAreaName; //현재 싸우고 있는 FightArea의 경로, 없으면 빈 문자열
 
         public StageRaidPlayInfo()
         {
@@ -705,6 +709,8 @@ public class StageRaidManager : MonoBehaviour
             TG.AddMemoryStream<NetworkMonsterInfo>(s, this.monsterInfos);
             TG.AddMemoryStream<NetworkMonsterInfo>(s, this.guardianInfos);
             TG.AddMemoryStream<NetworkHunterInfo>(s, this.hunterInfos);
+            TG.AddMemoryStream(s, BitConverter.GetBytes(this.madeTicks));
+            TG.AddMemoryStream(s, TG.ToByteVariableSizeUnicodeCharArray(this.currentAreaName));
             return s;
         }
 
@@ -726,6 +732,8 @@ public class StageRaidManager : MonoBehaviour
             monsterInfos = TG.ByteToList<NetworkMonsterInfo>(byteData, ref bytePosition);
             guardianInfos = TG.ByteToList<NetworkMonsterInfo>(byteData, ref bytePosition);
             hunterInfos = TG.ByteToList<NetworkHunterInfo>(byteData, ref bytePosition);
+            madeTicks = TG.ByteToInt64(byteData, ref bytePosition);
+            currentAreaName = TG.ByteToVariableSizeUnicodeString(byteData, ref bytePosition);
 
             return bytePosition;
         }

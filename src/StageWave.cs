@@ -236,7 +236,7 @@ public class StageWave : MonoBehaviour
 				
 				string bundleName = propAtt.PrefabName.ToLower();
 				// A missing bundle ends all prop spawning for this wave, not just this entry.
-				if (!BundleManager.instance.IsBundleName(bundleName))
+				if (!BundleManager.instance.IsAssetBundle(bundleName))
 				{
 					yield break;
 				}

@@ -442,7 +442,7 @@ public class StoryQuestBook : BasicMainUI<StoryQuestBook, StoryQuestBookAttribut
         StoryQuestItemBox itemBox = QuestInfoItemBoxList.Find(p => p.QuestInfo.Info.ID == SelectQuestInfo.Info.ID);
 
         if (itemBox == null)
-            LogUtile.LogError(string.Format("QuestInfoItemBoxList 에 존재하지 않는 퀘스트ID : {0}",SelectQuestInfo.Info.ID), LogUtile.Options.Error);
+            LogUtile.LogError(string.Format("QuestInfoItemBoxList 에 존재하지 않는 퀘스트ID : {0}",SelectQuestInfo.Info.ID));
 
         // isReward is set only after the stamp animation, so RefreshFocus then moves the focus to
         // the next unclaimed quest.

@@ -798,7 +798,7 @@ public class StoryQuestManager : BASEManager
 
         if (GHSingleton<StoryQuestBook, StoryQuestBookAttribute>.IsActive)
         {
-            GHSingleton<StoryQuestBook, StoryQuestBookAttribute>.instance.RefreshFocus(-1);
+            GHSingleton<StoryQuestBook, StoryQuestBookAttribute>.instance.RefreshFocus(-1, true);
         }
     }
 

@@ -241,7 +241,7 @@ public class StringConverter : MonoBehaviour
                 // The stamina icon follows the user's starting character class. This needs
                 // GHGlobal.instance.userInfo to be loaded and the class present in
                 // classAttributeMap, otherwise the lookup throws.
-                Server.ClassType classType = GHGlobal.classAttributeMap[(int)GHGlobal.instance.userInfo.startCharacterClassType].classType;
+                Server.ClassType classType = GHGlobal.classAttributeMap[GHGlobal.instance.userInfo.startCharacterClassType].classType;
 
                 if (classType == Server.ClassType.PC_Archer)
                 {

@@ -38,14 +38,14 @@ public class SubPlane : GHSingleton<SubPlane, SubPlaneAttribute>
     {
         InitCamera();
         mCamera.depth = cameraDepth;
-        this.RegisteUnload();
+        StagePropertie.RegisteUnload(this);
     }
 
     public void Init()
     {
         InitCamera();
         mCamera.depth = originalCameraDepth;
-        this.RegisteUnload();
+        StagePropertie.RegisteUnload(this);
     }
 
     public void MessageClose()

@@ -49,7 +49,7 @@ public class SummonGuardianBox : MonoBehaviour
     /// </summary>
     public void Init(long ItemCid, GlobalData.NormalItemAttribute ItemAttribute, int nCnt,int nAllRoundStoneCnt ,bool IsScroll)
     {
-        this.RegisteUnload();
+        StagePropertie.RegisteUnload(this);
         SettingPrefab();
 
         BoxObejctSetActive(false);

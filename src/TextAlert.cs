@@ -103,6 +103,12 @@ public class TextAlert : MonoBehaviour
         StartCoroutine(Disable(4.0f));
     }
 
+    // True once the alert has closed (Disable hides the object).
+    public bool GetIsDisable()
+    {
+        return !gameObject.activeSelf;
+    }
+
     IEnumerator Disable(float remainTime)
     {
         yield return new WaitForSeconds(remainTime);

@@ -756,7 +756,7 @@ public class TowerFloorInfo : MonoBehaviour
         string explanation = string.Format(GetLoc.Get(_Info.AbilityExplanation), val1, val2, val3);
         vec = new Vector3(vec.x - 0.1f, vec.y + 0.64f, vec.z);
 
-        MiniItemInfo.instance.ShowTextInfo(_Info.AbilityName, explanation, vec);
+        MiniItemInfo.instance.ShowItemInfo(_Info.AbilityName, explanation, vec);
     }
     void MessageShowSkill1()
     {

@@ -93,7 +93,7 @@ public class TowerMatchResult : MonoBehaviour
 		m_BtnReplay = transform.Find("UI/Buttons/Buttons/Replay").gameObject;
 		m_BtnNextFloor = transform.Find("UI/Buttons/Buttons/NextFloor").gameObject;
 
-		_SimpleItemBox_General = BoxFctoryManager.instance.GetSimpleItemBox_General(null);
+		_SimpleItemBox_General = BoxFctoryManager.instance.GetSimpleItemBox_General();
 		_ItemBox_General = BoxFctoryManager.instance.GetItemBox_General();
 		_GuardianBox_General = BoxFctoryManager.instance.GetGuardianBox_General();
 		_RuneBox_General = BoxFctoryManager.instance.GetRuneBox_General();
@@ -222,7 +222,7 @@ public class TowerMatchResult : MonoBehaviour
 			case REWARD_TYPE.eREWARD_GUARDIAN:		//!< 수호신
 				ItemBox = (GameObject)Instantiate(_GuardianBox_General);
 				ItemBox.transform.parent = m_ItemIcon[index];
-				if (!ItemBox.GetComponent<GuardianBox_General>().Defalutinit(MyGuardianList.SortType.Level, true, false, basicInfo, GuardianBox_General.BoxGroupType.eStarGroup, 0f))
+				if (!ItemBox.GetComponent<GuardianBox_General>().Defalutinit(MyGuardianList.SortType.Level, true, basicInfo, GuardianBox_General.BoxGroupType.eStarGroup, 0f))
 				{
 					// If Defalutinit fails, the new box stays parented under the slot without
 					// being tracked or activated, and the slot stays hidden.

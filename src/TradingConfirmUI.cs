@@ -550,7 +550,7 @@ public class TradingConfirmUI : GHSingleton<TradingConfirmUI, TradingConfirmUIAt
 		if (GetRandomItemWindow.IsInitInstance) {
 			GetRandomItemWindow.instance.InitGetZombie(smessage.buyGuardianID);
 		}
-		GHGlobal.instance.guardianInfoMap.AddGuardian(new GuardianInfo(smessage.i64GuardianUID, smessage.buyGuardianID, smessage.guardianLev));
+		GHGlobal.instance.guardianInfoMap.AddGuardian(new GuardianInfo(smessage.i64GuardianUID, smessage.buyGuardianID, smessage.guardianLev, 1, 0));
 		// Marks the new guardian so the new-guardian alarm can show it.
 		GHGlobal.instance.newGuardianAlarm.AddID(smessage.i64GuardianUID);
 	}

@@ -1222,6 +1222,14 @@ public class TutorialProcess : MonoBehaviour
 		return PlayerPrefs.GetInt (TutorialProcess.GetTutorialKey ());
 	}
 
+	/// <summary>
+	/// True while a tutorial runs in the battle scene, that is while its instance is live.
+	/// </summary>
+	public static bool GetIsBattleTutorial ()
+	{
+		return instance != null;
+	}
+
 	private void Skip_Tutorial_CB_1(ConfirmUI.QueryType queryType)
 	{
 		if (queryType == ConfirmUI.QueryType.No)

@@ -644,8 +644,8 @@ public class WindowDungeonManager : MonoBehaviour
 					}
 					this.lastZoomDistance = touchDistance;
 					this.currentZoomDistance -= zoomDelta;
-					this.currentZoomDistance = Math.Min<float>(this.currentZoomDistance, this.zoomMaxValue);
-					this.currentZoomDistance = Math.Max<float>(this.currentZoomDistance, this.zoomMinValue);
+					this.currentZoomDistance = Math.Min(this.currentZoomDistance, this.zoomMaxValue);
+					this.currentZoomDistance = Math.Max(this.currentZoomDistance, this.zoomMinValue);
 					GHCameraMove.instance.transform.position = this.originalPosition + this.currentMovePos + GHCameraMove.instance.transform.forward * this.currentZoomDistance * this.zoomScale;
 				}
 				// After a pinch, single-finger panning is blocked for 0.3 s. Lifting one finger of
@@ -661,10 +661,10 @@ public class WindowDungeonManager : MonoBehaviour
 				}
 				this.currentMovePos.x = this.currentMovePos.x + panDelta.x;
 				this.currentMovePos.z = this.currentMovePos.z + panDelta.z;
-				this.currentMovePos.x = Math.Min<float>(this.currentMovePos.x, this.maxX);
-				this.currentMovePos.x = Math.Max<float>(this.currentMovePos.x, this.minX);
-				this.currentMovePos.z = Math.Min<float>(this.currentMovePos.z, this.minZ);
-				this.currentMovePos.z = Math.Max<float>(this.currentMovePos.z, this.maxZ);
+				this.currentMovePos.x = Math.Min(this.currentMovePos.x, this.maxX);
+				this.currentMovePos.x = Math.Max(this.currentMovePos.x, this.minX);
+				this.currentMovePos.z = Math.Min(this.currentMovePos.z, this.minZ);
+				this.currentMovePos.z = Math.Max(this.currentMovePos.z, this.maxZ);
 				Vector3 newPosition = this.originalPosition + this.currentMovePos + GHCameraMove.instance.transform.forward * this.currentZoomDistance * this.zoomScale;
 				// Panning keeps the camera height fixed at the original y, so zoom shifts along
 				// forward only affect x and z here.

@@ -250,7 +250,7 @@ public class WindowDungeonResult : MonoBehaviour
 
         if(normalItemAttribute != null)
         {
-            BundleManager.instance.StartCoroutine(BundleManager.BundleTextureLoad(m_StoneImage, (int)normalItemAttribute.IconIndex, Shader.Find("Unlit/Transparent Colored"), false));
+            BundleManager.instance.StartCoroutine(BundleManager.BundleTextureLoad(m_StoneImage, normalItemAttribute.IconIndex, Shader.Find("Unlit/Transparent Colored"), false));
             m_lblTip.text = TG.GetLabelString(string.Format(GetLoc.Get("윈도우던전_영혼석_흭득"), GetLoc.Get(normalItemAttribute.Name), ResultMessage.sItem.nCount));
         }
 

@@ -663,7 +663,7 @@ namespace AssetBundles
             {
                 // The last argument is completed divided by needed, for example 12 of 48 gives
                 // 0.25. The zero check avoids dividing zero by a count that may still be zero.
-                GlobalProgressBar.UpdateProgress(
+                GlobalProgressBar.UpdateProgress(string.Empty,
                     completeDownLoadAssetBundleCount,
                     needDownloadAssetBundleCount,
                     progress,

@@ -320,5 +320,9 @@ namespace Client
 		public byte[] hardStageQuestInfo = new byte[128];
 		public byte[] eliteStageClearInfo = new byte[128];
 		public byte[] eliteStageQuestInfo = new byte[128];
+
+		// One flag per five hunter levels (index = level / 5, up to the maximum level): 1 once
+		// that level-up reward has been taken.
+		public byte[] levUpReward = new byte[Server.DataType.MaxCharacterLevel / 5 + 1];
 	}
 }

@@ -17,6 +17,8 @@ namespace Client
 		public ObscuredInt guardianLevel;
 		public ObscuredInt guardianSkillLevel;
 		public ObscuredInt guardianAwakeLevel;
+		// No friend message carries it yet, so it stays 0.
+		public ObscuredInt guardianExceedLevel;
 		public long lastGamePlayTime;
 
         public long eidItem;            // 아이템 Unique ID

@@ -58,6 +58,15 @@ namespace Client
         }
 
         /// <summary>
+        /// As above, with the exceed (limit break) level.
+        /// </summary>
+        public GuardianInfo(long _itemUID, int _guardianID, int _lev, int _skillLev, int _awakeLev, int _exceedLevel)
+            : this(_itemUID, _guardianID, _lev, _skillLev, _awakeLev)
+        {
+            exceedLevel = _exceedLevel;
+        }
+
+        /// <summary>
         /// This overload never sets monsterAttribute, so NextExp fails until something else fills
         /// it.
         /// </summary>

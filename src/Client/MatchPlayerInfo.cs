@@ -66,6 +66,14 @@ namespace Client
             this.index = index;
         }
 
+        /// <summary>
+        /// The owned guardian deployed at index.
+        /// </summary>
+        public MyMatchGuardianInfo(GuardianInfo guardianInfo, int index)
+            : this(guardianInfo.guardianID, guardianInfo.itemUID, index)
+        {
+        }
+
         public MyMatchGuardianInfo(DATA_GUARDIAN_INFO matchGuardianInfo)
         {
             guardianID = matchGuardianInfo.cid;

@@ -153,6 +153,10 @@ namespace Client
         public GuardianInfo selectedGuildWarMercenary = new GuardianInfo();//길드수호신 전쟁에서 선택된 수호신 정보
         public Dictionary<long, List<GUILDWAR_GUARDIAN>> myGuildWarDefenderInfoMap = new Dictionary<long, List<GUILDWAR_GUARDIAN>>();// [user ID : 수급 수호신 정보 리스트]
         #endregion
+        // Special attendance: the table of days with rewards, and the days already given. Null
+        // until the server sends them.
+        public List<SPECIAL_ATTEND_INFO_HEAD> listSpecialSpecInfo;
+        public List<SPECIAL_ATTEND_USER_INFO> listSpecialUserInfo;
         /// <summary>
         /// 보유 골드 세팅
         /// </summary>

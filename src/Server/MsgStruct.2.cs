@@ -792,6 +792,9 @@ namespace Server
 		public class SMESSAGE_RESULT_FIND_MONSTER_ARENA_MATCH_USER : SMESSAGE_RESULT_GAME
 		{
 			public MATCH_USER_INFO matchUserInfo = new MATCH_USER_INFO();
+			// The searches paid so far and the gold this search took, as the server counts them.
+			public int nSearchCount;
+			public int nUseGold;
 
 			public SMESSAGE_RESULT_FIND_MONSTER_ARENA_MATCH_USER(byte[] data)
 				: base( Definition.Protocol.CGNETMESSAGE_RESULT_FIND_MONSTER_ARENA_MATCH_USER )
@@ -805,6 +808,8 @@ namespace Server
 				base.ByteToClass(data, ref bytePosition);
 
 				matchUserInfo.ByteToClass(data, ref bytePosition);
+				nSearchCount = TG.ByteToint(data, ref bytePosition);
+				nUseGold = TG.ByteToint(data, ref bytePosition);
 
 				return bytePosition;
 			}
@@ -814,6 +819,8 @@ namespace Server
 				MemoryStream mem = new MemoryStream();
 				AddMemoryStream(mem, base.ToByte());
 				AddMemoryStream(mem, matchUserInfo.ToByte());
+				AddMemoryStream(mem, BitConverter.GetBytes(nSearchCount));
+				AddMemoryStream(mem, BitConverter.GetBytes(nUseGold));
 				return SetLength(mem).ToArray();
 			}
 		};

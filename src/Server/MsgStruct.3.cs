@@ -442,6 +442,12 @@ public partial class MsgStruct
 
         public long eidBossRaidDiscovered;
 
+        // 1 when the main (sub) guardian reached its max level in this stage.
+        public int sIsMaxLevMain;
+        public long eidMainGuardian;
+        public int sIsMaxLevSub;
+        public long eidSubGuardian;
+
         public ITEM.ENTITY[] sItem = new ITEM.ENTITY[QUEST_ITEM_LENGTH];
 
         public ITEM.CLASS[] sBounsItem = new ITEM.CLASS[BOUNS_ITEM_LENGTH];
@@ -481,6 +487,10 @@ public partial class MsgStruct
 
             bytePosition = eCharacter.ByteToClass(data, ref bytePosition);
             eidBossRaidDiscovered = TG.ByteToENTITY_ID(data, ref bytePosition);
+            sIsMaxLevMain = TG.ByteToint(data, ref bytePosition);
+            eidMainGuardian = TG.ByteToENTITY_ID(data, ref bytePosition);
+            sIsMaxLevSub = TG.ByteToint(data, ref bytePosition);
+            eidSubGuardian = TG.ByteToENTITY_ID(data, ref bytePosition);
 
             return bytePosition;
         }
@@ -505,6 +515,10 @@ public partial class MsgStruct
             AddMemoryStream(ms, BitConverter.GetBytes(cidItemCashRewardExtendValue));
             AddMemoryStream(ms, eCharacter.ToByte());
             AddMemoryStream(ms, BitConverter.GetBytes(eidBossRaidDiscovered));
+            AddMemoryStream(ms, BitConverter.GetBytes(sIsMaxLevMain));
+            AddMemoryStream(ms, BitConverter.GetBytes(eidMainGuardian));
+            AddMemoryStream(ms, BitConverter.GetBytes(sIsMaxLevSub));
+            AddMemoryStream(ms, BitConverter.GetBytes(eidSubGuardian));
 
             return SetLength(ms).ToArray();
             

@@ -427,7 +427,8 @@ namespace Server
             {
                 System.IO.MemoryStream ms = new System.IO.MemoryStream();
                 MsgStruct.AddMemoryStream(ms, base.ToByte());
-                MsgStruct.AddMemoryStream(ms, notice.ToByte());
+                if(nResult != 10)
+                    MsgStruct.AddMemoryStream(ms, notice.ToByte());
                 return SetLength(ms).ToArray();
             }
         }

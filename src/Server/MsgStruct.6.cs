@@ -813,6 +813,8 @@ namespace Server
 			public int 				nExp;
 			public float			fBonusRate;
 			public int 				sIsMaxLevReward;
+			// One entry per compose step, in order.
+			public List<GuardianComposeStep>	list;
 
             public SMESSAGE_RESULT_COMPOSE_GUARDIAN(byte[] data) : base(Protocol.CGNETMESSAGE_RESULT_GUARDIAN_COMPOSE)
             {
@@ -832,6 +834,7 @@ namespace Server
 				// TG.ByteTofloat at the same width.
 				fBonusRate = TG.ByteTofloat(data, ref bytePosition);
 				sIsMaxLevReward = TG.ByteToint(data, ref bytePosition);
+				list = TG.ByteToList<GuardianComposeStep>(data, ref bytePosition);
                
 				return bytePosition;
 			}
@@ -846,6 +849,7 @@ namespace Server
 				AddMemoryStream(stream, BitConverter.GetBytes(nExp));
 				AddMemoryStream(stream, BitConverter.GetBytes(fBonusRate));
 				AddMemoryStream(stream, BitConverter.GetBytes(sIsMaxLevReward));
+				TG.AddMemoryStream(stream, list ?? new List<GuardianComposeStep>());
 
                 return SetLength(stream).ToArray();
             }

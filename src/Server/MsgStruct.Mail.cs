@@ -376,6 +376,7 @@ namespace Server
                 AddMemoryStream(ms, BitConverter.GetBytes(cnt));
                 for (int i = 0; i < cnt; ++i)
                     AddMemoryStream(ms, mail_infos[i].ToByte());
+                AddMemoryStream(ms, BitConverter.GetBytes(0));
 
                 return SetLength(ms).ToArray();
             }

@@ -10,6 +10,10 @@ using static Server.MsgStruct;
 
 namespace GameServer
 {
+	// The login and game servers speak the Server.MsgStruct heads, not the battle server's global ones.
+	using SMESSAGE_HEAD = Server.MsgStruct.SMESSAGE_HEAD;
+	using SMESSAGE_REQUEST = Server.MsgStruct.SMESSAGE_REQUEST;
+
 	/// <summary>
 	/// The data file: server settings, the template a new account starts from, and the account
 	/// (null or absent: a new player, who is asked for a nickname and a class).

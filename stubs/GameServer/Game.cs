@@ -9,6 +9,10 @@ using static Server.MsgStruct;
 
 namespace GameServer
 {
+	// The login and game servers speak the Server.MsgStruct heads, not the battle server's global ones.
+	using SMESSAGE_HEAD = Server.MsgStruct.SMESSAGE_HEAD;
+	using SMESSAGE_REQUEST = Server.MsgStruct.SMESSAGE_REQUEST;
+
 	public partial class ServerStandIn
 	{
 		/// <summary>

@@ -10,6 +10,9 @@ namespace UnityEngine
 
 		public static bool ready { get { return true; } }
 
+		// Bundles are read from assets/, so the cache holds no bytes of its own.
+		public static long spaceOccupied { get { return 0; } }
+
 		public static bool IsVersionCached(string url, int version) { return cached.Contains(Key(url, version)); }
 
 		public static bool CleanCache()

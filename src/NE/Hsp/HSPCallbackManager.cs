@@ -443,14 +443,14 @@ namespace NE.Hsp {
         }
 
         public void onAfterResetAccount(string res) {
-            foreach (var listener in HSPEventListener.afterResetAccountListenerList) {
+            foreach (HSPCore.HSPAfterResetAccountListener listener in HSPEventListener.afterResetAccountListenerList) {
 
                     listener.OnAfterResetAccount();
             }
         }
 
         public void onAfterMappingToAccount(string res) {
-            foreach (var listener in HSPEventListener.afterMappingToAccountListenerList) {
+            foreach (HSPCore.HSPAfterMappingToAccountListener listener in HSPEventListener.afterMappingToAccountListenerList) {
 
                     listener.OnAfterMappingToAccount();
             }

@@ -19,6 +19,15 @@ namespace NE.Hsp
 		private const string DEPRECATED_SOCIAL_CLASS = "com.evlerel.hsp.deprecated.HspSocial";
 		private const string DEPRECATED_GAMEMAIL_CLASS = "com.evlerel.hsp.deprecated.HspGameMail";
 		private const string DEPRECATED_MSG_CLASS = "com.evlerel.hsp.deprecated.HspMessage";
+
+		/// <summary>
+		/// Named core call keys. Keys 0 to 16 are passed as numbers by HSPCore and HspCoreImpl;
+		/// 3 is the one no other call uses.
+		/// </summary>
+		public enum API_ID
+		{
+			HspCore_UpdateLoginState = 3,
+		}
 		
 		/// <summary>
 		/// Tells the native object manager to drop the object held under handle.

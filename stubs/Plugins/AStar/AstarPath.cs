@@ -5,6 +5,7 @@ namespace Pathfinding
 {
 	public class GraphNode
 	{
+		public Vector3 position;
 	}
 
 	public struct NNInfo

@@ -36,6 +36,16 @@ public static class EtceteraAndroid
 		Debug.Log(string.Format("[native web view] {0}", url));
 	}
 
+	public static void showToast(string text, bool useShortDuration)
+	{
+		Debug.Log(string.Format("[native toast] {0}", text));
+	}
+
+	public static void showEmailComposer(string toAddress, string subject, string text, bool isHTML)
+	{
+		Debug.Log(string.Format("[native e-mail] to {0}: {1}", toAddress, subject));
+	}
+
 	public static void askForReviewNow(string title, string message, bool isCustomStyle)
 	{
 	}

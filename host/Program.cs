@@ -1,0 +1,434 @@
+// The start (stands in for what the Unity player does for the game, no more): registers the scene
+// table (the engine scenes are not in the repository; each scene here holds only the root objects
+// and components the game's code looks for in it), points the settings at this machine, loads the
+// first scene and runs frames at the player's frame rate. It stands in for the screen and the touch
+// device too: it reads commands from standard input, one a line, run between frames:
+//   click <object path>         NGUI's OnPress/OnClick on that object (UICamera.SimulateClick)
+//   input <object path> <text>  types the text into the UIInput there and submits it
+//   key Escape                  the key is down during the next frame (Input.GetKeyDown)
+//   dialog <n>                  which button native dialogs answer with (EtceteraAndroid.DialogChoice)
+//   wait <frames>               runs that many frames before the next command
+//   screen                      prints the active objects with every visible label's text
+//   quit                        quits (as the player does: OnApplicationQuit, then every object goes)
+// When standard input ends, the host quits once the frames asked for have run.
+//
+// Command line: Host [--returning]
+//   --returning   presets the PlayerPrefs of a player who has started the game before (agreed
+//                 terms, language chosen, tutorial done), so the title goes straight to login.
+// Environment: GAME_SETTINGS_DIR (PlayerPrefs and the app's files; default <repo>/.settings),
+//   GAME_ASSETS_DIR (default <repo>/assets), GAME_LOGIN_SERVER ("host:port" of the login server;
+//   default 127.0.0.1:10100).
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+
+namespace Host
+{
+	public static class Program
+	{
+		static Assembly game;
+		static readonly HashSet<string> reportedMissing = new HashSet<string>();
+
+		public static int Main(string[] args)
+		{
+			bool returning = Array.IndexOf(args, "--returning") >= 0;
+			string repo = FindRepository();
+
+			Engine.AssetsPath = Environment.GetEnvironmentVariable("GAME_ASSETS_DIR") ?? Path.Combine(repo, "assets");
+			Engine.SettingsPath = Environment.GetEnvironmentVariable("GAME_SETTINGS_DIR") ?? Path.Combine(repo, ".settings");
+			Directory.CreateDirectory(Engine.SettingsPath);
+			HspNative.LoginServer = Environment.GetEnvironmentVariable("GAME_LOGIN_SERVER") ?? "127.0.0.1:10100";
+			Console.WriteLine("host: assets {0}, settings {1}, login server {2}", Engine.AssetsPath, Engine.SettingsPath, HspNative.LoginServer);
+
+			// The game's and the plug-ins' assemblies are loaded before anything looks their components
+			// up by name (the prefab stand-in searches the loaded assemblies only).
+			game = Assembly.Load("Game");
+			typeof(UICamera).Assembly.GetTypes();
+
+			if (returning)
+				PresetReturningPlayer();
+
+			RegisterScenes();
+			Engine.LoadFirstScene("MenuTitle");
+			Run();
+			// Threads the game left running (sockets) do not keep the process alive.
+			Environment.Exit(0);
+			return 0;
+		}
+
+		// The first parent of the program's folder (or of the working folder) that holds Game.slnx.
+		static string FindRepository()
+		{
+			foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+				for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
+					if (File.Exists(Path.Combine(d.FullName, "Game.slnx")))
+						return d.FullName;
+			return Directory.GetCurrentDirectory();
+		}
+
+		// What a player who has been through the first launch has saved (architecture.md 1.7, 3).
+		static void PresetReturningPlayer()
+		{
+			PlayerPrefs.SetInt("HspAgreeTerms", 1);
+			PlayerPrefs.SetInt("GHLanguageSelected", 1);
+			PlayerPrefs.SetString("Language", "English");
+			PlayerPrefs.SetInt("HspFirstLogin", 1);
+			PlayerPrefs.SetString("HSP_LastLoginType", "HSPGUEST");
+			PlayerPrefs.SetInt("TutorialProgress" + SystemInfo.deviceUniqueIdentifier, 5800);
+			PlayerPrefs.Save();
+		}
+
+		// ---- the scene table ----
+
+		static void RegisterScenes()
+		{
+			// Build index 0: the title (GHGlobal.ReStartGuardianHunter loads level 0).
+			Engine.RegisterScene("MenuTitle", () =>
+			{
+				Stage("Title");
+				Node(null, "TitleScene", "TitleScene");
+				MainCamera();
+				// NGUI's Localization (kept across scenes): the title reads Localization.instance right
+				// after the language choice, before any bundle is in.
+				Node(null, "Localization", "Localization");
+
+				// The terms/title UI: GHLanguageSelection, SelectLoginType, AgreeUI and OpeningStory hang
+				// under its MiddleAnchor; BundleManager shows its progress in AlertText(Shadow).
+				GameObject anchor = At("TermsUIPrefab/Camera/Panel/MiddleAnchor");
+				Add(At("TermsUIPrefab/Camera"), "Camera", "UICamera");
+				Node(anchor.transform, "AlertText", "UnityEngine.UI.Text").SetActive(false);
+				Node(anchor.transform, "AlertTextShadow", "UnityEngine.UI.Text").SetActive(false);
+
+				// GlobalProgressBar: its Camera is an ancestor below the root (TG.FindParent), its parts
+				// are under UI.
+				GameObject cam = At("GlobalProgressBar/Camera");
+				Add(cam, "Camera", "UICamera");
+				GameObject bar = Node(At("GlobalProgressBar/Camera/Panel").transform, "ProgressBar", "GlobalProgressBar");
+				GameObject ui = Node(bar.transform, "UI");
+				GameObject loadingBar = Node(ui.transform, "LoadingBar");
+				Node(loadingBar.transform, "ProgressForeground", "UISprite");
+				Node(loadingBar.transform, "ProgressForegroundSub", "UISprite");
+				Node(ui.transform, "TextFileName", "UILabel");
+			});
+
+			// Every scene switch passes through it (SceneLoader.LoadSceneByNameCo).
+			Engine.RegisterScene("BundleUnloadScene", () => Stage("UnLoadScene"));
+
+			// The castle (StageKind.MenuMain, FindMatchUser, GiveUpStageAndMoveMain).
+			Engine.RegisterScene("MenuMain01", () =>
+			{
+				Stage("Menu");
+				GameObject main = MainCamera();
+				Node(main.transform, "CameraCharacter", "Camera");
+				GameObject castle = Node(null, "MenuMain");
+				Node(castle.transform, "Camera", "Camera");
+				Node(castle.transform, "MenuMainCastle", "MenuMainCastle");
+				GameObject points = Node(null, "MenuSpawnPoints");
+				foreach (string kind in new[] { "Player1", "Player2", "Player3" })
+				{
+					GameObject point = Node(points.transform, kind, "MenuSpawnPoint");
+					GameObject level = Node(point.transform, "Level", "UILabel");
+					Set(point, "MenuSpawnPoint", "spawnerType", kind);
+					Set(point, "MenuSpawnPoint", "levelLabel", level.GetComponent(TypeOf("UILabel")));
+				}
+			});
+
+			// The map select (StageKind.SelectStage), the arena/guild war/crusade field, the boss raid
+			// and the infinite war; their UI comes from bundles (StagePropertie.Start).
+			Engine.RegisterScene("MenuAttackMonster", () => { Stage("AttackMonster"); MainCamera(); });
+			Engine.RegisterScene("DefenceField01", () => { Stage("MonsterArena"); MainCamera(); });
+			Engine.RegisterScene("BossRaid01", () => { Stage("BossRaid"); MainCamera(); });
+			Engine.RegisterScene("InfiniteWar", () => { Stage("InfiniteWar"); MainCamera(); });
+
+			// Stage maps: GlobalData.dungeonAttributes[].LoadName of assets/GlobalData.json, with the
+			// dungeon's cid as stageID (SceneLoader.LoadScene(int roomCid)).
+			Engine.RegisterScene("Stage01", () => { Stage("Stage", 1001); MainCamera(); });
+			Engine.RegisterScene("Stage02", () => { Stage("Stage", 1002); MainCamera(); });
+		}
+
+		static void Stage(string gameMode, int stageID = 0)
+		{
+			GameObject go = Node(null, "StagePropertie", "StagePropertie");
+			Set(go, "StagePropertie", "gameMode", gameMode);
+			if (stageID != 0)
+				Set(go, "StagePropertie", "stageID", stageID);
+		}
+
+		// The scene's camera (Camera.main) with the one AudioListener.
+		static GameObject MainCamera()
+		{
+			GameObject go = Node(null, "Main Camera", "Camera", "AudioListener");
+			go.tag = "MainCamera";
+			return go;
+		}
+
+		// A new scene object under parent (a root when null) carrying the named components.
+		static GameObject Node(Transform parent, string name, params string[] components)
+		{
+			var go = new GameObject(name);
+			if (parent != null)
+				go.transform.parent = parent;
+			Add(go, components);
+			return go;
+		}
+
+		static void Add(GameObject go, params string[] components)
+		{
+			foreach (string name in components)
+			{
+				Type t = TypeOf(name);
+				if (t != null && go.GetComponent(t) == null)
+					go.AddComponent(t);
+			}
+		}
+
+		// The object at the path from a root, made (with blank objects) where it is not there yet.
+		static GameObject At(string path)
+		{
+			string[] parts = path.Split('/');
+			Transform t = null;
+			foreach (string part in parts)
+			{
+				Transform next = null;
+				if (t == null)
+				{
+					foreach (GameObject root in Engine.GetRootObjects())
+						if (root.name == part)
+							next = root.transform;
+				}
+				else
+					next = t.Find(part);
+				t = next ?? Node(t, part).transform;
+			}
+			return t.gameObject;
+		}
+
+		// A component type by name: the game's own first, then the engine's and the plug-ins'. A
+		// game class that is not in the build yet is reported once and left out.
+		static Type TypeOf(string name)
+		{
+			Type t = game.GetType(name) ?? typeof(GameObject).Assembly.GetType(name) ?? typeof(GameObject).Assembly.GetType("UnityEngine." + name)
+				?? typeof(UICamera).Assembly.GetType(name);
+			if (t == null && reportedMissing.Add(name))
+				Console.WriteLine("host: component type {0} is not in the build; the scene goes without it", name);
+			return t;
+		}
+
+		static void Set(GameObject go, string component, string field, object value)
+		{
+			Type t = TypeOf(component);
+			Component c = t == null ? null : go.GetComponent(t);
+			if (c == null)
+				return;
+			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			if (f == null)
+			{
+				Console.WriteLine("host: {0} has no field {1}", component, field);
+				return;
+			}
+			if (f.FieldType.IsEnum && value is string)
+				value = Enum.Parse(f.FieldType, (string)value);
+			f.SetValue(c, value);
+		}
+
+		// ---- the frame loop and the input stand-in ----
+
+		static readonly ConcurrentQueue<string> commands = new ConcurrentQueue<string>();
+		static volatile bool inputEnded;
+
+		static void Run()
+		{
+			var reader = new Thread(() =>
+			{
+				string line;
+				while ((line = Console.In.ReadLine()) != null)
+					commands.Enqueue(line);
+				inputEnded = true;
+			});
+			reader.IsBackground = true;
+			reader.Start();
+
+			// Frames are paced at the player's rate, so the servers' answers come in game time as on a device.
+			var clock = System.Diagnostics.Stopwatch.StartNew();
+			double next = 0;
+			int waitFrames = 0;
+			bool quit = false;
+			while (!quit && !Engine.QuitRequested)
+			{
+				string command;
+				while (waitFrames == 0 && !quit && commands.TryDequeue(out command))
+				{
+					try
+					{
+						quit = Execute(command.Trim(), ref waitFrames);
+					}
+					catch (Exception e)
+					{
+						Console.WriteLine("host: the command failed: " + e);
+					}
+				}
+				if (quit || (waitFrames == 0 && inputEnded && commands.IsEmpty))
+					break;
+
+				Engine.RunFrame();
+				if (waitFrames > 0)
+					waitFrames--;
+
+				next += Engine.FrameDelta;
+				double ahead = next - clock.Elapsed.TotalSeconds;
+				if (ahead > 0)
+					Thread.Sleep(TimeSpan.FromSeconds(ahead));
+			}
+			Quit();
+		}
+
+		// Runs one command; true to quit.
+		static bool Execute(string line, ref int waitFrames)
+		{
+			if (line.Length == 0 || line.StartsWith("#"))
+				return false;
+			int space = line.IndexOf(' ');
+			string verb = space < 0 ? line : line.Substring(0, space);
+			string rest = space < 0 ? "" : line.Substring(space + 1).Trim();
+			Console.WriteLine("host> " + line);
+			switch (verb)
+			{
+				case "click":
+				{
+					GameObject go = FindObject(rest);
+					if (go == null)
+						Console.WriteLine("host: no object " + rest);
+					else if (!UICamera.SimulateClick(go))
+						Console.WriteLine("host: {0} does not take touches now", rest);
+					break;
+				}
+				case "input":
+				{
+					// The object path is the longest start of the line that names an object; the text follows it.
+					GameObject go = FindObject(rest);
+					string text = "";
+					for (int i = rest.LastIndexOf(' '); i > 0 && go == null; i = rest.LastIndexOf(' ', i - 1))
+					{
+						go = FindObject(rest.Substring(0, i));
+						text = rest.Substring(i + 1);
+					}
+					if (go == null)
+						Console.WriteLine("host: no object in " + rest);
+					else if (!UICamera.SimulateInput(go, text))
+						Console.WriteLine("host: {0} takes no input now", go.name);
+					break;
+				}
+				case "key":
+				{
+					KeyCode key;
+					if (Enum.TryParse(rest, out key))
+						Input.PressKey(key);
+					else
+						Console.WriteLine("host: no key " + rest);
+					break;
+				}
+				case "dialog":
+				{
+					int choice;
+					if (int.TryParse(rest, out choice))
+						EtceteraAndroid.DialogChoice = choice;
+					break;
+				}
+				case "wait":
+				{
+					int n;
+					if (int.TryParse(rest, out n) && n > 0)
+						waitFrames = n;
+					break;
+				}
+				case "screen":
+					PrintScreen();
+					break;
+				case "quit":
+					return true;
+				default:
+					Console.WriteLine("host: commands are click, input, key, dialog, wait, screen, quit");
+					break;
+			}
+			return false;
+		}
+
+		// An object by its path from a root ("Root/Child/..."); an active one first.
+		static GameObject FindObject(string path)
+		{
+			path = path.Trim('/');
+			int slash = path.IndexOf('/');
+			string rootName = slash < 0 ? path : path.Substring(0, slash);
+			GameObject found = null;
+			foreach (GameObject root in Engine.GetRootObjects())
+			{
+				if (root.name != rootName)
+					continue;
+				Transform t = slash < 0 ? root.transform : root.transform.Find(path.Substring(slash + 1));
+				if (t != null && (found == null || (!found.activeInHierarchy && t.gameObject.activeInHierarchy)))
+					found = t.gameObject;
+			}
+			return found;
+		}
+
+		// The active objects, one a line by path, with the text of each visible label.
+		static void PrintScreen()
+		{
+			Console.WriteLine("host: --- screen (scene {0}) ---", Application.loadedLevelName);
+			foreach (GameObject root in Engine.GetRootObjects())
+				if (root.activeSelf)
+					Print(root.transform, root.name);
+			Console.WriteLine("host: --- end of screen ---");
+		}
+
+		static void Print(Transform t, string path)
+		{
+			var texts = new List<string>();
+			UILabel label = t.GetComponent<UILabel>();
+			if (label != null && label.enabled)
+				texts.Add(label.text);
+			TextMesh mesh = t.GetComponent<TextMesh>();
+			if (mesh != null)
+				texts.Add(mesh.text);
+			UnityEngine.UI.Text text = t.GetComponent<UnityEngine.UI.Text>();
+			if (text != null && text.enabled)
+				texts.Add(text.text);
+			GUIText guiText = t.GetComponent<GUIText>();
+			if (guiText != null && guiText.enabled)
+				texts.Add(guiText.text);
+			string line = path;
+			foreach (string s in texts)
+				if (!string.IsNullOrEmpty(s))
+					line += "  \"" + s.Replace("\n", "\\n") + "\"";
+			Console.WriteLine(line);
+			for (int i = 0; i < t.childCount; i++)
+			{
+				Transform child = t.GetChild(i);
+				if (child.gameObject.activeSelf)
+					Print(child, path + "/" + child.name);
+			}
+		}
+
+		// What the player does on quit: OnApplicationQuit to every object, then every object goes.
+		static void Quit()
+		{
+			foreach (GameObject root in Engine.GetRootObjects())
+				Send(root.transform, "OnApplicationQuit");
+			foreach (GameObject root in Engine.GetRootObjects())
+				UnityEngine.Object.DestroyImmediate(root);
+			PlayerPrefs.Save();
+			Console.WriteLine("host: quit");
+		}
+
+		static void Send(Transform t, string message)
+		{
+			t.gameObject.SendMessage(message, SendMessageOptions.DontRequireReceiver);
+			for (int i = 0; i < t.childCount; i++)
+				Send(t.GetChild(i), message);
+		}
+	}
+}

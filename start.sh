@@ -1,0 +1,33 @@
+#!/usr/bin/env bash
+# Starts the game here: builds, starts the server stand-in (stubs/GameServer) in the background,
+# waits until its ports listen, then runs the host, which reads commands from standard input
+# (see host/Program.cs). The server stops when the host exits.
+#   ./start.sh [--returning]        arguments go to the host
+# Settings: GAME_LOGIN_SERVER (default 127.0.0.1:10100; the game server is on 10200),
+# GAME_SETTINGS_DIR (the host's PlayerPrefs; default .settings/), GAME_ASSETS_DIR.
+set -euo pipefail
+cd "$(dirname "$0")"
+
+export GAME_LOGIN_SERVER="${GAME_LOGIN_SERVER:-127.0.0.1:10100}"
+login_port="${GAME_LOGIN_SERVER##*:}"
+game_port=10200
+
+dotnet build stubs/GameServer/GameServer.csproj -v q -nologo >&2
+dotnet build host/Host.csproj -v q -nologo >&2
+
+dotnet run --no-build --project stubs/GameServer >&2 &
+server=$!
+trap 'kill "$server" 2>/dev/null; wait "$server" 2>/dev/null || true' EXIT
+
+listening() { ss -ltnH "sport = :$1" 2>/dev/null | grep -q .; }
+for _ in $(seq 1 300); do
+	if listening "$login_port" && listening "$game_port"; then break; fi
+	if ! kill -0 "$server" 2>/dev/null; then echo "start.sh: the server stand-in stopped" >&2; exit 1; fi
+	sleep 0.1
+done
+if ! listening "$login_port" || ! listening "$game_port"; then
+	echo "start.sh: the server stand-in does not listen on $login_port and $game_port" >&2
+	exit 1
+fi
+
+dotnet run --no-build --project host -- "$@"
