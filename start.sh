@@ -4,18 +4,22 @@
 # (see host/Program.cs). The server stops when the host exits.
 #   ./start.sh [--returning]        arguments go to the host
 # Settings: GAME_LOGIN_SERVER (default 127.0.0.1:10100; the game server is on 10200),
-# GAME_SETTINGS_DIR (the host's PlayerPrefs; default .settings/), GAME_ASSETS_DIR.
+# GAME_SETTINGS_DIR (the host's PlayerPrefs; default .settings/), GAME_ASSETS_DIR,
+# GAME_BUILD_DIR (build into that folder instead of the projects' bin/ and obj/).
 set -euo pipefail
 cd "$(dirname "$0")"
 
 export GAME_LOGIN_SERVER="${GAME_LOGIN_SERVER:-127.0.0.1:10100}"
+export GAME_ASSETS_DIR="${GAME_ASSETS_DIR:-$PWD/assets}"
 login_port="${GAME_LOGIN_SERVER##*:}"
 game_port=10200
 
-dotnet build stubs/GameServer/GameServer.csproj -v q -nologo >&2
-dotnet build host/Host.csproj -v q -nologo >&2
+build=()
+if [ -n "${GAME_BUILD_DIR:-}" ]; then build=(--artifacts-path "$GAME_BUILD_DIR"); fi
+dotnet build stubs/GameServer/GameServer.csproj -v q -nologo "${build[@]}" >&2
+dotnet build host/Host.csproj -v q -nologo "${build[@]}" >&2
 
-dotnet run --no-build --project stubs/GameServer >&2 &
+dotnet run --no-build "${build[@]}" --project stubs/GameServer >&2 &
 server=$!
 trap 'kill "$server" 2>/dev/null; wait "$server" 2>/dev/null || true' EXIT
 
@@ -30,4 +34,4 @@ if ! listening "$login_port" || ! listening "$game_port"; then
 	exit 1
 fi
 
-dotnet run --no-build --project host -- "$@"
+dotnet run --no-build "${build[@]}" --project host -- "$@"

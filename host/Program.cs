@@ -42,6 +42,8 @@ namespace Host
 			Engine.SettingsPath = Environment.GetEnvironmentVariable("GAME_SETTINGS_DIR") ?? Path.Combine(repo, ".settings");
 			Directory.CreateDirectory(Engine.SettingsPath);
 			HspNative.LoginServer = Environment.GetEnvironmentVariable("GAME_LOGIN_SERVER") ?? "127.0.0.1:10100";
+			// The Java side of the Android plug-ins: the HSP SDK's classes.
+			AndroidJavaObject.StandIn = HspNative.CallStatic;
 			Console.WriteLine("host: assets {0}, settings {1}, login server {2}", Engine.AssetsPath, Engine.SettingsPath, HspNative.LoginServer);
 
 			// The game's and the plug-ins' assemblies are loaded before anything looks their components
@@ -102,6 +104,15 @@ namespace Host
 				Add(At("TermsUIPrefab/Camera"), "Camera", "UICamera");
 				Node(anchor.transform, "AlertText", "UnityEngine.UI.Text").SetActive(false);
 				Node(anchor.transform, "AlertTextShadow", "UnityEngine.UI.Text").SetActive(false);
+				// The tips shown behind the first-launch opening story (OpeningStory ends with
+				// TipImageWindow.instance.Init); a tap shows the next tip once Init enables its collider.
+				GameObject tips = Node(anchor.transform, "TipImageWindow", "TipImageWindow", "BoxCollider");
+				((Collider)tips.GetComponent(typeof(BoxCollider))).enabled = false;
+				Node(tips.transform, "Bg", "UITexture");
+				Node(tips.transform, "Texture", "UITexture");
+				Node(tips.transform, "TipText", "UnityEngine.UI.Text");
+				Node(tips.transform, "TipText2", "UnityEngine.UI.Text");
+				Node(tips.transform, "TipText2Title", "UnityEngine.UI.Text");
 
 				// GlobalProgressBar: its Camera is an ancestor below the root (TG.FindParent), its parts
 				// are under UI.

@@ -33,9 +33,11 @@ public partial class GHGlobal : MonoBehaviour {
 
 	/// <summary>
 	/// Tutorial progress steps set outside TutorialProcess, stored in the same PlayerPrefs key.
+	/// WaitEvent marks a new account whose start tutorial is pending: TitleScene then creates
+	/// TutorialProcess, which resumes a nameless user at step 600 (GetContinueStep).
 	/// </summary>
 	public enum AddTutorialType {
-		WaitEvent = 0,
+		WaitEvent = 600,
 	}
 
 	/// <summary>

@@ -640,7 +640,7 @@ public partial class MsgStruct
             this.nCount = TG.ByteToint(data, ref bytePosition);
             for (int i = 0; i < this.nCount; ++i)
             {
-                SellItems[i].ByteToClass(data, ref bytePosition);
+                SellItems.Add(new SELL_ITEMS_INFO(data, ref bytePosition));
             }
             return bytePosition;
         }

@@ -350,10 +350,7 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// DATA_CHARACTER_INFO as its reader reads it. DATA_CHARACTER_INFO.AddMemoryStream writes
-		/// iExp (a long) in 8 bytes while ByteToClass reads it with ByteToint (4 bytes), so the upper
-		/// four bytes of iExp, at offset 24 (flags 4 + eid 8 + class 4 + level 4 + low half 4), are
-		/// cut out of what AddMemoryStream wrote.
+		/// DATA_CHARACTER_INFO of a character, written by the client's own AddMemoryStream.
 		/// </summary>
 		public static byte[] CharacterRecord(Character c, DateTime now)
 		{
@@ -383,9 +380,7 @@ namespace GameServer
 			info.iDayDungeonStamina = c.dayDungeonStamina;
 			info.timeDayDungeonRefresh = Time(now);
 
-			List<byte> bytes = new List<byte>(info.AddMemoryStream(null).ToArray());
-			bytes.RemoveRange(24, 4);
-			return bytes.ToArray();
+			return info.AddMemoryStream(null).ToArray();
 		}
 
 		/// <summary>

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.Animation, AnimationState, AnimationClip, Animator, TrackedReference,
-// PlayMode, WrapMode): animations keep their clips and states, but nothing animates, so a played animation is
-// over at once and nothing is playing.
+// PlayMode, WrapMode): animations keep their clips and states and nothing moves; a played state counts as playing
+// for the frame it starts in and for the rest of its clip's length at its speed, on the game clock.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -70,7 +70,11 @@ namespace UnityEngine
 
 		public WrapMode wrapMode { get; set; }
 
-		public bool isPlaying { get { return false; } }
+		string playingName;
+		int playFrame = -1;
+		float playEnd = -1f;
+
+		public bool isPlaying { get { return playFrame == Time.frameCount || Time.time < playEnd; } }
 
 		AnimationState Find(string name)
 		{
@@ -114,16 +118,30 @@ namespace UnityEngine
 			return s != null ? s.clip : null;
 		}
 
-		/// <summary>True when there is a clip to play; it is over at once.</summary>
-		public bool Play() { return defaultClip != null; }
+		/// <summary>True when there is a clip or a state of that name to play.</summary>
+		public bool Play() { return defaultClip != null && Play(defaultClip.name); }
 
-		public bool Play(string animation) { return GetClip(animation) != null; }
+		public bool Play(string animation)
+		{
+			AnimationState s = Find(animation);
+			if (s == null)
+				return false;
+			float left = s.speed >= 0f ? s.length - s.time : s.time;
+			playingName = animation;
+			playFrame = Time.frameCount;
+			playEnd = s.speed != 0f ? Time.time + left / System.Math.Abs(s.speed) : -1f;
+			return true;
+		}
 
 		public bool Play(string animation, PlayMode mode) { return Play(animation); }
 
-		public bool IsPlaying(string name) { return false; }
+		public bool IsPlaying(string name) { return name == playingName && isPlaying; }
 
-		public void Stop() { }
+		public void Stop()
+		{
+			playFrame = -1;
+			playEnd = -1f;
+		}
 
 		public void CrossFade(string animation) { }
 

@@ -507,6 +507,15 @@ namespace UnityEngine
 	// type is a [Serializable] class, an array or a List<T> is never null.
 	internal static class Serializer
 	{
+		/// <summary>A new instance as the serializer makes one: through the parameterless constructor where the
+		/// class has one, otherwise with no constructor run (most table rows declare only constructors with parameters).</summary>
+		internal static object New(Type t)
+		{
+			if (t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+				return Activator.CreateInstance(t, true);
+			return System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+		}
+
 		static readonly Dictionary<Type, FieldInfo[]> fields = new Dictionary<Type, FieldInfo[]>();
 
 		internal static FieldInfo[] Fields(Type type)
@@ -557,7 +566,7 @@ namespace UnityEngine
 						v = "";
 					else if (depth < 7 && IsSerializableClass(t))
 					{
-						v = Activator.CreateInstance(t, true);
+						v = New(t);
 						Fill(v, strings, depth + 1);
 					}
 					if (v != null)

@@ -191,7 +191,7 @@ namespace UnityEngine
 			}
 			if (Serializer.IsSerializableClass(t))
 			{
-				object n = Activator.CreateInstance(t, true);
+				object n = Serializer.New(t);
 				foreach (FieldInfo f in Serializer.Fields(t))
 					f.SetValue(n, CopyValue(f.GetValue(v), map, depth + 1));
 				return n;

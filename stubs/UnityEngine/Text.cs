@@ -22,7 +22,7 @@ namespace UnityEngine
 
 	public class Font : Object
 	{
-		public Material material { get; set; }
+		public Material material { get; set; } = new Material((Shader)null);
 		public CharacterInfo[] characterInfo { get; set; }
 
 		/// <summary>Fonts here carry no glyph set of their own, so they count as dynamic (drawn from the system).</summary>

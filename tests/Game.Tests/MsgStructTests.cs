@@ -1,0 +1,66 @@
+using System.Collections.Generic;
+using Server;
+using Xunit;
+
+namespace Game.Tests
+{
+	// Each message writes its fields in the order its byte[] constructor reads them (the server
+	// stand-in reads the client's requests, and the client its replies, with these classes).
+	public class MsgStructTests
+	{
+		[Fact]
+		public void LoginRequest_ReadsBackEveryFieldItWrote()
+		{
+			ServerMessage.M_idAccount = new ACCOUNT_ID { qwKey = 77, wCertify = 99 };
+			var sent = new MsgStruct.SMESSAGE_REQUEST_ACCOUNT_LOGIN_WITH_UID
+			{
+				idRequest = 5, idLogin = new LOGIN_ID("player1"), iLoginType = 2, iVersion = 1, iOSType = 1,
+				iBundleVersionCode = 12340, szDeviceModel = "model", szOperatingSystem = "os", iLanguage = 3,
+				szContryCode = "KR", iIDPType = 14, szDeviceUID = "uid-1", szAuthTicket = "ticket",
+			};
+			byte[] bytes = sent.ToByte();
+			var read = new MsgStruct.SMESSAGE_REQUEST_ACCOUNT_LOGIN_WITH_UID(bytes);
+
+			Assert.Equal((uint)bytes.Length, read.messageLength);
+			Assert.Equal(Definition.Protocol.CGNETMESSAGE_REQUEST_ACCOUNT_LOGIN, read.cmdCommand);
+			Assert.Equal(77, read.idAccount.qwKey);
+			Assert.Equal(99, read.idAccount.wCertify);
+			Assert.Equal(5u, read.idRequest);
+			Assert.Equal("player1", read.idLogin.strID);
+			Assert.Equal(new[] { 2, 1, 1, 12340, 3, 14 }, new[] { read.iLoginType, read.iVersion, read.iOSType, read.iBundleVersionCode, read.iLanguage, read.iIDPType });
+			Assert.Equal(new[] { "model", "os", "KR", "uid-1", "ticket" }, new[] { read.szDeviceModel, read.szOperatingSystem, read.szContryCode, read.szDeviceUID, read.szAuthTicket });
+		}
+
+		[Fact]
+		public void SellItemRequest_ReadsBackItsList()
+		{
+			var sent = new MsgStruct.SMESSAGE_REQUEST_SELL_ITEM();
+			sent.SellItems.Add(new SELL_ITEMS_INFO { eidItem = 1001, sItemSellCount = 3, nItemSellPrice = 50 });
+			sent.SellItems.Add(new SELL_ITEMS_INFO { eidItem = 1002, sItemSellCount = 1, nItemSellPrice = 70 });
+			var read = new MsgStruct.SMESSAGE_REQUEST_SELL_ITEM(sent.ToByte());
+
+			Assert.Equal(sent.idPacket, read.idPacket);
+			Assert.Equal(2, read.nCount);
+			Assert.Equal(new[] { 1001L, 1002L }, read.SellItems.ConvertAll(s => s.eidItem));
+			Assert.Equal(new short[] { 3, 1 }, read.SellItems.ConvertAll(s => s.sItemSellCount));
+			Assert.Equal(new[] { 50, 70 }, read.SellItems.ConvertAll(s => s.nItemSellPrice));
+		}
+
+		[Fact]
+		public void VersionInfoResult_ReadsBackCdnVersionAndBothStrings()
+		{
+			var sent = new MsgStruct.SMESSAGE_RESULT_CLIENT_VERSION_INFO_HEAD
+			{
+				idRequest = 9, nResult = 1, iCdnVersion = 123, strNewAppRelease = "market://app", strNewHostAddress = "",
+			};
+			var read = new MsgStruct.SMESSAGE_RESULT_CLIENT_VERSION_INFO_HEAD(sent.ToByte());
+
+			Assert.Equal(Definition.Protocol.CGNETMESSAGE_RESULT_CLIENT_VERSION_INFO_HEAD, read.cmdCommand);
+			Assert.Equal(9u, read.idRequest);
+			Assert.Equal(1, read.nResult);
+			Assert.Equal(123, read.iCdnVersion);
+			Assert.Equal("market://app", read.strNewAppRelease);
+			Assert.Equal("", read.strNewHostAddress);
+		}
+	}
+}
