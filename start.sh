@@ -2,7 +2,10 @@
 # Starts the game here: builds, starts the server stand-in (stubs/GameServer) in the background,
 # waits until its ports listen, then runs the host, which reads commands from standard input
 # (see host/Program.cs). The server stops when the host exits.
-#   ./start.sh [--returning]        arguments go to the host
+#   ./start.sh                  a returning player: logs into the account the server holds, to the main menu
+#   ./start.sh --new-player     a first launch: empty settings, language choice, opening story, nickname
+#                               (the server holds no account: GAME_NEW_PLAYER=1)
+# Other arguments go to the host.
 # Settings: GAME_LOGIN_SERVER (default 127.0.0.1:10100; the game server is on 10200),
 # GAME_SETTINGS_DIR (the host's PlayerPrefs; default .settings/), GAME_ASSETS_DIR,
 # GAME_BUILD_DIR (build into that folder instead of the projects' bin/ and obj/).
@@ -12,6 +15,9 @@ cd "$(dirname "$0")"
 export GAME_LOGIN_SERVER="${GAME_LOGIN_SERVER:-127.0.0.1:10100}"
 export GAME_ASSETS_DIR="${GAME_ASSETS_DIR:-$PWD/assets}"
 login_port="${GAME_LOGIN_SERVER##*:}"
+for arg in "$@"; do
+	if [ "$arg" = --new-player ]; then export GAME_NEW_PLAYER=1; fi
+done
 game_port=10200
 
 build=()

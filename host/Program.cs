@@ -9,12 +9,16 @@
 //   dialog <n>                  which button native dialogs answer with (EtceteraAndroid.DialogChoice)
 //   wait <frames>               runs that many frames before the next command
 //   screen                      prints the active objects with every visible label's text
+//   pause, resume               the app goes to the background / comes back (OnApplicationPause)
 //   quit                        quits (as the player does: OnApplicationQuit, then every object goes)
 // When standard input ends, the host quits once the frames asked for have run.
 //
-// Command line: Host [--returning]
-//   --returning   presets the PlayerPrefs of a player who has started the game before (agreed
-//                 terms, language chosen, tutorial done), so the title goes straight to login.
+// Command line: Host [--new-player]
+//   (default)     a returning player: the PlayerPrefs a player has saved after the first launch
+//                 (agreed terms, language chosen, tutorial done) are preset where they are missing,
+//                 so the title goes straight to login.
+//   --new-player  a first launch: the settings folder starts empty (language choice, opening story,
+//                 nickname; the server must hold no account: GAME_NEW_PLAYER=1).
 // Environment: GAME_SETTINGS_DIR (PlayerPrefs and the app's files; default <repo>/.settings),
 //   GAME_ASSETS_DIR (default <repo>/assets), GAME_LOGIN_SERVER ("host:port" of the login server;
 //   default 127.0.0.1:10100).
@@ -35,13 +39,29 @@ namespace Host
 
 		public static int Main(string[] args)
 		{
-			bool returning = Array.IndexOf(args, "--returning") >= 0;
 			string repo = FindRepository();
+			Configure(Environment.GetEnvironmentVariable("GAME_ASSETS_DIR") ?? Path.Combine(repo, "assets"),
+				Environment.GetEnvironmentVariable("GAME_SETTINGS_DIR") ?? Path.Combine(repo, ".settings"),
+				Environment.GetEnvironmentVariable("GAME_LOGIN_SERVER") ?? "127.0.0.1:10100",
+				Array.IndexOf(args, "--new-player") >= 0);
+			RegisterScenes();
+			Engine.LoadFirstScene("MenuTitle");
+			Run();
+			// Threads the game left running (sockets) do not keep the process alive.
+			Environment.Exit(0);
+			return 0;
+		}
 
-			Engine.AssetsPath = Environment.GetEnvironmentVariable("GAME_ASSETS_DIR") ?? Path.Combine(repo, "assets");
-			Engine.SettingsPath = Environment.GetEnvironmentVariable("GAME_SETTINGS_DIR") ?? Path.Combine(repo, ".settings");
+		// Points the settings at this machine and loads the assemblies; a new player starts with an
+		// empty settings folder, a returning one with the saved PlayerPrefs of 1.7.
+		public static void Configure(string assets, string settings, string loginServer, bool newPlayer)
+		{
+			Engine.AssetsPath = assets;
+			Engine.SettingsPath = settings;
+			if (newPlayer && Directory.Exists(settings))
+				Directory.Delete(settings, true);
 			Directory.CreateDirectory(Engine.SettingsPath);
-			HspNative.LoginServer = Environment.GetEnvironmentVariable("GAME_LOGIN_SERVER") ?? "127.0.0.1:10100";
+			HspNative.LoginServer = loginServer;
 			// The Java side of the Android plug-ins: the HSP SDK's classes.
 			AndroidJavaObject.StandIn = HspNative.CallStatic;
 			Console.WriteLine("host: assets {0}, settings {1}, login server {2}", Engine.AssetsPath, Engine.SettingsPath, HspNative.LoginServer);
@@ -51,15 +71,8 @@ namespace Host
 			game = Assembly.Load("Game");
 			typeof(UICamera).Assembly.GetTypes();
 
-			if (returning)
+			if (!newPlayer)
 				PresetReturningPlayer();
-
-			RegisterScenes();
-			Engine.LoadFirstScene("MenuTitle");
-			Run();
-			// Threads the game left running (sockets) do not keep the process alive.
-			Environment.Exit(0);
-			return 0;
 		}
 
 		// The first parent of the program's folder (or of the working folder) that holds Game.slnx.
@@ -72,21 +85,28 @@ namespace Host
 			return Directory.GetCurrentDirectory();
 		}
 
-		// What a player who has been through the first launch has saved (architecture.md 1.7, 3).
+		// What a player who has been through the first launch has saved (architecture.md 1.7, 3);
+		// what is saved already stays.
 		static void PresetReturningPlayer()
 		{
-			PlayerPrefs.SetInt("HspAgreeTerms", 1);
-			PlayerPrefs.SetInt("GHLanguageSelected", 1);
-			PlayerPrefs.SetString("Language", "English");
-			PlayerPrefs.SetInt("HspFirstLogin", 1);
-			PlayerPrefs.SetString("HSP_LastLoginType", "HSPGUEST");
-			PlayerPrefs.SetInt("TutorialProgress" + SystemInfo.deviceUniqueIdentifier, 5800);
+			if (!PlayerPrefs.HasKey("HspAgreeTerms"))
+				PlayerPrefs.SetInt("HspAgreeTerms", 1);
+			if (!PlayerPrefs.HasKey("GHLanguageSelected"))
+				PlayerPrefs.SetInt("GHLanguageSelected", 1);
+			if (!PlayerPrefs.HasKey("Language"))
+				PlayerPrefs.SetString("Language", "English");
+			if (!PlayerPrefs.HasKey("HspFirstLogin"))
+				PlayerPrefs.SetInt("HspFirstLogin", 1);
+			if (!PlayerPrefs.HasKey("HSP_LastLoginType"))
+				PlayerPrefs.SetString("HSP_LastLoginType", "HSPGUEST");
+			if (!PlayerPrefs.HasKey("TutorialProgress" + SystemInfo.deviceUniqueIdentifier))
+				PlayerPrefs.SetInt("TutorialProgress" + SystemInfo.deviceUniqueIdentifier, 5800);
 			PlayerPrefs.Save();
 		}
 
 		// ---- the scene table ----
 
-		static void RegisterScenes()
+		public static void RegisterScenes()
 		{
 			// Build index 0: the title (GHGlobal.ReStartGuardianHunter loads level 0).
 			Engine.RegisterScene("MenuTitle", () =>
@@ -263,9 +283,6 @@ namespace Host
 			reader.IsBackground = true;
 			reader.Start();
 
-			// Frames are paced at the player's rate, so the servers' answers come in game time as on a device.
-			var clock = System.Diagnostics.Stopwatch.StartNew();
-			double next = 0;
 			int waitFrames = 0;
 			bool quit = false;
 			while (!quit && !Engine.QuitRequested)
@@ -285,20 +302,31 @@ namespace Host
 				if (quit || (waitFrames == 0 && inputEnded && commands.IsEmpty))
 					break;
 
-				Engine.RunFrame();
+				Frame();
 				if (waitFrames > 0)
 					waitFrames--;
-
-				next += Engine.FrameDelta;
-				double ahead = next - clock.Elapsed.TotalSeconds;
-				if (ahead > 0)
-					Thread.Sleep(TimeSpan.FromSeconds(ahead));
 			}
 			Quit();
 		}
 
-		// Runs one command; true to quit.
-		static bool Execute(string line, ref int waitFrames)
+		// Frames are paced at the player's rate, so the servers' answers come in game time as on a device.
+		static System.Diagnostics.Stopwatch clock;
+		static double nextFrame;
+
+		// Runs one frame, then waits for its time.
+		public static void Frame()
+		{
+			if (clock == null)
+				clock = System.Diagnostics.Stopwatch.StartNew();
+			Engine.RunFrame();
+			nextFrame += Engine.FrameDelta;
+			double ahead = nextFrame - clock.Elapsed.TotalSeconds;
+			if (ahead > 0)
+				Thread.Sleep(TimeSpan.FromSeconds(ahead));
+		}
+
+		// Runs one command; true to quit. A wait sets the frames to run before the next command.
+		public static bool Execute(string line, ref int waitFrames)
 		{
 			if (line.Length == 0 || line.StartsWith("#"))
 				return false;
@@ -359,10 +387,15 @@ namespace Host
 				case "screen":
 					PrintScreen();
 					break;
+				case "pause":
+				case "resume":
+					foreach (GameObject root in Engine.GetRootObjects())
+						Send(root.transform, "OnApplicationPause", verb == "pause");
+					break;
 				case "quit":
 					return true;
 				default:
-					Console.WriteLine("host: commands are click, input, key, dialog, wait, screen, quit");
+					Console.WriteLine("host: commands are click, input, key, dialog, wait, screen, pause, resume, quit");
 					break;
 			}
 			return false;
@@ -386,17 +419,24 @@ namespace Host
 			return found;
 		}
 
-		// The active objects, one a line by path, with the text of each visible label.
 		static void PrintScreen()
 		{
 			Console.WriteLine("host: --- screen (scene {0}) ---", Application.loadedLevelName);
-			foreach (GameObject root in Engine.GetRootObjects())
-				if (root.activeSelf)
-					Print(root.transform, root.name);
+			Console.Write(Screen());
 			Console.WriteLine("host: --- end of screen ---");
 		}
 
-		static void Print(Transform t, string path)
+		// The active objects, one a line by path, with the text of each visible label.
+		public static string Screen()
+		{
+			var screen = new System.Text.StringBuilder();
+			foreach (GameObject root in Engine.GetRootObjects())
+				if (root.activeSelf)
+					Print(screen, root.transform, root.name);
+			return screen.ToString();
+		}
+
+		static void Print(System.Text.StringBuilder screen, Transform t, string path)
 		{
 			var texts = new List<string>();
 			UILabel label = t.GetComponent<UILabel>();
@@ -415,17 +455,17 @@ namespace Host
 			foreach (string s in texts)
 				if (!string.IsNullOrEmpty(s))
 					line += "  \"" + s.Replace("\n", "\\n") + "\"";
-			Console.WriteLine(line);
+			screen.AppendLine(line);
 			for (int i = 0; i < t.childCount; i++)
 			{
 				Transform child = t.GetChild(i);
 				if (child.gameObject.activeSelf)
-					Print(child, path + "/" + child.name);
+					Print(screen, child, path + "/" + child.name);
 			}
 		}
 
 		// What the player does on quit: OnApplicationQuit to every object, then every object goes.
-		static void Quit()
+		public static void Quit()
 		{
 			foreach (GameObject root in Engine.GetRootObjects())
 				Send(root.transform, "OnApplicationQuit");
@@ -435,11 +475,14 @@ namespace Host
 			Console.WriteLine("host: quit");
 		}
 
-		static void Send(Transform t, string message)
+		static void Send(Transform t, string message, object value = null)
 		{
-			t.gameObject.SendMessage(message, SendMessageOptions.DontRequireReceiver);
+			if (value == null)
+				t.gameObject.SendMessage(message, SendMessageOptions.DontRequireReceiver);
+			else
+				t.gameObject.SendMessage(message, value, SendMessageOptions.DontRequireReceiver);
 			for (int i = 0; i < t.childCount; i++)
-				Send(t.GetChild(i), message);
+				Send(t.GetChild(i), message, value);
 		}
 	}
 }

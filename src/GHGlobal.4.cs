@@ -984,7 +984,9 @@ public partial class GHGlobal : MonoBehaviour
 		// Each queued action is wrapped in try/catch so one throwing action does not stop the rest
 		// of the queue. The list is cleared only after the whole loop, so a failing entry is
 		// dropped rather than retried.
+		// Socket threads add frames under the same lock, so none lands between the loop and Clear.
 		if (mainThreadExcuteNetworkFn != null)
+		lock (mainThreadExcuteNetworkFn)
 		{
 			for (int i = 0; i < mainThreadExcuteNetworkFn.Count; ++i)
 			{

@@ -475,6 +475,7 @@ public partial class GHGlobal : MonoBehaviour {
 				if( GHGlobal.ShowDebugLog)
 					Debug.Log(string.Format("{0}, length = {1}", iniKey, keyValue.Length));
 				mapCount = 0;
+				keyValue = new string[0];
 				Clear();
 			}
 

@@ -377,7 +377,7 @@ public partial class ServerMessage : MonoBehaviour
                         // The frame is only queued here and is handled later on the main thread.
                         // bodySizeByte is a fresh array per frame, so each queued lambda keeps its
                         // own bytes.
-                        GHGlobal.instance.mainThreadExcuteNetworkFn.Add(() => onReceiveB(e, bodySizeByte));
+                        lock (GHGlobal.instance.mainThreadExcuteNetworkFn) GHGlobal.instance.mainThreadExcuteNetworkFn.Add(() => onReceiveB(e, bodySizeByte));
                     }
                     catch (Exception ex)
                     {

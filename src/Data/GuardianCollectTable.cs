@@ -444,6 +444,12 @@ namespace Data
 			{
 				Server.MsgStruct.AddMemoryStream( strmOn, m_vectorBonusItem[i].ToByte() );
 			}
+			totalNum = m_vectorFowarding.Count;
+			Server.MsgStruct.AddMemoryStream( strmOn, BitConverter.GetBytes( totalNum ) );
+			for (int i = 0; i < totalNum; ++i)
+			{
+				Server.MsgStruct.AddMemoryStream( strmOn, m_vectorFowarding[i].ToByte() );
+			}
 			
 			return strmOn.ToArray();
 		}

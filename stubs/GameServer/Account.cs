@@ -23,6 +23,10 @@ namespace GameServer
 		public Settings settings = new Settings();
 		public Account newAccount = new Account();
 		public Account account;
+		/// <summary>
+		/// The other players the server knows: found by nickname, asked to be friends.
+		/// </summary>
+		public List<Friend> players = new List<Friend>();
 
 		static readonly JsonSerializerOptions options = new JsonSerializerOptions
 		{
@@ -73,6 +77,22 @@ namespace GameServer
 		/// The code table pushed after check-in (NOTIFY_CODE_DATA, read by CodeMGR.InitCodeTable).
 		/// </summary>
 		public List<Code> codes = new List<Code>();
+
+		/// <summary>
+		/// The nickname of the returning player whose account the server holds when the file has
+		/// none and the server is not started for a new player (ServerStandIn.Start).
+		/// </summary>
+		public string returningNickName = string.Empty;
+
+		/// <summary>
+		/// What the shops sell and the boxes hold (Shops.cs).
+		/// </summary>
+		public ShopSettings shops = new ShopSettings();
+
+		/// <summary>
+		/// The coupons the server accepts (Quests.cs).
+		/// </summary>
+		public List<Coupon> coupons = new List<Coupon>();
 	}
 
 	public class Code
@@ -125,6 +145,10 @@ namespace GameServer
 		public int pushSet;
 		public int bundleVersionCode;
 		public int location;
+		/// <summary>
+		/// The client's language (COUNTRY_LANGUAGE) from SET_LANGUAGE.
+		/// </summary>
+		public int language;
 
 		/// <summary>
 		/// Entity ids handed out for new items, guardians, runes, gems and mails.
@@ -144,6 +168,30 @@ namespace GameServer
 		/// Texts waiting to be sent as POPUP_MESSAGE when the client asks (NOTI_POPUP_MESSAGE).
 		/// </summary>
 		public List<string> popupMessages = new List<string>();
+
+		/// <summary>
+		/// The notices sent as RESULT_NOTICE_LIST (place: Server.NoticePlaceType, 0 the main menu).
+		/// </summary>
+		public List<Notice> notices = new List<Notice>();
+
+		/// <summary>
+		/// Gacha counts, BM packages and the random shop offer (Shops.cs).
+		/// </summary>
+		public ShopAccount shop = new ShopAccount();
+
+		/// <summary>
+		/// Story quests, level-up rewards, coupons, recommender and the favourites backup (Quests.cs).
+		/// </summary>
+		public AccountEvents events = new AccountEvents();
+
+		/// <summary>
+		/// Friends, the friend requests sent to the account, the players it asked, and the mails
+		/// it sent today (at most 50).
+		/// </summary>
+		public List<Friend> friends = new List<Friend>();
+		public List<Friend> friendRequests = new List<Friend>();
+		public List<long> sentFriendRequests = new List<long>();
+		public int sendMailCount;
 
 		public long NewEid()
 		{
@@ -194,6 +242,11 @@ namespace GameServer
 		public int level = 1;
 		public int skillLev;
 		public int awakeLev;
+		/// <summary>
+		/// Exceed (extra growth) level and its experience; not part of the login record.
+		/// </summary>
+		public int exceedLevel;
+		public int exceedExp;
 		public int deployIndex = -1;
 		public int mainAttacker;
 		public int subAttacker;
@@ -230,6 +283,20 @@ namespace GameServer
 		public DateTime receiveItemTime;
 		public string text = string.Empty;
 		public string nickName = string.Empty;
+	}
+
+	public class Notice
+	{
+		public long eid;
+		public int place;
+		public int listOrder;
+		public DateTime start;
+		public DateTime end;
+		public string title = string.Empty;
+		public string contents = string.Empty;
+		public string bannerURL = string.Empty;
+		public string webURL = string.Empty;
+		public string text = string.Empty;
 	}
 
 	public class Quest
@@ -325,6 +392,8 @@ namespace GameServer
 			info.nGuildBossStamina = account.guildBossStamina;
 			info.timeGuildBossStaminaRefresh = Time(now);
 			info.SendMailCntRefreshTime = Time(now);
+			// The end of the EXP boost: no boost is running.
+			info.IsActiveExpItemTime = Time(now);
 			return info;
 		}
 

@@ -62,6 +62,45 @@ namespace GameServer
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_UPDATE_ATTEND_EVENT:
 					OnUpdateAttendEvent(connection, frame);
 					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_QUEST_COMPLETE:
+					OnQuestComplete(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_QUESTSTORY_UPDATE:
+					OnQuestStoryUpdate(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_QUESTSTORY_REWARD:
+					OnQuestStoryReward(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_LEVUP_REWARD:
+					OnLevelUpReward(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_USE_COUPON:
+					OnUseCoupon(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_WHO_DID_I_RECOMMEND:
+					OnWhoDidIRecommend(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_REGISTER_RECOMMENDER:
+					OnRegisterRecommender(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_SAVE_DATA:
+					OnSaveData(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_LOAD_DATA:
+					OnLoadData(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_IS_EXIST_MACHINE_UID:
+					OnIsExistMachineUid(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_ACCOUNT_MAPPING:
+					OnAccountMapping(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_DELETE_REDIS_INFO:
+					OnDeleteRedisInfo(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_CHANGE_ACCOUNT_NICKNAME:
+					OnChangeAccountNickname(connection, frame);
+					return true;
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_NOTI_POPUP_MESSAGE:
 					OnNotiPopupMessage(connection, frame);
 					return true;
@@ -73,6 +112,153 @@ namespace GameServer
 					return true;
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_ACTIVE_EVENT_LIST:
 					OnActiveEventList(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_OPEN_LUCKBOX:
+					OnOpenLuckyBox(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_OPEN_EVENT_LUCKBOX:
+					OnOpenEventLuckyBox(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_CASH_GUARDIAN_GACHA_RATIO:
+					OnCashGuardianGachaRatio(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_USE_CRYSTAL:
+					OnUseCrystal(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_BUY_CASH:
+					OnBuyCash(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_BUY_CASH_HSP:
+					OnBuyCashHsp(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_CURRENT_ENABLE_CASH_SHOP_GROUP:
+					OnCurrentEnableCashShopGroup(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_CHECK_BM_INFO:
+					OnCheckBmInfo(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_UPDATE_BM_INFO:
+					OnUpdateBmInfo(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_VIEW_BOSSRAIDSHOP:
+					OnViewBossRaidShop(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_BUY_BOSSRAIDSHOP:
+					OnBuyBossRaidShop(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_REFRESH_COUNT_BOSSRAIDSHOP:
+					OnRefreshBossRaidShop(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_SET_LANGUAGE:
+					OnSetLanguage(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_DELETE_ITEM:
+					OnDeleteItem(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_CHANGE_EQUIP_ITEM:
+					OnChangeEquipItem(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_EXTEND_INVENTORY:
+					OnExtendInventory(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_USE_ITEM:
+					OnUseItem(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_USE_ITEM_INVEN:
+					OnUseItemInven(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_SELL_ITEM:
+					OnSellItem(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_ENCHANT_ITEM:
+					OnEnchantItem(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_ENCHANT_ITEM_USE_CRYSTAL:
+					OnEnchantItemUseCrystal(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_BUY_NEW_ITEM:
+					OnBuyNewItem(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_BUY_EXIST_ITEM:
+					OnBuyExistItem(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_FIND_USER:
+					OnFindUser(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_FRIEND_REQUEST:
+					OnFriendRequest(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_FRIEND_ANSWER:
+					OnFriendAnswer(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_DELETE_FRIEND:
+					OnDeleteFriend(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_DETAIL_FRIEND_INFO:
+					OnDetailFriendInfo(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_READ_MAIL:
+					OnReadMail(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_RECV_ITEM_IN_MAIL:
+					OnReceiveItemInMail(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_TAP_ALL_GET_MAIL_ITEM:
+					OnTapAllGetMailItem(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_DELETE_MAIL:
+					OnDeleteMail(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_SEND_MAIL:
+					OnSendMail(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_MONSTER_ARENA_RANK:
+					OnMonsterArenaRank(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_INFINITE_WAR_RANK:
+					OnInfiniteWarRank(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_GUILD_ARENA_RANK:
+					OnGuildArenaRank(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_RANK_DETAILINFO:
+					OnRankDetailInfo(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_CHANGE_SELECT_CHARACTER:
+					OnChangeSelectCharacter(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_UPGRADE_SKILL:
+					OnUpgradeSkill(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_GUARDIAN_DEPLOY_ATTACKER:
+					OnGuardianDeployAttacker(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_GUARDIAN_DEPLOY_MONSTER_ARENA:
+					OnGuardianDeployMonsterArena(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_RECALL_GUARDIAN:
+					OnRecallGuardian(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_GUARDIAN_COMPOSE:
+					OnGuardianCompose(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_EVOLUTION_GUARDIAN:
+					OnEvolutionGuardian(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_GUARDIAN_AWAKE:
+					OnGuardianAwake(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_GUARDIAN_EXCEED:
+					OnGuardianExceed(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_SELL_GUARDIAN_LIST:
+					OnSellGuardianList(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_BUY_GUARDIAN:
+					OnBuyGuardian(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_CRUSADE_FORMATION:
+					OnCrusadeFormation(connection, frame);
 					return true;
 			}
 			return false;
@@ -109,6 +295,7 @@ namespace GameServer
 			connection.Send(guardianParameters.ToByte());
 
 			SMESSAGE_GACHA_INFO_HEAD gacha = Blank<SMESSAGE_GACHA_INFO_HEAD>(Definition.Protocol.CGNETMESSAGE_SEND_GACHAINFO);
+			FillGachaInfo(gacha);
 			connection.Send(gacha.ToByte());
 
 			SMESSAGE_SEND_DATA_BOSS_RAID_LIST bossRaids = Blank<SMESSAGE_SEND_DATA_BOSS_RAID_LIST>(Definition.Protocol.CGNETMESSAGE_SEND_DATA_BOSS_RAID_LIST);
@@ -120,10 +307,31 @@ namespace GameServer
 			connection.Send(windowDungeons.ToByte());
 
 			// SMESSAGE_RESULT_BM_INFO has no ToByte of its own (the result header only), so its two
-			// counts (events of the account, reward groups), both 0, follow it.
+			// counts (the account's BM records, reward groups) and the records follow it (Shops.cs).
 			SMESSAGE_RESULT_BM_INFO bmInfo = Blank<SMESSAGE_RESULT_BM_INFO>(Definition.Protocol.CGNETMESSAGE_RESULT_BM_INFO);
 			AnswerTo(bmInfo, request, 1);
-			connection.Send(Frame(bmInfo.ToByte(), Int32Bytes(0), Int32Bytes(0)));
+			connection.Send(Frame(bmInfo.ToByte(), BmInfoParts()));
+
+			// The notice list comes with check-in: GHGlobal.tempNotice starts non-null, so the menu
+			// never asks for it, and the attendance check waits for its end (nResult 10).
+			SendNotices(connection, request);
+
+			// The account's guild (GuildManager.UserGuildInfo): it belongs to none, eidGuild 0.
+			// DATA_GUILD_INFO.ByteToClass reads the name at its fixed size (its ToByte writes it
+			// variable-size), so the record is written in the reader's layout.
+			SMESSAGE_RESULT guild = new SMESSAGE_RESULT(Definition.Protocol.CGNETMESSAGE_NOFITY_ACCOUNT_GUILD);
+			AnswerTo(guild, request, 1);
+			MemoryStream guildInfo = new MemoryStream();
+			MsgStruct.AddMemoryStream(guildInfo, Int32Bytes(0));
+			MsgStruct.AddMemoryStream(guildInfo, BitConverter.GetBytes(0L));
+			MsgStruct.AddMemoryStream(guildInfo, Int32Bytes(0));
+			MsgStruct.AddMemoryStream(guildInfo, TG.ToByteFixedSizeUnicodeCharArray(string.Empty, GUILD.CHAR_GUILDNAME_NOT_NULL_SIZE));
+			MsgStruct.AddMemoryStream(guildInfo, Int32Bytes(0));
+			for (int i = 0; i < 6; ++i)
+			{
+				MsgStruct.AddMemoryStream(guildInfo, new SYSTEMTIME().ToByte());
+			}
+			connection.Send(Frame(guild.ToByte(), guildInfo.ToArray()));
 
 			SMESSAGE_RESULT_USER_SOCKET_READY ready = Blank<SMESSAGE_RESULT_USER_SOCKET_READY>(Definition.Protocol.CGNETMESSAGE_RESULT_USER_SOCKET_READY);
 			AnswerTo(ready, request, 1);
@@ -198,15 +406,11 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The notices come one per RESULT_NOTICE_LIST; nResult 10 ends the list
-		/// (GHGlobal.TakeNoticeList). The account has no notices, so only the end is sent.
+		/// The account's notices and the end of the list (Menu.cs).
 		/// </summary>
 		void OnNoticeList(Connection connection, byte[] frame)
 		{
-			SMESSAGE_REQUEST_NOTICE_LIST request = new SMESSAGE_REQUEST_NOTICE_LIST(frame);
-			SMESSAGE_RESULT_NOTICE_HEAD end = new SMESSAGE_RESULT_NOTICE_HEAD();
-			AnswerTo(end, request, 10);
-			connection.Send(end.ToByte());
+			SendNotices(connection, new SMESSAGE_REQUEST_NOTICE_LIST(frame));
 		}
 
 		/// <summary>
@@ -229,14 +433,13 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Friend requests come from other players; the stand-in holds one account, so the list is
-		/// empty.
+		/// The friend requests other players sent to the account (Social.cs).
 		/// </summary>
 		void OnFriendRequestList(Connection connection, byte[] frame)
 		{
 			new SMESSAGE_REQUEST_FRIEND_REQUEST_LIST(frame);
 			SMESSAGE_RESULT_FRIEND_REQUEST_LIST result = new SMESSAGE_RESULT_FRIEND_REQUEST_LIST();
-			result.iCount = 0;
+			FillFriendRequests(result);
 			connection.Send(result.ToByte());
 		}
 
@@ -310,6 +513,7 @@ namespace GameServer
 				}
 				account.continueLoginDay = next;
 				account.recentLogin = now;
+				MailAttendanceReward(account);
 			}
 			AnswerTo(result, request, 1);
 			result.nContinueLoginDay = account.continueLoginDay;
@@ -340,22 +544,28 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The answer (RESULT_ENTER_CHANNEL) names a chat server host; there is no chat server
-		/// stand-in, and the client sends this without waiting for a reply, so none is sent.
+		/// RESULT_ENTER_CHANNEL names the chat server host (the chat listener, Chat.cs, on the
+		/// game server's host).
 		/// </summary>
 		void OnEnterChannel(Connection connection, byte[] frame)
 		{
 			SMESSAGE_REQUEST_ENTER_CHANNEL request = new SMESSAGE_REQUEST_ENTER_CHANNEL(frame);
-			Console.WriteLine("[Game]     chat channel {0}: no chat server, no reply", request.iChannel);
+			SMESSAGE_RESULT_ENTER_CHANNEL result = Blank<SMESSAGE_RESULT_ENTER_CHANNEL>(Definition.Protocol.CGNETMESSAGE_RESULT_ENTER_CHANNEL);
+			AnswerTo(result, request, 1);
+			result.iChannel = request.iChannel;
+			result.hostname = gameServerHost;
+			Console.WriteLine("[Game]     chat channel {0} on {1}:{2}", request.iChannel, gameServerHost, CHAT_SERVER_PORT);
+			connection.Send(result.ToByte());
 		}
 
 		/// <summary>
-		/// The account's lucky box (event gacha) list, which is empty.
+		/// The event gacha list of the settings (Shops.cs).
 		/// </summary>
 		void OnLuckyBoxList(Connection connection, byte[] frame)
 		{
 			SMESSAGE_REQUEST_LUCKY_BOX_LIST request = new SMESSAGE_REQUEST_LUCKY_BOX_LIST(frame);
 			SMESSAGE_RESULT_CLIENT_LUCKY_BOX_LIST result = Blank<SMESSAGE_RESULT_CLIENT_LUCKY_BOX_LIST>(Definition.Protocol.CGNETMESSAGE_RESULT_CLIENT_LUCKY_BOX_LIST);
+			FillLuckyBoxList(result);
 			AnswerTo(result, request, 1);
 			connection.Send(result.ToByte());
 		}

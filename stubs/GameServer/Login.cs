@@ -163,12 +163,26 @@ namespace GameServer
 				return;
 			}
 
+			CreateAccount(request.idLogin.strID, request.nickName, request.iCharacterType);
+
+			AnswerTo(result, request, 1);
+			connection.Send(result.ToByte());
+			SendLoginResult(connection, request);
+			SendEnterUser(connection);
+		}
+
+		/// <summary>
+		/// Makes the account from the new-account template with the class and nickname, one
+		/// character per class type of the settings, and holds it as the server's account.
+		/// </summary>
+		void CreateAccount(string loginId, string nickName, int startCharType)
+		{
 			Account account = data.CopyOfNewAccount();
 			account.accountKey = account.accountKey != 0 ? account.accountKey : DateTime.Now.Ticks & 0x7FFFFFFFFFFF;
 			account.certify = account.certify != 0 ? account.certify : new Random().Next(1, int.MaxValue);
-			account.loginId = request.idLogin.strID;
-			account.nickName = request.nickName;
-			account.startCharType = request.iCharacterType;
+			account.loginId = loginId;
+			account.nickName = nickName;
+			account.startCharType = startCharType;
 			// The day before today, so the first attendance (day 1) is offered on the first day.
 			account.recentLogin = DateTime.Now.AddDays(-1);
 			foreach (int classType in data.settings.classTypes)
@@ -187,11 +201,6 @@ namespace GameServer
 			}
 			data.account = account;
 			UseAccountId();
-
-			AnswerTo(result, request, 1);
-			connection.Send(result.ToByte());
-			SendLoginResult(connection, request);
-			SendEnterUser(connection);
 		}
 
 		void FillEnableContents(SMESSAGE_RESULT_ACCOUNT_LOGIN_HEAD head)

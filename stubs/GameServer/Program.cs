@@ -9,6 +9,8 @@
 //   GAME_ACCOUNT_FILE the account data file (default: account.json beside the program)
 //   GAME_ASSETS_DIR   where to look for the bundle control file (default: assets/ of the repository)
 //   GAME_SERVER_HOST  the game server host sent in REQUEST_ENTER_USER (default 127.0.0.1)
+//   GAME_NEW_PLAYER   1: no account until the client creates one (a first launch); otherwise the
+//                     returning player's account (see account.json)
 // The game server listens on 10200, the port the client uses (ServerMessage.GAME_SERVER_PORT).
 // Every request and reply is printed as one line.
 using System;
@@ -26,7 +28,7 @@ namespace GameServer
 	using SMESSAGE_HEAD = Server.MsgStruct.SMESSAGE_HEAD;
 	using SMESSAGE_REQUEST = Server.MsgStruct.SMESSAGE_REQUEST;
 
-	public enum ServerKind { Login, Game }
+	public enum ServerKind { Login, Game, Chat }
 
 	/// <summary>
 	/// One accepted client socket. Sends are serialized per socket.
@@ -75,6 +77,11 @@ namespace GameServer
 
 		readonly AccountFile data;
 		readonly string accountPath;
+
+		/// <summary>
+		/// The account the server holds (null: none yet).
+		/// </summary>
+		public Account Account { get { return data.account; } }
 		readonly string gameServerHost;
 
 		public static void Main(string[] args)
@@ -99,12 +106,57 @@ namespace GameServer
 				gameServerHost = "127.0.0.1";
 			}
 
+			Start(loginPort, accountPath, gameServerHost, Environment.GetEnvironmentVariable("GAME_NEW_PLAYER") == "1");
+			Thread.Sleep(Timeout.Infinite);
+		}
+
+		/// <summary>
+		/// Loads the account file and starts the listeners. Without an account in the file the
+		/// player is a returning one, whose account was made from the new-account template with
+		/// settings.returningNickName, unless newPlayer (GAME_NEW_PLAYER=1): then the client is
+		/// asked for a class and a nickname.
+		/// </summary>
+		public static ServerStandIn Start(int loginPort, string accountPath, string gameServerHost, bool newPlayer)
+		{
 			ServerStandIn server = new ServerStandIn(AccountFile.Load(accountPath), accountPath, gameServerHost);
+			if (server.data.account == null && !newPlayer)
+			{
+				server.CreateAccount(string.Empty, server.data.settings.returningNickName, server.data.newAccount.startCharType);
+			}
 			server.Listen(loginPort, ServerKind.Login);
 			server.Listen(GAME_SERVER_PORT, ServerKind.Game);
+			server.Listen(CHAT_SERVER_PORT, ServerKind.Chat);
 			Console.WriteLine("login server on 127.0.0.1:{0}, game server on 127.0.0.1:{1}, account file {2} ({3})",
 				loginPort, GAME_SERVER_PORT, accountPath, server.data.account == null ? "new player" : "account " + server.data.account.nickName);
-			Thread.Sleep(Timeout.Infinite);
+			return server;
+		}
+
+		/// <summary>
+		/// Closes the listeners and every connection.
+		/// </summary>
+		public void Stop()
+		{
+			lock (connections)
+			{
+				foreach (Socket socket in listeners)
+				{
+					socket.Close();
+				}
+				listeners.Clear();
+			}
+			DropConnections();
+		}
+
+		void DropConnections()
+		{
+			lock (connections)
+			{
+				foreach (Socket socket in connections)
+				{
+					socket.Close();
+				}
+				connections.Clear();
+			}
 		}
 
 		static int ReadIntSetting(string name, int defaultValue)
@@ -122,15 +174,37 @@ namespace GameServer
 			UseAccountId();
 		}
 
+		/// <summary>
+		/// The listening and the accepted sockets, closed by Stop and DropConnections.
+		/// </summary>
+		readonly List<Socket> listeners = new List<Socket>();
+		readonly List<Socket> connections = new List<Socket>();
+
 		void Listen(int port, ServerKind kind)
 		{
 			TcpListener listener = new TcpListener(IPAddress.Loopback, port);
 			listener.Start();
+			lock (connections)
+			{
+				listeners.Add(listener.Server);
+			}
 			Thread thread = new Thread(() =>
 			{
 				while (true)
 				{
-					Socket socket = listener.AcceptSocket();
+					Socket socket;
+					try
+					{
+						socket = listener.AcceptSocket();
+					}
+					catch (Exception e) when (e is SocketException || e is ObjectDisposedException || e is InvalidOperationException)
+					{
+						return;
+					}
+					lock (connections)
+					{
+						connections.Add(socket);
+					}
 					socket.NoDelay = true;
 					Connection connection = new Connection(socket, kind);
 					Console.WriteLine("[{0}] connected {1}", kind, socket.RemoteEndPoint);
@@ -213,6 +287,8 @@ namespace GameServer
 			{
 				bool handled = connection.kind == ServerKind.Login
 					? DispatchLogin(connection, protocol, frame)
+					: connection.kind == ServerKind.Chat
+					? DispatchChat(connection, protocol, frame)
 					: DispatchGame(connection, protocol, frame);
 				if (!handled)
 				{

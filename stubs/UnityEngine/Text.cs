@@ -29,6 +29,8 @@ namespace UnityEngine
 		public bool dynamic { get { return true; } }
 	}
 
+	// A text mesh is drawn by the mesh renderer on its object, which Unity adds with it.
+	[RequireComponent(typeof(MeshRenderer))]
 	public class TextMesh : Component
 	{
 		public string text { get; set; } = "";

@@ -1,0 +1,538 @@
+// Stand-in for the game server's social requests: friends (find, request, answer, delete, detail)
+// mail (read, receive an attachment, receive all, delete, send) and the rankings (arena, infinite
+// war, guild arena, a ranker's detail). The account holds its friends,
+// the friend requests sent to it, and its mails; the other players the server knows are the
+// "players" of the account file. Attachments go into the account when they are received.
+using System;
+using System.Collections.Generic;
+using Server;
+using static Server.MsgStruct;
+
+namespace GameServer
+{
+	// The login and game servers speak the Server.MsgStruct heads, not the battle server's global ones.
+	using SMESSAGE_HEAD = Server.MsgStruct.SMESSAGE_HEAD;
+	using SMESSAGE_REQUEST = Server.MsgStruct.SMESSAGE_REQUEST;
+
+	/// <summary>
+	/// Another player as the friend messages describe them (FRIEND_REQUEST_RECV, RESULT_FIND_USER,
+	/// RESULT_DETAIL_FRIEND_INFO).
+	/// </summary>
+	public class Friend
+	{
+		public long eid;
+		public string nickName = string.Empty;
+		public int classType;
+		public int level = 1;
+		public int rankScore;
+		public int rankScoreWeek;
+		public int infiniteWarScore;
+		public int partnerGuardian;
+		public int partnerGuardianLevel;
+		public int friendCount;
+		public int maxFriendCount = 50;
+		public DateTime lastPlay;
+		/// <summary>
+		/// For a request sent to the account: the id of the request (FRIEND_REQUEST_RECV.eid).
+		/// </summary>
+		public long requestEid;
+	}
+
+	public partial class ServerStandIn
+	{
+		/// <summary>
+		/// FriendListItemBox.AddFriendResult: a request that no longer exists.
+		/// </summary>
+		const int RESULT_FRIEND_REQUEST_GONE = 510;
+
+		/// <summary>
+		/// MailUI.MessageSendMail: at most 50 mails a day, one per receiver.
+		/// </summary>
+		const int MAX_SEND_MAIL_COUNT = 50;
+
+		static DBTIMESTAMP DbTime(DateTime time)
+		{
+			DBTIMESTAMP stamp = new DBTIMESTAMP();
+			if (time == default(DateTime))
+			{
+				return stamp;
+			}
+			stamp.year = (short)time.Year;
+			stamp.month = (ushort)time.Month;
+			stamp.day = (ushort)time.Day;
+			stamp.hour = (ushort)time.Hour;
+			stamp.minute = (ushort)time.Minute;
+			stamp.second = (ushort)time.Second;
+			return stamp;
+		}
+
+		Friend FindPlayer(long eid)
+		{
+			Friend player = data.account.friends.Find(f => f.eid == eid);
+			return player ?? data.players.Find(p => p.eid == eid);
+		}
+
+		#region friends
+
+		/// <summary>
+		/// The sender's friend requests (FRIEND_REQUEST_LIST), as FRIEND_REQUEST_RECV records.
+		/// </summary>
+		void FillFriendRequests(SMESSAGE_RESULT_FRIEND_REQUEST_LIST result)
+		{
+			if (data.account == null)
+			{
+				return;
+			}
+			for (int i = 0; i < data.account.friendRequests.Count; ++i)
+			{
+				Friend sender = data.account.friendRequests[i];
+				FRIEND_REQUEST_RECV record = new FRIEND_REQUEST_RECV();
+				record.eid = sender.requestEid;
+				record.eidSender = sender.eid;
+				record.iSenderIndex = i;
+				record.timeLastLogin = DbTime(sender.lastPlay);
+				record.nRankScore = sender.rankScore;
+				record.sMaxHaveFriendCount = (short)sender.maxFriendCount;
+				record.sStartCharacterType = (short)sender.classType;
+				record.cidPartnerGuardian = sender.partnerGuardian;
+				record.sPartnerGuardianLev = (short)sender.partnerGuardianLevel;
+				record.sCurSelectCharacterLev = (short)sender.level;
+				record.aNickName = sender.nickName;
+				result.friendInfos.Add(record);
+			}
+			result.iCount = result.friendInfos.Count;
+			Console.WriteLine("[Game]     {0} friend requests", result.iCount);
+		}
+
+		/// <summary>
+		/// A player by nickname; the account's own name and unknown names are ERROR_REASON_NOT_EXIST_NICKNAME.
+		/// </summary>
+		void OnFindUser(Connection connection, byte[] frame)
+		{
+			SMESSAGE_REQUEST_FIND_USER request = new SMESSAGE_REQUEST_FIND_USER(frame);
+			SMESSAGE_RESULT_FIND_USER result = new SMESSAGE_RESULT_FIND_USER();
+			Friend player = data.account == null ? null : data.players.Find(p => p.nickName == request.findUserNickName);
+			if (player == null)
+			{
+				AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_NOT_EXIST_NICKNAME);
+				Console.WriteLine("[Game]     no player named '{0}'", request.findUserNickName);
+				connection.Send(result.ToByte());
+				return;
+			}
+			AnswerTo(result, request, 1);
+			result.eidFind = player.eid;
+			result.nRankScore = player.rankScore;
+			result.cidPartnerGuardian = player.partnerGuardian;
+			result.sPartnerGuardianLev = (short)player.partnerGuardianLevel;
+			result.sStartCharacterType = (short)player.classType;
+			result.sStartCharacterLev = (short)player.level;
+			result.dtLastGamePlayTime = DbTime(player.lastPlay);
+			result.sCurFriendCount = (short)player.friendCount;
+			result.strNickName = player.nickName;
+			Console.WriteLine("[Game]     found '{0}' ({1})", player.nickName, player.eid);
+			connection.Send(result.ToByte());
+		}
+
+		/// <summary>
+		/// A friend request to a known player. nAddResult says why it is not sent: already sent,
+		/// the player already asked the account, already a friend or the player's list is full.
+		/// </summary>
+		void OnFriendRequest(Connection connection, byte[] frame)
+		{
+			SMESSAGE_REQUEST_FRIEND_REQUEST request = new SMESSAGE_REQUEST_FRIEND_REQUEST(frame);
+			SMESSAGE_RESULT_FRIEND_REQUEST result = Blank<SMESSAGE_RESULT_FRIEND_REQUEST>(Definition.Protocol.CGNETMESSAGE_RESULT_FRIEND_REQUEST);
+			Account account = data.account;
+			Friend player = account == null ? null : data.players.Find(p => p.eid == request.eidFriend);
+			if (player == null)
+			{
+				AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_INVALID_DATA);
+				connection.Send(result.ToByte());
+				return;
+			}
+			AnswerTo(result, request, 1);
+			result.eidReceiver = player.eid;
+			result.timeRequest = AccountRecords.Time(DateTime.Now);
+			if (account.sentFriendRequests.Contains(player.eid))
+			{
+				result.nAddResult = (int)ERROR_REASON.ERROR_REASON_TO_ADD_FRIEND_REQUEST_ALREADY_REQUESTED;
+			}
+			else if (account.friendRequests.Exists(f => f.eid == player.eid))
+			{
+				result.nAddResult = (int)ERROR_REASON.ERROR_REASON_TO_REQUEST_FRIEND_ALREADY_REQUEST_TO_ME;
+			}
+			else if (account.friends.Exists(f => f.eid == player.eid) || player.friendCount >= player.maxFriendCount)
+			{
+				result.nAddResult = (int)ERROR_REASON.ERROR_REASON_TO_ADD_FRIEND_CANT_ADD_MY_FRIEND_LIST;
+			}
+			else
+			{
+				account.sentFriendRequests.Add(player.eid);
+				result.nAddResult = (int)ERROR_REASON.ERROR_REASON_NONE;
+			}
+			Console.WriteLine("[Game]     friend request to '{0}': {1}", player.nickName, (ERROR_REASON)result.nAddResult);
+			connection.Send(result.ToByte());
+		}
+
+		/// <summary>
+		/// nType 0 answers one request (sResultAnswer 1 accepts), nType 1 refuses all. An accept
+		/// over the account's friend cap is refused; a request that is gone answers 510.
+		/// </summary>
+		void OnFriendAnswer(Connection connection, byte[] frame)
+		{
+			SMESSAGE_REQUEST_FRIEND_ANSWER request = new SMESSAGE_REQUEST_FRIEND_ANSWER(frame);
+			SMESSAGE_RESULT_FRIEND_ANSWER result = Blank<SMESSAGE_RESULT_FRIEND_ANSWER>(Definition.Protocol.CGNETMESSAGE_RESULT_FRIEND_ANSWER);
+			result.nType = request.nType;
+			result.eid = request.eidRequestSender;
+			result.sResultAnswer = request.sResultAnswer;
+			Account account = data.account;
+			if (account == null)
+			{
+				AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_NOACCOUNT_INFO);
+			}
+			else if (request.nType == 1)
+			{
+				Console.WriteLine("[Game]     {0} friend requests refused", account.friendRequests.Count);
+				account.friendRequests.Clear();
+				AnswerTo(result, request, 1);
+			}
+			else
+			{
+				Friend sender = account.friendRequests.Find(f => f.eid == request.eidRequestSender);
+				if (sender == null)
+				{
+					AnswerTo(result, request, RESULT_FRIEND_REQUEST_GONE);
+				}
+				else if (request.sResultAnswer == 1 && account.friends.Count >= account.maxFriendCount)
+				{
+					AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_INVALID_DATA);
+				}
+				else if (request.sResultAnswer == 1 && sender.friendCount >= sender.maxFriendCount)
+				{
+					AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_OVER_OTHER_USER_MAX_FRIEND_COUNT);
+				}
+				else
+				{
+					account.friendRequests.Remove(sender);
+					if (request.sResultAnswer == 1)
+					{
+						sender.friendCount++;
+						account.friends.Add(sender);
+					}
+					AnswerTo(result, request, 1);
+				}
+				Console.WriteLine("[Game]     answer {0} to '{1}': result {2}, {3} friends", request.sResultAnswer, sender == null ? "?" : sender.nickName, result.nResult, account.friends.Count);
+			}
+			connection.Send(result.ToByte());
+		}
+
+		void OnDeleteFriend(Connection connection, byte[] frame)
+		{
+			SMESSAGE_REQUEST_DELETE_FRIEND request = new SMESSAGE_REQUEST_DELETE_FRIEND(frame);
+			SMESSAGE_RESULT_DELETE_FRIEND result = new SMESSAGE_RESULT_DELETE_FRIEND();
+			result.eidFriend = request.eidFriendDelete;
+			Friend friend = data.account == null ? null : data.account.friends.Find(f => f.eid == request.eidFriendDelete);
+			if (friend == null)
+			{
+				AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_INVALID_DATA);
+			}
+			else
+			{
+				data.account.friends.Remove(friend);
+				friend.friendCount--;
+				AnswerTo(result, request, 1);
+				Console.WriteLine("[Game]     friend '{0}' deleted, {1} friends", friend.nickName, data.account.friends.Count);
+			}
+			connection.Send(result.ToByte());
+		}
+
+		/// <summary>
+		/// The hero of a friend or known player (RankUserDetailView, UserInfoWindow, FriendHome);
+		/// its equipment list is empty.
+		/// </summary>
+		void OnDetailFriendInfo(Connection connection, byte[] frame)
+		{
+			SMESSAGE_REQUEST_ADDITIONAL_FRIEND_INFO request = new SMESSAGE_REQUEST_ADDITIONAL_FRIEND_INFO(frame);
+			SMESSAGE_RESULT_ADDITIONAL_FRIEND_INFO result = Blank<SMESSAGE_RESULT_ADDITIONAL_FRIEND_INFO>(Definition.Protocol.CGNETMESSAGE_RESULT_DETAIL_FRIEND_INFO);
+			Friend player = data.account == null ? null : FindPlayer(request.eidFriend);
+			if (player == null)
+			{
+				AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_INVALID_DATA);
+			}
+			else
+			{
+				AnswerTo(result, request, 1);
+				result.llFriendUID = player.eid;
+				result.sCharacterType = (short)player.classType;
+				result.sCharacterLev = (short)player.level;
+				result.nMainGuardianID = player.partnerGuardian;
+				result.nMainGuardianLevel = player.partnerGuardianLevel;
+				Console.WriteLine("[Game]     detail of '{0}'", player.nickName);
+			}
+			connection.Send(result.ToByte());
+		}
+
+		#endregion
+
+		#region mail
+
+		void OnReadMail(Connection connection, byte[] frame)
+		{
+			SMESSAGE_REQUEST_READ_MAIL request = new SMESSAGE_REQUEST_READ_MAIL(frame);
+			SMESSAGE_RESULT_READ_MAIL result = Blank<SMESSAGE_RESULT_READ_MAIL>(Definition.Protocol.CGNETMESSAGE_RESULT_READ_MAIL);
+			Mail mail = data.account == null ? null : data.account.mails.Find(m => m.eid == request.eidMail);
+			if (mail == null)
+			{
+				AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_INVALID_DATA);
+			}
+			else
+			{
+				mail.read = 1;
+				AnswerTo(result, request, 1);
+				Console.WriteLine("[Game]     mail {0} read", mail.eid);
+			}
+			connection.Send(result.ToByte());
+		}
+
+		/// <summary>
+		/// Puts a mail's attachment into the account and removes the mail. Currencies are added,
+		/// an item becomes a new item of the account (its count in rewardInfo); other kinds are
+		/// given back as they are.
+		/// </summary>
+		REWARD_OBJECT TakeAttachment(Account account, Mail mail)
+		{
+			REWARD_OBJECT reward = new REWARD_OBJECT(mail.rewardType, 0, mail.attachItem, mail.rewardInfo);
+			switch ((REWARD_TYPE)mail.rewardType)
+			{
+				case REWARD_TYPE.eREWARD_GOLD:
+					account.gold += mail.rewardInfo;
+					reward.nAdditionalInfo = account.gold;
+					break;
+				case REWARD_TYPE.eREWARD_CRYSTAL:
+				case REWARD_TYPE.eREWARD_CRYSTAL_PAY:
+					account.crystalFree += mail.rewardInfo;
+					reward.nAdditionalInfo = account.crystalFree;
+					break;
+				case REWARD_TYPE.eREWARD_MEDAL:
+					account.medal += mail.rewardInfo;
+					reward.nAdditionalInfo = account.medal;
+					break;
+				case REWARD_TYPE.eREWARD_HUNTER_POINT:
+					account.hunterPoint += mail.rewardInfo;
+					reward.nAdditionalInfo = account.hunterPoint;
+					break;
+				case REWARD_TYPE.eREWARD_MILEAGE:
+					account.mileage += mail.rewardInfo;
+					reward.nAdditionalInfo = account.mileage;
+					break;
+				case REWARD_TYPE.eREWARD_ITEM:
+					Item item = new Item();
+					item.eid = account.NewEid();
+					item.cid = mail.attachItem;
+					item.count = Math.Max(1, mail.rewardInfo);
+					account.items.Add(item);
+					reward.eid = item.eid;
+					break;
+			}
+			account.mails.Remove(mail);
+			Console.WriteLine("[Game]     mail {0}: {1} {2} x{3} received (gold {4}, crystal {5}, items {6})",
+				mail.eid, (REWARD_TYPE)mail.rewardType, mail.attachItem, mail.rewardInfo, account.gold, account.crystalFree, account.items.Count);
+			return reward;
+		}
+
+		void OnReceiveItemInMail(Connection connection, byte[] frame)
+		{
+			SMESSAGE_REQUEST_RECEIVE_ITEM_MAIL request = new SMESSAGE_REQUEST_RECEIVE_ITEM_MAIL(frame);
+			SMESSAGE_RESULT_RECEIVE_ITEM_MAIL result = Blank<SMESSAGE_RESULT_RECEIVE_ITEM_MAIL>(Definition.Protocol.CGNETMESSAGE_RESULT_RECV_ITEM_IN_MAIL);
+			result.eidMail = request.eidMail;
+			result.nCharacterType = request.nCharacterType;
+			result.timeLastRefreshStamina = AccountRecords.Time(DateTime.Now);
+			Mail mail = data.account == null ? null : data.account.mails.Find(m => m.eid == request.eidMail);
+			if (mail == null)
+			{
+				AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_INVALID_DATA);
+			}
+			else
+			{
+				AnswerTo(result, request, 1);
+				result.infoReward.Add(TakeAttachment(data.account, mail));
+			}
+			connection.Send(result.ToByte());
+		}
+
+		void OnTapAllGetMailItem(Connection connection, byte[] frame)
+		{
+			// SMESSAGE_REQUEST_TAP_ALL_GET_MAIL_ITEM has no reader: its game request head, then
+			// an i32 count and the mail ids, as its ToByte writes them.
+			SMESSAGE_REQUEST_GAME request = new SMESSAGE_REQUEST_GAME(frame);
+			int position = request.ToByte().Length;
+			List<long> mailUIDs = new List<long>();
+			int count = BitConverter.ToInt32(frame, position);
+			for (int i = 0; i < count; ++i)
+			{
+				mailUIDs.Add(BitConverter.ToInt64(frame, position + 4 + 8 * i));
+			}
+			SMESSAGE_RESULT_TAP_ALL_GET_MAIL_ITEM result = Blank<SMESSAGE_RESULT_TAP_ALL_GET_MAIL_ITEM>(Definition.Protocol.CGNETMESSAGE_RESULT_TAP_ALL_GET_MAIL_ITEM);
+			if (data.account == null)
+			{
+				AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_NOACCOUNT_INFO);
+				connection.Send(result.ToByte());
+				return;
+			}
+			AnswerTo(result, request, 1);
+			foreach (long eidMail in mailUIDs)
+			{
+				Mail mail = data.account.mails.Find(m => m.eid == eidMail);
+				if (mail == null)
+				{
+					continue;
+				}
+				REWARD_OBJECT reward = TakeAttachment(data.account, mail);
+				result.rewardInfo.Add(new REWARD_OBJECT_MAILUID(mail.eid, reward.nType, reward.eid, reward.cid, reward.nAdditionalInfo));
+			}
+			// REWARD_OBJECT_MAILUID.ToByte writes the mail id over the start of the record (its
+			// stream starts at position 0), so each record is written as its reader reads it: the
+			// REWARD_OBJECT_SERVER fields, then the mail id.
+			List<REWARD_OBJECT_MAILUID> rewards = result.rewardInfo;
+			result.rewardInfo = new List<REWARD_OBJECT_MAILUID>();
+			byte[] head = result.ToByte();
+			System.IO.MemoryStream records = new System.IO.MemoryStream();
+			records.Write(head, 0, head.Length - 4);
+			MsgStruct.AddMemoryStream(records, Int32Bytes(rewards.Count));
+			foreach (REWARD_OBJECT_MAILUID reward in rewards)
+			{
+				MsgStruct.AddMemoryStream(records, ((REWARD_OBJECT_SERVER)reward).ToByte());
+				MsgStruct.AddMemoryStream(records, BitConverter.GetBytes(reward.MailUID));
+			}
+			connection.Send(Frame(records.ToArray()));
+		}
+
+		void OnDeleteMail(Connection connection, byte[] frame)
+		{
+			SMESSAGE_REQUEST_DELETE_MAIL request = new SMESSAGE_REQUEST_DELETE_MAIL(frame);
+			SMESSAGE_RESULT_DELETE_MAIL result = Blank<SMESSAGE_RESULT_DELETE_MAIL>(Definition.Protocol.CGNETMESSAGE_RESULT_DELETE_MAIL);
+			if (data.account == null)
+			{
+				result.nResult = (int)ERROR_REASON.ERROR_REASON_NOACCOUNT_INFO;
+			}
+			else
+			{
+				int removed = data.account.mails.RemoveAll(m => request.deleteMailEids.Contains(m.eid));
+				result.nResult = removed == request.deleteMailEids.Count ? 1 : (int)ERROR_REASON.ERROR_REASON_INVALID_DATA;
+				Console.WriteLine("[Game]     {0} of {1} mails deleted, {2} left", removed, request.deleteMailEids.Count, data.account.mails.Count);
+			}
+			connection.Send(result.ToByte());
+		}
+
+		/// <summary>
+		/// A mail to friends: every receiver must be a friend, and the day's count (one per
+		/// receiver) may not pass 50. The receivers' mailboxes are not held here.
+		/// </summary>
+		void OnSendMail(Connection connection, byte[] frame)
+		{
+			SMESSAGE_REQUEST_SEND_MAIL request = new SMESSAGE_REQUEST_SEND_MAIL(frame);
+			SMESSAGE_RESULT_SEND_MAIL result = Blank<SMESSAGE_RESULT_SEND_MAIL>(Definition.Protocol.CGNETMESSAGE_RESULT_SEND_MAIL);
+			Account account = data.account;
+			if (account == null)
+			{
+				AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_NOACCOUNT_INFO);
+			}
+			else if (request.ReceiveIDs.Count == 0 || !request.ReceiveIDs.TrueForAll(id => account.friends.Exists(f => f.eid == id))
+				|| account.sendMailCount + request.ReceiveIDs.Count > MAX_SEND_MAIL_COUNT)
+			{
+				AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_INVALID_DATA);
+			}
+			else
+			{
+				account.sendMailCount += request.ReceiveIDs.Count;
+				AnswerTo(result, request, 1);
+				Console.WriteLine("[Game]     mail to {0} friends: '{1}'", request.ReceiveIDs.Count, request.strContentsText);
+			}
+			result.nSendMailCnt = account == null ? 0 : account.sendMailCount;
+			connection.Send(result.ToByte());
+		}
+
+		#endregion
+
+		#region rankings
+
+		/// <summary>
+		/// Ranks nStartRank..nEndRank (from 1) of the known players by the given score, highest
+		/// first.
+		/// </summary>
+		List<RANK_INFO_BASE> Ranks(int startRank, int endRank, Func<Friend, int> score, Func<Friend, int> weekScore)
+		{
+			List<Friend> players = new List<Friend>(data.players);
+			players.Sort((a, b) => score(b).CompareTo(score(a)));
+			List<RANK_INFO_BASE> ranks = new List<RANK_INFO_BASE>();
+			for (int rank = Math.Max(1, startRank); rank <= endRank && rank <= players.Count; ++rank)
+			{
+				Friend player = players[rank - 1];
+				RANK_INFO_BASE info = new RANK_INFO_BASE();
+				info.eidUser = player.eid;
+				info.aNickName = player.nickName;
+				info.nScore = score(player);
+				info.nScoreWeek = weekScore(player);
+				ranks.Add(info);
+			}
+			return ranks;
+		}
+
+		void OnMonsterArenaRank(Connection connection, byte[] frame)
+		{
+			SMESSAGE_REQUEST_MONSTER_LEAGUE_RANK request = new SMESSAGE_REQUEST_MONSTER_LEAGUE_RANK(frame);
+			SMESSAGE_RESULT_MONSTER_LEAGUE_RANK result = Blank<SMESSAGE_RESULT_MONSTER_LEAGUE_RANK>(Definition.Protocol.CGNETMESSAGE_RESULT_MONSTER_ARENA_RANK);
+			result.rankList = Ranks(request.nStartRank, request.nEndRank, p => p.rankScore, p => p.rankScoreWeek);
+			Console.WriteLine("[Game]     arena ranks {0}..{1}: {2}", request.nStartRank, request.nEndRank, result.rankList.Count);
+			connection.Send(result.ToByte());
+		}
+
+		void OnInfiniteWarRank(Connection connection, byte[] frame)
+		{
+			SMESSAGE_REQUEST_INFINIT_WAR_RANK request = new SMESSAGE_REQUEST_INFINIT_WAR_RANK(frame);
+			SMESSAGE_RESULT_INFINIT_WAR_RANK result = Blank<SMESSAGE_RESULT_INFINIT_WAR_RANK>(Definition.Protocol.CGNETMESSAGE_RESULT_INFINITE_WAR_RANK);
+			result.rankList = Ranks(request.nStartRank, request.nEndRank, p => p.infiniteWarScore, p => 0);
+			Console.WriteLine("[Game]     infinite war ranks {0}..{1}: {2}", request.nStartRank, request.nEndRank, result.rankList.Count);
+			connection.Send(result.ToByte());
+		}
+
+		/// <summary>
+		/// The stand-in knows no guilds, so the guild ranking is empty.
+		/// </summary>
+		void OnGuildArenaRank(Connection connection, byte[] frame)
+		{
+			new SMESSAGE_REQUEST(frame);
+			SMESSAGE_RESULT_GUILD_ARENA_RANK result = Blank<SMESSAGE_RESULT_GUILD_ARENA_RANK>(Definition.Protocol.CGNETMESSAGE_RESULT_GUILD_ARENA_RANK);
+			connection.Send(result.ToByte());
+		}
+
+		/// <summary>
+		/// A ranker's profile. SMESSAGE_REQUEST_RANK_DETAILINFO has no reader: its game request
+		/// head, then the user's id.
+		/// </summary>
+		void OnRankDetailInfo(Connection connection, byte[] frame)
+		{
+			SMESSAGE_REQUEST_GAME request = new SMESSAGE_REQUEST_GAME(frame);
+			long userUID = BitConverter.ToInt64(frame, request.ToByte().Length);
+			SMESSAGE_RESULT_RANK_DETAILINFO result = Blank<SMESSAGE_RESULT_RANK_DETAILINFO>(Definition.Protocol.CGNETMESSAGE_RESULT_RANK_DETAILINFO);
+			Friend player = data.account == null ? null : FindPlayer(userUID);
+			if (player == null)
+			{
+				AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_INVALID_DATA);
+			}
+			else
+			{
+				AnswerTo(result, request, 1);
+				result.rankInfo.infoBase.eidUser = player.eid;
+				result.rankInfo.infoBase.aNickName = player.nickName;
+				result.rankInfo.infoBase.nScore = player.rankScore;
+				result.rankInfo.infoBase.nScoreWeek = player.rankScoreWeek;
+				result.rankInfo.nCharacterType = player.classType;
+				result.rankInfo.nCharacterLev = player.level;
+				Console.WriteLine("[Game]     ranker '{0}'", player.nickName);
+			}
+			connection.Send(result.ToByte());
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,207 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using Client;
+using Server;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	// The rules under the quest, reward and event jobs: when a quest counts as complete (target 0,
+	// the -2 marker), how progress is stored and parked while offline, which quests a group update
+	// touches, the daily reset, the attendance tables and the special event's last day, the coupon
+	// text check; and the attendance job run from the start.
+	public class QuestTests : IDisposable
+	{
+		readonly GameObject holder;
+		readonly GHGlobal global;
+		readonly GlobalData tables;
+
+		public QuestTests()
+		{
+			Engine.SettingsPath = Directory.CreateTempSubdirectory("game-tests").FullName;
+			Engine.AssetsPath = Directory.CreateTempSubdirectory("game-assets").FullName;
+			// An inactive holder: the components' Awake does not run.
+			holder = new GameObject("Holder");
+			holder.SetActive(false);
+			global = holder.AddComponent<GHGlobal>();
+			global.userInfo = new UserInfo();
+			global.userInfo.mainQuestProgresses = new int[37];
+			GHGlobal.instance = global;
+			tables = holder.AddComponent<GlobalData>();
+			GlobalData.instance = tables;
+		}
+
+		public void Dispose()
+		{
+			GHGlobal.instance = null;
+			GlobalData.instance = null;
+			ServerMessage.instance = null;
+			UserInfo.QuestData.delaySendMap.Clear();
+			UnityEngine.Object.DestroyImmediate(holder);
+		}
+
+		// IsComplete, IngQuest and GetMainQuestData are internal to the game.
+		static object Call(object target, string method, params object[] args)
+		{
+			return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
+		}
+
+		static GlobalData.QuestAttribute Quest(int id, int category, int stepGroup, int target)
+		{
+			return new GlobalData.QuestAttribute(id, 1, category, 1, stepGroup, "Icon_Quest", target, false, 1, 100, 0, 0, "q" + id, "q" + id, 1, true);
+		}
+
+		// Complete once progress reaches the target; a target of 0 is complete from the start.
+		[Theory]
+		[InlineData(0, 0, true)]
+		[InlineData(4, 5, false)]
+		[InlineData(5, 5, true)]
+		public void IsComplete_WhenProgressReachesTarget(int progress, int target, bool complete)
+		{
+			UserInfo.QuestData quest = new UserInfo.QuestData(Quest(1, 1, 1, target), progress, target, 0, UserInfo.QuestData.Kind.MainQuest);
+
+			Assert.Equal(complete, Call(quest, "IsComplete"));
+		}
+
+		// The -2 marker ("done once") is not complete, yet counts as a quest in progress.
+		[Fact]
+		public void CompletedMarker_IsNotCompleteButInProgress()
+		{
+			UserInfo.QuestData quest = new UserInfo.QuestData(Quest(1, 1, 1, 5), 5, 5, 0, UserInfo.QuestData.Kind.MainQuest);
+
+			quest.SetCompplete();
+
+			Assert.Equal(-2, quest.ProgressValue);
+			Assert.False((bool)Call(quest, "IsComplete"));
+			Assert.True((bool)Call(quest, "IngQuest"));
+		}
+
+		// Progress only rises and is clamped to the target; while the game server is not connected
+		// the newest value is parked per quest for DelayedMessageSend.
+		[Fact]
+		public void ProgressValue_ClampsToTargetAndParksTheSendWhileOffline()
+		{
+			ServerMessage.instance = holder.AddComponent<ServerMessage>();
+			UserInfo.QuestData quest = new UserInfo.QuestData(Quest(7, 1, 1, 10), 3, 10, 4, UserInfo.QuestData.Kind.MainQuest);
+
+			quest.ProgressValue = 25;
+			quest.ProgressValue = 2;
+
+			Assert.Equal(10, quest.ProgressValue);
+			Assert.Equal(10, global.userInfo.mainQuestProgresses[4]);
+			UserInfo.QuestData.DelaySendType parked = UserInfo.QuestData.delaySendMap[7];
+			Assert.Equal(4, parked.index);
+			Assert.Equal(10, parked.questValue);
+		}
+
+		// A daily quest that reached its target keeps its progress at the reset; others restart.
+		[Theory]
+		[InlineData(3, 5, 0)]
+		[InlineData(5, 5, 5)]
+		public void ResetDailyQuest_KeepsOnlyFinishedQuests(int progress, int target, int after)
+		{
+			UserInfo.QuestData quest = new UserInfo.QuestData(Quest(1, 1, 1, target), progress, target, 0, UserInfo.QuestData.Kind.MainQuest);
+
+			quest.ResetDailyQuest();
+
+			Assert.Equal(after, quest.ProgressValue);
+		}
+
+		// A group update (QuestCompleteCB passes the finished quest's step group) rebuilds only the
+		// quests of that group; the slot index is the quest's place in the list.
+		[Fact]
+		public void InitQuestData_GroupUpdateTouchesOnlyThatGroup()
+		{
+			Dictionary<int, GlobalData.QuestAttribute> map = new Dictionary<int, GlobalData.QuestAttribute>
+			{
+				{ 1, Quest(1, 1, 1, 10) },
+				{ 11, Quest(11, 2, 2, 10) },
+			};
+			List<int> ids = new List<int> { 1, 11 };
+			int[] progresses = new int[37];
+			progresses[0] = 2;
+			progresses[1] = 3;
+			UserInfo.MainQuestInfo info = new UserInfo.MainQuestInfo(ids, progresses, map, new int[6]);
+
+			progresses[0] = 9;
+			progresses[1] = 8;
+			info.InitQuestData(ids, progresses, 2);
+
+			Assert.Equal(2, info.getGoldMaxAmount.ProgressValue);
+			Assert.Equal(8, info.getMedalMaxAmount.ProgressValue);
+			Assert.Same(info.getMedalMaxAmount, Call(info, "GetMainQuestData", 11));
+		}
+
+		// The daily reset is the next midnight; a fixed reset time, once passed, stays passed.
+		[Fact]
+		public void DailyReset_CountsDownToNextMidnight()
+		{
+			GHTime daily = new GHTime();
+			TimeSpan left = daily.GetComputeTimeSpan();
+			GHTime fixedTime = new GHTime(DateTime.Now.AddMinutes(-1));
+
+			Assert.InRange(left, TimeSpan.Zero, TimeSpan.FromDays(1));
+			Assert.Equal(DateTime.Now.Date.AddDays(1), DateTime.Now.Add(left).AddSeconds(1).Date);
+			Assert.True(fixedTime.ResetTimeCheck());
+			Assert.True(fixedTime.ResetTimeCheck());
+		}
+
+		// The attendance window takes the rows of the account's table from its first row on; the
+		// row of tomorrow's day gives the box count (7 or 28) and the layout.
+		[Theory]
+		[InlineData(0, 3, 7, "Days7", 0)]
+		[InlineData(1, 3, 28, "Days28", 7)]
+		public void AttendEvent_TableAndDayPickTheRows(int table, int continueDays, int boxes, string layout, int firstRow)
+		{
+			List<GlobalData.AttendEventData> rows = new List<GlobalData.AttendEventData>();
+			for (int day = 1; day <= 7; day++)
+				rows.Add(new GlobalData.AttendEventData(day, (int)REWARD_TYPE.eREWARD_GOLD, 0, 0, 100 * day, 0, 7));
+			for (int day = 1; day <= 28; day++)
+				rows.Add(new GlobalData.AttendEventData(day, (int)REWARD_TYPE.eREWARD_CRYSTAL, 0, 1, day, 0, 28));
+			tables.attendEventDatas = rows.ToArray();
+			global.userInfo.nTableLoginDay = table;
+			global.userInfo.nContinueLoginDayCount = continueDays;
+			AttendEvent window = holder.AddComponent<AttendEvent>();
+
+			typeof(AttendEvent).GetMethod("SetDaysInfo", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(window, null);
+
+			var list = (List<GlobalData.AttendEventData>)typeof(AttendEvent).GetField("currentAttendEventDataList", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window);
+			Assert.Equal(boxes, window.initBoxMaxCount);
+			Assert.Equal(layout, typeof(AttendEvent).GetField("folderName", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window));
+			Assert.Equal(boxes, list.Count);
+			Assert.Same(rows[firstRow], list[0]);
+		}
+
+		// The special event's "today" is the day of the last gift received (0-based); none
+		// received gives -1, so no box is marked.
+		[Theory]
+		[InlineData(new int[0], -1)]
+		[InlineData(new[] { 1, 2, 3 }, 2)]
+		public void AttendSpecialEvent_LastReceivedDayIsTheLastEntry(int[] days, int lastDay)
+		{
+			List<SPECIAL_ATTEND_USER_INFO> given = new List<SPECIAL_ATTEND_USER_INFO>();
+			foreach (int day in days)
+				given.Add(new SPECIAL_ATTEND_USER_INFO { nDay = day });
+			AttendSpecialEvent window = holder.AddComponent<AttendSpecialEvent>();
+			typeof(AttendSpecialEvent).GetField("_cGivedInfo", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(window, given);
+
+			object result = typeof(AttendSpecialEvent).GetMethod("GetLastReceiveDay", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(window, null);
+
+			Assert.Equal(lastDay, result);
+		}
+
+		// A coupon holds letters and digits only; a typed dash or space is refused before sending.
+		[Theory]
+		[InlineData("ABCD1234efgh5678", true)]
+		[InlineData("ABCD-1234-EFGH-5", false)]
+		[InlineData("ABCD 1234EFGH567", false)]
+		public void IsValidCoupon_LettersAndDigitsOnly(string code, bool valid)
+		{
+			Assert.Equal(valid, GHGlobal.IsValidCoupon(code));
+		}
+	}
+
+}
