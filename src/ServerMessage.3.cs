@@ -297,8 +297,10 @@ public partial class ServerMessage : MonoBehaviour
                 {
                     // The same SocketAsyncEventArgs and buffer are re-armed only after the bytes
                     // have been copied into byteList. A false return means the disconnect callback
-                    // has already run.
-                    socket.ReceiveAsync(ar);
+                    // has already run. A receive that completes at once raises no event, so it is
+                    // handled here.
+                    if (!socket.ReceiveAsync(ar))
+                        onReceiveCB(socket, ar);
                 }
                 break;
 

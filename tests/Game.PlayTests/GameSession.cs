@@ -1,17 +1,16 @@
-// The running game for tests: the server stand-in (stubs/GameServer) in this process and the host's
-// own start, frame loop and commands (host/Program.cs), as ./start.sh joins them.
-//   var game = GameSession.Start();              a returning player, at the title; RunUntil the menu
-//   game.RunUntil(() => GameSession.InMainMenu, 3000);
-//   game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnMail");  game.Input(path, text);
-//   game.Screen();  game.Server (the account it holds)
-// The engine and the game's singletons are static, so the test process holds one game: a later
-// Start gives the running one (the same kind of player), in whatever state the last test left it;
-// a test that needs the main menu runs until InMainMenu and leaves the game there when it ends.
+// The running game for tests: the server stand-in (stubs/GameServer) and the host's own start, frame
+// loop and commands (host/Program.cs), as ./start.sh joins them.
+//   [Fact] public void Job() => GameSession.Run(game => { game.ReachMainMenu(); game.Click(path); ... });
+// The engine and the game's singletons are static, so each test runs in a child process of its own
+// (this assembly's Main runs the one test) with a fresh game, settings folder and server account.
 using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Diagnostics;
 using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Text;
 using GameServer;
 using UnityEngine;
 
@@ -19,7 +18,7 @@ namespace Game.Tests
 {
 	public sealed class GameSession
 	{
-		static GameSession current;
+		const string ChildVariable = "GAME_PLAYTEST_CHILD";
 
 		public ServerStandIn Server { get; private set; }
 		public bool Returning { get; private set; }
@@ -35,24 +34,92 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// Starts the server stand-in (the returning player's account, or none for a new player) and
-		/// the game at its first scene; gives the running game when there is one.
+		/// Runs the calling test in a child process; there, starts the server stand-in (the returning
+		/// player's account, or none for a new player) and the game at its first scene, and runs body.
 		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static void Run(Action<GameSession> body, bool returning = true, [CallerMemberName] string test = null)
+		{
+			if (Environment.GetEnvironmentVariable(ChildVariable) == null)
+				RunChild(new StackFrame(1).GetMethod().DeclaringType.FullName, test);
+			else
+				body(Start(returning));
+		}
+
+		static void RunChild(string testClass, string test)
+		{
+			var start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet")
+			{
+				RedirectStandardOutput = true,
+				RedirectStandardError = true,
+			};
+			foreach (string arg in new[] { "exec", typeof(GameSession).Assembly.Location, testClass, test })
+				start.ArgumentList.Add(arg);
+			start.Environment[ChildVariable] = "1";
+			var output = new StringBuilder();
+			using (var child = Process.Start(start))
+			{
+				child.OutputDataReceived += (sender, e) => { lock (output) output.AppendLine(e.Data); };
+				child.ErrorDataReceived += (sender, e) => { lock (output) output.AppendLine(e.Data); };
+				child.BeginOutputReadLine();
+				child.BeginErrorReadLine();
+				if (!child.WaitForExit(600000))
+					child.Kill(true);
+				child.WaitForExit();
+				if (child.ExitCode != 0)
+					throw new Xunit.Sdk.XunitException(Tail(output.ToString(), 120));
+			}
+		}
+
+		static string Tail(string text, int lines)
+		{
+			string[] all = text.Split('\n');
+			return string.Join("\n", all, Math.Max(0, all.Length - lines), Math.Min(lines, all.Length));
+		}
+
+		/// <summary>
+		/// The child process: runs one test (class and method named by the arguments); 0 when it passes.
+		/// </summary>
+		public static int Main(string[] args)
+		{
+			int result = 1;
+			try
+			{
+				Type type = typeof(GameSession).Assembly.GetType(args[0]);
+				type.GetMethod(args[1]).Invoke(Activator.CreateInstance(type), null);
+				result = 0;
+			}
+			catch (TargetInvocationException e)
+			{
+				Console.WriteLine("TEST FAILED: " + e.InnerException);
+			}
+			Console.Out.Flush();
+			Environment.Exit(result);
+			return result;
+		}
+
 		public static GameSession Start(bool returning = true)
 		{
-			if (current == null)
-			{
-				current = new GameSession(FreePort());
-				current.StartServer(returning);
-				string settings = Path.Combine(Path.GetTempPath(), "game-tests-settings-" + Environment.ProcessId);
-				Host.Program.Configure(Path.Combine(current.repo, "assets"), settings, "127.0.0.1:" + current.loginPort, !returning);
-				Host.Program.RegisterScenes();
-				Engine.LoadFirstScene("MenuTitle");
-				return current;
-			}
-			if (current.Returning != returning)
-				throw new InvalidOperationException("the test process runs one game; it was started for a " + (current.Returning ? "returning" : "new") + " player");
-			return current;
+			var game = new GameSession(FreePort());
+			Environment.SetEnvironmentVariable("GAME_ASSETS_DIR", Path.Combine(game.repo, "assets"));
+			game.StartServer(returning);
+			string settings = Path.Combine(Path.GetTempPath(), "game-tests-settings-" + Environment.ProcessId);
+			Host.Program.Configure(Path.Combine(game.repo, "assets"), settings, "127.0.0.1:" + game.loginPort, !returning);
+			Host.Program.RegisterScenes();
+			Engine.LoadFirstScene("MenuTitle");
+			return game;
+		}
+
+		/// <summary>
+		/// Runs until the main menu is reached and its buttons are up, then closes the day's attendance window.
+		/// </summary>
+		public void ReachMainMenu()
+		{
+			Xunit.Assert.True(RunUntil(() => InMainMenu && MenuBtnUI.instance != null, 3000), "the main menu was not reached: " + MenuState + "\n" + Screen());
+			Wait(60);
+			if (GHSingleton<AttendEvent, AttendEventAttribute>.IsActive)
+				Click("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/AttendEvent/BtnConfirm");
+			Xunit.Assert.True(RunUntil(() => !GHGlobal.instance.ingWaitAttendEventUI, 600), "the attendance window stayed:\n" + Screen());
 		}
 
 		/// <summary>
@@ -89,6 +156,16 @@ namespace Game.Tests
 				return MenuMainCastle.instance != null && MenuMainCastle.instance.sceneReady
 					&& GHGlobal.instance != null && GHGlobal.instance.initLoginData
 					&& ServerMessage.instance != null && ServerMessage.instance.isGameServerSocketReady;
+			}
+		}
+
+		public static string MenuState
+		{
+			get
+			{
+				return string.Format("castle ready {0}, login data {1}, game socket ready {2}, menu buttons {3}",
+					MenuMainCastle.instance != null && MenuMainCastle.instance.sceneReady, GHGlobal.instance != null && GHGlobal.instance.initLoginData,
+					ServerMessage.instance != null && ServerMessage.instance.isGameServerSocketReady, MenuBtnUI.instance != null);
 			}
 		}
 

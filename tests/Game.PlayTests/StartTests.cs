@@ -12,18 +12,16 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ReturningPlayerReachesTheMainMenu()
+		public void ReturningPlayerReachesTheMainMenu() => GameSession.Run(game =>
 		{
-			GameSession game = GameSession.Start(returning: true);
-
-			Assert.True(game.RunUntil(() => GameSession.InMainMenu, 3000), "the main menu was not reached");
+			Assert.True(game.RunUntil(() => GameSession.InMainMenu, 3000), "the main menu was not reached: " + GameSession.MenuState + "\n" + game.Screen());
 			Assert.True(game.RunUntil(() => MenuBtnUI.instance != null, 300));
 			Assert.Equal(game.Server.Account.nickName, GHGlobal.instance.userInfo.nickName);
 			Assert.False(ReconnectWindowShown);
 			string screen = game.Screen();
 			Assert.Contains("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnAttackMonster/Label  \"Monster Hunt\"", screen);
 			Assert.Contains("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnMail/Label  \"Mail\"", screen);
-		}
+		});
 
 		/// <summary>
 		/// With the servers gone the client retries on its own, then shows the reconnect window
@@ -31,12 +29,12 @@ namespace Game.Tests
 		/// button connects again once the servers are back.
 		/// </summary>
 		[Fact]
-		public void ServersGoneShowTheReconnectWindowAndItsRetryReconnects()
+		public void ServersGoneShowTheReconnectWindowAndItsRetryReconnects() => GameSession.Run(game =>
 		{
-			GameSession game = GameSession.Start(returning: true);
-			Assert.True(game.RunUntil(() => GameSession.InMainMenu, 3000), "the main menu was not reached");
+			game.ReachMainMenu();
 
 			game.Server.Stop();
+			game.Wait(30);
 			// The client finds the broken connection when it next talks to the server: here the
 			// heartbeat it sends when the app comes back to the foreground.
 			game.Command("pause");
@@ -49,6 +47,6 @@ namespace Game.Tests
 			game.Click("GHGlobal/ServerUI/Camera/Panel/CenterAnchor/ReConnectWindow/BtnRetry");
 			Assert.True(game.RunUntil(() => ServerMessage.instance.isGameServerSocketReady, 900), "the retry did not reconnect");
 			Assert.False(ReconnectWindowShown);
-		}
+		});
 	}
 }
