@@ -170,7 +170,13 @@ namespace Host
 
 			// The map select (StageKind.SelectStage), the arena/guild war/crusade field, the boss raid
 			// and the infinite war; their UI comes from bundles (StagePropertie.Start).
-			Engine.RegisterScene("MenuAttackMonster", () => { Stage("AttackMonster"); MainCamera(); });
+			Engine.RegisterScene("MenuAttackMonster", () =>
+			{
+				Stage("AttackMonster");
+				MainCamera();
+				// The map (MenuAttackMonster): stage buttons and map camera, from assets/MenuAttackMonster.json.
+				UnityEngine.Object.Instantiate(Resources.Load("MenuAttackMonster")).name = "MenuAttackMonster";
+			});
 			Engine.RegisterScene("DefenceField01", () => { Stage("MonsterArena"); MainCamera(); });
 			Engine.RegisterScene("BossRaid01", () => { Stage("BossRaid"); MainCamera(); });
 			Engine.RegisterScene("InfiniteWar", () => { Stage("InfiniteWar"); MainCamera(); });

@@ -222,7 +222,8 @@ public class REWARD_OBJECT_MAILUID : REWARD_OBJECT_SERVER
 	public new byte[] ToByte()
 	{
 		// The stream starts out holding the base record's bytes, and MailUID is added after them.
-		MemoryStream s = new MemoryStream(base.ToByte());
+		MemoryStream s = new MemoryStream();
+		MsgStruct.AddMemoryStream(s, base.ToByte());
 
 		MsgStruct.AddMemoryStream(s, BitConverter.GetBytes(MailUID));
 

@@ -159,7 +159,7 @@ public partial class GHGlobal : MonoBehaviour
 
     public IEnumerator WaitForMenuScene(Action ac)
     {
-        while (StagePropertie.GameMode != GameMode.Menu)
+        while (StagePropertie.GameMode != GameMode.Menu || !StagePropertie.IsStageStart)
         {
             yield return null;
         }
@@ -481,7 +481,8 @@ public partial class GHGlobal : MonoBehaviour
         RefreshPremiumDungeonStamina();
         RefreshStageStamina();
 
-        if (LeagueInfo.instance)
+        // Only a league window that is already there is refreshed; reading instance would create it.
+        if (LeagueInfo.IsInitInstance)
         {
             LeagueInfo.instance.InitStaminaInfo(); //리그별 스테미나 갱신
         }

@@ -205,9 +205,10 @@ public class GemInventoryUI : GHSingleton<GemInventoryUI, GemInventoryUIAttribut
 
     public void TapRefreshUI(eInvenTapType TapType, eGemInvenMode ModeType)
     {
-        // Refreshing is skipped while hidden. Init must be called after the object is active, or
-        // nothing is built.
-        if (!gameObject.activeInHierarchy)
+        // Refreshing is skipped while hidden or before Init found the parts (a craft started from
+        // the item inventory creates the window first). Init must be called after the object is
+        // active, or nothing is built.
+        if (!gameObject.activeInHierarchy || !IsSettingPrefabs)
             return;
 
         InvenTapType = TapType;

@@ -117,7 +117,7 @@ public class GemItemBox : MonoBehaviour
             isSelectedMark.spriteName = "selectSlot";
             GHSingleton<GemInventoryUI, GemInventoryUIAttribute>.instance.SelectedGemForEquip(this);
         }
-        else if (GHSingleton<GemInventoryUI, GemInventoryUIAttribute>.instance.InvenMode == GemInventoryUI.eGemInvenMode.ViewMode)
+        else if (GHSingleton<GemInventoryUI, GemInventoryUIAttribute>.instance.InvenMode == GemInventoryUI.eGemInvenMode.Default)
         {
             isSelectedMark.spriteName = "selectSlot";
             GHSingleton<GemInventoryUI, GemInventoryUIAttribute>.instance.SelectedBoxInfo(this);

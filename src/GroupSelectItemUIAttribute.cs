@@ -27,4 +27,7 @@ public class GroupSelectItemUIAttribute : GHSingletonAttribute
     {
         get { return new Vector3( 0, 0, -500f );	}
     }
+
+    // Created hidden: MailUI.RequestReciveAttachedMailItem takes no mail while it shows.
+    public override bool InitActiveState { get { return false; } }
 }

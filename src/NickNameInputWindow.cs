@@ -208,6 +208,7 @@ public class NickNameInputWindow : GHSingleton<NickNameInputWindow, NickNameInpu
             return;
         }
 
+        GHGlobal.instance.userInfo.nickName = sendName;
         LoginComplete();
     }
 

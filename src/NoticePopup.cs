@@ -160,7 +160,7 @@ public class NoticePopup : GHSingleton<NoticePopup, NoticePopupAttribute>
 	IEnumerator ShowPopupCo()
 	{
 		// Waits until the attendance event window is closed so the two popups do not overlap.
-		if(StagePropertie.GameMode == GHGlobal.GameMode.Menu && AttendEvent.instance != null)
+		if(StagePropertie.GameMode == GHGlobal.GameMode.Menu && AttendEvent.IsInitInstance)
 		{
 			while(AttendEvent.instance.gameObject.activeInHierarchy)
 			{

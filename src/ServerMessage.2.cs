@@ -672,7 +672,9 @@ public partial class ServerMessage : MonoBehaviour
             socketEventArg.UserToken = new SocketMessage(null, null, ServerType.None,
                                                          Definition.Protocol.NULL_REQUEST,null);            	
             socketEventArg.Completed += new EventHandler<SocketAsyncEventArgs>(OnConnectLoginServer);
-            loginServerSocket.ConnectAsync(socketEventArg);                
+            // A connect that completes at once (false) raises no Completed event.
+            if (!loginServerSocket.ConnectAsync(socketEventArg))
+                OnConnectLoginServer(loginServerSocket, socketEventArg);
         }
         catch (SocketException sex)
         {

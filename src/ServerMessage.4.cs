@@ -313,7 +313,9 @@ public partial class ServerMessage : MonoBehaviour
             args.Completed += OnConnectGameServerCB;
             // The connect completes on a socket thread in OnConnectGameServerCB, so UI work there
             // is queued back to the main thread.
-            gameServerSocket.ConnectAsync(args);
+            // A connect that completes at once (false) raises no Completed event.
+            if (!gameServerSocket.ConnectAsync(args))
+                OnConnectGameServerCB(gameServerSocket, args);
         } catch ( SocketException e ) {
             Debug.LogWarning(string.Format("ReadyToConnectGameServerWidhEndPoint : {0}, {1}, {2}", e.ToString(), iPEndPoint.Address.ToString(), iPEndPoint.Port));
             OnDisconnectServer();

@@ -56,7 +56,9 @@ public class SocketClient : SimpleSocket
 		connArg.RemoteEndPoint = endServer;
 		connArg.UserToken = new SocketMessage(socket, null, ServerMessage.ServerType.None);
 		connArg.Completed += new EventHandler<SocketAsyncEventArgs>(Connect_Completed);		
-	    socket.ConnectAsync(connArg);
+		// A connect that completes at once (false) raises no Completed event.
+	    if (!socket.ConnectAsync(connArg))
+			Connect_Completed(socket, connArg);
 	}
 	
 	void Connect_Completed(object sender, SocketAsyncEventArgs e) 

@@ -783,7 +783,7 @@ public class TG
 	
 	public static string ByteToFixedSizeUnicodeCharArray(byte[] data, ref int startIndex, int strLength)
 	{
-		string returnString = Encoding.Unicode.GetString(data, startIndex, strLength);
+		string returnString = Encoding.Unicode.GetString(data, startIndex, strLength*2);
 		string[] strLen = returnString.Split('\0');
 		returnString = strLen[0];
 		

@@ -101,6 +101,12 @@ namespace GameServer
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_CHANGE_ACCOUNT_NICKNAME:
 					OnChangeAccountNickname(connection, frame);
 					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_GUILD_NAME_CHANGE:
+					OnGuildNameChange(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_NEW_QUEST_REWARD:
+					OnNewQuestReward(connection, frame);
+					return true;
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_NOTI_POPUP_MESSAGE:
 					OnNotiPopupMessage(connection, frame);
 					return true;
@@ -124,6 +130,21 @@ namespace GameServer
 					return true;
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_USE_CRYSTAL:
 					OnUseCrystal(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_ENTER_STAGE:
+					OnEnterStage(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_RECOMMEND_FRIEND_LIST:
+					OnRecommendFriendList(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_STAGE_GIVEUP:
+					OnStageGiveUp(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_RESET_DAYDUNGEON:
+					OnResetDayDungeon(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_WINDOW_DUNGEON_STAMINA:
+					OnWindowDungeonStamina(connection, frame);
 					return true;
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_BUY_CASH:
 					OnBuyCash(connection, frame);
@@ -260,6 +281,36 @@ namespace GameServer
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_CRUSADE_FORMATION:
 					OnCrusadeFormation(connection, frame);
 					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_UPGRADE_GEM:
+					OnUpgradeGem(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_SELL_GEM:
+					OnSellGem(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_MOUNT_GEM:
+					OnMountGem(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_DETACH_GEM:
+					OnDetachGem(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_NEWSOCKET_GEM:
+					OnNewSocketGem(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_OPTIONCHANGE_GEM:
+					OnOptionChangeGem(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_CHANGE_EQUIP_RUNE:
+					OnChangeEquipRune(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_EXTRACT_RUNE:
+					OnExtractRune(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_SELL_RUNE:
+					OnSellRune(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_ENCHANT_RUNE:
+					OnEnchantRune(connection, frame);
+					return true;
 			}
 			return false;
 		}
@@ -315,6 +366,8 @@ namespace GameServer
 			// The notice list comes with check-in: GHGlobal.tempNotice starts non-null, so the menu
 			// never asks for it, and the attendance check waits for its end (nResult 10).
 			SendNotices(connection, request);
+			// The client asks for popups only after one came (ServerMessage.ingCheckPopupEvent).
+			SendPopupMessages(connection, request);
 
 			// The account's guild (GuildManager.UserGuildInfo): it belongs to none, eidGuild 0.
 			// DATA_GUILD_INFO.ByteToClass reads the name at its fixed size (its ToByte writes it
@@ -332,6 +385,8 @@ namespace GameServer
 				MsgStruct.AddMemoryStream(guildInfo, new SYSTEMTIME().ToByte());
 			}
 			connection.Send(Frame(guild.ToByte(), guildInfo.ToArray()));
+
+			SendServerQuests(connection, account);
 
 			SMESSAGE_RESULT_USER_SOCKET_READY ready = Blank<SMESSAGE_RESULT_USER_SOCKET_READY>(Definition.Protocol.CGNETMESSAGE_RESULT_USER_SOCKET_READY);
 			AnswerTo(ready, request, 1);
@@ -524,23 +579,11 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Sends each waiting popup text once as POPUP_MESSAGE; nothing when none waits.
+		/// The waiting popup texts (Menu.cs).
 		/// </summary>
 		void OnNotiPopupMessage(Connection connection, byte[] frame)
 		{
-			SMESSAGE_REQUEST_NOTI_POPUP_MESSAGE request = new SMESSAGE_REQUEST_NOTI_POPUP_MESSAGE(frame);
-			if (data.account == null)
-			{
-				return;
-			}
-			foreach (string text in data.account.popupMessages)
-			{
-				SMESSAGE_POPUP_MESSAGE popup = new SMESSAGE_POPUP_MESSAGE(Definition.Protocol.CGNETMESSAGE_POPUP_MESSAGE);
-				AnswerTo(popup, request, 1);
-				popup.strMessage = text;
-				connection.Send(popup.ToByte());
-			}
-			data.account.popupMessages.Clear();
+			SendPopupMessages(connection, new SMESSAGE_REQUEST_NOTI_POPUP_MESSAGE(frame));
 		}
 
 		/// <summary>

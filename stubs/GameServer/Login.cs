@@ -144,8 +144,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Creates the account from the new-account template with the chosen class and nickname:
-		/// RESULT_ACCOUNT_CREATE, then (as after a login) the full login result and
+		/// Creates the account from the new-account template with the chosen class and nickname and
+		/// the tutorial's item: RESULT_ACCOUNT_CREATE, then (as after a login) the full login result and
 		/// REQUEST_ENTER_USER. An empty nickname or an existing account is refused with
 		/// ERROR_REASON_INVALID_DATA.
 		/// </summary>
@@ -164,6 +164,7 @@ namespace GameServer
 			}
 
 			CreateAccount(request.idLogin.strID, request.nickName, request.iCharacterType);
+			AddItem(data.account, TutorialItemCid, 1);
 
 			AnswerTo(result, request, 1);
 			connection.Send(result.ToByte());

@@ -47,6 +47,26 @@ namespace GameServer
 		}
 
 		/// <summary>
+		/// Each waiting popup text once as POPUP_MESSAGE ("$" a new line); nothing when none waits.
+		/// </summary>
+		void SendPopupMessages(Connection connection, SMESSAGE_REQUEST request)
+		{
+			if (data.account == null)
+			{
+				return;
+			}
+			foreach (string text in data.account.popupMessages)
+			{
+				SMESSAGE_POPUP_MESSAGE popup = new SMESSAGE_POPUP_MESSAGE(Definition.Protocol.CGNETMESSAGE_POPUP_MESSAGE);
+				AnswerTo(popup, request, 1);
+				popup.strMessage = text;
+				connection.Send(popup.ToByte());
+				Console.WriteLine("[Game]     popup: {0}", text);
+			}
+			data.account.popupMessages.Clear();
+		}
+
+		/// <summary>
 		/// Makes sStartClassType the start hunter (ChangeCharacter, SelectHunter). The account must
 		/// hold a character of that class, and a named select character must be the account's; else
 		/// ERROR_REASON_INVALID_DATA, which the client shows without changing its start class.

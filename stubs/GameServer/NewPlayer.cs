@@ -1,6 +1,6 @@
 // Stand-in for the game server's first-launch requests: the language the player picks
 // (SET_LANGUAGE, no reply) and the tutorial item the client deletes when the tutorial is skipped
-// (DELETE_ITEM).
+// (DELETE_ITEM), which a new account is given.
 using System;
 using Server;
 using static Server.MsgStruct;
@@ -9,6 +9,9 @@ namespace GameServer
 {
 	public partial class ServerStandIn
 	{
+		// The guardian summon ticket the tutorial's skip deletes (TutorialProcess.Skip_Tutorial_CB_2).
+		const int TutorialItemCid = 500041;
+
 		/// <summary>
 		/// SET_LANGUAGE: the client sends it without waiting (ServerMessage.SetLanguage), so it has no reply.
 		/// </summary>

@@ -82,6 +82,7 @@ namespace GameServer
 		/// The account the server holds (null: none yet).
 		/// </summary>
 		public Account Account { get { return data.account; } }
+		public Settings Settings { get { return data.settings; } }
 		readonly string gameServerHost;
 
 		public static void Main(string[] args)

@@ -1,8 +1,8 @@
 // Stand-in for the game server's quest, reward, event and account requests: main quest rewards,
-// story quests, hunter level-up rewards, coupons and recommenders, the favourites backup, account
-// mapping, nickname and guild name changes and account deletion. Quest targets and rewards come
-// from the game tables in assets/GlobalData.json (the rows the client reads too); coupons from the
-// settings of the account file.
+// server (daily) quests, story quests, hunter level-up rewards, coupons and recommenders, the
+// favourites backup, account mapping, nickname and guild name changes and account deletion. Quest
+// targets and rewards come from the game tables in assets/GlobalData.json (the rows the client reads
+// too); coupons from the settings of the account file, server quests from the account.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -69,6 +69,19 @@ namespace GameServer
 		public int likeDataVersion;
 		public string likeGuardian = string.Empty;
 		public string likeItem = string.Empty;
+		public List<ServerQuest> serverQuests = new List<ServerQuest>();
+	}
+
+	/// <summary>
+	/// A quest the server hands out (SEND_NEW_QUEST_INFO) with the account's progress in it
+	/// (SEND_NEW_QUEST_USER_INFO): value -1 once the reward was taken. questType is QUEST_TYPE
+	/// (1 daily, 2 event); rewardType is REWARD_TYPE. The quests expire at the next midnight.
+	/// </summary>
+	public class ServerQuest
+	{
+		public int id, questType, groupId, actionType, valueId, valueCount, rewardType, rewardId, rewardAmount, value;
+		public string name = string.Empty;
+		public string contents = string.Empty;
 	}
 
 	public class StoryQuest
@@ -340,6 +353,70 @@ namespace GameServer
 				row.questID, type, count, result.nNextQuestID, account.gold, account.crystal + account.crystalFree, account.medal);
 			AnswerTo(result, request, 1);
 			connection.Send(result.ToByte());
+		}
+
+		/// <summary>
+		/// SEND_NEW_QUEST_INFO (the account's server quests, no reward previews) and
+		/// SEND_NEW_QUEST_USER_INFO (their progress), sent at check-in. Both classes only read, so
+		/// the counts and the records' own ToByte follow the SEND head.
+		/// </summary>
+		void SendServerQuests(Connection connection, Account account)
+		{
+			DateTime expires = DateTime.Today.AddDays(1);
+			MemoryStream quests = new MemoryStream();
+			MemoryStream progress = new MemoryStream();
+			foreach (ServerQuest quest in account.events.serverQuests)
+			{
+				NewQuest info = new NewQuest
+				{
+					m_QuestType = quest.questType, m_ID = quest.id, m_GroupID = quest.groupId, m_ActionType = quest.actionType,
+					m_ValueID = quest.valueId, m_ValueCount = quest.valueCount, m_RewardType = quest.rewardType,
+					m_RewardID = quest.rewardId, m_RewardAmount = quest.rewardAmount, m_Name = quest.name, m_Contents = quest.contents,
+				};
+				info.m_StartTime.time = DateTime.Today;
+				info.m_EndTime.time = expires;
+				MsgStruct.AddMemoryStream(quests, info.ToByte());
+				NEW_QUEST_INFO_ITEM item = new NEW_QUEST_INFO_ITEM
+				{
+					id = quest.id, value = quest.value, groupId = quest.groupId, questType = quest.questType,
+					actionType = quest.actionType, targetValueId = quest.valueId, targetValueCount = quest.valueCount,
+				};
+				item.expired.time = expires;
+				MsgStruct.AddMemoryStream(progress, item.ToByte());
+			}
+			int count = account.events.serverQuests.Count;
+			connection.Send(Frame(new SMESSAGE_SEND(Definition.Protocol.CGNETMESSAGE_SEND_NEW_QUEST_INFO).ToByte(), Int32Bytes(count), Int32Bytes(0), quests.ToArray()));
+			connection.Send(Frame(new SMESSAGE_SEND(Definition.Protocol.CGNETMESSAGE_SEND_NEW_QUEST_USER_INFO).ToByte(), Int32Bytes(count), progress.ToArray()));
+		}
+
+		/// <summary>
+		/// NEW_QUEST_REWARD (questType, questId, characterType after the head; the request class
+		/// only writes): the reward of a finished server quest, once; its value becomes -1, the
+		/// client's "taken" mark. Otherwise ERROR_REASON_INVALID_DATA and no rewards.
+		/// </summary>
+		void OnNewQuestReward(Connection connection, byte[] frame)
+		{
+			SMESSAGE_REQUEST_GAME request = new SMESSAGE_REQUEST_GAME(frame);
+			int questId = BitConverter.ToInt32(frame, GameRequestHead + 4);
+			Account account = data.account;
+			ServerQuest quest = account == null ? null : account.events.serverQuests.Find(q => q.id == questId);
+			SMESSAGE_RESULT_GAME result = new SMESSAGE_RESULT_GAME(Definition.Protocol.CGNETMESSAGE_RESULT_NEW_QUEST_REWARD);
+			if (quest == null || quest.value == -1 || quest.value < quest.valueCount)
+			{
+				Console.WriteLine("[Game]     server quest {0} is not finished or was rewarded", questId);
+				AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_INVALID_DATA);
+				connection.Send(Frame(result.ToByte(), Int32Bytes(0)));
+				return;
+			}
+			quest.value = -1;
+			REWARD_OBJECT_SERVER reward = new REWARD_OBJECT_SERVER();
+			reward.nType = quest.rewardType;
+			reward.cid = quest.rewardId;
+			reward.nAdditionalInfo = quest.rewardAmount;
+			reward.eid = GiveReward(account, (REWARD_TYPE)quest.rewardType, quest.rewardId, quest.rewardAmount);
+			Console.WriteLine("[Game]     server quest {0} rewarded: {1}; gold {2}", questId, reward, account.gold);
+			AnswerTo(result, request, 1);
+			connection.Send(Frame(result.ToByte(), Int32Bytes(1), reward.ToByte()));
 		}
 
 		/// <summary>
@@ -625,6 +702,20 @@ namespace GameServer
 			account.nickName = name;
 			Console.WriteLine("[Game]     nickname {0} -> {1}; crystals {2}", request.oldNickName, name, account.crystal + account.crystalFree);
 			AnswerTo(result, request, 1);
+			connection.Send(result.ToByte());
+		}
+
+		/// <summary>
+		/// GUILD_NAME_CHANGE for 200 crystals (NickNameChangeWindow.GuildNameChange): the account
+		/// belongs to no guild (NOFITY_ACCOUNT_GUILD sends eidGuild 0), so it is refused and nothing
+		/// is spent.
+		/// </summary>
+		void OnGuildNameChange(Connection connection, byte[] frame)
+		{
+			SMESSAGE_REQUEST_GUILD_NAME_CHANGE request = new SMESSAGE_REQUEST_GUILD_NAME_CHANGE(frame);
+			SMESSAGE_RESULT_GAME result = new SMESSAGE_RESULT_GAME(Definition.Protocol.CGNETMESSAGE_RESULT_GUILD_NAME_CHANGE);
+			Console.WriteLine("[Game]     guild name change to \"{0}\" refused: the account has no guild", request.strGuildName);
+			AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_INVALID_DATA);
 			connection.Send(result.ToByte());
 		}
 	}

@@ -44,6 +44,11 @@ namespace GameServer
 		/// Gold and stamina bought with crystals (BUY_CASH), by the row the client sends (nBuyIndex).
 		/// </summary>
 		public List<MoneyRow> moneyRows = new List<MoneyRow>();
+
+		/// <summary>
+		/// The crystals a BM package mails on each day's receipt (UPDATE_BM_INFO), by attend table.
+		/// </summary>
+		public Dictionary<int, int> bmDailyCrystals = new Dictionary<int, int>();
 	}
 
 	public class MoneyRow
@@ -287,7 +292,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// SEND_GACHAINFO entries: the account's openings per event gacha.
+		/// SEND_GACHAINFO entries: the account's openings of each event gacha of the list, 0 when
+		/// never opened (the client counts a limited box without an entry as used up).
 		/// </summary>
 		void FillGachaInfo(SMESSAGE_GACHA_INFO_HEAD gacha)
 		{
@@ -295,13 +301,14 @@ namespace GameServer
 			{
 				return;
 			}
-			foreach (GachaCount count in data.account.shop.gachaCounts)
+			foreach (GachaSetting setting in data.settings.shops.gachas)
 			{
+				GachaCount count = data.account.shop.gachaCounts.Find(c => c.gacha == setting.uid);
 				GACHA_INFO_CLIENT info = new GACHA_INFO_CLIENT();
-				info.eid = count.eid;
+				info.eid = count == null ? 0 : count.eid;
 				info.eidUser = data.account.accountKey;
-				info.eidGacha = count.gacha;
-				info.nCount = count.count;
+				info.eidGacha = setting.uid;
+				info.nCount = count == null ? 0 : count.count;
 				gacha.gacha_infos.Add(info);
 			}
 		}
@@ -602,7 +609,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// UPDATE_BM_INFO: today's receipt of a package the account holds, once a day.
+		/// UPDATE_BM_INFO: the day's receipt of a package the account holds, 20 hours after the last
+		/// (the client's wait, BMEvent_BtnSuccesive); isUsed counts the receipts left.
 		/// </summary>
 		void OnUpdateBmInfo(Connection connection, byte[] frame)
 		{
@@ -611,7 +619,7 @@ namespace GameServer
 			Account account = data.account;
 			DateTime now = DateTime.Now;
 			BmRecord record = account == null ? null : account.shop.bm.Find(b => b.attendTable == request.nAttendTable);
-			if (record == null || record.isUsed == 0 || record.received.Date == now.Date || record.expired < now)
+			if (record == null || record.isUsed <= 0 || now - record.received < TimeSpan.FromHours(20) || record.expired < now)
 			{
 				Console.WriteLine("[Game]     BM package {0}: nothing to receive", request.nAttendTable);
 				AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_INVALID_DATA);
@@ -619,8 +627,12 @@ namespace GameServer
 				return;
 			}
 			record.continueCount++;
+			record.isUsed--;
 			record.received = now;
-			Console.WriteLine("[Game]     BM package {0}: day {1} received", record.attendTable, record.continueCount);
+			int crystals;
+			data.settings.shops.bmDailyCrystals.TryGetValue(record.attendTable, out crystals);
+			account.mails.Add(new Mail { eid = account.NewEid(), rewardType = (int)REWARD_TYPE.eREWARD_CRYSTAL, rewardInfo = crystals, sendTime = now, text = "Package day " + record.continueCount });
+			Console.WriteLine("[Game]     BM package {0}: day {1} received, {2} crystals mailed, {3} days left", record.attendTable, record.continueCount, crystals, record.isUsed);
 			AnswerTo(result, request, 1);
 			result.nAttendTable = record.attendTable;
 			result.nContinueCount = record.continueCount;

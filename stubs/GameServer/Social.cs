@@ -382,28 +382,14 @@ namespace GameServer
 			foreach (long eidMail in mailUIDs)
 			{
 				Mail mail = data.account.mails.Find(m => m.eid == eidMail);
-				if (mail == null)
+				if (mail == null || mail.rewardType == -1)
 				{
 					continue;
 				}
 				REWARD_OBJECT reward = TakeAttachment(data.account, mail);
 				result.rewardInfo.Add(new REWARD_OBJECT_MAILUID(mail.eid, reward.nType, reward.eid, reward.cid, reward.nAdditionalInfo));
 			}
-			// REWARD_OBJECT_MAILUID.ToByte writes the mail id over the start of the record (its
-			// stream starts at position 0), so each record is written as its reader reads it: the
-			// REWARD_OBJECT_SERVER fields, then the mail id.
-			List<REWARD_OBJECT_MAILUID> rewards = result.rewardInfo;
-			result.rewardInfo = new List<REWARD_OBJECT_MAILUID>();
-			byte[] head = result.ToByte();
-			System.IO.MemoryStream records = new System.IO.MemoryStream();
-			records.Write(head, 0, head.Length - 4);
-			MsgStruct.AddMemoryStream(records, Int32Bytes(rewards.Count));
-			foreach (REWARD_OBJECT_MAILUID reward in rewards)
-			{
-				MsgStruct.AddMemoryStream(records, ((REWARD_OBJECT_SERVER)reward).ToByte());
-				MsgStruct.AddMemoryStream(records, BitConverter.GetBytes(reward.MailUID));
-			}
-			connection.Send(Frame(records.ToArray()));
+			connection.Send(result.ToByte());
 		}
 
 		void OnDeleteMail(Connection connection, byte[] frame)
@@ -420,12 +406,14 @@ namespace GameServer
 				result.nResult = removed == request.deleteMailEids.Count ? 1 : (int)ERROR_REASON.ERROR_REASON_INVALID_DATA;
 				Console.WriteLine("[Game]     {0} of {1} mails deleted, {2} left", removed, request.deleteMailEids.Count, data.account.mails.Count);
 			}
-			connection.Send(result.ToByte());
+			// Its reader stops at nResult; the request's idPacket follows, as SMESSAGE_RESULT_INT_GAME
+			// lays them out for the client's reply matching (ServerMessage.resultTriggerGetDeleteKey).
+			connection.Send(Frame(result.ToByte(), BitConverter.GetBytes(request.idPacket)));
 		}
 
 		/// <summary>
-		/// A mail to friends: every receiver must be a friend, and the day's count (one per
-		/// receiver) may not pass 50. The receivers' mailboxes are not held here.
+		/// A mail to players (friends, or a sender replied to): every receiver must be a known player,
+		/// and the day's count (one per receiver) may not pass 50. The receivers' mailboxes are not held here.
 		/// </summary>
 		void OnSendMail(Connection connection, byte[] frame)
 		{
@@ -436,7 +424,7 @@ namespace GameServer
 			{
 				AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_NOACCOUNT_INFO);
 			}
-			else if (request.ReceiveIDs.Count == 0 || !request.ReceiveIDs.TrueForAll(id => account.friends.Exists(f => f.eid == id))
+			else if (request.ReceiveIDs.Count == 0 || !request.ReceiveIDs.TrueForAll(id => FindPlayer(id) != null)
 				|| account.sendMailCount + request.ReceiveIDs.Count > MAX_SEND_MAIL_COUNT)
 			{
 				AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_INVALID_DATA);

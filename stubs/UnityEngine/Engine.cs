@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's player loop (no Unity counterpart as a class): the API the host
 // calls to register scenes, load the first one and run frames, and the loop itself: Awake/OnEnable/
-// Start/Update/LateUpdate/OnDisable/OnDestroy called by name as Unity does, coroutines, Invoke,
+// Start (then OnBecameVisible)/Update/LateUpdate/OnDisable/OnDestroy called by name as Unity does, coroutines, Invoke,
 // end-of-frame destruction and scene changes.
 //
 // Host API:
@@ -81,6 +81,8 @@ namespace UnityEngine
 					var routine = r as IEnumerator;
 					if (routine != null)
 						StartCoroutine(mb, routine, null);
+					// Nothing is culled here: what runs is in view from its first frame.
+					Call(mb, "OnBecameVisible", null);
 				}
 			}
 			while (Time.fixedTime + Time.fixedDeltaTime <= Time.time)

@@ -241,13 +241,33 @@ namespace UnityEngine
 			transform.parentValue = null;
 		}
 
+		// Every behaviour of the tree gets OnDisable/OnDestroy while the others are still there, then
+		// all of it is gone.
 		static void DestroyTree(GameObject go)
+		{
+			RetireTree(go);
+			MarkDestroyed(go);
+		}
+
+		static void RetireTree(GameObject go)
+		{
+			foreach (Component c in go.components.ToArray())
+				if (c is MonoBehaviour && !c.destroyed)
+					Engine.Retire((MonoBehaviour)c);
+			foreach (Transform child in go.transform.children.ToArray())
+				RetireTree(child.gameObject);
+		}
+
+		static void MarkDestroyed(GameObject go)
 		{
 			foreach (Component c in go.components.ToArray())
 				if (!(c is Transform))
-					c.DestroyNow();
+				{
+					go.components.Remove(c);
+					c.destroyed = true;
+				}
 			foreach (Transform child in go.transform.children.ToArray())
-				DestroyTree(child.gameObject);
+				MarkDestroyed(child.gameObject);
 			go.transform.destroyed = true;
 			go.destroyed = true;
 		}

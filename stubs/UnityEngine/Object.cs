@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.Object): base of every engine object, with Unity's
-// "destroyed objects compare equal to null" rule, Instantiate (clones a GameObject tree with its
+// "destroyed objects (and components made with new) compare equal to null" rule, Instantiate (clones a GameObject tree with its
 // components' serialized field values), Destroy (at the end of the frame) and the object searches.
 using System;
 using System.Collections;
@@ -30,7 +30,8 @@ namespace UnityEngine
 
 		public override int GetHashCode() { return instanceID; }
 
-		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
+		// A component made with new (on no GameObject) has no engine object either.
+		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed || (o is Component c && ReferenceEquals(c.gameObjectValue, null)); }
 
 		public static bool operator ==(Object x, Object y)
 		{
@@ -249,7 +250,10 @@ namespace UnityEngine
 					if (type.IsInstanceOfType(c))
 						found.Add(c);
 			}
-			return found.ToArray();
+			// An array of the asked type, as callers cast it (FindObjectsOfType(typeof(UICamera)) as UICamera[]).
+			var result = (Object[])Array.CreateInstance(typeof(Object).IsAssignableFrom(type) ? type : typeof(Object), found.Count);
+			found.CopyTo(result);
+			return result;
 		}
 
 		public static T[] FindObjectsOfType<T>() where T : Object

@@ -98,7 +98,7 @@ namespace Game.Tests
 			return result;
 		}
 
-		public static GameSession Start(bool returning = true)
+		static GameSession Start(bool returning)
 		{
 			var game = new GameSession(FreePort());
 			Environment.SetEnvironmentVariable("GAME_ASSETS_DIR", Path.Combine(game.repo, "assets"));
@@ -111,15 +111,26 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// Runs until the main menu is reached and its buttons are up, then closes the day's attendance window.
+		/// Runs until the main menu is reached and its buttons are up, then closes the day's notices
+		/// and the day's attendance window, as a player does (StagePropertie.CheckAttendEvent).
 		/// </summary>
 		public void ReachMainMenu()
 		{
 			Xunit.Assert.True(RunUntil(() => InMainMenu && MenuBtnUI.instance != null, 3000), "the main menu was not reached: " + MenuState + "\n" + Screen());
-			Wait(60);
-			if (GHSingleton<AttendEvent, AttendEventAttribute>.IsActive)
-				Click("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/AttendEvent/BtnConfirm");
-			Xunit.Assert.True(RunUntil(() => !GHGlobal.instance.ingWaitAttendEventUI, 600), "the attendance window stayed:\n" + Screen());
+			const string popups = "MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/";
+			for (int frames = 0; frames < 1200 && (GHGlobal.instance.ingWaitNoticeUI || GHGlobal.instance.ingWaitAttendEventUI); frames += 30)
+			{
+				Wait(30);
+				string screen = Screen();
+				if (screen.Contains(popups + "NoticePopup/PopupIncludeText/bottom/BtnClose\n"))
+					Click(popups + "NoticePopup/PopupIncludeText/bottom/BtnClose");
+				else if (screen.Contains(popups + "NoticePopup/BtnClose\n"))
+					Click(popups + "NoticePopup/BtnClose");
+				else if (screen.Contains(popups + "AttendEvent/Days"))
+					Click(popups + "AttendEvent/BtnConfirm");
+			}
+			Xunit.Assert.False(GHGlobal.instance.ingWaitNoticeUI || GHGlobal.instance.ingWaitAttendEventUI, "the notices or the attendance window stayed:\n" + Screen());
+			Wait(30);	// the attendance reply
 		}
 
 		/// <summary>

@@ -1,38 +1,27 @@
-using System;
-using System.Collections.Generic;
-using System.IO;
-using System.Reflection;
-using Client;
 using Server;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
-	// The sale job from the main menu: Inventory, Sell, the first item, Sell, OK. The server pays the
-	// table's sell price and drops the item; the client adds the same gold and removes it too.
+	// The item jobs from the main menu, each in a fresh game with the account of account.json.
 	public class ItemJobTests
 	{
+		const string BtnInventory = "MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnInventory";
+		const string ItemMenu = "MenuContentsUI/Camera/Panel/MiddleAnchor/ItemMenu/";
+
+		// Sale: Inventory, Sell, the first item, Sell, OK. The server pays the table's sell price and
+		// drops the item; the client adds the same gold and removes it too.
 		[Fact]
-		public void SellItem_FromTheMenu_GoldComesFromTheServer()
+		public void SellItem() => GameSession.Run(game =>
 		{
-			// The server stand-in prices items from the game tables in the repository's assets/.
-			if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_ASSETS_DIR")))
-				foreach (var meta in typeof(GameSession).Assembly.GetCustomAttributes<System.Reflection.AssemblyMetadataAttribute>())
-					if (meta.Key == "Repository")
-						Environment.SetEnvironmentVariable("GAME_ASSETS_DIR", Path.Combine(meta.Value, "assets"));
-			GameSession game = GameSession.Start();
-			Assert.True(game.RunUntil(() => GameSession.InMainMenu && MenuBtnUI.instance != null, 3000), "the main menu was not reached");
-			game.Wait(60);
-			if (GHSingleton<AttendEvent, AttendEventAttribute>.IsActive)
-				game.Click("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/AttendEvent/BtnConfirm");
-			Assert.True(game.RunUntil(() => !GHGlobal.instance.ingWaitAttendEventUI, 600), "the attendance window stayed");
+			game.ReachMainMenu();
 			int goldBefore = game.Server.Account.gold;
 			int itemsBefore = GHGlobal.inventoryItemUIDMap.Count;
 
-			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnInventory");
-			game.Wait(90);
-			game.Click("MenuContentsUI/Camera/Panel/MiddleAnchor/ItemMenu/BtnItemSell");
+			game.Click(BtnInventory);
+			game.Wait(60);
+			game.Click(ItemMenu + "BtnItemSell");
 			game.Wait(150);
 			game.Click("MenuUI/MenuMainItemListUI2/AnchorCenter/Panel/ItemListInventory/ItemBox");
 			game.Wait(60);
@@ -40,11 +29,149 @@ namespace Game.Tests
 			game.Wait(60);
 			game.Click("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/ConfirmUI/ConfirmButton");
 
-			bool paid = game.RunUntil(() => game.Server.Account.gold > goldBefore && GHGlobal.instance.UserGold == game.Server.Account.gold, 300);
-			Assert.True(paid, "the sale did not pay:\n" + game.Screen());
+			Assert.True(game.RunUntil(() => game.Server.Account.gold > goldBefore && GHGlobal.instance.UserGold == game.Server.Account.gold, 300), "the sale did not pay:\n" + game.Screen());
 			Assert.Equal(itemsBefore - 1, GHGlobal.inventoryItemUIDMap.Count);
 			Assert.Equal(GHGlobal.inventoryItemUIDMap.Count, game.Server.Account.items.Count);
 			Assert.Contains("SellResultConfirm/MainInfo/GoodsInfo/lblResultGoods  \"" + (game.Server.Account.gold - goldBefore) + "\"", game.Screen());
+		});
+
+		const string InventoryList = "MenuUI/MenuMainItemListUI2/AnchorCenter/Panel/ItemListInventory";
+		const string InfoBox = "MenuContentsUI2/Camera/Panel/MiddleAnchor/NewItemInfoBox/";
+
+		// Opens Inventory > Items and waits for the item boxes.
+		static void OpenInventory(GameSession game)
+		{
+			game.Click(BtnInventory);
+			game.Wait(60);
+			game.Click(ItemMenu + "BtnItemInventory");
+			Assert.True(game.RunUntil(() => Box(0) != null, 300), "the inventory shows no item box:\n" + game.Screen());
 		}
+
+		// The box of item cid (any box for 0) in a list of MenuMainItemListUI2.
+		static GameObject Box(int cid, string listPath = InventoryList)
+		{
+			Transform list = GameObject.Find(listPath) == null ? null : GameObject.Find(listPath).transform;
+			for (int i = 0; list != null && i < list.childCount; i++)
+			{
+				ShopItemBox box = list.GetChild(i).GetComponent<ShopItemBox>();
+				if (box != null && box.gameObject.activeInHierarchy && box.itemAttribute != null && (cid == 0 || box.itemAttribute.id == cid))
+					return box.gameObject;
+			}
+			return null;
+		}
+
+		// Equip: the warrior's weapon (item 101, cid 111001) from its box, then the info box's equip
+		// button. The server puts it in the warrior's slot; the client's slot and button follow.
+		[Fact]
+		public void EquipItem() => GameSession.Run(game =>
+		{
+			game.ReachMainMenu();
+			OpenInventory(game);
+			Assert.True(UICamera.SimulateClick(Box(111001)), "no box for the warrior weapon:\n" + game.Screen());
+			game.Wait(30);
+			Assert.Contains(InfoBox + "1stButton/Text  \"Equip\"", game.Screen());
+
+			game.Click(InfoBox + "1stButton");
+
+			Assert.True(game.RunUntil(() => GHGlobal.classAttributeMap[ClassType.PC_Warrior].equipItemMap[ITEM_TYPE.WEAPON]?.itemUID == 101, 300), "the weapon was not equipped:\n" + game.Screen());
+			Assert.Equal(101, game.Server.Account.characters.Find(c => c.classType == 0).weapon);
+			Assert.Null(Box(111001));
+			Assert.Contains(InfoBox + "1stButton/Text  \"Unequip\"", game.Screen());
+		});
+
+		// Extension: the space counter's button, then OK on the price (item 500029: 20 crystals). The
+		// server adds 5 slots and takes the crystals; the client shows the new size.
+		[Fact]
+		public void ExtendInventory() => GameSession.Run(game =>
+		{
+			game.ReachMainMenu();
+			OpenInventory(game);
+			int size = game.Server.Account.maxItemCount, crystal = game.Server.Account.crystal;
+
+			game.Click("MenuContentsUI/Camera/Panel/MiddleAnchor/NewInventory/Inventory/InventorySpace/BtnExtend");
+			game.Wait(30);
+			game.Click("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/ItemTradingConfirmUI/ConfirmButton");
+
+			Assert.True(game.RunUntil(() => GHGlobal.instance.userInfo.maxHaveItemCount == size + 5, 300), "the inventory was not extended:\n" + game.Screen());
+			Assert.Equal(size + 5, game.Server.Account.maxItemCount);
+			Assert.Equal(crystal - 20, game.Server.Account.crystal);
+			Assert.Equal(game.Server.Account.crystal, GHGlobal.instance.UserCrystal);
+			string screen = game.Screen();
+			Assert.Contains("/ " + (size + 5) + ")\"", screen);
+			Assert.Contains("OnlyConfirmUI/TextTitle  \"Extended\"", screen);
+		});
+
+		// An EXP boost (item 106, cid 500050, 2 held) from the consumables tab: Use, then OK. The
+		// server takes one and echoes the end time (now + the item's 2 hours); the client starts the boost.
+		[Fact]
+		public void UseExpItem() => GameSession.Run(game =>
+		{
+			game.ReachMainMenu();
+			OpenInventory(game);
+			game.Click("MenuContentsUI/Camera/Panel/MiddleAnchor/NewInventory/Inventory/ItemTpyeTap/Consumable");
+			Assert.True(game.RunUntil(() => Box(500050) != null, 300), "no box for the EXP boost:\n" + game.Screen());
+			UICamera.SimulateClick(Box(500050));
+			game.Wait(30);
+			game.Click(InfoBox + "1stButton");
+			game.Wait(30);
+			game.Click("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/ConfirmUI/ConfirmButton");
+
+			Assert.True(game.RunUntil(() => EXPItemUseInfo.IsEXPBoostNow, 300), "the boost did not start:\n" + game.Screen());
+			Assert.Equal(1, game.Server.Account.items.Find(i => i.eid == 106).count);
+			Assert.Equal(1, GHGlobal.inventoryItemUIDMap[106].count);
+			Assert.Equal(500050, GHGlobal.instance.userInfo.isActiveExpItem);
+			Assert.InRange((GHGlobal.instance.userInfo.isActiveExpItemTime - GHGlobal.GetCurrentRealDateTime()).TotalMinutes, 118, 120);
+		});
+
+		// Enchant with stones: the warrior weapon (item 101) from its box, Enchant, then the stone
+		// button. The server takes the table's 1 stone (item 500005) and rolls the next level's 90%;
+		// the client takes the same stone and shows the server's outcome.
+		[Fact]
+		public void EnchantItem() => GameSession.Run(game =>
+		{
+			game.ReachMainMenu();
+			OpenInventory(game);
+			UICamera.SimulateClick(Box(111001));
+			game.Wait(30);
+			game.Click(InfoBox + "2stButton");
+			game.Wait(30);
+			Assert.Contains("ItemEnchantWindow/ConfirmButton/needStoneCount  \"1\"", game.Screen());
+
+			game.Click("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/ItemEnchantWindow/ConfirmButton");
+
+			Assert.True(game.RunUntil(() => GHSingleton<ItemEnchantResultWindow, ItemEnchantResultWindowAttribute>.IsActive, 300), "no enchant result:\n" + game.Screen());
+			Assert.Equal(9, game.Server.Account.items.Find(i => i.cid == 500005).count);
+			Assert.Equal(9, GHGlobal.instance.UserEnchantStone.Count);
+			int grade = game.Server.Account.items.Find(i => i.eid == 101).grade;
+			Assert.Equal(grade, GHGlobal.inventoryItemUIDMap[101].enchantIndex);
+			Assert.Contains("ItemEnchantResultWindow/ResultMessage  \"" + (grade == 1 ? "Enchanted" : "The enchant failed") + "\"", game.Screen());
+		});
+
+		// Item shop: Summon, the consumables tab (ShopUI), the SP potion (cid 100201, not held), Buy,
+		// OK. The server makes a new stack and takes the table's 100 gold; the client adds the stack.
+		[Fact]
+		public void BuyNewItem() => GameSession.Run(game =>
+		{
+			game.ReachMainMenu();
+			int gold = game.Server.Account.gold, items = game.Server.Account.items.Count;
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnLuckyBox");
+			game.Wait(60);
+			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/LuckyBox/TabConsumeBox");
+			const string shopList = "MenuUI/MenuMainItemListUI2/AnchorCenter/Panel/ItemListShop";
+			Assert.True(game.RunUntil(() => Box(100201, shopList) != null, 300), "the shop shows no SP potion:\n" + game.Screen());
+			UICamera.SimulateClick(Box(100201, shopList));
+			game.Wait(30);
+			Assert.Contains("ItemInfoBox/TextPriteMoneyValue  \"100\"", game.Screen());
+			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/ItemInfoBox/3stButton");
+			game.Wait(30);
+			game.Click("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/ItemTradingConfirmUI/ConfirmButton");
+
+			Assert.True(game.RunUntil(() => GHGlobal.instance.IshaveItem(100201), 300), "the potion was not bought:\n" + game.Screen());
+			Assert.Equal(items + 1, game.Server.Account.items.Count);
+			Assert.Equal(1, game.Server.Account.items.Find(i => i.cid == 100201).count);
+			Assert.Equal(gold - 100, game.Server.Account.gold);
+			Assert.Equal(game.Server.Account.gold, GHGlobal.instance.UserGold);
+			Assert.Contains("OnlyConfirmUI/LabelDescription  \"SP potion: bought.\"", game.Screen());
+		});
 	}
 }

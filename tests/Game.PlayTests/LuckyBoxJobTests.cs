@@ -1,45 +1,58 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Reflection;
-using Server;
-using UnityEngine;
 using Xunit;
-using static Server.MsgStruct;
 
 namespace Game.Tests
 {
-	// The lucky box job from the main menu: Summon, the crystal guardian box, OK; the server draws a
-	// guardian from its box and charges the price, the client shows the crystals the server left.
+	// The lucky box job from the main menu: Summon, the crystal guardian box, OK (OPEN_LUCKBOX), then
+	// the event gacha the server pushed in its list, OK (OPEN_EVENT_LUCKBOX). The server draws each
+	// guardian from its own draws and charges the price; the client shows the drawn guardian, the
+	// crystals the server left and the event box's uses left.
 	public class LuckyBoxJobTests
 	{
-		const string Item = "MenuUI/MenuMainItemListUI/AnchorCenter/Panel/LuckyBoxItemList/LuckyBoxItem0";
+		const string List = "MenuUI/MenuMainItemListUI/AnchorCenter/Panel/LuckyBoxItemList/";
+		const string Window = "MenuContentsUI2/Camera/Panel/MiddleAnchor/OpenGuardianBox/";
+		// The draws of account.json and their monsters' names in GlobalData.json.
+		static readonly Dictionary<int, string> Names = new Dictionary<int, string> { { 800001, "Slime" }, { 800002, "Goblin" }, { 800003, "Wolf" } };
 
-		[Fact]
-		public void GuardianBox_TheServerDrawsAndCharges()
+		static GameServer.Guardian Open(GameSession game, string box, int guardians)
 		{
-			GameSession game = GameSession.Start(returning: true);
-			// Today's attendance already counted, so its window does not hold the menu.
-			game.Server.Account.recentLogin = DateTime.Now;
-			Assert.True(game.RunUntil(() => GameSession.InMainMenu && !GHGlobal.instance.ingWaitAttendEventUI, 3000), "the main menu was not reached");
-			int crystals = game.Server.Account.crystal + game.Server.Account.crystalFree;
-			int guardians = game.Server.Account.guardians.Count;
-
-			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnLuckyBox");
-			game.Wait(150);
-			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/LuckyBox/TabGuardianBox");
-			Assert.True(game.RunUntil(() => game.Screen().Contains(Item + "/cost  \"30\""), 300), "no guardian box in the list");
-			game.Click(Item + "/btnOpen");
+			game.Click(List + box + "/BtnOpen");
 			game.Wait(30);
 			game.Click("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/ConfirmUI/ConfirmButton");
-
 			Assert.True(game.RunUntil(() => game.Server.Account.guardians.Count == guardians + 1, 600), "the server drew no guardian");
 			GameServer.Guardian drawn = game.Server.Account.guardians[guardians];
-			Assert.Contains(drawn.cid, new[] { 800001, 800002, 800003 });
-			Assert.Equal(crystals - 30, game.Server.Account.crystal + game.Server.Account.crystalFree);
-			Assert.True(game.RunUntil(() => GHGlobal.instance.guardianInfoMap.ContainsUID(drawn.eid), 300), "the client did not get the guardian");
-			Assert.Equal(crystals - 30, GHGlobal.instance.UserCrystal);
-			Assert.True(game.RunUntil(() => game.Screen().Contains("Money/Crystal/Label  \"" + (crystals - 30) + "\""), 60), "the crystal button shows another count");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "GuardianName  \"" + Names[drawn.cid] + "\"") && game.Screen().Contains(Window + "ButtonConfirm"), 600), "the drawn guardian is not shown:\n" + game.Screen());
+			Assert.True(GHGlobal.instance.guardianInfoMap.ContainsUID(drawn.eid));
+			return drawn;
 		}
+
+		[Fact]
+		public void GuardianBoxAndEventGacha_TheServerDrawsAndCharges() => GameSession.Run(game =>
+		{
+			game.ReachMainMenu();
+			GameServer.Account account = game.Server.Account;
+			int crystals = account.crystal + account.crystalFree;
+			int guardians = account.guardians.Count;
+
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnLuckyBox");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(List + "LuckyBoxItem1/cost  \"30\""), 300), "no guardian box in the list:\n" + game.Screen());
+			Assert.Contains(List + "LuckyBoxItem0/scale/Name  \"Wolf week\"", game.Screen());
+			Assert.Contains(List + "LuckyBoxItem0/cost  \"40\"", game.Screen());
+			// The list is built again when the event gacha list arrives.
+			game.Wait(60);
+
+			Assert.Contains(Open(game, "LuckyBoxItem1", guardians).cid, new[] { 800001, 800002, 800003 });
+			Assert.Equal(crystals - 30, account.crystal + account.crystalFree);
+			Assert.Equal(crystals - 30, GHGlobal.instance.UserCrystal);
+			game.Click(Window + "ButtonConfirm");
+			game.Wait(60);
+
+			Assert.Equal(800003, Open(game, "LuckyBoxItem0", guardians + 1).cid);
+			Assert.Equal(crystals - 70, account.crystal + account.crystalFree);
+			Assert.Equal(1, account.shop.gachaCounts.Find(c => c.gacha == 7001).count);
+			Assert.Equal(crystals - 70, GHGlobal.instance.UserCrystal);
+			Assert.Equal(1, GHGlobal.EventGachaInfos.Find(i => i.eidGacha == 7001).nCount);
+			Assert.Contains("Money/Crystal/Label  \"" + (crystals - 70) + "\"", game.Screen());
+		});
 	}
 }

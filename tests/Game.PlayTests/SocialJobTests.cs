@@ -1,62 +1,142 @@
-using System;
-using System.Collections.Generic;
-using System.IO;
-using System.Reflection;
-using Server;
-using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
-	// The friends and chat jobs from the main menu, with the server stand-in's account.
+	// The friends, mail and chat jobs from the main menu, with the server stand-in's account
+	// (account.json: the players Aria, Bram and Cleo, Bram's friend request, three mails).
 	public class SocialJobTests
 	{
-		const string Friend = "MenuContentsUI/Camera/Panel/MiddleAnchor/Friend";
-		const string Chat = "ChattingUIRoot/ChattingUI/Camera/Panel";
+		const string Friend = "MenuContentsUI/Camera/Panel/MiddleAnchor/Friend/";
+		const string Mail = "MenuContentsUI/Camera/Panel/MiddleAnchor/Mail/";
+		const string Rows = "MenuUI/MenuMainItemListUI/AnchorCenter/Panel/";
+		const string Dialogs = "MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/";
+		const string Chat = "ChattingUIRoot/ChattingUI/Camera/Panel/";
 
-		static GameSession ToMenu()
-		{
-			GameSession game = GameSession.Start();
-			Assert.True(game.RunUntil(() => GameSession.InMainMenu && MenuBtnUI.instance != null, 3000), "the main menu was not reached");
-			game.Wait(60);
-			if (GHSingleton<AttendEvent, AttendEventAttribute>.IsActive)
-				game.Click("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/AttendEvent/BtnConfirm");
-			Assert.True(game.RunUntil(() => !GHGlobal.instance.ingWaitAttendEventUI, 600), "the attendance window stayed");
-			game.Wait(30);
-			return game;
-		}
-
-		// Bram's request (account.json) is accepted on the request tab: he is a friend on both sides.
+		// Friends: Aria is found by name and asked (FIND_USER, FRIEND_REQUEST); Bram's request is
+		// accepted (FRIEND_ANSWER), his home visited (DETAIL_FRIEND_INFO) and he is deleted (DELETE_FRIEND).
 		[Fact]
-		public void FriendRequest_AcceptMakesTheSenderAFriend()
+		public void Friends_FindRequestAcceptVisitDelete() => GameSession.Run(game =>
 		{
-			GameSession game = ToMenu();
+			game.ReachMainMenu();
+			GameServer.Account account = game.Server.Account;
 			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnFriend");
 			game.Wait(30);
-			game.Click(Friend + "/TabRequest");
+			game.Click(Friend + "TabFind");
+			// The player's own name is not looked up.
+			game.Input(Friend + "FindFriend/InputNickName", "Hunter");
+			game.Click(Friend + "FindFriend/BtnAddFriend");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("You cannot search for yourself."), 300), game.Screen());
+			Assert.DoesNotContain(Dialogs + "AddFriendWindow/", game.Screen());
+			game.Click(Dialogs + "OnlyConfirmUI/ConfirmButton");
 			game.Wait(30);
-			game.Click("MenuUI/MenuMainItemListUI/AnchorCenter/Panel/FriendListItemBoxList/FriendListItemBox/ButtonChallenge");
+			game.Input(Friend + "FindFriend/InputNickName", "Aria");
+			game.Click(Friend + "FindFriend/BtnAddFriend");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Dialogs + "AddFriendWindow/FriendNickName  \"Aria\""), 300), "Aria was not found:\n" + game.Screen());
+			game.Click(Dialogs + "AddFriendWindow/BtnConfirm");
+			Assert.True(game.RunUntil(() => account.sentFriendRequests.Contains(9001), 300), "no request went to Aria");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("A friend request was sent to Aria."), 300), game.Screen());
+			game.Click(Dialogs + "OnlyConfirmUI/ConfirmButton");
 
+			game.Click(Friend + "TabRequest");
+			game.Wait(30);
+			game.Click(Rows + "FriendListItemBoxList/FriendListItemBox/ButtonChallenge");
 			Assert.True(game.RunUntil(() => GHGlobal.instance.friendInfos.Exists(f => f.userNickName == "Bram"), 300), "Bram did not become a friend");
-			Assert.Contains(game.Server.Account.friends, f => f.nickName == "Bram");
-			Assert.DoesNotContain(game.Server.Account.friendRequests, f => f.nickName == "Bram");
-			game.Click(Friend + "/TabList");
+			Assert.Contains(account.friends, f => f.nickName == "Bram");
+			Assert.DoesNotContain(account.friendRequests, f => f.nickName == "Bram");
+			game.Click(Dialogs + "OnlyConfirmUI/ConfirmButton");
+			game.Click(Friend + "TabList");
 			game.Wait(30);
 			Assert.Contains(" 1 / 30", game.Screen());
-		}
 
-		// The chat box enters the public channel through the game server's answer and the chat
-		// server, and a typed line goes out with the sender's name.
+			// A visit (DETAIL_FRIEND_INFO) shows Bram's hero in the castle and his name on the top bar.
+			game.Click(Rows + "FriendListItemBoxList/FriendListItemBox/ButtonView");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("Profile/UserName  \"Bram\""), 300), game.Screen());
+			Assert.True(game.RunUntil(() => game.Screen().Contains("MenuSpawnPoints/Player1/Level  \"Lv 12\""), 300), game.Screen());
+			game.Click("MenuBtnTopUI/Camera/Panel/TopAnchor/BtnBack");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("Profile/UserName  \"Hunter\""), 300), game.Screen());
+			game.Wait(30);
+
+			game.Click(Rows + "FriendListItemBoxList/FriendListItemBox/BtnDelete");
+			game.Wait(15);
+			game.Click(Dialogs + "ConfirmUI/ConfirmButton");
+			Assert.True(game.RunUntil(() => account.friends.Count == 0, 300), "Bram was not deleted");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("Bram is no longer your friend."), 300), game.Screen());
+			Assert.Empty(GHGlobal.instance.friendInfos);
+		});
+
+		// Mail: the gold mail is received (RECV_ITEM_IN_MAIL), Aria's mail is read (READ_MAIL) and
+		// answered (SEND_MAIL), the item mail is taken with receive all (TAP_ALL_GET_MAIL_ITEM) and
+		// the read mail is deleted (DELETE_MAIL).
 		[Fact]
-		public void Chat_EntersTheChannelAndSendsTheLine()
+		public void Mail_ReceiveReadReplyReceiveAllDelete() => GameSession.Run(game =>
 		{
-			GameSession game = ToMenu();
-			game.Click(Chat + "/BottomAnchor/ChatBtn");
-			Assert.True(game.RunUntil(() => game.Screen().Contains("ChattingUI_채팅방입장"), 300), "the chat channel was not entered");
-			game.Input(Chat + "/BottomLeftAnchor/UI/ChatInput", "Hello hunters");
+			game.ReachMainMenu();
+			GameServer.Account account = game.Server.Account;
+			int gold = account.gold;
+			int items = account.items.Count;
+			int mails = MailManager.instance.GetMails().Count;
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnMail");
+			game.Wait(30);
+			game.Click(Mail + "MailTypeTaps/TabGoldList");
+			game.Wait(15);
+			Assert.Contains("PlayerName  \"Gold from Operator\"", game.Screen());
+			game.Click(Rows + "ReceiveMailBoxList/ReceiveMailBox(Clone)0");
+			Assert.True(game.RunUntil(() => account.gold > gold, 300), "no gold was received");
+			Assert.True(game.RunUntil(() => MailManager.instance.GetMails().Count == mails - 1, 300), "the gold mail stayed");
+			game.Click(Dialogs + "RewardListInfoUI/BtnClose");
+
+			// A mail without a receiver is not sent.
+			game.Click(Mail + "MailTypeTaps/TabWrite");
+			game.Click(Mail + "WriteGroup/BtnSend");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("Choose who gets the mail."), 300), game.Screen());
+			Assert.Equal(0, account.sendMailCount);
+			game.Click(Dialogs + "OnlyConfirmUI/ConfirmButton");
+
+			game.Click(Mail + "MailTypeTaps/TabOtherList");
+			game.Wait(15);
+			game.Click(Rows + "ReceiveMailBoxList/ReceiveMailBox(Clone)1");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("ViewMail/Content  \"Hello hunter!\""), 300), game.Screen());
+			Assert.True(game.RunUntil(() => account.mails.Find(m => m.eid == 403).read == 1, 300), "the mail was not read");
+			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/ViewMail/BtnReply");
+			game.Input(Mail + "WriteGroup/InputContents", "Thanks Aria");
+			game.Click(Mail + "WriteGroup/BtnSend");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("Mail sent to Aria."), 300), game.Screen());
+			Assert.Equal(1, account.sendMailCount);
+			Assert.Equal(1, GHGlobal.instance.userInfo.SendMailCnt);
+			game.Click(Dialogs + "OnlyConfirmUI/ConfirmButton");
+
+			game.Click(Mail + "MailTypeTaps/TabOtherList");
+			game.Wait(15);
+			game.Click(Mail + "ListGroup/BtnGetAll");
+			Assert.True(game.RunUntil(() => account.items.Count == items + 1, 300), "the item mail was not received");
+			Assert.Contains(account.items, i => i.cid == 500005 && i.count == 3);
+			Assert.True(game.RunUntil(() => MailManager.instance.FindMail(402) == null, 300), "the item mail stayed");
+			// Aria's mail has nothing to receive and stays; read, it goes with "Delete read" (DELETE_MAIL).
+			Assert.NotNull(MailManager.instance.FindMail(403));
+			Assert.Contains(account.mails, m => m.eid == 403);
+			game.Wait(30);
+			game.Click(Dialogs + "RewardListInfoUI/BtnClose");
+			game.Wait(30);
+			game.Click(Mail + "ListGroup/BtnDeleteRead");
+			game.Wait(15);
+			game.Click(Dialogs + "ConfirmUI/ConfirmButton");
+			Assert.True(game.RunUntil(() => !account.mails.Exists(m => m.eid == 403), 300), "Aria's mail was not deleted");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("The mail was deleted."), 300), game.Screen());
+			Assert.Null(MailManager.instance.FindMail(403));
+		});
+
+		// Chat: the chat box enters the public channel through the game server's answer and the
+		// chat server, and a typed line goes out with the sender's name.
+		[Fact]
+		public void Chat_EntersTheChannelAndSendsTheLine() => GameSession.Run(game =>
+		{
+			game.ReachMainMenu();
+			game.Click(Chat + "BottomAnchor/ChatBtn");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("You are in chat room 0."), 900), "the chat channel was not entered:\n" + game.Screen());
+			game.Input(Chat + "BottomLeftAnchor/UI/ChatInput", "Hello hunters");
 			game.Wait(30);
 
 			Assert.Contains("Hunter : Hello hunters", game.Screen());
-		}
+		});
 	}
 }

@@ -11,7 +11,7 @@ using static Server.MsgStruct;
 namespace Game.Tests
 {
 	// The rules under the main menu's jobs: feature flags from the login result, the notice list
-	// and its places, and the options kept in PlayerPrefs under "GHOption".
+	// and its places, the new-item badges, and the options kept in PlayerPrefs under "GHOption".
 	public class MenuTests : IDisposable
 	{
 		readonly GameObject holder;
@@ -138,6 +138,23 @@ namespace Game.Tests
 			Assert.Equal("x", read.Get("missing", "x"));
 		}
 
+		// The menu's new-item badges keep the ids seen, per alarm type and device, across launches;
+		// an id is kept once.
+		[Fact]
+		public void NewAlarm_IdsAreKeptPerTypeAndDevice()
+		{
+			GHGlobal.NewAlarm mail = new GHGlobal.NewAlarm("device1", GHGlobal.NewAlarm.AlarmType.Mail);
+			mail.AddID(401);
+			mail.AddID(401);
+			mail.AddID(402);
+
+			Assert.Equal(2, mail.Count);
+			Assert.True(new GHGlobal.NewAlarm("device1", GHGlobal.NewAlarm.AlarmType.Mail).Contains(401));
+			Assert.False(new GHGlobal.NewAlarm("device1", GHGlobal.NewAlarm.AlarmType.Friend).Contains(401));
+			Assert.False(new GHGlobal.NewAlarm("device2", GHGlobal.NewAlarm.AlarmType.Mail).Contains(401));
+			Assert.Equal(2, new GHGlobal.NewAlarm("device1", GHGlobal.NewAlarm.AlarmType.Mail).Count);
+		}
+
 		// A broken save (a key without its value) is dropped rather than misread.
 		[Fact]
 		public void Options_OddLengthSaveIsDropped()
@@ -149,8 +166,4 @@ namespace Game.Tests
 			Assert.Equal("1", read.Get(GHGlobal.OptionCheckBoxType.BGVolume, "1"));
 		}
 	}
-}
-
-namespace Game.Tests
-{
 }

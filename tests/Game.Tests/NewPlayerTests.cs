@@ -22,7 +22,7 @@ namespace Game.Tests
 		readonly GlobalData runningTables = GlobalData.instance;
 		// PlayerPrefs are one store per process: the keys these tests write, as they were.
 		readonly Dictionary<string, object> savedPrefs = new Dictionary<string, object>();
-		static readonly string[] intKeys = { "HspAgreeTerms", "GHLanguageSelected", TutorialProcess.GetTutorialKey() };
+		static readonly string[] intKeys = { "HspAgreeTerms", "GHLanguageSelected", TutorialProcess.GetTutorialKey(), Keys.DisableReviewAnswer };
 
 		public NewPlayerTests()
 		{
@@ -231,6 +231,45 @@ namespace Game.Tests
 			Assert.False(title.GetIsReadyTitleScene());
 			UnityEngine.Object.DestroyImmediate(anchor.transform.root.gameObject);
 			UnityEngine.Object.DestroyImmediate(localization);
+		}
+
+		// Issue 10 row 65: a rise of the top level from a multiple of 5 above 9 asks for a review
+		// (shown at the next non-stage scene); other rises, or an answered prompt, do not.
+		[Theory]
+		[InlineData(10, 11, false, true)]
+		[InlineData(15, 20, false, true)]
+		[InlineData(12, 15, false, false)]
+		[InlineData(5, 6, false, false)]
+		[InlineData(10, 10, false, false)]
+		[InlineData(10, 11, true, false)]
+		public void MaxLevel_RiseFromAMultipleOf5AsksForAReview(int from, int to, bool answered, bool asks)
+		{
+			global.DisableReviewAnswer = answered;
+			global.userInfo.MaxLevel = from;
+			global.activeReviewUI = false;
+
+			global.userInfo.MaxLevel = to;
+
+			Assert.Equal(asks, global.activeReviewUI);
+			Assert.Equal(to, global.userInfo.MaxLevel);
+		}
+
+		// Issue 10 row 67: back closes the newest window still open, passing over those already
+		// closed; with none open it reports false (the menu then asks whether to quit).
+		[Fact]
+		public void UICloserStack_ClosesTheNewestOpenWindow()
+		{
+			GHGlobal.UICloserStack stack = new GHGlobal.UICloserStack();
+			GameObject first = new GameObject("First"), second = new GameObject("Second");
+			foreach (GameObject window in new[] { first, second })
+				stack.Push(new GHGlobal.UICloser(window.GetInstanceID()) { tr = window.transform });
+			second.SetActive(false);
+
+			Assert.True(stack.Pop());
+			Assert.False(first.activeSelf);
+			Assert.False(stack.Pop());
+			UnityEngine.Object.DestroyImmediate(first);
+			UnityEngine.Object.DestroyImmediate(second);
 		}
 
 		static GlobalData NewGlobalData(params string[] badWords)

@@ -11,8 +11,10 @@ namespace Game.Tests
 {
 	// The rules under the quest, reward and event jobs: when a quest counts as complete (target 0,
 	// the -2 marker), how progress is stored and parked while offline, which quests a group update
-	// touches, the daily reset, the attendance tables and the special event's last day, the coupon
-	// text check; and the attendance job run from the start.
+	// touches, the daily reset, the attendance tables and the special event's last day, when a story
+	// quest counts an action, which button a level-up reward row shows, the favourites backup form,
+	// the data transfer's input checks, the nickname change's checks, the coupon text check and
+	// request.
 	public class QuestTests : IDisposable
 	{
 		readonly GameObject holder;
@@ -40,6 +42,8 @@ namespace Game.Tests
 			GlobalData.instance = null;
 			ServerMessage.instance = null;
 			UserInfo.QuestData.delaySendMap.Clear();
+			GHGlobal.classAttributeMap.Remove(ClassType.PC_Warrior);
+			GHGlobal.BadWord_Regex = null;
 			UnityEngine.Object.DestroyImmediate(holder);
 		}
 
@@ -201,6 +205,146 @@ namespace Game.Tests
 		public void IsValidCoupon_LettersAndDigitsOnly(string code, bool valid)
 		{
 			Assert.Equal(valid, GHGlobal.IsValidCoupon(code));
+		}
+
+		// A story quest counts an action when its Value1 matches; a guardian compose also needs the
+		// reported grade to reach Value2. It is clear once the count reaches Value2.
+		[Theory]
+		[InlineData(QUEST_STORY_ACTION.CHANGE_HUNTER, 2, 1, true)]
+		[InlineData(QUEST_STORY_ACTION.CHANGE_HUNTER, 3, 1, false)]
+		[InlineData(QUEST_STORY_ACTION.GUARDIAN_COM_SUCCESS, 2, 3, true)]
+		[InlineData(QUEST_STORY_ACTION.GUARDIAN_COM_SUCCESS, 2, 1, false)]
+		public void StoryQuest_ActionMatchesValue1AndComposeGrade(QUEST_STORY_ACTION action, int value1, int value2, bool counts)
+		{
+			GlobalData.QuestStoryInfo row = new GlobalData.QuestStoryInfo { ID = 1, ActionType = (int)action, Value1 = 2, Value2 = 2 };
+			StoryQuestManager.DetailQuestInfo quest = new StoryQuestManager.DetailQuestInfo(false, 1, row);
+
+			Assert.Equal(counts, quest.ConditionCheck(value1, value2, action));
+			Assert.False(quest.IsQuestClear());
+			quest.AchieveCount = 2;
+			Assert.True(quest.IsQuestClear());
+		}
+
+		// A level-up reward row: the claim flag of its five-level step (level 10 reads flag 2) wins,
+		// then the hunter's level decides between the claim button and "not yet".
+		[Theory]
+		[InlineData(0, 9, "NotQualification")]
+		[InlineData(0, 10, "Take")]
+		[InlineData(1, 12, "Complete")]
+		public void AchieveLevelUpBox_ClaimFlagThenLevelPickTheButton(byte flag, int level, string shown)
+		{
+			ClassAttribute hunter = new ClassAttribute(ClassType.PC_Warrior);
+			typeof(ClassAttribute).GetField("level", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(hunter, (CodeStage.AntiCheat.ObscuredTypes.ObscuredInt)level);
+			hunter.levUpReward[2] = flag;
+			GHGlobal.classAttributeMap[ClassType.PC_Warrior] = hunter;
+			GameObject row = new GameObject("Row");
+			row.transform.parent = holder.transform;
+			foreach (string name in new[] { "ItemBoxOrigin", "Level", "NotQualification", "Take", "Complete", "BlackBG" })
+				new GameObject(name).transform.parent = row.transform;
+			row.transform.Find("Level").gameObject.AddComponent<UILabel>();
+			UISprite blackBG = row.transform.Find("BlackBG").gameObject.AddComponent<UISprite>();
+			AchieveLevelUpBox box = row.AddComponent<AchieveLevelUpBox>();
+
+			box.Init(new GlobalData.AchieveLevelUpInfo { ClassType = ClassType.PC_Warrior, HunterLevel = 10 }, ClassType.PC_Warrior, 0);
+
+			foreach (string name in new[] { "NotQualification", "Take", "Complete" })
+				Assert.Equal(name == shown, row.transform.Find(name).gameObject.activeSelf);
+			Assert.Equal(flag == 1, blackBG.enabled);
+		}
+
+		// The favourites backup (SAVE_DATA, LOAD_DATA) carries each like list in its stored form,
+		// Base64 of a 2-byte count and the 8-byte ids; a restore replaces the list with it.
+		[Fact]
+		public void LikeList_BackupFormRestoresTheSameIds()
+		{
+			GHGlobal.Int64DataClass saved = new GHGlobal.Int64DataClass("testLikeSaved");
+			saved.items.AddRange(new long[] { 800001, 800003 });
+			string backup = (string)Call(saved, "GetBase64String");
+			GHGlobal.Int64DataClass restored = new GHGlobal.Int64DataClass("testLikeRestored");
+			restored.items.Add(5);
+
+			typeof(GHGlobal.Int64DataClass).GetMethod("Save", BindingFlags.Instance | BindingFlags.NonPublic, new[] { typeof(string) }).Invoke(restored, new object[] { backup });
+
+			Assert.Equal(2 + 2 * 8, Convert.FromBase64String(backup).Length);
+			Assert.Equal(new long[] { 800001, 800003 }, restored.items);
+		}
+
+		// The data transfer's input checks: a code of 2..8 characters, then a password of 4..12; the
+		// first failing one is shown (a native popup here). Input that passes is only logged: the
+		// code switched the transfer off.
+		[Theory]
+		[InlineData("A", "secret1", "_데이터마이그레이션코드")]
+		[InlineData("ABCDEFGHI", "secret1", "_데이터마이그레이션코드")]
+		[InlineData("ABCD", "abc", "DataTransferInfo_암호길이")]
+		[InlineData("ABCD", "abcdefghijklm", "DataTransferInfo_암호길이")]
+		[InlineData("ABCDEFGH", "abcdefghijkl", null)]
+		public void DataTransferInput_ChecksCodeThenPasswordLength(string code, string password, string refusal)
+		{
+			DataTransferInput input = holder.AddComponent<DataTransferInput>();
+			input.nickname = code;
+			input.password = password;
+
+			string output = NativePopupOutput(input, "MessageConfirm");
+
+			if (refusal == null)
+				Assert.DoesNotContain("[native alert]", output);
+			else
+				Assert.Contains(refusal, output);
+		}
+
+		// A new nickname is refused before the crystal cost is asked: the same name, a bad word, a
+		// character other than letters and digits, more than 8 or fewer than 2 characters.
+		[Theory]
+		[InlineData("Hunter", "ERROR_REASON_ALREADY_EXIST_NICKNAME")]
+		[InlineData("Admin7", "이름_금칙어체크")]
+		[InlineData("Hun-ter", "이름_특수문자체크")]
+		[InlineData("Hunter123", "ERROR_REASON_NICKNAME_IS_TOO_LONG")]
+		[InlineData("H", "ERROR_REASON_NICKNAME_IS_TOO_SHORT")]
+		public void NickNameChange_RefusesBeforeTheCrystalCost(string name, string refusal)
+		{
+			global.userInfo.nickName = "Hunter";
+			tables.badWords = new[] { "admin" };
+			GHGlobal.BadWord_Regex = null;
+			NickNameChangeWindow window = holder.AddComponent<NickNameChangeWindow>();
+
+			Assert.Contains(refusal, NativePopupOutput(window, "UserNameChange", name));
+		}
+
+		// Runs a check whose refusal goes the native way here (no menu popups) and gives what it
+		// printed. The popup's answer hides ServerMessage's overlays (ShowGlobalUI).
+		string NativePopupOutput(object window, string method, params object[] args)
+		{
+			ServerMessage.instance = holder.AddComponent<ServerMessage>();
+			foreach (string overlay in new[] { "endGameWindow", "reConnectBtn", "ServerConnectWaitIcon" })
+			{
+				GameObject part = new GameObject(overlay);
+				part.transform.parent = holder.transform;
+				typeof(ServerMessage).GetField(overlay, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
+					.SetValue(ServerMessage.instance, overlay == "ServerConnectWaitIcon" ? part.AddComponent<UIFilledSprite>() : part);
+			}
+			StringWriter output = new StringWriter();
+			TextWriter console = Console.Out;
+			Console.SetOut(output);
+			try
+			{
+				Call(window, method, args);
+			}
+			finally
+			{
+				Console.SetOut(console);
+			}
+			return output.ToString();
+		}
+
+		// The coupon goes in a fixed slot of 17 characters; the server reads back the whole code.
+		[Fact]
+		public void UseCouponRequest_CarriesTheWhole16CharacterCode()
+		{
+			MsgStruct.SMESSAGE_REQUEST_USE_COUPON request = new MsgStruct.SMESSAGE_REQUEST_USE_COUPON { couponString = "WELCOME2026GIFTS" };
+
+			MsgStruct.SMESSAGE_REQUEST_USE_COUPON read = new MsgStruct.SMESSAGE_REQUEST_USE_COUPON(request.ToByte());
+
+			Assert.Equal("WELCOME2026GIFTS", read.couponString);
 		}
 	}
 

@@ -95,6 +95,31 @@ namespace Game.Tests
 			Assert.Equal(1, MailManager.instance.FindMail(8001).isRead);
 		}
 
+		// Each mail goes to the tab of its attachment: gold, crystals (bought, free or mileage),
+		// medals, summon tickets; anything else (an item that is no ticket, no attachment) to Other.
+		[Theory]
+		[InlineData(REWARD_TYPE.eREWARD_GOLD, MailUI.MailTapType.Gold)]
+		[InlineData(REWARD_TYPE.eREWARD_CRYSTAL, MailUI.MailTapType.Crystal)]
+		[InlineData(REWARD_TYPE.eREWARD_CRYSTAL_PAY, MailUI.MailTapType.Crystal)]
+		[InlineData(REWARD_TYPE.eREWARD_MILEAGE, MailUI.MailTapType.Crystal)]
+		[InlineData(REWARD_TYPE.eREWARD_MEDAL, MailUI.MailTapType.Medal)]
+		[InlineData(REWARD_TYPE.eREWARD_TICKET_GUARDIAN, MailUI.MailTapType.SummonTicket)]
+		[InlineData(REWARD_TYPE.eREWARD_ITEM, MailUI.MailTapType.Other)]
+		[InlineData((REWARD_TYPE)(-1), MailUI.MailTapType.Other)]
+		public void GetRewardMailFilterType_PutsEachMailInItsAttachmentsTab(REWARD_TYPE reward, MailUI.MailTapType tab)
+		{
+			if (GlobalData.instance == null)
+			{
+				GlobalData.instance = new GameObject("GlobalData").AddComponent<GlobalData>();
+			}
+			var go = new GameObject("Mail");
+			MailUI mail = go.AddComponent<MailUI>();
+			MethodInfo filter = typeof(MailUI).GetMethod("GetRewardMailFilterType", BindingFlags.Instance | BindingFlags.NonPublic);
+
+			Assert.Equal(tab, (MailUI.MailTapType)filter.Invoke(mail, new object[] { reward, 0 }));
+			UnityEngine.Object.DestroyImmediate(go);
+		}
+
 		// The mail form's receiver text breaks after 15 characters; each later break lands 16
 		// characters after the one before.
 		[Theory]

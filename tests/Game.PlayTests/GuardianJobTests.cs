@@ -1,0 +1,190 @@
+using System.Linq;
+using Client;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	// The guardian jobs run from the main menu, as a player reaches them.
+	public class GuardianJobTests
+	{
+		const string GuardianMenu = "MenuContentsUI/Camera/Panel/MiddleAnchor/GuardianMenu/";
+		const string GuardianList = "MenuUI/MenuMainItemListUI2/AnchorCenter/Panel/GuardianList/";
+		const string MyGuardianList = "MenuContentsUI2/Camera/Panel/MiddleAnchor/MyGuardianList/";
+
+		// Guardians, Inventory: the list shows the account's guardians; the second box's info
+		// shows the Slime; Set attacker, then the first slot's change button makes it the main
+		// attacker, on the client and (GUARDIAN_DEPLOY_ATTACKER) on the server.
+		[Fact]
+		public void Attacker_FromTheGuardianList() => GameSession.Run(game =>
+		{
+			game.ReachMainMenu();
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnGuardianSetup");
+			game.Wait(30);
+			game.Click(GuardianMenu + "BtnInventory");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(GuardianList + "ExtendButton/SlotCount  \"6 / 100\"") && InfoReady(), 300), "the guardian list did not fill:\n" + game.Screen());
+			Assert.Contains(GuardianList + "GuardianItem6", game.Screen());
+
+			game.Click(GuardianList + "GuardianItem2");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(MyGuardianList + "ItemInfo/GuardianName  \"Slime\""), 300), "no guardian info:\n" + game.Screen());
+			game.Click(MyGuardianList + "BtnSetAttacker");
+			game.Wait(30);
+			game.Click("MenuContentsUI/Camera/Panel/MiddleAnchor/GuardianAttacker/HelperGuardian1/BtnChange");
+
+			long attacker = GHGlobal.instance.userInfo.attackGuardianUID;
+			Assert.True(game.RunUntil(() => game.Server.Account.guardians.Any(g => g.mainAttacker == 1), 300), "the server kept no attacker:\n" + game.Screen());
+			Guardian deployed = game.Server.Account.guardians.Single(g => g.mainAttacker == 1);
+			Assert.Equal(attacker, deployed.eid);
+			Assert.Equal(800001, deployed.cid);
+		});
+
+		// Guardians, Summon: the Goblin soul stone (12 of 10), Summon, Summon: the server takes
+		// 10 stones and SoulStone/NeedGold[0] gold and adds a Goblin; the client counts the same.
+		[Fact]
+		public void SummonWithSoulStones_FromTheGuardianMenu() => GameSession.Run(game =>
+		{
+			const string summon = "MenuContentsUI/Camera/SoulStoneSubmonUI/";
+			const string stone = "MenuUI/MenuMainItemListUI2/AnchorCenter/Panel/SoulStoneItemList/Goblin soul stone1";
+			game.ReachMainMenu();
+			int gold = game.Server.Account.gold;
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnGuardianSetup");
+			game.Wait(30);
+			game.Click(GuardianMenu + "BtnSummon");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(stone + "/UI/HaveStoneInfo/lblStoneCnt  \"12 / 10\""), 300), "no soul stones listed:\n" + game.Screen());
+			game.Click(stone);
+			Assert.True(game.RunUntil(() => game.Screen().Contains(summon + "RightInfo/lblGuardianName  \"Goblin\""), 300), "the stone was not chosen:\n" + game.Screen());
+			game.Click(summon + "RightInfo/SummonMatInfo/SummonBtn/BG");
+			game.Wait(15);
+			game.Click("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/SummonWindow/BtnSummon");
+
+			Assert.True(game.RunUntil(() => GHGlobal.instance.guardianInfoMap.Count == 7, 300), "nothing was summoned:\n" + game.Screen());
+			Assert.Equal(7, game.Server.Account.guardians.Count);
+			Assert.Equal(800002, game.Server.Account.guardians[^1].cid);
+			Assert.Equal(2, game.Server.Account.items.Single(i => i.cid == 610002).count);
+			Assert.Equal(gold - 100, game.Server.Account.gold);
+			Assert.Equal(game.Server.Account.gold, GHGlobal.instance.UserGold);
+			Assert.True(game.RunUntil(() => game.Screen().Contains(stone + "/UI/HaveStoneInfo/lblStoneCnt  \"2 / 10\""), 300), "the stone count stayed:\n" + game.Screen());
+		});
+
+		// Guardians, Compose: the Goblin (level 3) as the base, Compose, the first guardian as
+		// material, Choose: the server takes (3 + 1 star) × 1 × UpgradeGold 100 gold, gives the
+		// material's level × FoodExp 10 and drops the material; the client shows the same.
+		[Fact]
+		public void Compose_FromTheGuardianMenu() => GameSession.Run(game =>
+		{
+			const string window = "MenuContentsUI/Camera/Panel/MiddleAnchor/GuardianComposeWindow/";
+			game.ReachMainMenu();
+			int gold = game.Server.Account.gold;
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnGuardianSetup");
+			game.Wait(30);
+			game.Click(GuardianMenu + "BtnCompose");
+			Assert.True(game.RunUntil(() => BoxOfLevel(game, 3) != null && InfoReady(), 300), "the guardian list did not fill:\n" + game.Screen());
+			game.Click(BoxOfLevel(game, 3));
+			Assert.True(game.RunUntil(() => game.Screen().Contains(MyGuardianList + "ItemInfo/GuardianName  \"Goblin\""), 300), "the Goblin was not chosen:\n" + game.Screen());
+			game.Click(MyGuardianList + "BtnCompose");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(MyGuardianList + "ComposeSelect/BaseGuardianName  \"Goblin\""), 300), "no material choice:\n" + game.Screen());
+			Assert.True(game.RunUntil(() => BoxOfLevel(game, 1) != null && InfoReady(), 300), "no materials listed:\n" + game.Screen());
+			game.Click(BoxOfLevel(game, 1));
+			Assert.True(game.RunUntil(() => game.Screen().Contains(MyGuardianList + "ComposeSelect/EnchantPrice  \"400\""), 300), "no material chosen:\n" + game.Screen());
+			game.Click(MyGuardianList + "BtnChange");
+
+			Assert.True(game.RunUntil(() => game.Server.Account.guardians.Count == 5 && GHGlobal.instance.guardianInfoMap.Count == 5, 300), "the compose did not go through:\n" + game.Screen());
+			Guardian goblin = game.Server.Account.guardians.Single(g => g.eid == 302);
+			Assert.Equal(10, goblin.exp);
+			Assert.Equal(gold - 400, game.Server.Account.gold);
+			Assert.Equal(game.Server.Account.gold, GHGlobal.instance.UserGold);
+			Assert.True(game.RunUntil(() => GHGlobal.instance.guardianInfoMap.GetByUID(302).exp == 10, 300), "the client kept the old experience");
+			Assert.Contains(window + "UI/BaseGuardian/PriceNExp/ComposePrice  \"400\"", game.Screen());
+		});
+
+		// The list takes touches and its info panel (when shown) has finished showing a guardian.
+		static bool InfoReady()
+		{
+			GameObject info = GameObject.Find(MyGuardianList + "ItemInfo");
+			return global::MyGuardianList.instance.Get_isSelectOK() && (info == null || info.GetComponent<MyGuardianInfoUI>().Get_isSelectOK());
+		}
+
+		// The first guardian box of the list showing that level.
+		static string BoxOfLevel(GameSession game, int level)
+		{
+			string label = "/UI/Level  \"Lv " + level + "\"";
+			string line = game.Screen().Split('\n').FirstOrDefault(l => l.StartsWith(GuardianList) && l.EndsWith(label));
+			return line == null ? null : line.Substring(0, line.Length - label.Length);
+		}
+
+		// Guardians, Evolution: the Slime at its top level and skill level (306), Evolve: the
+		// server takes AttributeStone NeedAttributeStone[0] fire stones and NeedGold[0] gold and
+		// turns it into the Fire slime; the client counts the same stones, gold and guardians.
+		[Fact]
+		public void Evolve_FromTheGuardianMenu() => GameSession.Run(game =>
+		{
+			const string evolution = "MenuContentsUI/Camera/Panel/MiddleAnchor/GuardianEvolution/";
+			const string box = "MenuUI/MenuMainItemListUI2/AnchorCenter/Panel/GuardianEvolutionItemList/GuardianEvolutionItem0";
+			game.ReachMainMenu();
+			int gold = game.Server.Account.gold;
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnGuardianSetup");
+			game.Wait(30);
+			game.Click(GuardianMenu + "BtnEvolution");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(box + "/UI/level  \"30\""), 300), "no guardian to evolve:\n" + game.Screen());
+			Assert.Contains(evolution + "ElementalBase/Elementals/Fire/FireCnt  \"10\"", game.Screen());
+			game.Click(box);
+			Assert.True(game.RunUntil(() => game.Screen().Contains(evolution + "FixEvolution/EvolutionInfo/EvolutionPrice  \"300\""), 300), "the guardian was not chosen:\n" + game.Screen());
+			game.Click(evolution + "FixEvolution/EvolutionInfo/BtnCompose");
+
+			Assert.True(game.RunUntil(() => game.Server.Account.guardians.Any(g => g.cid == 800004), 300), "nothing evolved:\n" + game.Screen());
+			Assert.DoesNotContain(game.Server.Account.guardians, g => g.eid == 306);
+			Assert.Equal(5, game.Server.Account.items.Single(i => i.cid == 510001).count);
+			Assert.Equal(gold - 300, game.Server.Account.gold);
+			Assert.True(game.RunUntil(() => GHGlobal.instance.UserGold == gold - 300 && GHGlobal.instance.UserFireStone.Count == 5, 300), "the client kept the old gold or stones");
+			Assert.False(GHGlobal.instance.guardianInfoMap.ContainsUID(306));
+			Assert.True(GHGlobal.instance.guardianInfoMap.ContainsUID(game.Server.Account.guardians.Single(g => g.cid == 800004).eid));
+			Assert.True(game.RunUntil(() => game.Screen().Contains(evolution + "ElementalBase/Elementals/Fire/FireCnt  \"5\""), 300), "the stone count stayed:\n" + game.Screen());
+		});
+
+		// Guardians, Book: the first chapter's tab and its line of the four table guardians, with
+		// the count of those collected (userInfo.hadMonsters, which nothing in the client fills).
+		[Fact]
+		public void GuardianBook_FromTheGuardianMenu() => GameSession.Run(game =>
+		{
+			const string line = "MenuUI/MenuMainItemListUI/AnchorCenter/Panel/GuardianBookBoxList/GuardianBookBox/";
+			game.ReachMainMenu();
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnGuardianSetup");
+			game.Wait(30);
+			game.Click(GuardianMenu + "BtnListBook");
+
+			Assert.True(game.RunUntil(() => game.Screen().Contains(line + "CollectCount  \"0 / 4\""), 300), "the book did not fill:\n" + game.Screen());
+			Assert.Contains(line + "SubTitleName  \"Adventurers\"", game.Screen());
+			Assert.Contains("NewGuardianBook/UI/Labels/ScaleAdventurers/lblAdventurers  \"Adventurers\"", game.Screen());
+			Assert.Equal(4, game.Screen().Split('\n').Count(l => l == line + "GuardianIcon"));
+		});
+
+		// Guardians, Sell: the first guardian is picked (1 / 20, its price), Sell, OK; the server
+		// pays GuardianSell × GuardianSellMount of its level and drops it, and so does the client.
+		[Fact]
+		public void SellGuardian_FromTheGuardianMenu() => GameSession.Run(game =>
+		{
+			const string sell = "MenuContentsUI2/Camera/Panel/MiddleAnchor/GuardianSell/";
+			game.ReachMainMenu();
+			int gold = game.Server.Account.gold;
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnGuardianSetup");
+			game.Wait(30);
+			game.Click(GuardianMenu + "BtnSell");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(sell + "ItemList/lblBgaSpace  \"Guardian storage ( 6 / 100 )\""), 300), "the sale window did not open:\n" + game.Screen());
+			game.Wait(30);
+			game.Click(GuardianList + "GuardianItem");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(sell + "SellItemList/SellCntLabels/lblSellCnt  \"1 / 20\""), 300), "no guardian picked:\n" + game.Screen());
+			string price = game.Screen().Split('\n').Single(l => l.StartsWith(sell + "SellItemList/SellTotalGold/lblTotalGoldCnt"));
+			game.Click(sell + "SellItemList/SellBtn/ImageBtn");
+			game.Wait(15);
+			game.Click("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/ConfirmUI/ConfirmButton");
+
+			Assert.True(game.RunUntil(() => GHGlobal.instance.guardianInfoMap.Count == 5, 300), "the sale did not go through:\n" + game.Screen());
+			Assert.Equal(5, game.Server.Account.guardians.Count);
+			Assert.True(game.Server.Account.gold > gold);
+			Assert.Equal(game.Server.Account.gold, GHGlobal.instance.UserGold);
+			Assert.EndsWith("\"" + (game.Server.Account.gold - gold) + "\"", price);
+			Assert.Contains("SellResultConfirm/MainInfo/GoodsInfo/lblResultGoods  \"" + (game.Server.Account.gold - gold) + "\"", game.Screen());
+		});
+	}
+}

@@ -1,0 +1,133 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	// The first-launch jobs (issue 9) run from the start, as a player reaches them.
+	public class NewPlayerJobTests
+	{
+		const string Languages = "TermsUIPrefab/Camera/Panel/MiddleAnchor/GHLanguageSelection";
+		const string NickName = "MenuContentsUI/Camera/Panel/MiddleAnchor/NickNameInputWindow";
+		const string Confirm = "MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/";
+		const string Option = "MenuContentsUI/Camera/Panel/MiddleAnchor/OptionGV";
+		const string OptionLanguages = "MenuContentsUI2/Camera/Panel/MiddleAnchor/SelectLanguageWindow";
+
+		// The screen's lines of the tutorial and the windows over it (the whole screen is long).
+		static string Shown(GameSession game)
+		{
+			return string.Join("\n", System.Array.FindAll(game.Screen().Split('\n'), l => l.Contains("Tutorial") || l.Contains("NickName") || l.Contains("ConfirmUI/") || l.Contains("Language") || l.Contains("Tip")));
+		}
+
+		static string Sentence()
+		{
+			GameObject label = GameObject.Find("TutorialProcess/Camera/Panel/UI/BottomLeftAnchor/scale/Sentence");
+			return label == null ? null : label.GetComponent<UILabel>().text;
+		}
+
+		// A first launch: the language picked, the terms saved as agreed, the opening story, and the
+		// tutorial's greeting asking for a name.
+		static void ReachTheNameQuestion(GameSession game)
+		{
+			Assert.True(game.RunUntil(() => GameObject.Find(Languages + "/BtnOk") != null, 600), "no language choice:\n" + Shown(game));
+			game.Click(Languages + "/SelectionEnglish/Checkbox");
+			game.Click(Languages + "/BtnOk");
+			Assert.True(game.RunUntil(() => Sentence() == "Welcome, hunter! Before we begin, tell me your name.", 3000), "no greeting:\n" + Shown(game));
+			// A sentence takes a tap once it has shown for 0.5 s (TutorialProcess.TypeAnimation).
+			game.Wait(20);
+			game.Click("TutorialProcess/Camera/Panel/Bg");
+			Assert.True(game.RunUntil(() => GameObject.Find(NickName + "/BtnConfirm") != null, 300), "no nickname window:\n" + Shown(game));
+		}
+
+		// Row 2-4: the language chosen on the first run is kept, the terms are recorded as agreed,
+		// and the opening story plays to its end on its own before the tutorial greets the player.
+		[Fact]
+		public void FirstRun_LanguageTermsAndOpeningStory() => GameSession.Run(game =>
+		{
+			Assert.True(game.RunUntil(() => GameObject.Find(Languages + "/BtnOk") != null, 600), "no language choice:\n" + Shown(game));
+			Assert.Null(game.Server.Account);
+			game.Click(Languages + "/SelectionEnglish/Checkbox");
+			game.Click(Languages + "/BtnOk");
+
+			Assert.True(game.RunUntil(() => PlayerPrefs.GetInt("HspAgreeTerms") == 1, 300), "the terms were not saved as agreed");
+			Assert.True(game.RunUntil(() => OpeningStory.instance != null, 300), "no opening story:\n" + Shown(game));
+			Assert.Equal("English", PlayerPrefs.GetString("Language"));
+			Assert.True(game.RunUntil(() => game.Screen().Contains("OpeningStory/OpeningText  \"(Opening story, part 1)\""), 300), Shown(game));
+			// Its end opens the first tip (TipImageWindow, issue 10 row 66).
+			Assert.True(game.RunUntil(() => game.Screen().Contains("TipImageWindow/TipText  \"Tap the screen for the next tip.\""), 3000), "no first tip:\n" + Shown(game));
+			Assert.True(game.RunUntil(() => !string.IsNullOrEmpty(Sentence()), 3000), "the opening story did not end:\n" + Shown(game));
+			Assert.Equal("Welcome, hunter! Before we begin, tell me your name.", Sentence());
+		}, returning: false);
+
+		// Row 6: an empty name is refused before any request; a good one creates the account
+		// (ACCOUNT_CREATE, then the login), and the tutorial greets the player by that name.
+		[Fact]
+		public void CreateAccount_EmptyNameRefusedThenCreated() => GameSession.Run(game =>
+		{
+			ReachTheNameQuestion(game);
+
+			game.Input(NickName + "/Input", "");
+			game.Click(NickName + "/BtnConfirm");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "OnlyConfirmUI/LabelDescription  \"A name has 2 to 8 characters.\""), 60), Shown(game));
+			Assert.Null(game.Server.Account);
+			game.Click(Confirm + "OnlyConfirmUI/ConfirmButton");
+
+			game.Input(NickName + "/Input", "Rookie7");
+			game.Click(NickName + "/BtnConfirm");
+			Assert.True(game.RunUntil(() => Sentence() == "Rookie7, the guardians are waiting for you.", 300), "no greeting by name:\n" + Shown(game));
+			Assert.Equal("Rookie7", game.Server.Account.nickName);
+			Assert.True(game.RunUntil(() => GHGlobal.instance.initLoginData, 300));
+			Assert.Equal("Rookie7", GHGlobal.UserName);
+		}, returning: false);
+
+		// Row 7: at the skip question the player skips the tutorial: it is reported as ended
+		// (SET_TUTORIAL_PROGRESS), its item 500041 is deleted (DELETE_ITEM) and the tutorial closes.
+		[Fact]
+		public void Tutorial_SkipEndsItAndDeletesItsItem() => GameSession.Run(game =>
+		{
+			ReachTheNameQuestion(game);
+			game.Input(NickName + "/Input", "Rookie7");
+			game.Click(NickName + "/BtnConfirm");
+			Assert.True(game.RunUntil(() => Sentence() != null && Sentence().StartsWith("Rookie7"), 300), Shown(game));
+			Assert.Contains(game.Server.Account.items, i => i.cid == 500041);
+			Assert.True(game.RunUntil(() => GHGlobal.instance.IshaveItem(500041), 300));
+			game.Wait(20);
+			game.Click("TutorialProcess/Camera/Panel/Bg");
+
+			// "Start the tutorial?" Proceed / Skip, then "Skip the tutorial?" Skip / Back.
+			Assert.True(game.RunUntil(() => GameObject.Find(Confirm + "ConfirmUI/CancelButton") != null, 300), Shown(game));
+			game.Click(Confirm + "ConfirmUI/CancelButton");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("Skip the tutorial?"), 120), Shown(game));
+			Assert.True(game.RunUntil(() => UICamera.nextEnableClickTime <= Time.realtimeSinceStartup, 120));
+			game.Click(Confirm + "ConfirmUI/ConfirmButton");
+
+			Assert.True(game.RunUntil(() => TutorialProcess.instance == null && game.Server.Account.tutorialEnd == 1, 300), Shown(game));
+			Assert.True(game.RunUntil(() => !game.Server.Account.items.Exists(i => i.cid == 500041), 300), "the tutorial item was not deleted");
+			Assert.Equal(5800, TutorialProcess.GetTutorialProgressStep());
+			Assert.False(GHGlobal.instance.IshaveItem(500041));
+		}, returning: false);
+
+		// Row 2, later from the options (returning player): picking the language in use sends
+		// nothing; another is sent (SET_LANGUAGE) and shown.
+		[Fact]
+		public void OptionsLanguage_IsSentOnlyWhenItChanges() => GameSession.Run(game =>
+		{
+			game.ReachMainMenu();
+			game.Click("MenuBtnTopUI/Camera/Panel/TopAnchor/Menu/BtnOption");
+			Assert.True(game.RunUntil(() => OptionGV.IsActive, 60), "the options did not open");
+			Assert.Equal("English", Localization.instance.currentLanguage);
+			game.Server.Account.language = -1;
+
+			game.Click(Option + "/Language/BtnLanguage");
+			game.Click(OptionLanguages + "/BtnEnglish");
+			game.Wait(30);
+			Assert.Equal(-1, game.Server.Account.language);
+
+			game.Click(Option + "/Language/BtnLanguage");
+			game.Click(OptionLanguages + "/BtnKorean");
+			Assert.True(game.RunUntil(() => game.Server.Account.language == 100, 90), "SET_LANGUAGE did not reach the server");
+			Assert.Equal("Korean", Localization.instance.currentLanguage);
+			Assert.Contains(Option + "/Language/BtnLanguage/SelectLanguageText  \"한국어\"", game.Screen());
+			Assert.False(SelectLanguageWindow.IsActive);
+		});
+	}
+}

@@ -1,0 +1,147 @@
+using Xunit;
+
+namespace Game.Tests
+{
+	// The quest, reward and account jobs run from the start, as a player reaches them.
+	public class QuestJobTests
+	{
+		const string Options = "MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnOption";
+		const string OptionWindow = "MenuContentsUI/Camera/Panel/MiddleAnchor/OptionGV/";
+		const string InputCode = "MenuContentsUI/Camera/Panel/MiddleAnchor/InputCode/";
+		const string Confirm = "MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/";
+
+		// The achievements tab lists the account's main quest; a finished one is claimed with its
+		// reward button, the server pays the table's reward (1 crystal for quest 1) and moves the
+		// slot to the group's next step, and the game adds the crystal.
+		[Fact]
+		public void MainQuest_ClaimPaysTheRewardAndMovesToTheNextStep() => GameSession.Run(game =>
+		{
+			game.Server.Account.mainQuests.Clear();
+			game.Server.Account.mainQuests.Add(new GameServer.Quest { cid = 1, progress = 1 });
+			game.ReachMainMenu();
+			int crystals = GHGlobal.instance.UserCrystal;
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnQuest");
+			game.Wait(30);
+			game.Click("MenuContentsUI/Camera/Panel/MiddleAnchor/Quest/BtnTabAchievements");
+			game.Wait(30);
+			Assert.Contains("QuestItemBox/scale/QuestTitleText  \"Main quest 1\"", game.Screen());
+
+			game.Click("MenuUI/MenuMainItemListUI/AnchorCenter/Panel/QuestItemBoxList/QuestItemBox/BtnGetReward");
+
+			Assert.True(game.RunUntil(() => GHGlobal.instance.UserCrystal == crystals + 1, 300), "no quest reward:\n" + game.Screen());
+			Assert.Equal(2, game.Server.Account.mainQuests[0].cid);
+			Assert.Equal(0, game.Server.Account.mainQuests[0].progress);
+			Assert.Equal(2, GHGlobal.instance.userInfo.mainQuestIDs[0]);
+		});
+
+		// The daily tab lists the server's quests (sent at check-in); the finished one is claimed,
+		// the server pays its 300 gold and marks it taken (-1), and the row shows it done.
+		[Fact]
+		public void DailyQuest_ClaimPaysTheServerQuestReward() => GameSession.Run(game =>
+		{
+			const string Row = "MenuUI/MenuMainItemListUI/AnchorCenter/Panel/QuestItemBoxList/NewQuestItemBox/UI/";
+			game.ReachMainMenu();
+			int gold = game.Server.Account.gold;
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnQuest");
+			game.Wait(30);
+			game.Click("MenuContentsUI/Camera/Panel/MiddleAnchor/Quest/BtnTabDaily");
+			game.Wait(30);
+			string screen = game.Screen();
+			Assert.Contains(Row + "Center/Title  \"Daily hunt\"", screen);
+			// The daily reset counts down to the quests' expiry, the next midnight.
+			Assert.Contains("Quest/RemainTime  \"New quests in ", screen);
+
+			game.Click(Row + "Right/GetBtn");
+
+			Assert.True(game.RunUntil(() => game.Server.Account.events.serverQuests[0].value == -1, 300), "no quest reward:\n" + game.Screen());
+			Assert.Equal(gold + 300, game.Server.Account.gold);
+			Assert.True(game.RunUntil(() => GHGlobal.instance.UserGold == gold + 300, 60), "the game kept its gold");
+			Assert.Contains(Confirm + "SimpleRewardEffectPopup/MainUI/lblRewardInfo  \"Gold 300\"", game.Screen());
+			game.Click(Confirm + "SimpleRewardEffectPopup/BtnClose");
+			game.Wait(15);
+			Assert.Contains(Row + "Complete", game.Screen());
+		});
+
+		// Options -> Coupon: an empty code is refused before sending; the 16-character code of the
+		// server's settings is accepted once, its gift (500 gold) is mailed and its title shown.
+		// Then Options -> Recommender.
+		[Fact]
+		public void CouponAndRecommender_EmptyCodeIsRefusedAValidCodeMailsTheGiftAndARecommenderPays() => GameSession.Run(game =>
+		{
+			game.ReachMainMenu();
+			game.Click(Options);
+			game.Wait(30);
+			game.Click(OptionWindow + "BtnCoupon");
+			game.Wait(30);
+			game.Input(InputCode + "BeforeInput/Input", "");
+			game.Click(InputCode + "BtnConfirm");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "OnlyConfirmUI/LabelDescription  \"Enter the coupon number."), 60), game.Screen());
+			game.Click(Confirm + "OnlyConfirmUI/ConfirmButton");
+			Assert.Empty(game.Server.Account.events.usedCoupons);
+
+			game.Input(InputCode + "BeforeInput/Input", "WELCOME2026GIFTS");
+			game.Click(InputCode + "BtnConfirm");
+
+			Assert.True(game.RunUntil(() => game.Server.Account.events.usedCoupons.Count == 1, 300), "the coupon was not used:\n" + game.Screen());
+			Assert.Contains(game.Server.Account.mails, mail => mail.text == "Welcome gift" && mail.rewardType == 0 && mail.rewardInfo == 500);
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "OnlyConfirmUI/LabelDescription  \"Welcome gift\""), 60), game.Screen());
+			game.Wait(30);
+			game.Click(Confirm + "OnlyConfirmUI/ConfirmButton");
+			game.Wait(15);
+			game.Click(InputCode + "BtnClose");
+			game.Wait(15);
+
+			// Options -> Recommender: naming a known player registers them once, for 10 crystals.
+			int crystals = GHGlobal.instance.UserCrystal;
+			game.Click(OptionWindow + "BtnRecommender");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(InputCode + "Title  \"Enter the nickname of the player who recommended you.\""), 120), game.Screen());
+			game.Input(InputCode + "BeforeInput/Input", "Aria");
+			game.Click(InputCode + "BtnConfirm");
+
+			Assert.True(game.RunUntil(() => game.Server.Account.events.recommender == "Aria", 300), "no recommender:\n" + game.Screen());
+			Assert.True(game.RunUntil(() => GHGlobal.instance.UserCrystal == crystals + 10, 60), "the game kept its crystals");
+			Assert.Contains(Confirm + "OnlyConfirmUI/LabelDescription  \"You received 10 crystals.\"", game.Screen());
+			Assert.True(game.RunUntil(() => game.Screen().Contains(InputCode + "AfterInput/RecommenderNickname  \"Aria\""), 60), game.Screen());
+		});
+
+		// Options -> link to Google: the platform stand-in has no account to map to and answers
+		// "cancelled", so the game says so and closes the options; nothing is sent to the server
+		// (IS_EXIST_MACHINE_UID and ACCOUNT_MAPPING follow only a mapping) and the login id stays.
+		[Fact]
+		public void AccountLink_CancelledByThePlatformKeepsTheAccount() => GameSession.Run(game =>
+		{
+			game.ReachMainMenu();
+			string loginId = game.Server.Account.loginId;
+			game.Click(Options);
+			game.Wait(30);
+
+			game.Click(OptionWindow + "ConnectAccount/BtnGoogleNGameCenter");
+
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "OnlyConfirmUI/LabelDescription  \"The Google account was not linked.\""), 300), game.Screen());
+			game.Click(Confirm + "OnlyConfirmUI/ConfirmButton");
+			Assert.True(game.RunUntil(() => !GHSingleton<OptionGV, OptionGVAttribute>.IsActive, 60), "the options stayed open");
+			Assert.Equal(loginId, game.Server.Account.loginId);
+		});
+
+		// Options -> delete account: the confirm sends DELETE_REDIS_INFO and the platform's
+		// withdrawal; the server drops the account (the next login is a new player's) and the game
+		// says it closes, then closes.
+		[Fact]
+		public void DeleteAccount_DropsTheAccountAndClosesTheGame() => GameSession.Run(game =>
+		{
+			game.ReachMainMenu();
+			game.Click(Options);
+			game.Wait(30);
+			game.Click(OptionWindow + "BtnDeleteAccount");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "ConfirmUI/LabelDescription  \"Delete this account and all its data?\""), 60), game.Screen());
+
+			game.Click(Confirm + "ConfirmUI/ConfirmButton");
+
+			Assert.True(game.RunUntil(() => game.Server.Account == null, 300), "the account stayed:\n" + game.Screen());
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "OnlyConfirmUI/LabelDescription  \"The account was deleted. The game closes.\""), 120), game.Screen());
+			game.Wait(30);
+			game.Click(Confirm + "OnlyConfirmUI/ConfirmButton");
+			Assert.True(game.RunUntil(() => UnityEngine.Engine.QuitRequested, 60), "the game did not close");
+		});
+	}
+}

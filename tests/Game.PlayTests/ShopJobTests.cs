@@ -1,0 +1,100 @@
+using Server;
+using Xunit;
+using static Server.MsgStruct;
+
+namespace Game.Tests
+{
+	// The shop jobs from the main menu (issue 14): the boss-raid random shop, the package offer and
+	// the cash shop.
+	public class ShopJobTests
+	{
+		const string Confirm = "MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/";
+
+		// Summon, Random shop: the server's offer is shown; the goods sold for hunter points is
+		// bought (the server takes the points and gives the guardian) and then takes no touches; the
+		// offer is refreshed for the crystals of the code table's first refresh.
+		[Fact]
+		public void RandomShop_BuyGoodsThenRefreshTheOffer() => GameSession.Run(game =>
+		{
+			game.ReachMainMenu();
+			GameServer.Account account = game.Server.Account;
+			int points = account.hunterPoint, crystals = account.crystal + account.crystalFree, guardians = account.guardians.Count;
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnLuckyBox");
+			game.Wait(90);
+			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/LuckyBox/TabRandomShop");
+			const string Shop = "MenuContentsUI/Camera/Panel/MiddleAnchor/RandomShop/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Shop + "RandomShopItemBox2/Goods/Price"), 300), "no offer:\n" + game.Screen());
+			int box = RandomShop.instance.gShopItemInfo.FindIndex(g => g.nCashType == (int)REWARD_TYPE.eREWARD_HUNTER_POINT);
+			Assert.Contains(Shop + "RandomShopItemBox" + box + "/Goods/Price  \"100\"", game.Screen());
+
+			game.Click(Shop + "RandomShopItemBox" + box);
+			game.Wait(30);
+			game.Click(Confirm + "ItemTradingConfirmUI/ConfirmButton");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "OnlyConfirmUI/TextTitle  \"Purchased\""), 300), "no purchase:\n" + game.Screen());
+			Assert.Equal(points - 100, account.hunterPoint);
+			Assert.Equal(800002, account.guardians[guardians].cid);
+			Assert.Equal(points - 100, GHGlobal.instance.UserHunterPoint);
+			Assert.True(GHGlobal.instance.guardianInfoMap.ContainsUID(account.guardians[guardians].eid));
+			game.Click(Confirm + "OnlyConfirmUI/ConfirmButton");
+			// A bought goods takes no more touches: no second purchase is offered.
+			game.Click(Shop + "RandomShopItemBox" + box);
+			game.Wait(30);
+			Assert.DoesNotContain(Confirm + "ItemTradingConfirmUI/ConfirmButton", game.Screen());
+			Assert.Equal(points - 100, account.hunterPoint);
+
+			game.Click(Shop + "BtnRefresh");
+			game.Wait(30);
+			game.Click(Confirm + "ConfirmUI/ConfirmButton");
+			Assert.True(game.RunUntil(() => account.shop.randomShop.refreshCount == 1 && GHGlobal.instance.UserCrystal == crystals - 10, 300), "no refresh:\n" + game.Screen());
+			Assert.Equal(crystals - 10, account.crystal + account.crystalFree);
+			Assert.Equal(1, RandomShop.instance.gRefreshCount);
+			Assert.True(game.RunUntil(() => game.Screen().Contains("Money/Crystal/Label  \"" + (crystals - 10) + "\""), 60), game.Screen());
+		});
+
+		// The successive package (UPDATE_BM_INFO): its icon shows the days taken of all; taken after
+		// the 20-hour wait, the server counts the day and mails its crystals and the icon counts down
+		// to the next. A second touch before then is held back by the client's wait: nothing is sent.
+		[Fact]
+		public void SuccesivePackage_TakesTheDayThenWaitsTwentyHours() => GameSession.Run(game =>
+		{
+			game.ReachMainMenu();
+			GameServer.Account account = game.Server.Account;
+			GameServer.BmRecord record = account.shop.bm.Find(b => b.attendTable == 10001);
+			const string Icon = "MenuUI/MenuBtnUI/Camera/Panel/TopRightAnchor/BtnSuccesiveIAP";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Icon + "/Text  \"1 / 28\""), 300), "no package icon:\n" + game.Screen());
+
+			game.Click(Icon);
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "OnlyConfirmUI/TextTitle  \"Received\""), 300), "nothing received:\n" + game.Screen());
+			Assert.Equal(2, record.continueCount);
+			Assert.Equal(26, record.isUsed);
+			Assert.Contains(account.mails, m => m.text == "Package day 2" && m.rewardType == (int)REWARD_TYPE.eREWARD_CRYSTAL && m.rewardInfo == 20);
+			Assert.Equal(2, BMEvent.serverDataInfo.BM_Myinfos.Find(b => b.nAttendTable == 10001).nContinueCount);
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Icon + "/Text  \"19 : 59\""), 90), "no countdown:\n" + game.Screen());
+			game.Click(Confirm + "OnlyConfirmUI/ConfirmButton");
+
+			game.Click(Icon);
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "OnlyConfirmUI/LabelDescription  \"The next item comes 20 hours after the last one.\""), 60), game.Screen());
+			game.Wait(30);
+			Assert.Equal(2, record.continueCount);
+			Assert.Single(account.mails, m => m.text.StartsWith("Package day"));
+		});
+
+
+		// The crystal button opens the cash shop, which asks the store for its products before it
+		// lists any; the billing stand-in's store has none, so the shop waits and nothing is bought.
+		[Fact]
+		public void CashShop_WaitsForTheStoreProducts() => GameSession.Run(game =>
+		{
+			game.ReachMainMenu();
+			int crystals = game.Server.Account.crystal + game.Server.Account.crystalFree;
+
+			game.Click("MenuBtnTopUI/Camera/Panel/TopAnchor/Money/Crystal");
+			Assert.True(game.RunUntil(() => CashBuyWindow.instance != null && CashBuyWindow.instance.gameObject.activeInHierarchy, 300), "no cash shop:\n" + game.Screen());
+			game.Wait(60);
+			Assert.False(CashBuyWindow.IsLoadCompleteProductInfo());
+			Assert.Contains("CashBuyWindow/Items/Camera", game.Screen());
+			Assert.Equal(crystals, game.Server.Account.crystal + game.Server.Account.crystalFree);
+			Assert.Equal(crystals, GHGlobal.instance.UserCrystal);
+		});
+	}
+}
