@@ -24,6 +24,7 @@ public class AdPushOptionAttribute : GHSingletonAttribute {
             return (MessageVector3)new Vector3( 337f, -181, -292.5213f );
         }
     }
+    public override bool InitActiveState { get { return false; } }
 }
 
 public class AdPushOption:GHSingleton<AdPushOption, AdPushOptionAttribute>
@@ -86,6 +87,7 @@ public class AdPushOption:GHSingleton<AdPushOption, AdPushOptionAttribute>
     }
 
     public void Init () {
+        gameObject.SetActive(true);
 
         if(HSPCore.GetInstance() != null && HSPCore.IsLoggedIn) {
             Debug.Log("자동 로그인 호출 adpush");

@@ -9,7 +9,7 @@ public class DayDungeonInfoUIAttribute : GHSingletonAttribute
     {
         get
         {
-            return GHSingletonAttribute.MenuContentsUI2MiddleAnchor;
+            return GHSingletonAttribute.MenuAttackMonsterPopUpUIPanel;
         }
     }
 

@@ -775,6 +775,7 @@ public partial class GHGlobal : MonoBehaviour
 			// arguments.
 			guardianInfoMap.AddGuardian(new GuardianInfo(newItemUid, ID, count, 1, 0));
 			newGuardianAlarm.AddID(newItemUid);
+			AddNewMonsterCheck(GlobalData.instance.guardianCollectRateAttributeMap[ID].GuardianBaseID);
 		}
 		else if (GlobalDataUtil.instance.GetObjectType(ID) == GlobalDataUtil.ObejctType.Gem)
 		{

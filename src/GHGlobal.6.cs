@@ -344,6 +344,7 @@ public partial class GHGlobal : MonoBehaviour
                 }
 
                 instance.newGuardianAlarm.AddID(infoReward.eid);
+                instance.AddNewMonsterCheck(levelUpRewardID);
 
                 if (MenuBtnUI.instance)
                 {

@@ -106,6 +106,7 @@ public class ItemInfoBox : GHSingleton<ItemInfoBox, ItemInfoBoxAttribute>
 
     public void ShowItemInfo(Client.InventorySlotData inventorySlotData, bool isEquip = false)
     {
+        Init();
         itemIcon.enabled = true;
         itemIconBG.enabled = true;
         cashTypeIcon.enabled = true;

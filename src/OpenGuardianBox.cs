@@ -163,6 +163,7 @@ public class OpenGuardianBox : GHSingleton<OpenGuardianBox, OpenGuardianBoxAttri
         }
 
         globalInstance.newGuardianAlarm.AddID(eid);
+        globalInstance.AddNewMonsterCheck(guardianAttribute.GuardianBaseID);
 		
         StagePropertie.RegisteUnload(this);
         // The ticket result is already known, so the reveal starts at once.
@@ -198,6 +199,7 @@ public class OpenGuardianBox : GHSingleton<OpenGuardianBox, OpenGuardianBoxAttri
         }
 
         globalInstance.newGuardianAlarm.AddID(_eid);
+        globalInstance.AddNewMonsterCheck(guardianAttribute.GuardianBaseID);
 
         SetOneMorePrice();
 		StartCoroutine(OpenAni());
@@ -376,6 +378,7 @@ public class OpenGuardianBox : GHSingleton<OpenGuardianBox, OpenGuardianBoxAttri
             }
 
             globalInstance2.newGuardianAlarm.AddID(eid);
+            globalInstance2.AddNewMonsterCheck(guardianAttribute.GuardianBaseID);
 		}
 
 		// 가챠횟수 갱신

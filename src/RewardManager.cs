@@ -385,6 +385,7 @@ public class RewardManager
                 GuardianInfo guardianInfo = new GuardianInfo(infoReward.eid, infoReward.cid, infoReward.nAdditionalInfo, 1, 0);
                 GHGlobal.instance.guardianInfoMap.AddGuardian(guardianInfo);
                 GHGlobal.instance.newGuardianAlarm.AddID(infoReward.eid);
+                GHGlobal.instance.AddNewMonsterCheck(GlobalData.GetGuardianAttributeByGuardianID(infoReward.cid).GuardianBaseID);
 
                 if (MenuBtnUI.instance)
                 {

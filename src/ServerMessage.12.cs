@@ -94,6 +94,10 @@ public partial class ServerMessage : MonoBehaviour
                 gHGlobal.OnResultWindowDungeonList(byteData);
                 break;
 
+            case Definition.Protocol.CGNETMESSAGE_SNED_DATA_STAGE_RAID_LIST:
+                PartyPlayManager.instance.SetStageList(new Server.MsgStruct.SMESSAGE_SNED_DATA_STAGE_RAID_LIST(byteData).list);
+                break;
+
             case Definition.Protocol.CGNETMESSAGE_RESULT_CLIENT_LUCKY_BOX_LIST:
                 gHGlobal.OnResultLuckyBoxList(byteData);
                 break;

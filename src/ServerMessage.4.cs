@@ -874,6 +874,7 @@ public partial class ServerMessage : MonoBehaviour
 
 			// 가디언 알람 추가
 			gHGlobal.newGuardianAlarm.AddID(newGuardian.itemUID); // AddGuardianAlarm
+			gHGlobal.AddNewMonsterCheck(monsterBaseID);
 
 			// The alarm is added before the duplicate check, so a guardian that already exists
 			// still raises a new-guardian alarm.

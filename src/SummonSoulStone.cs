@@ -596,6 +596,7 @@ public class GuardianSummonUI : GHSingleton<GuardianSummonUI, GuardianSummonUIAt
 
 		// New 표시 요청
 		GHGlobal.instance.newGuardianAlarm.AddID(rst.eidRecallGuardian);
+		GHGlobal.instance.AddNewMonsterCheck(GlobalData.GetGuardianAttributeByGuardianID(rst.cidRecallGuardian).GuardianBaseID);
 
 		// 인벤토리 > 영혼석 리스트 갱신
 		SoulStoneListRefresh(m_IsSummonViewCheck);

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
+using System.Text.Json.Serialization;
 using Server;
 using static Server.MsgStruct;
 
@@ -27,6 +28,17 @@ namespace GameServer
 		/// The other players the server knows: found by nickname, asked to be friends.
 		/// </summary>
 		public List<Friend> players = new List<Friend>();
+		/// <summary>
+		/// The guilds the server knows (Guild.cs).
+		/// </summary>
+		public List<Guild> guilds = new List<Guild>();
+
+		/// <summary>
+		/// The file's dates are written as seen at this time; loading moves each by the time since, so what
+		/// the client checks against today (mail expiry, notice, gacha and package windows) stays as written.
+		/// </summary>
+		static readonly DateTime written = new DateTime(2026, 12, 13, 9, 0, 0);
+		static readonly ShiftedDate shiftedDate = new ShiftedDate();
 
 		static readonly JsonSerializerOptions options = new JsonSerializerOptions
 		{
@@ -34,7 +46,24 @@ namespace GameServer
 			WriteIndented = true,
 			ReadCommentHandling = JsonCommentHandling.Skip,
 			AllowTrailingCommas = true,
+			Converters = { shiftedDate },
 		};
+
+		class ShiftedDate : JsonConverter<DateTime>
+		{
+			public TimeSpan shift;
+
+			public override DateTime Read(ref Utf8JsonReader reader, Type type, JsonSerializerOptions options)
+			{
+				DateTime date = reader.GetDateTime();
+				return date == default(DateTime) ? date : date + shift;
+			}
+
+			public override void Write(Utf8JsonWriter writer, DateTime value, JsonSerializerOptions options)
+			{
+				writer.WriteStringValue(value == default(DateTime) ? value : value - shift);
+			}
+		}
 
 		public static AccountFile Load(string path)
 		{
@@ -43,6 +72,7 @@ namespace GameServer
 				Console.WriteLine("account file {0} not found: a new player with default settings", path);
 				return new AccountFile();
 			}
+			shiftedDate.shift = DateTime.Now - written;
 			return JsonSerializer.Deserialize<AccountFile>(File.ReadAllText(path), options) ?? new AccountFile();
 		}
 
@@ -93,6 +123,16 @@ namespace GameServer
 		/// The coupons the server accepts (Quests.cs).
 		/// </summary>
 		public List<Coupon> coupons = new List<Coupon>();
+
+		/// <summary>
+		/// The party play stages pushed after check-in (SNED_DATA_STAGE_RAID_LIST, Raids.cs).
+		/// </summary>
+		public List<Data._STAGE_RAID_INFO_HEAD> stageRaids = new List<Data._STAGE_RAID_INFO_HEAD>();
+
+		/// <summary>
+		/// The boss raids pushed after check-in (SEND_DATA_BOSS_RAID_LIST, GHGlobal.BossRaidList).
+		/// </summary>
+		public List<Data.CBossRaidInfo> bossRaids = new List<Data.CBossRaidInfo>();
 	}
 
 	public class Code
@@ -161,6 +201,11 @@ namespace GameServer
 		public List<Rune> runes = new List<Rune>();
 		public List<Gem> gems = new List<Gem>();
 		public List<Mail> mails = new List<Mail>();
+
+		/// <summary>
+		/// The boss raids the account opened (BOSS_RAID_OPENED_LIST, Raids.cs).
+		/// </summary>
+		public List<Data.CBossRaidOpenedInfo> openedBossRaids = new List<Data.CBossRaidOpenedInfo>();
 		public List<Quest> mainQuests = new List<Quest>();
 		public List<Quest> dailyQuests = new List<Quest>();
 
@@ -387,6 +432,7 @@ namespace GameServer
 			ulong.TryParse(account.loginId, out sno);
 			info.nSNO = sno;
 			info.nCharacterCnt = account.characters.Count;
+			ServerStandIn.FillHadGuardians(account, info.HadGuardianInfo);
 			info.nPushSet = account.pushSet;
 			info.nMileage = account.mileage;
 			info.nGuildBossStamina = account.guildBossStamina;

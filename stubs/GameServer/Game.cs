@@ -101,6 +101,54 @@ namespace GameServer
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_CHANGE_ACCOUNT_NICKNAME:
 					OnChangeAccountNickname(connection, frame);
 					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_CREATE_GUILD:
+					OnCreateGuild(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_FIND_GUILD:
+					OnFindGuild(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_REQUEST_JOIN_GUILD:
+					OnRequestJoinGuild(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_CANCEL_REQUEST_JOIN_GUILD:
+					OnCancelRequestJoinGuild(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_GUILD_INFO:
+					OnGuildInfo(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_GUILD_MEMBER_LIST:
+					OnGuildMemberList(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_UNJOIN_GUILD:
+					OnUnjoinGuild(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_GUILD_POINT_DONATION:
+					OnGuildPointDonation(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_SET_GUILD_NOTICE:
+					OnSetGuildNotice(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_ALLOW_JOIN_GUILD:
+					OnAllowJoinGuild(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_REFUSE_JOIN_GUILD:
+					OnRefuseJoinGuild(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_GUILD_SKILL_INFO:
+					OnGuildSkillInfo(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_GUILD_SKILL_USE:
+					OnGuildSkillUse(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_GUILD_MAIL_INFO:
+					OnGuildMailInfo(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_GUILD_MAIL_SEND:
+					OnGuildMailSend(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_GUILD_LEVELUP:
+					OnGuildLevelUp(connection, frame);
+					return true;
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_GUILD_NAME_CHANGE:
 					OnGuildNameChange(connection, frame);
 					return true;
@@ -160,6 +208,24 @@ namespace GameServer
 					return true;
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_UPDATE_BM_INFO:
 					OnUpdateBmInfo(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_BOSS_RAID_OPENED_LIST:
+					OnBossRaidOpenedList(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_BOSS_RAID_SHARED_LIST:
+					OnBossRaidSharedList(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_BOSS_RAID_JOINER_LIST:
+					OnBossRaidJoinerList(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_BOSS_RAID_JOIN:
+					OnBossRaidJoin(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_NET_ENTER_LOBBY:
+					OnNetEnterLobby(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_NET_EXIT_LOBBY:
+					OnNetExitLobby(connection, frame);
 					return true;
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_VIEW_BOSSRAIDSHOP:
 					OnViewBossRaidShop(connection, frame);
@@ -244,6 +310,15 @@ namespace GameServer
 					return true;
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_RANK_DETAILINFO:
 					OnRankDetailInfo(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_FIND_MONSTER_ARENA_MATCH_USER:
+					OnFindMonsterArenaMatchUser(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_INFINITE_WAR_BEGIN:
+					OnInfiniteWarBegin(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_CRUSADE_STATUS:
+					OnCrusadeStatus(connection, frame);
 					return true;
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_CHANGE_SELECT_CHARACTER:
 					OnChangeSelectCharacter(connection, frame);
@@ -350,12 +425,14 @@ namespace GameServer
 			connection.Send(gacha.ToByte());
 
 			SMESSAGE_SEND_DATA_BOSS_RAID_LIST bossRaids = Blank<SMESSAGE_SEND_DATA_BOSS_RAID_LIST>(Definition.Protocol.CGNETMESSAGE_SEND_DATA_BOSS_RAID_LIST);
+			bossRaids.m_lstBossRaid.AddRange(data.settings.bossRaids);
 			AnswerTo(bossRaids, request, 1);
 			connection.Send(bossRaids.ToByte());
 
 			SMESSAGE_SEND_DATA_WINDOW_DUNGUNE_LIST windowDungeons = Blank<SMESSAGE_SEND_DATA_WINDOW_DUNGUNE_LIST>(Definition.Protocol.CGNETMESSAGE_SNED_DATA_WINDOW_DUNGEON_LIST);
 			AnswerTo(windowDungeons, request, 1);
 			connection.Send(windowDungeons.ToByte());
+			SendStageRaidList(connection);
 
 			// SMESSAGE_RESULT_BM_INFO has no ToByte of its own (the result header only), so its two
 			// counts (the account's BM records, reward groups) and the records follow it (Shops.cs).
@@ -369,22 +446,10 @@ namespace GameServer
 			// The client asks for popups only after one came (ServerMessage.ingCheckPopupEvent).
 			SendPopupMessages(connection, request);
 
-			// The account's guild (GuildManager.UserGuildInfo): it belongs to none, eidGuild 0.
-			// DATA_GUILD_INFO.ByteToClass reads the name at its fixed size (its ToByte writes it
-			// variable-size), so the record is written in the reader's layout.
+			// The account's guild (GuildManager.UserGuildInfo; Guild.cs).
 			SMESSAGE_RESULT guild = new SMESSAGE_RESULT(Definition.Protocol.CGNETMESSAGE_NOFITY_ACCOUNT_GUILD);
 			AnswerTo(guild, request, 1);
-			MemoryStream guildInfo = new MemoryStream();
-			MsgStruct.AddMemoryStream(guildInfo, Int32Bytes(0));
-			MsgStruct.AddMemoryStream(guildInfo, BitConverter.GetBytes(0L));
-			MsgStruct.AddMemoryStream(guildInfo, Int32Bytes(0));
-			MsgStruct.AddMemoryStream(guildInfo, TG.ToByteFixedSizeUnicodeCharArray(string.Empty, GUILD.CHAR_GUILDNAME_NOT_NULL_SIZE));
-			MsgStruct.AddMemoryStream(guildInfo, Int32Bytes(0));
-			for (int i = 0; i < 6; ++i)
-			{
-				MsgStruct.AddMemoryStream(guildInfo, new SYSTEMTIME().ToByte());
-			}
-			connection.Send(Frame(guild.ToByte(), guildInfo.ToArray()));
+			connection.Send(Frame(guild.ToByte(), AccountGuildRecord()));
 
 			SendServerQuests(connection, account);
 

@@ -260,8 +260,10 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// One awakening step (at most four) for a material of the same guardian and
-		/// AwakeValue/AwakeNeedGold[current step] gold. The material goes with its runes.
+		/// One awakening step (at most four, and at most the row's maxAwakeCount) of a guardian at
+		/// level 60 and skill level 5, for a material of the same guardian or a super material
+		/// (AwakeningReady.GetisAbleMaterial) and AwakeValue/AwakeNeedGold[current step] gold. The
+		/// material goes with its runes; attackers and arena defenders are not taken.
 		/// </summary>
 		void OnGuardianAwake(Connection connection, byte[] frame)
 		{
@@ -271,7 +273,11 @@ namespace GameServer
 			Guardian target = account == null ? null : FindGuardian(account, request.eidBaseGuardian);
 			Guardian material = account == null || request.eidMaterialGuardian == request.eidBaseGuardian ? null : FindGuardian(account, request.eidMaterialGuardian);
 			int cost = target == null ? -1 : CodeValue("AwakeValue", "AwakeNeedGold", target.awakeLev);
-			if (target == null || material == null || material.cid != target.cid || target.awakeLev >= MaxAwakeLevel
+			bool superMaterial = target != null && material != null && GuardianTables.Find("awakeningSuperMaterialAttributes", "materialID", material.cid) != null
+				&& GuardianTables.Find("awakeningNotAbleSuperMaterialAttributes", "guardianID", target.cid) == null;
+			if (target == null || material == null || (material.cid != target.cid && !superMaterial) || target.level != 60 || target.skillLev != 5
+				|| target.awakeLev >= Math.Min(MaxAwakeLevel, GuardianTables.Int(GuardianTables.Guardian(target.cid), "maxAwakeCount"))
+				|| material.mainAttacker != 0 || material.subAttacker != 0 || material.deployIndex >= 0
 				|| cost < 0 || account.gold < cost)
 			{
 				AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_INVALID_DATA);
@@ -534,7 +540,7 @@ namespace GameServer
 				return fields;
 			}
 
-			static JsonElement? Find(string table, string key, int value)
+			public static JsonElement? Find(string table, string key, int value)
 			{
 				JsonElement rows;
 				if (Fields().ValueKind != JsonValueKind.Object || !fields.TryGetProperty(table, out rows) || rows.ValueKind != JsonValueKind.Array)

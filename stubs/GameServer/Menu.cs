@@ -1,6 +1,6 @@
-// Stand-in for the game's game server: the main menu's own messages (the notice list, choosing the
-// start hunter, upgrading a hero skill). Skill prices, study levels and grade counts come from the
-// game's table in assets/GlobalData.json, the file the client reads too.
+// Stand-in for the game's game server: the main menu's own messages (the notice list, server popup
+// texts, choosing the start hunter, upgrading a hero skill). Skill prices, study levels and grade
+// counts come from the game's table in assets/GlobalData.json, the file the client reads too.
 using System;
 using System.Collections.Generic;
 using System.IO;

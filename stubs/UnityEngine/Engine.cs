@@ -345,7 +345,10 @@ namespace UnityEngine
 			MethodInfo m = FindMethod(mb.GetType(), name);
 			if (m == null)
 				return false;
-			Invoke(mb, m, arg);
+			// A message that returns IEnumerator runs as a coroutine, as in Unity.
+			var routine = Invoke(mb, m, arg) as IEnumerator;
+			if (routine != null)
+				StartCoroutine(mb, routine, null);
 			return true;
 		}
 

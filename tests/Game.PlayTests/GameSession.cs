@@ -67,7 +67,12 @@ namespace Game.Tests
 					child.Kill(true);
 				child.WaitForExit();
 				if (child.ExitCode != 0)
-					throw new Xunit.Sdk.XunitException(Tail(output.ToString(), 120));
+				{
+					// The failure first (its message may hold a screen dump), then the log that led to it.
+					string text = output.ToString();
+					int failed = Math.Max(0, text.IndexOf("TEST FAILED:"));
+					throw new Xunit.Sdk.XunitException(text.Substring(failed, Math.Min(6000, text.Length - failed)) + "\n--- log ---\n" + Tail(text.Substring(0, failed), 80));
+				}
 			}
 		}
 

@@ -166,6 +166,7 @@ namespace Game.Tests
 			game.Click("MenuContentsUI/Camera/Panel/MiddleAnchor/GuardianMenu/BtnInventory");
 			string list = "MenuUI/MenuMainItemListUI2/AnchorCenter/Panel/GuardianList/";
 			Assert.True(game.RunUntil(() => game.Screen().Contains(list + "GuardianItem2"), 300), "the guardian list did not fill:\n" + game.Screen());
+			game.Wait(10);
 			game.Click(list + "GuardianItem2");
 			Assert.True(game.RunUntil(() => game.Screen().Contains("MyGuardianList/ItemInfo/GuardianName  \"Slime\""), 300), "no guardian info:\n" + game.Screen());
 			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/MyGuardianList/BtnRune");
@@ -225,15 +226,19 @@ namespace Game.Tests
 			Assert.False(GHGlobal.inventoryRuneUIDMap.ContainsKey(603));
 		});
 
-		// Runes of the Slime, rune 605 (fire, level 2, 50 exp), Enchant: three materials give 190 exp (602 fire
+		// Runes of the Slime, Sort, Level; rune 605 (fire, level 2, 50 exp), Enchant: three materials give 190 exp (602 fire
 		// 40 x 1.5, 603 water 40, 604 grade-2 fire 60 x 1.5). OK: the server feeds them to 605, which reaches
 		// level 3 with 40 exp over, and drops them; the result shows Lv 2 to Lv 3.
 		[Fact]
 		public void EnchantRune() => GameSession.Run(game =>
 		{
 			OpenRunes(game);
+			game.Click(Runes + "Inventory/BtnAlign");
+			game.Wait(5);
+			game.Click("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/RuneSortPopup/BtnLevel");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Runes + "Inventory/BtnAlign/AlignText  \"Level\""), 30), game.Screen());
 			game.Wait(10);
-			Assert.True(UICamera.SimulateClick(RuneBox(605)), game.Screen());
+			Assert.True(game.RunUntil(() => UICamera.SimulateClick(RuneBox(605)), 90), game.Screen());
 			game.Wait(5);
 			game.Click(Runes + "RuneInfo/BtnEnchant");
 			string enchant = "MenuContentsUI2/Camera/Panel/MiddleAnchor/RuneEnchantInventory/";

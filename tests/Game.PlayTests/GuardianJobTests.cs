@@ -98,6 +98,54 @@ namespace Game.Tests
 			Assert.Contains(window + "UI/BaseGuardian/PriceNExp/ComposePrice  \"400\"", game.Screen());
 		});
 
+		// Guardians, Inventory: the Goblin 302 (made level 60, skill level 5 on the server before the
+		// login), Awaken: the window shows step 1 (Max HP up) for AwakeNeedGold[0]; a Wolf (super
+		// material) as material, Start: the server takes 200 gold and the Wolf and raises the step
+		// to 1; the client shows the result, then the step's icon in the guardian's info.
+		[Fact]
+		public void Awaken_FromTheGuardianList() => GameSession.Run(game =>
+		{
+			const string ready = "MenuContentsUI2/Camera/Panel/MiddleAnchor/AwakeningReady/";
+			const string awakening = "MenuUI/MenuMainItemListUI2/AnchorCenter/Panel/GuardianListAwakening/";
+			const string complete = "MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/AwakeningComplete/UI/";
+			Guardian goblin = game.Server.Account.guardians.Single(g => g.eid == 302);
+			goblin.level = 60;
+			goblin.skillLev = 5;
+			game.ReachMainMenu();
+			int gold = game.Server.Account.gold;
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnGuardianSetup");
+			game.Wait(30);
+			game.Click(GuardianMenu + "BtnInventory");
+			Assert.True(game.RunUntil(() => BoxOfLevel(game, 60) != null && InfoReady(), 300), "the guardian list did not fill:\n" + game.Screen());
+			// The info panel shows the awaken button only in the top menu's General mode, which no
+			// code of the game sets (MyGuardianInfoUI.Init, SetAwakeSkillIcon).
+			MenuBtnTopUI.topMenuMode = MenuBtnTopUI.TopMenuMode.General;
+			game.Click(BoxOfLevel(game, 60));
+			Assert.True(game.RunUntil(() => game.Screen().Contains(MyGuardianList + "ItemInfo/GuardianName  \"Goblin\"") && InfoReady(), 300), "the Goblin was not chosen:\n" + game.Screen());
+			game.Click(MyGuardianList + "ItemInfo/AwakeningGroup/BtnAwakening");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(ready + "State/Stat/NextAwakeningName  \"Max HP up\""), 300), "no awakening window:\n" + game.Screen());
+			Assert.Contains(ready + "State/Gold/GoldValue  \"200\"", game.Screen());
+			// The list offers the Wolves (a super material) and the other Goblin; the first Wolf is taken.
+			Assert.True(game.RunUntil(() => game.Screen().Contains(awakening + "GuardianItem/UI/Level  \"Lv 2\""), 300), "no materials listed:\n" + game.Screen());
+			game.Click(awakening + "GuardianItem");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(ready + "State/Slot/GuardianMaterial/GuardianBox_General"), 300), "no material chosen:\n" + game.Screen());
+			game.Click(ready + "BtnAwakeningStart");
+
+			Assert.True(game.RunUntil(() => goblin.awakeLev == 1, 300), "the server did not awaken it:\n" + game.Screen());
+			Assert.DoesNotContain(game.Server.Account.guardians, g => g.eid == 303);
+			Assert.Equal(gold - 200, game.Server.Account.gold);
+			Assert.True(game.RunUntil(() => game.Screen().Contains(complete + "SkillText  \"Max HP up\""), 300), "no awakening result:\n" + game.Screen());
+			Assert.Contains(complete + "SkillTitle  \"Awakened!\"", game.Screen());
+			Assert.Equal(1, GHGlobal.instance.guardianInfoMap.GetByUID(302).awakeLev);
+			Assert.False(GHGlobal.instance.guardianInfoMap.ContainsUID(303));
+			Assert.Equal(game.Server.Account.gold, GHGlobal.instance.UserGold);
+
+			// A touch closes the result; the list's info shows the first step's icon unlocked.
+			game.Click(complete.TrimEnd('/'));
+			Assert.True(game.RunUntil(() => game.Screen().Contains(MyGuardianList + "ItemInfo/AwakeningGroup/Awakening1/AwakeningIcon\n"), 300), "no awakening icon:\n" + game.Screen());
+			Assert.DoesNotContain(MyGuardianList + "ItemInfo/AwakeningGroup/Awakening2/AwakeningIcon\n", game.Screen());
+		});
+
 		// The list takes touches and its info panel (when shown) has finished showing a guardian.
 		static bool InfoReady()
 		{
@@ -143,7 +191,7 @@ namespace Game.Tests
 		});
 
 		// Guardians, Book: the first chapter's tab and its line of the four table guardians, with
-		// the count of those collected (userInfo.hadMonsters, which nothing in the client fills).
+		// the count of those the account has had (userInfo.hadMonsters, from the login's HadGuardianInfo).
 		[Fact]
 		public void GuardianBook_FromTheGuardianMenu() => GameSession.Run(game =>
 		{
@@ -153,7 +201,7 @@ namespace Game.Tests
 			game.Wait(30);
 			game.Click(GuardianMenu + "BtnListBook");
 
-			Assert.True(game.RunUntil(() => game.Screen().Contains(line + "CollectCount  \"0 / 4\""), 300), "the book did not fill:\n" + game.Screen());
+			Assert.True(game.RunUntil(() => game.Screen().Contains(line + "CollectCount  \"3 / 4\""), 300), "the book did not fill:\n" + game.Screen());
 			Assert.Contains(line + "SubTitleName  \"Adventurers\"", game.Screen());
 			Assert.Contains("NewGuardianBook/UI/Labels/ScaleAdventurers/lblAdventurers  \"Adventurers\"", game.Screen());
 			Assert.Equal(4, game.Screen().Split('\n').Count(l => l == line + "GuardianIcon"));

@@ -24,7 +24,7 @@ namespace Game.Tests
 			game.ReachMainMenu();
 			Assert.False(GHGlobal.instance.useMail);
 
-			game.Click(Bottom + "BtnMail");
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/TopRightAnchor/BtnMail");
 			game.Wait(15);
 
 			Assert.Contains(Anchor + "ConfirmUI/TextTitle  \"Maintenance\"", game.Screen());
@@ -149,6 +149,26 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => game.Server.Account.pushSet == 20, 300), "the push bits were not sent");
 			Assert.False(GHGlobal.instance.PushAlertBossRaid);
 			Assert.Equal(false.ToString(), GHGlobal.instance.optionData.Get(GHGlobal.OptionCheckBoxType.PushAlertUserMail, null));
+		});
+
+		// Options, ad push: the window opens with its box showing the push flag ("Use" for a
+		// non-Korean language); a touch turns push off and the next one on again.
+		[Fact]
+		public void AdPush_TogglesThePushFlag() => GameSession.Run(game =>
+		{
+			const string Box = "MenuContentsUI2/Camera/Panel/MiddleAnchor/AdPushOption/UI/BtnAdPush/";
+			game.ReachMainMenu();
+			bool push = GHGlobal.instance.PushAlram;
+			game.Click(Bottom + "BtnOption");
+			game.Wait(30);
+			game.Click("MenuContentsUI/Camera/Panel/MiddleAnchor/OptionGV/BtnAdPush");
+			game.Wait(30);
+			Assert.Contains(Box + "StaticText  \"Use\"", game.Screen());
+			game.Click(Box + "CheckBox");
+			Assert.Equal(!push, GHGlobal.instance.PushAlram);
+			Assert.Equal(!push, HSPConfiguration.UsePush);
+			game.Click(Box + "CheckBox");
+			Assert.Equal(push, GHGlobal.instance.PushAlram);
 		});
 	}
 }

@@ -20,7 +20,7 @@ namespace Game.Tests
 			game.Server.Account.mainQuests.Add(new GameServer.Quest { cid = 1, progress = 1 });
 			game.ReachMainMenu();
 			int crystals = GHGlobal.instance.UserCrystal;
-			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnQuest");
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/TopRightAnchor/BtnQuest");
 			game.Wait(30);
 			game.Click("MenuContentsUI/Camera/Panel/MiddleAnchor/Quest/BtnTabAchievements");
 			game.Wait(30);
@@ -42,7 +42,7 @@ namespace Game.Tests
 			const string Row = "MenuUI/MenuMainItemListUI/AnchorCenter/Panel/QuestItemBoxList/NewQuestItemBox/UI/";
 			game.ReachMainMenu();
 			int gold = game.Server.Account.gold;
-			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnQuest");
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/TopRightAnchor/BtnQuest");
 			game.Wait(30);
 			game.Click("MenuContentsUI/Camera/Panel/MiddleAnchor/Quest/BtnTabDaily");
 			game.Wait(30);

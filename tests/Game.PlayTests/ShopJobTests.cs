@@ -80,19 +80,29 @@ namespace Game.Tests
 		});
 
 
-		// The crystal button opens the cash shop, which asks the store for its products before it
-		// lists any; the billing stand-in's store has none, so the shop waits and nothing is bought.
+		// The crystal button opens the cash shop, which lists the store's crystal bundles; buying one
+		// asks the billing stand-in, which answers "not paid": the game's not-purchased path closes
+		// the popup and lifts the wait, and no crystals are given on either side.
 		[Fact]
-		public void CashShop_WaitsForTheStoreProducts() => GameSession.Run(game =>
+		public void CashShop_BuyCrystalsIsNotPaid() => GameSession.Run(game =>
 		{
 			game.ReachMainMenu();
 			int crystals = game.Server.Account.crystal + game.Server.Account.crystalFree;
 
 			game.Click("MenuBtnTopUI/Camera/Panel/TopAnchor/Money/Crystal");
-			Assert.True(game.RunUntil(() => CashBuyWindow.instance != null && CashBuyWindow.instance.gameObject.activeInHierarchy, 300), "no cash shop:\n" + game.Screen());
-			game.Wait(60);
-			Assert.False(CashBuyWindow.IsLoadCompleteProductInfo());
-			Assert.Contains("CashBuyWindow/Items/Camera", game.Screen());
+			const string Box = "CashBuyWindow/itemParent/Item1/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Box + "buyButton/PriceText"), 300), "no products:\n" + game.Screen());
+			Assert.Contains(Box + "BuyAmonut  \"100 Crystals\"", game.Screen());
+			game.Click(Box + "buyButton");
+			game.Wait(30);
+			const string Popup = "CashBuyWindow/Background/CameraDepth12/AnchorCenter/Panel/popupBuy";
+			Assert.True(CashBuyWindow.instance.buyUICash.gameObject.activeSelf, game.Screen());
+			game.Click(Popup + "/ConfirmButton");
+			game.Wait(30);
+			Assert.Equal("crystal_100", HspCbManager.CallbackPurchase.m_PurchasingShopItemTable.productID);
+			Assert.False(CashBuyWindow.instance.buyUICash.gameObject.activeSelf);
+			Assert.False(ServerMessage.instance.resultInfiniteWait);
+			Assert.DoesNotContain(Popup, game.Screen());
 			Assert.Equal(crystals, game.Server.Account.crystal + game.Server.Account.crystalFree);
 			Assert.Equal(crystals, GHGlobal.instance.UserCrystal);
 		});

@@ -64,7 +64,7 @@ namespace Game.Tests
 			Assert.Empty(GHGlobal.instance.friendInfos);
 		});
 
-		// Mail: the gold mail is received (RECV_ITEM_IN_MAIL), Aria's mail is read (READ_MAIL) and
+		// Mail: the button shows the new-mail badge; the gold mail is received (RECV_ITEM_IN_MAIL), Aria's mail is read (READ_MAIL) and
 		// answered (SEND_MAIL), the item mail is taken with receive all (TAP_ALL_GET_MAIL_ITEM) and
 		// the read mail is deleted (DELETE_MAIL).
 		[Fact]
@@ -75,7 +75,8 @@ namespace Game.Tests
 			int gold = account.gold;
 			int items = account.items.Count;
 			int mails = MailManager.instance.GetMails().Count;
-			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnMail");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("TopRightAnchor/BtnMail/TagNewIcon"), 90), "no new-mail badge:\n" + game.Screen());
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/TopRightAnchor/BtnMail");
 			game.Wait(30);
 			game.Click(Mail + "MailTypeTaps/TabGoldList");
 			game.Wait(15);

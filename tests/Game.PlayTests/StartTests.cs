@@ -20,7 +20,7 @@ namespace Game.Tests
 			Assert.False(ReconnectWindowShown);
 			string screen = game.Screen();
 			Assert.Contains("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnAttackMonster/Label  \"Monster Hunt\"", screen);
-			Assert.Contains("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnMail/Label  \"Mail\"", screen);
+			Assert.Contains("MenuUI/MenuBtnUI/Camera/Panel/TopRightAnchor/BtnMail/Label  \"Mail\"", screen);
 		});
 
 		/// <summary>

@@ -1,8 +1,11 @@
 // Stand-in for the HSP platform SDK's payment (HSPPayment, HSPPaymentProductInfo, HSPPaymentItemInfo, GoogleProductInfo, StoreProductInfo,
 // GoogleSubscriptionInfo, HSPItemDelivery): nothing is paid. A purchase answers "not paid" (HSP_RESULT_CODE_USER_CANCELED) unless a test sets
-// PurchaseSucceeds; the store catalogues and the item delivery box are empty.
+// PurchaseSucceeds; the store lists the products the game's table sells (assets/GlobalData.json), with the table's price;
+// the item delivery box is empty.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
 
 public static class HSPPayment
 {
@@ -34,16 +37,48 @@ public static class HSPPayment
 		void OnSubscriptionInfo(List<GoogleSubscriptionInfo> subscriptionInfoList);
 	}
 
+	static List<KeyValuePair<string, string>> catalogue;
+
+	/// <summary>The store's products: the crystal bundles (androidProductID, price androidCrystalWon) and packages (itemIDGoogle..., no price) of the table.</summary>
+	internal static List<KeyValuePair<string, string>> Catalogue()
+	{
+		if (catalogue != null)
+			return catalogue;
+		catalogue = new List<KeyValuePair<string, string>>();
+		string path = Path.Combine(UnityEngine.Engine.AssetsPath, "GlobalData.json");
+		if (!File.Exists(path))
+			return catalogue;
+		using (JsonDocument table = JsonDocument.Parse(File.ReadAllText(path), new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true }))
+		{
+			foreach (JsonProperty rows in table.RootElement.GetProperty("fields").EnumerateObject())
+				if (rows.Value.ValueKind == JsonValueKind.Array)
+					foreach (JsonElement row in rows.Value.EnumerateArray())
+						if (row.ValueKind == JsonValueKind.Object)
+							foreach (JsonProperty field in row.EnumerateObject())
+								if ((field.Name == "androidProductID" || field.Name.StartsWith("itemIDGoogle")) && !string.IsNullOrEmpty(field.Value.GetString()))
+									catalogue.Add(new KeyValuePair<string, string>(field.Value.GetString(),
+										row.TryGetProperty("androidCrystalWon", out JsonElement price) ? price.ToString() : "0"));
+		}
+		return catalogue;
+	}
+
 	public static void LoadProductInfos(HSPProductInfosCB callback)
 	{
+		List<HSPPaymentProductInfo> products = new List<HSPPaymentProductInfo>();
+		for (int i = 0; i < Catalogue().Count; i++)
+			products.Add(new HSPPaymentProductInfo(i));
 		if (callback != null)
-			callback.onProductInfos(new List<HSPPaymentProductInfo>(), HSPResult.Success());
+			callback.onProductInfos(products, HSPResult.Success());
 	}
 
 	public static void LoadGoogleIabProductInfos(List<string> productIds, HSPGoogleProductInfoCB callback)
 	{
+		List<GoogleProductInfo> products = new List<GoogleProductInfo>();
+		foreach (KeyValuePair<string, string> product in Catalogue())
+			if (productIds.Contains(product.Key))
+				products.Add(new GoogleProductInfo { mProductId = product.Key, mPrice = product.Value, mCurrencyCode = string.Empty, mTitle = string.Empty });
 		if (callback != null)
-			callback.onProductInfos(new List<GoogleProductInfo>());
+			callback.onProductInfos(products);
 	}
 
 	public static void Purchase(string productId, HSPPurchaseCB callback)
@@ -83,11 +118,11 @@ public class HSPPaymentProductInfo : IDisposable
 		this.handle = handle;
 	}
 
-	public string GetProductID() { return string.Empty; }
+	public string GetProductID() { return handle < HSPPayment.Catalogue().Count ? HSPPayment.Catalogue()[handle].Key : string.Empty; }
 	public string GetProductName() { return string.Empty; }
 	public string GetProductInformation() { return string.Empty; }
 	public string GetProductDescription() { return string.Empty; }
-	public double GetPrice() { return 0; }
+	public double GetPrice() { return handle < HSPPayment.Catalogue().Count ? double.Parse(HSPPayment.Catalogue()[handle].Value, System.Globalization.CultureInfo.InvariantCulture) : 0; }
 	public string GetCurrency() { return string.Empty; }
 	public string GetValidStartDate() { return string.Empty; }
 	public string GetValidEndDate() { return string.Empty; }

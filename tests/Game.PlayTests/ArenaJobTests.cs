@@ -1,0 +1,123 @@
+using Xunit;
+
+namespace Game.Tests
+{
+	// The arena jobs from the main menu's match button (MatchMenu), with the server stand-in's account
+	// (account.json: hero max level 60, arena attempts 5, infinite war energy 5, the players Aria, Bram
+	// and Cleo). The battles themselves need the 3D stage host: each job is followed to its battle scene.
+	public class ArenaJobTests
+	{
+		const string Middle = "MenuContentsUI/Camera/Panel/MiddleAnchor/";
+		const string Ranks = "MenuUI/MenuMainItemListUI/AnchorCenter/Panel/";
+
+		// Monster league: the league screen (record, grade, attempts), the season ranking
+		// (MONSTER_ARENA_RANK), a ranker's profile (RANK_DETAILINFO), the team of two deployed guardians
+		// and its cost, and the match search (FIND_MONSTER_ARENA_MATCH_USER) that loads the arena battle.
+		[Fact]
+		public void League_RanksProfileTeamAndMatch() => GameSession.Run(game =>
+		{
+			game.Server.Account.guardians.Find(g => g.eid == 301).deployIndex = 0;
+			game.Server.Account.guardians.Find(g => g.eid == 302).deployIndex = 1;
+			game.ReachMainMenu();
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnMatch");
+			game.Wait(30);
+			game.Click(Middle + "MatchMenu/EnterArena");
+			Assert.True(game.RunUntil(() => LeagueInfo.monsterLeagueSeasonRankingData != null, 300), "no arena ranking came:\n" + game.Screen());
+			string screen = game.Screen();
+			Assert.Contains("LeagueInfo/ArenaInfo/LeagueName  \"Bronze League\"", screen);
+			Assert.Contains("LeagueInfo/ArenaInfo/BattlePoint  \"0 / 1000\"", screen);
+			Assert.Contains("LeagueInfo/RightInfo/PlayCount/ValidPlayCount  \"5/10\"", screen);
+
+			game.Wait(30);
+			game.Click(Middle + "LeagueInfo/Ranking/GaeinRanking");
+			game.Wait(15);
+			screen = game.Screen();
+			Assert.Contains("MonsterLeagueRankItemList/MonsterLeagueRankItemBox0/NickName  \"Cleo\"", screen);
+			Assert.Contains("MonsterLeagueRankItemList/MonsterLeagueRankItemBox1/Ranking  \"2nd\"", screen);
+			game.Click(Ranks + "MonsterLeagueRankItemList/MonsterLeagueRankItemBox1");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("Profile/UserName  \"Aria\""), 300), game.Screen());
+			game.Click("MenuBtnTopUI/Camera/Panel/TopAnchor/BtnBack");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Middle + "LeagueInfo/BtnNext"), 300), game.Screen());
+			game.Wait(30);
+
+			game.Click(Middle + "LeagueInfo/BtnNext");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("LeagueMonsterChange/Guardian2/Level  \"Lv 3\""), 300), game.Screen());
+			Assert.Contains("LeagueMonsterChange/Cost/TextCost  \"2 / 30\"", game.Screen());
+			game.Click(Middle + "LeagueMonsterChange/BtnStart");
+			Assert.True(game.RunUntil(() => StagePropertie.GameMode == GHGlobal.GameMode.MonsterArena, 300), "the arena battle did not load:\n" + game.Screen());
+			Assert.Equal("Bram", GHGlobal.instance.matchPlayerInfo.matchUserInfo.nickName);
+			Assert.Equal(5, game.Server.Account.arenaStamina);
+		});
+
+		// The same guardian twice in the league team: the match is refused before any search.
+		[Fact]
+		public void League_SameGuardianTwice_IsRefused() => GameSession.Run(game =>
+		{
+			game.Server.Account.guardians.Find(g => g.eid == 303).deployIndex = 0;
+			game.Server.Account.guardians.Find(g => g.eid == 304).deployIndex = 1;
+			game.ReachMainMenu();
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnMatch");
+			game.Wait(30);
+			game.Click(Middle + "MatchMenu/EnterArena");
+			game.Wait(30);
+			game.Click(Middle + "LeagueInfo/BtnNext");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("LeagueMonsterChange/Guardian2/Level  \"Lv 2\""), 300), game.Screen());
+			game.Click(Middle + "LeagueMonsterChange/BtnStart");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("The same guardian cannot be placed twice."), 300), game.Screen());
+			game.Wait(30);
+			Assert.Equal(0, GHGlobal.instance.matchPlayerInfo.matchUserInfo.userUID);
+			Assert.Equal(GHGlobal.GameMode.Menu, StagePropertie.GameMode);
+		});
+
+		// Infinite war: the screen (energy, best round) and its ranking (INFINITE_WAR_RANK), the team
+		// screen with the revival item chosen, and the run's start (INFINITE_WAR_BEGIN) that takes one
+		// energy and the item's gold and loads the battle.
+		[Fact]
+		public void InfiniteWar_RanksAndBegin() => GameSession.Run(game =>
+		{
+			game.ReachMainMenu();
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnMatch");
+			game.Wait(30);
+			game.Click(Middle + "MatchMenu/EnterInfinite");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("InfiniteWarRankItemBoxList/0/NickName  \"Bram\""), 300), game.Screen());
+			string screen = game.Screen();
+			Assert.Contains("InfiniteWarRankItemBoxList/0/RatePoint  \"7,100 Points\"", screen);
+			Assert.Contains("InfiniteMatchInfo/RightInfo/PlayCount/ValidPlayCount  \"5/5\"", screen);
+			Assert.Contains("InfiniteMatchInfo/RightInfo/Reward/JoinRound  \"0<color=#a39080> times</color>\"", screen);
+
+			game.Click(Middle + "InfiniteMatchInfo/BtnNext");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("InfiniteMatchMonsterChange/Item1/Price  \"300\""), 300), game.Screen());
+			game.Wait(30);
+			int gold = game.Server.Account.gold;
+			game.Click(Middle + "InfiniteMatchMonsterChange/Item1");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("InfiniteMatchMonsterChange/PriceBox/Price  \"300\""), 60), game.Screen());
+			game.Click(Middle + "InfiniteMatchMonsterChange/BtnStart");
+			Assert.True(game.RunUntil(() => StagePropertie.GameMode == GHGlobal.GameMode.InfiniteWar, 300), "the infinite war did not load:\n" + game.Screen());
+			Assert.Equal(4, game.Server.Account.infiniteWarStamina);
+			Assert.Equal(4, GHGlobal.instance.userInfo.InfiniteWarStaminaCount);
+			Assert.Equal(gold - 300, game.Server.Account.gold);
+			Assert.True(GHGlobal.instance.useGuardianRevivalItem);
+		});
+
+		// Crusade: the screen asks for the crusade's state (CRUSADE_STATUS check) and, not started, offers
+		// the team set-up; starting without a team is refused before any battle.
+		[Fact]
+		public void Crusade_StatusAndStartWithoutTeam() => GameSession.Run(game =>
+		{
+			game.ReachMainMenu();
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnMatch");
+			game.Wait(30);
+			game.Click(Middle + "MatchMenu/EnterColosseum");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("CrusaderMatchInfo/myTeam/UserIDText  \"Hunter\""), 300), game.Screen());
+			game.Wait(30);
+			string screen = game.Screen();
+			Assert.Contains(Middle + "CrusaderMatchInfo/DeckBtnGroup\n", screen);
+			Assert.DoesNotContain(Middle + "CrusaderMatchInfo/TimeGroup", screen);
+			Assert.Equal(0, CrusaderModeManager.instance._nRound);
+
+			game.Click(Middle + "CrusaderMatchInfo/BtnStart");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("No guardians are placed."), 300), game.Screen());
+			Assert.Equal(GHGlobal.GameMode.Menu, StagePropertie.GameMode);
+		});
+	}
+}

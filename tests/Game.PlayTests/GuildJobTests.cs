@@ -1,0 +1,251 @@
+using Xunit;
+
+namespace Game.Tests
+{
+	// The guild jobs from the main menu against the server stand-in (Guild.cs; the account file's
+	// six guilds, the account in none).
+	public class GuildJobTests
+	{
+		const string Bottom = "MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/";
+		const string Window = "MenuContentsUI/Camera/Panel/MiddleAnchor/GuildWindow/";
+		const string Rows = "MenuUI/MenuMainItemListUI/AnchorCenter/PanelIgnoreRaycast/GuildListItemList/";
+		const string Dialogs = "MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/";
+
+		// A level 16 hero with 250,000 gold creates "Nightfall" (CREATE_GUILD) and lands on the new
+		// guild's info and members (GUILD_INFO, GUILD_MEMBER_LIST) as its master.
+		[Fact]
+		public void Guild_Create() => GameSession.Run(game =>
+		{
+			GameServer.Account account = game.Server.Account;
+			account.characters[0].level = 16;
+			account.gold = 250000;
+			game.ReachMainMenu();
+			game.Click(Bottom + "BtnGuild");
+			game.Wait(30);
+			game.Click(Window + "NoGuild/BtnMakeGuild");
+			game.Wait(15);
+			game.Input(Window + "NoGuild/MakeGuildWindow/MakeGuildName", "Nightfall");
+			game.Click(Window + "NoGuild/MakeGuildWindow/BtnMake");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("ConfirmUI/LabelDescription  \"Create the guild Nightfall?\""), 60), game.Screen());
+			game.Click(Dialogs + "ConfirmUI/ConfirmButton");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "GuildMember/GuildMemberItem/Nickname  \"Hunter\""), 300), game.Screen());
+			GameServer.Guild guild = game.Server.Guilds.Find(g => g.name == "Nightfall");
+			Assert.NotNull(guild);
+			Assert.Equal(account.accountKey, Assert.Single(guild.members).eid);
+			Assert.Equal(50000, account.gold);
+			Assert.Equal(50000, GHGlobal.instance.UserGold);
+			Assert.Equal(guild.eid, GuildManager.instance.UserGuildInfo.eidGuild);
+			Assert.True(GuildManager.instance.isGuildMaster());
+			string screen = game.Screen();
+			Assert.Contains(Dialogs + "OnlyConfirmUI/LabelDescription  \"Your guild has been created.\"", screen);
+			Assert.Contains(Window + "GuildInfo/MyGuildInfo/GuildName/GuildName  \"Nightfall\"", screen);
+			Assert.Contains(Window + "GuildInfo/MyGuildInfo/GuildMaster/GuildMaster  \"Hunter\"", screen);
+			Assert.Contains(Window + "GuildInfo/MyGuildInfo/Member/MemberCount  \"1/20\"", screen);
+		});
+
+		// The list pages five guilds at a time (FIND_GUILD), a one-letter search is refused without
+		// a request, "dawn" finds two; Dawnguard is asked to join (REQUEST_JOIN_GUILD) and the
+		// request cancelled (CANCEL_REQUEST_JOIN_GUILD).
+		[Fact]
+		public void Guild_FindJoinCancel() => GameSession.Run(game =>
+		{
+			game.ReachMainMenu();
+			long key = game.Server.Account.accountKey;
+			GameServer.Guild dawnguard = game.Server.Guilds.Find(g => g.name == "Dawnguard");
+			game.Click(Bottom + "BtnGuild");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "FindGuild/PageText  \"1 / 2\""), 300), game.Screen());
+			Assert.Contains(Rows + "GuildListItem4/GuildName  \"Moonwatch\"", game.Screen());
+			game.Click(Window + "FindGuild/BtnNext");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "FindGuild/PageText  \"2 / 2\""), 300), game.Screen());
+			Assert.Contains(Rows + "GuildListItem0/GuildName  \"DawnRiders\"", game.Screen());
+			Assert.DoesNotContain(Rows + "GuildListItem1/", game.Screen());
+
+			game.Input(Window + "FindGuild/FindGuildName", "d");
+			game.Click(Window + "FindGuild/BtnFind");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("Enter 2 to 10 characters."), 60), game.Screen());
+			Assert.Contains(Window + "FindGuild/PageText  \"2 / 2\"", game.Screen());
+			game.Wait(15);
+			game.Click(Dialogs + "OnlyConfirmUI/ConfirmButton");
+			game.Input(Window + "FindGuild/FindGuildName", "dawn");
+			game.Click(Window + "FindGuild/BtnFind");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "FindGuild/PageText  \"1 / 1\""), 300), game.Screen());
+			Assert.Contains(Rows + "GuildListItem0/GuildName  \"Dawnguard\"", game.Screen());
+			Assert.Contains(Rows + "GuildListItem0/MemberCount/MemberCount  \"1 / 20\"", game.Screen());
+			Assert.Contains(Rows + "GuildListItem1/GuildName  \"DawnRiders\"", game.Screen());
+			game.Wait(15);
+
+			game.Click(Rows + "GuildListItem0/BtnJoinGuild");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("Ask to join Dawnguard?"), 60), game.Screen());
+			game.Click(Dialogs + "ConfirmUI/ConfirmButton");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Rows + "GuildListItem0/BtnJoinGuild/Text  \"Cancel Request\""), 300), game.Screen());
+			Assert.Contains(dawnguard.members, m => m.eid == key && m.guildClass == 0);
+			Assert.Equal((int)GUILD_STATE_KIND.ApplyJoin, GuildManager.instance.UserGuildInfo.nState);
+			Assert.Contains("Your request to join was sent.", game.Screen());
+			game.Wait(15);
+			game.Click(Dialogs + "OnlyConfirmUI/ConfirmButton");
+			game.Wait(15);
+
+			game.Click(Rows + "GuildListItem0/BtnJoinGuild");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("Cancel your request to join Dawnguard?"), 60), game.Screen());
+			game.Click(Dialogs + "ConfirmUI/ConfirmButton");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Rows + "GuildListItem0/BtnJoinGuild/Text  \"Join\""), 300), game.Screen());
+			Assert.DoesNotContain(dawnguard.members, m => m.eid == key);
+			Assert.Equal(0L, GuildManager.instance.UserGuildInfo.eidGuild);
+		});
+
+		// The account, a member of Dawnguard, sees its info (GUILD_INFO, GUILD_MEMBER_LIST) and
+		// leaves it (UNJOIN_GUILD); the window goes back to the guild list.
+		[Fact]
+		public void Guild_InfoAndLeave() => GameSession.Run(game =>
+		{
+			GameServer.Guild dawnguard = JoinDawnguard(game);
+			game.ReachMainMenu();
+			game.Click(Bottom + "BtnGuild");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "GuildInfo/MyGuildInfo/GuildName/GuildName  \"Dawnguard\""), 300), game.Screen());
+			string screen = game.Screen();
+			Assert.Contains(Window + "GuildInfo/MyGuildInfo/GuildMaster/GuildMaster  \"Aria\"", screen);
+			Assert.Contains(Window + "GuildInfo/MyGuildInfo/Member/MemberCount  \"2/20\"", screen);
+			Assert.Contains(Window + "GuildInfo/MyGuildInfo/Point/GuildPoint  \"400\"", screen);
+			Assert.DoesNotContain(Window + "Tab/TabGuildManagement\n", screen);
+			Assert.False(GuildInfo.IsAttendCompleteToDay());
+
+			game.Click(Window + "GuildInfo/MyGuildInfo/BtnLeaveGuild");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("Leave the guild?"), 60), game.Screen());
+			game.Click(Dialogs + "ConfirmUI/ConfirmButton");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("You left the guild."), 300), game.Screen());
+			Assert.Single(dawnguard.members);
+			game.Wait(15);
+			game.Click(Dialogs + "OnlyConfirmUI/ConfirmButton");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "NoGuild/BtnMakeGuild\n"), 300), game.Screen());
+			Assert.Equal(0L, GuildManager.instance.UserGuildInfo.eidGuild);
+		});
+
+		// A member gives 1,250 gold (GUILD_POINT_DONATION): 12 guild points; 5,000 more than the
+		// gold held is refused by the window without a request.
+		[Fact]
+		public void Guild_Donate() => GameSession.Run(game =>
+		{
+			GameServer.Guild dawnguard = JoinDawnguard(game);
+			GameServer.Account account = game.Server.Account;
+			account.gold = 3000;
+			game.ReachMainMenu();
+			int gold = account.gold;
+			game.Click(Bottom + "BtnGuild");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "GuildInfo/MyGuildInfo/Point/GuildPoint  \"400\""), 300), game.Screen());
+			game.Click(Window + "GuildInfo/MyGuildInfo/BtnDonation");
+			game.Wait(15);
+			game.Input(Donate + "InputUI", (gold + 5000).ToString());
+			game.Click(Donate + "BtnConfirm");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("You do not have enough gold."), 60), game.Screen());
+			Assert.Equal(gold, account.gold);
+			game.Wait(15);
+			game.Click(Dialogs + "OnlyConfirmUI/ConfirmButton");
+			game.Input(Donate + "InputUI", "1250");
+			game.Click(Donate + "BtnConfirm");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("You gave 1250 gold. Gold left: " + (gold - 1250)), 300), game.Screen());
+			Assert.Equal(gold - 1250, account.gold);
+			Assert.Equal(412, dawnguard.point);
+			Assert.Contains(Window + "GuildInfo/MyGuildInfo/Point/GuildPoint  \"412\"", game.Screen());
+		});
+
+		// A sub-master of Dawnguard opens the management tab (a sub-master's or master's only) and
+		// accepts Bram's join request (ALLOW_JOIN_GUILD): he becomes a member.
+		[Fact]
+		public void Guild_ApproveJoinRequest() => GameSession.Run(game =>
+		{
+			GameServer.Guild dawnguard = JoinDawnguard(game, GUILD_CLASS.OPERATE);
+			dawnguard.members.Add(new GameServer.GuildMemberRecord { eid = 9002, nickName = "Bram" });
+			game.ReachMainMenu();
+			game.Click(Bottom + "BtnGuild");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "Tab/TabGuildManagement\n"), 300), game.Screen());
+			game.Click(Window + "Tab/TabGuildManagement");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Requests + "GuildManagementItem0/PlayerName  \"Bram\""), 300), game.Screen());
+			Assert.Contains(Window + "GuildManagement/GuildManagement/Member/MemberCount  \"2/20\"", game.Screen());
+			game.Wait(15);
+			game.Click(Requests + "GuildManagementItem0/BtnAccept");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("Accept Bram into the guild?"), 60), game.Screen());
+			game.Click(Dialogs + "ConfirmUI/ConfirmButton");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("The player joined the guild."), 300), game.Screen());
+			Assert.Equal((int)GUILD_CLASS.MEMBER, dawnguard.members.Find(m => m.eid == 9002).guildClass);
+			Assert.DoesNotContain(Requests + "GuildManagementItem0/", game.Screen());
+			Assert.Contains(Window + "GuildManagement/GuildManagement/Member/MemberCount  \"3/20\"", game.Screen());
+		});
+
+		const string Requests = "MenuUI/MenuMainItemListUI/AnchorCenter/Panel/GuildManagementItemList/";
+
+		// A sub-master of Dawnguard with 3,500 points raises it to level 2 (GUILD_LEVELUP) for the
+		// 3,000 points level 2 needs: 25 members a guild.
+		[Fact]
+		public void Guild_LevelUp() => GameSession.Run(game =>
+		{
+			GameServer.Guild dawnguard = JoinDawnguard(game, GUILD_CLASS.OPERATE);
+			dawnguard.point = 3500;
+			game.ReachMainMenu();
+			game.Click(Bottom + "BtnGuild");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "GuildInfo/MyGuildInfo/Point/GuildPoint  \"3,500\""), 300), game.Screen());
+			game.Click(Window + "GuildInfo/MyGuildInfo/BtnGuildLevelUp");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(LevelUp + "info1_right  \"Lv2\""), 60), game.Screen());
+			game.Click(LevelUp + "BtnConfirm");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("The guild reached level 2."), 300), game.Screen());
+			Assert.Equal(2, dawnguard.level);
+			Assert.Equal(500, dawnguard.point);
+			Assert.Contains(Window + "GuildInfo/MyGuildInfo/Level/GuildLevel  \"Lv2\"", game.Screen());
+			Assert.Contains(Window + "GuildInfo/MyGuildInfo/Point/GuildPoint  \"500\"", game.Screen());
+			Assert.Equal(25, GlobalData.instance.guildAttributeMap[GuildManager.instance.MyGuildInfo.nGuildLevel].PeopleAmount);
+		});
+
+		const string LevelUp = "MenuContentsUI2/Camera/Panel/MiddleAnchor/GuildLevelUp/";
+
+		// A sub-master of Dawnguard (400 points) uses the guardian attack skill (GUILD_SKILL_INFO,
+		// GUILD_SKILL_USE) for 100 points: it runs for a day and cannot be used again meanwhile.
+		[Fact]
+		public void Guild_UseSkill() => GameSession.Run(game =>
+		{
+			GameServer.Guild dawnguard = JoinDawnguard(game, GUILD_CLASS.OPERATE);
+			game.ReachMainMenu();
+			game.Click(Bottom + "BtnGuild");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "GuildInfo/MyGuildInfo/GuildName/GuildName  \"Dawnguard\""), 300), game.Screen());
+			game.Click(Window + "Tab/TabGuildSkill");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Skills + "ActiveItem2/SkillName  \"Guardian Attack\""), 300), game.Screen());
+			game.Click(Skills + "ActiveItem2/BtnUse");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("GuildSkillUseConfirm/Point  \"Cost: 100 guild points\""), 60), game.Screen());
+			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/GuildSkillUseConfirm/BtnConfirm");
+			Assert.True(game.RunUntil(() => dawnguard.point == 300, 300), "the skill was not used:\n" + game.Screen());
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "GuildSkill/Point/GuildPoint  \"300\""), 300), game.Screen());
+			Assert.True(System.DateTime.Now - dawnguard.skillUse[(int)GUILD_SKILL_TYPE.GUILD_SKILL_TYPE_G_ATK] < System.TimeSpan.FromMinutes(1));
+			string screen = game.Screen();
+			Assert.DoesNotContain(Skills + "ActiveItem2/BtnUse\n", screen);
+			Assert.Contains(Skills + "ActiveItem1/BtnUse\n", screen);
+			Assert.Contains(Window + "GuildSkill/ActiveSkill/count  \"1 / 4\"", screen);
+		});
+
+		// A sub-master mails the guild (GUILD_MAIL_INFO, GUILD_MAIL_SEND): one of the day's five.
+		[Fact]
+		public void Guild_Mail() => GameSession.Run(game =>
+		{
+			GameServer.Guild dawnguard = JoinDawnguard(game, GUILD_CLASS.OPERATE);
+			game.ReachMainMenu();
+			game.Click(Bottom + "BtnGuild");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "GuildInfo/MyGuildInfo/GuildName/GuildName  \"Dawnguard\""), 300), game.Screen());
+			game.Click(Window + "GuildInfo/GuildMail");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Mail + "MailSendCount  \"5 of 5 mails left today\""), 300), game.Screen());
+			game.Input(Mail + "WriteGroup/InputContents", "Raid at nine tonight");
+			game.Click(Mail + "WriteGroup/BtnSend");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("The mail was sent to the guild."), 300), game.Screen());
+			Assert.Equal(1, dawnguard.members.Find(m => m.nickName == "Hunter").mailCount);
+			Assert.Contains(Mail + "MailSendCount  \"4 of 5 mails left today\"", game.Screen());
+		});
+
+		const string Mail = "MenuContentsUI2/Camera/Panel/MiddleAnchor/GuildMailUI/";
+		const string Donate = "MenuContentsUI2/Camera/Panel/MiddleAnchor/GuildDonate/";
+		const string Skills = Window + "GuildSkill/ActiveSkills/";
+
+		// Before the login: the account joins Dawnguard (a member unless told).
+		static GameServer.Guild JoinDawnguard(GameSession game, GUILD_CLASS guildClass = GUILD_CLASS.MEMBER)
+		{
+			GameServer.Guild dawnguard = game.Server.Guilds.Find(g => g.name == "Dawnguard");
+			dawnguard.members.Add(new GameServer.GuildMemberRecord { eid = game.Server.Account.accountKey, nickName = "Hunter", guildClass = (int)guildClass });
+			return dawnguard;
+		}
+	}
+}

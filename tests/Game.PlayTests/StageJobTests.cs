@@ -1,0 +1,89 @@
+using System;
+using GameServer;
+using Server;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	// The stage and dungeon jobs as a player does them, from the start, against the server
+	// stand-in: the hunt menu, the map, a stage's information, the helper choice and the stage's
+	// entry; the day dungeon's window and its run count. The battle itself needs a 3D host, so each
+	// job is followed until its stage scene has started.
+	public class StageJobTests
+	{
+		const string Popup = "MenuAttackMonsterPopUpUI/Camera/Anchor/Panel/Popup/";
+		const string Helper = "SelectHelperUIRoot/HelperBoxUI/Camera1/BottomLeftAnchor/Panel/SelectHelperWindow/";
+		const string HelperBox = "SelectHelperUIRoot/HelperBoxList/ListCamera/Panel/HelperBox1/";
+
+		// From the main menu to the map select (the hunt menu's stage entry, after the potion question).
+		static void ReachMap(GameSession game)
+		{
+			game.ReachMainMenu();
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnAttackMonster");
+			game.Wait(30);
+			if (game.Screen().Contains("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/ConfirmUI/ConfirmButton\n"))
+				game.Click("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/ConfirmUI/ConfirmButton");
+			game.Wait(30);
+			game.Click("MenuContentsUI/Camera/Panel/MiddleAnchor/AttackMonsterMenu/EnterStage");
+			Assert.True(game.RunUntil(() => GameObject.Find("MenuAttackMonster/Anchor/Panel/FirstContinent/StageBtn/1/NumberButton/StageIcon") != null, 900), "the map did not start:\n" + game.Screen());
+		}
+
+		// Stage 1: its information shows the stamina cost; with a recommended helper chosen the
+		// stage is entered (ENTER_STAGE takes the cost from the account) and its scene starts.
+		[Fact]
+		public void Stage_EnterWithHelperStartsTheStage() => GameSession.Run(game =>
+		{
+			ReachMap(game);
+			int stamina = game.Server.Account.FindCharacter(game.Server.Account.startCharType).stamina;
+
+			game.Click("MenuAttackMonster/Anchor/Panel/FirstContinent/StageBtn/1/NumberButton");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Popup + "content1  \"Stage 1\""), 150), "no stage information:\n" + game.Screen());
+			Assert.Contains(Popup + "EnterCost/TextPrice  \"1\"", game.Screen());
+
+			game.Click(Popup + "BtnEnterStage");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(HelperBox + "friendNickName  \"Aria\""), 300), "no recommended helper:\n" + game.Screen());
+
+			// Starting before a helper is chosen only asks for one.
+			game.Click(Helper + "BtnStartAttack");
+			game.Wait(15);
+			Assert.Contains("OnlyConfirmUI/TextTitle  \"Helper\"", game.Screen());
+			Assert.Equal(stamina, game.Server.Account.FindCharacter(game.Server.Account.startCharType).stamina);
+			game.Click("MenuAttackMonsterConfirmUI/Camera/Anchor/Panel/OnlyConfirmUI/ConfirmButton");
+
+			game.Click(HelperBox.TrimEnd('/'));
+			Assert.True(game.RunUntil(() => GHGlobal.instance.userInfo.friendInfo != null, 60), "no helper chosen:\n" + game.Screen());
+			game.Wait(35);
+			game.Click(Helper + "BtnStartAttack");
+
+			Assert.True(game.RunUntil(() => GHStage.instance != null && StagePropertie.GameMode == GHGlobal.GameMode.Stage && StagePropertie.IsStageStart, 900), "the stage did not start:\n" + game.Screen());
+			Assert.Equal(1001, StagePropertie.StageID);
+			Assert.Equal(stamina - 1, game.Server.Account.FindCharacter(game.Server.Account.startCharType).stamina);
+			Assert.Equal(stamina - 1, GHGlobal.instance.CurrentCharacterStamina);
+		});
+
+		// The warrior has used today's day dungeon runs: the window shows 0 of 3 and its refill;
+		// the refill (RESET_DAYDUNGEON) costs the code's 30 crystals and gives the 3 runs back.
+		[Fact]
+		public void DayDungeon_RefillGivesThreeRunsForCrystals() => GameSession.Run(game =>
+		{
+			Character warrior = game.Server.Account.FindCharacter((int)ClassType.PC_Warrior);
+			warrior.dayDungeonStamina = 0;
+			int crystals = game.Server.Account.crystal + game.Server.Account.crystalFree;
+			ReachMap(game);
+			const string Window = "MenuAttackMonsterPopUpUI/Camera/Panel/DayDungeonInfoUI/";
+			const string Refill = "MenuAttackMonsterConfirmUI/Camera/Anchor/Panel/DayDungeonRefillConfirm/";
+
+			game.Click("MenuAttackMonsterItemListUI/EventDungeon/BtnEventDungeon");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "PlayInfo/Warrior/icon_Warrior_Cnt  \"0 / 3\""), 150), "no day dungeon:\n" + game.Screen());
+			game.Click(Window + "PlayInfo/Warrior/WarriorRefillIcon");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Refill + "TextBox/NeedInfo/NeedCnt  \"30 crystals\""), 60), "no refill question:\n" + game.Screen());
+			game.Click(Refill + "BtnConfirm");
+
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "PlayInfo/Warrior/icon_Warrior_Cnt  \"3 / 3\""), 150), "not refilled:\n" + game.Screen());
+			Assert.Equal(Definition.DAY_DUNGEON_COUNT_MAX, warrior.dayDungeonStamina);
+			Assert.Equal(crystals - 30, game.Server.Account.crystal + game.Server.Account.crystalFree);
+			Assert.Equal(crystals - 30, GHGlobal.instance.UserCrystal);
+		});
+	}
+}

@@ -1,0 +1,137 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using Client;
+using Server;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	// Rules under the stage and dungeon jobs: the stage stamina's refill (one point per 20 minutes
+	// up to 5, GHGlobal.RefreshStageStamina), the hard and elite maps of a stage, the one-day rule of
+	// a friend's helper, and the day dungeon's 3 runs a day, given back at midnight.
+	public class StageTests : IDisposable
+	{
+		readonly GameObject holder;
+		readonly GHGlobal global;
+		readonly GlobalData tables;
+
+		public StageTests()
+		{
+			Engine.SettingsPath = Directory.CreateTempSubdirectory("game-tests").FullName;
+			holder = new GameObject("Holder");
+			holder.SetActive(false);
+			global = holder.AddComponent<GHGlobal>();
+			global.userInfo = new UserInfo();
+			PlayerPrefs.DeleteKey("UseFriendList");
+			global.useFriendList = new GHGlobal.UidAndTimeListClass("UseFriendList");
+			GHGlobal.instance = global;
+			tables = holder.AddComponent<GlobalData>();
+			GlobalData.instance = tables;
+		}
+
+		public void Dispose()
+		{
+			GHGlobal.instance = null;
+			GlobalData.instance = null;
+			UnityEngine.Object.DestroyImmediate(holder);
+		}
+
+		void Dungeon(int id, int stageNumber, DungeonType type)
+		{
+			tables.dungeonAttributeMap[id] = new GlobalData.DungeonAttribute(id, stageNumber, 1, 0, "Stage01", "Stage", "Stage", 1, 0, 1, 1, 1, 1, 1,
+				120, 10, 100, 1, 100, 50, 5, 10, 10, 1, new List<int> { 1, 1, 1 }, new List<DungeonQuestInfo>(), 5, 0, type,
+				new List<int>(), 0, 0);
+		}
+
+		// Stage stamina: cap 5, a point per full 20 minutes past the last refresh (exactly 20 is not
+		// yet one); at the cap the clock restarts, below it the clock keeps the part of a period.
+		[Theory]
+		[InlineData(2, 70, 5, 70)]
+		[InlineData(2, 50, 4, 40)]
+		[InlineData(2, 20, 2, 0)]
+		[InlineData(5, 300, 5, 0)]
+		public void StageStaminaRefillsAPointEvery20Minutes(int count, int minutesSinceRefresh, int expected, int clockMovedMinutes)
+		{
+			DateTime now = new DateTime(2026, 12, 13, 12, 0, 0);
+			DateTime lastRefresh = now.AddMinutes(-minutesSinceRefresh);
+			DateTime refresh = lastRefresh;
+
+			int result = DataType.UpdateStaminaCount(now, 5, 20, count, ref refresh);
+
+			Assert.Equal(expected, result);
+			Assert.Equal(lastRefresh.AddMinutes(clockMovedMinutes), refresh);
+		}
+
+		// The hard and elite maps of a stage are the dungeons of the same stage number and type; a
+		// stage without one keeps its own map.
+		[Fact]
+		public void HardAndEliteMapsShareTheStageNumber()
+		{
+			Dungeon(1001, 1, DungeonType.StageNormal);
+			Dungeon(11001, 1, DungeonType.StageHard);
+			Dungeon(21001, 1, DungeonType.StageElite);
+			Dungeon(1002, 2, DungeonType.StageNormal);
+
+			Assert.Equal(11001, StageNumberButton.GetHardMapID(1001));
+			Assert.Equal(21001, StageNumberButton.GetEliteMapID(1001));
+			Assert.Equal(1002, StageNumberButton.GetHardMapID(1002));
+			Assert.Equal(1002, StageNumberButton.GetEliteMapID(1002));
+		}
+
+		// A friend helps for one day after their last play, and not again once this device has
+		// used them within the last day.
+		[Theory]
+		[InlineData(20, false, true)]
+		[InlineData(25, false, false)]
+		[InlineData(20, true, false)]
+		public void FriendHelperServesOneDayAfterTheirLastPlay(int hoursSinceTheirPlay, bool usedToday, bool useable)
+		{
+			FriendInfo friend = new FriendInfo();
+			friend.friendUID = 9001;
+			friend.lastGamePlayTime = DateTime.Now.AddHours(-hoursSinceTheirPlay).Ticks;
+			if (usedToday)
+			{
+				global.useFriendList.AddUID(friend.friendUID);
+			}
+
+			long remain;
+			Assert.Equal(useable, SelectHelperWindow.UseableFriendHelper(friend, out remain));
+			if (useable)
+			{
+				Assert.InRange(TimeSpan.FromTicks(remain).TotalHours, 3.9, 4.0);
+			}
+		}
+
+		// Each hunter's day dungeon runs come back to 3 at the next midnight, not before.
+		[Fact]
+		public void DayDungeonRunsComeBackToThreeAtMidnight()
+		{
+			ClassAttribute warrior = new ClassAttribute(ClassType.PC_Warrior);
+			ClassAttribute archer = new ClassAttribute(ClassType.PC_Archer);
+			warrior.DayDungeonStaminaCount = 0;
+			archer.DayDungeonStaminaCount = 1;
+			global.classAttributes.Add(warrior);
+			global.classAttributes.Add(archer);
+			FieldInfo offset = typeof(GHGlobal).GetField("serverOffsetTimeTicks", BindingFlags.NonPublic | BindingFlags.Static);
+			try
+			{
+				DayDungeonManager.instance.ResetTimeCheckAndStaminaCharging();
+				Assert.False(DayDungeonManager.instance.ResetTimeCheckAndStaminaCharging());
+				Assert.Equal(0, warrior.DayDungeonStaminaCount);
+
+				offset.SetValue(null, TimeSpan.FromDays(1).Ticks);
+
+				Assert.True(DayDungeonManager.instance.ResetTimeCheckAndStaminaCharging());
+				Assert.Equal(Definition.DAY_DUNGEON_COUNT_MAX, warrior.DayDungeonStaminaCount);
+				Assert.Equal(Definition.DAY_DUNGEON_COUNT_MAX, archer.DayDungeonStaminaCount);
+			}
+			finally
+			{
+				offset.SetValue(null, 0L);
+			}
+		}
+	}
+}
