@@ -183,7 +183,7 @@ namespace Host
 
 			// Stage maps: GlobalData.dungeonAttributes[].LoadName of assets/GlobalData.json, with the
 			// dungeon's cid as stageID (SceneLoader.LoadScene(int roomCid)).
-			Engine.RegisterScene("Stage01", () => { Stage("Stage", 1001); MainCamera(); });
+			Engine.RegisterScene("Stage01", () => { Stage("Stage", 1001); MainCamera(); Node(null, "StartPoint"); });
 			Engine.RegisterScene("Stage02", () => { Stage("Stage", 1002); MainCamera(); });
 		}
 

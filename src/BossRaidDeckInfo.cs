@@ -29,4 +29,26 @@ public class BossRaidDeckInfo : GHSingleton<BossRaidDeckInfo, BossRaidDeckInfoAt
 	{
 		return saveTopMenuMode;
 	}
+
+	/// <summary>
+	/// A slot (Slot1 to Slot8) opens the guardian list for that slot of the selected deck; the list
+	/// reopens this window when it closes.
+	/// </summary>
+	void MessageSlot(GameObject slot)
+	{
+		int index = int.Parse(slot.name.Substring("Slot".Length)) - 1;
+		RadeGuardianDeck deck = raidGuardianInfo.deck[raidGuardianInfo.CurrentSelectIndex];
+		gameObject.SetActive(false);
+		GHSingleton<MyGuardianList, MyGuardianListAttribute>.instance.Init(deck.guardians[index].eid, MyGuardianList.ListType.RaidDeck1 + index);
+	}
+
+	/// <summary>
+	/// Saves the decks on the device and goes back to the raid screen it was opened from.
+	/// </summary>
+	void MessageClose()
+	{
+		raidGuardianInfo.WriteData();
+		gameObject.SetActive(false);
+		BossRaidInfo.instance.Init(saveTopMenuMode);
+	}
 }

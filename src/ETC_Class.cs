@@ -518,6 +518,7 @@ public class DATA_CHARACTER_INFO : DATA_INFO, IByteConvertable
 	public SYSTEMTIME dwStaminaRefreshTime = new SYSTEMTIME();
 	public int iDayDungeonStamina;
 	public SYSTEMTIME timeDayDungeonRefresh = new SYSTEMTIME();
+	public byte[] byteLevUpReward = new byte[Server.DataType.MaxCharacterLevel / 5 + 1];	// ClassAttribute.levUpReward
 
 	public DATA_CHARACTER_INFO(byte[] data, ref int bytePosition)
 	{
@@ -557,6 +558,7 @@ public class DATA_CHARACTER_INFO : DATA_INFO, IByteConvertable
 		dwStaminaRefreshTime.ByteToClass(data, ref bytePosition);
 		iDayDungeonStamina = TG.ByteToint(data, ref bytePosition);
 		timeDayDungeonRefresh.ByteToClass(data, ref bytePosition);
+		byteLevUpReward = TG.ByteToBYTEArray(data, ref bytePosition, byteLevUpReward.Length);
 
 		return bytePosition;
 	}
@@ -600,6 +602,7 @@ public class DATA_CHARACTER_INFO : DATA_INFO, IByteConvertable
 		MsgStruct.AddMemoryStream(s, dwStaminaRefreshTime.ToByte());
 		MsgStruct.AddMemoryStream(s, BitConverter.GetBytes(iDayDungeonStamina));
 		MsgStruct.AddMemoryStream(s, timeDayDungeonRefresh.ToByte());
+		MsgStruct.AddMemoryStream(s, byteLevUpReward);
 		return s;
 	}
 }

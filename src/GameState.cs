@@ -1,10 +1,11 @@
 /// <summary>
-/// State of a party play (stage raid) session.
+/// State of a party play (stage raid) session. A fresh PartyPlayManager holds the first member, and a
+/// solo stage must not count as a network game (IsNetworkGameMode), so LocalGame comes first.
 /// </summary>
 public enum GameState
 {
-	None,
 	LocalGame,
+	None,
 	WaitMasterStartSignal,
 	LoadComplete,
 	WaitStageRaidBossLoad,

@@ -86,6 +86,7 @@ public class GiveUpStage : MonoBehaviour
     {
         StagePropertie.RegisteUnload(this, false, null);
         InitPrefab();
+        m_go.SetActive(true);
         ExcuteFunction = excuteFn;
 
         UIManager.instance.SetCurrentMenu(UIManager.MenuType.GiveUp);

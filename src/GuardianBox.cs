@@ -1002,6 +1002,11 @@ public class GuardianBox : MonoBehaviour
 	/// </summary>
 	public	void	OnClick()
 	{
+        if (GuardianExtraGrowth.IsInitInstance && GuardianExtraGrowth.instance.GetIsExtraGrowth())
+        {
+            isSelectedMark.enabled = GuardianExtraGrowth.instance.SetMaterial(this);
+            return;
+        }
         switch (GHGlobal.myGuardianListType)
         {
             case GHGlobal.MyGuardianListType.Stage:

@@ -213,6 +213,26 @@ public class GuildInfo : GHSingleton<GuildInfo, GuildInfoAttribute>
         UpdateGuildAttendUI();  
     }
 
+    /// <summary>
+    /// The attendance checkbox: today's attendance is sent once; the reply's time marks the day
+    /// done and the guild gets its attendance points.
+    /// </summary>
+    void MessageGuildAttend()
+    {
+        if (IsAttendCompleteToDay())
+            return;
+        ServerMessage.instance.GuildAttendance(Definition.Protocol.CGNETMESSAGE_RESULT_GUILD_ATTENDANCE, (byte[] byteData) =>
+        {
+            SMESSAGE_RESULT_GUILD_ATTENDANCE result = new SMESSAGE_RESULT_GUILD_ATTENDANCE(byteData);
+            if (ErrorDefinition.ShowErrorConfirmMessage(result.nResult, null))
+                return;
+            GuildManager.instance.UserGuildInfo.timeAttendance = result.timeAttendance;
+            _AttendCheckBox.GetComponent<Collider>().enabled = false;
+            OnAttendanceComplete();
+            GetGuildPoint(Definition.GUILD_ATTENDANCE_POINT);
+        });
+    }
+
     public void GetGuildPoint(int getPoint)
     {
         _MyGuildInfo.nGuildPoint += getPoint; // 길드 포인트 추가

@@ -17,6 +17,8 @@ public class GuildMailUIAttribute : GHSingletonAttribute
 	{
 		get { return new Vector3( 0,0,-200 ); }
 	}
+
+	public override bool InitActiveState { get { return false; } }
 }
 
 /// <summary>

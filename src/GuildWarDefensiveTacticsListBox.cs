@@ -138,9 +138,8 @@ public class GuildWarDefensiveTacticsListBox : MonoBehaviour {
 			}
 			if (!isSelectedBox) {
 				GuildWarManager.GuildWarGuardianType _guildWarGuardianType = GuildWarManager.GuildWarGuardianType.GuildWar_Defender;
-				// The type checked against other uses is reversed: the Defender UI checks against
-				// the attacker lineup, and any other UI checks against the defender lineup.
-				if(GuildWarDefender.uiType == GuildWarDefender.GuildWarDefenderUIType.Defender)
+				// The type is the lineup the guardian joins, checked against the other uses.
+				if(GuildWarDefender.uiType == GuildWarDefender.GuildWarDefenderUIType.Attacker)
 				{
 					_guildWarGuardianType = GuildWarManager.GuildWarGuardianType.GuildWar_Attacker;
 				}else {

@@ -19,7 +19,7 @@ public class HelpButton : MonoBehaviour
     private IEnumerator InitHelpWindowCo()
     {
         yield return StartCoroutine(BundleManager.ReadyToLoadAssetBundle("HelpWindow"));
-        BundleManager.Load("HelpWindow");
+        BundleManager.InstantiateObject("HelpWindow");
         // Loading the bundle does not guarantee the window exists; without this check Init would
         // hit a null instance.
         if (HelpWindow.instance == null) { yield break; }

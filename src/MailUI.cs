@@ -798,6 +798,14 @@ public class MailUI : BasicMainUI<MailUI,MailUIAttribute>
 		// The UID is stored because the medal confirm and hunter choice reply through callbacks
 		// that carry no mail reference.
 		LastReciveRequestMailUID = mailInfo.mailUID;
+		if( mailInfo.rewardType == (int)REWARD_TYPE.eREWARD_GROUPITEM )	// a group mail: the server lists the items to choose one from
+		{
+			Server.MsgStruct.SMEESAGE_REQUEST_GROUPITEM_LIST msg = new Server.MsgStruct.SMEESAGE_REQUEST_GROUPITEM_LIST();
+			msg.eidMail = mailInfo.mailUID;
+			msg.cidGroupItem = mailInfo.attachedItemID;
+			ServerMessage.instance.SendToServer( msg, Definition.Protocol.CGNETMESSAGE_RESULT_GROUPITEM_LIST, new ServerMessage.CallBackFn( OnResult_Select_GroupitemList ) );
+			return;
+		}
 		if( mailInfo.rewardType == (int)REWARD_TYPE.eREWARD_MEDAL )						//메달이면 개수 체크.
 		{
 			int nLossMedalValue = GHGlobal.instance.MedalLossCount( mailInfo.nRewardAdditionalInfo);

@@ -958,6 +958,12 @@ public class MenuBtnUI : MonoBehaviour
 		BossRaidAlarm.instance.Init();
 	}
 
+	// The level-up reward button (AchieveLevelUp.Init hides it again).
+	private void MessageShowAchieveLevelUp()
+	{
+		AchieveLevelUp.instance.Init();
+	}
+
 
 	
 	private void MessageHideInfoOn()

@@ -440,6 +440,7 @@ public partial class MyGuardianList : GHSingleton<MyGuardianList, MyGuardianList
                 btnSetAttacker.SetActive(false);
                 break;
             case ListType.Normal:
+                MenuBtnTopUI.instance.SetMode(MenuBtnTopUI.TopMenuMode.General);
                 guideText.text = string.Empty;
                 btnRune.SetActive(true);
                 btnEnchant.SetActive(true);
@@ -2239,6 +2240,12 @@ public partial class MyGuardianList : GHSingleton<MyGuardianList, MyGuardianList
         listType = ListType.AwakeningReady;
         MessageClose();
         AwakeningReady.instance.Init(selectGuardianBox.guardianInfo);
+    }
+    private void MessageExtraGrowth()
+    {
+        listType = ListType.None;
+        MessageClose();
+        GuardianExtraGrowth.instance.Init(GuardianExtraGrowth.ExtraGrowthType.Exceed, selectGuardianBox.guardianInfo.itemUID);
     }
 	private void MessageSetAttacker()
     {

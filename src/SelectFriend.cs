@@ -135,6 +135,7 @@ public class SelectFriend : GHSingleton<SelectFriend, SelectFriendAttribute> {
 
 		foreach (FriendInfo frinedInfo in p_FriendList) {
 			GameObject item = (GameObject)TG.Instantiate(m_ItemBox);
+			item.SetActive(true);
 			SelectFriendItem sfItem = item.GetComponent<SelectFriendItem>();
 
 			// A friend starts ticked when its UID matches a preselected entry, and that entry is

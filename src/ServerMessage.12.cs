@@ -98,6 +98,17 @@ public partial class ServerMessage : MonoBehaviour
                 PartyPlayManager.instance.SetStageList(new Server.MsgStruct.SMESSAGE_SNED_DATA_STAGE_RAID_LIST(byteData).list);
                 break;
 
+            case Definition.Protocol.CGNETMESSAGE_NOTIFY_NET_USER_INFO:
+                PartyPlayManager.instance.AddNetUserInfo(new Server.MsgStruct.SMESSAGE_NOTIFY_NET_USER_INFO(byteData).ui);
+                break;
+
+            case Definition.Protocol.CGNETMESSAGE_NOTIFY_NET_ROOM_INFO:
+                PartyPlayManager.instance.RoomInfo = new Server.MsgStruct.SMESSAGE_NOTIFY_NET_ROOM_INFO(byteData).room;
+                ShowPartyPlayWaitUI(false, string.Empty, 0);
+                if (GHSingleton<PartyPlayRoomUI, PartyPlayRoomUIAttribute>.IsActive)
+                    GHSingleton<PartyPlayRoomUI, PartyPlayRoomUIAttribute>.instance.OpenUI();
+                break;
+
             case Definition.Protocol.CGNETMESSAGE_RESULT_CLIENT_LUCKY_BOX_LIST:
                 gHGlobal.OnResultLuckyBoxList(byteData);
                 break;

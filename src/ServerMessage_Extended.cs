@@ -388,6 +388,12 @@ public partial class ServerMessage : MonoBehaviour
     this.SendToServer(clientMessage, protocol, cb);
   }
 
+  internal void GuildAttendance(Definition.Protocol protocol, CallBackFn cb)
+  {
+    MsgStruct.SMESSAGE_REQUEST_GUILD_ATTENDANCE clientMessage = new MsgStruct.SMESSAGE_REQUEST_GUILD_ATTENDANCE();
+    this.SendToServer(clientMessage, protocol, cb);
+  }
+
   internal void SendMailRequest(List<Client.FriendInfo> receiveUserInfos, string contentsText, Definition.Protocol protocol,CallBackFn cb)
   {
     // Drops the '\0' padding from the body. The body is shared by every recipient in the list.

@@ -11,6 +11,19 @@ public class StageUIRoot : MonoBehaviour
 	void Awake()
 	{
 		instance = this;
+
+		// The stage's windows register here (the back key and the pause menu read them), hidden but the pause menu.
+		Transform panel = transform.Find("Camera/Panel/MiddleAnchor");
+		panel.Find("GHMenu").GetComponent<GHMenu>().InitInstance();
+		TG.ActiveFalse(panel, "GiveUpStage").GetComponent<GiveUpStage>().InitInstance();
+		TG.ActiveFalse(panel, "ReviveUI").GetComponent<ReviveUI>().InitInstance();
+		TG.ActiveFalse(panel, "StageOption").GetComponent<StageOption>().InitInstance();
+		TG.ActiveFalse(panel, "GetRewardWindow").GetComponent<GetRewardWindow>().InitInstance(UISceneType.StageUI);
+		TG.ActiveFalse(panel, "AddFriendWindow").GetComponent<AddFriendWindow>().InitInstance(UISceneType.StageUI);
+		TG.ActiveFalse(panel, "ReviveGuardianUI").GetComponent<ReviveGuardianUI>().InitInstance();
+		TG.ActiveFalse(panel, "WindowDungeonResult").GetComponent<WindowDungeonResult>().InitInstance();
+		StopRestartStage.instance = TG.ActiveFalse(panel, "StopRestartStage").GetComponent<StopRestartStage>();
+		StageResultUI.instance = TG.ActiveFalse(panel, "StageResultUI").GetComponent<StageResultUI>();
 	}
 
 	void OnDestroy()

@@ -53,6 +53,7 @@ namespace Client
 			hardStageQuestInfo = serverCharacterInfo.byteStageHardQuestInfo;
 			eliteStageClearInfo = serverCharacterInfo.byteStageEliteClearInfo;
 			eliteStageQuestInfo = serverCharacterInfo.byteStageEliteQuestInfo;
+			levUpReward = serverCharacterInfo.byteLevUpReward;
 		}
 
 		public int GetEquipItemCount()

@@ -133,6 +133,16 @@ namespace GameServer
 		/// The boss raids pushed after check-in (SEND_DATA_BOSS_RAID_LIST, GHGlobal.BossRaidList).
 		/// </summary>
 		public List<Data.CBossRaidInfo> bossRaids = new List<Data.CBossRaidInfo>();
+
+		/// <summary>
+		/// The store page to review the game on, by the OS type the client sends (APP_REVIEW_URL, Menu.cs).
+		/// </summary>
+		public Dictionary<int, string> appReviewURLs = new Dictionary<int, string>();
+
+		/// <summary>
+		/// The group items a mail can hold, each with the rewards one is chosen from (Social.cs).
+		/// </summary>
+		public List<GroupItem> groupItems = new List<GroupItem>();
 	}
 
 	public class Code
@@ -179,6 +189,10 @@ namespace GameServer
 		public int arenaStamina;
 		public int bossRaidStamina;
 		public int guildBossStamina;
+		/// <summary>
+		/// Runs of the window dungeon on offer used (ENTER_WINDOW_DUNGEON; Stages.cs).
+		/// </summary>
+		public int windowDungeonRunsUsed;
 
 		public int tutorialProgress;
 		public int tutorialEnd;
@@ -236,6 +250,10 @@ namespace GameServer
 		public List<Friend> friends = new List<Friend>();
 		public List<Friend> friendRequests = new List<Friend>();
 		public List<long> sentFriendRequests = new List<long>();
+		/// <summary>
+		/// The Facebook ids of the friends the account invited (FACEBOOK_FRIEND_LIST).
+		/// </summary>
+		public List<ulong> invitedFacebookFriends = new List<ulong>();
 		public int sendMailCount;
 
 		public long NewEid()
@@ -265,6 +283,7 @@ namespace GameServer
 		public List<int> stageEliteQuest = new List<int>();
 		public int stamina;
 		public int dayDungeonStamina;
+		public List<int> levelUpRewards = new List<int>();	// the levels whose level-up reward was taken (Quests.cs)
 	}
 
 	public class Item
@@ -494,6 +513,10 @@ namespace GameServer
 			info.dwStaminaRefreshTime = Time(now);
 			info.iDayDungeonStamina = c.dayDungeonStamina;
 			info.timeDayDungeonRefresh = Time(now);
+			foreach (int level in c.levelUpRewards)
+			{
+				info.byteLevUpReward[level / 5] = 1;
+			}
 
 			return info.AddMemoryStream(null).ToArray();
 		}

@@ -1,5 +1,5 @@
-// Stand-in for the game server: the arena (monster league) match search, the infinite war's start and
-// the crusade's status. The opponents are the other players the server knows (account.json
+// Stand-in for the game server: the arena (monster league) match search and season ends, the infinite
+// war's start and the crusade's status. The opponents are the other players the server knows (account.json
 // "players"); each defends with its partner guardian.
 using System;
 using System.Collections.Generic;
@@ -13,6 +13,23 @@ namespace GameServer
 		int arenaSearches;
 		int crusadeRound;
 		int crusadeStarts;
+
+		/// <summary>
+		/// NOFITY_CALC_TIME, pushed before the league's and the infinite war's rankings (their screens
+		/// wait for it to show the season's time left): both seasons end at the league's next end
+		/// (DataType.GetLeagueEndDateTime: Monday or Thursday 06:00), the next one that many days later.
+		/// </summary>
+		void SendSeasonEnds(Connection connection)
+		{
+			DateTime end = DataType.GetLeagueEndDateTime(DateTime.Now);
+			SMESSAGE_NOFITY_CALC_TIME seasons = Blank<SMESSAGE_NOFITY_CALC_TIME>(Definition.Protocol.CGNETMESSAGE_NOFITY_CALC_TIME);
+			seasons.nResult = 1;
+			seasons.timeCalcMA = AccountRecords.Time(end);
+			seasons.timeCalcIW = AccountRecords.Time(end);
+			seasons.intervalMA = seasons.intervalIW = (DataType.GetLeagueEndDateTime(end.AddDays(1)) - end).Days;
+			Console.WriteLine("[Game]     seasons end {0:yyyy-MM-dd HH:mm}, then every {1} days", end, seasons.intervalMA);
+			connection.Send(seasons.ToByte());
+		}
 
 		/// <summary>
 		/// FIND_MONSTER_ARENA_MATCH_USER: the next opponent, lowest arena score first, a refind

@@ -149,8 +149,59 @@ namespace GameServer
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_GUILD_LEVELUP:
 					OnGuildLevelUp(connection, frame);
 					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_GUILD_SKILL_IS_AUTO:
+					OnGuildSkillIsAuto(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_GUILD_CLASS_CHANGE:
+					OnGuildClassChange(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_GUILD_ATTENDANCE:
+					OnGuildAttendance(connection, frame);
+					return true;
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_GUILD_NAME_CHANGE:
 					OnGuildNameChange(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_GET_GUILDWAR_INFO:
+					OnGetGuildWarInfo(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_GUILDWAR_GET_SCHEDULE_INFO:
+					OnGuildWarGetScheduleInfo(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_GUILDWAR_GET_DEFENCE_GUARDIAN:
+					OnGuildWarGetDefenceGuardian(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_GUILDWAR_SET_DEFENCE_GUARDIAN:
+					OnGuildWarSetDefenceGuardian(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_GUILDWAR_GET_CAMP_GUARDIAN:
+					OnGuildWarGetCampGuardian(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_GUILDWAR_SET_CAMP_GUARDIAN:
+					OnGuildWarSetCampGuardian(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_GUILDWAR_USE_CAMP_GUARDIAN:
+					OnGuildWarUseCampGuardian(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_GUILDWAR_SET_ATTEND_INFO:
+					OnGuildWarSetAttendInfo(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_GUILDWAR_SET_CARD_LIST:
+					OnGuildWarSetCardList(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_GUILDWAR_SET_BEN_LIST:
+					OnGuildWarSetBenList(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_GUILDWAR_ENTER_ATTACK:
+					OnGuildWarEnterAttack(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_GUILDWAR_RESULT_ATTACK:
+					OnGuildWarResultAttack(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_GUILDWAR_GET_BATTLE_LOG:
+					OnGuildWarGetBattleLog(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_GUILDWAR_RANK_LIST:
+					OnGuildWarRankList(connection, frame);
 					return true;
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_NEW_QUEST_REWARD:
 					OnNewQuestReward(connection, frame);
@@ -194,6 +245,9 @@ namespace GameServer
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_WINDOW_DUNGEON_STAMINA:
 					OnWindowDungeonStamina(connection, frame);
 					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_ENTER_WINDOW_DUNGEON:
+					OnEnterWindowDungeon(connection, frame);
+					return true;
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_BUY_CASH:
 					OnBuyCash(connection, frame);
 					return true;
@@ -223,6 +277,39 @@ namespace GameServer
 					return true;
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_NET_ENTER_LOBBY:
 					OnNetEnterLobby(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_BOSS_RAID_UNJOIN:
+					OnBossRaidUnjoin(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_BOSS_RAID_SHARE:
+					OnBossRaidShare(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_GUILD_BOSS_CALL:
+					OnGuildBossCall(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_BOSS_RAID_HISTORY:
+					OnBossRaidHistory(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_NET_CREATE_ROOM:
+					OnNetCreateRoom(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_NET_USER_INFO_SERVER:
+					OnNetUserInfoServer(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_NET_STATUS:
+					OnNetStatus(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_NET_EXIT_ROOM:
+					OnNetExitRoom(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_NET_ENTER_RANDOM_ROOM:
+					OnNetEnterRandomRoom(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_FRIEND_CONNECT_CHK:
+					OnFriendConnectChk(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_FRIEND_ROOM_INVITATION:
+					OnFriendRoomInvitation(connection, frame);
 					return true;
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_NET_EXIT_LOBBY:
 					OnNetExitLobby(connection, frame);
@@ -281,6 +368,9 @@ namespace GameServer
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_DELETE_FRIEND:
 					OnDeleteFriend(connection, frame);
 					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_FACEBOOK_FRIEND_LIST:
+					OnFacebookFriendList(connection, frame);
+					return true;
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_DETAIL_FRIEND_INFO:
 					OnDetailFriendInfo(connection, frame);
 					return true;
@@ -289,6 +379,12 @@ namespace GameServer
 					return true;
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_RECV_ITEM_IN_MAIL:
 					OnReceiveItemInMail(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_GROUPITEM_LIST:
+					OnGroupItemList(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_SELECT_GROUPITEM:
+					OnSelectGroupItem(connection, frame);
 					return true;
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_TAP_ALL_GET_MAIL_ITEM:
 					OnTapAllGetMailItem(connection, frame);
@@ -300,9 +396,11 @@ namespace GameServer
 					OnSendMail(connection, frame);
 					return true;
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_MONSTER_ARENA_RANK:
+					SendSeasonEnds(connection);
 					OnMonsterArenaRank(connection, frame);
 					return true;
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_INFINITE_WAR_RANK:
+					SendSeasonEnds(connection);
 					OnInfiniteWarRank(connection, frame);
 					return true;
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_GUILD_ARENA_RANK:
@@ -325,6 +423,9 @@ namespace GameServer
 					return true;
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_UPGRADE_SKILL:
 					OnUpgradeSkill(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_APP_REVIEW_URL:
+					OnAppReviewURL(connection, frame);
 					return true;
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_GUARDIAN_DEPLOY_ATTACKER:
 					OnGuardianDeployAttacker(connection, frame);
@@ -429,9 +530,9 @@ namespace GameServer
 			AnswerTo(bossRaids, request, 1);
 			connection.Send(bossRaids.ToByte());
 
-			SMESSAGE_SEND_DATA_WINDOW_DUNGUNE_LIST windowDungeons = Blank<SMESSAGE_SEND_DATA_WINDOW_DUNGUNE_LIST>(Definition.Protocol.CGNETMESSAGE_SNED_DATA_WINDOW_DUNGEON_LIST);
+			SMESSAGE_RESULT windowDungeons = new SMESSAGE_RESULT(Definition.Protocol.CGNETMESSAGE_SNED_DATA_WINDOW_DUNGEON_LIST);
 			AnswerTo(windowDungeons, request, 1);
-			connection.Send(windowDungeons.ToByte());
+			connection.Send(Frame(windowDungeons.ToByte(), WindowDungeonListParts()));
 			SendStageRaidList(connection);
 
 			// SMESSAGE_RESULT_BM_INFO has no ToByte of its own (the result header only), so its two

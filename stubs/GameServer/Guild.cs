@@ -1,7 +1,7 @@
 // Stand-in for the game server's guild requests: create, find, join and cancel, the guild's info and
-// member list, approve and refuse, leave, notice, classes, attendance, donation and level up. The
-// guilds the server knows are the "guilds" of the account file; the account belongs to the guild
-// whose members hold its accountKey (guildClass 0: it asked to join).
+// member list, approve and refuse, leave, notice, classes, attendance, skills (use, auto), mail,
+// donation and level up. The guilds the server knows are the "guilds" of the account file; the
+// account belongs to the guild whose members hold its accountKey (guildClass 0: it asked to join).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -29,6 +29,15 @@ namespace GameServer
 		/// When each active guild skill was last used, by GUILD_SKILL_TYPE (G_HP, G_ATK, H_HP, H_ATK).
 		/// </summary>
 		public List<DateTime> skillUse = new List<DateTime> { default(DateTime), default(DateTime), default(DateTime), default(DateTime) };
+		/// <summary>
+		/// The active skills used again when their day is over (GUILD_SKILL_IS_AUTO), by GUILD_SKILL_TYPE.
+		/// </summary>
+		public List<int> skillAuto = new List<int> { 0, 0, 0, 0 };
+		/// <summary>
+		/// The guild boss raids called (GUILD_BOSS_CALL) and the damage each member did to them (Raids.cs).
+		/// </summary>
+		public List<Data.CBossRaidOpenedInfo> openedBossRaids = new List<Data.CBossRaidOpenedInfo>();
+		public List<BossRaidAttack> bossRaidAttacks = new List<BossRaidAttack>();
 	}
 
 	public class GuildMemberRecord
@@ -97,6 +106,8 @@ namespace GameServer
 		{
 			GuildMemberRecord record;
 			Guild guild = AccountGuild(out record);
+			if (guild != null)
+				UseAutoSkills(guild);
 			MemoryStream stream = new MemoryStream();
 			AddMemoryStream(stream, Int32Bytes(guild == null ? 0 : record.guildClass == 0 ? 2 : 1));
 			AddMemoryStream(stream, BitConverter.GetBytes(guild == null ? 0L : guild.eid));
@@ -224,6 +235,7 @@ namespace GameServer
 			result.nGuildPoint = guild.point;
 			result.nNowMemberCount = guild.members.FindAll(m => m.guildClass != 0).Count;
 			result.nAttendanceCnt = guild.members.FindAll(m => m.guildClass != 0 && m.attendance.Date == DateTime.Now.Date).Count;
+			result.IsGuildWarAttend = GuildWarOf(guild.eid).attend;
 			AnswerTo(result, request, 1);
 			connection.Send(result.ToByte());
 		}
@@ -262,15 +274,7 @@ namespace GameServer
 				if (!full)
 					continue;
 				AddMemoryStream(stream, Int32Bytes(member.point));
-				for (int i = 0; i < 3; ++i)
-					AddMemoryStream(stream, Int32Bytes(0));	// guild war score, attends, defends
-				AddMemoryStream(stream, new SYSTEMTIME().ToByte());
-				AddMemoryStream(stream, TG.ToByteFixedSizeUnicodeCharArray(string.Empty, GUILD.CHAR_NAME_NOT_NULL_SIZE));
-				AddMemoryStream(stream, Int32Bytes(0));
-				AddMemoryStream(stream, TG.ToByteFixedSizeUnicodeCharArray(string.Empty, GUILD.CHAR_NAME_NOT_NULL_SIZE));
-				for (int i = 0; i < 4; ++i)
-					AddMemoryStream(stream, Int32Bytes(0));	// attack score 2, defence count and score, cards
-				AddMemoryStream(stream, BitConverter.GetBytes(0L));
+				AddMemoryStream(stream, GuildWarMemberFields(guild, member));
 			}
 			AnswerTo(head, request, guild == null ? (int)ERROR_REASON.ERROR_REASON_INVALID_DATA : 1);
 			connection.Send(Frame(head.ToByte(), stream.ToArray()));
@@ -396,11 +400,16 @@ namespace GameServer
 			Guild guild = data.guilds.Find(g => g.eid == request.eidGuild);
 			if (guild != null)
 			{
+				UseAutoSkills(guild);
 				result.nGuildLevel = guild.level;
 				result.time_G_HP = SkillTime(guild, GUILD_SKILL_TYPE.GUILD_SKILL_TYPE_G_HP);
 				result.time_G_Atk = SkillTime(guild, GUILD_SKILL_TYPE.GUILD_SKILL_TYPE_G_ATK);
 				result.time_H_HP = SkillTime(guild, GUILD_SKILL_TYPE.GUILD_SKILL_TYPE_H_HP);
 				result.time_H_Atk = SkillTime(guild, GUILD_SKILL_TYPE.GUILD_SKILL_TYPE_H_ATK);
+				result.G_HPIsAuto = guild.skillAuto[(int)GUILD_SKILL_TYPE.GUILD_SKILL_TYPE_G_HP];
+				result.G_AtkIsAuto = guild.skillAuto[(int)GUILD_SKILL_TYPE.GUILD_SKILL_TYPE_G_ATK];
+				result.H_HPIsAuto = guild.skillAuto[(int)GUILD_SKILL_TYPE.GUILD_SKILL_TYPE_H_HP];
+				result.H_AtkIsAuto = guild.skillAuto[(int)GUILD_SKILL_TYPE.GUILD_SKILL_TYPE_H_ATK];
 			}
 			AnswerTo(result, request, guild == null ? (int)ERROR_REASON.ERROR_REASON_INVALID_DATA : 1);
 			connection.Send(result.ToByte());
@@ -416,12 +425,8 @@ namespace GameServer
 			SMESSAGE_RESULT_GUILD_SKILL_USE result = Blank<SMESSAGE_RESULT_GUILD_SKILL_USE>(Definition.Protocol.CGNETMESSAGE_RESULT_GUILD_SKILL_USE);
 			GuildMemberRecord own;
 			Guild guild = AccountGuild(out own);
-			string[] names = { "guardianHP", "guardianAtk", "hunterHP", "hunterAtk" };
-			JsonElement? row = guild == null ? null : GemTables.Find("guildAttributes", "level", guild.level);
-			bool known = request.nType >= 0 && request.nType < names.Length && row.HasValue;
-			int usePoint = known ? GemTables.Int(row.Value, names[request.nType] + "UsePoint") : 0;
-			string refused = !known || own.guildClass < (int)GUILD_CLASS.OPERATE ? "not a master or sub-master, or no such skill"
-				: GemTables.Int(row.Value, names[request.nType] + "Level") <= 0 ? "not at this guild level"
+			int usePoint = guild == null ? 0 : SkillUsePoint(guild, request.nType);
+			string refused = usePoint == 0 || own.guildClass < (int)GUILD_CLASS.OPERATE ? "not a master or sub-master, or no such skill at this guild level"
 				: DateTime.Now < guild.skillUse[request.nType].AddDays(1) ? "still active"
 				: guild.point < usePoint ? "not enough guild points" : null;
 			result.nType = request.nType;
@@ -439,6 +444,103 @@ namespace GameServer
 			result.timeSkillUse = AccountRecords.Time(guild.skillUse[request.nType]);
 			Console.WriteLine("[Game]     guild skill {0} used for {1} points: {2} left", (GUILD_SKILL_TYPE)request.nType, usePoint, guild.point);
 			AnswerTo(result, request, 1);
+			connection.Send(result.ToByte());
+		}
+
+		/// <summary>
+		/// The use points of an active skill (by GUILD_SKILL_TYPE) at the guild's level (guildAttributes);
+		/// 0 when the skill is unknown or not open at that level.
+		/// </summary>
+		static int SkillUsePoint(Guild guild, int skill)
+		{
+			string[] names = { "guardianHP", "guardianAtk", "hunterHP", "hunterAtk" };
+			JsonElement? row = GemTables.Find("guildAttributes", "level", guild.level);
+			if (skill < 0 || skill >= names.Length || !row.HasValue || GemTables.Int(row.Value, names[skill] + "Level") <= 0)
+				return 0;
+			return GemTables.Int(row.Value, names[skill] + "UsePoint");
+		}
+
+		/// <summary>
+		/// The skills on auto whose day is over are used again from the guild's points, when they
+		/// suffice (before their times are sent).
+		/// </summary>
+		static void UseAutoSkills(Guild guild)
+		{
+			for (int skill = 0; skill < guild.skillAuto.Count; ++skill)
+			{
+				int usePoint = SkillUsePoint(guild, skill);
+				if (guild.skillAuto[skill] != 0 && usePoint > 0 && DateTime.Now >= guild.skillUse[skill].AddDays(1) && guild.point >= usePoint)
+				{
+					guild.point -= usePoint;
+					guild.skillUse[skill] = DateTime.Now;
+					Console.WriteLine("[Game]     guild skill {0} used again (auto) for {1} points: {2} left", (GUILD_SKILL_TYPE)skill, usePoint, guild.point);
+				}
+			}
+		}
+
+		/// <summary>
+		/// A master or sub-master puts an active skill (nType: GUILD_SKILL_TYPE) on auto (1) or off (0).
+		/// </summary>
+		void OnGuildSkillIsAuto(Connection connection, byte[] frame)
+		{
+			SMESSAGE_REQUEST_GAME request = new SMESSAGE_REQUEST_GAME(frame);
+			int type = BitConverter.ToInt32(frame, GameRequestHead);
+			int isAuto = BitConverter.ToInt32(frame, GameRequestHead + 4);
+			SMESSAGE_RESULT_GAME result = new SMESSAGE_RESULT_GAME(Definition.Protocol.CGNETMESSAGE_RESULT_GUILD_SKILL_IS_AUTO);
+			GuildMemberRecord own;
+			Guild guild = AccountGuild(out own);
+			bool allowed = guild != null && own.guildClass >= (int)GUILD_CLASS.OPERATE && SkillUsePoint(guild, type) > 0 && (isAuto == 0 || isAuto == 1);
+			if (allowed)
+				guild.skillAuto[type] = isAuto;
+			Console.WriteLine("[Game]     guild skill {0} auto {1}: {2}", (GUILD_SKILL_TYPE)type, isAuto, allowed ? "set" : "refused");
+			AnswerTo(result, request, allowed ? 1 : (int)ERROR_REASON.ERROR_REASON_INVALID_DATA);
+			connection.Send(result.ToByte());
+		}
+
+		/// <summary>
+		/// The master gives a member another class: at most MAX_SUBMASTER_COUNT sub-masters; making
+		/// another member master hands the guild over (the old master becomes a member).
+		/// </summary>
+		void OnGuildClassChange(Connection connection, byte[] frame)
+		{
+			SMESSAGE_REQUEST_GUILD_CLASS_CHANGE request = new SMESSAGE_REQUEST_GUILD_CLASS_CHANGE(frame);
+			SMESSAGE_RESULT_GUILD_CLASS_CHANGE result = Blank<SMESSAGE_RESULT_GUILD_CLASS_CHANGE>(Definition.Protocol.CGNETMESSAGE_RESULT_GUILD_CLASS_CHANGE);
+			GuildMemberRecord own;
+			Guild guild = AccountGuild(out own);
+			GuildMemberRecord member = guild == null ? null : guild.members.Find(m => m.eid == request.eidUserUID && m.guildClass != 0 && m != own);
+			int nResult = member == null || own.guildClass != (int)GUILD_CLASS.MASTER || !Enum.IsDefined(typeof(GUILD_CLASS), request.nClass) || request.nClass == 0 ? (int)ERROR_REASON.ERROR_REASON_INVALID_DATA
+				: request.nClass == (int)GUILD_CLASS.OPERATE && member.guildClass != request.nClass && guild.members.FindAll(m => m.guildClass == (int)GUILD_CLASS.OPERATE).Count >= Definition.MAX_SUBMASTER_COUNT ? (int)ERROR_REASON.ERROR_REASON_GUILD_OVER_SUBMASTER_COUNT : 1;
+			if (nResult == 1)
+			{
+				member.guildClass = request.nClass;
+				if (request.nClass == (int)GUILD_CLASS.MASTER)
+					own.guildClass = (int)GUILD_CLASS.MEMBER;
+				result.nClass = request.nClass;
+			}
+			Console.WriteLine("[Game]     class of {0} to {1}: {2}", member == null ? request.eidUserUID.ToString() : member.nickName, (GUILD_CLASS)request.nClass, nResult == 1 ? "changed" : "refused");
+			AnswerTo(result, request, nResult);
+			connection.Send(result.ToByte());
+		}
+
+		/// <summary>
+		/// A member's attendance, once a calendar day (GuildInfo.IsAttendCompleteToDay): the guild
+		/// gets GUILD_ATTENDANCE_POINT points; the reply holds the attendance time.
+		/// </summary>
+		void OnGuildAttendance(Connection connection, byte[] frame)
+		{
+			SMESSAGE_REQUEST_GUILD_ATTENDANCE request = new SMESSAGE_REQUEST_GUILD_ATTENDANCE(frame);
+			SMESSAGE_RESULT_GUILD_ATTENDANCE result = Blank<SMESSAGE_RESULT_GUILD_ATTENDANCE>(Definition.Protocol.CGNETMESSAGE_RESULT_GUILD_ATTENDANCE);
+			GuildMemberRecord own;
+			Guild guild = AccountGuild(out own);
+			bool allowed = guild != null && own.guildClass != 0 && own.attendance.Date != DateTime.Now.Date;
+			if (allowed)
+			{
+				own.attendance = DateTime.Now;
+				guild.point += Definition.GUILD_ATTENDANCE_POINT;
+				result.timeAttendance = AccountRecords.Time(own.attendance);
+			}
+			Console.WriteLine("[Game]     guild attendance {0}", allowed ? "of " + own.nickName + ": guild points " + guild.point : "refused");
+			AnswerTo(result, request, allowed ? 1 : (int)ERROR_REASON.ERROR_REASON_INVALID_DATA);
 			connection.Send(result.ToByte());
 		}
 

@@ -1,5 +1,5 @@
 // Stand-in for the game's game server: the main menu's own messages (the notice list, server popup
-// texts, choosing the start hunter, upgrading a hero skill). Skill prices, study levels and grade
+// texts, choosing the start hunter, upgrading a hero skill, the review page). Skill prices, study levels and grade
 // counts come from the game's table in assets/GlobalData.json, the file the client reads too.
 using System;
 using System.Collections.Generic;
@@ -140,6 +140,22 @@ namespace GameServer
 				result.nResult = 1;
 				Console.WriteLine("[Game]     skill {0} of class {1}: grade {2}, gold -{3} = {4}", skillId, request.sClassType, request.sGrade, price, account.gold);
 			}
+			connection.Send(result.ToByte());
+		}
+
+		/// <summary>
+		/// The store page the review answer opens (StagePropertie.OnResultAppReviewURL): the settings'
+		/// page for the client's OS type (1, the Android build); none known: ERROR_REASON_INVALID_DATA.
+		/// </summary>
+		void OnAppReviewURL(Connection connection, byte[] frame)
+		{
+			SMESSAGE_REQUEST_APP_REVIEW_URL request = new SMESSAGE_REQUEST_APP_REVIEW_URL(frame);
+			SMESSAGE_RESULT_APP_REVIEW_URL result = Blank<SMESSAGE_RESULT_APP_REVIEW_URL>(Definition.Protocol.CGNETMESSAGE_RESULT_APP_REVIEW_URL);
+			string url;
+			bool known = data.settings.appReviewURLs.TryGetValue(request.iOSType, out url);
+			AnswerTo(result, request, known ? 1 : (int)ERROR_REASON.ERROR_REASON_INVALID_DATA);
+			result.appReviewURL = known ? url : string.Empty;
+			Console.WriteLine("[Game]     review page for OS type {0}: {1}", request.iOSType, result.appReviewURL);
 			connection.Send(result.ToByte());
 		}
 

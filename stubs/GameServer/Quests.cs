@@ -49,10 +49,6 @@ namespace GameServer
 		/// </summary>
 		public Dictionary<int, StoryQuest> storyQuests = new Dictionary<int, StoryQuest>();
 		/// <summary>
-		/// Hunter level-up rewards taken, as "classType:level".
-		/// </summary>
-		public List<string> levelUpRewards = new List<string>();
-		/// <summary>
 		/// Coupon codes used and their groups.
 		/// </summary>
 		public List<string> usedCoupons = new List<string>();
@@ -492,14 +488,13 @@ namespace GameServer
 			Account account = data.account;
 			Character character = account == null ? null : account.characters.Find(c => c.eid == request.eidCharacter && c.classType == request.nClassType);
 			QuestTable.LevelUpRow row = Quests.levelUps.Find(r => r.classType == request.nClassType && r.hunterLevel == request.nLevel);
-			string key = request.nClassType + ":" + request.nLevel;
-			if (character == null || row == null || character.level < request.nLevel || account.events.levelUpRewards.Contains(key))
+			if (character == null || row == null || character.level < request.nLevel || character.levelUpRewards.Contains(request.nLevel))
 			{
 				AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_INVALID_DATA);
 				connection.Send(result.ToByte());
 				return;
 			}
-			account.events.levelUpRewards.Add(key);
+			character.levelUpRewards.Add(request.nLevel);
 			foreach ((int id, int count) in row.items)
 			{
 				REWARD_OBJECT_SERVER reward = new REWARD_OBJECT_SERVER();

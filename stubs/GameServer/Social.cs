@@ -1,6 +1,6 @@
 // Stand-in for the game server's social requests: friends (find, request, answer, delete, detail)
-// mail (read, receive an attachment, receive all, delete, send) and the rankings (arena, infinite
-// war, guild arena, a ranker's detail). The account holds its friends,
+// mail (read, receive an attachment, receive all, delete, send, choose a group item) and the rankings (arena, infinite
+// war, guild arena, a ranker's detail), the Facebook friends the account invited. The account holds its friends,
 // the friend requests sent to it, and its mails; the other players the server knows are the
 // "players" of the account file. Attachments go into the account when they are received.
 using System;
@@ -13,6 +13,23 @@ namespace GameServer
 	// The login and game servers speak the Server.MsgStruct heads, not the battle server's global ones.
 	using SMESSAGE_HEAD = Server.MsgStruct.SMESSAGE_HEAD;
 	using SMESSAGE_REQUEST = Server.MsgStruct.SMESSAGE_REQUEST;
+
+	/// <summary>
+	/// A group item (a mail's attachItem with reward type GROUPITEM): the rewards the player chooses
+	/// one of (GROUPITEM_LIST, SELECT_GROUPITEM); rewardType is a REWARD_TYPE, count as a mail's rewardInfo.
+	/// </summary>
+	public class GroupItem
+	{
+		public int cid;
+		public List<GroupChoice> choices = new List<GroupChoice>();
+	}
+
+	public class GroupChoice
+	{
+		public int rewardType;
+		public int cid;
+		public int count;
+	}
 
 	/// <summary>
 	/// Another player as the friend messages describe them (FRIEND_REQUEST_RECV, RESULT_FIND_USER,
@@ -36,6 +53,11 @@ namespace GameServer
 		/// For a request sent to the account: the id of the request (FRIEND_REQUEST_RECV.eid).
 		/// </summary>
 		public long requestEid;
+		/// <summary>
+		/// For a friend of the account: the boss raids the friend opened; the shared ones are listed to
+		/// the account (BOSS_RAID_SHARED_LIST, Raids.cs).
+		/// </summary>
+		public List<Data.CBossRaidOpenedInfo> openedBossRaids = new List<Data.CBossRaidOpenedInfo>();
 	}
 
 	public partial class ServerStandIn
@@ -246,6 +268,22 @@ namespace GameServer
 		}
 
 		/// <summary>
+		/// The Facebook friends the account invited (GHFacebookManager.GetRegistFacebookFriend: their
+		/// count marks the friend window's invite rewards).
+		/// </summary>
+		void OnFacebookFriendList(Connection connection, byte[] frame)
+		{
+			SMESSAGE_REQUEST_FACEBOOK_FRIEND_LIST request = new SMESSAGE_REQUEST_FACEBOOK_FRIEND_LIST(frame);
+			SMESSAGE_RESULT_FACEBOOK_FRIEND_LIST result = Blank<SMESSAGE_RESULT_FACEBOOK_FRIEND_LIST>(Definition.Protocol.CGNETMESSAGE_RESULT_FACEBOOK_FRIEND_LIST);
+			AnswerTo(result, request, data.account == null ? (int)ERROR_REASON.ERROR_REASON_INVALID_DATA : 1);
+			result.facebookFriendList.Clear();
+			if (data.account != null)
+				result.facebookFriendList.AddRange(data.account.invitedFacebookFriends);
+			Console.WriteLine("[Game]     {0} Facebook friends invited", result.facebookFriendList.Count);
+			connection.Send(result.ToByte());
+		}
+
+		/// <summary>
 		/// The hero of a friend or known player (RankUserDetailView, UserInfoWindow, FriendHome);
 		/// its equipment list is empty.
 		/// </summary>
@@ -355,6 +393,71 @@ namespace GameServer
 			{
 				AnswerTo(result, request, 1);
 				result.infoReward.Add(TakeAttachment(data.account, mail));
+			}
+			connection.Send(result.ToByte());
+		}
+
+		/// <summary>
+		/// The account's group mail and the group item it holds, or null.
+		/// </summary>
+		GroupItem FindGroupItem(long eidMail, out Mail mail)
+		{
+			mail = data.account == null ? null : data.account.mails.Find(m => m.eid == eidMail && m.rewardType == (int)REWARD_TYPE.eREWARD_GROUPITEM);
+			int cid = mail == null ? 0 : mail.attachItem;
+			return mail == null ? null : data.settings.groupItems.Find(g => g.cid == cid);
+		}
+
+		/// <summary>
+		/// The rewards of a group mail's item to choose from (MailUI.OnResult_Select_GroupitemList).
+		/// </summary>
+		void OnGroupItemList(Connection connection, byte[] frame)
+		{
+			SMEESAGE_REQUEST_GROUPITEM_LIST request = new SMEESAGE_REQUEST_GROUPITEM_LIST(frame);
+			SMEESAGE_RESULT_GROUPITEM_LIST result = Blank<SMEESAGE_RESULT_GROUPITEM_LIST>(Definition.Protocol.CGNETMESSAGE_RESULT_GROUPITEM_LIST);
+			result.eidMail = request.eidMail;
+			result.cidGroupItem = request.cidGroupItem;
+			result.infoRewards.Clear();
+			Mail mail;
+			GroupItem group = FindGroupItem(request.eidMail, out mail);
+			if (group == null || group.cid != request.cidGroupItem)
+			{
+				AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_INVALID_DATA);
+			}
+			else
+			{
+				AnswerTo(result, request, 1);
+				foreach (GroupChoice choice in group.choices)
+					result.infoRewards.Add(new REWARD_OBJECT(choice.rewardType, 0, choice.cid, choice.count));
+				Console.WriteLine("[Game]     mail {0}: group item {1}, {2} to choose from", mail.eid, group.cid, group.choices.Count);
+			}
+			connection.Send(result.ToByte());
+		}
+
+		/// <summary>
+		/// The reward chosen from a group mail's item goes into the account as that mail's
+		/// attachment, and the mail goes; answered as a received mail (MailUI.OnReceiveAttachedMailItem).
+		/// A reward not in the group: ERROR_REASON_INVALID_DATA and nothing changes.
+		/// </summary>
+		void OnSelectGroupItem(Connection connection, byte[] frame)
+		{
+			SMESSAGE_REQUEST_SELECT_GROUPITEM request = new SMESSAGE_REQUEST_SELECT_GROUPITEM(frame);
+			SMESSAGE_RESULT_RECEIVE_ITEM_MAIL result = Blank<SMESSAGE_RESULT_RECEIVE_ITEM_MAIL>(Definition.Protocol.CGNETMESSAGE_RESULT_RECV_ITEM_IN_MAIL);
+			result.eidMail = request.eidMail;
+			result.nCharacterType = request.nCharacterType;
+			result.timeLastRefreshStamina = AccountRecords.Time(DateTime.Now);
+			Mail mail;
+			GroupItem group = FindGroupItem(request.eidMail, out mail);
+			GroupChoice choice = group == null ? null : group.choices.Find(c => c.rewardType == request.sType && c.cid == request.cidItem);
+			if (choice == null)
+			{
+				AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_INVALID_DATA);
+				Console.WriteLine("[Game]     mail {0}: {1} {2} is not in its group: refused", request.eidMail, (REWARD_TYPE)request.sType, request.cidItem);
+			}
+			else
+			{
+				AnswerTo(result, request, 1);
+				data.account.mails.Remove(mail);
+				result.infoReward.Add(TakeAttachment(data.account, new Mail { eid = mail.eid, rewardType = choice.rewardType, attachItem = choice.cid, rewardInfo = choice.count }));
 			}
 			connection.Send(result.ToByte());
 		}

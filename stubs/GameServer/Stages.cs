@@ -134,15 +134,132 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// WINDOW_DUNGEON_STAMINA: the runs left in each window dungeon; the account holds none
-		/// (the window dungeon list sent with check-in is empty), so the list is empty.
+		/// WINDOW_DUNGEON_STAMINA: the runs left in the window dungeon on offer (WindowDungeon): its
+		/// RefillStaminaCount less the account's runs used.
 		/// </summary>
 		void OnWindowDungeonStamina(Connection connection, byte[] frame)
 		{
 			SMESSAGE_REQUEST_GAME request = new SMESSAGE_REQUEST_GAME(frame);
 			SMESSAGE_RESULT_WINDOW_DUNGEON_STAMINA result = Blank<SMESSAGE_RESULT_WINDOW_DUNGEON_STAMINA>(Definition.Protocol.CGNETMESSAGE_RESULT_WINDOW_DUNGEON_STAMINA);
+			Data.CWindowDungeonInfo dungeon = WindowDungeon();
+			WindowsDungeonStamina runs = new WindowsDungeonStamina();
+			runs.m_UID = dungeon.m_UID;
+			runs.m_Stamina = data.account == null ? 0 : dungeon.RefillStaminaCount - data.account.windowDungeonRunsUsed;
+			runs.m_StaminaRefreshTime = AccountRecords.Time(DateTime.Now);
+			result.m_windowDungeon.Add(runs);
 			AnswerTo(result, request, 1);
 			connection.Send(result.ToByte());
+		}
+
+		/// <summary>
+		/// ENTER_WINDOW_DUNGEON: a run of the window dungeon on offer; the start character pays the
+		/// code WindowDungeon/CostWindowDungeonStamina. The reply gives the runs there were (the client
+		/// enters while that is above 0) and the game's id. Another dungeon, no run left or too little
+		/// stamina: ERROR_REASON_INVALID_DATA, nothing paid.
+		/// </summary>
+		void OnEnterWindowDungeon(Connection connection, byte[] frame)
+		{
+			SMESSAGE_REQUEST_GAME request = new SMESSAGE_REQUEST_GAME(frame);
+			int uid = BitConverter.ToInt32(frame, GameRequestHead);
+			int difficult = BitConverter.ToInt32(frame, GameRequestHead + 4);
+			SMESSAGE_RESULT_ENTER_WINDOW_DUNGEON result = Blank<SMESSAGE_RESULT_ENTER_WINDOW_DUNGEON>(Definition.Protocol.CGNETMESSAGE_RESULT_ENTER_WINDOW_DUNGEON);
+			Account account = data.account;
+			Character character = account == null ? null : account.FindCharacter(account.startCharType);
+			Data.CWindowDungeonInfo dungeon = WindowDungeon();
+			int cost = CodeValue("WindowDungeon", "CostWindowDungeonStamina", 0);
+			int runs = account == null ? 0 : dungeon.RefillStaminaCount - account.windowDungeonRunsUsed;
+			int nResult = 1;
+			long eidGame = 0;
+			if (character == null || uid != dungeon.m_UID || runs <= 0 || character.stamina < cost)
+			{
+				Console.WriteLine("[Game]     window dungeon {0}: refused (runs {1}, stamina {2})", uid, runs, character == null ? 0 : character.stamina);
+				nResult = (int)ERROR_REASON.ERROR_REASON_INVALID_DATA;
+			}
+			else
+			{
+				character.stamina -= cost;
+				account.windowDungeonRunsUsed++;
+				eidGame = DateTime.Now.Ticks;
+				Console.WriteLine("[Game]     window dungeon {0} (difficulty {1}): stamina {2}, runs left {3}", uid, difficult, character.stamina, runs - 1);
+			}
+			AnswerTo(result, request, nResult);
+			MemoryStream stream = new MemoryStream();
+			AddMemoryStream(stream, Int32Bytes(uid));
+			AddMemoryStream(stream, Int32Bytes(runs));
+			AddMemoryStream(stream, BitConverter.GetBytes(eidGame));
+			AddMemoryStream(stream, BitConverter.GetBytes(character == null ? 0L : character.eid));
+			AddMemoryStream(stream, Int32Bytes(character == null ? 0 : character.stamina));
+			AddMemoryStream(stream, AccountRecords.Time(DateTime.Now).ToByte());
+			connection.Send(Frame(result.ToByte(), stream.ToArray()));
+		}
+
+		/// <summary>
+		/// The window dungeon on offer (SNED_DATA_WINDOW_DUNGEON_LIST, pushed with check-in): open from
+		/// today for a week, stage 1's dungeon row and scene as its normal difficulty, the guardian 800001
+		/// as its boss and its soul stone 610002 as the reward, one hunter, every guardian kind allowed,
+		/// 3 runs.
+		/// </summary>
+		static Data.CWindowDungeonInfo WindowDungeon()
+		{
+			Data.CWindowDungeonInfo dungeon = new Data.CWindowDungeonInfo();
+			dungeon.m_UID = 1;
+			dungeon.m_Title = "Goblin Window";
+			dungeon.m_Description = "Goblin Window";
+			dungeon.m_ImageName = "WindowDungeon1";
+			dungeon.m_ListOrder = 1;
+			dungeon.m_StartTime = AccountRecords.Time(DateTime.Today);
+			dungeon.m_EndTime = AccountRecords.Time(DateTime.Today.AddDays(7));
+			dungeon.SoulStoneID = 610002;
+			dungeon.RefillStaminaCount = 3;
+			dungeon.DungeonID_Normal = 1001;
+			dungeon.SceneName = "Stage01";
+			dungeon.HunterCount = 1;
+			dungeon.BossID = 800001;
+			dungeon.AbleFire = dungeon.AbleWater = dungeon.AbleNature = dungeon.AbleLight = dungeon.AbleDark = 1;
+			dungeon.AbleMelee = dungeon.AbleTanker = dungeon.AbleRange = dungeon.AbleMagician = dungeon.AbleSupporter = 1;
+			return dungeon;
+		}
+
+		/// <summary>
+		/// SNED_DATA_WINDOW_DUNGEON_LIST's count and records in the layout CWindowDungeonInfo.ByteToClass
+		/// reads (its ToByte writes another): strings as 65 fixed characters, ints and floats.
+		/// </summary>
+		static byte[][] WindowDungeonListParts()
+		{
+			Data.CWindowDungeonInfo d = WindowDungeon();
+			MemoryStream stream = new MemoryStream();
+			AddMemoryStream(stream, Int32Bytes(1));
+			AddMemoryStream(stream, Int32Bytes(d.m_UID));
+			foreach (string text in new[] { d.m_Title, d.m_Description, d.m_ImageName })
+			{
+				AddMemoryStream(stream, TG.ToByteFixedSizeUnicodeCharArray(text, 65));
+			}
+			AddMemoryStream(stream, Int32Bytes(d.m_ListOrder));
+			AddMemoryStream(stream, d.m_StartTime.ToByte());
+			AddMemoryStream(stream, d.m_EndTime.ToByte());
+			foreach (int value in new[] { d.UseEvent, d.SoulStoneID, d.NormalExp, d.RefillStaminaCount, d.DungeonID_Normal, d.DungeonID_Hard, d.DungeonID_Elite, d.DungeonID_Hell })
+			{
+				AddMemoryStream(stream, Int32Bytes(value));
+			}
+			AddMemoryStream(stream, TG.ToByteFixedSizeUnicodeCharArray(d.SceneName, 65));
+			foreach (int value in new[] { d.talkID, d.InfoID, d.HunterCount, d.AbleFire, d.AbleWater, d.AbleNature, d.AbleLight, d.AbleDark,
+				d.AbleMelee, d.AbleTanker, d.AbleRange, d.AbleMagician, d.AbleSupporter, d.BossID, d.BossHP, d.BossAtk, d.BossDef, d.BossPos })
+			{
+				AddMemoryStream(stream, Int32Bytes(value));
+			}
+			for (int i = 0; i < 5; i++)
+			{
+				// Monster1..5: no monsters of their own (ID, attack and HP weights, position).
+				AddMemoryStream(stream, Int32Bytes(0));
+				AddMemoryStream(stream, BitConverter.GetBytes(0f));
+				AddMemoryStream(stream, BitConverter.GetBytes(0f));
+				AddMemoryStream(stream, Int32Bytes(0));
+			}
+			foreach (int value in new[] { d.Helper_ID, d.Helper_HP, d.Helper_Atk, d.Helper_Def })
+			{
+				AddMemoryStream(stream, Int32Bytes(value));
+			}
+			return new[] { stream.ToArray() };
 		}
 
 		/// <summary>

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.Application, RuntimePlatform, ThreadPriority): an
 // Android player whose scenes are the table the host registers with Engine, and whose data folders
-// lie under Engine.SettingsPath.
+// lie under Engine.SettingsPath; a URL opened is printed ("[open url]").
 using System.IO;
 
 namespace UnityEngine
@@ -58,7 +58,7 @@ namespace UnityEngine
 
 		public static void CaptureScreenshot(string filename) { }
 
-		public static void OpenURL(string url) { }
+		public static void OpenURL(string url) { Debug.Log("[open url] " + url); }
 
 		public static void Quit()
 		{

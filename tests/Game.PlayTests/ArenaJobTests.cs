@@ -1,3 +1,5 @@
+using System;
+using Server;
 using Xunit;
 
 namespace Game.Tests
@@ -10,7 +12,7 @@ namespace Game.Tests
 		const string Middle = "MenuContentsUI/Camera/Panel/MiddleAnchor/";
 		const string Ranks = "MenuUI/MenuMainItemListUI/AnchorCenter/Panel/";
 
-		// Monster league: the league screen (record, grade, attempts), the season ranking
+		// Monster league: the league screen (record, grade, attempts, the season's time left), the season ranking
 		// (MONSTER_ARENA_RANK), a ranker's profile (RANK_DETAILINFO), the team of two deployed guardians
 		// and its cost, and the match search (FIND_MONSTER_ARENA_MATCH_USER) that loads the arena battle.
 		[Fact]
@@ -27,6 +29,10 @@ namespace Game.Tests
 			Assert.Contains("LeagueInfo/ArenaInfo/LeagueName  \"Bronze League\"", screen);
 			Assert.Contains("LeagueInfo/ArenaInfo/BattlePoint  \"0 / 1000\"", screen);
 			Assert.Contains("LeagueInfo/RightInfo/PlayCount/ValidPlayCount  \"5/10\"", screen);
+			// The season's end (NOFITY_CALC_TIME, pushed before the ranking): the next Monday or Thursday 06:00.
+			Assert.True(game.RunUntil(() => game.Screen().Contains("Tip/TipText  \"Season ends in\""), 60), game.Screen());
+			TimeSpan left = DataType.GetLeagueEndDateTime(GHGlobal.GetCurrentRealDateTime()) - GHGlobal.GetCurrentRealDateTime();
+			Assert.Matches("Tip/RemainTime  \"(" + left.Days + "d )?" + left.Hours + "h \\d+m\"", game.Screen());
 
 			game.Wait(30);
 			game.Click(Middle + "LeagueInfo/Ranking/GaeinRanking");

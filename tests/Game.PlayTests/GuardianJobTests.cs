@@ -117,9 +117,8 @@ namespace Game.Tests
 			game.Wait(30);
 			game.Click(GuardianMenu + "BtnInventory");
 			Assert.True(game.RunUntil(() => BoxOfLevel(game, 60) != null && InfoReady(), 300), "the guardian list did not fill:\n" + game.Screen());
-			// The info panel shows the awaken button only in the top menu's General mode, which no
-			// code of the game sets (MyGuardianInfoUI.Init, SetAwakeSkillIcon).
-			MenuBtnTopUI.topMenuMode = MenuBtnTopUI.TopMenuMode.General;
+			// The normal list puts the top menu in General mode, where the info shows the awaken button.
+			Assert.Equal(MenuBtnTopUI.TopMenuMode.General, MenuBtnTopUI.topMenuMode);
 			game.Click(BoxOfLevel(game, 60));
 			Assert.True(game.RunUntil(() => game.Screen().Contains(MyGuardianList + "ItemInfo/GuardianName  \"Goblin\"") && InfoReady(), 300), "the Goblin was not chosen:\n" + game.Screen());
 			game.Click(MyGuardianList + "ItemInfo/AwakeningGroup/BtnAwakening");
@@ -144,6 +143,43 @@ namespace Game.Tests
 			game.Click(complete.TrimEnd('/'));
 			Assert.True(game.RunUntil(() => game.Screen().Contains(MyGuardianList + "ItemInfo/AwakeningGroup/Awakening1/AwakeningIcon\n"), 300), "no awakening icon:\n" + game.Screen());
 			Assert.DoesNotContain(MyGuardianList + "ItemInfo/AwakeningGroup/Awakening2/AwakeningIcon\n", game.Screen());
+		});
+
+		// Guardians, Inventory: the Goblin 302, Extra growth: a Wolf (exceed material of the Goblin,
+		// ExceedGuardianAddExp 100) as material costs Gold[0] × Gold[1] × 1 × (0 + 1) = 100; Exceed:
+		// the server takes the gold and the Wolf and raises the exceed level to 1 (Exp0 100); the
+		// result shows level 0 to 1 and the first step.
+		[Fact]
+		public void ExtraGrowth_FromTheGuardianList() => GameSession.Run(game =>
+		{
+			const string growth = "MenuContentsUI/Camera/Panel/MiddleAnchor/GuardianExtraGrowth/";
+			const string material = "MenuUI/MenuMainItemListUI/AnchorCenter/Panel/ListGroup/ExtraGrowthMaterialList/GuardianItem";
+			const string result = "MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/GuardianExtraGrowthResult/UI/";
+			game.ReachMainMenu();
+			int gold = game.Server.Account.gold;
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnGuardianSetup");
+			game.Wait(30);
+			game.Click(GuardianMenu + "BtnInventory");
+			Assert.True(game.RunUntil(() => BoxOfLevel(game, 3) != null && InfoReady(), 300), "the guardian list did not fill:\n" + game.Screen());
+			game.Click(BoxOfLevel(game, 3));
+			Assert.True(game.RunUntil(() => game.Screen().Contains(MyGuardianList + "ItemInfo/GuardianName  \"Goblin\"") && InfoReady(), 300), "the Goblin was not chosen:\n" + game.Screen());
+			game.Click(MyGuardianList + "BtnExtraGrowth");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(growth + "ExceedInfo/Left_Info/Text_Exceed  \"Guardians (0 / 10)\""), 300), "no extra growth window:\n" + game.Screen());
+			Assert.Equal(2, game.Screen().Split('\n').Count(l => l == material));
+			game.Click(material);
+			Assert.True(game.RunUntil(() => game.Screen().Contains(growth + "CommonInfo/Right_Info/Cost_Gold/Cost_Text  \"100\""), 300), "no material chosen:\n" + game.Screen());
+			game.Click(growth + "BtnExceed");
+
+			Guardian goblin = game.Server.Account.guardians.Single(g => g.eid == 302);
+			Assert.True(game.RunUntil(() => goblin.exceedLevel == 1, 300), "the server did not exceed it:\n" + game.Screen());
+			Assert.Equal(0, goblin.exceedExp);
+			Assert.Equal(gold - 100, game.Server.Account.gold);
+			Assert.Single(game.Server.Account.guardians, g => g.cid == 800003);
+			Assert.True(game.RunUntil(() => game.Screen().Contains(result + "SkillBox/textSkill  \"Attack up\""), 300), "no extra growth result:\n" + game.Screen());
+			Assert.Contains(result + "Level/Result_Lv  \"Lv 1\"", game.Screen());
+			Assert.Equal(1, GHGlobal.instance.guardianInfoMap.GetByUID(302).exceedLevel);
+			Assert.Equal(5, GHGlobal.instance.guardianInfoMap.Count);
+			Assert.Equal(game.Server.Account.gold, GHGlobal.instance.UserGold);
 		});
 
 		// The list takes touches and its info panel (when shown) has finished showing a guardian.

@@ -49,11 +49,9 @@ namespace Game.Tests
 		[Fact]
 		public void Guild_FindJoinCancel() => GameSession.Run(game =>
 		{
-			game.ReachMainMenu();
 			long key = game.Server.Account.accountKey;
 			GameServer.Guild dawnguard = game.Server.Guilds.Find(g => g.name == "Dawnguard");
-			game.Click(Bottom + "BtnGuild");
-			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "FindGuild/PageText  \"1 / 2\""), 300), game.Screen());
+			OpenGuildWindow(game, Window + "FindGuild/PageText  \"1 / 2\"");
 			Assert.Contains(Rows + "GuildListItem4/GuildName  \"Moonwatch\"", game.Screen());
 			game.Click(Window + "FindGuild/BtnNext");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "FindGuild/PageText  \"2 / 2\""), 300), game.Screen());
@@ -99,9 +97,7 @@ namespace Game.Tests
 		public void Guild_InfoAndLeave() => GameSession.Run(game =>
 		{
 			GameServer.Guild dawnguard = JoinDawnguard(game);
-			game.ReachMainMenu();
-			game.Click(Bottom + "BtnGuild");
-			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "GuildInfo/MyGuildInfo/GuildName/GuildName  \"Dawnguard\""), 300), game.Screen());
+			OpenGuildWindow(game, Window + "GuildInfo/MyGuildInfo/GuildName/GuildName  \"Dawnguard\"");
 			string screen = game.Screen();
 			Assert.Contains(Window + "GuildInfo/MyGuildInfo/GuildMaster/GuildMaster  \"Aria\"", screen);
 			Assert.Contains(Window + "GuildInfo/MyGuildInfo/Member/MemberCount  \"2/20\"", screen);
@@ -128,10 +124,8 @@ namespace Game.Tests
 			GameServer.Guild dawnguard = JoinDawnguard(game);
 			GameServer.Account account = game.Server.Account;
 			account.gold = 3000;
-			game.ReachMainMenu();
+			OpenGuildWindow(game, Window + "GuildInfo/MyGuildInfo/Point/GuildPoint  \"400\"");
 			int gold = account.gold;
-			game.Click(Bottom + "BtnGuild");
-			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "GuildInfo/MyGuildInfo/Point/GuildPoint  \"400\""), 300), game.Screen());
 			game.Click(Window + "GuildInfo/MyGuildInfo/BtnDonation");
 			game.Wait(15);
 			game.Input(Donate + "InputUI", (gold + 5000).ToString());
@@ -155,10 +149,7 @@ namespace Game.Tests
 		{
 			GameServer.Guild dawnguard = JoinDawnguard(game, GUILD_CLASS.OPERATE);
 			dawnguard.members.Add(new GameServer.GuildMemberRecord { eid = 9002, nickName = "Bram" });
-			game.ReachMainMenu();
-			game.Click(Bottom + "BtnGuild");
-			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "Tab/TabGuildManagement\n"), 300), game.Screen());
-			game.Click(Window + "Tab/TabGuildManagement");
+			OpenGuildWindow(game, Window + "Tab/TabGuildManagement\n", "TabGuildManagement");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Requests + "GuildManagementItem0/PlayerName  \"Bram\""), 300), game.Screen());
 			Assert.Contains(Window + "GuildManagement/GuildManagement/Member/MemberCount  \"2/20\"", game.Screen());
 			game.Wait(15);
@@ -180,9 +171,7 @@ namespace Game.Tests
 		{
 			GameServer.Guild dawnguard = JoinDawnguard(game, GUILD_CLASS.OPERATE);
 			dawnguard.point = 3500;
-			game.ReachMainMenu();
-			game.Click(Bottom + "BtnGuild");
-			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "GuildInfo/MyGuildInfo/Point/GuildPoint  \"3,500\""), 300), game.Screen());
+			OpenGuildWindow(game, Window + "GuildInfo/MyGuildInfo/Point/GuildPoint  \"3,500\"");
 			game.Click(Window + "GuildInfo/MyGuildInfo/BtnGuildLevelUp");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(LevelUp + "info1_right  \"Lv2\""), 60), game.Screen());
 			game.Click(LevelUp + "BtnConfirm");
@@ -202,10 +191,7 @@ namespace Game.Tests
 		public void Guild_UseSkill() => GameSession.Run(game =>
 		{
 			GameServer.Guild dawnguard = JoinDawnguard(game, GUILD_CLASS.OPERATE);
-			game.ReachMainMenu();
-			game.Click(Bottom + "BtnGuild");
-			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "GuildInfo/MyGuildInfo/GuildName/GuildName  \"Dawnguard\""), 300), game.Screen());
-			game.Click(Window + "Tab/TabGuildSkill");
+			OpenGuildWindow(game, Window + "GuildInfo/MyGuildInfo/GuildName/GuildName  \"Dawnguard\"", "TabGuildSkill");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Skills + "ActiveItem2/SkillName  \"Guardian Attack\""), 300), game.Screen());
 			game.Click(Skills + "ActiveItem2/BtnUse");
 			Assert.True(game.RunUntil(() => game.Screen().Contains("GuildSkillUseConfirm/Point  \"Cost: 100 guild points\""), 60), game.Screen());
@@ -224,9 +210,7 @@ namespace Game.Tests
 		public void Guild_Mail() => GameSession.Run(game =>
 		{
 			GameServer.Guild dawnguard = JoinDawnguard(game, GUILD_CLASS.OPERATE);
-			game.ReachMainMenu();
-			game.Click(Bottom + "BtnGuild");
-			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "GuildInfo/MyGuildInfo/GuildName/GuildName  \"Dawnguard\""), 300), game.Screen());
+			OpenGuildWindow(game, Window + "GuildInfo/MyGuildInfo/GuildName/GuildName  \"Dawnguard\"");
 			game.Click(Window + "GuildInfo/GuildMail");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Mail + "MailSendCount  \"5 of 5 mails left today\""), 300), game.Screen());
 			game.Input(Mail + "WriteGroup/InputContents", "Raid at nine tonight");
@@ -236,6 +220,157 @@ namespace Game.Tests
 			Assert.Contains(Mail + "MailSendCount  \"4 of 5 mails left today\"", game.Screen());
 		});
 
+		// A member of Dawnguard ticks the day's attendance (GUILD_ATTENDANCE): the guild gets its 100
+		// points, and the box takes no second tick that day.
+		[Fact]
+		public void Guild_Attendance() => GameSession.Run(game =>
+		{
+			GameServer.Guild dawnguard = JoinDawnguard(game);
+			OpenGuildWindow(game, Window + "GuildInfo/Info/GuildAttend/GuildAttend  \"0\"");
+			game.Wait(15);
+			game.Click(Window + "GuildInfo/Info/BtnGuildAttend/Checkbox");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "GuildInfo/Info/GuildAttend/GuildAttend  \"1\""), 300), game.Screen());
+			Assert.Equal(System.DateTime.Now.Date, dawnguard.members.Find(m => m.nickName == "Hunter").attendance.Date);
+			Assert.Equal(500, dawnguard.point);
+			Assert.Contains(Window + "GuildInfo/MyGuildInfo/Point/GuildPoint  \"500\"", game.Screen());
+			Assert.True(GuildInfo.IsAttendCompleteToDay());
+			game.Click(Window + "GuildInfo/Info/BtnGuildAttend/Checkbox");
+			game.Wait(30);
+			Assert.Equal(500, dawnguard.point);
+		});
+
+		// A sub-master of Dawnguard writes a new notice (SET_GUILD_NOTICE).
+		[Fact]
+		public void Guild_EditNotice() => GameSession.Run(game =>
+		{
+			GameServer.Guild dawnguard = JoinDawnguard(game, GUILD_CLASS.OPERATE);
+			OpenGuildWindow(game, Window + "GuildInfo/Notice/NoticeTextScale/NoticeText  \"Attend every day!\"");
+			game.Input(Window + "GuildInfo/Notice/BtnEditNotice", "Raid at nine tonight");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("The guild notice was changed."), 300), game.Screen());
+			Assert.Equal("Raid at nine tonight", dawnguard.notice);
+			Assert.Contains(Window + "GuildInfo/Notice/NoticeTextScale/NoticeText  \"Raid at nine tonight\"", game.Screen());
+		});
+
+		// The master of Dawnguard makes Aria, a member, the third sub-master (GUILD_CLASS_CHANGE) from
+		// the class list of the management tab; a fourth (Bram) is refused without a request.
+		[Fact]
+		public void Guild_ChangeClass() => GameSession.Run(game =>
+		{
+			GameServer.Guild dawnguard = JoinDawnguard(game, GUILD_CLASS.MASTER);
+			GameServer.GuildMemberRecord aria = dawnguard.members.Find(m => m.nickName == "Aria");
+			aria.guildClass = (int)GUILD_CLASS.MEMBER;
+			dawnguard.members.Add(new GameServer.GuildMemberRecord { eid = 9002, nickName = "Bram", guildClass = (int)GUILD_CLASS.MEMBER });
+			dawnguard.members.Add(new GameServer.GuildMemberRecord { eid = 9003, nickName = "Cleo", guildClass = (int)GUILD_CLASS.OPERATE });
+			dawnguard.members.Add(new GameServer.GuildMemberRecord { eid = 9011, nickName = "Dara", guildClass = (int)GUILD_CLASS.OPERATE });
+			game.Server.Account.friends.Add(new GameServer.Friend { eid = 9011, nickName = "Dara", partnerGuardian = 800001, partnerGuardianLevel = 4 });
+			OpenGuildWindow(game, Window + "Tab/TabGuildManagement\n", "TabGuildManagement");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Members + "GuildChangeClassItem4/PlayerName  \"Aria\""), 300), game.Screen());
+			game.Click(Members + "GuildChangeClassItem4/ClassChange/Normal");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Members + "GuildChangeClassItem4/ClassChange/DropdownList/item2/StaticText  \"Sub-master\""), 60), game.Screen());
+			game.Click(Members + "GuildChangeClassItem4/ClassChange/DropdownList/item2");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("Make Aria Sub-master?"), 60), game.Screen());
+			game.Click(Dialogs + "ConfirmUI/ConfirmButton");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("Aria is now Sub-master."), 300), game.Screen());
+			Assert.Equal((int)GUILD_CLASS.OPERATE, aria.guildClass);
+			game.Wait(15);
+			game.Click(Dialogs + "OnlyConfirmUI/ConfirmButton");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Members + "GuildChangeClassItem5/PlayerName  \"Bram\""), 300), game.Screen());
+			game.Wait(15);
+			game.Click(Members + "GuildChangeClassItem5/ClassChange/Normal");
+			game.Wait(15);
+			game.Click(Members + "GuildChangeClassItem5/ClassChange/DropdownList/item2");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("Make Bram Sub-master?"), 60), game.Screen());
+			game.Click(Dialogs + "ConfirmUI/ConfirmButton");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("A guild has at most 3 sub-masters."), 60), game.Screen());
+			game.Wait(30);
+			Assert.Equal((int)GUILD_CLASS.MEMBER, dawnguard.members.Find(m => m.nickName == "Bram").guildClass);
+		});
+
+		const string Members = "MenuUI/MenuMainItemListUI/AnchorCenter/PanelIgnoreRaycast/GuildChangeClassItemList/";
+
+		// The master of Dawnguard expels Aria, a member, from the class list (UNJOIN_GUILD with her
+		// id); his own row has no expel button.
+		[Fact]
+		public void Guild_ExpelMember() => GameSession.Run(game =>
+		{
+			GameServer.Guild dawnguard = JoinDawnguard(game, GUILD_CLASS.MASTER);
+			dawnguard.members.Find(m => m.nickName == "Aria").guildClass = (int)GUILD_CLASS.MEMBER;
+			OpenGuildWindow(game, Window + "Tab/TabGuildManagement\n", "TabGuildManagement");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Members + "GuildChangeClassItem2/PlayerName  \"Aria\""), 300), game.Screen());
+			Assert.DoesNotContain(Members + "GuildChangeClassItem1/ClassChange/ButtonDelete\n", game.Screen());
+			game.Click(Members + "GuildChangeClassItem2/ClassChange/ButtonDelete");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("Expel Aria from the guild?"), 60), game.Screen());
+			game.Click(Dialogs + "ConfirmUI/ConfirmButton");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("Aria was expelled from the guild."), 300), game.Screen());
+			Assert.DoesNotContain(dawnguard.members, m => m.nickName == "Aria");
+			Assert.Equal(1, GuildManager.instance.MyGuildInfo.nNowMemberCount);
+			Assert.DoesNotContain(Members + "GuildChangeClassItem2/", game.Screen());
+		});
+
+		// A sub-master of Dawnguard refuses Bram's join request (REFUSE_JOIN_GUILD): it goes.
+		[Fact]
+		public void Guild_RefuseJoinRequest() => GameSession.Run(game =>
+		{
+			GameServer.Guild dawnguard = JoinDawnguard(game, GUILD_CLASS.OPERATE);
+			dawnguard.members.Add(new GameServer.GuildMemberRecord { eid = 9002, nickName = "Bram" });
+			OpenGuildWindow(game, Window + "Tab/TabGuildManagement\n", "TabGuildManagement");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Requests + "GuildManagementItem0/PlayerName  \"Bram\""), 300), game.Screen());
+			game.Click(Requests + "GuildManagementItem0/ButtonDelete");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("Refuse Bram's request to join?"), 60), game.Screen());
+			game.Click(Dialogs + "ConfirmUI/ConfirmButton");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("The request was refused."), 300), game.Screen());
+			Assert.DoesNotContain(dawnguard.members, m => m.eid == 9002);
+			Assert.DoesNotContain(Requests + "GuildManagementItem0/", game.Screen());
+		});
+
+		// A sub-master of Dawnguard puts the running guardian attack skill on auto
+		// (GUILD_SKILL_IS_AUTO); when its day is over, the next GUILD_SKILL_INFO uses it again for
+		// 100 points.
+		[Fact]
+		public void Guild_SkillAuto() => GameSession.Run(game =>
+		{
+			GameServer.Guild dawnguard = JoinDawnguard(game, GUILD_CLASS.OPERATE);
+			int attack = (int)GUILD_SKILL_TYPE.GUILD_SKILL_TYPE_G_ATK;
+			dawnguard.skillUse[attack] = System.DateTime.Now.AddHours(-23);
+			OpenGuildWindow(game, Window + "GuildInfo/MyGuildInfo/GuildName/GuildName  \"Dawnguard\"", "TabGuildSkill");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Skills + "ActiveItem2/BtnAuto\n"), 300), game.Screen());
+			Assert.DoesNotContain(Skills + "ActiveItem2/BtnAuto/Effect\n", game.Screen());
+			game.Click(Skills + "ActiveItem2/BtnAuto");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Skills + "ActiveItem2/BtnAuto/Effect\n"), 300), game.Screen());
+			Assert.Equal(1, dawnguard.skillAuto[attack]);
+
+			dawnguard.skillUse[attack] = System.DateTime.Now.AddDays(-1).AddMinutes(-1);
+			game.Click(Window + "Tab/TabGuildInfo");
+			game.Wait(30);
+			game.Click(Window + "Tab/TabGuildSkill");
+			Assert.True(game.RunUntil(() => dawnguard.point == 300, 300), "the skill was not used again:\n" + game.Screen());
+			Assert.True(System.DateTime.Now - dawnguard.skillUse[attack] < System.TimeSpan.FromMinutes(1));
+		});
+
+		// From the guild list a guildless player opens Dawnguard's window (GUILD_INFO,
+		// GUILD_MEMBER_LIST of that guild) and asks to join from there (REQUEST_JOIN_GUILD).
+		[Fact]
+		public void Guild_OtherGuildWindow() => GameSession.Run(game =>
+		{
+			GameServer.Guild dawnguard = game.Server.Guilds.Find(g => g.name == "Dawnguard");
+			OpenGuildWindow(game, Rows + "GuildListItem0/GuildName  \"Dawnguard\"");
+			game.Click(Rows + "GuildListItem0");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Other + "MyGuildInfo/GuildMaster/GuildMaster  \"Aria\""), 300), game.Screen());
+			string screen = game.Screen();
+			Assert.Contains(Other + "MyGuildInfo/GuildName/GuildName  \"Dawnguard\"", screen);
+			Assert.Contains(Other + "MyGuildInfo/Member/MemberCount  \"1/20\"", screen);
+			Assert.Contains(Other + "Notice/NoticeTextScale/NoticeText  \"Attend every day!\"", screen);
+			Assert.Contains("MenuUI/MenuMainItemListUI/AnchorCenter/Panel/GuildMemberItemList/GuildMemberItem0/Nickname  \"Aria\"", screen);
+			game.Click(Other + "BtnJoin");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("Ask to join Dawnguard?"), 60), game.Screen());
+			game.Click(Dialogs + "ConfirmUI/ConfirmButton");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("Your request to join was sent."), 300), game.Screen());
+			Assert.Contains(dawnguard.members, m => m.eid == game.Server.Account.accountKey && m.guildClass == 0);
+			Assert.Equal((int)GUILD_STATE_KIND.ApplyJoin, GuildManager.instance.UserGuildInfo.nState);
+			Assert.DoesNotContain(Other + "BtnJoin\n", game.Screen());
+		});
+
+		const string Other = Window + "OtherGuildWindow/";
 		const string Mail = "MenuContentsUI2/Camera/Panel/MiddleAnchor/GuildMailUI/";
 		const string Donate = "MenuContentsUI2/Camera/Panel/MiddleAnchor/GuildDonate/";
 		const string Skills = Window + "GuildSkill/ActiveSkills/";
@@ -246,6 +381,16 @@ namespace Game.Tests
 			GameServer.Guild dawnguard = game.Server.Guilds.Find(g => g.name == "Dawnguard");
 			dawnguard.members.Add(new GameServer.GuildMemberRecord { eid = game.Server.Account.accountKey, nickName = "Hunter", guildClass = (int)guildClass });
 			return dawnguard;
+		}
+
+		// From the main menu the guild window, until it shows that; then the tab, if one is told.
+		static void OpenGuildWindow(GameSession game, string shown, string tab = null)
+		{
+			game.ReachMainMenu();
+			game.Click(Bottom + "BtnGuild");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(shown), 300), game.Screen());
+			if (tab != null)
+				game.Click(Window + "Tab/" + tab);
 		}
 	}
 }

@@ -68,6 +68,93 @@ namespace Game.Tests
 			Assert.Empty(game.Server.Account.popupMessages);
 		});
 
+		// The event banner: a notice for the banner place (8) with a picture shows the menu's event
+		// button; a touch opens the notice's page in the platform's web view.
+		[Fact]
+		public void EventBanner_ShowsTheNoticeAndOpensItsPage() => GameSession.Run(game =>
+		{
+			const string Banner = "MenuUI/MenuBtnUI/Camera/Panel/BottomLeftAnchor/BtnEvent";
+			game.Server.Account.notices.Add(new Notice { eid = 14, place = 8, listOrder = 2, title = "Snow festival", bannerURL = "http://cdn.example.com/snow.png",
+				webURL = "http://www.example.com/events/snow", start = DateTime.Now.AddDays(-1), end = DateTime.Now.AddDays(3) });
+			game.ReachMainMenu();
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Banner + "\n"), 300), "no banner:\n" + game.Screen());
+
+			TextWriter console = Console.Out;
+			StringWriter log = new StringWriter();
+			Console.SetOut(log);
+			try
+			{
+				game.Click(Banner);
+				game.Wait(5);
+			}
+			finally
+			{
+				Console.SetOut(console);
+				console.Write(log.ToString());
+			}
+			Assert.Contains("[hsp screen] action=webview _title=Official Community weburl=http://www.example.com/events/snow", log.ToString());
+		});
+
+		// The review prompt: the hunter's max level rising from a multiple of 5 (10 -> 11, set as the
+		// won stage's reply sets it; the battle needs a 3D host) asks for a review when the next
+		// scene (the map) starts; OK asks the server for the store page (APP_REVIEW_URL), opens
+		// it, and the answer is kept so the prompt is not asked again.
+		[Fact]
+		public void ReviewPrompt_AfterALevelUpOpensTheStorePage() => GameSession.Run(game =>
+		{
+			game.Server.Account.maxCharacterLevel = 10;
+			game.ReachMainMenu();
+			Assert.False(GHGlobal.instance.activeReviewUI);
+			GHGlobal.instance.userInfo.MaxLevel = 11;
+			Assert.True(GHGlobal.instance.activeReviewUI);
+
+			TextWriter console = Console.Out;
+			StringWriter log = new StringWriter();
+			Console.SetOut(log);
+			try
+			{
+				game.Click(Bottom + "BtnAttackMonster");
+				game.Wait(30);
+				if (game.Screen().Contains(Anchor + "ConfirmUI/ConfirmButton\n"))
+					game.Click(Anchor + "ConfirmUI/ConfirmButton");
+				game.Wait(30);
+				game.Click("MenuContentsUI/Camera/Panel/MiddleAnchor/AttackMonsterMenu/EnterStage");
+				Assert.True(game.RunUntil(() => GHGlobal.instance.DisableReviewAnswer, 900), "no review prompt:\n" + game.Screen());
+			}
+			finally
+			{
+				Console.SetOut(console);
+				console.Write(log.ToString());
+			}
+			Assert.Contains("[native alert] Enjoying the hunt?: Would you rate the game in the store? [OK] [Cancel]", log.ToString());
+			Assert.Contains("[open url] " + game.Server.Settings.appReviewURLs[1], log.ToString());
+			Assert.False(GHGlobal.instance.activeReviewUI);
+			Assert.Equal(1, PlayerPrefs.GetInt(Keys.DisableReviewAnswer, 0));
+		});
+
+		// Help: the help icon of a guardian's stats opens the help window with its keyword's text
+		// (GlobalData.helpWords "GuardianStat"); its close button hides it.
+		[Fact]
+		public void Help_TheGuardianStatsIconOpensItsExplanation() => GameSession.Run(game =>
+		{
+			const string List = "MenuUI/MenuMainItemListUI2/AnchorCenter/Panel/GuardianList/";
+			const string Info = "MenuContentsUI2/Camera/Panel/MiddleAnchor/MyGuardianList/ItemInfo/";
+			game.ReachMainMenu();
+			game.Click(Bottom + "BtnGuardianSetup");
+			game.Wait(30);
+			game.Click("MenuContentsUI/Camera/Panel/MiddleAnchor/GuardianMenu/BtnInventory");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(List + "GuardianItem2"), 300), "no guardian list:\n" + game.Screen());
+			game.Wait(30);
+			game.Click(List + "GuardianItem2");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Info + "Stat/IconHelp\n"), 300), "no help icon:\n" + game.Screen());
+
+			game.Click(Info + "Stat/IconHelp");
+			Assert.True(game.RunUntil(() => HelpWindow.instance != null && HelpWindow.instance.gameObject.activeSelf, 300), "no help window:\n" + game.Screen());
+			Assert.Contains("HelpWindow/Text  \"Attack and HP grow with the guardian's level, enchant, runes and awakening.\"", game.Screen());
+			game.Click("HelpWindow/BtnClose");
+			Assert.False(HelpWindow.instance.gameObject.activeSelf);
+		});
+
 		// Choosing the magician and closing keeps the warrior and sends nothing; choosing it again
 		// and changing makes it the start hunter on both sides.
 		[Fact]

@@ -123,6 +123,40 @@ namespace Game.Tests
 			Assert.Equal(loginId, game.Server.Account.loginId);
 		});
 
+		// The menu's level-up reward button opens the warrior's rows; the level 12 warrior took the
+		// level 10 row before this login (the character record's flags show it "Received") and takes
+		// the level 5 row (LEVUP_REWARD: the table's 3 enchant stones and an EXP boost). The window
+		// reopens after the reward list with the row taken.
+		[Fact]
+		public void LevelUpReward_TakesTheReachedLevelsItemsOnce() => GameSession.Run(game =>
+		{
+			const string Window = "MenuContentsUI2/Camera/Panel/RightAnchor/AchieveLevelUp/UI/";
+			GameServer.Character warrior = game.Server.Account.characters.Find(c => c.classType == 0);
+			warrior.level = 12;
+			warrior.levelUpRewards.Add(10);
+			game.ReachMainMenu();
+			int items = game.Server.Account.items.Count;
+
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/CenterAnchor/BtnAchieveLevelUp");
+
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "BoxOrigin1/Complete/Label  \"Received\""), 120), game.Screen());
+			string screen = game.Screen();
+			Assert.Contains(Window + "BoxOrigin0/Level  \"Lv 5\"", screen);
+			Assert.Contains(Window + "BoxOrigin1/Level  \"Lv 10\"", screen);
+			Assert.DoesNotContain(Window + "BoxOrigin1/Take", screen);
+
+			game.Click(Window + "BoxOrigin0/Take");
+
+			Assert.True(game.RunUntil(() => warrior.levelUpRewards.Contains(5), 300), "no reward:\n" + game.Screen());
+			Assert.Equal(items + 2, game.Server.Account.items.Count);
+			Assert.Contains(game.Server.Account.items, item => item.cid == 500005 && item.count == 3);
+			const string Rewards = "MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/RewardListInfoUI/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Rewards + "BtnClose"), 120), game.Screen());
+			game.Click(Rewards + "BtnClose");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "BoxOrigin0/Complete/Label  \"Received\""), 120), game.Screen());
+			Assert.DoesNotContain(Window + "BoxOrigin0/Take", game.Screen());
+		});
+
 		// Options -> delete account: the confirm sends DELETE_REDIS_INFO and the platform's
 		// withdrawal; the server drops the account (the next login is a new player's) and the game
 		// says it closes, then closes.

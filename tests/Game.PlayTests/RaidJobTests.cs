@@ -6,16 +6,17 @@ using Xunit;
 namespace Game.Tests
 {
 	// The boss raid and party play jobs as a player reaches them from the hunt menu, against the
-	// server stand-in. Their battles need a 3D host, so boss raid is followed to its screen (keys,
-	// deck, the opened and shared boss lists) and party play to its lobby.
+	// server stand-in. Their battles need a 3D host, so boss raid is followed to its battle's map
+	// (keys, deck, the opened and shared boss lists, the join) and party play to its room.
 	public class RaidJobTests
 	{
 		const string HuntMenu = "MenuContentsUI/Camera/Panel/MiddleAnchor/AttackMonsterMenu/";
 
 		// The main menu's hunt button, past the potion question, to the hunt menu.
-		static void ReachHuntMenu(GameSession game)
+		static void ReachHuntMenu(GameSession game, bool inMainMenu = false)
 		{
-			game.ReachMainMenu();
+			if (!inMainMenu)
+				game.ReachMainMenu();
 			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnAttackMonster");
 			game.Wait(30);
 			if (game.Screen().Contains("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/ConfirmUI/ConfirmButton\n"))
@@ -25,7 +26,7 @@ namespace Game.Tests
 
 		// A level 15 hero who opened the boss raid 1 (pushed at check-in) sees it on the boss raid
 		// screen with its HP left; the first visit explains the screen; the account's 5 keys are
-		// lit and full.
+		// lit and full; a guardian set in the raid deck's window lets the challenge take a key.
 		[Fact]
 		public void BossRaid_OpensWithTheOpenedBossAndFullKeys() => GameSession.Run(game =>
 		{
@@ -65,15 +66,169 @@ namespace Game.Tests
 			Assert.Contains("OnlyConfirmUI/TextTitle  \"No Guardian\"", game.Screen());
 			Assert.Equal(5, game.Server.Account.bossRaidStamina);
 
-			// With a guardian in the deck (saved on the device) the challenge takes one key
-			// (BOSS_RAID_JOIN) and the boss's map starts.
-			GHGlobal.RaidGuardian.deck[GHGlobal.RaidGuardian.CurrentSelectIndex].guardians[0].eid = game.Server.Account.guardians[0].eid;
+			// The deck window: its first slot opens the guardian list, the first guardian goes in,
+			// and closing the window saves the deck and shows it on the boss raid screen.
+			game.Click("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/OnlyConfirmUI/ConfirmButton");
+			game.Wait(15);
+			game.Click(Info + "BtnClose");
+			game.Wait(30);
+			game.Click(Screen + "Deck_Info/BtnGuardianSetting");
+			const string Deck = "MenuContentsUI2/Camera/Panel/MiddleAnchor/BossRaidDeckInfo/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Deck + "Slot1"), 300), "no deck window:\n" + game.Screen());
+			game.Click(Deck + "Slot1");
+			const string List = "MenuUI/MenuMainItemListUI2/AnchorCenter/Panel/GuardianList/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(List + "GuardianItem1"), 300), "no guardian list:\n" + game.Screen());
+			game.Wait(30);
+			game.Click(List + "GuardianItem1");
+			game.Wait(30);
+			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/MyGuardianList/BtnChange");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Deck + "BtnClose"), 300), "the deck window did not come back:\n" + game.Screen());
+			long placed = GHGlobal.RaidGuardian.deck[0].guardians[0].eid;
+			Assert.NotEqual(0, placed);
+			game.Click(Deck + "BtnClose");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Row + "BtnEnter"), 300), "no boss raid screen:\n" + game.Screen());
+			Assert.StartsWith("0|" + placed + ",", PlayerPrefs.GetString("RaidGuardianInfo" + GHGlobal.UserUID));
+			int level = game.Server.Account.guardians.Find(g => g.eid == placed).level;
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Screen + "GuardianItem0/UI/Level  \"Lv " + level + "\""), 60), game.Screen());
+
+			// With a guardian in the deck the challenge takes one key (BOSS_RAID_JOIN) and the
+			// boss's map starts.
+			game.Wait(30);
+			game.Click(Row + "BtnEnter");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Info + "BtnChallenge"), 300), "no boss information:\n" + game.Screen());
 			game.Wait(30);
 			game.Click(Info + "BtnChallenge");
 			Assert.True(game.RunUntil(() => Application.loadedLevelName == "BossRaid01", 300), "the boss raid did not start:\n" + game.Screen());
 			Assert.Equal(4, game.Server.Account.bossRaidStamina);
 			Assert.Equal(4, GHGlobal.instance.userInfo.nBRStamina);
 			Assert.Equal(12000, GHGlobal.remainedRaidBossHp);
+		});
+
+		// Bram, whose friend request the player takes first, shared the Goblin King he opened: the boss
+		// raid screen lists it under his name (BOSS_RAID_SHARED_LIST), and its challenge joins his boss
+		// (BOSS_RAID_JOIN with him as the opener) for one key; the boss's map starts with the HP he left.
+		[Fact]
+		public void BossRaid_JoinsABossAFriendShared() => GameSession.Run(game =>
+		{
+			GameServer.Account account = game.Server.Account;
+			account.FindCharacter(account.startCharType).level = 15;
+			account.maxCharacterLevel = 15;
+			Data.CBossRaidOpenedInfo shared = new Data.CBossRaidOpenedInfo { eidBossRaid = 1, nNowHP = 8000, nState = 1, bIsShared = true };
+			shared.stOpenTime = AccountRecords.Time(DateTime.Now.AddMinutes(-10));
+			shared.stCloseTime = AccountRecords.Time(DateTime.Now.AddMinutes(110));
+			account.friendRequests.Find(f => f.nickName == "Bram").openedBossRaids.Add(shared);
+			BefriendBram(game);
+			ReachHuntMenu(game, true);
+
+			game.Click(HuntMenu + "EnterBossRaid");
+			const string Row = "MenuUI/MenuMainItemListUI/AnchorCenter/Panel/ShareBossItemList/ShareBossItem1(Friend)/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Row + "HP/HpLabel"), 300), "no shared boss:\n" + game.Screen());
+			Assert.Contains(Row + "RequestUser  \"Bram's boss\"", game.Screen());
+			Assert.Contains(Row + "HP/HpLabel  \"8,000 / 20,000\"", game.Screen());
+
+			GHGlobal.RaidGuardian.deck[GHGlobal.RaidGuardian.CurrentSelectIndex].guardians[0].eid = account.guardians[0].eid;
+			game.Wait(30);
+			game.Click(Row + "BtnEnter");
+			const string Info = "MenuContentsUI2/Camera/Panel/MiddleAnchor/SharedBossInfo/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Info + "DefaultInfo/HpGroup/HpGauge/HpLabel  \"8,000 / 20,000\""), 300), "no boss information:\n" + game.Screen());
+			game.Wait(30);
+			game.Click(Info + "BtnChallenge");
+			Assert.True(game.RunUntil(() => Application.loadedLevelName == "BossRaid01", 300), "the boss raid did not start:\n" + game.Screen());
+			Assert.Equal(4, account.bossRaidStamina);
+			Assert.Equal(9002, GHGlobal.instance.raidBossEnterResult.eidOpenUser);
+			Assert.Equal(8000, GHGlobal.remainedRaidBossHp);
+		});
+
+		// From the main menu the player takes Bram's friend request and comes back to the main menu.
+		static void BefriendBram(GameSession game)
+		{
+			game.ReachMainMenu();
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnFriend");
+			game.Wait(30);
+			game.Click("MenuContentsUI/Camera/Panel/MiddleAnchor/Friend/TabRequest");
+			game.Wait(30);
+			game.Click("MenuUI/MenuMainItemListUI/AnchorCenter/Panel/FriendListItemBoxList/FriendListItemBox/ButtonChallenge");
+			Assert.True(game.RunUntil(() => GHGlobal.instance.friendInfos.Exists(f => f.userNickName == "Bram"), 300), "Bram did not become a friend");
+			game.Click("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/OnlyConfirmUI/ConfirmButton");
+			game.Wait(30);
+			game.Click("MenuBtnTopUI/Camera/Panel/TopAnchor/BtnBack");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnAttackMonster\n"), 300), "no main menu:\n" + game.Screen());
+			game.Wait(30);
+		}
+
+		const string GuildScreen = "MenuContentsUI/Camera/Panel/MiddleAnchor/GuildWindow/";
+		const string GuildRow = "MenuUI/MenuMainItemListUI/AnchorCenter/Panel/ShareBossItemList/ShareBossItem1(MY)/";
+
+		// The account in Dawnguard with that class, to the guild raid screen from the guild window.
+		static GameServer.Guild ReachGuildRaid(GameSession game, GUILD_CLASS guildClass)
+		{
+			GameServer.Guild dawnguard = game.Server.Guilds.Find(g => g.name == "Dawnguard");
+			dawnguard.members.Add(new GameServer.GuildMemberRecord { eid = game.Server.Account.accountKey, nickName = "Hunter", guildClass = (int)guildClass });
+			game.ReachMainMenu();
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnGuild");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(GuildScreen + "GuildInfo/BtnGuildRaid"), 300), "no guild window:\n" + game.Screen());
+			game.Wait(30);
+			game.Click(GuildScreen + "GuildInfo/BtnGuildRaid");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(GuildRow + "BtnEnter"), 300), "no guild raid screen:\n" + game.Screen());
+			Assert.Equal(MenuBtnTopUI.TopMenuMode.GuildRaidInfo, MenuBtnTopUI.topMenuMode);
+			return dawnguard;
+		}
+
+		// The guild's sub-master calls the guild boss for its 300 guild points (GUILD_BOSS_CALL): the
+		// guild has 100 left and the boss is open with full HP on the guild raid screen; then fights it.
+		[Fact]
+		public void GuildRaid_SubMasterCallsTheGuildBoss() => GameSession.Run(game =>
+		{
+			GameServer.Guild dawnguard = ReachGuildRaid(game, GUILD_CLASS.OPERATE);
+			Assert.Contains(GuildRow + "RemainTime  \"300\"", game.Screen());
+
+			game.Click(GuildRow + "BtnEnter");
+			const string Info = "MenuContentsUI2/Camera/Panel/MiddleAnchor/SharedBossInfo/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Info + "BtnChallenge/Text1  \"300\""), 300), "no call window:\n" + game.Screen());
+			game.Wait(30);
+			game.Click(Info + "BtnChallenge");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("Call the guild boss for 300 guild points?"), 60), game.Screen());
+			game.Click("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/ConfirmUI/ConfirmButton");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(GuildRow + "RemainTime  \"<color=#c1a169>Time left</color> <color=#72ff00>01:59</color>\""), 300), "the boss was not called:\n" + game.Screen());
+			Assert.Contains(GuildRow + "HP/HpLabel  \"50,000 / 50,000\"", game.Screen());
+			Assert.Equal(100, dawnguard.point);
+			Assert.Equal(1, dawnguard.openedBossRaids[0].nState);
+			Assert.Equal(100, GuildManager.instance.MyGuildInfo.nGuildPoint);
+
+			// The called boss is fought for one of the account's guild boss tries (BOSS_RAID_JOIN, type 1).
+			GHGlobal.RaidGuardian.deck[GHGlobal.RaidGuardian.CurrentSelectIndex].guardians[0].eid = game.Server.Account.guardians[0].eid;
+			game.Wait(30);
+			game.Click(GuildRow + "BtnEnter");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Info + "BtnChallenge/Text1  \"1\""), 300), "no guild boss information:\n" + game.Screen());
+			game.Wait(30);
+			game.Click(Info + "BtnChallenge");
+			Assert.True(game.RunUntil(() => Application.loadedLevelName == "BossRaid01", 300), "the guild raid did not start:\n" + game.Screen());
+			Assert.Equal(4, game.Server.Account.guildBossStamina);
+			Assert.Equal(50000, GHGlobal.remainedRaidBossHp);
+		});
+
+		// A guild boss that was beaten (closed, 30,000 and 20,000 damage of its 50,000 HP): its row's
+		// result button shows who hit it (BOSS_RAID_HISTORY) and that it was defeated.
+		[Fact]
+		public void GuildRaid_ShowsTheClearHistory() => GameSession.Run(game =>
+		{
+			GameServer.Guild dawnguard = game.Server.Guilds.Find(g => g.name == "Dawnguard");
+			Data.CBossRaidOpenedInfo closed = new Data.CBossRaidOpenedInfo { eidBossRaid = 2, nNowHP = 0, nState = 3, sBossRaidType = 1 };
+			closed.stOpenTime = AccountRecords.Time(DateTime.Now.AddHours(-2));
+			closed.stCloseTime = AccountRecords.Time(DateTime.Now.AddHours(1));
+			dawnguard.openedBossRaids.Add(closed);
+			dawnguard.bossRaidAttacks.Add(new GameServer.BossRaidAttack { eidBossRaid = 2, eidAttacker = 9001, nDamagePoint = 30000, nNowHP = 20000 });
+			dawnguard.bossRaidAttacks.Add(new GameServer.BossRaidAttack { eidBossRaid = 2, eidAttacker = game.Server.Account.accountKey, nDamagePoint = 20000, nNowHP = 0 });
+			ReachGuildRaid(game, GUILD_CLASS.MEMBER);
+
+			game.Click(GuildRow + "BtnEnter");
+			const string History = "MenuContentsUI2/Camera/Panel/MiddleAnchor/BossClearHistory/UI/GuideText/";
+			const string Hits = "MenuUI/MenuMainItemListUI2/AnchorCenter/Panel/BossClearHistoryList/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Hits + "BossClearHistoryItem2/Name"), 300), "no clear history:\n" + game.Screen());
+			string screen = game.Screen();
+			Assert.Contains(History + "BossClearHistoryText1  \"Goblin King was defeated!\"", screen);
+			Assert.Contains(Hits + "BossClearHistoryItem1/Name  \"1. Aria  30,000\"", screen);
+			Assert.Contains(Hits + "BossClearHistoryItem2/Name  \"2. Hunter  20,000\"", screen);
 		});
 
 		// A player whose best hero is level 1 finds both entries locked, each showing the level it opens at.
@@ -91,9 +246,9 @@ namespace Game.Tests
 		});
 
 		// A level 5 hero enters the party lobby (NET_ENTER_LOBBY): the party play screen shows
-		// the hero, the stages pushed at check-in and today's reward counts.
+		// the hero, the stages pushed at check-in and today's reward counts; then a room.
 		[Fact]
-		public void PartyPlay_EntersTheLobby() => GameSession.Run(game =>
+		public void PartyPlay_EntersTheLobbyAndCreatesARoom() => GameSession.Run(game =>
 		{
 			game.Server.Account.FindCharacter(game.Server.Account.startCharType).level = 5;
 			game.Server.Account.maxCharacterLevel = 5;
@@ -112,6 +267,84 @@ namespace Game.Tests
 			Assert.Contains(Screen + "LeftMiddleUI/StageInfo/DetailInfo/Text/lblBossLevel  \"5\"", screen);
 			Assert.Contains(Screen + "RightUI/StageList/TodayAttend/lblCount  \"0 / 7\"", screen);
 			Assert.Equal(MenuBtnTopUI.TopMenuMode.PartyPlay, MenuBtnTopUI.topMenuMode);
+
+			// A room of the chosen stage (NET_CREATE_ROOM): the hero alone is its master, the boss
+			// takes the party's top level + 5 (a spread of 0), and the start stays off until
+			// another member is ready. Closing the room to others (NET_STATUS) shows it closed.
+			game.Wait(30);
+			game.Click(Screen + "RightUI/StageList/BtnCreateRoom");
+			const string Member = Screen + "RightUI/AttendUserList/UserInfo_0/Exist/Title/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Member + "lblName  \"Hunter\""), 300), "no room:\n" + game.Screen());
+			screen = game.Screen();
+			Assert.Contains(Member + "lblLev  \"Lv 5\"", screen);
+			Assert.Contains(Screen + "LeftMiddleUI/StageInfo/DetailInfo/Text/lblBossLevel  \"10\"", screen);
+			Assert.Contains(Screen + "RightUI/AttendUserList/ClickBnt/lblText  \"Start\"", screen);
+			Assert.False(GameObject.Find("PartyPlayRoomUI").transform.FindChild("RightUI/AttendUserList/ClickBnt/BG").GetComponent<Collider>().enabled);
+			Assert.Contains(Screen + "LeftMiddleUI/StageInfo/OpenInfo/BtnOpen/lblIsOpen  \"Open\"", screen);
+			game.Wait(30);
+			game.Click(Screen + "LeftMiddleUI/StageInfo/OpenInfo/BtnOpen/BG");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("OpenInfo/BtnOpen/lblIsOpen  \"Closed\""), 300), "the room did not close:\n" + game.Screen());
+			Assert.Equal(0, PartyPlayManager.instance.RoomInfo.isOpen);
+
+			// Back leaves the room (NET_EXIT_ROOM) for the lobby's stage list.
+			game.Wait(30);
+			game.Click("MenuBtnTopUI/Camera/Panel/TopAnchor/BtnBack");
+			Assert.True(game.RunUntil(() => PartyPlayManager.instance.RoomInfo == null && game.Screen().Contains(Screen + "RightUI/StageList/BtnCreateRoom"), 300), "the room was not left:\n" + game.Screen());
+		});
+
+		// The party play screen of a level 5 hero, from the hunt menu.
+		static void ReachPartyLobby(GameSession game, bool inMainMenu = false)
+		{
+			game.Server.Account.FindCharacter(game.Server.Account.startCharType).level = 5;
+			game.Server.Account.maxCharacterLevel = 5;
+			ReachHuntMenu(game, inMainMenu);
+			game.Click(HuntMenu + "EnterPartyPlay");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Party + "RightUI/StageList/BtnAttendRoom"), 300), "no party play screen:\n" + game.Screen());
+			game.Wait(30);
+		}
+
+		const string Party = "MenuContentsUI/Camera/Panel/MiddleAnchor/PartyPlayRoomUI/";
+
+		// Joining a random room of the chosen stage (NET_ENTER_RANDOM_ROOM): no other player has
+		// one open, so the server refuses and the player stays in the lobby without a room.
+		[Fact]
+		public void PartyPlay_RandomJoinFindsNoRoom() => GameSession.Run(game =>
+		{
+			ReachPartyLobby(game);
+
+			game.Click(Party + "RightUI/StageList/BtnAttendRoom");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("OnlyConfirmUI/LabelDescription  \"The server refused the request.\""), 300), "no refusal:\n" + game.Screen());
+			Assert.Null(PartyPlayManager.instance.RoomInfo);
+			Assert.Contains(Party + "RightUI/StageList/BtnCreateRoom", game.Screen());
+		});
+
+		// The master of a new room invites a friend into an empty slot: the friends the game knows
+		// (Bram, whose request the player takes first) that FRIEND_CONNECT_CHK lists on line; the
+		// chosen one goes out in FRIEND_ROOM_INVITATION.
+		[Fact]
+		public void PartyPlay_InvitesAFriendToTheRoom() => GameSession.Run(game =>
+		{
+			BefriendBram(game);
+			ReachPartyLobby(game, true);
+			game.Click(Party + "RightUI/StageList/BtnCreateRoom");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Party + "RightUI/AttendUserList/UserInfo_1/Empty/BG\n"), 300), "no room:\n" + game.Screen());
+			game.Wait(30);
+
+			game.Click(Party + "RightUI/AttendUserList/UserInfo_1/Empty/BG");
+			const string Pick = "MenuContentsUI2/Camera/Panel/MiddleAnchor/SelectFriend/";
+			const string Row = "MenuUI/MenuMainItemListUI2/AnchorCenter/Panel/SelectFriendItemList/SelectFriendItem/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Row + "FriendName  \"Bram\""), 300), "no friend list:\n" + game.Screen());
+			Assert.Contains(Pick + "Title  \"Invite friends\"", game.Screen());
+			game.Wait(30);
+			game.Click(Row + "Checkbox");
+			game.Wait(30);
+			game.Click(Pick + "BtnSelect");
+			Assert.True(game.RunUntil(() => game.Server.roomInvitations.Count == 1, 300), "no invitation:\n" + game.Screen());
+			Assert.Equal(game.Server.Account.friends.Find(f => f.nickName == "Bram").eid, game.Server.roomInvitations[0]);
+
+			// The friend's game is not there to take the invitation: the slot stays empty.
+			game.Wait(30);
+			Assert.Single(PartyPlayManager.instance.RoomInfo.users);
 		});
 	}
 }

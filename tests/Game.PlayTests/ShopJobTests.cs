@@ -1,11 +1,12 @@
 using Server;
+using UnityEngine;
 using Xunit;
 using static Server.MsgStruct;
 
 namespace Game.Tests
 {
-	// The shop jobs from the main menu (issue 14): the boss-raid random shop, the package offer and
-	// the cash shop.
+	// The shop jobs from the main menu (issue 14): the boss-raid random shop and point shop, the
+	// package offers and the cash shop.
 	public class ShopJobTests
 	{
 		const string Confirm = "MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/";
@@ -51,6 +52,47 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => game.Screen().Contains("Money/Crystal/Label  \"" + (crystals - 10) + "\""), 60), game.Screen());
 		});
 
+		// Hunt, Boss raid, Point shop: the items the table registers for it (register 2) are listed;
+		// the fire stone is chosen, priced in hunter points, and bought (BUY_EXIST_ITEM onto the
+		// account's stack): the server takes the points and the stack grows on both sides.
+		[Fact]
+		public void BossRaidPointShop_BuyAStoneForHunterPoints() => GameSession.Run(game =>
+		{
+			game.Server.Account.FindCharacter(game.Server.Account.startCharType).level = 15;
+			game.Server.Account.maxCharacterLevel = 15;
+			game.ReachMainMenu();
+			GameServer.Account account = game.Server.Account;
+			int points = account.hunterPoint;
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnAttackMonster");
+			game.Wait(30);
+			if (game.Screen().Contains(Confirm + "ConfirmUI/ConfirmButton\n"))
+				game.Click(Confirm + "ConfirmUI/ConfirmButton");
+			const string Hunt = "MenuContentsUI/Camera/Panel/MiddleAnchor/AttackMonsterMenu/EnterBossRaid";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Hunt), 300), "no hunt menu:\n" + game.Screen());
+			game.Click(Hunt);
+			const string Raid = "MenuContentsUI2/Camera/Panel/MiddleAnchor/BossRaidInfo/BtnPointShop";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Raid), 300), "no boss raid screen:\n" + game.Screen());
+			game.Wait(30);
+			game.Click(Raid);
+			const string Box = "MenuUI/MenuMainItemListUI2/AnchorCenter/Panel/RaidPointShopItemList/RaidPointShopItem1";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Box), 300), "no point shop:\n" + game.Screen());
+			Assert.DoesNotContain(Box.Replace("Item1", "Item2"), game.Screen());
+
+			game.Click(Box);
+			const string Shop = "MenuContentsUI2/Camera/Panel/MiddleAnchor/BossRaidPointShop/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Shop + "ItemInfo/BtnBuyByPoint/ItemPrice  \"50\""), 60), game.Screen());
+			Assert.Contains(Shop + "ItemInfo/ItemName  \"Fire stone\"", game.Screen());
+			Assert.DoesNotContain(Shop + "ItemInfo/BtnBuyByCrystal", game.Screen());
+			game.Click(Shop + "ItemInfo/BtnBuyByPoint");
+			game.Wait(30);
+			game.Click(Confirm + "ItemTradingConfirmUI/ConfirmButton");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "OnlyConfirmUI/LabelDescription  \"Fire stone: bought.\""), 300), "no purchase:\n" + game.Screen());
+			Assert.Equal(points - 50, account.hunterPoint);
+			Assert.Equal(11, account.items.Find(i => i.cid == 510001).count);
+			Assert.Equal(points - 50, GHGlobal.instance.UserHunterPoint);
+			Assert.Equal(11, GHGlobal.inventoryItemUIDMap[203].count);
+		});
+
 		// The successive package (UPDATE_BM_INFO): its icon shows the days taken of all; taken after
 		// the 20-hour wait, the server counts the day and mails its crystals and the icon counts down
 		// to the next. A second touch before then is held back by the client's wait: nothing is sent.
@@ -79,6 +121,51 @@ namespace Game.Tests
 			Assert.Single(account.mails, m => m.text.StartsWith("Package day"));
 		});
 
+
+		// The package menu shows the single package 20001; its icon opens the offer, whose buy button
+		// asks the server (CHECK_BM_INFO). While the account still holds the package in use the
+		// server refuses and no purchase starts; once it is used up the server allows it and the
+		// billing stand-in answers "not paid": the package is the one being bought, but no buy is
+		// counted and nothing is given.
+		[Fact]
+		public void SinglePackage_CheckedThenNotPaid() => GameSession.Run(game =>
+		{
+			GameServer.Account account = game.Server.Account;
+			GameServer.BmRecord record = new GameServer.BmRecord { attendTable = 20001, buyCount = 1, isUsed = 1, expired = System.DateTime.Now.AddDays(1) };
+			account.shop.bm.Add(record);
+			game.ReachMainMenu();
+			int crystals = account.crystal + account.crystalFree;
+			const string Icon = "MenuContentsUI/Camera/Panel/MiddleAnchor/MainMenuHideIAP/BtnDailyBM/BM_1/BMEventIcon";
+			const string Popup = Confirm + "BMEvent/";
+			void OpenOffer()
+			{
+				game.Click("MenuUI/MenuBtnUI/Camera/Panel/TopRightAnchor/BtnIAP");
+				Assert.True(game.RunUntil(() => game.Screen().Contains(Icon + "\n") && GameObject.Find("BM_1").GetComponentInChildren<UISprite>().spriteName == "iconStarterBM", 300), "no package icon:\n" + game.Screen());
+				// One bought (the server's count), of two.
+				Assert.Contains("BM_1/BMEventText  \"1 / 2\"", game.Screen());
+				game.Click(Icon);
+				Assert.True(game.RunUntil(() => game.Screen().Contains(Popup + "BtnEvent/Text"), 300), "no package offer:\n" + game.Screen());
+				Assert.Equal(20001, BMEvent_Popup.instance.bmInfomation.nAttendTableClient[0]);
+				game.Click(Popup + "BtnEvent");
+			}
+
+			OpenOffer();
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "OnlyConfirmUI/LabelDescription  \"The server refused the request.\""), 300), "no refusal:\n" + game.Screen());
+			Assert.Equal(0, BMEvent.currentBuyBMnAttendTable);
+			game.Click(Confirm + "OnlyConfirmUI/ConfirmButton");
+
+			record.isUsed = 0;
+			OpenOffer();
+			Assert.True(game.RunUntil(() => BMEvent.currentBuyBMnAttendTable == 20001, 300), "no purchase:\n" + game.Screen());
+			game.Wait(15);
+			Assert.Equal(20001, PlayerPrefs.GetInt("LastBmPurcaseTableID"));
+			Assert.Equal(1, BMEvent.bmNumberNBuyCount[20001]);
+			Assert.False(ServerMessage.InfiniteShowWaitingUI);
+			Assert.DoesNotContain(Popup, game.Screen());
+			Assert.Equal(1, record.buyCount);
+			Assert.Equal(crystals, account.crystal + account.crystalFree);
+			Assert.Equal(crystals, GHGlobal.instance.UserCrystal);
+		});
 
 		// The crystal button opens the cash shop, which lists the store's crystal bundles; buying one
 		// asks the billing stand-in, which answers "not paid": the game's not-purchased path closes

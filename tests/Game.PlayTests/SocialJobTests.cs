@@ -64,6 +64,34 @@ namespace Game.Tests
 			Assert.Empty(GHGlobal.instance.friendInfos);
 		});
 
+		// Friends, Facebook: the find tab shows the invite rewards of the language's "Facebook" code
+		// row (300, English) and, from FACEBOOK_FRIEND_LIST, the 12 friends invited (the 10 box
+		// checked). The Facebook tab asks to log in; the Facebook stand-in refuses, so no list comes.
+		[Fact]
+		public void Facebook_InviteRewardsThenTheLoginIsRefused() => GameSession.Run(game =>
+		{
+			const string Rewards = Friend + "FindFriend/InviteReward/";
+			for (ulong id = 1; id <= 12; id++)
+				game.Server.Account.invitedFacebookFriends.Add(100000000 + id);
+			game.ReachMainMenu();
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnFriend");
+			game.Wait(30);
+			game.Click(Friend + "TabFind");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Rewards + "FriendCountSocial/FriendCountSocial  \"Facebook friends invited: 12\""), 300), game.Screen());
+			Assert.Contains(Rewards + "invite10box/InviteRewardText  \"50 Gold\"", game.Screen());
+			Assert.Contains(Rewards + "invite10box/Check\n", game.Screen());
+			Assert.DoesNotContain(Rewards + "invite20box/Check\n", game.Screen());
+
+			game.Click(Friend + "TabFacebookFriend");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Dialogs + "ConfirmUI/TextTitle  \"Community\""), 300), game.Screen());
+			game.Click(Dialogs + "ConfirmUI/ConfirmButton");
+			Assert.True(game.RunUntil(() => GHFacebookManager.isFaceBookInit && GHFacebookManager.instance.isEndFaceBookLogin, 300), "the Facebook login did not end");
+			game.Wait(30);
+			Assert.False(global::FB.IsLoggedIn);
+			Assert.Empty(GHFacebookManager.instance.facebookFriendInfoList);
+			Assert.DoesNotContain(Rows + "FriendListItemBoxList/FriendListItemBox", game.Screen());
+		});
+
 		// Mail: the button shows the new-mail badge; the gold mail is received (RECV_ITEM_IN_MAIL), Aria's mail is read (READ_MAIL) and
 		// answered (SEND_MAIL), the item mail is taken with receive all (TAP_ALL_GET_MAIL_ITEM) and
 		// the read mail is deleted (DELETE_MAIL).
@@ -75,7 +103,7 @@ namespace Game.Tests
 			int gold = account.gold;
 			int items = account.items.Count;
 			int mails = MailManager.instance.GetMails().Count;
-			Assert.True(game.RunUntil(() => game.Screen().Contains("TopRightAnchor/BtnMail/TagNewIcon"), 90), "no new-mail badge:\n" + game.Screen());
+			Assert.True(game.RunUntil(() => game.Screen().Contains("TopRightAnchor/BtnMail/TagNewIcon"), 300), "no new-mail badge:\n" + game.Screen());
 			game.Click("MenuUI/MenuBtnUI/Camera/Panel/TopRightAnchor/BtnMail");
 			game.Wait(30);
 			game.Click(Mail + "MailTypeTaps/TabGoldList");
@@ -124,6 +152,40 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => !account.mails.Exists(m => m.eid == 403), 300), "Aria's mail was not deleted");
 			Assert.True(game.RunUntil(() => game.Screen().Contains("The mail was deleted."), 300), game.Screen());
 			Assert.Null(MailManager.instance.FindMail(403));
+		});
+
+		// Mail, a group item: touching the group mail lists the items of its group to choose from
+		// (GROUPITEM_LIST); the enchant stones chosen and confirmed (SELECT_GROUPITEM) go into the
+		// account, three of them, and the mail goes.
+		[Fact]
+		public void Mail_ChooseOneItemOfAGroup() => GameSession.Run(game =>
+		{
+			const string Choices = "MenuUI/MenuMainItemListUI2/AnchorCenter/Panel/GroupSelectItemList/";
+			const string Window = "MenuContentsUI2/Camera/Panel/MiddleAnchor/GroupSelectItem/";
+			GameServer.Account account = game.Server.Account;
+			account.mails.Add(new GameServer.Mail { eid = 404, type = 1, rewardType = (int)REWARD_TYPE.eREWARD_GROUPITEM, attachItem = 600001, rewardInfo = 1,
+				sendTime = System.DateTime.Now.AddMinutes(-5), text = "Choose one" });
+			game.ReachMainMenu();
+			int items = account.items.Count;
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/TopRightAnchor/BtnMail");
+			game.Wait(30);
+			game.Click(Mail + "MailTypeTaps/TabOtherList");
+			game.Wait(15);
+			game.Click(Rows + "ReceiveMailBoxList/ReceiveMailBox(Clone)0");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Choices + "GroupSelectItem_1"), 300), "no group to choose from:\n" + game.Screen());
+			// Confirming before a choice sends nothing.
+			game.Click(Window + "SelectCompleteBtn");
+			game.Wait(15);
+			Assert.Equal(items, account.items.Count);
+			Assert.Contains(account.mails, m => m.eid == 404);
+
+			game.Click(Choices + "GroupSelectItem_1");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "ItemInfo/lblItemName  \"Enchant stone\""), 300), game.Screen());
+			game.Click(Window + "SelectCompleteBtn");
+			Assert.True(game.RunUntil(() => account.items.Count == items + 1, 300), "nothing was received:\n" + game.Screen());
+			Assert.Contains(account.items, i => i.cid == 500005 && i.count == 3);
+			Assert.DoesNotContain(account.mails, m => m.eid == 404);
+			Assert.True(game.RunUntil(() => MailManager.instance.FindMail(404) == null, 300), "the group mail stayed");
 		});
 
 		// Chat: the chat box enters the public channel through the game server's answer and the

@@ -8,8 +8,9 @@ namespace Game.Tests
 {
 	// The stage and dungeon jobs as a player does them, from the start, against the server
 	// stand-in: the hunt menu, the map, a stage's information, the helper choice and the stage's
-	// entry; the day dungeon's window and its run count. The battle itself needs a 3D host, so each
-	// job is followed until its stage scene has started.
+	// entry, its pause menu and give-up; the day dungeon's window and its run count; the window
+	// dungeon's window. The battle itself needs a 3D host, so each job is followed until its stage
+	// scene has started.
 	public class StageJobTests
 	{
 		const string Popup = "MenuAttackMonsterPopUpUI/Camera/Anchor/Panel/Popup/";
@@ -27,6 +28,15 @@ namespace Game.Tests
 			game.Wait(30);
 			game.Click("MenuContentsUI/Camera/Panel/MiddleAnchor/AttackMonsterMenu/EnterStage");
 			Assert.True(game.RunUntil(() => GameObject.Find("MenuAttackMonster/Anchor/Panel/FirstContinent/StageBtn/1/NumberButton/StageIcon") != null, 900), "the map did not start:\n" + game.Screen());
+		}
+
+		// The recommended helper chosen, the stage's start.
+		static void StartWithHelper(GameSession game)
+		{
+			game.Click(HelperBox.TrimEnd('/'));
+			Assert.True(game.RunUntil(() => GHGlobal.instance.userInfo.friendInfo != null, 60), "no helper chosen:\n" + game.Screen());
+			game.Wait(35);
+			game.Click(Helper + "BtnStartAttack");
 		}
 
 		// Stage 1: its information shows the stamina cost; with a recommended helper chosen the
@@ -51,15 +61,87 @@ namespace Game.Tests
 			Assert.Equal(stamina, game.Server.Account.FindCharacter(game.Server.Account.startCharType).stamina);
 			game.Click("MenuAttackMonsterConfirmUI/Camera/Anchor/Panel/OnlyConfirmUI/ConfirmButton");
 
-			game.Click(HelperBox.TrimEnd('/'));
-			Assert.True(game.RunUntil(() => GHGlobal.instance.userInfo.friendInfo != null, 60), "no helper chosen:\n" + game.Screen());
-			game.Wait(35);
-			game.Click(Helper + "BtnStartAttack");
+			StartWithHelper(game);
 
 			Assert.True(game.RunUntil(() => GHStage.instance != null && StagePropertie.GameMode == GHGlobal.GameMode.Stage && StagePropertie.IsStageStart, 900), "the stage did not start:\n" + game.Screen());
 			Assert.Equal(1001, StagePropertie.StageID);
 			Assert.Equal(stamina - 1, game.Server.Account.FindCharacter(game.Server.Account.startCharType).stamina);
 			Assert.Equal(stamina - 1, GHGlobal.instance.CurrentCharacterStamina);
+		});
+
+		// Back in stage 1 (the back key) the pause menu shows the stage; its home button asks to give
+		// up; "no" keeps the stage, "yes" sends STAGE_GIVEUP: the castle loads and the stamina paid stays paid.
+		[Fact]
+		public void Stage_GiveUpFromThePauseMenuReturnsToTheCastle() => GameSession.Run(game =>
+		{
+			ReachMap(game);
+			int stamina = game.Server.Account.FindCharacter(game.Server.Account.startCharType).stamina;
+			game.Click("MenuAttackMonster/Anchor/Panel/FirstContinent/StageBtn/1/NumberButton");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Popup + "BtnEnterStage"), 150), "no stage information:\n" + game.Screen());
+			game.Click(Popup + "BtnEnterStage");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(HelperBox + "friendNickName  \"Aria\""), 300), "no recommended helper:\n" + game.Screen());
+			StartWithHelper(game);
+			Assert.True(game.RunUntil(() => GHStage.instance != null && StagePropertie.IsStageStart && GHMenu.instance != null, 900), "the stage did not start:\n" + game.Screen());
+			game.Wait(30);
+
+			const string Menu = "StageUIRoot/Camera/Panel/MiddleAnchor/GHMenu/UI/";
+			game.Command("key Escape");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Menu + "StageQuest/StageName  \"Stage 1\""), 60), "no pause menu:\n" + game.Screen());
+			Assert.Equal(Menu + "StageQuest/StageIndex  \"Stage 1\"", Array.Find(game.Screen().Split('\n'), line => line.StartsWith(Menu + "StageQuest/StageIndex")));
+			// A "no" to the give-up question keeps the stage.
+			game.Click(Menu + "MenuBtns/HomeButton");
+			Assert.True(game.RunUntil(() => GiveUpStage.instance.Live_GiveUpStageObj(), 30), "no give-up question:\n" + game.Screen());
+			game.Click("StageUIRoot/Camera/Panel/MiddleAnchor/GiveUpStage/BtnCancel");
+			Assert.True(game.RunUntil(() => !GiveUpStage.instance.Live_GiveUpStageObj(), 30), "the give-up question stayed:\n" + game.Screen());
+			game.Wait(15);
+			Assert.NotNull(GHStage.instance);
+
+			game.Click(Menu + "MenuBtns/HomeButton");
+			Assert.True(game.RunUntil(() => GiveUpStage.instance.Live_GiveUpStageObj(), 30), "no give-up question:\n" + game.Screen());
+			game.Click("StageUIRoot/Camera/Panel/MiddleAnchor/GiveUpStage/BtnConfirm");
+
+			Assert.True(game.RunUntil(() => StagePropertie.GameMode == GHGlobal.GameMode.Menu && StagePropertie.IsStageStart, 900), "the castle did not load:\n" + game.Screen());
+			Assert.Null(GHStage.instance);
+			Assert.Equal(stamina - 1, game.Server.Account.FindCharacter(game.Server.Account.startCharType).stamina);
+			Assert.Equal(stamina - 1, GHGlobal.instance.CurrentCharacterStamina);
+		});
+
+		// The window dungeon the server pushes at check-in (open this week) shows its button on the
+		// map; its window gives the dungeon, its soul stone reward and the 3 runs WINDOW_DUNGEON_STAMINA
+		// left. Its team needs two guardians (without them the start only asks for them); with the two
+		// kept from an earlier visit, ENTER_WINDOW_DUNGEON takes a run and the stamina cost.
+		[Fact]
+		public void WindowDungeon_EnterTakesARunAndStamina() => GameSession.Run(game =>
+		{
+			ReachMap(game);
+			int stamina = game.Server.Account.FindCharacter(game.Server.Account.startCharType).stamina;
+			const string Window = "MenuAttackMonsterPopUpUI/Camera/Panel/WindowDungeonPopup/";
+			const string Team = "MenuAttackMonsterPopUpUI/Camera/Panel/WindowDungeonGuardianChange/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains("MenuAttackMonsterItemListUI/WindowDungeon/BtnWindowDungeon/DungeonName  \"Window Dungeon\""), 90), "no window dungeon:\n" + game.Screen());
+			game.Click("MenuAttackMonsterItemListUI/WindowDungeon/BtnWindowDungeon");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "PlayInfo/PlayCount/icon_Cnt  \"3 / 3\""), 90), "no window dungeon window:\n" + game.Screen());
+			Assert.Contains(Window + "DungeonInfo/StageName  \"Goblin Window\"", game.Screen());
+			Assert.Contains(Window + "DungeonInfo/lblSoulStoneName  \"Goblin soul stone\"", game.Screen());
+
+			game.Click(Window + "BtnEnterStage");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Team + "BtnStart/StaminaCnt  \"1\""), 60), "no team window:\n" + game.Screen());
+			game.Click(Team + "BtnStart");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("OnlyConfirmUI/LabelDescription  \"Choose the two guardians that go with you.\""), 60), "no guardian question:\n" + game.Screen());
+			Assert.Equal(0, game.Server.Account.windowDungeonRunsUsed);
+			game.Click("MenuAttackMonsterConfirmUI/Camera/Anchor/Panel/OnlyConfirmUI/ConfirmButton");
+			game.Click(Team + "BtnClose");
+
+			PlayerPrefs.SetInt("WindowDungeonGuardian01UID", 301);
+			PlayerPrefs.SetInt("WindowDungeonGuardian02UID", 302);
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "BtnEnterStage\n"), 60), "no window dungeon window:\n" + game.Screen());
+			game.Click(Window + "BtnEnterStage");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Team + "BtnStart\n"), 60), "no team window:\n" + game.Screen());
+			game.Click(Team + "BtnStart");
+
+			Assert.True(game.RunUntil(() => game.Server.Account.windowDungeonRunsUsed == 1, 300), "not entered:\n" + game.Screen());
+			Assert.Equal(stamina - 1, game.Server.Account.FindCharacter(game.Server.Account.startCharType).stamina);
+			Assert.True(game.RunUntil(() => Application.loadedLevelName == "Stage01" && StagePropertie.IsStageStart, 600), "the window dungeon's scene did not load:\n" + game.Screen());
+			Assert.Equal(GHGlobal.GameMode.WindowDungeon, StagePropertie.GameMode);
 		});
 
 		// The warrior has used today's day dungeon runs: the window shows 0 of 3 and its refill;

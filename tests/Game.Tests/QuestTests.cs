@@ -13,8 +13,8 @@ namespace Game.Tests
 	// the -2 marker), how progress is stored and parked while offline, which quests a group update
 	// touches, the daily reset, the attendance tables and the special event's last day, when a story
 	// quest counts an action, which button a level-up reward row shows, the favourites backup form,
-	// the data transfer's input checks, the nickname change's checks, the coupon text check and
-	// request.
+	// the data transfer's input checks, the nickname and guild name change's checks, the coupon text
+	// check and request.
 	public class QuestTests : IDisposable
 	{
 		readonly GameObject holder;
@@ -292,22 +292,29 @@ namespace Game.Tests
 				Assert.Contains(refusal, output);
 		}
 
-		// A new nickname is refused before the crystal cost is asked: the same name, a bad word, a
-		// character other than letters and digits, more than 8 or fewer than 2 characters.
+		// A new nickname or guild name is refused before the crystal cost is asked: the same name, a
+		// bad word, a character other than letters and digits, more than 8 (a guild: 10) or fewer
+		// than 2 characters.
 		[Theory]
-		[InlineData("Hunter", "ERROR_REASON_ALREADY_EXIST_NICKNAME")]
-		[InlineData("Admin7", "이름_금칙어체크")]
-		[InlineData("Hun-ter", "이름_특수문자체크")]
-		[InlineData("Hunter123", "ERROR_REASON_NICKNAME_IS_TOO_LONG")]
-		[InlineData("H", "ERROR_REASON_NICKNAME_IS_TOO_SHORT")]
-		public void NickNameChange_RefusesBeforeTheCrystalCost(string name, string refusal)
+		[InlineData("UserNameChange", "Hunter", "ERROR_REASON_ALREADY_EXIST_NICKNAME")]
+		[InlineData("UserNameChange", "Admin7", "이름_금칙어체크")]
+		[InlineData("UserNameChange", "Hun-ter", "이름_특수문자체크")]
+		[InlineData("UserNameChange", "Hunter123", "ERROR_REASON_NICKNAME_IS_TOO_LONG")]
+		[InlineData("UserNameChange", "H", "ERROR_REASON_NICKNAME_IS_TOO_SHORT")]
+		[InlineData("GuildNameChange", "Wolves", "ERROR_REASON_GUILD_CREATE_ALREADY_EXIST_NAME")]
+		[InlineData("GuildNameChange", "AdminClub", "이름_금칙어체크")]
+		[InlineData("GuildNameChange", "Wolf pack", "이름_특수문자체크")]
+		[InlineData("GuildNameChange", "WolvesClub1", "ERROR_REASON_GUILD_INCORRECT_WORD_LENGTH")]
+		[InlineData("GuildNameChange", "W", "ERROR_REASON_GUILD_INCORRECT_WORD_LENGTH")]
+		public void NameChange_RefusesBeforeTheCrystalCost(string change, string name, string refusal)
 		{
 			global.userInfo.nickName = "Hunter";
+			GuildManager.instance.UserGuildInfo = new DATA_GUILD_INFO { strGuildName = "Wolves" };
 			tables.badWords = new[] { "admin" };
 			GHGlobal.BadWord_Regex = null;
 			NickNameChangeWindow window = holder.AddComponent<NickNameChangeWindow>();
 
-			Assert.Contains(refusal, NativePopupOutput(window, "UserNameChange", name));
+			Assert.Contains(refusal, NativePopupOutput(window, change, name));
 		}
 
 		// Runs a check whose refusal goes the native way here (no menu popups) and gives what it

@@ -167,6 +167,53 @@ namespace Game.Tests
 			Assert.Equal(length, (int)onlyTextLenth.Invoke(chat, new object[] { line }));
 			UnityEngine.Object.DestroyImmediate(go);
 		}
+
+		// The friend window's tabs are switched by the code table: only "ON" in any of its three
+		// spellings turns one on; another value, an empty one or no row at all keeps it off.
+		[Theory]
+		[InlineData("ON", true)]
+		[InlineData("On", true)]
+		[InlineData("on", true)]
+		[InlineData("oN", false)]
+		[InlineData("OFF", false)]
+		[InlineData("", false)]
+		[InlineData(null, false)]
+		public void GetCodeTableOnOff_OnlyOnTurnsATabOn(string value, bool on)
+		{
+			PropertyInfo codes = typeof(CodeMGR).GetProperty("m_codeTableGroup");
+			object saved = codes.GetValue(null);
+			Dictionary<string, CodeItem> facebook = new Dictionary<string, CodeItem>();
+			if (value != null)
+			{
+				CodeItem item = (CodeItem)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(CodeItem));
+				item.m_GroupCode = "Facebook";
+				item.m_Code = "zFindFriend";
+				item.m_Value = new List<string> { value };
+				facebook[item.m_Code] = item;
+			}
+			codes.SetValue(null, new Dictionary<string, Dictionary<string, CodeItem>> { { "Facebook", facebook } });
+			try
+			{
+				Assert.Equal(on, GHGlobal.GetCodeTableOnOff("Facebook", "zFindFriend", 0));
+			}
+			finally
+			{
+				codes.SetValue(null, saved);
+			}
+		}
+
+		// The invite rewards of the friend window are the code row of the language's number
+		// (FriendListUI.CheckInvitedSocialFriend); a language without one reads Korean's.
+		[Theory]
+		[InlineData("Korean", "100")]
+		[InlineData("Japanese", "200")]
+		[InlineData("English", "300")]
+		[InlineData("Thai", "600")]
+		[InlineData("German", "100")]
+		public void GetCountryCode_NamesTheLanguagesCodeRow(string language, string code)
+		{
+			Assert.Equal(code, GHGlobal.GetCountryCode(language));
+		}
 	}
 
 }

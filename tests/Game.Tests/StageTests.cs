@@ -11,7 +11,8 @@ namespace Game.Tests
 {
 	// Rules under the stage and dungeon jobs: the stage stamina's refill (one point per 20 minutes
 	// up to 5, GHGlobal.RefreshStageStamina), the hard and elite maps of a stage, the one-day rule of
-	// a friend's helper, and the day dungeon's 3 runs a day, given back at midnight.
+	// a friend's helper, the day dungeon's 3 runs a day, given back at midnight, and a window
+	// dungeon's opening time.
 	public class StageTests : IDisposable
 	{
 		readonly GameObject holder;
@@ -102,6 +103,39 @@ namespace Game.Tests
 			if (useable)
 			{
 				Assert.InRange(TimeSpan.FromTicks(remain).TotalHours, 3.9, 4.0);
+			}
+		}
+
+		// A window dungeon pushed by the server is on the map only between its start and end time.
+		[Theory]
+		[InlineData(-1, 1, true)]
+		[InlineData(1, 2, false)]
+		[InlineData(-2, -1, false)]
+		public void WindowDungeonShowsOnlyWhileOpen(int startDays, int endDays, bool shown)
+		{
+			GameObject map = new GameObject("WindowDungeon");
+			GameObject button = new GameObject("BtnWindowDungeon");
+			button.transform.parent = map.transform;
+			new GameObject("Texture").AddComponent<UITexture>().transform.parent = button.transform;
+			new GameObject("DungeonName").AddComponent<TextMesh>().transform.parent = button.transform;
+			new GameObject("EventIcon").transform.parent = button.transform;
+			Data.CWindowDungeonInfo dungeon = new Data.CWindowDungeonInfo();
+			dungeon.m_UID = 1;
+			dungeon.DungeonID_Normal = 1001;
+			dungeon.m_StartTime = GameServer.AccountRecords.Time(DateTime.Now.AddDays(startDays));
+			dungeon.m_EndTime = GameServer.AccountRecords.Time(DateTime.Now.AddDays(endDays));
+			GHGlobal.WindowDungeonList = new List<Data.CWindowDungeonInfo> { dungeon };
+			try
+			{
+				map.AddComponent<BtnWindowDungeon>().Init();
+
+				Assert.Equal(shown, button.activeSelf);
+				Assert.Equal(shown, dungeon.isActive);
+			}
+			finally
+			{
+				GHGlobal.WindowDungeonList = new List<Data.CWindowDungeonInfo>();
+				UnityEngine.Object.DestroyImmediate(map);
 			}
 		}
 

@@ -1,6 +1,7 @@
 // Stand-in for the HSP platform SDK's native Android side (the Java classes com.evlerel.hsp.unity.* that the game's HspNativeBridge calls
 // through AndroidJavaClass): init succeeds; login succeeds as a guest and replies with MemberNo and Ticket; the service properties give the
-// login server as "host:port" from LoginServer; account mapping is refused; terms, push and permission requests succeed with empty results.
+// login server as "host:port" from LoginServer; account mapping is refused; terms, push and permission requests succeed with empty results;
+// a screen (web view, ...) launched is printed as "[hsp screen]" with its action and parameters.
 // Replies go, one frame later, by SendMessage to the game object that init named, in the packed "value$" form HSPCallbackManager reads.
 using System;
 using System.Collections.Generic;
@@ -55,6 +56,18 @@ public static class HspNative
 				return null;
 			case "hspUtilCall":
 				UtilCall(funcKey, (int)args[1], args.Length > 2 ? args[2] as string : null);
+				return null;
+			case "hspUiGet":
+				return UiGet(funcKey, args.Length > 1 ? args[1] as string : null);
+			case "hspUiCall":
+				if (funcKey == 1) // set a parameter of a screen URI: index, key, value
+				{
+					string message = args.Length > 2 ? args[2] as string : null;
+					int index = ReadInt(ref message);
+					string key = ReadString(ref message);
+					if (index >= 0 && index < uiUris.Count && key != null)
+						uiUris[index][key] = ReadString(ref message);
+				}
 				return null;
 			default:
 				return null;
@@ -132,6 +145,30 @@ public static class HspNative
 			case 14: // load service properties
 				Reply("onServicePropertiesLoad", new Packer().Int(number).Success());
 				break;
+		}
+	}
+
+	/// <summary>The screen URIs made (hspUiGet 6), by index: their action and parameters.</summary>
+	private static readonly List<Dictionary<string, string>> uiUris = new List<Dictionary<string, string>>();
+
+	private static string UiGet(int funcKey, string message)
+	{
+		switch (funcKey)
+		{
+			case 6: // a URI for an action
+				uiUris.Add(new Dictionary<string, string> { { "action", ReadString(ref message) } });
+				return (uiUris.Count - 1).ToString();
+			case 0: // launch the URI's screen: there is no screen here, it is printed
+				int index = ReadInt(ref message);
+				if (index < 0 || index >= uiUris.Count)
+					return "false";
+				List<string> parameters = new List<string>();
+				foreach (KeyValuePair<string, string> parameter in uiUris[index])
+					parameters.Add(parameter.Key + "=" + parameter.Value);
+				Debug.Log("[hsp screen] " + string.Join(" ", parameters));
+				return "true";
+			default:
+				return null;
 		}
 	}
 

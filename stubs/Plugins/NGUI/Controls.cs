@@ -130,19 +130,20 @@ public class UIInput : MonoBehaviour
 	public string caratChar = "";
 	public GameObject eventReceiver;
 	public string functionName = "OnSubmit";
+	public UILabel label;
 
 	string mText = "";
 
-	// The text is shown by the first UILabel under the input, as NGUI does.
+	// The text is shown by the label (the first UILabel under the input when none is set), as NGUI does.
 	public virtual string text
 	{
 		get { return mText; }
 		set
 		{
 			mText = value ?? "";
-			UILabel label = GetComponentInChildren<UILabel>();
-			if (label != null)
-				label.text = mText;
+			UILabel shown = label != null ? label : GetComponentInChildren<UILabel>();
+			if (shown != null)
+				shown.text = mText;
 		}
 	}
 
