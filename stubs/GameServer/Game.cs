@@ -634,13 +634,20 @@ namespace GameServer
 			SendNotices(connection, new SMESSAGE_REQUEST_NOTICE_LIST(frame));
 		}
 
-		/// <summary>
-		/// SEND_MAILINFO with the account's mails. SMESSAGE_MAIL_INFO.ToByte leaves out the group
-		/// item list that its reader expects after the mails, so its count (0) is added.
-		/// </summary>
 		void OnMailList(Connection connection, byte[] frame)
 		{
-			SMESSAGE_REQUEST_MAIL_INFO request = new SMESSAGE_REQUEST_MAIL_INFO(frame);
+			new SMESSAGE_REQUEST_MAIL_INFO(frame);
+			SendMails(connection);
+		}
+
+		/// <summary>
+		/// SEND_MAILINFO with the account's mails: the reply to MAIL_LIST, and a push after a mail is
+		/// added (the client merges the new ones, MailManager.SetMails). SMESSAGE_MAIL_INFO.ToByte
+		/// leaves out the group item list that its reader expects after the mails, so its count (0)
+		/// is added.
+		/// </summary>
+		void SendMails(Connection connection)
+		{
 			SMESSAGE_MAIL_INFO mails = Blank<SMESSAGE_MAIL_INFO>(Definition.Protocol.CGNETMESSAGE_SEND_MAILINFO);
 			if (data.account != null)
 			{
@@ -725,6 +732,7 @@ namespace GameServer
 			}
 
 			DateTime now = DateTime.Now;
+			bool mailed = false;
 			if ((now - account.recentLogin).TotalDays >= 1 || now.Day != account.recentLogin.Day)
 			{
 				int next = account.continueLoginDay + 1;
@@ -735,6 +743,7 @@ namespace GameServer
 				account.continueLoginDay = next;
 				account.recentLogin = now;
 				MailAttendanceReward(account);
+				mailed = true;
 			}
 			AnswerTo(result, request, 1);
 			result.nContinueLoginDay = account.continueLoginDay;
@@ -742,6 +751,10 @@ namespace GameServer
 			result.timeLastUpdateTime = AccountRecords.Time(account.recentLogin);
 			Console.WriteLine("[Game]     attendance day {0} (table {1})", account.continueLoginDay, account.tableLoginDay);
 			connection.Send(result.ToByte());
+			if (mailed)
+			{
+				SendMails(connection);
+			}
 		}
 
 		/// <summary>

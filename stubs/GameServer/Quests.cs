@@ -271,10 +271,10 @@ namespace GameServer
 				return;
 			}
 			string text = "Attendance day " + account.continueLoginDay;
-			account.mails.Add(new Mail { eid = account.NewEid(), rewardType = (int)gift.type, attachItem = gift.value, rewardInfo = gift.amount, sendTime = DateTime.Now, text = text });
+			account.mails.Add(new Mail { eid = account.NewEid(), type = (short)eMAIL_TYPE.eMAIL_TYPE_LOGIN_BONUS, rewardType = (int)gift.type, attachItem = gift.value, rewardInfo = gift.amount, sendTime = DateTime.Now, text = text });
 			if (gift.bonus > 0)
 			{
-				account.mails.Add(new Mail { eid = account.NewEid(), rewardType = (int)REWARD_TYPE.eREWARD_CRYSTAL, rewardInfo = gift.bonus, sendTime = DateTime.Now, text = text });
+				account.mails.Add(new Mail { eid = account.NewEid(), type = (short)eMAIL_TYPE.eMAIL_TYPE_LOGIN_BONUS, rewardType = (int)REWARD_TYPE.eREWARD_CRYSTAL, rewardInfo = gift.bonus, sendTime = DateTime.Now, text = text });
 			}
 			Console.WriteLine("[Game]     attendance gift mailed: {0} x{1}, bonus crystals {2}", gift.type, gift.amount, gift.bonus);
 		}
@@ -532,7 +532,7 @@ namespace GameServer
 				{
 					account.mails.Add(new Mail
 					{
-						eid = account.NewEid(), rewardType = reward.type, attachItem = reward.cid, rewardInfo = reward.count,
+						eid = account.NewEid(), type = (short)eMAIL_TYPE.eMAIL_TYPE_USE_COUPON, rewardType = reward.type, attachItem = reward.cid, rewardInfo = reward.count,
 						sendTime = DateTime.Now, text = coupon.title, nickName = string.Empty,
 					});
 					result.listCouponReward.Add(new REWARD_OBJECT(reward.type, 0, reward.cid, reward.count));
@@ -541,6 +541,10 @@ namespace GameServer
 			Console.WriteLine("[Game]     coupon \"{0}\": {1}", code, nResult == 1 ? result.listCouponReward.Count + " rewards mailed" : ((ERROR_REASON)nResult).ToString());
 			AnswerTo(result, request, nResult);
 			connection.Send(result.ToByte());
+			if (nResult == 1)
+			{
+				SendMails(connection);
+			}
 		}
 
 		void OnWhoDidIRecommend(Connection connection, byte[] frame)

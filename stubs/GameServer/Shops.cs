@@ -631,7 +631,7 @@ namespace GameServer
 			record.received = now;
 			int crystals;
 			data.settings.shops.bmDailyCrystals.TryGetValue(record.attendTable, out crystals);
-			account.mails.Add(new Mail { eid = account.NewEid(), rewardType = (int)REWARD_TYPE.eREWARD_CRYSTAL, rewardInfo = crystals, sendTime = now, text = "Package day " + record.continueCount });
+			account.mails.Add(new Mail { eid = account.NewEid(), type = (short)eMAIL_TYPE.eMAIL_TYPE_ATTEND_BM, rewardType = (int)REWARD_TYPE.eREWARD_CRYSTAL, rewardInfo = crystals, sendTime = now, text = "Package day " + record.continueCount });
 			Console.WriteLine("[Game]     BM package {0}: day {1} received, {2} crystals mailed, {3} days left", record.attendTable, record.continueCount, crystals, record.isUsed);
 			AnswerTo(result, request, 1);
 			result.nAttendTable = record.attendTable;
@@ -640,6 +640,7 @@ namespace GameServer
 			result.timeLastReceiveTime = AccountRecords.Time(record.received);
 			result.timeLastExpiredTime = AccountRecords.Time(record.expired);
 			connection.Send(result.ToByte());
+			SendMails(connection);
 		}
 
 		/// <summary>

@@ -334,7 +334,8 @@ namespace GameServer
 		/// <summary>
 		/// Puts a mail's attachment into the account and removes the mail. Currencies are added,
 		/// an item becomes a new item of the account (its count in rewardInfo); other kinds are
-		/// given back as they are.
+		/// given back as they are. The reward carries the amount given, which the client adds
+		/// (RewardManager.AddReceiveItem).
 		/// </summary>
 		REWARD_OBJECT TakeAttachment(Account account, Mail mail)
 		{
@@ -343,24 +344,19 @@ namespace GameServer
 			{
 				case REWARD_TYPE.eREWARD_GOLD:
 					account.gold += mail.rewardInfo;
-					reward.nAdditionalInfo = account.gold;
 					break;
 				case REWARD_TYPE.eREWARD_CRYSTAL:
 				case REWARD_TYPE.eREWARD_CRYSTAL_PAY:
 					account.crystalFree += mail.rewardInfo;
-					reward.nAdditionalInfo = account.crystalFree;
 					break;
 				case REWARD_TYPE.eREWARD_MEDAL:
 					account.medal += mail.rewardInfo;
-					reward.nAdditionalInfo = account.medal;
 					break;
 				case REWARD_TYPE.eREWARD_HUNTER_POINT:
 					account.hunterPoint += mail.rewardInfo;
-					reward.nAdditionalInfo = account.hunterPoint;
 					break;
 				case REWARD_TYPE.eREWARD_MILEAGE:
 					account.mileage += mail.rewardInfo;
-					reward.nAdditionalInfo = account.mileage;
 					break;
 				case REWARD_TYPE.eREWARD_ITEM:
 					Item item = new Item();
@@ -587,12 +583,29 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The stand-in knows no guilds, so the guild ranking is empty.
+		/// The guilds ranked by their members' arena scores added up, highest first: the guild's id
+		/// and name in the row. The client sends no range (its request's bounds are never set), so
+		/// every guild is listed; the league shows the first 15.
 		/// </summary>
 		void OnGuildArenaRank(Connection connection, byte[] frame)
 		{
 			new SMESSAGE_REQUEST(frame);
 			SMESSAGE_RESULT_GUILD_ARENA_RANK result = Blank<SMESSAGE_RESULT_GUILD_ARENA_RANK>(Definition.Protocol.CGNETMESSAGE_RESULT_GUILD_ARENA_RANK);
+			foreach (Guild guild in data.guilds)
+			{
+				RANK_INFO_BASE info = new RANK_INFO_BASE();
+				info.eidUser = guild.eid;
+				info.aNickName = guild.name;
+				foreach (GuildMemberRecord member in guild.members.FindAll(m => m.guildClass > 0))
+				{
+					Friend player = data.players.Find(p => p.eid == member.eid);
+					info.nScore += player == null ? 0 : player.rankScore;
+					info.nScoreWeek += player == null ? 0 : player.rankScoreWeek;
+				}
+				result.rankList.Add(info);
+			}
+			result.rankList.Sort((a, b) => b.nScoreWeek.CompareTo(a.nScoreWeek));
+			Console.WriteLine("[Game]     guild arena ranks: {0}", result.rankList.Count);
 			connection.Send(result.ToByte());
 		}
 

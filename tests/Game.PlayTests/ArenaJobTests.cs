@@ -40,6 +40,13 @@ namespace Game.Tests
 			screen = game.Screen();
 			Assert.Contains("MonsterLeagueRankItemList/MonsterLeagueRankItemBox0/NickName  \"Cleo\"", screen);
 			Assert.Contains("MonsterLeagueRankItemList/MonsterLeagueRankItemBox1/Ranking  \"2nd\"", screen);
+			// The guild tab ranks the guilds by their members' weekly points: Cleo's Starfall (420) first.
+			game.Click(Middle + "LeagueInfo/Ranking/GuildRanking");
+			game.Wait(15);
+			Assert.Contains("MonsterLeagueRankItemList/MonsterLeagueRankItemBox0/NickName  \"Starfall\"", game.Screen());
+			Assert.Contains("MonsterLeagueRankItemList/MonsterLeagueRankItemBox5/Ranking  \"6th\"", game.Screen());
+			game.Click(Middle + "LeagueInfo/Ranking/GaeinRanking");
+			game.Wait(15);
 			game.Click(Ranks + "MonsterLeagueRankItemList/MonsterLeagueRankItemBox1");
 			Assert.True(game.RunUntil(() => game.Screen().Contains("Profile/UserName  \"Aria\""), 300), game.Screen());
 			game.Click("MenuBtnTopUI/Camera/Panel/TopAnchor/BtnBack");

@@ -12,7 +12,7 @@ namespace Game.Tests
 
 		// A returning player's first login of the day shows the attendance window; its confirm
 		// reports the check-in, the server counts day 1 and mails the day's gift (100 gold), and
-		// the game takes the server's count.
+		// the game takes the server's count and the new mail.
 		[Fact]
 		public void Attendance_ConfirmCountsTheDayAndMailsTheGift() => GameSession.Run(game =>
 		{
@@ -35,6 +35,9 @@ namespace Game.Tests
 			Assert.Equal(1, game.Server.Account.continueLoginDay);
 			Assert.Equal(mails + 1, game.Server.Account.mails.Count);
 			Assert.Equal(100, game.Server.Account.mails[^1].rewardInfo);
+			// The gift mail is pushed (SEND_MAILINFO): the game holds it and the Mail button shows the badge.
+			Assert.True(game.RunUntil(() => MailManager.instance.FindMail(game.Server.Account.mails[^1].eid) != null, 300), "the gift mail did not reach the game");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("TopRightAnchor/BtnMail/TagNewIcon"), 300), game.Screen());
 		});
 	}
 }

@@ -16,8 +16,8 @@ namespace Game.Tests
 		[Fact]
 		public void MainQuest_ClaimPaysTheRewardAndMovesToTheNextStep() => GameSession.Run(game =>
 		{
-			game.Server.Account.mainQuests.Clear();
-			game.Server.Account.mainQuests.Add(new GameServer.Quest { cid = 1, progress = 1 });
+			// The new account holds the first step of the table's group; here it is done.
+			game.Server.Account.mainQuests[0].progress = 1;
 			game.ReachMainMenu();
 			int crystals = GHGlobal.instance.UserCrystal;
 			game.Click("MenuUI/MenuBtnUI/Camera/Panel/TopRightAnchor/BtnQuest");

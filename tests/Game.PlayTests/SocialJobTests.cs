@@ -111,6 +111,8 @@ namespace Game.Tests
 			Assert.Contains("PlayerName  \"Gold from Operator\"", game.Screen());
 			game.Click(Rows + "ReceiveMailBoxList/ReceiveMailBox(Clone)0");
 			Assert.True(game.RunUntil(() => account.gold > gold, 300), "no gold was received");
+			// The reply carries the amount (500), which the game adds: both sides hold the same gold.
+			Assert.True(game.RunUntil(() => GHGlobal.instance.UserGold == account.gold, 60), "the game holds " + GHGlobal.instance.UserGold + " gold, the server " + account.gold);
 			Assert.True(game.RunUntil(() => MailManager.instance.GetMails().Count == mails - 1, 300), "the gold mail stayed");
 			game.Click(Dialogs + "RewardListInfoUI/BtnClose");
 
