@@ -147,8 +147,9 @@ namespace Game.Tests
 
 			game.Click(Window + "BoxOrigin0/Take");
 
-			Assert.True(game.RunUntil(() => warrior.levelUpRewards.Contains(5), 300), "no reward:\n" + game.Screen());
-			Assert.Equal(items + 2, game.Server.Account.items.Count);
+			// The server (its own thread) marks the level before it adds the items: wait for the items.
+			Assert.True(game.RunUntil(() => game.Server.Account.items.Count == items + 2, 300), "no reward:\n" + game.Screen());
+			Assert.Contains(5, warrior.levelUpRewards);
 			Assert.Contains(game.Server.Account.items, item => item.cid == 500005 && item.count == 3);
 			const string Rewards = "MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/RewardListInfoUI/";
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Rewards + "BtnClose"), 120), game.Screen());
