@@ -82,7 +82,12 @@ public class GuardianHunterSDKManager
 
 		bool facebook = loginType == GHLoginType.TROLL_FACEBOOK;
 		GHGlobal.ingFaceMapping = facebook;
+		// OptionGV's handlers answer the mapping (HspCbManager calls them); made here for that, it stays hidden.
+		bool made = !OptionGV.IsInitInstance;
+		OptionGV handler = OptionGV.instance;
+		if (made)
+			handler.gameObject.SetActive(false);
 		HSPCore.GetInstance().RequestMappingToAccount(facebook ? HSPCore.HSPMappingType.FACEBOOK : HSPCore.HSPMappingType.GOOGLE, false,
-			new HspCbManager.CallbackReqRemapping(OptionGV.instance.OnReceiveIsExistAccount, facebook ? HSPCore.HSPOAuthProviderType.FACEBOOK : HSPCore.HSPOAuthProviderType.GOOGLE));
+			new HspCbManager.CallbackReqRemapping(handler.OnReceiveIsExistAccount, facebook ? HSPCore.HSPOAuthProviderType.FACEBOOK : HSPCore.HSPOAuthProviderType.GOOGLE));
 	}
 }

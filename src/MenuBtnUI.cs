@@ -634,7 +634,7 @@ public class MenuBtnUI : MonoBehaviour
 					MailUI.instance.InitUI();
 					break;
 				case MenuMainCastle.UIType.Option:
-					OptionGV.instance.Init();
+					NewOptionGV.instance.ShowOptionUI();
 					break;
 				case MenuMainCastle.UIType.Quest:
 					QuestUI.instance.Init();
@@ -778,7 +778,7 @@ public class MenuBtnUI : MonoBehaviour
 				MailUI.instance.UIClose();
 				break;
 			case MenuMainCastle.UIType.Option:
-				OptionGV.instance.MessageClose();
+				NewOptionGV.instance.MessageClose();
 				break;
 			case MenuMainCastle.UIType.Quest:
 				QuestUI.instance.UIClose();

@@ -70,37 +70,37 @@ public class SelectLanguageWindow : GHSingleton<SelectLanguageWindow, SelectLang
 	/// </summary>
 	void MessageLanguageKorean()
 	{
-		OptionGV.instance.SetLanguage(COUNTRY_LANGUAGE.COUNTRY_LANGUAGE_KOREAN);
+		NewOptionGV.instance.SetLanguage(COUNTRY_LANGUAGE.COUNTRY_LANGUAGE_KOREAN);
 		gameObject.SetActive(false);
 	}
 
 	void MessageLanguageEnglish()
 	{
-		OptionGV.instance.SetLanguage(COUNTRY_LANGUAGE.COUNTRY_LANGUAGE_ENGLISH);
+		NewOptionGV.instance.SetLanguage(COUNTRY_LANGUAGE.COUNTRY_LANGUAGE_ENGLISH);
 		gameObject.SetActive(false);
 	}
 
 	void MessageLanguageJapaness()
 	{
-		OptionGV.instance.SetLanguage(COUNTRY_LANGUAGE.COUNTRY_LANGUAGE_JAPANESE);
+		NewOptionGV.instance.SetLanguage(COUNTRY_LANGUAGE.COUNTRY_LANGUAGE_JAPANESE);
 		gameObject.SetActive(false);
 	}
 
 	void MessageLanguageChinesesS()
 	{
-		OptionGV.instance.SetLanguage(COUNTRY_LANGUAGE.COUNTRY_LANGUAGE_CHINESE_S);
+		NewOptionGV.instance.SetLanguage(COUNTRY_LANGUAGE.COUNTRY_LANGUAGE_CHINESE_S);
 		gameObject.SetActive(false);
 	}
 
 	void MessageLanguageChinesesT()
 	{
-		OptionGV.instance.SetLanguage(COUNTRY_LANGUAGE.COUNTRY_LANGUAGE_CHINESE_T);
+		NewOptionGV.instance.SetLanguage(COUNTRY_LANGUAGE.COUNTRY_LANGUAGE_CHINESE_T);
 		gameObject.SetActive(false);
 	}
 
 	void MessageLanguageThai()
 	{
-		OptionGV.instance.SetLanguage(COUNTRY_LANGUAGE.COUNTRY_LANGUAGE_THAI);
+		NewOptionGV.instance.SetLanguage(COUNTRY_LANGUAGE.COUNTRY_LANGUAGE_THAI);
 		gameObject.SetActive(false);
 	}
 }

@@ -1,6 +1,7 @@
 // Stand-in for the HSP platform SDK's native Android side (the Java classes com.evlerel.hsp.unity.* that the game's HspNativeBridge calls
 // through AndroidJavaClass): init succeeds; login succeeds as a guest and replies with MemberNo and Ticket; the service properties give the
-// login server as "host:port" from LoginServer; account mapping is refused; terms, push and permission requests succeed with empty results;
+// login server as "host:port" from LoginServer; mapping the member to Google or Facebook succeeds and keeps its member number, unless
+// the provider's identity is already another member's (MappedMemberNo); terms, push and permission requests succeed with empty results;
 // a screen (web view, ...) launched is printed as "[hsp screen]" with its action and parameters.
 // Replies go, one frame later, by SendMessage to the game object that init named, in the packed "value$" form HSPCallbackManager reads.
 using System;
@@ -21,6 +22,13 @@ public static class HspNative
 
 	/// <summary>Login ticket the guest login gives.</summary>
 	public static string Ticket { get; set; } = "guest";
+
+	/// <summary>The member the provider identities (Google, Facebook) are mapped to; 0 none. Starts from the environment
+	/// variable GAME_HSP_MAPPED_MEMBER; a mapping that succeeds maps them to MemberNo.</summary>
+	public static long MappedMemberNo { get; set; } = long.TryParse(Environment.GetEnvironmentVariable("GAME_HSP_MAPPED_MEMBER"), out long mapped) ? mapped : 0;
+
+	/// <summary>HSPLoginType the login gives: GUEST 1 until a mapping succeeds (GOOGLE 8, FACEBOOK 3).</summary>
+	private static int loginType = 1;
 
 	/// <summary>Name of the game object that receives the replies; the native init call passes it.</summary>
 	private static string objectName;
@@ -52,7 +60,7 @@ public static class HspNative
 			case "hspCoreGet":
 				return CoreGet(funcKey, args.Length > 1 ? args[1] as string : null);
 			case "hspCoreCall":
-				CoreCall(funcKey, (int)args[1]);
+				CoreCall(funcKey, (int)args[1], args.Length > 2 ? args[2] as string : null);
 				return null;
 			case "hspUtilCall":
 				UtilCall(funcKey, (int)args[1], args.Length > 2 ? args[2] as string : null);
@@ -96,7 +104,7 @@ public static class HspNative
 		}
 	}
 
-	private static void CoreCall(int funcKey, int number)
+	private static void CoreCall(int funcKey, int number, string message)
 	{
 		switch (funcKey)
 		{
@@ -104,7 +112,7 @@ public static class HspNative
 			case 1: // login with a provider
 			case 15: // login with an access token
 				isLoggedIn = true;
-				Reply("onLogin", new Packer().Int(number).Bool(true).Int(1 /* HSPLoginType.GUEST */).Long(MemberNo).Str(Ticket).Success());
+				Reply("onLogin", new Packer().Int(number).Bool(true).Int(loginType).Long(MemberNo).Str(Ticket).Success());
 				Reply("onAfterLogin", string.Empty);
 				break;
 			case 2: // logout
@@ -123,9 +131,20 @@ public static class HspNative
 			case 7:
 				Reply("onAccountMapping", new Packer().Int(number).Int(1).Long(MemberNo).Str(Ticket).Canceled());
 				break;
-			case 8:
-			case 16:
-				Reply("onAccountRemapping", new Packer().Int(number).Long(MemberNo).Int(1).Long(MemberNo).Str(Ticket).Canceled());
+			case 8: // mapping the member to a provider (HSPMappingType, overwrite)
+			case 16: // (provider name, overwrite, access token)
+				bool facebook = funcKey == 8 ? ReadInt(ref message) == 2 /* HSPMappingType.FACEBOOK */ : (ReadString(ref message) ?? string.Empty).ToUpperInvariant().Contains("FACEBOOK");
+				bool overwrite = ReadBool(ref message);
+				if (MappedMemberNo != 0 && MappedMemberNo != MemberNo && !overwrite)
+				{
+					// the identity is another member's: the game asks its server about that member (prevMemberNo)
+					Reply("onAccountRemapping", new Packer().Int(number).Long(MappedMemberNo).Int(loginType).Long(MemberNo).Str(Ticket)
+						.Result((int)HSPResult.HSPResultCode.HSP_RESULT_CODE_ALREADY_MAPPED_ACCOUNT_TO_SNO));
+					break;
+				}
+				MappedMemberNo = MemberNo;
+				loginType = facebook ? 3 : 8;
+				Reply("onAccountRemapping", new Packer().Int(number).Long(MemberNo).Int(loginType).Long(MemberNo).Str(Ticket).Success());
 				break;
 			case 9: // server UTC
 				Reply("onServerUtcReceive", new Packer().Int(number).Success().Str(DateTime.UtcNow.ToString("yyyyMMddHHmmss")));
@@ -311,6 +330,7 @@ public static class HspNative
 		/// <summary>The trailing result: error text, code, sub-code, sub-reason.</summary>
 		public Packer Success() { return Str(string.Empty).Int(0).Int(0).Str(string.Empty); }
 		public Packer Canceled() { return Str("Not available in the stand-in").Int((int)HSPResult.HSPResultCode.HSP_RESULT_CODE_USER_CANCELED).Int(0).Str(string.Empty); }
+		public Packer Result(int code) { return Str(string.Empty).Int(code).Int(0).Str(string.Empty); }
 
 		public override string ToString() { return text.ToString(); }
 	}
