@@ -158,6 +158,9 @@ namespace Host
 				GameObject castle = Node(null, "MenuMain");
 				Node(castle.transform, "Camera", "Camera");
 				Node(castle.transform, "MenuMainCastle", "MenuMainCastle");
+				// The story dialogues' root: TalkProcess (TalkProcessAttribute "TalkProcess/") hangs under it;
+				// the options' story reset and account delete clear its progress.
+				Node(null, "TalkProcess");
 				GameObject points = Node(null, "MenuSpawnPoints");
 				foreach (string kind in new[] { "Player1", "Player2", "Player3" })
 				{

@@ -217,45 +217,81 @@ namespace Game.Tests
 			Assert.Equal(1, game.Server.Account.FindCharacter(0).skillGrade[0]);
 		});
 
-		// Boss raid (2) and user mail (8) off: the bits left are guild mail (4) and stamina (16),
-		// sent when the window closes and kept in the options.
+		const string Options = "MenuContentsUI/Camera/Panel/MiddleAnchor/NewOptionGV/";
+
+		// Options, normal tab: boss raid (2) and user mail (8) off leave guild mail (4) and stamina
+		// (16), sent when the window closes and kept in the options; push off and the low
+		// resolution are kept for the next opening.
 		[Fact]
-		public void PushOptions_AreSentWhenTheWindowCloses() => GameSession.Run(game =>
+		public void OptionsNormalTab_PushBitsAreSentOnCloseAndSettingsKept() => GameSession.Run(game =>
 		{
-			const string Window = "MenuContentsUI/Camera/Panel/MiddleAnchor/OptionGV/";
+			const string Tab = Options + "NormalUI/";
 			game.ReachMainMenu();
 			Assert.Equal(30, game.Server.Account.pushSet);
 
 			game.Click(Bottom + "BtnOption");
 			game.Wait(30);
-			game.Click(Window + "CheckBox/BossRaid");
-			game.Click(Window + "CheckBox/UserMail");
+			game.Click(Tab + "Right/BossRaid/Checkbox");
+			game.Click(Tab + "Right/Mail/Checkbox");
+			game.Click(Tab + "Right/PushAlarm/Checkbox");
+			game.Click(Tab + "LeftMid/Resolution/Btn1");
 			Assert.Equal(30, game.Server.Account.pushSet);
-			game.Click(Window + "BtnClose");
+			game.Click(Options + "BtnClose");
 
 			Assert.True(game.RunUntil(() => game.Server.Account.pushSet == 20, 300), "the push bits were not sent");
 			Assert.False(GHGlobal.instance.PushAlertBossRaid);
 			Assert.Equal(false.ToString(), GHGlobal.instance.optionData.Get(GHGlobal.OptionCheckBoxType.PushAlertUserMail, null));
-		});
 
-		// Options, ad push: the window opens with its box showing the push flag ("Use" for a
-		// non-Korean language); a touch turns push off and the next one on again.
-		[Fact]
-		public void AdPush_TogglesThePushFlag() => GameSession.Run(game =>
-		{
-			const string Box = "MenuContentsUI2/Camera/Panel/MiddleAnchor/AdPushOption/UI/BtnAdPush/";
-			game.ReachMainMenu();
-			bool push = GHGlobal.instance.PushAlram;
 			game.Click(Bottom + "BtnOption");
 			game.Wait(30);
-			game.Click("MenuContentsUI/Camera/Panel/MiddleAnchor/OptionGV/BtnAdPush");
+			Assert.False(NewOptionGV.instance.transform.Find("NormalUI/Right/PushAlarm/Checkbox").GetComponent<UICheckbox>().isChecked);
+			Assert.False(NewOptionGV.instance.transform.Find("NormalUI/Right/Mail/Checkbox").GetComponent<UICheckbox>().isChecked);
+			Assert.Equal(1, NewOptionGV.CustomResolusion);
+			string screen = game.Screen();
+			Assert.Contains(Tab + "LeftMid/Resolution/Btn1/BtnD_On", screen);
+			Assert.DoesNotContain(Tab + "LeftMid/Resolution/Btn3/BtnD_On", screen);
+		});
+
+		// Options, game tab: the static pad and the boss raid mode's auto skill (hunter) are kept
+		// after closing; the story reset asks first, then starts the story dialogues over. These settings stay on the device: the server's
+		// account is not changed.
+		[Fact]
+		public void OptionsGameTab_SettingsAreKeptAfterClosing() => GameSession.Run(game =>
+		{
+			const string Tab = Options + "GameUI/";
+			game.ReachMainMenu();
+			bool pad = GHGlobal.instance.FixPad;
+			int pushSet = game.Server.Account.pushSet;
+
+			game.Click(Bottom + "BtnOption");
 			game.Wait(30);
-			Assert.Contains(Box + "StaticText  \"Use\"", game.Screen());
-			game.Click(Box + "CheckBox");
-			Assert.Equal(!push, GHGlobal.instance.PushAlram);
-			Assert.Equal(!push, HSPConfiguration.UsePush);
-			game.Click(Box + "CheckBox");
-			Assert.Equal(push, GHGlobal.instance.PushAlram);
+			game.Click(Options + "Taps/Game/Image");
+			game.Wait(5);
+			game.Click(Tab + "LeftTop/Options/StaticPad/Checkbox");
+			game.Click(Tab + "Right/SceneTypes/BossRaid/BG");
+			game.Click(Tab + "Right/AutoSkilSetting/BtnAutoSkill");
+			game.Wait(15);
+			game.Click(Anchor + "AutoSkillSelectPopup/BtnHunter");
+			game.Wait(5);
+			Assert.Contains(Tab + "Right/AutoSkilSetting/BtnAutoSkill/AutoSkillText  \"Auto skill: hunter\"", game.Screen());
+			game.Click(Tab + "LeftBot/ResetBtn/BG");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Anchor + "ConfirmUI/TextTitle  \"Story reset\""), 60), game.Screen());
+			PlayerPrefs.SetInt(TalkProcess.GetTalkKey(), 5);
+			game.Click(Anchor + "ConfirmUI/ConfirmButton");
+			Assert.Equal(1, TalkProcess.GetTalkProgressStep());
+			game.Click(Options + "BtnClose");
+			game.Wait(15);
+			Assert.False(NewOptionGV.IsActive);
+
+			Assert.Equal(!pad, GHGlobal.instance.FixPad);
+			game.Click(Bottom + "BtnOption");
+			game.Wait(30);
+			game.Click(Options + "Taps/Game/Image");
+			game.Wait(5);
+			Assert.Equal(!pad, NewOptionGV.instance.transform.Find("GameUI/LeftTop/Options/StaticPad/Checkbox").GetComponent<UICheckbox>().isChecked);
+			Assert.Equal((int)AutoSkillSelectPopup.SelectAutoMode.Hunter, GHGlobal.instance.GetAutoModeValue(GHGlobal.GameMode.BossRaid));
+			Assert.Contains(Tab + "LeftTop/Options/StaticPad/Label  \"Static pad\"", game.Screen());
+			Assert.Equal(pushSet, game.Server.Account.pushSet);
 		});
 	}
 }

@@ -13,12 +13,12 @@ namespace Game.Tests
 		{
 			game.ReachMainMenu();
 			game.Click("MenuBtnTopUI/Camera/Panel/TopAnchor/Menu/BtnOption");
-			Assert.True(game.RunUntil(() => OptionGV.IsActive, 60), "the options did not open");
+			Assert.True(game.RunUntil(() => NewOptionGV.IsActive, 60), "the options did not open");
 
 			// Opening a window locks the back key for 0.3 s (GHGlobal.isCanMoveBack_OntoOff).
 			game.Wait(15);
 			game.Command("key Escape");
-			Assert.True(game.RunUntil(() => !OptionGV.IsActive, 60), "the back key did not close the options");
+			Assert.True(game.RunUntil(() => !NewOptionGV.IsActive, 60), "the back key did not close the options");
 			Assert.False(Engine.QuitRequested);
 
 			game.Command("dialog 0");

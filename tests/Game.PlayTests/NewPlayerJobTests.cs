@@ -9,7 +9,7 @@ namespace Game.Tests
 		const string Languages = "TermsUIPrefab/Camera/Panel/MiddleAnchor/GHLanguageSelection";
 		const string NickName = "MenuContentsUI/Camera/Panel/MiddleAnchor/NickNameInputWindow";
 		const string Confirm = "MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/";
-		const string Option = "MenuContentsUI/Camera/Panel/MiddleAnchor/OptionGV";
+		const string Option = "MenuContentsUI/Camera/Panel/MiddleAnchor/NewOptionGV";
 		const string OptionLanguages = "MenuContentsUI2/Camera/Panel/MiddleAnchor/SelectLanguageWindow";
 
 		// The screen's lines of the tutorial and the windows over it (the whole screen is long).
@@ -113,20 +113,20 @@ namespace Game.Tests
 		{
 			game.ReachMainMenu();
 			game.Click("MenuBtnTopUI/Camera/Panel/TopAnchor/Menu/BtnOption");
-			Assert.True(game.RunUntil(() => OptionGV.IsActive, 60), "the options did not open");
+			Assert.True(game.RunUntil(() => NewOptionGV.IsActive, 60), "the options did not open");
 			Assert.Equal("English", Localization.instance.currentLanguage);
 			game.Server.Account.language = -1;
 
-			game.Click(Option + "/Language/BtnLanguage");
+			game.Click(Option + "/NormalUI/RightBot/BtnLanguage");
 			game.Click(OptionLanguages + "/BtnEnglish");
 			game.Wait(30);
 			Assert.Equal(-1, game.Server.Account.language);
 
-			game.Click(Option + "/Language/BtnLanguage");
+			game.Click(Option + "/NormalUI/RightBot/BtnLanguage");
 			game.Click(OptionLanguages + "/BtnKorean");
 			Assert.True(game.RunUntil(() => game.Server.Account.language == 100, 90), "SET_LANGUAGE did not reach the server");
 			Assert.Equal("Korean", Localization.instance.currentLanguage);
-			Assert.Contains(Option + "/Language/BtnLanguage/SelectLanguageText  \"한국어\"", game.Screen());
+			Assert.Contains(Option + "/NormalUI/RightBot/BtnLanguage/SelectLanguageText  \"한국어\"", game.Screen());
 			Assert.False(SelectLanguageWindow.IsActive);
 		});
 	}

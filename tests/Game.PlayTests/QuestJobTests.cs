@@ -6,7 +6,7 @@ namespace Game.Tests
 	public class QuestJobTests
 	{
 		const string Options = "MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnOption";
-		const string OptionWindow = "MenuContentsUI/Camera/Panel/MiddleAnchor/OptionGV/";
+		const string OptionWindow = "MenuContentsUI/Camera/Panel/MiddleAnchor/NewOptionGV/";
 		const string InputCode = "MenuContentsUI/Camera/Panel/MiddleAnchor/InputCode/";
 		const string Confirm = "MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/";
 
@@ -62,16 +62,18 @@ namespace Game.Tests
 			Assert.Contains(Row + "Complete", game.Screen());
 		});
 
-		// Options -> Coupon: an empty code is refused before sending; the 16-character code of the
-		// server's settings is accepted once, its gift (500 gold) is mailed and its title shown.
-		// Then Options -> Recommender.
+		// Options, info tab -> Coupon: an empty code is refused before sending; the 16-character code
+		// of the server's settings is accepted once, its gift (500 gold) is mailed and its title
+		// shown. Then Options -> Recommender.
 		[Fact]
 		public void CouponAndRecommender_EmptyCodeIsRefusedAValidCodeMailsTheGiftAndARecommenderPays() => GameSession.Run(game =>
 		{
 			game.ReachMainMenu();
 			game.Click(Options);
 			game.Wait(30);
-			game.Click(OptionWindow + "BtnCoupon");
+			game.Click(OptionWindow + "Taps/Info/Image");
+			game.Wait(5);
+			game.Click(OptionWindow + "InfoUI/Coupon");
 			game.Wait(30);
 			game.Input(InputCode + "BeforeInput/Input", "");
 			game.Click(InputCode + "BtnConfirm");
@@ -93,7 +95,7 @@ namespace Game.Tests
 
 			// Options -> Recommender: naming a known player registers them once, for 10 crystals.
 			int crystals = GHGlobal.instance.UserCrystal;
-			game.Click(OptionWindow + "BtnRecommender");
+			game.Click(OptionWindow + "InfoUI/Recommender");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(InputCode + "Title  \"Enter the nickname of the player who recommended you.\""), 120), game.Screen());
 			game.Input(InputCode + "BeforeInput/Input", "Aria");
 			game.Click(InputCode + "BtnConfirm");
@@ -104,23 +106,68 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => game.Screen().Contains(InputCode + "AfterInput/RecommenderNickname  \"Aria\""), 60), game.Screen());
 		});
 
-		// Options -> link to Google: the platform stand-in has no account to map to and answers
-		// "cancelled", so the game says so and closes the options; nothing is sent to the server
-		// (IS_EXIST_MACHINE_UID and ACCOUNT_MAPPING follow only a mapping) and the login id stays.
+		// Options, account tab -> link to Google: the platform maps the guest member to Google
+		// (same member number), the game sends ACCOUNT_MAPPING and says the account is linked; the
+		// server keeps the account under that id. Then the favourites are backed up (SAVE_DATA).
 		[Fact]
-		public void AccountLink_CancelledByThePlatformKeepsTheAccount() => GameSession.Run(game =>
+		public void AccountTab_LinkToGoogleAndBackUp() => GameSession.Run(game =>
 		{
 			game.ReachMainMenu();
 			string loginId = game.Server.Account.loginId;
 			game.Click(Options);
 			game.Wait(30);
+			game.Click(OptionWindow + "Taps/Account/Image");
+			game.Wait(5);
+			Assert.Contains(OptionWindow + "AccountUI/NickName/lblNickName  \"[B39876]Nickname[-] [ffffff]Hunter[-]\"", game.Screen());
 
-			game.Click(OptionWindow + "ConnectAccount/BtnGoogleNGameCenter");
-
-			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "OnlyConfirmUI/LabelDescription  \"The Google account was not linked.\""), 300), game.Screen());
-			game.Click(Confirm + "OnlyConfirmUI/ConfirmButton");
-			Assert.True(game.RunUntil(() => !GHSingleton<OptionGV, OptionGVAttribute>.IsActive, 60), "the options stayed open");
+			game.Click(OptionWindow + "AccountUI/GameCenter/BG");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "OnlyConfirmUI/LabelDescription  \"Your account was linked.\""), 300), game.Screen());
+			Assert.Equal(HSPCore.HSPLoginType.GOOGLE, HSPCore.GetInstance().GetLoginType());
 			Assert.Equal(loginId, game.Server.Account.loginId);
+			Assert.DoesNotContain("MiddleAnchor/OptionGV", game.Screen());
+			game.Click(Confirm + "OnlyConfirmUI/ConfirmButton");
+			game.Wait(15);
+
+			game.Server.Account.events.likeGuardian = null;
+			game.Click(OptionWindow + "AccountUI/BtnSaveToCloud");
+			game.Wait(15);
+			game.Click(Confirm + "ConfirmUI/ConfirmButton");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "OnlyConfirmUI/LabelDescription  \"The backup was saved.\""), 300), game.Screen());
+			Assert.NotNull(game.Server.Account.events.likeGuardian);
+		});
+
+		// Options, account tab -> nickname change: a one-letter name is refused before sending; a
+		// good one is sent (CHANGE_ACCOUNT_NICKNAME, 100 crystals) and shown in the tab.
+		[Fact]
+		public void AccountTab_NickNameChangeRefusesAShortNameThenTakesAGoodOne() => GameSession.Run(game =>
+		{
+			const string Window = Confirm + "NickNameChangeWindow/";
+			game.ReachMainMenu();
+			int crystals = game.Server.Account.crystal + game.Server.Account.crystalFree;
+			game.Click(Options);
+			game.Wait(30);
+			game.Click(OptionWindow + "Taps/Account/Image");
+			game.Wait(5);
+			game.Click(OptionWindow + "AccountUI/NickName/BtnChange");
+			game.Wait(15);
+
+			game.Input(Window + "Sub/Input", "A");
+			game.Click(Window + "Sub/Cancellation/Checkbox");
+			game.Click(Window + "ChangeBtn/BG");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "OnlyConfirmUI/LabelDescription  \"The nickname is too short.\""), 60), game.Screen());
+			game.Click(Confirm + "OnlyConfirmUI/ConfirmButton");
+			Assert.Equal("Hunter", game.Server.Account.nickName);
+
+			game.Input(Window + "Sub/Input", "Hunter2");
+			game.Click(Window + "Sub/Cancellation/Checkbox");
+			game.Click(Window + "ChangeBtn/BG");
+			game.Wait(15);
+			game.Click(Confirm + "ConfirmUI/ConfirmButton");
+			Assert.True(game.RunUntil(() => game.Server.Account.nickName == "Hunter2", 300), "the nickname was not changed:\n" + game.Screen());
+			Assert.Equal(crystals - 100, game.Server.Account.crystal + game.Server.Account.crystalFree);
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "OnlyConfirmUI/LabelDescription  \"Your name was changed.\""), 60), game.Screen());
+			Assert.Contains(OptionWindow + "AccountUI/NickName/lblNickName  \"[B39876]Nickname[-] [ffffff]Hunter2[-]\"", game.Screen());
+			Assert.False(NickNameChangeWindow.IsActive);
 		});
 
 		// The menu's level-up reward button opens the warrior's rows; the level 12 warrior took the
@@ -157,16 +204,22 @@ namespace Game.Tests
 			Assert.DoesNotContain(Window + "BoxOrigin0/Take", game.Screen());
 		});
 
-		// Options -> delete account: the confirm sends DELETE_REDIS_INFO and the platform's
-		// withdrawal; the server drops the account (the next login is a new player's) and the game
-		// says it closes, then closes.
+		// Options, account tab -> delete account: the nickname typed and the agreement ticked, the
+		// confirm sends DELETE_REDIS_INFO; the server drops the account (the next login is a new
+		// player's) and the game says it closes, then closes.
 		[Fact]
 		public void DeleteAccount_DropsTheAccountAndClosesTheGame() => GameSession.Run(game =>
 		{
 			game.ReachMainMenu();
 			game.Click(Options);
 			game.Wait(30);
-			game.Click(OptionWindow + "BtnDeleteAccount");
+			game.Click(OptionWindow + "Taps/Account/Image");
+			game.Wait(5);
+			game.Click(OptionWindow + "AccountUI/BtnDeactivate");
+			game.Wait(15);
+			game.Input(Confirm + "NickNameChangeWindow/Sub/Input", "Hunter");
+			game.Click(Confirm + "NickNameChangeWindow/Sub/Cancellation/Checkbox");
+			game.Click(Confirm + "NickNameChangeWindow/ChangeBtn/BG");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "ConfirmUI/LabelDescription  \"Delete this account and all its data?\""), 60), game.Screen());
 
 			game.Click(Confirm + "ConfirmUI/ConfirmButton");
