@@ -34,27 +34,30 @@ public class GuardianHunterSDKManager
 		}
 	}
 
-	public GHLoginType currentLoginType;
+	/// <summary>
+	/// The last sign-in type that ServerMessage keeps; a sign-in here and a link that succeeds
+	/// (HspCbManager, ServerMessage.SetLastLoginType) set it.
+	/// </summary>
+	public GHLoginType currentLoginType
+	{
+		get
+		{
+			if (ServerMessage.instance == null)
+				return GHLoginType.TROLL_GUEST;
+			switch (ServerMessage.instance.GetLastLoginType())
+			{
+				case HSPCore.HSPOAuthProviderType.FACEBOOK:
+					return GHLoginType.TROLL_FACEBOOK;
+				case HSPCore.HSPOAuthProviderType.GUEST:
+					return GHLoginType.TROLL_GUEST;
+				default:
+					return GHLoginType.TROLL_GOOGLE;
+			}
+		}
+	}
 
 	private GuardianHunterSDKManager()
 	{
-		if (ServerMessage.instance == null)
-		{
-			currentLoginType = GHLoginType.TROLL_GUEST;
-			return;
-		}
-		switch (ServerMessage.instance.GetLastLoginType())
-		{
-			case HSPCore.HSPOAuthProviderType.FACEBOOK:
-				currentLoginType = GHLoginType.TROLL_FACEBOOK;
-				break;
-			case HSPCore.HSPOAuthProviderType.GUEST:
-				currentLoginType = GHLoginType.TROLL_GUEST;
-				break;
-			default:
-				currentLoginType = GHLoginType.TROLL_GOOGLE;
-				break;
-		}
 	}
 
 	/// <summary>
@@ -66,7 +69,6 @@ public class GuardianHunterSDKManager
 	{
 		if (processType == ProcessType.Login)
 		{
-			currentLoginType = loginType;
 			string lastLoginType;
 			switch (loginType)
 			{

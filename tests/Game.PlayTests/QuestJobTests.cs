@@ -127,6 +127,9 @@ namespace Game.Tests
 			Assert.DoesNotContain("MiddleAnchor/OptionGV", game.Screen());
 			game.Click(Confirm + "OnlyConfirmUI/ConfirmButton");
 			game.Wait(15);
+			game.Click(OptionWindow + "Taps/Account/Image");
+			game.Wait(5);
+			Assert.Contains(OptionWindow + "AccountUI/GameCenter/label  \"[e5a200]Google linked[-]\"", game.Screen());
 
 			game.Server.Account.events.likeGuardian = null;
 			game.Click(OptionWindow + "AccountUI/BtnSaveToCloud");
@@ -134,6 +137,38 @@ namespace Game.Tests
 			game.Click(Confirm + "ConfirmUI/ConfirmButton");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "OnlyConfirmUI/LabelDescription  \"The backup was saved.\""), 300), game.Screen());
 			Assert.NotNull(game.Server.Account.events.likeGuardian);
+		});
+
+		// Options, account tab -> link to Google when the Google identity is another member's (7)
+		// and the server holds that member's account: IS_EXIST_MACHINE_UID finds it and the game
+		// offers to load it (AccountLoadNSave); loading signs in again, moves the account to this
+		// member (ACCOUNT_MAPPING) and restarts.
+		[Fact]
+		public void AccountTab_LinkToAnIdentityWithAnAccountOffersToLoadIt() => GameSession.Run(game =>
+		{
+			const string Choice = Confirm + "AccountLoadNSave/";
+			game.ReachMainMenu();
+			string loginId = game.Server.Account.loginId;
+			HspNative.MappedMemberNo = 7;
+			game.Server.Account.loginId = "7";
+			game.Click(Options);
+			game.Wait(30);
+			game.Click(OptionWindow + "Taps/Account/Image");
+			game.Wait(5);
+
+			game.Click(OptionWindow + "AccountUI/GameCenter/BG");
+			Assert.True(game.RunUntil(() => AccountLoadNSave.IsActive, 300), game.Screen());
+			game.Wait(5);
+			Assert.Contains(Choice + "LoadGroup/LoadID  \"Warrior  Hunter\"", game.Screen());
+
+			game.Click(Choice + "BtnLoad");
+			game.Wait(15);
+			game.Click(Confirm + "ConfirmUI/ConfirmButton");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "OnlyConfirmUI/LabelDescription  \"Your account was linked.\""), 600), game.Screen());
+			Assert.Equal(loginId, game.Server.Account.loginId);
+			game.Wait(30);
+			game.Click(Confirm + "OnlyConfirmUI/ConfirmButton");
+			Assert.True(game.RunUntil(() => !AccountLoadNSave.IsActive, 60), "the account choice stayed open:\n" + game.Screen());
 		});
 
 		// Options, account tab -> nickname change: a one-letter name is refused before sending; a
