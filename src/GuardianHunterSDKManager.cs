@@ -34,27 +34,30 @@ public class GuardianHunterSDKManager
 		}
 	}
 
-	public GHLoginType currentLoginType;
+	/// <summary>
+	/// The last sign-in type that ServerMessage keeps; a sign-in here and a link that succeeds
+	/// (HspCbManager, ServerMessage.SetLastLoginType) set it.
+	/// </summary>
+	public GHLoginType currentLoginType
+	{
+		get
+		{
+			if (ServerMessage.instance == null)
+				return GHLoginType.TROLL_GUEST;
+			switch (ServerMessage.instance.GetLastLoginType())
+			{
+				case HSPCore.HSPOAuthProviderType.FACEBOOK:
+					return GHLoginType.TROLL_FACEBOOK;
+				case HSPCore.HSPOAuthProviderType.GUEST:
+					return GHLoginType.TROLL_GUEST;
+				default:
+					return GHLoginType.TROLL_GOOGLE;
+			}
+		}
+	}
 
 	private GuardianHunterSDKManager()
 	{
-		if (ServerMessage.instance == null)
-		{
-			currentLoginType = GHLoginType.TROLL_GUEST;
-			return;
-		}
-		switch (ServerMessage.instance.GetLastLoginType())
-		{
-			case HSPCore.HSPOAuthProviderType.FACEBOOK:
-				currentLoginType = GHLoginType.TROLL_FACEBOOK;
-				break;
-			case HSPCore.HSPOAuthProviderType.GUEST:
-				currentLoginType = GHLoginType.TROLL_GUEST;
-				break;
-			default:
-				currentLoginType = GHLoginType.TROLL_GOOGLE;
-				break;
-		}
 	}
 
 	/// <summary>
@@ -66,7 +69,6 @@ public class GuardianHunterSDKManager
 	{
 		if (processType == ProcessType.Login)
 		{
-			currentLoginType = loginType;
 			string lastLoginType;
 			switch (loginType)
 			{
@@ -82,7 +84,12 @@ public class GuardianHunterSDKManager
 
 		bool facebook = loginType == GHLoginType.TROLL_FACEBOOK;
 		GHGlobal.ingFaceMapping = facebook;
+		// OptionGV's handlers answer the mapping (HspCbManager calls them); made here for that, it stays hidden.
+		bool made = !OptionGV.IsInitInstance;
+		OptionGV handler = OptionGV.instance;
+		if (made)
+			handler.gameObject.SetActive(false);
 		HSPCore.GetInstance().RequestMappingToAccount(facebook ? HSPCore.HSPMappingType.FACEBOOK : HSPCore.HSPMappingType.GOOGLE, false,
-			new HspCbManager.CallbackReqRemapping(OptionGV.instance.OnReceiveIsExistAccount, facebook ? HSPCore.HSPOAuthProviderType.FACEBOOK : HSPCore.HSPOAuthProviderType.GOOGLE));
+			new HspCbManager.CallbackReqRemapping(handler.OnReceiveIsExistAccount, facebook ? HSPCore.HSPOAuthProviderType.FACEBOOK : HSPCore.HSPOAuthProviderType.GOOGLE));
 	}
 }
