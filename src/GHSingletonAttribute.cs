@@ -51,6 +51,6 @@ public abstract class GHSingletonAttribute
 
 	public virtual bool InitActiveState
 	{
-		get { return true; }
+		get { return false; }
 	}
 }
