@@ -140,6 +140,11 @@ namespace GameServer
 		public Dictionary<int, string> appReviewURLs = new Dictionary<int, string>();
 
 		/// <summary>
+		/// The page of notices the maintenance notice's button opens (MAINTAINANCE_URL, Menu.cs).
+		/// </summary>
+		public string maintainanceURL;
+
+		/// <summary>
 		/// The group items a mail can hold, each with the rewards one is chosen from (Social.cs).
 		/// </summary>
 		public List<GroupItem> groupItems = new List<GroupItem>();

@@ -427,6 +427,9 @@ namespace GameServer
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_APP_REVIEW_URL:
 					OnAppReviewURL(connection, frame);
 					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_MAINTAINANCE_URL:
+					OnMaintainanceURL(connection, frame);
+					return true;
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_GUARDIAN_DEPLOY_ATTACKER:
 					OnGuardianDeployAttacker(connection, frame);
 					return true;

@@ -1,5 +1,5 @@
 // Stand-in for the game's game server: the main menu's own messages (the notice list, server popup
-// texts, choosing the start hunter, upgrading a hero skill, the review page). Skill prices, study levels and grade
+// texts, choosing the start hunter, upgrading a hero skill, the review page, the maintenance notices page). Skill prices, study levels and grade
 // counts come from the game's table in assets/GlobalData.json, the file the client reads too.
 using System;
 using System.Collections.Generic;
@@ -156,6 +156,21 @@ namespace GameServer
 			AnswerTo(result, request, known ? 1 : (int)ERROR_REASON.ERROR_REASON_INVALID_DATA);
 			result.appReviewURL = known ? url : string.Empty;
 			Console.WriteLine("[Game]     review page for OS type {0}: {1}", request.iOSType, result.appReviewURL);
+			connection.Send(result.ToByte());
+		}
+
+		/// <summary>
+		/// The notices page the maintenance notice opens (GHGlobal.OpenMaintainanceURL); none set:
+		/// ERROR_REASON_INVALID_DATA.
+		/// </summary>
+		void OnMaintainanceURL(Connection connection, byte[] frame)
+		{
+			SMESSAGE_REQUEST_MAINTAINANCE_URL request = new SMESSAGE_REQUEST_MAINTAINANCE_URL(frame);
+			SMESSAGE_RESULT_MAINTAINANCE_URL result = Blank<SMESSAGE_RESULT_MAINTAINANCE_URL>(Definition.Protocol.CGNETMESSAGE_RESULT_MAINTAINANCE_URL);
+			bool known = !string.IsNullOrEmpty(data.settings.maintainanceURL);
+			AnswerTo(result, request, known ? 1 : (int)ERROR_REASON.ERROR_REASON_INVALID_DATA);
+			result.appMaintainanceURL = known ? data.settings.maintainanceURL : string.Empty;
+			Console.WriteLine("[Game]     maintenance notices page: {0}", result.appMaintainanceURL);
 			connection.Send(result.ToByte());
 		}
 
