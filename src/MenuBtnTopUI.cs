@@ -273,9 +273,13 @@ public class MenuBtnTopUI : MonoBehaviour
 		topMenuMode = _topMenuMode;
 		
 		// GameObject.Find only sees active objects. The reference is therefore cached, so it can
-		// still be reactivated after FriendHome or RankerHome hid it.
+		// still be reactivated after FriendHome or RankerHome hid it. Back in the menu scene the
+		// kept bar is off (it is registered for unload, MenuBtnUI.OldQuestInfoRefresh), so it is
+		// taken from MenuBtnUI.instance.
 		if (GameObject.Find("MenuBtnUI") != null)
 			menuBtnUI = GameObject.Find("MenuBtnUI");//원래는 MenuBtnUI라는 이름으로 열어놓았음.
+		else if (menuBtnUI == null && MenuBtnUI.instance != null && StagePropertie.GameMode == GHGlobal.GameMode.Menu)
+			menuBtnUI = MenuBtnUI.instance.gameObject;
 		if (menuBtnUI != null)
 			menuBtnUI.SetActive(true);
 		
