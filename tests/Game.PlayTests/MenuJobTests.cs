@@ -32,6 +32,24 @@ namespace Game.Tests
 			game.Command("key Escape");
 			game.Wait(15);
 			Assert.DoesNotContain(Anchor + "ConfirmUI/TextTitle", game.Screen());
+
+			// "To the notices" asks the server for the notices page (MAINTAINANCE_URL) and opens it.
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/TopRightAnchor/BtnMail");
+			game.Wait(15);
+			TextWriter console = Console.Out;
+			StringWriter log = new StringWriter();
+			Console.SetOut(log);
+			try
+			{
+				game.Click(Anchor + "ConfirmUI/ConfirmButton");
+				game.RunUntil(() => log.ToString().Contains("[hsp screen]"), 120);
+			}
+			finally
+			{
+				Console.SetOut(console);
+				console.Write(log.ToString());
+			}
+			Assert.Contains("[hsp screen] action=webview _title=Maintenance weburl=" + game.Server.Settings.maintainanceURL, log.ToString());
 		});
 
 		// A main-menu notice (place 0) shows before the attendance window; "hide today" is kept
@@ -153,6 +171,19 @@ namespace Game.Tests
 			Assert.Contains("HelpWindow/Text  \"Attack and HP grow with the guardian's level, enchant, runes and awakening.\"", game.Screen());
 			game.Click("HelpWindow/BtnClose");
 			Assert.False(HelpWindow.instance.gameObject.activeSelf);
+
+			// The guardian menu's help (HelpInfo) opens on its Train page, hidden until then.
+			const string Help = "MenuBtnTopUI/Camera/Panel/TopAnchor/HelpInfo/";
+			game.Command("key Escape");
+			game.Wait(30);
+			Assert.False(HelpInfo.IsActive);
+			game.Click(Bottom + "BtnGuardianSetup");
+			game.Wait(30);
+			game.Click("MenuContentsUI/Camera/Panel/MiddleAnchor/GuardianMenu/BtnHelp");
+			game.Wait(5);
+			Assert.Contains(Help + "Train/Text  \"Guardians grow with battles, food and enchanting; deploy the strongest ones.\"", game.Screen());
+			game.Click(Help + "BtnClose");
+			Assert.False(HelpInfo.IsActive);
 		});
 
 		// Choosing the magician and closing keeps the warrior and sends nothing; choosing it again
@@ -166,6 +197,9 @@ namespace Game.Tests
 
 			game.Click(Bottom + "BtnHero");
 			game.Wait(30);
+			// Each class's preview plays its idle clip and holds its weapon in the hand.
+			Assert.NotNull(InventoryAvata.inventoryAvataMap[ClassType.PC_Archer].bipAnimation.GetComponent<Animation>().GetClip("Archer_Idle"));
+			Assert.DoesNotContain("\nArcher_W_00P\n", game.Screen());
 			game.Click(Window + "PC_Magician");
 			Assert.Contains(Window + "SelectCharactorName  \"Wizard\"", game.Screen());
 			game.Click(Window + "BtnClose");
@@ -181,6 +215,11 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => game.Server.Account.startCharType == 2, 300), "the server kept the start hunter");
 			Assert.Equal(ClassType.PC_Magician, MenuMainCastle.SelectCharacterType);
 			Assert.Equal(ClassType.PC_Magician, GHGlobal.instance.userInfo.startCharacterClassType);
+
+			// The wizard's skills are listed.
+			game.Wait(30);
+			game.Click("MenuBtnTopUI/Camera/Panel/TopAnchor/Menu/BtnChangeHero");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("SkillBoxList/SkillBox0/SkillName  \"Magician skill\""), 120), "no wizard skill:\n" + game.Screen());
 		});
 
 		// The warrior's first skill costs 300 gold at grade 1; grade 2 needs level 5, so a level 1
@@ -236,6 +275,14 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => game.Server.Account.pushSet == 20, 300), "the push bits were not sent");
 			Assert.False(GHGlobal.instance.PushAlertBossRaid);
 			Assert.Equal(false.ToString(), GHGlobal.instance.optionData.Get(GHGlobal.OptionCheckBoxType.PushAlertUserMail, null));
+
+			// The licence window shows its text and closes.
+			game.Click(Bottom + "BtnOption");
+			game.Wait(30);
+			game.Click(Window + "BtnLicense");
+			Assert.Contains("MiddleAnchor/LicenseInfo/Text  \"This game uses open-source software under the licences of its authors.\"", game.Screen());
+			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/LicenseInfo/BtnClose");
+			Assert.False(LicenseInfo.IsActive);
 		});
 
 		// Options, ad push: the window opens with its box showing the push flag ("Use" for a
