@@ -5,7 +5,8 @@ using Xunit;
 namespace Game.Tests
 {
 	// The first read of a window's instance creates it from its prefab under the anchor its
-	// attribute names, at the attribute's position; later reads give the same window.
+	// attribute names, at the attribute's position, hidden (reading a window does not open it);
+	// later reads give the same window.
 	public class GHSingletonTests
 	{
 		[Fact]
@@ -27,6 +28,7 @@ namespace Game.Tests
 			Assert.True(QuestionSkillPopup.IsInitInstance);
 			Assert.Same(anchor, first.transform.parent);
 			Assert.Equal(new Vector3(0.5926311f, -0.5926311f, 0f), first.transform.localPosition);
+			Assert.False(first.gameObject.activeSelf);
 			Assert.Same(first, QuestionSkillPopup.instance);
 
 			Object.DestroyImmediate(root);
