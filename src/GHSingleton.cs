@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Lazy singleton base for UI windows: the first read of instance creates the window from its
-/// prefab under the anchor that TAttr names (TG.InstantiateUI), placed and scaled as TAttr says.
+/// prefab under the anchor that TAttr names (TG.InstantiateUI), placed and scaled as TAttr says,
+/// and hidden unless TAttr.InitActiveState says it starts shown; opening it shows it.
 /// </summary>
 public class GHSingleton<T, TAttr> : MonoBehaviour
 	where T : MonoBehaviour
