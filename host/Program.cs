@@ -3,14 +3,20 @@
 // and components the game's code looks for in it), points the settings at this machine, loads the
 // first scene and runs frames at the player's frame rate. It stands in for the screen and the touch
 // device too: it reads commands from standard input, one a line, run between frames:
-//   click <object path>         NGUI's OnPress/OnClick on that object (UICamera.SimulateClick)
-//   input <object path> <text>  types the text into the UIInput there and submits it
+//   click <object path>         NGUI's OnPress/OnClick on that object (UICamera.SimulateClick); no
+//                               touch reaches a disabled collider or what a modal window in front hides
+//   input <object path> <text>  types the text into the UIInput there and submits it; on a UISlider,
+//                               the text is the value (0..1) a drag sets, e.g. "input .../Slider 0.5"
 //   key Escape                  the key is down during the next frame (Input.GetKeyDown)
 //   dialog <n>                  which button native dialogs answer with (EtceteraAndroid.DialogChoice)
 //   wait <frames>               runs that many frames before the next command
-//   screen                      prints the active objects with every visible label's text
+//   screen                      prints the active objects with every visible label's text (and
+//                               every slider's value)
 //   pause, resume               the app goes to the background / comes back (OnApplicationPause)
 //   quit                        quits (as the player does: OnApplicationQuit, then every object goes)
+// In a path, "Name#n" is the n-th child of that name (the inactive template of a list is often the
+// first): screen prints it so for the second and later of a name that take touches (hold a collider),
+// e.g. ".../ItemListInventory/ItemBox#3".
 // When standard input ends, the host quits once the frames asked for have run.
 //
 // Command line: Host [--new-player]
@@ -343,14 +349,8 @@ namespace Host
 			switch (verb)
 			{
 				case "click":
-				{
-					GameObject go = FindObject(rest);
-					if (go == null)
-						Console.WriteLine("host: no object " + rest);
-					else if (!UICamera.SimulateClick(go))
-						Console.WriteLine("host: {0} does not take touches now", rest);
+					Click(rest);
 					break;
-				}
 				case "input":
 				{
 					// The object path is the longest start of the line that names an object; the text follows it.
@@ -363,7 +363,7 @@ namespace Host
 					}
 					if (go == null)
 						Console.WriteLine("host: no object in " + rest);
-					else if (!UICamera.SimulateInput(go, text))
+					else if (WindowInFront(go) != null || !UICamera.SimulateInput(go, text))
 						Console.WriteLine("host: {0} takes no input now", go.name);
 					break;
 				}
@@ -407,7 +407,42 @@ namespace Host
 			return false;
 		}
 
-		// An object by its path from a root ("Root/Child/..."); an active one first.
+		// The click command: a touch on the object at path; false when it takes none.
+		public static bool Click(string path)
+		{
+			GameObject go = FindObject(path);
+			GameObject window = go == null ? null : WindowInFront(go);
+			if (go == null)
+				Console.WriteLine("host: no object " + path);
+			else if (window != null)
+				Console.WriteLine("host: {0} is behind the window {1}", path, window.name);
+			else if (UICamera.SimulateClick(go))
+				return true;
+			else
+				Console.WriteLine("host: {0} does not take touches now", path);
+			return false;
+		}
+
+		// The modal window up in front that does not hold the object (null when none): the game's
+		// ConfirmUI windows cover the screen with a collider of their own, so NGUI's raycast hits them.
+		// One whose close is queued (Modalable.Close, hidden at the next frame) is going already.
+		static GameObject WindowInFront(GameObject go)
+		{
+			GameObject front = null;
+			foreach (Modalable window in UnityEngine.Object.FindObjectsOfType<Modalable>())
+			{
+				if (GHGlobal.instance != null && GHGlobal.instance.mainThreadExcuteFn.Exists(fn => fn.Target == window))
+					continue;
+				for (Transform t = go.transform; t != null; t = t.parent)
+					if (t == window.transform)
+						return null;
+				front = window.gameObject;
+			}
+			return front;
+		}
+
+		// An object by its path from a root ("Root/Child/...", "Name#n" the n-th child of that name);
+		// an active one first.
 		static GameObject FindObject(string path)
 		{
 			path = path.Trim('/');
@@ -418,11 +453,29 @@ namespace Host
 			{
 				if (root.name != rootName)
 					continue;
-				Transform t = slash < 0 ? root.transform : root.transform.Find(path.Substring(slash + 1));
+				Transform t = root.transform;
+				if (slash >= 0)
+					foreach (string part in path.Substring(slash + 1).Split('/'))
+						if (t != null)
+							t = Child(t, part);
 				if (t != null && (found == null || (!found.activeInHierarchy && t.gameObject.activeInHierarchy)))
 					found = t.gameObject;
 			}
 			return found;
+		}
+
+		// The child named part ("Name#n": the n-th child of that name).
+		static Transform Child(Transform parent, string part)
+		{
+			Transform named = parent.Find(part);
+			int hash = part.LastIndexOf('#'), n;
+			if (named != null || hash < 0 || !int.TryParse(part.Substring(hash + 1), out n))
+				return named;
+			string name = part.Substring(0, hash);
+			for (int i = 0; i < parent.childCount; i++)
+				if (parent.GetChild(i).name == name && --n == 0)
+					return parent.GetChild(i);
+			return null;
 		}
 
 		static void PrintScreen()
@@ -432,7 +485,7 @@ namespace Host
 			Console.WriteLine("host: --- end of screen ---");
 		}
 
-		// The active objects, one a line by path, with the text of each visible label.
+		// The active objects, one a line by path, with the text of each visible label (a slider's value).
 		public static string Screen()
 		{
 			var screen = new System.Text.StringBuilder();
@@ -457,6 +510,9 @@ namespace Host
 			GUIText guiText = t.GetComponent<GUIText>();
 			if (guiText != null && guiText.enabled)
 				texts.Add(guiText.text);
+			UISlider slider = t.GetComponent<UISlider>();
+			if (slider != null)
+				texts.Add(slider.sliderValue.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
 			string line = path;
 			foreach (string s in texts)
 				if (!string.IsNullOrEmpty(s))
@@ -465,8 +521,12 @@ namespace Host
 			for (int i = 0; i < t.childCount; i++)
 			{
 				Transform child = t.GetChild(i);
+				int n = 1;
+				for (int j = 0; j < i; j++)
+					if (t.GetChild(j).name == child.name)
+						n++;
 				if (child.gameObject.activeSelf)
-					Print(screen, child, path + "/" + child.name);
+					Print(screen, child, path + "/" + child.name + (n > 1 && child.GetComponentsInChildren<Collider>(true).Length > 0 ? "#" + n : ""));
 			}
 		}
 

@@ -207,6 +207,26 @@ namespace Game.Tests
 
 		public void Click(string path) { Command("click " + path); }
 
+		/// <summary>
+		/// The host's click on the object at path (or on go, by the path screen prints for it); false
+		/// when it took no touch.
+		/// </summary>
+		public bool Touch(string path) { return Host.Program.Click(path); }
+
+		public bool Touch(GameObject go) { return go != null && Touch(PathOf(go.transform)); }
+
+		// A path the host takes: "Name#n" for the n-th child of a name.
+		static string PathOf(Transform t)
+		{
+			if (t.parent == null)
+				return t.name;
+			int n = 1;
+			for (int i = 0; t.parent.GetChild(i) != t; i++)
+				if (t.parent.GetChild(i).name == t.name)
+					n++;
+			return PathOf(t.parent) + "/" + t.name + (n > 1 ? "#" + n : "");
+		}
+
 		public void Input(string path, string text) { Command("input " + path + " " + text); }
 
 		/// <summary>

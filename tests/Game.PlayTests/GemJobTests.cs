@@ -61,7 +61,7 @@ namespace Game.Tests
 			Assert.Equal(5, boxes.Length);
 			foreach (GemItemBox box in boxes)
 			{
-				Assert.True(UICamera.SimulateClick(box.gameObject));
+				Assert.True(game.Touch(box.gameObject));
 				game.Wait(2);
 			}
 			Assert.Contains(Inventory + "/ComposeMode/Slot/lblGoldMount  \"200\"", game.Screen());
@@ -100,7 +100,7 @@ namespace Game.Tests
 			game.Click("MenuContentsUI/Camera/Panel/MiddleAnchor/ItemMenu/BtnItemInventory");
 			UnityEngine.GameObject weapon = null;
 			Assert.True(game.RunUntil(() => (weapon = ItemBox(111001)) != null, 300), "no box for the weapon:\n" + game.Screen());
-			Assert.True(UICamera.SimulateClick(weapon));
+			Assert.True(game.Touch(weapon));
 			game.Wait(15);
 			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/NewItemInfoBox/3stButton");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Craft + "GemSlot2/Exist/RemoveBtn"), 300), "no gem sockets:\n" + game.Screen());
@@ -115,14 +115,14 @@ namespace Game.Tests
 			Assert.Equal(gold - 200, game.Server.Account.gold);
 
 			// The list is rebuilt after the reply; the box of gem 504 takes a touch once it is up.
-			Assert.True(game.RunUntil(() => System.Array.Exists(GemBoxes(), b => b.item != null && b.item.itemUID == 504 && UICamera.SimulateClick(b.gameObject)), 90), game.Screen());
+			Assert.True(game.RunUntil(() => System.Array.Exists(GemBoxes(), b => b.item != null && b.item.itemUID == 504 && game.Touch(b.gameObject)), 90), game.Screen());
 			game.Wait(10);
 			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/GemInfoBox/ChangeOptionButton");
 			game.Wait(10);
 			game.Click(Confirm);
 			Assert.True(game.RunUntil(() => item.gemMid == 504 && GHGlobal.inventoryItemUIDMap[101].eidGemMidStyle == 504, 300), "the gem was not mounted:\n" + game.Screen());
 			// Gem 507 (shape B) fits no free socket now (B holds 504, A is another shape): no Mount button.
-			Assert.True(game.RunUntil(() => System.Array.Exists(GemBoxes(), b => b.item != null && b.item.itemUID == 507 && UICamera.SimulateClick(b.gameObject)), 90), game.Screen());
+			Assert.True(game.RunUntil(() => System.Array.Exists(GemBoxes(), b => b.item != null && b.item.itemUID == 507 && game.Touch(b.gameObject)), 90), game.Screen());
 			game.Wait(5);
 			Assert.Contains("GemInfoBox/TextGemName  \"Great fire gem (round)\"", game.Screen());
 			Assert.DoesNotContain("GemInfoBox/ChangeOptionButton", game.Screen());
@@ -187,13 +187,13 @@ namespace Game.Tests
 			// The boxes find their parts in their first frame (OnBecameVisible). A water rune on the fire
 			// Slime is refused with a notice, and nothing is sent.
 			game.Wait(10);
-			Assert.True(UICamera.SimulateClick(RuneBox(603)), game.Screen());
+			Assert.True(game.Touch(RuneBox(603)), game.Screen());
 			game.Wait(5);
 			game.Click(Runes + "RuneInfo/BtnEquip");
 			Assert.True(game.RunUntil(() => game.Screen().Contains("OnlyConfirmUI/LabelDescription  \"This guardian takes [ff5757]fire[-] runes only.\""), 30), game.Screen());
 			Assert.Equal(new long[] { 601, 0, 0, 0 }, guardian.runes);
 			game.Click("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/OnlyConfirmUI/ConfirmButton");
-			Assert.True(game.RunUntil(() => UICamera.SimulateClick(RuneBox(602)), 90), game.Screen());
+			Assert.True(game.RunUntil(() => game.Touch(RuneBox(602)), 90), game.Screen());
 			game.Wait(5);
 			Touch(game, Runes + "RuneInfo/BtnEquip");
 			game.Wait(10);
@@ -211,11 +211,12 @@ namespace Game.Tests
 			Assert.Equal(hammers - 1, game.Server.Account.items.Find(i => i.cid == 500075).count);
 			Assert.Contains(game.Server.Account.runes, r => r.eid == 602);
 			Assert.True(game.RunUntil(() => RuneBox(602) != null, 300), "the rune is not back in the list:\n" + game.Screen());
+			Touch(game, "MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/OnlyConfirmUI/ConfirmButton");
 
 			// Rune 603 (water, level 1), Sell and OK: the server pays the low table's runeSell (50) and drops it.
 			int gold = game.Server.Account.gold;
 			game.Wait(10);
-			Assert.True(game.RunUntil(() => UICamera.SimulateClick(RuneBox(603)), 90), game.Screen());
+			Assert.True(game.RunUntil(() => game.Touch(RuneBox(603)), 90), game.Screen());
 			game.Wait(5);
 			Touch(game, Runes + "RuneInfo/BtnSell");
 			Assert.True(game.RunUntil(() => game.Screen().Contains("ItemSellWindow/TextSellMoneyValue  \"50\""), 60), game.Screen());
@@ -238,7 +239,7 @@ namespace Game.Tests
 			game.Click("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/RuneSortPopup/BtnLevel");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Runes + "Inventory/BtnAlign/AlignText  \"Level\""), 30), game.Screen());
 			game.Wait(10);
-			Assert.True(game.RunUntil(() => UICamera.SimulateClick(RuneBox(605)), 90), game.Screen());
+			Assert.True(game.RunUntil(() => game.Touch(RuneBox(605)), 90), game.Screen());
 			game.Wait(5);
 			game.Click(Runes + "RuneInfo/BtnEnchant");
 			string enchant = "MenuContentsUI2/Camera/Panel/MiddleAnchor/RuneEnchantInventory/";
@@ -246,7 +247,7 @@ namespace Game.Tests
 			game.Wait(10);
 			foreach (long eid in new long[] { 602, 603, 604 })
 			{
-				Assert.True(UICamera.SimulateClick(RuneBox(eid, "RuneEnchantItemList")), game.Screen());
+				Assert.True(game.Touch(RuneBox(eid, "RuneEnchantItemList")), game.Screen());
 				game.Wait(2);
 			}
 			Assert.Contains(enchant + "InfoGroup/MaterialGroup/SumExp  \"Experience : 190\"", game.Screen());
@@ -275,7 +276,7 @@ namespace Game.Tests
 		// A touch once the object takes touches (the wait screen of a reply blocks them for a moment).
 		static void Touch(GameSession game, string path)
 		{
-			Assert.True(game.RunUntil(() => UICamera.SimulateClick(UnityEngine.GameObject.Find(path)), 90), path + " took no touch:\n" + game.Screen());
+			Assert.True(game.RunUntil(() => game.Touch(path), 90), path + " took no touch:\n" + game.Screen());
 		}
 
 		static UnityEngine.GameObject ItemBox(int cid)

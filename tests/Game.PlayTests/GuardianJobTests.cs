@@ -125,7 +125,7 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => game.Screen().Contains(ready + "State/Stat/NextAwakeningName  \"Max HP up\""), 300), "no awakening window:\n" + game.Screen());
 			Assert.Contains(ready + "State/Gold/GoldValue  \"200\"", game.Screen());
 			// The list offers the Wolves (a super material) and the other Goblin; the first Wolf is taken.
-			Assert.True(game.RunUntil(() => game.Screen().Contains(awakening + "GuardianItem/UI/Level  \"Lv 2\""), 300), "no materials listed:\n" + game.Screen());
+			Assert.True(game.RunUntil(() => game.Screen().Split('\n').Any(l => l.StartsWith(awakening + "GuardianItem") && l.EndsWith("/UI/Level  \"Lv 2\"")), 300), "no materials listed:\n" + game.Screen());
 			game.Click(awakening + "GuardianItem");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(ready + "State/Slot/GuardianMaterial/GuardianBox_General"), 300), "no material chosen:\n" + game.Screen());
 			game.Click(ready + "BtnAwakeningStart");
@@ -165,7 +165,7 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => game.Screen().Contains(MyGuardianList + "ItemInfo/GuardianName  \"Goblin\"") && InfoReady(), 300), "the Goblin was not chosen:\n" + game.Screen());
 			game.Click(MyGuardianList + "BtnExtraGrowth");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(growth + "ExceedInfo/Left_Info/Text_Exceed  \"Guardians (0 / 10)\""), 300), "no extra growth window:\n" + game.Screen());
-			Assert.Equal(2, game.Screen().Split('\n').Count(l => l == material));
+			Assert.Equal(2, game.Screen().Split('\n').Count(l => l == material || l.StartsWith(material + "#") && !l.Substring(material.Length).Contains('/')));
 			game.Click(material);
 			Assert.True(game.RunUntil(() => game.Screen().Contains(growth + "CommonInfo/Right_Info/Cost_Gold/Cost_Text  \"100\""), 300), "no material chosen:\n" + game.Screen());
 			game.Click(growth + "BtnExceed");
@@ -240,7 +240,7 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => game.Screen().Contains(line + "CollectCount  \"3 / 4\""), 300), "the book did not fill:\n" + game.Screen());
 			Assert.Contains(line + "SubTitleName  \"Adventurers\"", game.Screen());
 			Assert.Contains("NewGuardianBook/UI/Labels/ScaleAdventurers/lblAdventurers  \"Adventurers\"", game.Screen());
-			Assert.Equal(4, game.Screen().Split('\n').Count(l => l == line + "GuardianIcon"));
+			Assert.Equal(4, game.Screen().Split('\n').Count(l => l.StartsWith(line + "GuardianIcon#") && !l.Substring(line.Length).Contains('/')));
 		});
 
 		// Guardians, Sell: the first guardian is picked (1 / 20, its price), Sell, OK; the server

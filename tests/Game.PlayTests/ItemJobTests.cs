@@ -67,7 +67,7 @@ namespace Game.Tests
 		{
 			game.ReachMainMenu();
 			OpenInventory(game);
-			Assert.True(UICamera.SimulateClick(Box(111001)), "no box for the warrior weapon:\n" + game.Screen());
+			Assert.True(game.Touch(Box(111001)), "no box for the warrior weapon:\n" + game.Screen());
 			game.Wait(30);
 			Assert.Contains(InfoBox + "1stButton/Text  \"Equip\"", game.Screen());
 
@@ -110,7 +110,7 @@ namespace Game.Tests
 			OpenInventory(game);
 			game.Click("MenuContentsUI/Camera/Panel/MiddleAnchor/NewInventory/Inventory/ItemTpyeTap/Consumable");
 			Assert.True(game.RunUntil(() => Box(500050) != null, 300), "no box for the EXP boost:\n" + game.Screen());
-			UICamera.SimulateClick(Box(500050));
+			game.Touch(Box(500050));
 			game.Wait(30);
 			game.Click(InfoBox + "1stButton");
 			game.Wait(30);
@@ -131,7 +131,7 @@ namespace Game.Tests
 		{
 			game.ReachMainMenu();
 			OpenInventory(game);
-			UICamera.SimulateClick(Box(111001));
+			game.Touch(Box(111001));
 			game.Wait(30);
 			game.Click(InfoBox + "2stButton");
 			game.Wait(30);
@@ -159,7 +159,7 @@ namespace Game.Tests
 			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/LuckyBox/TabConsumeBox");
 			const string shopList = "MenuUI/MenuMainItemListUI2/AnchorCenter/Panel/ItemListShop";
 			Assert.True(game.RunUntil(() => Box(100201, shopList) != null, 300), "the shop shows no SP potion:\n" + game.Screen());
-			UICamera.SimulateClick(Box(100201, shopList));
+			game.Touch(Box(100201, shopList));
 			game.Wait(30);
 			Assert.Contains("ItemInfoBox/TextPriteMoneyValue  \"100\"", game.Screen());
 			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/ItemInfoBox/3stButton");

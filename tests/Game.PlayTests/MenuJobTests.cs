@@ -208,10 +208,10 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => !HeroUI.instance.IngEnchantMessage && game.Screen().Contains(Skill + "SkillLevel  \"1 / 2\""), 300), "the skill box was not refreshed:\n" + game.Screen());
 			Assert.True(game.RunUntil(() => game.Screen().Contains("TopAnchor/Money/Gold/Label  \"" + (gold - 300) + "\""), 300), "the gold was not refreshed:\n" + game.Screen());
 
+			// The next grade's level is not reached: SkillBox disables the button, which takes no touch.
 			game.Wait(30);
-			game.Click(Skill + "BtnUpgrade");
+			Assert.False(game.Touch(Skill + "BtnUpgrade"));
 			game.Wait(15);
-			Assert.Contains("OnlyConfirmUI/LabelDescription  \",Now allow level.\"", game.Screen());
 			Assert.False(HeroUI.instance.IngEnchantMessage);
 			Assert.Equal(gold - 300, game.Server.Account.gold);
 			Assert.Equal(1, game.Server.Account.FindCharacter(0).skillGrade[0]);

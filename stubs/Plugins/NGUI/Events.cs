@@ -1,5 +1,6 @@
 // Stand-in for NGUI (UICamera, with the studio's nextEnableClickTime): no raycasting; the host's
-// input stand-in calls SimulateClick / SimulateInput to deliver what a touch on an object would.
+// input stand-in calls SimulateClick / SimulateInput to deliver what a touch on an object would
+// (a drag for a slider: SimulateInput sets its value).
 using UnityEngine;
 
 public class UICamera : MonoBehaviour
@@ -14,8 +15,8 @@ public class UICamera : MonoBehaviour
 
 	// Delivers a tap on the object as NGUI does: OnPress(true), OnPress(false), then OnClick, each
 	// sent by name to the object's components. Nothing is delivered (false) while touches are held
-	// off by nextEnableClickTime, when the object is inactive, or when the UICamera that sees it
-	// (the nearest one above it) is disabled.
+	// off by nextEnableClickTime, when the object is inactive, when its collider is disabled (NGUI's
+	// raycast does not hit it), or when the UICamera that sees it (the nearest one above it) is disabled.
 	public static bool SimulateClick(GameObject go)
 	{
 		if (!CanTouch(go))
@@ -29,11 +30,19 @@ public class UICamera : MonoBehaviour
 		return true;
 	}
 
-	// Types the text into the UIInput on the object and submits it, as the device keyboard does.
+	// Types the text into the UIInput on the object and submits it, as the device keyboard does; on a
+	// UISlider, the text is the value (0..1) a drag leaves it at, and the change is raised as a drag's.
 	public static bool SimulateInput(GameObject go, string text)
 	{
 		if (!CanTouch(go))
 			return false;
+		UISlider slider = go.GetComponent<UISlider>();
+		float value;
+		if (slider != null && float.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value))
+		{
+			slider.sliderValue = value;
+			return true;
+		}
 		UIInput input = go.GetComponent<UIInput>();
 		if (input == null)
 			return false;
@@ -46,6 +55,9 @@ public class UICamera : MonoBehaviour
 		if (go == null || !go.activeInHierarchy)
 			return false;
 		if (nextEnableClickTime > Time.realtimeSinceStartup)
+			return false;
+		Collider collider = go.GetComponent<Collider>();
+		if (collider != null && !collider.enabled)
 			return false;
 		for (Transform t = go.transform; t != null; t = t.parent)
 		{
