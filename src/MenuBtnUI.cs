@@ -797,7 +797,10 @@ public class MenuBtnUI : MonoBehaviour
 				MenuBtnTopUI.instance.SetMode(MenuBtnTopUI.TopMenuMode.MainMenu);
 				break;
 			case MenuMainCastle.UIType.ItemSell:
-				ItemSellUI.instance.gameObject.SetActive(false);
+				// UIClose's Clear reopens the inventory menu (SetButton), so currentUI is moved off ItemSell first.
+				MenuMainCastle.instance.currentUI = MenuMainCastle.UIType.InventoryMenu;
+				ItemSellUI.instance.UIClose();
+				ItemMenu.SetActive(false);
 				break;
 			case MenuMainCastle.UIType.Shop:
 				ShopUI.instance.Close();

@@ -59,26 +59,49 @@ public partial class Player
     }
 
     /// <summary>
-    /// Sets the final stats from playerAttribute. Attack grows by attGrade × upgradeAttackDamageRatio
-    /// and HP max by defGrade × upgradeHPRatio; each stat then takes its skill buff sum and
-    /// multiplier, and the potion buff ratio while m_bPotionStatBuffState is on.
+    /// Sets the final stats from playerAttribute and the equipment: equipItemInfo (a friend's), or
+    /// with null a network hunter's items or the class's own equipped items. Each item adds its
+    /// attack and defence at its enchant grade, (1 + ItemMount) × base + Bonus as the item info box
+    /// shows them. Attack grows by attGrade × upgradeAttackDamageRatio and HP max by defGrade ×
+    /// upgradeHPRatio; each stat then takes its skill buff sum and multiplier, and the potion buff
+    /// ratio while m_bPotionStatBuffState is on.
     /// </summary>
     public void InitUpgradeValue(List<EQUIP_INFO> equipItemInfo = null)
     {
         if (playerAttribute == null)
             return;
 
+        if (equipItemInfo == null && (HunterType == HunterTypeEnum.NetworkAuto || HunterType == HunterTypeEnum.NetworkManual) && NetUserItems != null)
+            equipItemInfo = NetUserItems.ConvertAll(item => new EQUIP_INFO(item));
+        if (equipItemInfo == null && GHGlobal.classAttributeMap.ContainsKey(classType))
+        {
+            equipItemInfo = new List<EQUIP_INFO>();
+            foreach (Client.InventorySlotData slot in GHGlobal.classAttributeMap[classType].equipItemMap.Values)
+                if (slot != null)
+                    equipItemInfo.Add(new EQUIP_INFO(slot.attribute.Id, (short)slot.enchantIndex));
+        }
+        float equipAttack = 0.0f, equipDefence = 0.0f;
+        foreach (EQUIP_INFO equip in equipItemInfo ?? new List<EQUIP_INFO>())
+        {
+            if (!GlobalData.instance.itemAttributesMap.ContainsKey(equip.cid))
+                continue;
+            GlobalData.NormalItemAttribute item = GlobalData.instance.itemAttributesMap[equip.cid];
+            GlobalData.EnchantAttribute enchant = GlobalData.instance.enchantAttributeMap.ContainsKey(equip.sGrade) ? GlobalData.instance.enchantAttributeMap[equip.sGrade] : null;
+            equipAttack += enchant == null ? item.AttackDamage : (1 + enchant.ItemMount) * item.AttackDamage + enchant.Bonus;
+            equipDefence += enchant == null ? item.Defense : (1 + enchant.ItemMount) * item.Defense + enchant.Bonus;
+        }
+
         float potionRatio = m_bPotionStatBuffState ? m_fPotionStatBuffRatio : 1.0f;
         float allStat = skillBuffMultiplyAllStat * potionRatio;
 
-        float attack = playerAttribute.AttackDamage * (1.0f + attGrade * upgradeAttackDamageRatio);
+        float attack = playerAttribute.AttackDamage * (1.0f + attGrade * upgradeAttackDamageRatio) + equipAttack;
         finalAttackDamage = (attack + skillBuffSumAttackDamage + skillBuffSumAllStat) * skillBuffMultiplyAttackDamage * allStat;
         originDamage = finalAttackDamage;
 
         float hpMax = playerAttribute.HpMax + defGrade * upgradeHPRatio;
         finalHpMax = (hpMax + skillBuffSumMaxHp + skillBuffSumAllStat) * skillBuffMultiplyMaxHp * allStat;
         finalSpMax = (playerAttribute.SpMax + skillBuffSumMaxSp) * skillBuffMultiplyMaxSp * allStat;
-        finalDefence = (playerAttribute.Defense + skillBuffSumDefence + skillBuffSumAllStat) * skillBuffMultiplyDefence * allStat;
+        finalDefence = (playerAttribute.Defense + equipDefence + skillBuffSumDefence + skillBuffSumAllStat) * skillBuffMultiplyDefence * allStat;
         finalCritical = (playerAttribute.Critical + skillBuffSumCritical) * skillBuffMultiplyCritical;
         dodge = (playerAttribute.Dodge + skillBuffSumDodge) * skillBuffMultiplyDodge;
         hpRegen = (playerAttribute.HpRegen + skillBuffSumHpRegen) * skillBuffMultiplyHpRegen;

@@ -263,6 +263,8 @@ namespace Game.Tests
 			string screen = game.Screen();
 			Assert.Contains("RuneEnchantResult/StatGroup/BeforeLevel  \"Lv 2\"", screen);
 			Assert.Contains("RuneEnchantResult/StatGroup/AfterLevel  \"Lv 3\"", screen);
+			// Level 3 is below the cap of 10 (RuneInventory's runeLevelMax): the low table's next level is 300 exp away.
+			Assert.Contains("RuneEnchantResult/StatGroup/ExpGroup/Exp  \"40 / 300\"", screen);
 		});
 
 		static UnityEngine.GameObject RuneBox(long eid, string listName = "RuneItemList")

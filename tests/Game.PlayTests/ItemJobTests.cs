@@ -10,29 +10,51 @@ namespace Game.Tests
 		const string BtnInventory = "MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnInventory";
 		const string ItemMenu = "MenuContentsUI/Camera/Panel/MiddleAnchor/ItemMenu/";
 
-		// Sale: Inventory, Sell, the first item, Sell, OK. The server pays the table's sell price and
-		// drops the item; the client adds the same gold and removes it too.
+		// Sale: Inventory, Sell ("Sellable items: 6"); the HP potions (item 104, 5 held) open the count
+		// window, Plus twice makes 3; the warrior weapon (item 101); Sell, OK. The server pays the table's
+		// sell prices and drops the weapon and 3 potions; the client too. Left by the bottom bar
+		// (Inventory, Items), the sale's boxes are gone from the list: no enchant stone box in the Items tab.
 		[Fact]
 		public void SellItem() => GameSession.Run(game =>
 		{
+			const string Count = "MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/ItemSellWindow/";
 			game.ReachMainMenu();
 			int goldBefore = game.Server.Account.gold;
-			int itemsBefore = GHGlobal.inventoryItemUIDMap.Count;
 
 			game.Click(BtnInventory);
 			game.Wait(60);
 			game.Click(ItemMenu + "BtnItemSell");
-			game.Wait(150);
-			game.Click("MenuUI/MenuMainItemListUI2/AnchorCenter/Panel/ItemListInventory/ItemBox");
+			Assert.True(game.RunUntil(() => Box(100101) != null, 300), "the sale shows no HP potion:\n" + game.Screen());
+			Assert.Contains("ItemSellUI/ItemList/lblBgaSpace  \"Sellable items: 6\"", game.Screen());
+			Assert.True(game.Touch(Box(100101)));
+			game.Wait(30);
+			Assert.Contains(Count + "Title  \"Choose the count\"", game.Screen());
+			game.Click(Count + "PlusButton");
+			game.Click(Count + "PlusButton");
+			Assert.Contains(Count + "sliderCount  \"3\"", game.Screen());
+			game.Click(Count + "ConfirmButton");
+			game.Wait(30);
+			Assert.True(game.Touch(Box(111001)));
 			game.Wait(60);
+			Assert.Contains("SellItemList/SellCntLabels/lblSellCnt  \"2 / 20\"", game.Screen());
 			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/ItemSellUI/SellItemList/SellBtn/ImageBtn");
 			game.Wait(60);
 			game.Click("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/ConfirmUI/ConfirmButton");
 
 			Assert.True(game.RunUntil(() => game.Server.Account.gold > goldBefore && GHGlobal.instance.UserGold == game.Server.Account.gold, 300), "the sale did not pay:\n" + game.Screen());
-			Assert.Equal(itemsBefore - 1, GHGlobal.inventoryItemUIDMap.Count);
+			Assert.Equal(2, game.Server.Account.items.Find(i => i.eid == 104).count);
+			Assert.Equal(2, GHGlobal.inventoryItemUIDMap[104].count);
+			Assert.DoesNotContain(game.Server.Account.items, i => i.eid == 101);
 			Assert.Equal(GHGlobal.inventoryItemUIDMap.Count, game.Server.Account.items.Count);
 			Assert.Contains("SellResultConfirm/MainInfo/GoodsInfo/lblResultGoods  \"" + (game.Server.Account.gold - goldBefore) + "\"", game.Screen());
+
+			game.Click("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/SellResultConfirm/BtnConfirm");
+			game.Wait(10);
+			game.Click(BtnInventory);
+			game.Wait(60);
+			game.Click(ItemMenu + "BtnItemInventory");
+			Assert.True(game.RunUntil(() => Box(112001) != null, 300), "the inventory shows no item box:\n" + game.Screen());
+			Assert.Null(Box(500005));
 		});
 
 		const string InventoryList = "MenuUI/MenuMainItemListUI2/AnchorCenter/Panel/ItemListInventory";
@@ -67,6 +89,8 @@ namespace Game.Tests
 		{
 			game.ReachMainMenu();
 			OpenInventory(game);
+			const string Attack = "MenuContentsUI2/Camera/Panel/MiddleAnchor/State/Stat/BaseInfo/Attack  ";
+			Assert.Contains(Attack + "\"600\"", game.Screen());
 			Assert.True(game.Touch(Box(111001)), "no box for the warrior weapon:\n" + game.Screen());
 			game.Wait(30);
 			Assert.Contains(InfoBox + "1stButton/Text  \"Equip\"", game.Screen());
@@ -77,6 +101,8 @@ namespace Game.Tests
 			Assert.Equal(101, game.Server.Account.characters.Find(c => c.classType == 0).weapon);
 			Assert.Null(Box(111001));
 			Assert.Contains(InfoBox + "1stButton/Text  \"Unequip\"", game.Screen());
+			// The hero's attack takes the weapon's 10 (Player.InitUpgradeValue).
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Attack + "\"610\""), 60), game.Screen());
 		});
 
 		// Extension: the space counter's button, then OK on the price (item 500029: 20 crystals). The
@@ -148,7 +174,8 @@ namespace Game.Tests
 		});
 
 		// Item shop: Summon, the consumables tab (ShopUI), the SP potion (cid 100201, not held), Buy,
-		// OK. The server makes a new stack and takes the table's 100 gold; the client adds the stack.
+		// Plus twice (3), OK. The server makes a new stack of 3 and takes the table's 3 × 100 gold; the
+		// client adds the stack.
 		[Fact]
 		public void BuyNewItem() => GameSession.Run(game =>
 		{
@@ -164,12 +191,17 @@ namespace Game.Tests
 			Assert.Contains("ItemInfoBox/TextPriteMoneyValue  \"100\"", game.Screen());
 			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/ItemInfoBox/3stButton");
 			game.Wait(30);
-			game.Click("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/ItemTradingConfirmUI/ConfirmButton");
+			const string Trade = "MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/ItemTradingConfirmUI/";
+			game.Click(Trade + "PlusButton");
+			game.Click(Trade + "PlusButton");
+			Assert.Contains(Trade + "sliderCount  \"3\"", game.Screen());
+			Assert.Contains(Trade + "TextSellMoneyValue  \"300\"", game.Screen());
+			game.Click(Trade + "ConfirmButton");
 
 			Assert.True(game.RunUntil(() => GHGlobal.instance.IshaveItem(100201), 300), "the potion was not bought:\n" + game.Screen());
 			Assert.Equal(items + 1, game.Server.Account.items.Count);
-			Assert.Equal(1, game.Server.Account.items.Find(i => i.cid == 100201).count);
-			Assert.Equal(gold - 100, game.Server.Account.gold);
+			Assert.Equal(3, game.Server.Account.items.Find(i => i.cid == 100201).count);
+			Assert.Equal(gold - 300, game.Server.Account.gold);
 			Assert.Equal(game.Server.Account.gold, GHGlobal.instance.UserGold);
 			Assert.Contains("OnlyConfirmUI/LabelDescription  \"SP potion: bought.\"", game.Screen());
 		});
