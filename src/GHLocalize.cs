@@ -5,15 +5,17 @@ using System.Collections;
 /// Localises the text or image of its object: a UILabel, TextMesh or UI Text shows
 /// GetLoc.Get(key), and a UITexture loads the icon that GetLoc.Get(key) names. The key is taken
 /// from the text the object starts with, and setting it applies it at once; the text is applied
-/// again whenever the object is enabled. With dontLocalize set nothing is changed, so code that
-/// writes finished text keeps it (callers that do localise themselves also write the finished
-/// text as the key, which GetLoc then hands back unchanged).
+/// again whenever the object is enabled, with any text code wrote over it meanwhile as the key.
+/// With dontLocalize set nothing is changed, so code that writes finished text keeps it (callers
+/// that do localise themselves also write the finished text as the key, which GetLoc then hands
+/// back unchanged).
 /// </summary>
 public class GHLocalize : MonoBehaviour
 {
 	public bool dontLocalize;
 
 	private string m_key;
+	private string applied;
 	private bool makePixelPerfect;
 	private bool useColorOnComplete;
 	private Color colorOnComplete;
@@ -36,6 +38,10 @@ public class GHLocalize : MonoBehaviour
 
 	void OnEnable()
 	{
+		// Text that code wrote over the last localised text while the object was off is the new key.
+		string text = CurrentText();
+		if (applied != null && text != null && text != applied)
+			m_key = text;
 		Localize();
 	}
 
@@ -82,6 +88,7 @@ public class GHLocalize : MonoBehaviour
 			return;
 
 		string localized = GetLoc.Get(m_key);
+		applied = localized;
 
 		UILabel label = GetComponent<UILabel>();
 		if (label != null)

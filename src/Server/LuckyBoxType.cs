@@ -6,10 +6,11 @@ namespace Server
 	public enum LuckyBoxType
 	{
 		CharacterItemNormal,
+		// Index 1: the crystal guardian box (LuckyBoxItem's Index == 1 checks, the ratio window).
+		GuardianCash,
 		WeaponCash,
 		ArmorCash,
 		AccessoryCash,
-		GuardianCash,
 		TicketGuardian,
 		Event,
 		GuardianMedal1,

@@ -71,6 +71,9 @@ namespace UnityEngine
 
 		public static void RunFrame()
 		{
+			// What the host's input destroyed between frames goes before this frame's Starts, as in
+			// Unity, where input runs in the previous frame's Update loop.
+			RunDestroys();
 			Time.Advance(FrameDelta);
 			foreach (MonoBehaviour mb in behaviours.ToArray())
 			{

@@ -34,17 +34,33 @@ namespace Game.Tests
 			int crystals = account.crystal + account.crystalFree;
 			int guardians = account.guardians.Count;
 
+			using LogTee log = new LogTee();
 			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnLuckyBox");
-			Assert.True(game.RunUntil(() => game.Screen().Contains(List + "LuckyBoxItem1/cost  \"30\""), 300), "no guardian box in the list:\n" + game.Screen());
+			Assert.True(game.RunUntil(() => game.Screen().Contains(List + "LuckyBoxItem0/cost  \"40\""), 300), "no event gacha in the list:\n" + game.Screen());
 			Assert.Contains(List + "LuckyBoxItem0/scale/Name  \"Wolf week\"", game.Screen());
-			Assert.Contains(List + "LuckyBoxItem0/cost  \"40\"", game.Screen());
 			// The list is built again when the event gacha list arrives.
 			game.Wait(60);
+
+			// The item tab: the crystal guardian box (index 1) previews the server's star odds, the
+			// gold item box the class's items.
+			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/LuckyBox/TabItemBox");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(List + "LuckyBoxItem1/cost  \"30\""), 300), "no guardian box in the list:\n" + game.Screen());
+			game.Click(List + "LuckyBoxItem1/BtnPreView");
+			const string Ratio = "MenuContentsUI2/Camera/Panel/MiddleAnchor/LuckyBoxRatio/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Ratio + "starGroup4Grade/Ratio  \": 30.0%\""), 300), "no odds:\n" + game.Screen());
+			Assert.Contains(Ratio + "starGroup3Grade/Ratio  \": 60.0%\"", game.Screen());
+			game.Click(Ratio + "BtnClose");
+			game.Click(List + "LuckyBoxItem0/BtnPreView");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("LuckyBoxPreviewIemList/LuckyBoxPreviewIem/ItemName  \"Warrior weapon\""), 300), "no item preview:\n" + game.Screen());
+			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/LuckyBoxPreview/BtnClose");
+			Assert.DoesNotContain("Exception:", log.Text);
 
 			Assert.Contains(Open(game, "LuckyBoxItem1", guardians).cid, new[] { 800001, 800002, 800003 });
 			Assert.Equal(crystals - 30, account.crystal + account.crystalFree);
 			Assert.Equal(crystals - 30, GHGlobal.instance.UserCrystal);
 			game.Click(Window + "ButtonConfirm");
+			game.Wait(60);
+			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/LuckyBox/TabGuardianBox");
 			game.Wait(60);
 
 			Assert.Equal(800003, Open(game, "LuckyBoxItem0", guardians + 1).cid);
@@ -54,5 +70,21 @@ namespace Game.Tests
 			Assert.Equal(1, GHGlobal.EventGachaInfos.Find(i => i.eidGacha == 7001).nCount);
 			Assert.Contains("Money/Crystal/Label  \"" + (crystals - 70) + "\"", game.Screen());
 		});
+	}
+}
+
+namespace Game.Tests
+{
+	// The game's log (the engine stand-in writes it to the console) while a test runs, still shown.
+	sealed class LogTee : System.IO.TextWriter
+	{
+		readonly System.IO.TextWriter console = System.Console.Out;
+		readonly System.Text.StringBuilder text = new System.Text.StringBuilder();
+		public LogTee() { System.Console.SetOut(this); }
+		public string Text { get { lock (text) return text.ToString(); } }
+		public override System.Text.Encoding Encoding { get { return console.Encoding; } }
+		public override void Write(char value) { lock (text) text.Append(value); console.Write(value); }
+		public override void Write(string value) { lock (text) text.Append(value); console.Write(value); }
+		protected override void Dispose(bool disposing) { System.Console.SetOut(console); }
 	}
 }
