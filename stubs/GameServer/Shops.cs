@@ -753,6 +753,9 @@ namespace GameServer
 			else
 			{
 				result.sCost = Pay(account, (REWARD_TYPE)goods.cashType, goods.price);
+				// RandomShop takes off nCost alone, so the whole price (paid crystals too) is sent there.
+				result.sCost.nCost += result.sCost.nCost2;
+				result.sCost.nCost2 = 0;
 				offered.bought = DateTime.Now;
 				result.sItemInfo = RewardTo(account, goods);
 				result.eidNewobjUID = result.sItemInfo.eid;

@@ -75,6 +75,7 @@ namespace Game.Tests
 		{
 			const string window = "MenuContentsUI/Camera/Panel/MiddleAnchor/GuardianComposeWindow/";
 			game.ReachMainMenu();
+			using LogTee log = new LogTee();
 			int gold = game.Server.Account.gold;
 			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnGuardianSetup");
 			game.Wait(30);
@@ -96,12 +97,17 @@ namespace Game.Tests
 			Assert.Equal(game.Server.Account.gold, GHGlobal.instance.UserGold);
 			Assert.True(game.RunUntil(() => GHGlobal.instance.guardianInfoMap.GetByUID(302).exp == 10, 300), "the client kept the old experience");
 			Assert.Contains(window + "UI/BaseGuardian/PriceNExp/ComposePrice  \"400\"", game.Screen());
+			// The preview model's MonsterFSM is gone before it could start (no exception after the result).
+			game.Wait(30);
+			Assert.DoesNotContain("Exception:", log.Text);
 		});
 
-		// Guardians, Inventory: the Goblin 302 (made level 60, skill level 5 on the server before the
-		// login), Awaken: the window shows step 1 (Max HP up) for AwakeNeedGold[0]; a Wolf (super
-		// material) as material, Start: the server takes 200 gold and the Wolf and raises the step
-		// to 1; the client shows the result, then the step's icon in the guardian's info.
+		// Guardians, Compose: the Goblin 302 (level 59, 10 experience short of 60, skill level 5 and
+		// 10000 gold on the server before the login; the Goblin's maxLV is 60) fed a level-1 guardian
+		// reaches level 60.
+		// Inventory, Awaken: step 1 (Max HP up) for AwakeNeedGold[0] with a super material or another
+		// Goblin; the server takes 200 gold and the material and raises the step to 1; the result and
+		// the step's icon show. Awaken again: step 2's result shows its own name (Attack up).
 		[Fact]
 		public void Awaken_FromTheGuardianList() => GameSession.Run(game =>
 		{
@@ -109,10 +115,31 @@ namespace Game.Tests
 			const string awakening = "MenuUI/MenuMainItemListUI2/AnchorCenter/Panel/GuardianListAwakening/";
 			const string complete = "MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/AwakeningComplete/UI/";
 			Guardian goblin = game.Server.Account.guardians.Single(g => g.eid == 302);
-			goblin.level = 60;
+			goblin.level = 59;
+			goblin.exp = 58990;
 			goblin.skillLev = 5;
+			// Feeding a level-59 guardian costs (59 + 1 star) × UpgradeGold 100.
+			game.Server.Account.gold = 10000;
 			game.ReachMainMenu();
-			int gold = game.Server.Account.gold;
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnGuardianSetup");
+			game.Wait(30);
+			game.Click(GuardianMenu + "BtnCompose");
+			Assert.True(game.RunUntil(() => BoxOfLevel(game, 59) != null && InfoReady(), 300), "the guardian list did not fill:\n" + game.Screen());
+			game.Click(BoxOfLevel(game, 59));
+			Assert.True(game.RunUntil(() => game.Screen().Contains(MyGuardianList + "ItemInfo/GuardianName  \"Goblin\""), 300), "the Goblin was not chosen:\n" + game.Screen());
+			game.Click(MyGuardianList + "BtnCompose");
+			Assert.True(game.RunUntil(() => BoxOfLevel(game, 1) != null && InfoReady(), 300), "no materials listed:\n" + game.Screen());
+			game.Click(BoxOfLevel(game, 1));
+			Assert.True(game.RunUntil(() => game.Screen().Contains(MyGuardianList + "ComposeSelect/EnchantPrice  \"6,000\""), 300), "no material chosen:\n" + game.Screen());
+			game.Click(MyGuardianList + "BtnChange");
+			Assert.True(game.RunUntil(() => goblin.level == 60 && GHGlobal.instance.guardianInfoMap.GetByUID(302).lev == 60, 300), "the Goblin did not reach level 60:\n" + game.Screen());
+			game.Wait(150);
+			game.Command("key Escape");
+			game.Wait(30);
+			game.Command("key Escape");
+			game.Wait(30);
+
+			int gold = game.Server.Account.gold, guardians = game.Server.Account.guardians.Count;
 			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnGuardianSetup");
 			game.Wait(30);
 			game.Click(GuardianMenu + "BtnInventory");
@@ -121,28 +148,33 @@ namespace Game.Tests
 			Assert.Equal(MenuBtnTopUI.TopMenuMode.General, MenuBtnTopUI.topMenuMode);
 			game.Click(BoxOfLevel(game, 60));
 			Assert.True(game.RunUntil(() => game.Screen().Contains(MyGuardianList + "ItemInfo/GuardianName  \"Goblin\"") && InfoReady(), 300), "the Goblin was not chosen:\n" + game.Screen());
-			game.Click(MyGuardianList + "ItemInfo/AwakeningGroup/BtnAwakening");
-			Assert.True(game.RunUntil(() => game.Screen().Contains(ready + "State/Stat/NextAwakeningName  \"Max HP up\""), 300), "no awakening window:\n" + game.Screen());
-			Assert.Contains(ready + "State/Gold/GoldValue  \"200\"", game.Screen());
-			// The list offers the Wolves (a super material) and the other Goblin; the first Wolf is taken.
-			Assert.True(game.RunUntil(() => game.Screen().Contains(awakening + "GuardianItem/UI/Level  \"Lv 2\""), 300), "no materials listed:\n" + game.Screen());
-			game.Click(awakening + "GuardianItem");
-			Assert.True(game.RunUntil(() => game.Screen().Contains(ready + "State/Slot/GuardianMaterial/GuardianBox_General"), 300), "no material chosen:\n" + game.Screen());
-			game.Click(ready + "BtnAwakeningStart");
-
-			Assert.True(game.RunUntil(() => goblin.awakeLev == 1, 300), "the server did not awaken it:\n" + game.Screen());
-			Assert.DoesNotContain(game.Server.Account.guardians, g => g.eid == 303);
+			void Awaken(string step)
+			{
+				game.Click(MyGuardianList + "ItemInfo/AwakeningGroup/BtnAwakening");
+				Assert.True(game.RunUntil(() => game.Screen().Contains(ready + "State/Stat/NextAwakeningName  \"" + step + "\""), 300), "no awakening window:\n" + game.Screen());
+				Assert.True(game.RunUntil(() => game.Screen().Contains(awakening + "GuardianItem/UI/Level"), 300), "no materials listed:\n" + game.Screen());
+				game.Click(awakening + "GuardianItem");
+				Assert.True(game.RunUntil(() => game.Screen().Contains(ready + "State/Slot/GuardianMaterial/GuardianBox_General"), 300), "no material chosen:\n" + game.Screen());
+				game.Click(ready + "BtnAwakeningStart");
+				Assert.True(game.RunUntil(() => game.Screen().Contains(complete + "SkillText  \"" + step + "\""), 300), "no awakening result:\n" + game.Screen());
+				Assert.Contains(complete + "SkillTitle  \"Awakened!\"", game.Screen());
+				// A touch closes the result.
+				game.Click(complete.TrimEnd('/'));
+				Assert.True(game.RunUntil(() => InfoReady() && game.Screen().Contains(MyGuardianList + "ItemInfo/AwakeningGroup/BtnAwakening"), 300), "the result did not close:\n" + game.Screen());
+			}
+			Assert.Contains(MyGuardianList + "ItemInfo/AwakeningGroup/BtnAwakening", game.Screen());
+			Awaken("Max HP up");
+			Assert.Equal(1, goblin.awakeLev);
+			Assert.Equal(guardians - 1, game.Server.Account.guardians.Count);
 			Assert.Equal(gold - 200, game.Server.Account.gold);
-			Assert.True(game.RunUntil(() => game.Screen().Contains(complete + "SkillText  \"Max HP up\""), 300), "no awakening result:\n" + game.Screen());
-			Assert.Contains(complete + "SkillTitle  \"Awakened!\"", game.Screen());
 			Assert.Equal(1, GHGlobal.instance.guardianInfoMap.GetByUID(302).awakeLev);
-			Assert.False(GHGlobal.instance.guardianInfoMap.ContainsUID(303));
 			Assert.Equal(game.Server.Account.gold, GHGlobal.instance.UserGold);
-
-			// A touch closes the result; the list's info shows the first step's icon unlocked.
-			game.Click(complete.TrimEnd('/'));
+			// The list's info shows the first step's icon unlocked.
 			Assert.True(game.RunUntil(() => game.Screen().Contains(MyGuardianList + "ItemInfo/AwakeningGroup/Awakening1/AwakeningIcon\n"), 300), "no awakening icon:\n" + game.Screen());
 			Assert.DoesNotContain(MyGuardianList + "ItemInfo/AwakeningGroup/Awakening2/AwakeningIcon\n", game.Screen());
+
+			Awaken("Attack up");
+			Assert.Equal(2, goblin.awakeLev);
 		});
 
 		// Guardians, Inventory: the Goblin 302, Extra growth: a Wolf (exceed material of the Goblin,
@@ -156,6 +188,7 @@ namespace Game.Tests
 			const string material = "MenuUI/MenuMainItemListUI/AnchorCenter/Panel/ListGroup/ExtraGrowthMaterialList/GuardianItem";
 			const string result = "MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/GuardianExtraGrowthResult/UI/";
 			game.ReachMainMenu();
+			using LogTee log = new LogTee();
 			int gold = game.Server.Account.gold;
 			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnGuardianSetup");
 			game.Wait(30);
@@ -180,6 +213,23 @@ namespace Game.Tests
 			Assert.Equal(1, GHGlobal.instance.guardianInfoMap.GetByUID(302).exceedLevel);
 			Assert.Equal(5, GHGlobal.instance.guardianInfoMap.Count);
 			Assert.Equal(game.Server.Account.gold, GHGlobal.instance.UserGold);
+			// The result's guardian box has its collider (GuardianBox_General turns it on).
+			Assert.DoesNotContain("Exception:", log.Text);
+		});
+
+		// The castle: a touch on the deployed attacker (the Slime 301, main attacker on the server before
+		// the login) zooms in on it: its info panel shows its name, level and type.
+		[Fact]
+		public void ZoomOnTheAttacker_FromTheCastle() => GameSession.Run(game =>
+		{
+			const string info = "MenuContentsUI/Camera/Panel/MiddleAnchor/MenuGuardianInfo/ItemInfo/";
+			game.Server.Account.guardians.Single(g => g.eid == 301).mainAttacker = 1;
+			game.ReachMainMenu();
+			Assert.True(game.RunUntil(() => MenuMainCastle.instance.attackerGuardian1 != null, 300), "no attacker in the castle:\n" + game.Screen());
+			game.Click("MenuContentsUI/Camera/Panel/MiddleAnchor/MenuGuardianInfo/BtnShowGuardian1");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(info + "GuardianName  \"Slime\""), 300), "no zoom:\n" + game.Screen());
+			Assert.Contains(info + "Level  \"Lv 1\"", game.Screen());
+			Assert.Contains(info + "Stat/TypeValue  \"Tank\"", game.Screen());
 		});
 
 		// The list takes touches and its info panel (when shown) has finished showing a guardian.
@@ -241,6 +291,16 @@ namespace Game.Tests
 			Assert.Contains(line + "SubTitleName  \"Adventurers\"", game.Screen());
 			Assert.Contains("NewGuardianBook/UI/Labels/ScaleAdventurers/lblAdventurers  \"Adventurers\"", game.Screen());
 			Assert.Equal(4, game.Screen().Split('\n').Count(l => l == line + "GuardianIcon"));
+
+			// A touch on the line's first guardian opens its detail (the host's click path would find the
+			// line's inactive icon template first, so the touch goes to the shown icon itself).
+			const string detail = "MenuContentsUI/Camera/Panel/MiddleAnchor/NewGuardianBookDetailInfo/UI/";
+			GuardianBookBoxIcon icon = Object.FindObjectsOfType<GuardianBookBoxIcon>().First(i => i.gameObject.activeInHierarchy);
+			var row = global::GlobalData.instance.guardianCollectRateAttributeMap[icon.guardianID];
+			string name = global::GlobalData.instance.monsterAttributeMap[row.GuardianBaseID].Name;
+			Assert.True(UICamera.SimulateClick(icon.gameObject));
+			Assert.True(game.RunUntil(() => game.Screen().Contains(detail + "NameTitleUI/Name  \"" + name + "\""), 300), "no detail:\n" + game.Screen());
+			Assert.Contains(detail + "DetailUI/StatLabels/MaxLevel  \"(MaxLv" + row.MaxLV + ")\"", game.Screen());
 		});
 
 		// Guardians, Sell: the first guardian is picked (1 / 20, its price), Sell, OK; the server

@@ -42,14 +42,23 @@ namespace Game.Tests
 			game.Wait(30);
 			Assert.DoesNotContain(Confirm + "ItemTradingConfirmUI/ConfirmButton", game.Screen());
 			Assert.Equal(points - 100, account.hunterPoint);
+			// The goods sold for 5 crystals: the client takes off what the server took (paid crystals too).
+			int crystalBox = RandomShop.instance.gShopItemInfo.FindIndex(g => g.nCashType == (int)REWARD_TYPE.eREWARD_CRYSTAL);
+			game.Click(Shop + "RandomShopItemBox" + crystalBox);
+			game.Wait(30);
+			game.Click(Confirm + "ItemTradingConfirmUI/ConfirmButton");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "OnlyConfirmUI/TextTitle  \"Purchased\""), 300), "no purchase:\n" + game.Screen());
+			Assert.Equal(crystals - 5, account.crystal + account.crystalFree);
+			Assert.Equal(crystals - 5, GHGlobal.instance.UserCrystal);
+			game.Click(Confirm + "OnlyConfirmUI/ConfirmButton");
 
 			game.Click(Shop + "BtnRefresh");
 			game.Wait(30);
 			game.Click(Confirm + "ConfirmUI/ConfirmButton");
-			Assert.True(game.RunUntil(() => account.shop.randomShop.refreshCount == 1 && GHGlobal.instance.UserCrystal == crystals - 10, 300), "no refresh:\n" + game.Screen());
-			Assert.Equal(crystals - 10, account.crystal + account.crystalFree);
+			Assert.True(game.RunUntil(() => account.shop.randomShop.refreshCount == 1 && GHGlobal.instance.UserCrystal == crystals - 15, 300), "no refresh:\n" + game.Screen());
+			Assert.Equal(crystals - 15, account.crystal + account.crystalFree);
 			Assert.Equal(1, RandomShop.instance.gRefreshCount);
-			Assert.True(game.RunUntil(() => game.Screen().Contains("Money/Crystal/Label  \"" + (crystals - 10) + "\""), 60), game.Screen());
+			Assert.True(game.RunUntil(() => game.Screen().Contains("Money/Crystal/Label  \"" + (crystals - 15) + "\""), 60), game.Screen());
 		});
 
 		// Hunt, Boss raid, Point shop: the items the table registers for it (register 2) are listed;
@@ -91,6 +100,10 @@ namespace Game.Tests
 			Assert.Equal(11, account.items.Find(i => i.cid == 510001).count);
 			Assert.Equal(points - 50, GHGlobal.instance.UserHunterPoint);
 			Assert.Equal(11, GHGlobal.inventoryItemUIDMap[203].count);
+			// A stone is no equipment: no equip prompt follows the purchase.
+			game.Click(Confirm + "OnlyConfirmUI/ConfirmButton");
+			game.Wait(30);
+			Assert.DoesNotContain(Confirm + "ConfirmUI/ConfirmButton\n", game.Screen());
 		});
 
 		// The successive package (UPDATE_BM_INFO): its icon shows the days taken of all; taken after
@@ -146,6 +159,8 @@ namespace Game.Tests
 				game.Click(Icon);
 				Assert.True(game.RunUntil(() => game.Screen().Contains(Popup + "BtnEvent/Text"), 300), "no package offer:\n" + game.Screen());
 				Assert.Equal(20001, BMEvent_Popup.instance.bmInfomation.nAttendTableClient[0]);
+				// The store lists the package at its table price (itemTable.price).
+				Assert.Contains(Popup + "BtnEvent/Text  \"3300\"", game.Screen());
 				game.Click(Popup + "BtnEvent");
 			}
 
@@ -167,6 +182,26 @@ namespace Game.Tests
 			Assert.Equal(crystals, GHGlobal.instance.UserCrystal);
 		});
 
+		// The gold button opens the cash shop on the gold and stamina bundles (titled in the table);
+		// the gold bundle is bought with crystals (BUY_CASH): the server and the client count the same.
+		[Fact]
+		public void CashShop_BuyGoldForCrystals() => GameSession.Run(game =>
+		{
+			game.ReachMainMenu();
+			GameServer.Account account = game.Server.Account;
+			int crystals = account.crystal + account.crystalFree, gold = account.gold;
+			game.Click("MenuBtnTopUI/Camera/Panel/TopAnchor/Money/Gold");
+			const string Items = "CashBuyWindow/itemParent/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Items + "Item1/BuyAmonut  \"1,000 Gold\""), 300), "no gold bundle:\n" + game.Screen());
+			Assert.Contains(Items + "Item2/BuyAmonut  \"5 Stamina\"", game.Screen());
+			game.Click(Items + "Item1/buyButton");
+			game.Wait(30);
+			game.Click("CashBuyWindow/Background/CameraDepth12/AnchorCenter/Panel/popupBuy/ConfirmButton");
+			Assert.True(game.RunUntil(() => account.gold == gold + 1000 && GHGlobal.instance.UserGold == gold + 1000, 300), "no gold bought:\n" + game.Screen());
+			Assert.Equal(crystals - 10, account.crystal + account.crystalFree);
+			Assert.Equal(crystals - 10, GHGlobal.instance.UserCrystal);
+		});
+
 		// The crystal button opens the cash shop, which lists the store's crystal bundles; buying one
 		// asks the billing stand-in, which answers "not paid": the game's not-purchased path closes
 		// the popup and lifts the wait, and no crystals are given on either side.
@@ -177,7 +212,8 @@ namespace Game.Tests
 			int crystals = game.Server.Account.crystal + game.Server.Account.crystalFree;
 
 			game.Click("MenuBtnTopUI/Camera/Panel/TopAnchor/Money/Crystal");
-			const string Box = "CashBuyWindow/itemParent/Item1/";
+			// The gold and stamina bundles of the same table row come first.
+			const string Box = "CashBuyWindow/itemParent/Item3/";
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Box + "buyButton/PriceText"), 300), "no products:\n" + game.Screen());
 			Assert.Contains(Box + "BuyAmonut  \"100 Crystals\"", game.Screen());
 			game.Click(Box + "buyButton");

@@ -39,7 +39,7 @@ public static class HSPPayment
 
 	static List<KeyValuePair<string, string>> catalogue;
 
-	/// <summary>The store's products: the crystal bundles (androidProductID, price androidCrystalWon) and packages (itemIDGoogle..., no price) of the table.</summary>
+	/// <summary>The store's products: the crystal bundles (androidProductID, price androidCrystalWon) and packages (itemIDGoogle..., price itemTable.price) of the table.</summary>
 	internal static List<KeyValuePair<string, string>> Catalogue()
 	{
 		if (catalogue != null)
@@ -56,10 +56,19 @@ public static class HSPPayment
 						if (row.ValueKind == JsonValueKind.Object)
 							foreach (JsonProperty field in row.EnumerateObject())
 								if ((field.Name == "androidProductID" || field.Name.StartsWith("itemIDGoogle")) && !string.IsNullOrEmpty(field.Value.GetString()))
-									catalogue.Add(new KeyValuePair<string, string>(field.Value.GetString(),
-										row.TryGetProperty("androidCrystalWon", out JsonElement price) ? price.ToString() : "0"));
+									catalogue.Add(new KeyValuePair<string, string>(field.Value.GetString(), TablePrice(row)));
 		}
 		return catalogue;
+	}
+
+	// A crystal bundle's androidCrystalWon, or a package's itemTable price (CashBuyWindow.ShopItemTable.price).
+	static string TablePrice(JsonElement row)
+	{
+		if (row.TryGetProperty("androidCrystalWon", out JsonElement won))
+			return won.ToString();
+		if (row.TryGetProperty("itemTable", out JsonElement table) && table.TryGetProperty("price", out JsonElement price))
+			return price.ToString();
+		return "0";
 	}
 
 	public static void LoadProductInfos(HSPProductInfosCB callback)
