@@ -547,11 +547,13 @@ namespace UnityEngine
 			return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
 		}
 
-		internal static bool IsSerializableClass(Type t)
+		// withConstructor false: also a class with no parameterless constructor (the serializer makes
+		// a null field's object without running one, as New does).
+		internal static bool IsSerializableClass(Type t, bool withConstructor = true)
 		{
 			return t.IsClass && !t.IsAbstract && !t.IsGenericType && !typeof(Object).IsAssignableFrom(t)
 				&& !typeof(Delegate).IsAssignableFrom(t) && t.Assembly != typeof(object).Assembly
-				&& t.IsDefined(typeof(SerializableAttribute), false) && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
+				&& t.IsDefined(typeof(SerializableAttribute), false) && (!withConstructor || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null);
 		}
 
 		// strings: also give null strings "" (what an asset read from disk has).
@@ -569,7 +571,7 @@ namespace UnityEngine
 						v = Activator.CreateInstance(t);
 					else if (strings && t == typeof(string))
 						v = "";
-					else if (depth < 7 && IsSerializableClass(t))
+					else if (depth < 7 && IsSerializableClass(t, false))
 					{
 						v = New(t);
 						Fill(v, strings, depth + 1);

@@ -103,9 +103,31 @@ namespace Game.Tests
 			return result;
 		}
 
+		/// <summary>
+		/// The exceptions the engine has logged since the start (its "Exception: " lines, with the stack).
+		/// </summary>
+		public readonly System.Collections.Generic.List<string> Exceptions = new System.Collections.Generic.List<string>();
+
+		// Passes the console on and keeps the engine's exception lines.
+		sealed class LogWatch : TextWriter
+		{
+			readonly TextWriter inner;
+			readonly System.Collections.Generic.List<string> exceptions;
+			public LogWatch(TextWriter inner, System.Collections.Generic.List<string> exceptions) { this.inner = inner; this.exceptions = exceptions; }
+			public override Encoding Encoding { get { return inner.Encoding; } }
+			public override void Write(char value) { inner.Write(value); }
+			public override void WriteLine(string value)
+			{
+				if (value != null && value.StartsWith("Exception: "))
+					lock (exceptions) exceptions.Add(value);
+				inner.WriteLine(value);
+			}
+		}
+
 		static GameSession Start(bool returning)
 		{
 			var game = new GameSession(FreePort());
+			Console.SetOut(TextWriter.Synchronized(new LogWatch(Console.Out, game.Exceptions)));
 			Environment.SetEnvironmentVariable("GAME_ASSETS_DIR", Path.Combine(game.repo, "assets"));
 			game.StartServer(returning);
 			string settings = Path.Combine(Path.GetTempPath(), "game-tests-settings-" + Environment.ProcessId);

@@ -56,6 +56,10 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => game.Screen().Contains("TipImageWindow/TipText  \"Tap the screen for the next tip.\""), 3000), "no first tip:\n" + Shown(game));
 			Assert.True(game.RunUntil(() => !string.IsNullOrEmpty(Sentence()), 3000), "the opening story did not end:\n" + Shown(game));
 			Assert.Equal("Welcome, hunter! Before we begin, tell me your name.", Sentence());
+
+			// Quitting before any login saves the settings without a throw.
+			Host.Program.Quit();
+			Assert.DoesNotContain(game.Exceptions, e => e.Contains("SavePlayerPrefs"));
 		}, returning: false);
 
 		// Row 6: an empty name is refused before any request; a good one creates the account
@@ -77,6 +81,9 @@ namespace Game.Tests
 			Assert.Equal("Rookie7", game.Server.Account.nickName);
 			Assert.True(game.RunUntil(() => GHGlobal.instance.initLoginData, 300));
 			Assert.Equal("Rookie7", GHGlobal.UserName);
+			// The new player's first menu refreshes its alarms without a throw.
+			game.Wait(30);
+			Assert.DoesNotContain(game.Exceptions, e => e.Contains("RefreshFriendAlarm") || e.Contains("RefreshMenuGarudianAlarm"));
 		}, returning: false);
 
 		// Row 7: at the skip question the player skips the tutorial: it is reported as ended
