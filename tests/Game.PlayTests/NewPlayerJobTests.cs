@@ -113,6 +113,64 @@ namespace Game.Tests
 			Assert.False(GHGlobal.instance.IshaveItem(500041));
 		}, returning: false);
 
+		// Row 7, resumed (a returning player whose tutorial stopped at its skip question): the start
+		// offers to go on, the castle and the menu scene come up without a throw; going on greets the
+		// player by name, then leads from the menu to the first stage by its steps (a tap on the
+		// tutorial's box passes the touch to the button it points at) and speaks in the battle.
+		[Fact]
+		public void Tutorial_LeftHalfWayGoesOnToTheFirstStage() => GameSession.Run(game =>
+		{
+			const string Box = "TutorialProcess/Camera/Panel/DelegateBox";
+			PlayerPrefs.SetInt(TutorialProcess.GetTutorialKey(), 1000);
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "ConfirmUI/LabelDescription  \"Go on with the tutorial where you left it?\""), 3000), Shown(game));
+			Assert.Contains(Confirm + "ConfirmUI/TextTitle  \"Tutorial\"", game.Screen());
+			Assert.DoesNotContain(game.Exceptions, e => e.Contains("MenuMainCastle.Awake") || e.Contains("StagePropertie.<Start>"));
+			game.Click(Confirm + "ConfirmUI/ConfirmButton");
+			Assert.True(game.RunUntil(() => Sentence() == game.Server.Account.nickName + ", the guardians are waiting for you.", 600), Shown(game));
+
+			// 900 and 1000 are words: a tap each.
+			game.Wait(20);
+			game.Click("TutorialProcess/Camera/Panel/Bg");
+			Assert.True(game.RunUntil(() => Sentence() == "Let us learn how to fight.", 300), Shown(game));
+			game.Wait(20);
+			game.Click("TutorialProcess/Camera/Panel/Bg");
+			// 1100 the hunt button (past the potion question: no potion is equipped), 1150 the hunt menu's stage entry.
+			Assert.True(game.RunUntil(() => TutorialProcess.instance.currentStep.Index == 1100, 300), Shown(game));
+			game.Wait(10);
+			game.Click(Box);
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "ConfirmUI/LabelDescription  \"No potion is equipped. Go to the hunt anyway?\""), 60), Shown(game));
+			Assert.Contains(Confirm + "ConfirmUI/TextTitle  \"Warning\"", game.Screen());
+			game.Click(Confirm + "ConfirmUI/ConfirmButton");
+			Assert.True(game.RunUntil(() => TutorialProcess.instance.currentStep.Index == 1150 && AttackMonsterMenu.IsActive, 300), Shown(game));
+			game.Wait(10);
+			game.Click(Box);
+			// 1200 on the map, 1300 stage 1, 1400 its entry, 1500 the tutorial's helper.
+			Assert.True(game.RunUntil(() => Sentence() == "This is the map. Each stage holds monsters to hunt.", 900), Shown(game));
+			game.Wait(20);
+			game.Click("TutorialProcess/Camera/Panel/Bg");
+			foreach (int step in new[] { 1300, 1400, 1500 })
+			{
+				Assert.True(game.RunUntil(() => TutorialProcess.instance.currentStep.Index == step && TutorialDelegateBoxOn(), 600), step + "\n" + game.Screen());
+				game.Wait(10);
+				game.Click(Box);
+			}
+			Assert.True(game.RunUntil(() => Sentence() == game.Server.Account.nickName + ", a helper's guardian fights at your side. Let us go!", 300), Shown(game));
+			Assert.Equal("Adventurer", GHGlobal.instance.userInfo.friendInfo.userNickName);
+			game.Wait(20);
+			game.Click("TutorialProcess/Camera/Panel/Bg");
+			// 1800 the start: the stage's scene and the battle's first word.
+			Assert.True(game.RunUntil(() => TutorialProcess.instance.currentStep.Index == 1800 && TutorialDelegateBoxOn(), 300), Shown(game));
+			game.Wait(40);
+			game.Click(Box);
+			Assert.True(game.RunUntil(() => StagePropertie.GameMode == GHGlobal.GameMode.Stage && StagePropertie.IsStageStart, 900), "the stage did not start:\n" + Shown(game));
+			Assert.True(game.RunUntil(() => Sentence() == "Here is the battle. Defeat the monsters!", 900), Shown(game));
+		});
+
+		static bool TutorialDelegateBoxOn()
+		{
+			return TutorialProcess.instance.delegeteCollidBox.enabled;
+		}
+
 		// Row 2, later from the options (returning player): picking the language in use sends
 		// nothing; another is sent (SET_LANGUAGE) and shown.
 		[Fact]

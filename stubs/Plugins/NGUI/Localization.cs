@@ -1,7 +1,7 @@
 // Stand-in for NGUI (Localization, with the studio's additions LoadCurrentLanguage, ContainsKey,
 // IsInitDictionary and ChangeLanguageNoCoroutine): a scene component that looks keys up in a
 // dictionary read from the text asset named after the language (assets/<language>.txt, one
-// "key = value" a line; lines starting with "//" and lines with no '=' are skipped; "\n" in a
+// "key = value" a line; lines starting with "//" and lines with no '=' are skipped; "\n" in a key or a
 // value becomes a line break).
 using System.Collections.Generic;
 using UnityEngine;
@@ -118,7 +118,8 @@ public class Localization : MonoBehaviour
 			int eq = line.IndexOf('=');
 			if (eq <= 0)
 				continue;
-			string key = line.Substring(0, eq).Trim();
+			// Keys may hold line ends too (written \n, as in values).
+			string key = line.Substring(0, eq).Trim().Replace("\\n", "\n");
 			dictionary[key] = line.Substring(eq + 1).Trim().Replace("\\n", "\n");
 		}
 		mDictionary = dictionary;
