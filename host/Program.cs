@@ -177,14 +177,15 @@ namespace Host
 				// The map (MenuAttackMonster): stage buttons and map camera, from assets/MenuAttackMonster.json.
 				UnityEngine.Object.Instantiate(Resources.Load("MenuAttackMonster")).name = "MenuAttackMonster";
 			});
-			Engine.RegisterScene("DefenceField01", () => { Stage("MonsterArena"); MainCamera(); });
-			Engine.RegisterScene("BossRaid01", () => { Stage("BossRaid"); MainCamera(); });
-			Engine.RegisterScene("InfiniteWar", () => { Stage("InfiniteWar"); MainCamera(); });
+			// Each battle scene has the StartPoint where the hero and the guardians come in (GHStage.GetStartPoint).
+			Engine.RegisterScene("DefenceField01", () => { Stage("MonsterArena"); MainCamera(); Node(null, "StartPoint"); });
+			Engine.RegisterScene("BossRaid01", () => { Stage("BossRaid"); MainCamera(); Node(null, "StartPoint"); });
+			Engine.RegisterScene("InfiniteWar", () => { Stage("InfiniteWar"); MainCamera(); Node(null, "StartPoint"); });
 
 			// Stage maps: GlobalData.dungeonAttributes[].LoadName of assets/GlobalData.json, with the
 			// dungeon's cid as stageID (SceneLoader.LoadScene(int roomCid)).
 			Engine.RegisterScene("Stage01", () => { Stage("Stage", 1001); MainCamera(); Node(null, "StartPoint"); });
-			Engine.RegisterScene("Stage02", () => { Stage("Stage", 1002); MainCamera(); });
+			Engine.RegisterScene("Stage02", () => { Stage("Stage", 1002); MainCamera(); Node(null, "StartPoint"); });
 		}
 
 		static void Stage(string gameMode, int stageID = 0)

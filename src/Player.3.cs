@@ -649,7 +649,8 @@ public partial class Player : Attackable
 			moveControll.enabled = false;
 			this.enabled = false;
 		}
-		
+		else
+			InitSelectPlayer();
 		StartCoroutine(InitAssetBundleRedyToLoad());
 	}
 

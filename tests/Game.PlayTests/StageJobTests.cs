@@ -69,11 +69,14 @@ namespace Game.Tests
 			Assert.Equal(stamina - 1, GHGlobal.instance.CurrentCharacterStamina);
 		});
 
-		// Back in stage 1 (the back key) the pause menu shows the stage; its home button asks to give
-		// up; "no" keeps the stage, "yes" sends STAGE_GIVEUP: the castle loads and the stamina paid stays paid.
+		// In stage 1 the HUD's HP potion (the warrior's equipped 5) heals the hurt hero: USE_ITEM takes one
+		// from the account and the button shows 4. Back (the back key) the pause menu shows the stage; its
+		// home button asks to give up; "no" keeps the stage, "yes" sends STAGE_GIVEUP: the castle loads
+		// and the stamina paid stays paid.
 		[Fact]
 		public void Stage_GiveUpFromThePauseMenuReturnsToTheCastle() => GameSession.Run(game =>
 		{
+			game.Server.Account.FindCharacter((int)ClassType.PC_Warrior).hpPotion = 104;
 			ReachMap(game);
 			int stamina = game.Server.Account.FindCharacter(game.Server.Account.startCharType).stamina;
 			game.Click("MenuAttackMonster/Anchor/Panel/FirstContinent/StageBtn/1/NumberButton");
@@ -84,13 +87,23 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => GHStage.instance != null && StagePropertie.IsStageStart && GHMenu.instance != null, 900), "the stage did not start:\n" + game.Screen());
 			game.Wait(30);
 
+			const string Potion = "StageUIRoot/Camera/NoneStaticPanel/HUD/BottomRight/BtnHpPotion";
+			Assert.Contains(Potion + "/Count  \"5\"", game.Screen());
+			Assert.Contains("StageUIRoot/Camera/NoneStaticPanel/HUD/BottomLeft/virtualPad", game.Screen());
+			Player.SelectPlayer.SetHP(Player.SelectPlayer.HpMax / 2);	// no monster here to hurt the hero
+			game.Click(Potion);
+			Assert.True(game.RunUntil(() => game.Server.Account.items.Find(i => i.eid == 104).count == 4, 60), "no potion used:\n" + game.Screen());
+			Assert.Contains(Potion + "/Count  \"4\"", game.Screen());
+
 			const string Menu = "StageUIRoot/Camera/Panel/MiddleAnchor/GHMenu/UI/";
 			game.Command("key Escape");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Menu + "StageQuest/StageName  \"Stage 1\""), 60), "no pause menu:\n" + game.Screen());
 			Assert.Equal(Menu + "StageQuest/StageIndex  \"Stage 1\"", Array.Find(game.Screen().Split('\n'), line => line.StartsWith(Menu + "StageQuest/StageIndex")));
 			// A "no" to the give-up question keeps the stage.
+			Assert.Contains(Menu + "MenuBtns/HomeButton/New Text  \"Home\"", game.Screen());
 			game.Click(Menu + "MenuBtns/HomeButton");
 			Assert.True(game.RunUntil(() => GiveUpStage.instance.Live_GiveUpStageObj(), 30), "no give-up question:\n" + game.Screen());
+			Assert.Contains("GiveUpStage/DefaultGiveUp  \"Give up this stage?\"", game.Screen());
 			game.Click("StageUIRoot/Camera/Panel/MiddleAnchor/GiveUpStage/BtnCancel");
 			Assert.True(game.RunUntil(() => !GiveUpStage.instance.Live_GiveUpStageObj(), 30), "the give-up question stayed:\n" + game.Screen());
 			game.Wait(15);
@@ -126,7 +139,7 @@ namespace Game.Tests
 			game.Click(Window + "BtnEnterStage");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Team + "BtnStart/StaminaCnt  \"1\""), 60), "no team window:\n" + game.Screen());
 			game.Click(Team + "BtnStart");
-			Assert.True(game.RunUntil(() => game.Screen().Contains("OnlyConfirmUI/LabelDescription  \"Choose the two guardians that go with you.\""), 60), "no guardian question:\n" + game.Screen());
+			Assert.True(game.RunUntil(() => game.Screen().Contains("OnlyConfirmUI/LabelDescription  \"Choose a helper guardian.\""), 60), "no guardian question:\n" + game.Screen());
 			Assert.Equal(0, game.Server.Account.windowDungeonRunsUsed);
 			game.Click("MenuAttackMonsterConfirmUI/Camera/Anchor/Panel/OnlyConfirmUI/ConfirmButton");
 			game.Click(Team + "BtnClose");
