@@ -31,6 +31,7 @@ public class ReviveGuardianUI : MonoBehaviour
 		UIManager.instance.SetCurrentMenu(UIManager.MenuType.GuardianRevive);
 
 		StagePropertie.RegisteUnload(this);
+		gameObject.SetActive(true);
 
 		// 레이드 또는 보스(패턴이 겹쳐서) 제외하고는 0으로 만든다.
 		if (StagePropertie.IsStageRaidOrBoss == false)

@@ -83,6 +83,7 @@ public class ReviveUI : MonoBehaviour
 		}
 
 		StagePropertie.RegisteUnload(this);
+		gameObject.SetActive(true);
 
 		riviveTargetPlayer = player;
 

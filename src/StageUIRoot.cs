@@ -24,6 +24,8 @@ public class StageUIRoot : MonoBehaviour
 		TG.ActiveFalse(panel, "WindowDungeonResult").GetComponent<WindowDungeonResult>().InitInstance();
 		StopRestartStage.instance = TG.ActiveFalse(panel, "StopRestartStage").GetComponent<StopRestartStage>();
 		StageResultUI.instance = TG.ActiveFalse(panel, "StageResultUI").GetComponent<StageResultUI>();
+		TG.ActiveFalse(panel, "ConfirmUI").GetComponent<ConfirmUI>().InitInstance(UISceneType.StageUI);
+		TG.ActiveFalse(panel, "OnlyConfirmUI").GetComponent<ConfirmUI>().InitInstance(UISceneType.StageUI);
 		// The battle HUD (move pad, potion and skill buttons) that the hero's parts look up.
 		transform.Find("Camera/NoneStaticPanel/HUD").GetComponent<HUDController>().InitInstance();
 	}

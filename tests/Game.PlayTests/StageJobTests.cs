@@ -119,6 +119,43 @@ namespace Game.Tests
 			Assert.Equal(stamina - 1, GHGlobal.instance.CurrentCharacterStamina);
 		});
 
+		// The hero falls in stage 1: the revive window offers a
+		// revive for the configured crystals; it is taken (USE_CRYSTAL) and the hero stands again. Fallen
+		// again, the window's give-up (STAGE_GIVEUP) leads to the castle.
+		[Fact]
+		public void Stage_HeroDiesRevivesForCrystalsOrGivesUp() => GameSession.Run(game =>
+		{
+			ReachMap(game);
+			int crystals = game.Server.Account.crystal + game.Server.Account.crystalFree;
+			game.Click("MenuAttackMonster/Anchor/Panel/FirstContinent/StageBtn/1/NumberButton");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Popup + "BtnEnterStage"), 150), "no stage information:\n" + game.Screen());
+			game.Click(Popup + "BtnEnterStage");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(HelperBox + "friendNickName  \"Aria\""), 300), "no recommended helper:\n" + game.Screen());
+			StartWithHelper(game);
+			Assert.True(game.RunUntil(() => GHStage.instance != null && StagePropertie.IsStageStart && GHStage.IsFight, 900), "the stage did not start:\n" + game.Screen());
+			game.Wait(30);
+
+			const string Revive = "StageUIRoot/Camera/Panel/MiddleAnchor/ReviveUI/";
+			Player.SelectPlayer.SetHP(0);	// no monster here to fell the hero
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Revive + "BtnRevive\n"), 200), "no revive window:\n" + game.Screen());
+			int price = (int)GlobalData.instance.configDataMap["CharacterRevival"];
+			Assert.Contains(Revive + "BtnRevive/Price  \"" + price + "\"", game.Screen());
+			game.Click(Revive + "BtnRevive");
+			const string Confirm = "StageUIRoot/Camera/Panel/MiddleAnchor/ConfirmUI/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "ConfirmButton\n"), 30), "no revive question:\n" + game.Screen());
+			game.Click(Confirm + "ConfirmButton");
+			Assert.True(game.RunUntil(() => game.Server.Account.crystal + game.Server.Account.crystalFree == crystals - price, 60), "no crystals taken:\n" + game.Screen());
+			Assert.False(Player.SelectPlayer.IsDie());
+			Assert.DoesNotContain(Revive + "BtnRevive\n", game.Screen());
+
+			Player.SelectPlayer.SetHP(0);	// no monster here to fell the hero
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Revive + "BtnCancel\n"), 200), "no revive window:\n" + game.Screen());
+			game.Click(Revive + "BtnCancel");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "ConfirmButton\n"), 30), "no give-up question:\n" + game.Screen());
+			game.Click(Confirm + "ConfirmButton");
+			Assert.True(game.RunUntil(() => StagePropertie.GameMode == GHGlobal.GameMode.Menu && StagePropertie.IsStageStart, 900), "the castle did not load:\n" + game.Screen());
+		});
+
 		// The window dungeon the server pushes at check-in (open this week) shows its button on the
 		// map; its window gives the dungeon, its soul stone reward and the 3 runs WINDOW_DUNGEON_STAMINA
 		// left. Its team needs two guardians (without them the start only asks for them); with the two
