@@ -10,7 +10,8 @@ using static Server.MsgStruct;
 /// (rank), sends the stage clear request and shows the reward boxes; the server's answer fills
 /// the first box (dropItemID), the bonus items shown in the boxes not picked, and the paid second
 /// box (dropSecondID). After the first pick the player may buy the second box for crystals;
-/// isOnMenuButton turns true once the screen can move on.
+/// isOnMenuButton turns true once the screen can move on. Its labels show the gold, the exp gained
+/// and the level reached.
 /// </summary>
 public class StageResultUI : MonoBehaviour
 {
@@ -102,6 +103,7 @@ public class StageResultUI : MonoBehaviour
 		rankNumber = calculateResult();
 
 		SendStageClearRequest();
+		transform.Find("Gold").GetComponent<UILabel>().text = GHStage.StageEarnedGold().ToString();
 
 		gameObject.SetActive(true);
 		if (StageRewardButton.stageRewardButtons != null)
@@ -258,6 +260,8 @@ public class StageResultUI : MonoBehaviour
 		gainedExp = totalGainedExp;
 		raiseLevel = isRaiseLevel;
 		endLevelPlayerAttribute = playerAttribute;
+		transform.Find("Exp").GetComponent<UILabel>().text = string.Format("+{0}", gainedExp);
+		transform.Find("Level").GetComponent<UILabel>().text = string.Format("Lv {0}", playerAttribute.Lv);
 	}
 
 	/// <summary>

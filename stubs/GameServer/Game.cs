@@ -239,6 +239,12 @@ namespace GameServer
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_STAGE_GIVEUP:
 					OnStageGiveUp(connection, frame);
 					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_UPDATE_STAGE_CLEAR_INFO:
+					OnUpdateStageClearInfo(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_STAGE_CASH_REWARD_ITEM:
+					OnStageCashRewardItem(connection, frame);
+					return true;
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_RESET_DAYDUNGEON:
 					OnResetDayDungeon(connection, frame);
 					return true;

@@ -1,7 +1,8 @@
 // Stand-in for the game server: stages and dungeons (entering a stage or a day dungeon, giving up,
-// the day dungeon's refill, the window dungeons' entry counts). A dungeon's costs come from its row
+// clearing it and its paid second reward box, the day dungeon's refill, the window dungeons' entry counts). A dungeon's costs come from its row
 // in assets/GlobalData.json (dungeonAttributes, eventDungeonAttributes), the rows the client reads.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
 using Server;
@@ -101,6 +102,128 @@ namespace GameServer
 			result.timeRefresh = AccountRecords.Time(now);
 			result.timeCurrentTime = AccountRecords.Time(now);
 			connection.Send(result.ToByte());
+		}
+
+		// The paid second box that the last clear offered (STAGE_CASH_REWARD_ITEM takes it): stage and item.
+		int cashRewardStage, cashRewardCid;
+		static readonly Random draws = new Random();
+
+		/// <summary>
+		/// UPDATE_STAGE_CLEAR_INFO (a stage, normal, hard or elite, or a day dungeon): the gold picked up, the
+		/// all-clear crystals and the exp the client counted go to the account (levels by the class's nextExp);
+		/// the stage's clear rank and quests are kept (a day dungeon keeps none). The reward boxes are drawn
+		/// from the dungeon's drop group for the class (groupItemIDs, groupItemNormalAttributes): the first
+		/// box is the account's, the other two are shown, and one more is the paid second box.
+		/// </summary>
+		void OnUpdateStageClearInfo(Connection connection, byte[] frame)
+		{
+			SMESSAGE_REQUEST_UPDATE_STAGE_CLEAR_INFO request = new SMESSAGE_REQUEST_UPDATE_STAGE_CLEAR_INFO(frame);
+			SMESSAGE_RESULT_UPDATE_STAGE_CLEAR_INFO result = Blank<SMESSAGE_RESULT_UPDATE_STAGE_CLEAR_INFO>(Definition.Protocol.CGNETMESSAGE_RESULT_UPDATE_STAGE_CLEAR_INFO);
+			Account account = data.account;
+			Character character = account == null ? null : account.FindCharacter(account.startCharType);
+			JsonElement? row = DungeonTables.Dungeon(request.nStageID);
+			if (character == null || row == null)
+			{
+				Console.WriteLine("[Game]     clear of stage {0} refused", request.nStageID);
+				AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_INVALID_DATA);
+				connection.Send(result.ToByte());
+				return;
+			}
+			DungeonType type = (DungeonType)Enum.Parse(typeof(DungeonType), row.Value.GetProperty("dungeonType").GetString());
+			int number = row.Value.GetProperty("stagenumber").GetInt32();
+			account.gold += Math.Max(request.nGold, 0);
+			account.crystalFree += Math.Max((int)request.sFreeCrystal, 0);
+			character.exp += Math.Max(request.getExp, 0);
+			for (int next = DungeonTables.NextExp(character.classType, character.level); next > 0 && character.exp >= next; next = DungeonTables.NextExp(character.classType, character.level))
+			{
+				character.exp -= next;
+				character.level++;
+			}
+			List<int> clear = type == DungeonType.StageHard ? character.stageHardClear : type == DungeonType.StageElite ? character.stageEliteClear : type == DungeonType.Event ? null : character.stageClear;
+			List<int> quests = type == DungeonType.StageHard ? character.stageHardQuest : type == DungeonType.StageElite ? character.stageEliteQuest : type == DungeonType.Event ? null : character.stageQuest;
+			if (clear != null)
+			{
+				while (clear.Count <= number) clear.Add(0);
+				while (quests.Count <= number) quests.Add(0);
+				clear[number] = Math.Max(clear[number], request.sRank);
+				quests[number] |= request.sQuestInfo;
+			}
+
+			JsonElement groups = row.Value.GetProperty("groupItemIDs");
+			int group = groups.GetArrayLength() > character.classType ? groups[character.classType].GetInt32() : 0;
+			for (int i = 0; i < result.sItem.Length; i++)
+				result.sItem[i] = new ITEM.ENTITY();
+			int first = DungeonTables.Draw(group, draws);
+			if (first != 0)
+			{
+				Item item = AddItem(account, first, 1);
+				result.sItem[0].eid = item.eid;
+				result.sItem[0].cid = first;
+				result.sItem[0].nCount = 1;
+			}
+			for (int i = 0; i < result.sBounsItem.Length; i++)
+				result.sBounsItem[i] = new ITEM.CLASS(DungeonTables.Draw(group, draws), 1);
+			cashRewardStage = request.nStageID;
+			cashRewardCid = DungeonTables.Draw(group, draws);
+			result.cItemCashReward = new ITEM.CLASS(cashRewardCid, 1);
+
+			AnswerTo(result, request, 1);
+			result.sDungeonType = (short)type;
+			result.nStageNumber = number;
+			result.nStageID = request.nStageID;
+			result.iQuestInfo = request.sQuestInfo;
+			result.nAddGold = Math.Max(request.nGold, 0);
+			result.sAddFreeCrystal = (short)Math.Max((int)request.sFreeCrystal, 0);
+			result.sRank = request.sRank;
+			result.eCharacter = Stamina(character);
+			Console.WriteLine("[Game]     stage {0} ({1}) cleared, rank {2}: gold {3} (+{4}), crystals +{5}, level {6} exp {7}, box {8}", request.nStageID, type, request.sRank,
+				account.gold, result.nAddGold, result.sAddFreeCrystal, character.level, character.exp, first);
+			connection.Send(result.ToByte());
+		}
+
+		/// <summary>
+		/// STAGE_CASH_REWARD_ITEM: the paid second box of the last clear of that stage, for the dungeon's
+		/// bonusItemBoxCost in crystals. No box offered, or too few crystals: INVALID_DATA, nothing paid.
+		/// </summary>
+		void OnStageCashRewardItem(Connection connection, byte[] frame)
+		{
+			SMESSAGE_REQUEST_STAGE_CASH_REWARD_ITEM_A request = new SMESSAGE_REQUEST_STAGE_CASH_REWARD_ITEM_A(frame);
+			SMESSAGE_RESULT_STAGE_CASH_REWARD_ITEM result = Blank<SMESSAGE_RESULT_STAGE_CASH_REWARD_ITEM>(Definition.Protocol.CGNETMESSAGE_RESULT_STAGE_CASH_REWARD_ITEM);
+			Account account = data.account;
+			Character character = account == null ? null : account.FindCharacter(account.startCharType);
+			JsonElement? row = DungeonTables.Dungeon(request.nStageID);
+			int cost = row == null ? 0 : row.Value.GetProperty("bonusItemBoxCost").GetInt32();
+			if (character == null || row == null || cashRewardCid == 0 || cashRewardStage != request.nStageID || Balance(account, REWARD_TYPE.eREWARD_CRYSTAL) < cost)
+			{
+				Console.WriteLine("[Game]     second box of stage {0} refused ({1} crystals)", request.nStageID, cost);
+				AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_INVALID_DATA);
+				connection.Send(result.ToByte());
+				return;
+			}
+			Pay(account, REWARD_TYPE.eREWARD_CRYSTAL, cost);
+			Item item = AddItem(account, cashRewardCid, 1);
+			result.eItem = new ITEM.ENTITY();
+			result.eItem.eid = item.eid;
+			result.eItem.cid = cashRewardCid;
+			result.eItem.nCount = 1;
+			result.eCharcter = Stamina(character);
+			cashRewardCid = 0;
+			AnswerTo(result, request, 1);
+			Console.WriteLine("[Game]     second box of stage {0}: item {1} for {2} crystals", request.nStageID, item.cid, cost);
+			connection.Send(result.ToByte());
+		}
+
+		static CHARACTER.ENTITY_STAMINA Stamina(Character character)
+		{
+			CHARACTER.ENTITY_STAMINA entity = new CHARACTER.ENTITY_STAMINA();
+			entity.eid = character.eid;
+			entity.cid = character.classType;
+			entity.nLev = character.level;
+			entity.iExp = character.exp;
+			entity.nStamina = character.stamina;
+			entity.timeLastRefreshStamina = AccountRecords.Time(DateTime.Now);
+			entity.timeCurrentTime = AccountRecords.Time(DateTime.Now);
+			return entity;
 		}
 
 		/// <summary>
@@ -306,6 +429,44 @@ namespace GameServer
 					}
 				}
 				return null;
+			}
+
+			/// <summary>
+			/// The exp the class's level needs for the next (playerData's nextExp); 0 past the table.
+			/// </summary>
+			public static int NextExp(int classType, int level)
+			{
+				Dungeon(0);
+				foreach (JsonElement data in fields.GetProperty("playerData").EnumerateArray())
+					if (data.GetProperty("classType").GetString() == ((ClassType)classType).ToString())
+						foreach (JsonElement row in data.GetProperty("playerAttribute").EnumerateArray())
+							if (row.GetProperty("lv").GetInt32() == level)
+								return row.GetProperty("nextExp").GetInt32();
+				return 0;
+			}
+
+			/// <summary>
+			/// One item of the drop group by its rates (groupItemNormalAttributes); 0 for an empty group.
+			/// </summary>
+			public static int Draw(int group, Random random)
+			{
+				Dungeon(0);
+				foreach (JsonElement row in fields.GetProperty("groupItemNormalAttributes").EnumerateArray())
+				{
+					if (row.GetProperty("groupItemID").GetInt32() != group)
+						continue;
+					double sum = 0;
+					foreach (JsonElement item in row.GetProperty("groupItems").EnumerateArray())
+						sum += item.GetProperty("rate").GetDouble();
+					double pick = random.NextDouble() * sum;
+					foreach (JsonElement item in row.GetProperty("groupItems").EnumerateArray())
+					{
+						pick -= item.GetProperty("rate").GetDouble();
+						if (pick < 0)
+							return item.GetProperty("id").GetInt32();
+					}
+				}
+				return 0;
 			}
 		}
 	}

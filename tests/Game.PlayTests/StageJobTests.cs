@@ -119,6 +119,44 @@ namespace Game.Tests
 			Assert.Equal(stamina - 1, GHGlobal.instance.CurrentCharacterStamina);
 		});
 
+		// Stage 1 cleared (its last boss's death opens the result, as MonsterFSM does): UPDATE_STAGE_CLEAR_INFO
+		// gives the all-clear crystals, the exp and a first box drawn from the stage's drop group to the
+		// account; the result shows the exp and level, the first box opens to the item, and its map button
+		// leads back to the map.
+		[Fact]
+		public void Stage_ClearShowsTheRewardsAndLeadsBackToTheMap() => GameSession.Run(game =>
+		{
+			ReachMap(game);
+			Character warrior = game.Server.Account.FindCharacter((int)ClassType.PC_Warrior);
+			int crystals = game.Server.Account.crystal + game.Server.Account.crystalFree;
+			game.Click("MenuAttackMonster/Anchor/Panel/FirstContinent/StageBtn/1/NumberButton");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Popup + "BtnEnterStage"), 150), "no stage information:\n" + game.Screen());
+			game.Click(Popup + "BtnEnterStage");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(HelperBox + "friendNickName  \"Aria\""), 300), "no recommended helper:\n" + game.Screen());
+			StartWithHelper(game);
+			Assert.True(game.RunUntil(() => GHStage.instance != null && StagePropertie.IsStageStart && GHStage.IsFight, 900), "the stage did not start:\n" + game.Screen());
+			game.Wait(30);
+
+			StageResultUI.instance.ShowUI(true);	// the last boss's death (no boss spawns here)
+			const string Result = "StageUIRoot/Camera/Panel/MiddleAnchor/StageResultUI/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Result + "Exp  \"+"), 120), "no result:\n" + game.Screen());
+			Assert.Equal(crystals + 5, game.Server.Account.crystal + game.Server.Account.crystalFree);
+			Assert.NotEqual(0, StageResultUI.instance.dropItemID);
+			Assert.Contains(game.Server.Account.items, i => i.cid == StageResultUI.instance.dropItemID);
+			Assert.Contains(Result + "Level  \"Lv " + warrior.level + "\"", game.Screen());
+			Assert.Equal(warrior.level, GHGlobal.classAttributeMap[ClassType.PC_Warrior].Level);
+			game.Wait(60);
+			game.Click(Result + "Box1");
+			Assert.True(game.RunUntil(() => StageResultUI.instance.isOnMenuButton, 300), "the box did not open:\n" + game.Screen());
+			Assert.True(StageRewardButton.SelectedItemButton.isOpenedBox);
+
+			game.Click(Result + "BtnSelectMap");
+			// The helper (not a friend yet) is offered as a friend first; "no" goes on to the map.
+			Assert.True(game.RunUntil(() => game.Screen().Contains("AddFriendWindow/FriendNickName  \"Aria\""), 60), "no friend offer:\n" + game.Screen());
+			game.Click("StageUIRoot/Camera/Panel/MiddleAnchor/AddFriendWindow/BtnCancel");
+			Assert.True(game.RunUntil(() => GameObject.Find("MenuAttackMonster/Anchor/Panel/FirstContinent/StageBtn/1/NumberButton/StageIcon") != null, 900), "the map did not load:\n" + game.Screen());
+		});
+
 		// The hero falls in stage 1: the revive window offers a
 		// revive for the configured crystals; it is taken (USE_CRYSTAL) and the hero stands again. Fallen
 		// again, the window's give-up (STAGE_GIVEUP) leads to the castle.
