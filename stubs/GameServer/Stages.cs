@@ -14,7 +14,8 @@ namespace GameServer
 	{
 		/// <summary>
 		/// ENTER_STAGE: the start character pays the dungeon's stamina (dungeonGemCost, the client's
-		/// DungeonStaminaCost); a day dungeon (DungeonType Event) also takes one of its day's runs. An
+		/// DungeonStaminaCost); a day dungeon (DungeonType Event) also takes one of its day's runs; a helper
+		/// adds medals (SelectHelperWindow.OnEnterStageResult's rule). An
 		/// unknown dungeon, too little stamina or no run left: ERROR_REASON_INVALID_DATA, nothing paid.
 		/// </summary>
 		void OnEnterStage(Connection connection, byte[] frame)
@@ -38,6 +39,11 @@ namespace GameServer
 				if (dayDungeon)
 				{
 					character.dayDungeonStamina--;
+				}
+				// A helper gives medals, as the client shows them: 5 from a stranger, 10 from a friend, to at most 10000.
+				if (request.eidHelperUser != 0)
+				{
+					account.medal = Math.Min(account.medal + (account.friends.Exists(f => f.eid == request.eidHelperUser) ? 10 : 5), 10000);
 				}
 				result.mobGold = row.Value.GetProperty("mobGold").GetInt32();
 				result.mobExp = row.Value.GetProperty("giftExp").GetInt32();

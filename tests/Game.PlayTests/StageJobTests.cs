@@ -40,12 +40,14 @@ namespace Game.Tests
 		}
 
 		// Stage 1: its information shows the stamina cost; with a recommended helper chosen the
-		// stage is entered (ENTER_STAGE takes the cost from the account) and its scene starts.
+		// stage is entered (ENTER_STAGE takes the cost from the account and credits the helper's
+		// medals) and its scene starts.
 		[Fact]
 		public void Stage_EnterWithHelperStartsTheStage() => GameSession.Run(game =>
 		{
 			ReachMap(game);
 			int stamina = game.Server.Account.FindCharacter(game.Server.Account.startCharType).stamina;
+			int medals = game.Server.Account.medal;
 
 			game.Click("MenuAttackMonster/Anchor/Panel/FirstContinent/StageBtn/1/NumberButton");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Popup + "content1  \"Stage 1\""), 150), "no stage information:\n" + game.Screen());
@@ -67,6 +69,8 @@ namespace Game.Tests
 			Assert.Equal(1001, StagePropertie.StageID);
 			Assert.Equal(stamina - 1, game.Server.Account.FindCharacter(game.Server.Account.startCharType).stamina);
 			Assert.Equal(stamina - 1, GHGlobal.instance.CurrentCharacterStamina);
+			Assert.Equal(medals + 5, game.Server.Account.medal);	// Aria is no friend
+			Assert.Equal(medals + 5, GHGlobal.instance.UserMedalPoint);
 		});
 
 		// In stage 1 the HUD's HP potion (the warrior's equipped 5) heals the hurt hero: USE_ITEM takes one
@@ -121,8 +125,8 @@ namespace Game.Tests
 
 		// Stage 1 cleared (its last boss's death opens the result, as MonsterFSM does): UPDATE_STAGE_CLEAR_INFO
 		// gives the all-clear crystals, the exp and a first box drawn from the stage's drop group to the
-		// account; the result shows the exp and level, the first box opens to the item, and its map button
-		// leads back to the map.
+		// account; the result shows the exp and level, the first box opens to the item, the paid second box
+		// is bought for crystals, and the map button (after the helper's friend offer) leads back to the map.
 		[Fact]
 		public void Stage_ClearShowsTheRewardsAndLeadsBackToTheMap() => GameSession.Run(game =>
 		{
@@ -149,6 +153,18 @@ namespace Game.Tests
 			game.Click(Result + "Box1");
 			Assert.True(game.RunUntil(() => StageResultUI.instance.isOnMenuButton, 300), "the box did not open:\n" + game.Screen());
 			Assert.True(StageRewardButton.SelectedItemButton.isOpenedBox);
+			// The paid second box: its 10 crystals (bonusItemBoxCost) are asked, STAGE_CASH_REWARD_ITEM takes
+			// them and gives the item, and a second box opens to it.
+			const string Confirm = "StageUIRoot/Camera/Panel/MiddleAnchor/ConfirmUI/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "ConfirmButton\n"), 60), "no second box offer:\n" + game.Screen());
+			game.Click(Confirm + "ConfirmButton");
+			Assert.True(game.RunUntil(() => StageResultUI.instance.isActiveSecondBox, 60), "no second box:\n" + game.Screen());
+			Assert.Equal(crystals + 5 - 10, game.Server.Account.crystal + game.Server.Account.crystalFree);
+			Assert.Equal(crystals + 5 - 10, GHGlobal.instance.UserCrystal);
+			Assert.Contains(game.Server.Account.items, i => i.cid == StageResultUI.instance.cashStageRewardItemID);
+			game.Wait(30);
+			game.Click(Result + "Box2");
+			Assert.True(game.RunUntil(() => StageRewardButton.SelectedItemButton.name == "Box2" && StageRewardButton.SelectedItemButton.isOpenedBox, 300), "the second box did not open:\n" + game.Screen());
 
 			game.Click(Result + "BtnSelectMap");
 			// The helper (not a friend yet) is offered as a friend first; "no" goes on to the map.
