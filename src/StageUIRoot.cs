@@ -26,8 +26,11 @@ public class StageUIRoot : MonoBehaviour
 		StageResultUI.instance = TG.ActiveFalse(panel, "StageResultUI").GetComponent<StageResultUI>();
 		TG.ActiveFalse(panel, "ConfirmUI").GetComponent<ConfirmUI>().InitInstance(UISceneType.StageUI);
 		TG.ActiveFalse(panel, "OnlyConfirmUI").GetComponent<ConfirmUI>().InitInstance(UISceneType.StageUI);
-		// The battle HUD (move pad, potion and skill buttons) that the hero's parts look up.
+		// The battle HUD (move pad, potion and skill buttons, hero slot, play time, alert text) that the hero's and the modes' parts look up.
 		transform.Find("Camera/NoneStaticPanel/HUD").GetComponent<HUDController>().InitInstance();
+		transform.Find("Camera/NoneStaticPanel/HUD/StagePlayTime").GetComponent<StagePlayTime>().InitInstance();
+		transform.Find("Camera/NoneStaticPanel/HUD/TextAlert").GetComponent<TextAlert>().InitInstance();
+		TG.ActiveFalse(panel, "WindowDungeonPause").GetComponent<WindowDungeonPause>().InitInstance();
 	}
 
 	void OnDestroy()

@@ -239,6 +239,12 @@ namespace GameServer
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_STAGE_GIVEUP:
 					OnStageGiveUp(connection, frame);
 					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_CLEAR_WINDOW_DUNGEON:
+					OnClearWindowDungeon(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_GIVEUP_WINDOW_DUNGEON:
+					OnGiveUpWindowDungeon(connection, frame);
+					return true;
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_UPDATE_STAGE_CLEAR_INFO:
 					OnUpdateStageClearInfo(connection, frame);
 					return true;

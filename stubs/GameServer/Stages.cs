@@ -1,5 +1,6 @@
 // Stand-in for the game server: stages and dungeons (entering a stage or a day dungeon, giving up,
-// clearing it and its paid second reward box, the day dungeon's refill, the window dungeons' entry counts). A dungeon's costs come from its row
+// clearing it and its paid second reward box, the day dungeon's refill, the window dungeons' entry counts,
+// clear and give-up). A dungeon's costs come from its row
 // in assets/GlobalData.json (dungeonAttributes, eventDungeonAttributes), the rows the client reads.
 using System;
 using System.Collections.Generic;
@@ -309,6 +310,7 @@ namespace GameServer
 				character.stamina -= cost;
 				account.windowDungeonRunsUsed++;
 				eidGame = DateTime.Now.Ticks;
+				windowDungeonGame = eidGame;
 				Console.WriteLine("[Game]     window dungeon {0} (difficulty {1}): stamina {2}, runs left {3}", uid, difficult, character.stamina, runs - 1);
 			}
 			AnswerTo(result, request, nResult);
@@ -322,11 +324,72 @@ namespace GameServer
 			connection.Send(Frame(result.ToByte(), stream.ToArray()));
 		}
 
+		// The window dungeon run under way (ENTER_WINDOW_DUNGEON's eidGame); 0 when none is.
+		long windowDungeonGame;
+
+		/// <summary>
+		/// CLEAR_WINDOW_DUNGEON of the run under way: the dungeon's soul stone (one a clear) and its
+		/// NormalExp go to the start character (levels by nextExp). Another game id: INVALID_DATA.
+		/// </summary>
+		void OnClearWindowDungeon(Connection connection, byte[] frame)
+		{
+			SMESSAGE_REQUEST_GAME request = new SMESSAGE_REQUEST_GAME(frame);
+			long eidGame = BitConverter.ToInt64(frame, GameRequestHead);
+			SMESSAGE_RESULT_CLEAR_WINDOW_DUNGEON result = Blank<SMESSAGE_RESULT_CLEAR_WINDOW_DUNGEON>(Definition.Protocol.CGNETMESSAGE_RESULT_CLEAR_WINDOW_DUNGEON);
+			Account account = data.account;
+			Character character = account == null ? null : account.FindCharacter(account.startCharType);
+			Data.CWindowDungeonInfo dungeon = WindowDungeon();
+			result.sItem = new ITEM.ENTITY();
+			if (character == null || eidGame == 0 || eidGame != windowDungeonGame)
+			{
+				Console.WriteLine("[Game]     window dungeon clear of game {0} refused", eidGame);
+				AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_INVALID_DATA);
+				connection.Send(result.ToByte());
+				return;
+			}
+			windowDungeonGame = 0;
+			Item stones = AddItem(account, dungeon.SoulStoneID, 1);
+			character.exp += dungeon.NormalExp;
+			for (int next = DungeonTables.NextExp(character.classType, character.level); next > 0 && character.exp >= next; next = DungeonTables.NextExp(character.classType, character.level))
+			{
+				character.exp -= next;
+				character.level++;
+			}
+			AnswerTo(result, request, 1);
+			result.uid = dungeon.m_UID;
+			result.windowDungeonStamina = dungeon.RefillStaminaCount - account.windowDungeonRunsUsed;
+			result.RefillStamina = dungeon.RefillStaminaCount;
+			result.getExp = dungeon.NormalExp;
+			result.sItem.eid = stones.eid;
+			result.sItem.cid = stones.cid;
+			result.sItem.nCount = 1;
+			result.eCharacter = Stamina(character);
+			Console.WriteLine("[Game]     window dungeon {0} cleared: soul stones {1} x{2}, exp +{3}, level {4}", dungeon.m_UID, stones.cid, stones.count, dungeon.NormalExp, character.level);
+			connection.Send(result.ToByte());
+		}
+
+		/// <summary>
+		/// GIVEUP_WINDOW_DUNGEON (the request names no game): the run under way ends with nothing given;
+		/// the run and stamina paid stay paid.
+		/// </summary>
+		void OnGiveUpWindowDungeon(Connection connection, byte[] frame)
+		{
+			SMESSAGE_REQUEST_GAME request = new SMESSAGE_REQUEST_GAME(frame);
+			SMESSAGE_RESULT_GIVEUP_WINDOW_DUNGEON result = Blank<SMESSAGE_RESULT_GIVEUP_WINDOW_DUNGEON>(Definition.Protocol.CGNETMESSAGE_RESULT_GIVEUP_WINDOW_DUNGEON);
+			Data.CWindowDungeonInfo dungeon = WindowDungeon();
+			windowDungeonGame = 0;
+			AnswerTo(result, request, data.account == null ? (int)ERROR_REASON.ERROR_REASON_NOACCOUNT_INFO : 1);
+			result.uid = dungeon.m_UID;
+			result.windowDungeonStamina = data.account == null ? 0 : dungeon.RefillStaminaCount - data.account.windowDungeonRunsUsed;
+			Console.WriteLine("[Game]     window dungeon {0} given up, runs left {1}", dungeon.m_UID, result.windowDungeonStamina);
+			connection.Send(result.ToByte());
+		}
+
 		/// <summary>
 		/// The window dungeon on offer (SNED_DATA_WINDOW_DUNGEON_LIST, pushed with check-in): open from
 		/// today for a week, stage 1's dungeon row and scene as its normal difficulty, the guardian 800001
-		/// as its boss and its soul stone 610002 as the reward, one hunter, every guardian kind allowed,
-		/// 3 runs.
+		/// as its boss and its soul stone 610002 as the reward (with 30 exp), one hunter, every guardian
+		/// kind allowed, 3 runs.
 		/// </summary>
 		static Data.CWindowDungeonInfo WindowDungeon()
 		{
@@ -344,6 +407,7 @@ namespace GameServer
 			dungeon.SceneName = "Stage01";
 			dungeon.HunterCount = 1;
 			dungeon.BossID = 800001;
+			dungeon.NormalExp = 30;
 			dungeon.AbleFire = dungeon.AbleWater = dungeon.AbleNature = dungeon.AbleLight = dungeon.AbleDark = 1;
 			dungeon.AbleMelee = dungeon.AbleTanker = dungeon.AbleRange = dungeon.AbleMagician = dungeon.AbleSupporter = 1;
 			return dungeon;

@@ -213,7 +213,8 @@ namespace Game.Tests
 		// The window dungeon the server pushes at check-in (open this week) shows its button on the
 		// map; its window gives the dungeon, its soul stone reward and the 3 runs WINDOW_DUNGEON_STAMINA
 		// left. Its team needs two guardians (without them the start only asks for them); with the two
-		// kept from an earlier visit, ENTER_WINDOW_DUNGEON takes a run and the stamina cost.
+		// kept from an earlier visit, ENTER_WINDOW_DUNGEON takes a run and the stamina cost. Cleared, it
+		// gives its soul stone and exp and leads back to the castle.
 		[Fact]
 		public void WindowDungeon_EnterTakesARunAndStamina() => GameSession.Run(game =>
 		{
@@ -246,6 +247,51 @@ namespace Game.Tests
 			Assert.Equal(stamina - 1, game.Server.Account.FindCharacter(game.Server.Account.startCharType).stamina);
 			Assert.True(game.RunUntil(() => Application.loadedLevelName == "Stage01" && StagePropertie.IsStageStart, 600), "the window dungeon's scene did not load:\n" + game.Screen());
 			Assert.Equal(GHGlobal.GameMode.WindowDungeon, StagePropertie.GameMode);
+			game.Wait(30);
+
+			// The boss dies (what MonsterFSM then calls on the manager; no boss spawns here): CLEAR_WINDOW_DUNGEON
+			// gives the soul stone and the exp; the result shows them, its home button leads to the castle.
+			int stones = game.Server.Account.items.Find(i => i.cid == 610002).count;
+			WindowDungeonManager.instance.ClearWindowDungeon();
+			typeof(WindowDungeonManager).GetMethod("ShowWindowDungeonResultUI", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(WindowDungeonManager.instance, new object[] { true });
+			const string Result = "StageUIRoot/Camera/Panel/MiddleAnchor/WindowDungeonResult/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Result + "RewardInfo/RewardLabels/lblRewardCnt  \"1\""), 600), "no result:\n" + game.Screen());
+			Assert.Contains(Result + "ExpGroup/ExpBar/OutputRewardExpBonus  \"+30\"", game.Screen());
+			Assert.Equal(stones + 1, game.Server.Account.items.Find(i => i.cid == 610002).count);
+			Assert.Equal(30, game.Server.Account.FindCharacter(game.Server.Account.startCharType).exp);
+			game.Click(Result + "Buttons/Home/BG");
+			Assert.True(game.RunUntil(() => StagePropertie.GameMode == GHGlobal.GameMode.Menu && StagePropertie.IsStageStart, 900), "the castle did not load:\n" + game.Screen());
+		});
+
+		// In the window dungeon (guardians kept from an earlier visit) the pause menu's home button asks
+		// to give up; "yes" fells the hero, the defeat result sends GIVEUP_WINDOW_DUNGEON and leads to the
+		// castle; the run stays used, nothing is given.
+		[Fact]
+		public void WindowDungeon_GiveUpFromThePauseMenu() => GameSession.Run(game =>
+		{
+			PlayerPrefs.SetInt("WindowDungeonGuardian01UID", 301);
+			PlayerPrefs.SetInt("WindowDungeonGuardian02UID", 302);
+			ReachMap(game);
+			int stones = game.Server.Account.items.Find(i => i.cid == 610002).count;
+			Assert.True(game.RunUntil(() => game.Screen().Contains("MenuAttackMonsterItemListUI/WindowDungeon/BtnWindowDungeon\n"), 90), "no window dungeon:\n" + game.Screen());
+			game.Click("MenuAttackMonsterItemListUI/WindowDungeon/BtnWindowDungeon");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("WindowDungeonPopup/BtnEnterStage\n"), 90), "no window dungeon window:\n" + game.Screen());
+			game.Click("MenuAttackMonsterPopUpUI/Camera/Panel/WindowDungeonPopup/BtnEnterStage");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("WindowDungeonGuardianChange/BtnStart\n"), 60), "no team window:\n" + game.Screen());
+			game.Click("MenuAttackMonsterPopUpUI/Camera/Panel/WindowDungeonGuardianChange/BtnStart");
+			Assert.True(game.RunUntil(() => Application.loadedLevelName == "Stage01" && StagePropertie.IsStageStart && GHMenu.instance != null, 600), "the window dungeon's scene did not load:\n" + game.Screen());
+			game.Wait(60);
+
+			game.Command("key Escape");
+			const string Menu = "StageUIRoot/Camera/Panel/MiddleAnchor/GHMenu/UI/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Menu + "MenuBtns/HomeButton\n"), 60), "no pause menu:\n" + game.Screen());
+			game.Click(Menu + "MenuBtns/HomeButton");
+			const string Confirm = "StageUIRoot/Camera/Panel/MiddleAnchor/ConfirmUI/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "ConfirmButton\n"), 60), "no give-up question:\n" + game.Screen());
+			game.Click(Confirm + "ConfirmButton");
+			Assert.True(game.RunUntil(() => StagePropertie.GameMode == GHGlobal.GameMode.Menu && StagePropertie.IsStageStart, 1200), "the castle did not load:\n" + game.Screen());
+			Assert.Equal(1, game.Server.Account.windowDungeonRunsUsed);
+			Assert.Equal(stones, game.Server.Account.items.Find(i => i.cid == 610002).count);
 		});
 
 		// The warrior has used today's day dungeon runs: the window shows 0 of 3 and its refill;
