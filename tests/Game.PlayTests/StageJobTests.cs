@@ -123,15 +123,18 @@ namespace Game.Tests
 			Assert.Equal(stamina - 1, GHGlobal.instance.CurrentCharacterStamina);
 		});
 
-		// Stage 1 cleared (its last boss's death opens the result, as MonsterFSM does): UPDATE_STAGE_CLEAR_INFO
-		// gives the all-clear crystals, the exp and a first box drawn from the stage's drop group to the
-		// account; the result shows the exp and level, the first box opens to the item, the paid second box
-		// is bought for crystals, and the map button (after the helper's friend offer) leads back to the map.
+		// Stage 1 cleared by the level 10 warrior (its last boss's death opens the result, as MonsterFSM
+		// does): UPDATE_STAGE_CLEAR_INFO gives the all-clear crystals, the exp (level 11) and a first box
+		// drawn from the stage's drop group to the account; the result shows the exp and level, the first box opens to the item, the paid second box
+		// is bought for crystals, and the map button (after the helper's friend offer) leads back to the map,
+		// which asks for a review as the top level rose past 10.
 		[Fact]
 		public void Stage_ClearShowsTheRewardsAndLeadsBackToTheMap() => GameSession.Run(game =>
 		{
-			ReachMap(game);
 			Character warrior = game.Server.Account.FindCharacter((int)ClassType.PC_Warrior);
+			warrior.level = 10;
+			game.Server.Account.maxCharacterLevel = 10;
+			ReachMap(game);
 			int crystals = game.Server.Account.crystal + game.Server.Account.crystalFree;
 			game.Click("MenuAttackMonster/Anchor/Panel/FirstContinent/StageBtn/1/NumberButton");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Popup + "BtnEnterStage"), 150), "no stage information:\n" + game.Screen());
@@ -141,14 +144,17 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => GHStage.instance != null && StagePropertie.IsStageStart && GHStage.IsFight, 900), "the stage did not start:\n" + game.Screen());
 			game.Wait(30);
 
+			Player.SelectPlayer.SetStageEarnedExp(1000);	// the monsters' exp: level 10's nextExp
 			StageResultUI.instance.ShowUI(true);	// the last boss's death (no boss spawns here)
 			const string Result = "StageUIRoot/Camera/Panel/MiddleAnchor/StageResultUI/";
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Result + "Exp  \"+"), 120), "no result:\n" + game.Screen());
 			Assert.Equal(crystals + 5, game.Server.Account.crystal + game.Server.Account.crystalFree);
 			Assert.NotEqual(0, StageResultUI.instance.dropItemID);
 			Assert.Contains(game.Server.Account.items, i => i.cid == StageResultUI.instance.dropItemID);
-			Assert.Contains(Result + "Level  \"Lv " + warrior.level + "\"", game.Screen());
-			Assert.Equal(warrior.level, GHGlobal.classAttributeMap[ClassType.PC_Warrior].Level);
+			Assert.Contains(Result + "Level  \"Lv 11\"", game.Screen());
+			Assert.Contains(Result + "Exp  \"+1000\"", game.Screen());
+			Assert.Equal(11, warrior.level);
+			Assert.Equal(11, GHGlobal.instance.userInfo.MaxLevel);
 			game.Wait(60);
 			game.Click(Result + "Box1");
 			Assert.True(game.RunUntil(() => StageResultUI.instance.isOnMenuButton, 300), "the box did not open:\n" + game.Screen());
@@ -171,6 +177,8 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => game.Screen().Contains("AddFriendWindow/FriendNickName  \"Aria\""), 60), "no friend offer:\n" + game.Screen());
 			game.Click("StageUIRoot/Camera/Panel/MiddleAnchor/AddFriendWindow/BtnCancel");
 			Assert.True(game.RunUntil(() => GameObject.Find("MenuAttackMonster/Anchor/Panel/FirstContinent/StageBtn/1/NumberButton/StageIcon") != null, 900), "the map did not load:\n" + game.Screen());
+			// The top level rose past 10: the map asks for a review (answered OK).
+			Assert.True(game.RunUntil(() => GHGlobal.instance.DisableReviewAnswer, 300), "no review prompt:\n" + game.Screen());
 		});
 
 		// The hero falls in stage 1: the revive window offers a
