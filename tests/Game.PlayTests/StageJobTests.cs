@@ -302,6 +302,38 @@ namespace Game.Tests
 			Assert.Equal(stones, game.Server.Account.items.Find(i => i.cid == 610002).count);
 		});
 
+		// The day dungeon entered from its window with a helper (a run taken) and cleared (its last boss's
+		// death): UPDATE_STAGE_CLEAR_INFO gives its crystals and a first box to the account and the
+		// inventory, the result shows its boxes, and the map button leads back to the map.
+		[Fact]
+		public void DayDungeon_ClearGivesItsRewards() => GameSession.Run(game =>
+		{
+			Character warrior = game.Server.Account.FindCharacter((int)ClassType.PC_Warrior);
+			ReachMap(game);
+			int crystals = game.Server.Account.crystal + game.Server.Account.crystalFree;
+			const string Window = "MenuAttackMonsterPopUpUI/Camera/Panel/DayDungeonInfoUI/";
+			game.Click("MenuAttackMonsterItemListUI/EventDungeon/BtnEventDungeon");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "PlayInfo/Warrior/icon_Warrior_Cnt  \"3 / 3\""), 150), "no day dungeon:\n" + game.Screen());
+			game.Click(Window + "AttackStart");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(HelperBox + "friendNickName  \"Aria\""), 300), "no recommended helper:\n" + game.Screen());
+			StartWithHelper(game);
+			Assert.True(game.RunUntil(() => GHStage.instance != null && StagePropertie.IsStageStart && GHStage.IsFight, 900), "the day dungeon did not start:\n" + game.Screen());
+			Assert.Equal(2, warrior.dayDungeonStamina);
+			game.Wait(30);
+
+			StageResultUI.instance.ShowUI(true);	// the last boss's death (no boss spawns here)
+			const string Result = "StageUIRoot/Camera/Panel/MiddleAnchor/StageResultUI/";
+			Assert.True(game.RunUntil(() => StageResultUI.instance.dropItemID != 0 && game.Screen().Contains(Result + "Box1\n"), 120), "no result:\n" + game.Screen());
+			Assert.Equal(crystals + 5, game.Server.Account.crystal + game.Server.Account.crystalFree);
+			Assert.Contains(game.Server.Account.items, i => i.cid == StageResultUI.instance.dropItemID);
+			Assert.True(GHGlobal.inventoryItemUIDMap.ContainsKey(game.Server.Account.items.Find(i => i.cid == StageResultUI.instance.dropItemID).eid));
+			game.Wait(60);
+			game.Click(Result + "BtnSelectMap");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("AddFriendWindow/BtnCancel\n"), 60), "no friend offer:\n" + game.Screen());
+			game.Click("StageUIRoot/Camera/Panel/MiddleAnchor/AddFriendWindow/BtnCancel");
+			Assert.True(game.RunUntil(() => GameObject.Find("MenuAttackMonster/Anchor/Panel/FirstContinent/StageBtn/1/NumberButton/StageIcon") != null, 900), "the map did not load:\n" + game.Screen());
+		});
+
 		// The warrior has used today's day dungeon runs: the window shows 0 of 3 and its refill;
 		// the refill (RESET_DAYDUNGEON) costs the code's 30 crystals and gives the 3 runs back.
 		[Fact]
