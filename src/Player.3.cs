@@ -651,6 +651,7 @@ public partial class Player : Attackable
 		}
 		else
 			InitSelectPlayer();
+		
 		StartCoroutine(InitAssetBundleRedyToLoad());
 	}
 
