@@ -40,12 +40,14 @@ namespace Game.Tests
 		}
 
 		// Stage 1: its information shows the stamina cost; with a recommended helper chosen the
-		// stage is entered (ENTER_STAGE takes the cost from the account) and its scene starts.
+		// stage is entered (ENTER_STAGE takes the cost from the account and credits the helper's
+		// medals) and its scene starts.
 		[Fact]
 		public void Stage_EnterWithHelperStartsTheStage() => GameSession.Run(game =>
 		{
 			ReachMap(game);
 			int stamina = game.Server.Account.FindCharacter(game.Server.Account.startCharType).stamina;
+			int medals = game.Server.Account.medal;
 
 			game.Click("MenuAttackMonster/Anchor/Panel/FirstContinent/StageBtn/1/NumberButton");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Popup + "content1  \"Stage 1\""), 150), "no stage information:\n" + game.Screen());
@@ -67,13 +69,18 @@ namespace Game.Tests
 			Assert.Equal(1001, StagePropertie.StageID);
 			Assert.Equal(stamina - 1, game.Server.Account.FindCharacter(game.Server.Account.startCharType).stamina);
 			Assert.Equal(stamina - 1, GHGlobal.instance.CurrentCharacterStamina);
+			Assert.Equal(medals + 5, game.Server.Account.medal);	// Aria is no friend
+			Assert.Equal(medals + 5, GHGlobal.instance.UserMedalPoint);
 		});
 
-		// Back in stage 1 (the back key) the pause menu shows the stage; its home button asks to give
-		// up; "no" keeps the stage, "yes" sends STAGE_GIVEUP: the castle loads and the stamina paid stays paid.
+		// In stage 1 the HUD's HP potion (the warrior's equipped 5) heals the hurt hero: USE_ITEM takes one
+		// from the account and the button shows 4. Back (the back key) the pause menu shows the stage; its
+		// home button asks to give up; "no" keeps the stage, "yes" sends STAGE_GIVEUP: the castle loads
+		// and the stamina paid stays paid.
 		[Fact]
 		public void Stage_GiveUpFromThePauseMenuReturnsToTheCastle() => GameSession.Run(game =>
 		{
+			game.Server.Account.FindCharacter((int)ClassType.PC_Warrior).hpPotion = 104;
 			ReachMap(game);
 			int stamina = game.Server.Account.FindCharacter(game.Server.Account.startCharType).stamina;
 			game.Click("MenuAttackMonster/Anchor/Panel/FirstContinent/StageBtn/1/NumberButton");
@@ -84,13 +91,23 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => GHStage.instance != null && StagePropertie.IsStageStart && GHMenu.instance != null, 900), "the stage did not start:\n" + game.Screen());
 			game.Wait(30);
 
+			const string Potion = "StageUIRoot/Camera/NoneStaticPanel/HUD/BottomRight/BtnHpPotion";
+			Assert.Contains(Potion + "/Count  \"5\"", game.Screen());
+			Assert.Contains("StageUIRoot/Camera/NoneStaticPanel/HUD/BottomLeft/virtualPad", game.Screen());
+			Player.SelectPlayer.SetHP(Player.SelectPlayer.HpMax / 2);	// no monster here to hurt the hero
+			game.Click(Potion);
+			Assert.True(game.RunUntil(() => game.Server.Account.items.Find(i => i.eid == 104).count == 4, 60), "no potion used:\n" + game.Screen());
+			Assert.Contains(Potion + "/Count  \"4\"", game.Screen());
+
 			const string Menu = "StageUIRoot/Camera/Panel/MiddleAnchor/GHMenu/UI/";
 			game.Command("key Escape");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Menu + "StageQuest/StageName  \"Stage 1\""), 60), "no pause menu:\n" + game.Screen());
 			Assert.Equal(Menu + "StageQuest/StageIndex  \"Stage 1\"", Array.Find(game.Screen().Split('\n'), line => line.StartsWith(Menu + "StageQuest/StageIndex")));
 			// A "no" to the give-up question keeps the stage.
+			Assert.Contains(Menu + "MenuBtns/HomeButton/New Text  \"Home\"", game.Screen());
 			game.Click(Menu + "MenuBtns/HomeButton");
 			Assert.True(game.RunUntil(() => GiveUpStage.instance.Live_GiveUpStageObj(), 30), "no give-up question:\n" + game.Screen());
+			Assert.Contains("GiveUpStage/DefaultGiveUp  \"Give up this stage?\"", game.Screen());
 			game.Click("StageUIRoot/Camera/Panel/MiddleAnchor/GiveUpStage/BtnCancel");
 			Assert.True(game.RunUntil(() => !GiveUpStage.instance.Live_GiveUpStageObj(), 30), "the give-up question stayed:\n" + game.Screen());
 			game.Wait(15);
@@ -106,10 +123,106 @@ namespace Game.Tests
 			Assert.Equal(stamina - 1, GHGlobal.instance.CurrentCharacterStamina);
 		});
 
+		// Stage 1 cleared by the level 10 warrior (its last boss's death opens the result, as MonsterFSM
+		// does): UPDATE_STAGE_CLEAR_INFO gives the all-clear crystals, the exp (level 11) and a first box
+		// drawn from the stage's drop group to the account; the result shows the exp and level, the first box opens to the item, the paid second box
+		// is bought for crystals, and the map button (after the helper's friend offer) leads back to the map,
+		// which asks for a review as the top level rose past 10.
+		[Fact]
+		public void Stage_ClearShowsTheRewardsAndLeadsBackToTheMap() => GameSession.Run(game =>
+		{
+			Character warrior = game.Server.Account.FindCharacter((int)ClassType.PC_Warrior);
+			warrior.level = 10;
+			game.Server.Account.maxCharacterLevel = 10;
+			ReachMap(game);
+			int crystals = game.Server.Account.crystal + game.Server.Account.crystalFree;
+			game.Click("MenuAttackMonster/Anchor/Panel/FirstContinent/StageBtn/1/NumberButton");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Popup + "BtnEnterStage"), 150), "no stage information:\n" + game.Screen());
+			game.Click(Popup + "BtnEnterStage");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(HelperBox + "friendNickName  \"Aria\""), 300), "no recommended helper:\n" + game.Screen());
+			StartWithHelper(game);
+			Assert.True(game.RunUntil(() => GHStage.instance != null && StagePropertie.IsStageStart && GHStage.IsFight, 900), "the stage did not start:\n" + game.Screen());
+			game.Wait(30);
+
+			Player.SelectPlayer.SetStageEarnedExp(1000);	// the monsters' exp: level 10's nextExp
+			StageResultUI.instance.ShowUI(true);	// the last boss's death (no boss spawns here)
+			const string Result = "StageUIRoot/Camera/Panel/MiddleAnchor/StageResultUI/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Result + "Exp  \"+"), 120), "no result:\n" + game.Screen());
+			Assert.Equal(crystals + 5, game.Server.Account.crystal + game.Server.Account.crystalFree);
+			Assert.NotEqual(0, StageResultUI.instance.dropItemID);
+			Assert.Contains(game.Server.Account.items, i => i.cid == StageResultUI.instance.dropItemID);
+			Assert.Contains(Result + "Level  \"Lv 11\"", game.Screen());
+			Assert.Contains(Result + "Exp  \"+1000\"", game.Screen());
+			Assert.Equal(11, warrior.level);
+			Assert.Equal(11, GHGlobal.instance.userInfo.MaxLevel);
+			game.Wait(60);
+			game.Click(Result + "Box1");
+			Assert.True(game.RunUntil(() => StageResultUI.instance.isOnMenuButton, 300), "the box did not open:\n" + game.Screen());
+			Assert.True(StageRewardButton.SelectedItemButton.isOpenedBox);
+			// The paid second box: its 10 crystals (bonusItemBoxCost) are asked, STAGE_CASH_REWARD_ITEM takes
+			// them and gives the item, and a second box opens to it.
+			const string Confirm = "StageUIRoot/Camera/Panel/MiddleAnchor/ConfirmUI/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "ConfirmButton\n"), 60), "no second box offer:\n" + game.Screen());
+			game.Click(Confirm + "ConfirmButton");
+			Assert.True(game.RunUntil(() => StageResultUI.instance.isActiveSecondBox, 60), "no second box:\n" + game.Screen());
+			Assert.Equal(crystals + 5 - 10, game.Server.Account.crystal + game.Server.Account.crystalFree);
+			Assert.Equal(crystals + 5 - 10, GHGlobal.instance.UserCrystal);
+			Assert.Contains(game.Server.Account.items, i => i.cid == StageResultUI.instance.cashStageRewardItemID);
+			game.Wait(30);
+			game.Click(Result + "Box2");
+			Assert.True(game.RunUntil(() => StageRewardButton.SelectedItemButton.name == "Box2" && StageRewardButton.SelectedItemButton.isOpenedBox, 300), "the second box did not open:\n" + game.Screen());
+
+			game.Click(Result + "BtnSelectMap");
+			// The helper (not a friend yet) is offered as a friend first; "no" goes on to the map.
+			Assert.True(game.RunUntil(() => game.Screen().Contains("AddFriendWindow/FriendNickName  \"Aria\""), 60), "no friend offer:\n" + game.Screen());
+			game.Click("StageUIRoot/Camera/Panel/MiddleAnchor/AddFriendWindow/BtnCancel");
+			Assert.True(game.RunUntil(() => GameObject.Find("MenuAttackMonster/Anchor/Panel/FirstContinent/StageBtn/1/NumberButton/StageIcon") != null, 900), "the map did not load:\n" + game.Screen());
+			// The top level rose past 10: the map asks for a review (answered OK).
+			Assert.True(game.RunUntil(() => GHGlobal.instance.DisableReviewAnswer, 300), "no review prompt:\n" + game.Screen());
+		});
+
+		// The hero falls in stage 1: the revive window offers a
+		// revive for the configured crystals; it is taken (USE_CRYSTAL) and the hero stands again. Fallen
+		// again, the window's give-up (STAGE_GIVEUP) leads to the castle.
+		[Fact]
+		public void Stage_HeroDiesRevivesForCrystalsOrGivesUp() => GameSession.Run(game =>
+		{
+			ReachMap(game);
+			int crystals = game.Server.Account.crystal + game.Server.Account.crystalFree;
+			game.Click("MenuAttackMonster/Anchor/Panel/FirstContinent/StageBtn/1/NumberButton");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Popup + "BtnEnterStage"), 150), "no stage information:\n" + game.Screen());
+			game.Click(Popup + "BtnEnterStage");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(HelperBox + "friendNickName  \"Aria\""), 300), "no recommended helper:\n" + game.Screen());
+			StartWithHelper(game);
+			Assert.True(game.RunUntil(() => GHStage.instance != null && StagePropertie.IsStageStart && GHStage.IsFight, 900), "the stage did not start:\n" + game.Screen());
+			game.Wait(30);
+
+			const string Revive = "StageUIRoot/Camera/Panel/MiddleAnchor/ReviveUI/";
+			Player.SelectPlayer.SetHP(0);	// no monster here to fell the hero
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Revive + "BtnRevive\n"), 200), "no revive window:\n" + game.Screen());
+			int price = (int)GlobalData.instance.configDataMap["CharacterRevival"];
+			Assert.Contains(Revive + "BtnRevive/Price  \"" + price + "\"", game.Screen());
+			game.Click(Revive + "BtnRevive");
+			const string Confirm = "StageUIRoot/Camera/Panel/MiddleAnchor/ConfirmUI/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "ConfirmButton\n"), 30), "no revive question:\n" + game.Screen());
+			game.Click(Confirm + "ConfirmButton");
+			Assert.True(game.RunUntil(() => game.Server.Account.crystal + game.Server.Account.crystalFree == crystals - price, 60), "no crystals taken:\n" + game.Screen());
+			Assert.False(Player.SelectPlayer.IsDie());
+			Assert.DoesNotContain(Revive + "BtnRevive\n", game.Screen());
+
+			Player.SelectPlayer.SetHP(0);	// no monster here to fell the hero
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Revive + "BtnCancel\n"), 200), "no revive window:\n" + game.Screen());
+			game.Click(Revive + "BtnCancel");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "ConfirmButton\n"), 30), "no give-up question:\n" + game.Screen());
+			game.Click(Confirm + "ConfirmButton");
+			Assert.True(game.RunUntil(() => StagePropertie.GameMode == GHGlobal.GameMode.Menu && StagePropertie.IsStageStart, 900), "the castle did not load:\n" + game.Screen());
+		});
+
 		// The window dungeon the server pushes at check-in (open this week) shows its button on the
 		// map; its window gives the dungeon, its soul stone reward and the 3 runs WINDOW_DUNGEON_STAMINA
 		// left. Its team needs two guardians (without them the start only asks for them); with the two
-		// kept from an earlier visit, ENTER_WINDOW_DUNGEON takes a run and the stamina cost.
+		// kept from an earlier visit, ENTER_WINDOW_DUNGEON takes a run and the stamina cost. Cleared, it
+		// gives its soul stone and exp and leads back to the castle.
 		[Fact]
 		public void WindowDungeon_EnterTakesARunAndStamina() => GameSession.Run(game =>
 		{
@@ -126,7 +239,7 @@ namespace Game.Tests
 			game.Click(Window + "BtnEnterStage");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Team + "BtnStart/StaminaCnt  \"1\""), 60), "no team window:\n" + game.Screen());
 			game.Click(Team + "BtnStart");
-			Assert.True(game.RunUntil(() => game.Screen().Contains("OnlyConfirmUI/LabelDescription  \"Choose the two guardians that go with you.\""), 60), "no guardian question:\n" + game.Screen());
+			Assert.True(game.RunUntil(() => game.Screen().Contains("OnlyConfirmUI/LabelDescription  \"Choose a helper guardian.\""), 60), "no guardian question:\n" + game.Screen());
 			Assert.Equal(0, game.Server.Account.windowDungeonRunsUsed);
 			game.Click("MenuAttackMonsterConfirmUI/Camera/Anchor/Panel/OnlyConfirmUI/ConfirmButton");
 			game.Click(Team + "BtnClose");
@@ -142,6 +255,83 @@ namespace Game.Tests
 			Assert.Equal(stamina - 1, game.Server.Account.FindCharacter(game.Server.Account.startCharType).stamina);
 			Assert.True(game.RunUntil(() => Application.loadedLevelName == "Stage01" && StagePropertie.IsStageStart, 600), "the window dungeon's scene did not load:\n" + game.Screen());
 			Assert.Equal(GHGlobal.GameMode.WindowDungeon, StagePropertie.GameMode);
+			game.Wait(30);
+
+			// The boss dies (what MonsterFSM then calls on the manager; no boss spawns here): CLEAR_WINDOW_DUNGEON
+			// gives the soul stone and the exp; the result shows them, its home button leads to the castle.
+			int stones = game.Server.Account.items.Find(i => i.cid == 610002).count;
+			WindowDungeonManager.instance.ClearWindowDungeon();
+			typeof(WindowDungeonManager).GetMethod("ShowWindowDungeonResultUI", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(WindowDungeonManager.instance, new object[] { true });
+			const string Result = "StageUIRoot/Camera/Panel/MiddleAnchor/WindowDungeonResult/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Result + "RewardInfo/RewardLabels/lblRewardCnt  \"1\""), 600), "no result:\n" + game.Screen());
+			Assert.Contains(Result + "ExpGroup/ExpBar/OutputRewardExpBonus  \"+30\"", game.Screen());
+			Assert.Equal(stones + 1, game.Server.Account.items.Find(i => i.cid == 610002).count);
+			Assert.Equal(30, game.Server.Account.FindCharacter(game.Server.Account.startCharType).exp);
+			game.Click(Result + "Buttons/Home/BG");
+			Assert.True(game.RunUntil(() => StagePropertie.GameMode == GHGlobal.GameMode.Menu && StagePropertie.IsStageStart, 900), "the castle did not load:\n" + game.Screen());
+		});
+
+		// In the window dungeon (guardians kept from an earlier visit) the pause menu's home button asks
+		// to give up; "yes" fells the hero, the defeat result sends GIVEUP_WINDOW_DUNGEON and leads to the
+		// castle; the run stays used, nothing is given.
+		[Fact]
+		public void WindowDungeon_GiveUpFromThePauseMenu() => GameSession.Run(game =>
+		{
+			PlayerPrefs.SetInt("WindowDungeonGuardian01UID", 301);
+			PlayerPrefs.SetInt("WindowDungeonGuardian02UID", 302);
+			ReachMap(game);
+			int stones = game.Server.Account.items.Find(i => i.cid == 610002).count;
+			Assert.True(game.RunUntil(() => game.Screen().Contains("MenuAttackMonsterItemListUI/WindowDungeon/BtnWindowDungeon\n"), 90), "no window dungeon:\n" + game.Screen());
+			game.Click("MenuAttackMonsterItemListUI/WindowDungeon/BtnWindowDungeon");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("WindowDungeonPopup/BtnEnterStage\n"), 90), "no window dungeon window:\n" + game.Screen());
+			game.Click("MenuAttackMonsterPopUpUI/Camera/Panel/WindowDungeonPopup/BtnEnterStage");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("WindowDungeonGuardianChange/BtnStart\n"), 60), "no team window:\n" + game.Screen());
+			game.Click("MenuAttackMonsterPopUpUI/Camera/Panel/WindowDungeonGuardianChange/BtnStart");
+			Assert.True(game.RunUntil(() => Application.loadedLevelName == "Stage01" && StagePropertie.IsStageStart && GHMenu.instance != null, 600), "the window dungeon's scene did not load:\n" + game.Screen());
+			game.Wait(60);
+
+			game.Command("key Escape");
+			const string Menu = "StageUIRoot/Camera/Panel/MiddleAnchor/GHMenu/UI/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Menu + "MenuBtns/HomeButton\n"), 60), "no pause menu:\n" + game.Screen());
+			game.Click(Menu + "MenuBtns/HomeButton");
+			const string Confirm = "StageUIRoot/Camera/Panel/MiddleAnchor/ConfirmUI/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "ConfirmButton\n"), 60), "no give-up question:\n" + game.Screen());
+			game.Click(Confirm + "ConfirmButton");
+			Assert.True(game.RunUntil(() => StagePropertie.GameMode == GHGlobal.GameMode.Menu && StagePropertie.IsStageStart, 1200), "the castle did not load:\n" + game.Screen());
+			Assert.Equal(1, game.Server.Account.windowDungeonRunsUsed);
+			Assert.Equal(stones, game.Server.Account.items.Find(i => i.cid == 610002).count);
+		});
+
+		// The day dungeon entered from its window with a helper (a run taken) and cleared (its last boss's
+		// death): UPDATE_STAGE_CLEAR_INFO gives its crystals and a first box to the account and the
+		// inventory, the result shows its boxes, and the map button leads back to the map.
+		[Fact]
+		public void DayDungeon_ClearGivesItsRewards() => GameSession.Run(game =>
+		{
+			Character warrior = game.Server.Account.FindCharacter((int)ClassType.PC_Warrior);
+			ReachMap(game);
+			int crystals = game.Server.Account.crystal + game.Server.Account.crystalFree;
+			const string Window = "MenuAttackMonsterPopUpUI/Camera/Panel/DayDungeonInfoUI/";
+			game.Click("MenuAttackMonsterItemListUI/EventDungeon/BtnEventDungeon");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "PlayInfo/Warrior/icon_Warrior_Cnt  \"3 / 3\""), 150), "no day dungeon:\n" + game.Screen());
+			game.Click(Window + "AttackStart");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(HelperBox + "friendNickName  \"Aria\""), 300), "no recommended helper:\n" + game.Screen());
+			StartWithHelper(game);
+			Assert.True(game.RunUntil(() => GHStage.instance != null && StagePropertie.IsStageStart && GHStage.IsFight, 900), "the day dungeon did not start:\n" + game.Screen());
+			Assert.Equal(2, warrior.dayDungeonStamina);
+			game.Wait(30);
+
+			StageResultUI.instance.ShowUI(true);	// the last boss's death (no boss spawns here)
+			const string Result = "StageUIRoot/Camera/Panel/MiddleAnchor/StageResultUI/";
+			Assert.True(game.RunUntil(() => StageResultUI.instance.dropItemID != 0 && game.Screen().Contains(Result + "Box1\n"), 120), "no result:\n" + game.Screen());
+			Assert.Equal(crystals + 5, game.Server.Account.crystal + game.Server.Account.crystalFree);
+			Assert.Contains(game.Server.Account.items, i => i.cid == StageResultUI.instance.dropItemID);
+			Assert.True(GHGlobal.inventoryItemUIDMap.ContainsKey(game.Server.Account.items.Find(i => i.cid == StageResultUI.instance.dropItemID).eid));
+			game.Wait(60);
+			game.Click(Result + "BtnSelectMap");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("AddFriendWindow/BtnCancel\n"), 60), "no friend offer:\n" + game.Screen());
+			game.Click("StageUIRoot/Camera/Panel/MiddleAnchor/AddFriendWindow/BtnCancel");
+			Assert.True(game.RunUntil(() => GameObject.Find("MenuAttackMonster/Anchor/Panel/FirstContinent/StageBtn/1/NumberButton/StageIcon") != null, 900), "the map did not load:\n" + game.Screen());
 		});
 
 		// The warrior has used today's day dungeon runs: the window shows 0 of 3 and its refill;
