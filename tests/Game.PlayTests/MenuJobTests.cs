@@ -259,8 +259,8 @@ namespace Game.Tests
 		const string Options = "MenuContentsUI/Camera/Panel/MiddleAnchor/NewOptionGV/";
 
 		// Options, normal tab: boss raid (2) and user mail (8) off leave guild mail (4) and stamina
-		// (16), sent when the window closes and kept in the options; push off and the low
-		// resolution are kept for the next opening; the info tab shows the licences.
+		// (16), sent when the window closes and kept in the options; push off, the low resolution
+		// and the music volume moved to 0.3 are kept for the next opening; the info tab shows the licences.
 		[Fact]
 		public void OptionsNormalTab_PushBitsAreSentOnCloseAndSettingsKept() => GameSession.Run(game =>
 		{
@@ -274,6 +274,7 @@ namespace Game.Tests
 			game.Click(Tab + "Right/Mail/Checkbox");
 			game.Click(Tab + "Right/PushAlarm/Checkbox");
 			game.Click(Tab + "LeftMid/Resolution/Btn1");
+			game.Input(Tab + "LeftTop/SliderBgSound", "0.3");
 			Assert.Equal(30, game.Server.Account.pushSet);
 			game.Click(Options + "BtnClose");
 
@@ -289,6 +290,7 @@ namespace Game.Tests
 			string screen = game.Screen();
 			Assert.Contains(Tab + "LeftMid/Resolution/Btn1/BtnD_On", screen);
 			Assert.DoesNotContain(Tab + "LeftMid/Resolution/Btn3/BtnD_On", screen);
+			Assert.Contains(Tab + "LeftTop/SliderBgSound  \"0.3\"", screen);
 
 			// The info tab's licence window shows its text and closes.
 			game.Click(Options + "Taps/Info/Image");
