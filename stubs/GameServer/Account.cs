@@ -187,6 +187,22 @@ namespace GameServer
 
 		public int infiniteWarStamina;
 		public int arenaStamina;
+		/// <summary>
+		/// Arena (monster league) points of the season and of the week, and the wins in a row
+		/// (UPDATE_MONSTER_ARENA_INFO, Arena.cs).
+		/// </summary>
+		public int arenaPoint;
+		public int arenaPointWeek;
+		public int arenaWinStreak;
+		/// <summary>
+		/// The infinite war's best score (INFINITE_WAR_RESULT).
+		/// </summary>
+		public int infiniteWarBestPoint;
+		/// <summary>
+		/// The crusade's team (CRUSADE_DEPLOY): the guardians and their HP in percent, kept from
+		/// battle to battle (CRUSADE_UPDATE).
+		/// </summary>
+		public List<CrusadeGuardian> crusadeGuardians = new List<CrusadeGuardian>();
 		public int bossRaidStamina;
 		public int guildBossStamina;
 		/// <summary>
@@ -315,6 +331,12 @@ namespace GameServer
 		public int mainAttacker;
 		public int subAttacker;
 		public long[] runes = new long[4];
+	}
+
+	public class CrusadeGuardian
+	{
+		public long eid;
+		public float hp = 100f;
 	}
 
 	public class Rune

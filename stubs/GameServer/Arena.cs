@@ -1,8 +1,10 @@
-// Stand-in for the game server: the arena (monster league) match search and season ends, the infinite
-// war's start and the crusade's status. The opponents are the other players the server knows (account.json
+// Stand-in for the game server: the arena (monster league) match search, entry, result and season ends,
+// the infinite war's start and result and the crusade's status, enemy, team and result. The opponents are the other players the server knows (account.json
 // "players"); each defends with its partner guardian.
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json;
 using Server;
 using static Server.MsgStruct;
 
@@ -122,6 +124,7 @@ namespace GameServer
 			else if (command == 2)
 			{
 				crusadeRound = 0;
+				crusadeEnemyHp.Clear();
 			}
 			// CRUSADE_STATUS: 0 available to start, 1 started.
 			result.status = crusadeRound > 0 ? 1 : 0;
@@ -131,6 +134,253 @@ namespace GameServer
 			Console.WriteLine("[Game]     crusade command {0}: status {1}, round {2}", command, result.status, crusadeRound);
 			AnswerTo(result, request, 1);
 			connection.Send(result.ToByte());
+		}
+
+		/// <summary>
+		/// ENTER_MONSTER_ARENA: a match costs one arena attempt, or one crystal when the client
+		/// enters with a crystal (nEnterUseCrystal). Not enough: ERROR_REASON_INVALID_DATA.
+		/// </summary>
+		void OnEnterMonsterArena(Connection connection, byte[] frame)
+		{
+			SMESSAGE_REQUEST_ENTER_MONSTER_ARENA request = new SMESSAGE_REQUEST_ENTER_MONSTER_ARENA(frame);
+			SMESSAGE_RESULT_ENTER_MONSTER_ARENA result = Blank<SMESSAGE_RESULT_ENTER_MONSTER_ARENA>(Definition.Protocol.CGNETMESSAGE_RESULT_ENTER_MONSTER_ARENA);
+			Account account = data.account;
+			bool crystal = request.nEnterUseCrystal != 0;
+			if (account == null || (crystal ? Money(account, REWARD_TYPE.eREWARD_CRYSTAL) < 1 : account.arenaStamina < 1))
+			{
+				AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_INVALID_DATA);
+				connection.Send(result.ToByte());
+				return;
+			}
+			if (crystal)
+				Spend(account, REWARD_TYPE.eREWARD_CRYSTAL, 1);
+			else
+				--account.arenaStamina;
+			result.nUpdateStamina = account.arenaStamina;
+			result.timeRefresh = AccountRecords.Time(DateTime.Now);
+			Console.WriteLine("[Game]     arena entered: attempts {0}", account.arenaStamina);
+			AnswerTo(result, request, 1);
+			connection.Send(result.ToByte());
+		}
+
+		// The stand-in's arena rule: a win gives 100 points plus 10 for each win in a row before it,
+		// a loss takes 50 (not below 0).
+		const int ArenaWinPoint = 100, ArenaStreakPoint = 10, ArenaLossPoint = 50;
+
+		/// <summary>
+		/// UPDATE_MONSTER_ARENA_INFO: the match's result (bMAResult) moves the season's and the
+		/// week's points; the grade is the highest row of monsterArenaAttributes whose point the
+		/// season's points reach. Rising to a grade gives its reward (cashType, rewardMedal) in
+		/// infoReward; otherwise infoReward is eREWARD_NONE.
+		/// </summary>
+		void OnUpdateMonsterArenaInfo(Connection connection, byte[] frame)
+		{
+			SMESSAGE_REQUEST_UPDATE_MONSTER_ARENA_INFO request = new SMESSAGE_REQUEST_UPDATE_MONSTER_ARENA_INFO(frame);
+			SMESSAGE_RESULT_UPDATE_MONSTER_ARENA_INFO result = Blank<SMESSAGE_RESULT_UPDATE_MONSTER_ARENA_INFO>(Definition.Protocol.CGNETMESSAGE_RESULT_UPDATE_MONSTER_ARENA_INFO);
+			Account account = data.account;
+			if (account == null)
+			{
+				AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_NOACCOUNT_INFO);
+				connection.Send(result.ToByte());
+				return;
+			}
+			int oldGrade = ArenaGrade(account.arenaPoint);
+			result.nPreviousPoint = account.arenaPoint;
+			result.nPreviousPointWeek = account.arenaPointWeek;
+			int change;
+			if (request.bMAResult)
+			{
+				result.nPointSuccessive = ArenaStreakPoint * account.arenaWinStreak;
+				change = ArenaWinPoint + result.nPointSuccessive;
+				++account.arenaWinStreak;
+			}
+			else
+			{
+				change = -Math.Min(ArenaLossPoint, account.arenaPoint);
+				account.arenaWinStreak = 0;
+			}
+			account.arenaPoint += change;
+			account.arenaPointWeek = Math.Max(0, account.arenaPointWeek + change);
+			int grade = ArenaGrade(account.arenaPoint);
+			result.infoReward.nType = (int)REWARD_TYPE.eREWARD_NONE;
+			if (grade > oldGrade)
+			{
+				JsonElement? row = GuardianTables.Find("monsterArenaAttributes", "index", grade);
+				REWARD_TYPE type;
+				Enum.TryParse(GuardianTables.Text(row, "cashType"), out type);
+				int count = GuardianTables.Int(row, "rewardMedal");
+				result.infoReward.cid = GuardianTables.Int(row, "itemID");
+				result.infoReward.eid = GiveReward(account, type, result.infoReward.cid, count);
+				result.infoReward.nType = (int)type;
+				result.infoReward.nAdditionalInfo = count;
+			}
+			result.nMedal = account.medal;
+			result.nPoint = account.arenaPoint;
+			result.nPointWeek = account.arenaPointWeek;
+			result.nGrade = grade;
+			Console.WriteLine("[Game]     arena {0} against {1}: points {2} (week {3}), grade {4}, medals {5}",
+				request.bMAResult ? "won" : "lost", request.eidEnemy, account.arenaPoint, account.arenaPointWeek, grade, account.medal);
+			AnswerTo(result, request, 1);
+			connection.Send(result.ToByte());
+		}
+
+		static int ArenaGrade(int point)
+		{
+			int grade = 0;
+			for (int index = 1; GuardianTables.Find("monsterArenaAttributes", "index", index) is JsonElement row; ++index)
+			{
+				if (GuardianTables.Int(row, "point") <= point)
+					grade = index;
+			}
+			return grade;
+		}
+
+		/// <summary>
+		/// INFINITE_WAR_RESULT: the gold picked up (nTakeGold) goes to the account and the score
+		/// (nIWPoint) is kept when it beats the best; the reply carries the account's gold.
+		/// </summary>
+		void OnInfiniteWarResult(Connection connection, byte[] frame)
+		{
+			SMESSAGE_REQUEST_INFINIT_WAR_END request = new SMESSAGE_REQUEST_INFINIT_WAR_END(frame);
+			SMESSAGE_RESULT_INFINITE_WAR_RESULT result = Blank<SMESSAGE_RESULT_INFINITE_WAR_RESULT>(Definition.Protocol.CGNETMESSAGE_RESULT_INFINITE_WAR_RESULT);
+			Account account = data.account;
+			if (account == null || request.nTakeGold < 0)
+			{
+				AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_INVALID_DATA);
+				connection.Send(result.ToByte());
+				return;
+			}
+			account.gold += request.nTakeGold;
+			account.infiniteWarBestPoint = Math.Max(account.infiniteWarBestPoint, request.nIWPoint);
+			result.nUserGold = account.gold;
+			Console.WriteLine("[Game]     infinite war over: {0} points, round {1}, {2} gold taken; gold {3}, best {4}",
+				request.nIWPoint, request.nPlayRound, request.nTakeGold, account.gold, account.infiniteWarBestPoint);
+			AnswerTo(result, request, 1);
+			connection.Send(result.ToByte());
+		}
+
+		/// <summary>
+		/// The crusade's enemy HP in percent by guardian id, for the round's opponent.
+		/// </summary>
+		readonly Dictionary<long, float> crusadeEnemyHp = new Dictionary<long, float>();
+
+		/// <summary>
+		/// The opponent of a crusade round: the other players in turn, weakest arena score first.
+		/// </summary>
+		Friend CrusadeOpponent()
+		{
+			List<Friend> players = new List<Friend>(data.players);
+			players.Sort((a, b) => a.rankScore.CompareTo(b.rankScore));
+			return players[(Math.Max(crusadeRound, 1) - 1) % players.Count];
+		}
+
+		/// <summary>
+		/// CRUSADE_ENEMY_FORMATION: the round's opponent and its guardians (type 1) with the HP they
+		/// have left. SMESSAGE_REQUEST_CRUSADE_ENEMY_FORMATION has no reader: its game request head,
+		/// then the nickname (33 UTF-16 characters), power and round. Without other players or
+		/// before the crusade is started: ERROR_REASON_INVALID_DATA, no enemy.
+		/// </summary>
+		void OnCrusadeEnemyFormation(Connection connection, byte[] frame)
+		{
+			SMESSAGE_REQUEST_GAME request = new SMESSAGE_REQUEST_GAME(frame);
+			SMESSAGE_RESULT_CRUSADE_ENEMY_FORMATION result = Blank<SMESSAGE_RESULT_CRUSADE_ENEMY_FORMATION>(Definition.Protocol.CGNETMESSAGE_RESULT_CRUSADE_ENEMY_FORMATION);
+			result.strNickName = string.Empty;
+			if (data.account == null || data.players.Count == 0 || crusadeRound < 1)
+			{
+				AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_INVALID_DATA);
+				connection.Send(result.ToByte());
+				return;
+			}
+			Friend opponent = CrusadeOpponent();
+			result.strNickName = opponent.nickName;
+			long eid = opponent.eid * 10;
+			float hp;
+			if (!crusadeEnemyHp.TryGetValue(eid, out hp))
+				hp = crusadeEnemyHp[eid] = 100f;
+			result.crusadeGuardian.Add(new CRUSADE_GUARDIAN { eid = eid, cid = opponent.partnerGuardian, nLev = opponent.partnerGuardianLevel, nSkillLev = 1, type = 1, deployIndex = 0, hp = hp });
+			Console.WriteLine("[Game]     crusade round {0}: enemy '{1}', guardian {2} at {3}% HP", crusadeRound, opponent.nickName, opponent.partnerGuardian, hp);
+			AnswerTo(result, request, 1);
+			connection.Send(result.ToByte());
+		}
+
+		/// <summary>
+		/// CRUSADE_DEPLOY: the crusade's team becomes the account's guardians named (type 0), each
+		/// with the HP it had in the team, full for a newcomer. A guardian not the account's:
+		/// ERROR_REASON_INVALID_DATA, the team unchanged. The request class has no reader: its
+		/// game request head, the count, then 20-byte CRUSADE_DEPLOY rows.
+		/// </summary>
+		void OnCrusadeDeploy(Connection connection, byte[] frame)
+		{
+			SMESSAGE_REQUEST_GAME request = new SMESSAGE_REQUEST_GAME(frame);
+			List<CRUSADE_DEPLOY> rows = CrusadeRows(frame, request.ToByte().Length);
+			SMESSAGE_RESULT_CRUSADE_DEPLOY result = Blank<SMESSAGE_RESULT_CRUSADE_DEPLOY>(Definition.Protocol.CGNETMESSAGE_RESULT_CRUSADE_DEPLOY);
+			Account account = data.account;
+			if (account == null || rows.Exists(r => FindGuardian(account, r.eid) == null))
+			{
+				AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_INVALID_DATA);
+				connection.Send(result.ToByte());
+				return;
+			}
+			List<CrusadeGuardian> team = new List<CrusadeGuardian>();
+			foreach (CRUSADE_DEPLOY row in rows)
+			{
+				CrusadeGuardian old = account.crusadeGuardians.Find(c => c.eid == row.eid);
+				team.Add(new CrusadeGuardian { eid = row.eid, hp = old == null ? 100f : old.hp });
+			}
+			account.crusadeGuardians = team;
+			Console.WriteLine("[Game]     crusade team: {0}", string.Join(", ", team.ConvertAll(c => c.eid)));
+			AnswerTo(result, request, 1);
+			connection.Send(result.ToByte());
+		}
+
+		/// <summary>
+		/// CRUSADE_UPDATE (a crusade battle's end): the team's (type 0) and the enemy's (type 1) HP
+		/// are kept; with every enemy guardian down the round is won: the round's reward (column 0
+		/// of the "Crusade" code "NN Round", gold) is given and the next round begins.
+		/// </summary>
+		void OnCrusadeUpdate(Connection connection, byte[] frame)
+		{
+			SMESSAGE_REQUEST_GAME request = new SMESSAGE_REQUEST_GAME(frame);
+			List<CRUSADE_DEPLOY> rows = CrusadeRows(frame, request.ToByte().Length);
+			SMESSAGE_RESULT_CRUSADE_UPDATE result = Blank<SMESSAGE_RESULT_CRUSADE_UPDATE>(Definition.Protocol.CGNETMESSAGE_RESULT_CRUSADE_UPDATE);
+			Account account = data.account;
+			if (account == null || crusadeRound < 1)
+			{
+				AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_INVALID_DATA);
+				connection.Send(result.ToByte());
+				return;
+			}
+			foreach (CRUSADE_DEPLOY row in rows)
+			{
+				CrusadeGuardian mine = account.crusadeGuardians.Find(c => c.eid == row.eid);
+				if (row.type == 0 && mine != null)
+					mine.hp = Math.Max(0f, row.hp);
+				else if (row.type == 1 && crusadeEnemyHp.ContainsKey(row.eid))
+					crusadeEnemyHp[row.eid] = Math.Max(0f, row.hp);
+			}
+			bool won = crusadeEnemyHp.Count > 0 && !crusadeEnemyHp.Values.Any(hp => hp > 0);
+			if (won)
+			{
+				int gold = Math.Max(0, CodeValue("Crusade", string.Format("{0:00} Round", crusadeRound), 0));
+				account.gold += gold;
+				result.infoRewards.Add(new REWARD_OBJECT((int)REWARD_TYPE.eREWARD_GOLD, 0, 0, gold));
+				crusadeEnemyHp.Clear();
+				++crusadeRound;
+			}
+			Console.WriteLine("[Game]     crusade battle {0}: team HP {1}; round {2}, gold {3}", won ? "won" : "not won",
+				string.Join(", ", account.crusadeGuardians.ConvertAll(c => c.hp)), crusadeRound, account.gold);
+			AnswerTo(result, request, 1);
+			connection.Send(result.ToByte());
+		}
+
+		static List<CRUSADE_DEPLOY> CrusadeRows(byte[] frame, int position)
+		{
+			int count = BitConverter.ToInt32(frame, position);
+			position += 4;
+			List<CRUSADE_DEPLOY> rows = new List<CRUSADE_DEPLOY>();
+			for (int i = 0; i < count && position + 20 <= frame.Length; ++i)
+				rows.Add(new CRUSADE_DEPLOY(frame, ref position));
+			return rows;
 		}
 	}
 }

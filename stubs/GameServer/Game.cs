@@ -281,6 +281,9 @@ namespace GameServer
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_BOSS_RAID_UNJOIN:
 					OnBossRaidUnjoin(connection, frame);
 					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_BOSS_RAID_OPEN:
+					OnBossRaidOpen(connection, frame);
+					return true;
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_BOSS_RAID_SHARE:
 					OnBossRaidShare(connection, frame);
 					return true;
@@ -412,8 +415,26 @@ namespace GameServer
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_FIND_MONSTER_ARENA_MATCH_USER:
 					OnFindMonsterArenaMatchUser(connection, frame);
 					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_ENTER_MONSTER_ARENA:
+					OnEnterMonsterArena(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_UPDATE_MONSTER_ARENA_INFO:
+					OnUpdateMonsterArenaInfo(connection, frame);
+					return true;
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_INFINITE_WAR_BEGIN:
 					OnInfiniteWarBegin(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_INFINITE_WAR_RESULT:
+					OnInfiniteWarResult(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_CRUSADE_ENEMY_FORMATION:
+					OnCrusadeEnemyFormation(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_CRUSADE_DEPLOY:
+					OnCrusadeDeploy(connection, frame);
+					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_CRUSADE_UPDATE:
+					OnCrusadeUpdate(connection, frame);
 					return true;
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_CRUSADE_STATUS:
 					OnCrusadeStatus(connection, frame);

@@ -415,16 +415,27 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The crusade defenders, asked for before the guardian menu opens
-		/// (CrusaderModeManager.CrusadeFormationInit). The account keeps no crusade formation, so
-		/// the list is empty.
+		/// The crusade's team with the HP each has left, asked for before the guardian menu opens
+		/// (CrusaderModeManager.CrusadeFormationInit): the account's crusade guardians (CRUSADE_DEPLOY)
+		/// that it still holds, in the team's order.
 		/// </summary>
 		void OnCrusadeFormation(Connection connection, byte[] frame)
 		{
 			// The request is the game header only.
 			SMESSAGE_REQUEST_GAME request = new SMESSAGE_REQUEST_GAME(frame);
 			SMESSAGE_RESULT_CRUSADE_FORMATION result = Blank<SMESSAGE_RESULT_CRUSADE_FORMATION>(Definition.Protocol.CGNETMESSAGE_RESULT_CRUSADE_FORMATION);
-			AnswerTo(result, request, data.account == null ? (int)ERROR_REASON.ERROR_REASON_NOACCOUNT_INFO : 1);
+			Account account = data.account;
+			if (account != null)
+			{
+				foreach (CrusadeGuardian member in account.crusadeGuardians)
+				{
+					Guardian guardian = FindGuardian(account, member.eid);
+					if (guardian != null)
+						result.crusadeGuardian.Add(new CRUSADE_GUARDIAN { eid = guardian.eid, cid = guardian.cid, nLev = guardian.level, nSkillLev = guardian.skillLev,
+							nAwakeLev = guardian.awakeLev, deployIndex = result.crusadeGuardian.Count, hp = member.hp });
+				}
+			}
+			AnswerTo(result, request, account == null ? (int)ERROR_REASON.ERROR_REASON_NOACCOUNT_INFO : 1);
 			connection.Send(result.ToByte());
 		}
 

@@ -1,6 +1,6 @@
 // Stand-in for the game server: boss raids (the bosses the account opened and those its friends shared,
-// their joiners, entering one for its keys, leaving it with the damage done, sharing it; the guild's
-// bosses, called for guild points, and who hit them) and the party play stages, lobby and room.
+// opening one, their joiners, entering one for its keys, leaving it with the damage done, sharing it; the guild's
+// bosses, called for guild points, and who hit them; leaving the own, a shared or a guild boss) and the party play stages, lobby and room.
 // No other player's game is connected, so a random join finds no room, an invitation reaches nobody
 // and a party room holds the player alone; the account's friends are listed as on line to be invited.
 using System;
@@ -147,15 +147,16 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// BOSS_RAID_UNJOIN (sent by the raid's result screen): the opened boss loses the damage done,
-		/// down to 0, where it is over (BOSS_RAID_STATE_CLOSE, 3). A boss the account has not opened:
+		/// BOSS_RAID_UNJOIN (sent by the raid's result screen): the boss joined (the account's own, a
+		/// friend's shared one or the guild's, found as BOSS_RAID_JOIN finds it) loses the damage
+		/// done, down to 0, where it is over (BOSS_RAID_STATE_CLOSE, 3). A boss not found:
 		/// ERROR_REASON_INVALID_DATA, nothing changed.
 		/// </summary>
 		void OnBossRaidUnjoin(Connection connection, byte[] frame)
 		{
 			SMESSAGE_REQUEST_BOSS_RAID_UNJOIN request = new SMESSAGE_REQUEST_BOSS_RAID_UNJOIN(frame);
 			SMESSAGE_RESULT_BOSS_RAID_UNJOIN result = Blank<SMESSAGE_RESULT_BOSS_RAID_UNJOIN>(Definition.Protocol.CGNETMESSAGE_RESULT_BOSS_RAID_UNJOIN);
-			Data.CBossRaidOpenedInfo opened = data.account == null ? null : data.account.openedBossRaids.Find(b => b.eidBossRaid == request.eidBossRaid);
+			Data.CBossRaidOpenedInfo opened = JoinedBossRaid(request.eidOpenUser, request.eidBossRaid, request.sBossRaidType);
 			if (opened != null)
 			{
 				result.nDamagePoint = Math.Min(request.nDamagedBossHP, opened.nNowHP);
@@ -167,11 +168,63 @@ namespace GameServer
 				}
 				result.nNowBossHP = opened.nNowHP;
 			}
-			Console.WriteLine("[Game]     boss raid {0} left: damage {1}, HP {2}", request.eidBossRaid, result.nDamagePoint, result.nNowBossHP);
+			Console.WriteLine("[Game]     boss raid {0} of {1} left: damage {2}, HP {3}", request.eidBossRaid, request.eidOpenUser, result.nDamagePoint, result.nNowBossHP);
 			AnswerTo(result, request, opened == null ? (int)ERROR_REASON.ERROR_REASON_INVALID_DATA : 1);
 			result.eidOpenUser = request.eidOpenUser;
 			result.eidBossRaid = request.eidBossRaid;
 			result.sBossRaidType = request.sBossRaidType;
+			connection.Send(result.ToByte());
+		}
+
+		/// <summary>
+		/// The opened boss a player joins: the account's own (eidOpenUser the account), a friend's
+		/// shared one, or for a guild boss the account's guild's; null when there is none.
+		/// </summary>
+		Data.CBossRaidOpenedInfo JoinedBossRaid(long eidOpenUser, long eidBossRaid, short type)
+		{
+			Account account = data.account;
+			if (account == null)
+				return null;
+			if (type == (short)BossRaidType.GUILD_BOSSRAID)
+			{
+				GuildMemberRecord member;
+				Guild guild = AccountGuild(out member);
+				return guild == null || guild.eid != eidOpenUser ? null : guild.openedBossRaids.Find(b => b.eidBossRaid == eidBossRaid);
+			}
+			if (eidOpenUser == account.accountKey)
+				return account.openedBossRaids.Find(b => b.eidBossRaid == eidBossRaid);
+			Friend opener = account.friends.Find(f => f.eid == eidOpenUser);
+			return opener == null ? null : opener.openedBossRaids.Find(b => b.bIsShared && b.eidBossRaid == eidBossRaid);
+		}
+
+		/// <summary>
+		/// BOSS_RAID_OPEN: the account opens a boss of the boss raid list (settings.bossRaids, not a
+		/// guild boss) with full HP for m_AppearTime minutes. A boss not in the list, a guild boss, or
+		/// one the account has open already: ERROR_REASON_INVALID_DATA.
+		/// </summary>
+		void OnBossRaidOpen(Connection connection, byte[] frame)
+		{
+			SMESSAGE_REQUEST_BOSS_RAID_OPEN request = new SMESSAGE_REQUEST_BOSS_RAID_OPEN(frame);
+			SMESSAGE_RESULT_BOSS_RAID_OPEN result = Blank<SMESSAGE_RESULT_BOSS_RAID_OPEN>(Definition.Protocol.CGNETMESSAGE_RESULT_BOSS_RAID_OPEN);
+			Account account = data.account;
+			Data.CBossRaidInfo boss = data.settings.bossRaids.Find(b => b.m_UID == request.eidBossRaid);
+			DateTime now = DateTime.Now;
+			if (account == null || boss == null || boss.m_IsClass == 1 || account.openedBossRaids.Exists(b => b.eidBossRaid == boss.m_UID && b.nState != 3))
+			{
+				AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_INVALID_DATA);
+				connection.Send(result.ToByte());
+				return;
+			}
+			Data.CBossRaidOpenedInfo opened = new Data.CBossRaidOpenedInfo { eidBossRaid = boss.m_UID, stOpenTime = AccountRecords.Time(now),
+				stCloseTime = AccountRecords.Time(now.AddMinutes(boss.m_AppearTime)), nNowHP = boss.m_BossHP, sBossRaidType = (short)BossRaidType.BossRaid, nState = 1 };
+			account.openedBossRaids.RemoveAll(b => b.eidBossRaid == boss.m_UID);
+			account.openedBossRaids.Add(opened);
+			result.eidBossRaid = opened.eidBossRaid;
+			result.stOpenTime = opened.stOpenTime;
+			result.stCloseTime = opened.stCloseTime;
+			result.sBossRaidType = opened.sBossRaidType;
+			Console.WriteLine("[Game]     boss raid {0} opened until {1:HH:mm}", boss.m_UID, now.AddMinutes(boss.m_AppearTime));
+			AnswerTo(result, request, 1);
 			connection.Send(result.ToByte());
 		}
 
