@@ -177,9 +177,11 @@ namespace Host
 				// The map (MenuAttackMonster): stage buttons and map camera, from assets/MenuAttackMonster.json.
 				UnityEngine.Object.Instantiate(Resources.Load("MenuAttackMonster")).name = "MenuAttackMonster";
 			});
-			Engine.RegisterScene("DefenceField01", () => { Stage("MonsterArena"); MainCamera(); });
-			Engine.RegisterScene("BossRaid01", () => { Stage("BossRaid"); MainCamera(); });
-			Engine.RegisterScene("InfiniteWar", () => { Stage("InfiniteWar"); MainCamera(); });
+			// The arena, crusade and guild war field holds its MatchModeManager, the infinite war its
+			// InfiniteWarManager (the boss raid's comes from a bundle: StagePropertie.Start).
+			Engine.RegisterScene("DefenceField01", () => { Stage("MonsterArena"); Add(MainCamera(), "GHCameraMove"); Node(null, "StartPoint"); Node(null, "MatchModeManager", "MatchModeManager"); });
+			Engine.RegisterScene("BossRaid01", () => { Stage("BossRaid"); Add(MainCamera(), "GHCameraMove"); Node(null, "StartPoint"); });
+			Engine.RegisterScene("InfiniteWar", () => { Stage("InfiniteWar"); Add(MainCamera(), "GHCameraMove"); Node(null, "StartPoint"); Node(null, "InfiniteWarManager", "InfiniteWarManager"); });
 
 			// Stage maps: GlobalData.dungeonAttributes[].LoadName of assets/GlobalData.json, with the
 			// dungeon's cid as stageID (SceneLoader.LoadScene(int roomCid)).

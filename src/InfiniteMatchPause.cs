@@ -55,6 +55,7 @@ public class InfiniteMatchPause : MonoBehaviour
     public void Init()
     {
         InitPrefab();
+        gameObject.SetActive(true);
 
         // Freezes game time while the panel is open. Both resume and give-up set it back to 1.
         GHGlobal.TimeScale = 0;

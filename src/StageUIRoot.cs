@@ -22,6 +22,13 @@ public class StageUIRoot : MonoBehaviour
 		TG.ActiveFalse(panel, "AddFriendWindow").GetComponent<AddFriendWindow>().InitInstance(UISceneType.StageUI);
 		TG.ActiveFalse(panel, "ReviveGuardianUI").GetComponent<ReviveGuardianUI>().InitInstance();
 		TG.ActiveFalse(panel, "WindowDungeonResult").GetComponent<WindowDungeonResult>().InitInstance();
+		// The stage's dialogs, then the modes' result and pause windows (the boss raid's shows its first child).
+		TG.ActiveFalse(panel, "ConfirmUI").GetComponent<ConfirmUI>().InitInstance(UISceneType.StageUI);
+		TG.ActiveFalse(panel, "OnlyConfirmUI").GetComponent<ConfirmUI>().InitInstance(UISceneType.StageUI);
+		TG.ActiveFalse(panel, "MatchResultUI").GetComponent<MatchResultUI>().InitInstance();
+		TG.ActiveFalse(panel, "InfiniteMatchResult").GetComponent<InfiniteMatchResult>().InitInstance();
+		TG.ActiveFalse(panel, "InfiniteMatchPause").GetComponent<InfiniteMatchPause>().InitInstance();
+		panel.Find("BossRaidResult").GetComponent<BossRaidResult>().InitInstance();
 		StopRestartStage.instance = TG.ActiveFalse(panel, "StopRestartStage").GetComponent<StopRestartStage>();
 		StageResultUI.instance = TG.ActiveFalse(panel, "StageResultUI").GetComponent<StageResultUI>();
 	}

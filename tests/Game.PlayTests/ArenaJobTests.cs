@@ -53,7 +53,20 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => StagePropertie.GameMode == GHGlobal.GameMode.MonsterArena, 300), "the arena battle did not load:\n" + game.Screen());
 			Assert.Equal("Bram", GHGlobal.instance.matchPlayerInfo.matchUserInfo.nickName);
 			Assert.Equal(5, game.Server.Account.arenaStamina);
+
+			// The battle's end as the last enemy's death starts it (MonsterFSM): the result
+			// (UPDATE_MONSTER_ARENA_INFO) on the result window, then back to the menu.
+			Assert.True(game.RunUntil(() => MatchResultUI.instance != null && MatchModeManager.instance != null, 300), game.Screen());
+			MatchResultUI.instance.MatchResultOpen(true);
+			Assert.True(game.RunUntil(() => game.Screen().Contains("MatchResultUI/UI/GetPoint  \"+100\""), 300), StageUI(game));
+			Assert.Contains("MatchResultUI/UI/CurrentPoint  \"100\"", game.Screen());
+			Assert.Equal(100, game.Server.Account.arenaPoint);
+			Assert.Equal(1, GHGlobal.instance.userInfo.mAWinCountSeason);
+			game.Click("StageUIRoot/Camera/Panel/MiddleAnchor/MatchResultUI/BtnConfirm");
+			Assert.True(game.RunUntil(() => GameSession.InMainMenu, 600), "not back in the menu:\n" + game.Screen());
 		});
+
+		static string StageUI(GameSession game) => string.Join("\n", Array.FindAll(game.Screen().Split('\n'), line => line.StartsWith("StageUIRoot/Camera/Panel/")));
 
 		// The same guardian twice in the league team: the match is refused before any search.
 		[Fact]
