@@ -116,6 +116,17 @@ namespace Game.Tests
 			Assert.Equal(4, GHGlobal.instance.userInfo.InfiniteWarStaminaCount);
 			Assert.Equal(gold - 300, game.Server.Account.gold);
 			Assert.True(GHGlobal.instance.useGuardianRevivalItem);
+
+			// The run's end as the hero's death starts it (Player → InfiniteWarManager.PlayerDieUI), with
+			// gold picked up on the way: the result (INFINITE_WAR_RESULT) on the result window, then back.
+			Assert.True(game.RunUntil(() => InfiniteWarManager.instance != null && GainMoney.instance != null, 300), StageUI(game));
+			GainMoney.instance.AddMoney(120);
+			typeof(InfiniteWarManager).GetMethod("PlayerDieUI", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(InfiniteWarManager.instance, null);
+			Assert.True(game.RunUntil(() => game.Screen().Contains("InfiniteMatchResult/PlayedRound  \"1 <color=#a39080>times</color>\""), 300), StageUI(game));
+			Assert.Equal(gold - 300 + 120, game.Server.Account.gold);
+			Assert.Equal(gold - 300 + 120, GHGlobal.instance.UserGold);
+			game.Click("StageUIRoot/Camera/Panel/MiddleAnchor/InfiniteMatchResult/BtnConfirm");
+			Assert.True(game.RunUntil(() => GameSession.InMainMenu, 600), "not back in the menu:\n" + game.Screen());
 		});
 
 		// Crusade: the screen asks for the crusade's state (CRUSADE_STATUS check) and, not started, offers
