@@ -29,9 +29,10 @@ public class StageUIRoot : MonoBehaviour
 		TG.ActiveFalse(panel, "InfiniteMatchResult").GetComponent<InfiniteMatchResult>().InitInstance();
 		TG.ActiveFalse(panel, "InfiniteMatchPause").GetComponent<InfiniteMatchPause>().InitInstance();
 		panel.Find("BossRaidResult").GetComponent<BossRaidResult>().InitInstance();
-		// The battle modes' timer and alert text.
+		// The battle modes' timer, alert text and the raid boss's state.
 		transform.Find("Camera/NoneStaticPanel/TopAnchor/FightTime").GetComponent<FightTime>().InitInstance();
 		transform.Find("Camera/NoneStaticPanel/TopAnchor/TextAlert").GetComponent<TextAlert>().InitInstance();
+		transform.Find("Camera/NoneStaticPanel/TopAnchor/RaidBossStateUI").GetComponent<RaidBossStateUI>().InitInstance();
 		StopRestartStage.instance = TG.ActiveFalse(panel, "StopRestartStage").GetComponent<StopRestartStage>();
 		StageResultUI.instance = TG.ActiveFalse(panel, "StageResultUI").GetComponent<StageResultUI>();
 	}

@@ -137,6 +137,18 @@ namespace Game.Tests
 			Assert.Equal(4, account.bossRaidStamina);
 			Assert.Equal(9002, GHGlobal.instance.raidBossEnterResult.eidOpenUser);
 			Assert.Equal(8000, GHGlobal.remainedRaidBossHp);
+
+			// The raid's end as the boss's death starts it (MonsterFSM: ClearBossRaid, ShowBossRaidResultUI):
+			// the damage done to Bram's boss (BOSS_RAID_UNJOIN with him as the opener) on the result window.
+			Assert.True(game.RunUntil(() => BossRaidWarManager.instance != null, 300), "no raid manager");
+			BossRaidWarManager.instance.ClearBossRaid();
+			typeof(BossRaidWarManager).GetMethod("ShowBossRaidResultUI", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(BossRaidWarManager.instance, new object[] { true });
+			const string Result = "StageUIRoot/Camera/Panel/MiddleAnchor/BossRaidResult/UI/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Result + "BossInfo/HpGroup/HpLabel  \"0 / 20,000\""), 400), game.Screen());
+			Assert.Contains(Result + "BossInfo/RaidDamage  \"8,000\"", game.Screen());
+			Assert.Equal(0, shared.nNowHP);
+			game.Click(Result + "BtnHome");
+			Assert.True(game.RunUntil(() => GameSession.InMainMenu, 600), "not back in the menu:\n" + game.Screen());
 		});
 
 		// From the main menu the player takes Bram's friend request and comes back to the main menu.
