@@ -11,6 +11,7 @@ namespace Game.Tests
 	{
 		const string Middle = "MenuContentsUI/Camera/Panel/MiddleAnchor/";
 		const string Ranks = "MenuUI/MenuMainItemListUI/AnchorCenter/Panel/";
+		const string List = "MenuUI/MenuMainItemListUI2/AnchorCenter/Panel/GuardianList/";
 
 		// Monster league: the league screen (record, grade, attempts, the season's time left), the season ranking
 		// (MONSTER_ARENA_RANK), a ranker's profile (RANK_DETAILINFO), the team of two deployed guardians
@@ -130,9 +131,10 @@ namespace Game.Tests
 		});
 
 		// Crusade: the screen asks for the crusade's state (CRUSADE_STATUS check) and, not started, offers
-		// the team set-up; starting without a team is refused before any battle.
+		// the team set-up; starting without a team is refused before any battle; then the team by touch,
+		// the enemy, the battle and its end.
 		[Fact]
-		public void Crusade_StatusAndStartWithoutTeam() => GameSession.Run(game =>
+		public void Crusade_TeamByTouchEnemyAndBattle() => GameSession.Run(game =>
 		{
 			game.ReachMainMenu();
 			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnMatch");
@@ -148,6 +150,36 @@ namespace Game.Tests
 			game.Click(Middle + "CrusaderMatchInfo/BtnStart");
 			Assert.True(game.RunUntil(() => game.Screen().Contains("No guardians are placed."), 300), game.Screen());
 			Assert.Equal(GHGlobal.GameMode.Menu, StagePropertie.GameMode);
+
+			// The team by touch: the deck button opens the guardian list, two guardians are chosen and
+			// confirmed (CRUSADE_DEPLOY, then the START status), round 1's enemy comes
+			// (CRUSADE_ENEMY_FORMATION), both go to battle and the crusade's battle loads.
+			game.Click("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/OnlyConfirmUI/ConfirmButton");
+			game.Wait(30);
+			game.Click(Middle + "CrusaderMatchInfo/DeckBtnGroup/BtnDeckChange");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(List + "GuardianItem2/") && MyGuardianList.instance.Get_isSelectOK(), 300), game.Screen());
+			game.Click(List + "GuardianItem1");
+			game.Wait(30);
+			game.Click(List + "GuardianItem2");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("MyGuardianList/CrusaderCountGroup/SelectCount  \"2 / 20\""), 60), game.Screen());
+			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/MyGuardianList/BtnChange");
+			game.Wait(30);
+			game.Click("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/CrusaderSelectConfirm/BtnConfirm");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("CrusaderMatchInfo/EnemyTeam/EnemyIDText  \"Bram\""), 300), game.Screen());
+			Assert.Contains("CrusaderMatchInfo/RoundText  \"Round 1\"", game.Screen());
+			Assert.Equal(2, game.Server.Account.crusadeGuardians.Count);
+			game.Click(List.Replace("GuardianList/", "CrusaderMyGuardianList/GuardianBox_General0"));
+			game.Wait(15);
+			game.Click(List.Replace("GuardianList/", "CrusaderMyGuardianList/GuardianBox_General1"));
+			game.Wait(15);
+			game.Click(Middle + "CrusaderMatchInfo/BtnStart");
+			Assert.True(game.RunUntil(() => StagePropertie.GameMode == GHGlobal.GameMode.MonsterArena && CrusaderMatchResultUI.instance != null, 300), game.Screen());
+			Assert.Equal(MatchGameType.Crusader, GHGlobal.instance.matchPlayerInfo.matchGameType);
+
+			// The battle's end as the last enemy's death starts it (MonsterFSM): the guardians' HP go to
+			// the server (CRUSADE_UPDATE) and its reply opens the result window.
+			CrusaderModeManager.instance.CrusaderResultUpdateSend_Server(true);
+			Assert.True(game.RunUntil(() => CrusaderMatchResultUI.instance.isPopup, 300), StageUI(game));
 		});
 	}
 }
