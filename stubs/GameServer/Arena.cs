@@ -1,5 +1,5 @@
 // Stand-in for the game server: the arena (monster league) match search, entry, result and season ends,
-// the infinite war's start and result and the crusade's status, enemy, team and result. The opponents are the other players the server knows (account.json
+// the infinite war's start and result and the crusade's status, enemy, team, result and round rewards. The opponents are the other players the server knows (account.json
 // "players"); each defends with its partner guardian.
 using System;
 using System.Collections.Generic;
@@ -381,6 +381,27 @@ namespace GameServer
 			for (int i = 0; i < count && position + 20 <= frame.Length; ++i)
 				rows.Add(new CRUSADE_DEPLOY(frame, ref position));
 			return rows;
+		}
+
+		/// <summary>
+		/// ACQUIRABLE_GROUPITEM (the crusade round's reward info): what the group item (settings.groupItems)
+		/// can give, each choice with its count. The request class has no reader: its game request head,
+		/// the group item's id, then the depth. An unknown group item: ERROR_REASON_INVALID_DATA.
+		/// </summary>
+		void OnAcquirableGroupItem(Connection connection, byte[] frame)
+		{
+			SMESSAGE_REQUEST_GAME request = new SMESSAGE_REQUEST_GAME(frame);
+			int cidGroupItem = BitConverter.ToInt32(frame, request.ToByte().Length);
+			SMESSAGE_RESULT_ACQUIRABLE_GROUPITEM result = Blank<SMESSAGE_RESULT_ACQUIRABLE_GROUPITEM>(Definition.Protocol.CGNETMESSAGE_RESULT_ACQUIRABLE_GROUPITEM);
+			GroupItem group = data.settings.groupItems.Find(g => g.cid == cidGroupItem);
+			if (group != null)
+			{
+				foreach (GroupChoice choice in group.choices)
+					result.infoRewards.Add(new REWARD_PREVIEW_OBJECT { nType = choice.rewardType, cid = choice.cid, nMinValue = choice.count, nMaxValue = choice.count, LocalizeKey = string.Empty, IconIndex = string.Empty });
+			}
+			Console.WriteLine("[Game]     group item {0}: {1} rewards", cidGroupItem, result.infoRewards.Count);
+			AnswerTo(result, request, group == null ? (int)ERROR_REASON.ERROR_REASON_INVALID_DATA : 1);
+			connection.Send(result.ToByte());
 		}
 	}
 }

@@ -436,6 +436,9 @@ namespace GameServer
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_CRUSADE_UPDATE:
 					OnCrusadeUpdate(connection, frame);
 					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_ACQUIRABLE_GROUPITEM:
+					OnAcquirableGroupItem(connection, frame);
+					return true;
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_CRUSADE_STATUS:
 					OnCrusadeStatus(connection, frame);
 					return true;

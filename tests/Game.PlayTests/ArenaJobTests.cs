@@ -168,6 +168,11 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => game.Screen().Contains("CrusaderMatchInfo/EnemyTeam/EnemyIDText  \"Bram\""), 300), game.Screen());
 			Assert.Contains("CrusaderMatchInfo/RoundText  \"Round 1\"", game.Screen());
 			Assert.Equal(2, game.Server.Account.crusadeGuardians.Count);
+			game.Click(Middle + "CrusaderMatchInfo/BtnRewardInfo");
+			// The round's reward info (ACQUIRABLE_GROUPITEM): the two things its group item gives.
+			Assert.True(game.RunUntil(() => game.Screen().Split("Panel3/CrusaderRewardItemList2/SimpleItemBox_General\n").Length == 3, 300), game.Screen());
+			game.Click("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/CrusaderRewardInfo/BtnClose");
+			game.Wait(15);
 			game.Click(List.Replace("GuardianList/", "CrusaderMyGuardianList/GuardianBox_General0"));
 			game.Wait(15);
 			game.Click(List.Replace("GuardianList/", "CrusaderMyGuardianList/GuardianBox_General1"));
