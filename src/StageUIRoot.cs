@@ -27,6 +27,7 @@ public class StageUIRoot : MonoBehaviour
 		TG.ActiveFalse(panel, "OnlyConfirmUI").GetComponent<ConfirmUI>().InitInstance(UISceneType.StageUI);
 		TG.ActiveFalse(panel, "MatchResultUI").GetComponent<MatchResultUI>().InitInstance();
 		TG.ActiveFalse(panel, "CrusaderMatchResultUI").GetComponent<CrusaderMatchResultUI>().InitInstance();
+		TG.ActiveFalse(panel, "GuildWarMatchResultUI").GetComponent<GuildWarMatchResultUI>().InitInstance();
 		TG.ActiveFalse(panel, "InfiniteMatchResult").GetComponent<InfiniteMatchResult>().InitInstance();
 		TG.ActiveFalse(panel, "InfiniteMatchPause").GetComponent<InfiniteMatchPause>().InitInstance();
 		panel.Find("BossRaidResult").GetComponent<BossRaidResult>().InitInstance();

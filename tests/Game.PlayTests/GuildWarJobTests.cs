@@ -331,6 +331,38 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Defender + "InfoGroup/LabelGroup/Cost" + cost), 120), game.Screen());
 		}
 
+		// The attack's end as the battle's end starts it (MonsterFSM: GuildWarAttackResultUpdateSend_Server):
+		// no guardian of the attack is left (no fight runs here), so it scores 0 (GUILDWAR_RESULT_ATTACK);
+		// the result window shows the defeat on Bram and leads back to the menu.
+		[Fact]
+		public void GuildWar_AttackResult() => GameSession.Run(game =>
+		{
+			JoinDawnguard(game);
+			GameServer.GuildWarStanding ours = game.Server.GuildWarOf(7001), enemy = game.Server.GuildWarOf(7002);
+			enemy.attend = true;
+			enemy.defence.Add(new GUILDWAR_GUARDIAN { eid = 9901, cid = 800002, nLev = 5, eidUser = 9002 });
+			ours.defence.Add(new GUILDWAR_GUARDIAN { eid = 301, cid = 800001, nLev = 1, eidUser = game.Server.Account.accountKey });
+			OpenGuildWar(game);
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Map + "Position0/GuildWarMemberBox0/TextBox/TextBoxText  \"Bram\""), 120), game.Screen());
+			game.Click(Map + "Position0/GuildWarMemberBox0");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Member + "EnemyGuildMember/ID  \"0. Bram\""), 60), game.Screen());
+			game.Click(Member + "EnemyGuildMember/BtnAttack");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Member + "GuildWarAttack/GuildWarDefender/InfoGroup/LabelGroup/Cost  \"0 / "), 120), game.Screen());
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Boxes + "GuildWarDefensiveTacticsItem20/"), 60), game.Screen());
+			game.Click(Boxes + "GuildWarDefensiveTacticsItem20");
+			game.Click(Member + "GuildWarAttack/GuildWarDefender/BtnConfirm");
+			Assert.True(game.RunUntil(() => StagePropertie.GameMode == GHGlobal.GameMode.MonsterArena && GuildWarMatchResultUI.instance != null, 300), game.Screen());
+
+			GuildWarManager.instance.GuildWarAttackResultUpdateSend_Server(true);
+			const string Window = "StageUIRoot/Camera/Panel/MiddleAnchor/GuildWarMatchResultUI/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "UI/Attack1/NickName  \"Bram\""), 300), game.Screen());
+			Assert.Contains(Window + "UI/Attack1/GuildName  \"IronWolves\"", game.Screen());
+			Assert.Equal(0, Assert.Single(ours.battles).score);
+			game.Click(Window + "BtnConfirm");
+			Assert.True(game.RunUntil(() => GameSession.InMainMenu, 600), "not back in the menu:\n" + game.Screen());
+			Assert.True(game.RunUntil(() => MenuBtnTopUI.topMenuMode == MenuBtnTopUI.TopMenuMode.GuildWar, 300), "not back on the guild war:\n" + game.Screen());
+		});
+
 		static GameServer.Guild JoinDawnguard(GameSession game)
 		{
 			GameServer.Guild dawnguard = game.Server.Guilds.Find(g => g.name == "Dawnguard");
