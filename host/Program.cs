@@ -179,7 +179,7 @@ namespace Host
 			});
 			// The arena, crusade and guild war field holds its MatchModeManager, the infinite war its
 			// InfiniteWarManager (the boss raid's comes from a bundle: StagePropertie.Start).
-			Engine.RegisterScene("DefenceField01", () => { Stage("MonsterArena"); Add(MainCamera(), "GHCameraMove"); Node(null, "StartPoint"); Node(null, "MatchModeManager", "MatchModeManager"); });
+			Engine.RegisterScene("DefenceField01", () => { Stage("MonsterArena"); Add(MainCamera(), "GHCameraMove"); Node(null, "StartPoint"); Node(null, "MatchModeManager", "MatchModeManager"); SpawnPoints("GuardianSpawnPoint"); SpawnPoints("EnemyGuardianSpawnPoint"); });
 			Engine.RegisterScene("BossRaid01", () => { Stage("BossRaid"); Add(MainCamera(), "GHCameraMove"); Node(null, "StartPoint"); });
 			Engine.RegisterScene("InfiniteWar", () => { Stage("InfiniteWar"); Add(MainCamera(), "GHCameraMove"); Node(null, "StartPoint"); Node(null, "InfiniteWarManager", "InfiniteWarManager"); });
 
@@ -187,6 +187,20 @@ namespace Host
 			// dungeon's cid as stageID (SceneLoader.LoadScene(int roomCid)).
 			Engine.RegisterScene("Stage01", () => { Stage("Stage", 1001); MainCamera(); Node(null, "StartPoint"); });
 			Engine.RegisterScene("Stage02", () => { Stage("Stage", 1002); MainCamera(); });
+		}
+
+		// The field's five spawn points of the kind, by guardianIndex (registered in their Awake, so the
+		// index is set before they become active).
+		static void SpawnPoints(string kind)
+		{
+			for (int i = 0; i < 5; i++)
+			{
+				var go = new GameObject(kind + i);
+				go.SetActive(false);
+				Add(go, kind);
+				Set(go, kind, "guardianIndex", i);
+				go.SetActive(true);
+			}
 		}
 
 		static void Stage(string gameMode, int stageID = 0)

@@ -403,7 +403,7 @@ public partial class GHGlobal : MonoBehaviour
                     else if (CrusaderMatchResultUI.instance != null && CrusaderMatchResultUI.instance.gameObject.activeInHierarchy)
                         UIMenuClose();
 
-                    else if (matchPlayerInfo.matchGameType == MatchGameType.Arena)
+                    else if (matchPlayerInfo.matchGameType == MatchGameType.MonsterArenaMatch)
                     {
                         MatchModeManager.instance.MatchClear();
                     }

@@ -93,6 +93,7 @@ public class MatchInfoUI : MonoBehaviour
         // show nothing.
         if (StagePropertie.GameMode == GHGlobal.GameMode.MonsterArena)
         {
+            gameObject.SetActive(true);
             StartCoroutine(ShowMatchInfo());
         }
     }

@@ -35,6 +35,10 @@ public class StageUIRoot : MonoBehaviour
 		transform.Find("Camera/NoneStaticPanel/TopAnchor/FightTime").GetComponent<FightTime>().InitInstance();
 		transform.Find("Camera/NoneStaticPanel/TopAnchor/TextAlert").GetComponent<TextAlert>().InitInstance();
 		transform.Find("Camera/NoneStaticPanel/TopAnchor/RaidBossStateUI").GetComponent<RaidBossStateUI>().InitInstance();
+		// The match's intro (both sides' guardians), its READY/FIGHT title and the guild war's card show.
+		transform.Find("Camera/NoneStaticPanel/TopAnchor/MatchInfoUI").GetComponent<MatchInfoUI>().InitInstance();
+		transform.Find("Camera/NoneStaticPanel/TopAnchor/SceneTitleAnimation").GetComponent<SceneTitleAnimation>().InitInstance();
+		transform.Find("Camera/NoneStaticPanel/TopAnchor/GuildWarShowCard").GetComponent<GuildWarShowCard>().InitInstance();
 		StopRestartStage.instance = TG.ActiveFalse(panel, "StopRestartStage").GetComponent<StopRestartStage>();
 		StageResultUI.instance = TG.ActiveFalse(panel, "StageResultUI").GetComponent<StageResultUI>();
 	}
