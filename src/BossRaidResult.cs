@@ -100,6 +100,7 @@ public class BossRaidResult : MonoBehaviour
 
         StagePropertie.RegisteUnload(this, false);
 
+        gameObject.SetActive(true);
         TG.SetActiveFirstChild(transform, true);
 
         GHGlobal.UIScaleTween(ui);

@@ -22,7 +22,7 @@ public class StageUIRoot : MonoBehaviour
 		TG.ActiveFalse(panel, "AddFriendWindow").GetComponent<AddFriendWindow>().InitInstance(UISceneType.StageUI);
 		TG.ActiveFalse(panel, "ReviveGuardianUI").GetComponent<ReviveGuardianUI>().InitInstance();
 		TG.ActiveFalse(panel, "WindowDungeonResult").GetComponent<WindowDungeonResult>().InitInstance();
-		// The stage's dialogs, then the modes' result and pause windows (the boss raid's shows its first child).
+		// The stage's dialogs, then the modes' result and pause windows.
 		TG.ActiveFalse(panel, "ConfirmUI").GetComponent<ConfirmUI>().InitInstance(UISceneType.StageUI);
 		TG.ActiveFalse(panel, "OnlyConfirmUI").GetComponent<ConfirmUI>().InitInstance(UISceneType.StageUI);
 		TG.ActiveFalse(panel, "MatchResultUI").GetComponent<MatchResultUI>().InitInstance();
@@ -30,11 +30,12 @@ public class StageUIRoot : MonoBehaviour
 		TG.ActiveFalse(panel, "GuildWarMatchResultUI").GetComponent<GuildWarMatchResultUI>().InitInstance();
 		TG.ActiveFalse(panel, "InfiniteMatchResult").GetComponent<InfiniteMatchResult>().InitInstance();
 		TG.ActiveFalse(panel, "InfiniteMatchPause").GetComponent<InfiniteMatchPause>().InitInstance();
-		panel.Find("BossRaidResult").GetComponent<BossRaidResult>().InitInstance();
-		// The battle modes' timer, alert text and the raid boss's state.
+		TG.ActiveFalse(panel, "BossRaidResult").GetComponent<BossRaidResult>().InitInstance();
+		// The battle modes' timer, alert text, the raid boss's state and the infinite war's score.
 		transform.Find("Camera/NoneStaticPanel/TopAnchor/FightTime").GetComponent<FightTime>().InitInstance();
 		transform.Find("Camera/NoneStaticPanel/TopAnchor/TextAlert").GetComponent<TextAlert>().InitInstance();
 		transform.Find("Camera/NoneStaticPanel/TopAnchor/RaidBossStateUI").GetComponent<RaidBossStateUI>().InitInstance();
+		transform.Find("Camera/NoneStaticPanel/TopAnchor/InfiniteWarPointLabel").GetComponent<InfiniteWarPointLabel>().InitInstance();
 		// The match's intro (both sides' guardians), its READY/FIGHT title and the guild war's card show.
 		transform.Find("Camera/NoneStaticPanel/TopAnchor/MatchInfoUI").GetComponent<MatchInfoUI>().InitInstance();
 		transform.Find("Camera/NoneStaticPanel/TopAnchor/SceneTitleAnimation").GetComponent<SceneTitleAnimation>().InitInstance();
