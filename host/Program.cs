@@ -180,7 +180,7 @@ namespace Host
 			// The arena, crusade and guild war field holds its MatchModeManager, the infinite war its
 			// InfiniteWarManager (the boss raid's comes from a bundle: StagePropertie.Start).
 			Engine.RegisterScene("DefenceField01", () => { Stage("MonsterArena"); Add(MainCamera(), "GHCameraMove"); Node(null, "StartPoint"); Node(null, "MatchModeManager", "MatchModeManager"); SpawnPoints("GuardianSpawnPoint"); SpawnPoints("EnemyGuardianSpawnPoint"); });
-			Engine.RegisterScene("BossRaid01", () => { Stage("BossRaid"); Add(MainCamera(), "GHCameraMove"); Node(null, "StartPoint"); });
+			Engine.RegisterScene("BossRaid01", () => { Stage("BossRaid"); GameObject rig = MainCamera(); Add(rig, "GHCameraMove"); Node(Node(rig.transform, "mainCamera", "Camera").transform, "EffectCamera", "Camera"); Node(null, "StartPoint"); });
 			Engine.RegisterScene("InfiniteWar", () => { Stage("InfiniteWar"); Add(MainCamera(), "GHCameraMove"); Node(null, "StartPoint"); Node(null, "InfiniteWarManager", "InfiniteWarManager"); });
 
 			// Stage maps: GlobalData.dungeonAttributes[].LoadName of assets/GlobalData.json, with the

@@ -55,6 +55,7 @@ public class RaidPauseUI : MonoBehaviour
 		// TimeScale back to 1.
 		GHGlobal.TimeScale = 0;
         puaseState = PauseState.Default;
+        gameObject.SetActive(true);
         SettingAutoSkillPrefab();
         SettingSkillOption();
         LoadAutoUseValue();

@@ -30,6 +30,7 @@ public class StageUIRoot : MonoBehaviour
 		TG.ActiveFalse(panel, "GuildWarMatchResultUI").GetComponent<GuildWarMatchResultUI>().InitInstance();
 		TG.ActiveFalse(panel, "InfiniteMatchResult").GetComponent<InfiniteMatchResult>().InitInstance();
 		TG.ActiveFalse(panel, "InfiniteMatchPause").GetComponent<InfiniteMatchPause>().InitInstance();
+		TG.ActiveFalse(panel, "RaidPauseUI").GetComponent<RaidPauseUI>().InitInstance();
 		TG.ActiveFalse(panel, "BossRaidResult").GetComponent<BossRaidResult>().InitInstance();
 		// The battle modes' timer, alert text, the raid boss's state and the infinite war's score.
 		transform.Find("Camera/NoneStaticPanel/TopAnchor/FightTime").GetComponent<FightTime>().InitInstance();
