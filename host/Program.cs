@@ -187,14 +187,30 @@ namespace Host
 				UnityEngine.Object.Instantiate(Resources.Load("MenuAttackMonster")).name = "MenuAttackMonster";
 			});
 			// Each battle scene has the StartPoint where the hero and the guardians come in (GHStage.GetStartPoint).
-			Engine.RegisterScene("DefenceField01", () => { Stage("MonsterArena"); MainCamera(); Node(null, "StartPoint"); });
-			Engine.RegisterScene("BossRaid01", () => { Stage("BossRaid"); MainCamera(); Node(null, "StartPoint"); });
-			Engine.RegisterScene("InfiniteWar", () => { Stage("InfiniteWar"); MainCamera(); Node(null, "StartPoint"); });
+			// The arena, crusade and guild war field holds its MatchModeManager, the infinite war its
+			// InfiniteWarManager (the boss raid's comes from a bundle: StagePropertie.Start).
+			Engine.RegisterScene("DefenceField01", () => { Stage("MonsterArena"); Add(MainCamera(), "GHCameraMove"); Node(null, "StartPoint"); Node(null, "MatchModeManager", "MatchModeManager"); SpawnPoints("GuardianSpawnPoint"); SpawnPoints("EnemyGuardianSpawnPoint"); });
+			Engine.RegisterScene("BossRaid01", () => { Stage("BossRaid"); GameObject rig = MainCamera(); Add(rig, "GHCameraMove"); Node(Node(rig.transform, "mainCamera", "Camera").transform, "EffectCamera", "Camera"); Node(null, "StartPoint"); });
+			Engine.RegisterScene("InfiniteWar", () => { Stage("InfiniteWar"); Add(MainCamera(), "GHCameraMove"); Node(null, "StartPoint"); Node(null, "InfiniteWarManager", "InfiniteWarManager"); });
 
 			// Stage maps: GlobalData.dungeonAttributes[].LoadName of assets/GlobalData.json, with the
 			// dungeon's cid as stageID (SceneLoader.LoadScene(int roomCid)).
 			Engine.RegisterScene("Stage01", () => { Stage("Stage", 1001); MainCamera(); Node(null, "StartPoint"); });
 			Engine.RegisterScene("Stage02", () => { Stage("Stage", 1002); MainCamera(); Node(null, "StartPoint"); });
+		}
+
+		// The field's five spawn points of the kind, by guardianIndex (registered in their Awake, so the
+		// index is set before they become active).
+		static void SpawnPoints(string kind)
+		{
+			for (int i = 0; i < 5; i++)
+			{
+				var go = new GameObject(kind + i);
+				go.SetActive(false);
+				Add(go, kind);
+				Set(go, kind, "guardianIndex", i);
+				go.SetActive(true);
+			}
 		}
 
 		static void Stage(string gameMode, int stageID = 0)

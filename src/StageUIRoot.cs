@@ -22,6 +22,22 @@ public class StageUIRoot : MonoBehaviour
 		TG.ActiveFalse(panel, "AddFriendWindow").GetComponent<AddFriendWindow>().InitInstance(UISceneType.StageUI);
 		TG.ActiveFalse(panel, "ReviveGuardianUI").GetComponent<ReviveGuardianUI>().InitInstance();
 		TG.ActiveFalse(panel, "WindowDungeonResult").GetComponent<WindowDungeonResult>().InitInstance();
+		// The modes' result and pause windows.
+		TG.ActiveFalse(panel, "MatchResultUI").GetComponent<MatchResultUI>().InitInstance();
+		TG.ActiveFalse(panel, "CrusaderMatchResultUI").GetComponent<CrusaderMatchResultUI>().InitInstance();
+		TG.ActiveFalse(panel, "GuildWarMatchResultUI").GetComponent<GuildWarMatchResultUI>().InitInstance();
+		TG.ActiveFalse(panel, "InfiniteMatchResult").GetComponent<InfiniteMatchResult>().InitInstance();
+		TG.ActiveFalse(panel, "InfiniteMatchPause").GetComponent<InfiniteMatchPause>().InitInstance();
+		TG.ActiveFalse(panel, "RaidPauseUI").GetComponent<RaidPauseUI>().InitInstance();
+		TG.ActiveFalse(panel, "BossRaidResult").GetComponent<BossRaidResult>().InitInstance();
+		// The battle modes' timer, the raid boss's state and the infinite war's score.
+		transform.Find("Camera/NoneStaticPanel/TopAnchor/FightTime").GetComponent<FightTime>().InitInstance();
+		transform.Find("Camera/NoneStaticPanel/TopAnchor/RaidBossStateUI").GetComponent<RaidBossStateUI>().InitInstance();
+		transform.Find("Camera/NoneStaticPanel/TopAnchor/InfiniteWarPointLabel").GetComponent<InfiniteWarPointLabel>().InitInstance();
+		// The match's intro (both sides' guardians), its READY/FIGHT title and the guild war's card show.
+		transform.Find("Camera/NoneStaticPanel/TopAnchor/MatchInfoUI").GetComponent<MatchInfoUI>().InitInstance();
+		transform.Find("Camera/NoneStaticPanel/TopAnchor/SceneTitleAnimation").GetComponent<SceneTitleAnimation>().InitInstance();
+		transform.Find("Camera/NoneStaticPanel/TopAnchor/GuildWarShowCard").GetComponent<GuildWarShowCard>().InitInstance();
 		StopRestartStage.instance = TG.ActiveFalse(panel, "StopRestartStage").GetComponent<StopRestartStage>();
 		StageResultUI.instance = TG.ActiveFalse(panel, "StageResultUI").GetComponent<StageResultUI>();
 		TG.ActiveFalse(panel, "ConfirmUI").GetComponent<ConfirmUI>().InitInstance(UISceneType.StageUI);

@@ -11,6 +11,7 @@ namespace Game.Tests
 	{
 		const string Middle = "MenuContentsUI/Camera/Panel/MiddleAnchor/";
 		const string Ranks = "MenuUI/MenuMainItemListUI/AnchorCenter/Panel/";
+		const string List = "MenuUI/MenuMainItemListUI2/AnchorCenter/Panel/GuardianList/";
 
 		// Monster league: the league screen (record, grade, attempts, the season's time left), the season ranking
 		// (MONSTER_ARENA_RANK), a ranker's profile (RANK_DETAILINFO), the team of two deployed guardians
@@ -60,7 +61,20 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => StagePropertie.GameMode == GHGlobal.GameMode.MonsterArena, 300), "the arena battle did not load:\n" + game.Screen());
 			Assert.Equal("Bram", GHGlobal.instance.matchPlayerInfo.matchUserInfo.nickName);
 			Assert.Equal(5, game.Server.Account.arenaStamina);
+
+			// The battle's end as the last enemy's death starts it (MonsterFSM): the result
+			// (UPDATE_MONSTER_ARENA_INFO) on the result window, then back to the menu.
+			Assert.True(game.RunUntil(() => MatchResultUI.instance != null && MatchModeManager.instance != null, 300), game.Screen());
+			MatchResultUI.instance.MatchResultOpen(true);
+			Assert.True(game.RunUntil(() => game.Screen().Contains("MatchResultUI/UI/GetPoint  \"+100\""), 300), StageUI(game));
+			Assert.Contains("MatchResultUI/UI/CurrentPoint  \"100\"", game.Screen());
+			Assert.Equal(100, game.Server.Account.arenaPoint);
+			Assert.Equal(1, GHGlobal.instance.userInfo.mAWinCountSeason);
+			game.Click("StageUIRoot/Camera/Panel/MiddleAnchor/MatchResultUI/BtnConfirm");
+			Assert.True(game.RunUntil(() => GameSession.InMainMenu, 600), "not back in the menu:\n" + game.Screen());
 		});
+
+		static string StageUI(GameSession game) => string.Join("\n", Array.FindAll(game.Screen().Split('\n'), line => line.StartsWith("StageUIRoot/Camera/Panel/")));
 
 		// The same guardian twice in the league team: the match is refused before any search.
 		[Fact]
@@ -110,12 +124,24 @@ namespace Game.Tests
 			Assert.Equal(4, GHGlobal.instance.userInfo.InfiniteWarStaminaCount);
 			Assert.Equal(gold - 300, game.Server.Account.gold);
 			Assert.True(GHGlobal.instance.useGuardianRevivalItem);
+
+			// The run's end as the hero's death starts it (Player → InfiniteWarManager.PlayerDieUI), with
+			// gold picked up on the way: the result (INFINITE_WAR_RESULT) on the result window, then back.
+			Assert.True(game.RunUntil(() => InfiniteWarManager.instance != null && GainMoney.instance != null, 300), StageUI(game));
+			GainMoney.instance.AddMoney(120);
+			typeof(InfiniteWarManager).GetMethod("PlayerDieUI", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(InfiniteWarManager.instance, null);
+			Assert.True(game.RunUntil(() => game.Screen().Contains("InfiniteMatchResult/PlayedRound  \"1 <color=#a39080>times</color>\""), 300), StageUI(game));
+			Assert.Equal(gold - 300 + 120, game.Server.Account.gold);
+			Assert.Equal(gold - 300 + 120, GHGlobal.instance.UserGold);
+			game.Click("StageUIRoot/Camera/Panel/MiddleAnchor/InfiniteMatchResult/BtnConfirm");
+			Assert.True(game.RunUntil(() => GameSession.InMainMenu, 600), "not back in the menu:\n" + game.Screen());
 		});
 
 		// Crusade: the screen asks for the crusade's state (CRUSADE_STATUS check) and, not started, offers
-		// the team set-up; starting without a team is refused before any battle.
+		// the team set-up; starting without a team is refused before any battle; then the team by touch,
+		// the enemy, the battle and its end.
 		[Fact]
-		public void Crusade_StatusAndStartWithoutTeam() => GameSession.Run(game =>
+		public void Crusade_TeamByTouchEnemyAndBattle() => GameSession.Run(game =>
 		{
 			game.ReachMainMenu();
 			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnMatch");
@@ -131,6 +157,41 @@ namespace Game.Tests
 			game.Click(Middle + "CrusaderMatchInfo/BtnStart");
 			Assert.True(game.RunUntil(() => game.Screen().Contains("No guardians are placed."), 300), game.Screen());
 			Assert.Equal(GHGlobal.GameMode.Menu, StagePropertie.GameMode);
+
+			// The team by touch: the deck button opens the guardian list, two guardians are chosen and
+			// confirmed (CRUSADE_DEPLOY, then the START status), round 1's enemy comes
+			// (CRUSADE_ENEMY_FORMATION), both go to battle and the crusade's battle loads.
+			game.Click("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/OnlyConfirmUI/ConfirmButton");
+			game.Wait(30);
+			game.Click(Middle + "CrusaderMatchInfo/DeckBtnGroup/BtnDeckChange");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(List + "GuardianItem2/") && MyGuardianList.instance.Get_isSelectOK(), 300), game.Screen());
+			game.Click(List + "GuardianItem1");
+			game.Wait(30);
+			game.Click(List + "GuardianItem2");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("MyGuardianList/CrusaderCountGroup/SelectCount  \"2 / 20\""), 60), game.Screen());
+			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/MyGuardianList/BtnChange");
+			game.Wait(30);
+			game.Click("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/CrusaderSelectConfirm/BtnConfirm");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("CrusaderMatchInfo/EnemyTeam/EnemyIDText  \"Bram\""), 300), game.Screen());
+			Assert.Contains("CrusaderMatchInfo/RoundText  \"Round 1\"", game.Screen());
+			Assert.Equal(2, game.Server.Account.crusadeGuardians.Count);
+			game.Click(Middle + "CrusaderMatchInfo/BtnRewardInfo");
+			// The round's reward info (ACQUIRABLE_GROUPITEM): the two things its group item gives.
+			Assert.True(game.RunUntil(() => game.Screen().Split("Panel3/CrusaderRewardItemList2/SimpleItemBox_General\n").Length == 3, 300), game.Screen());
+			game.Click("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/CrusaderRewardInfo/BtnClose");
+			game.Wait(15);
+			game.Click(List.Replace("GuardianList/", "CrusaderMyGuardianList/GuardianBox_General0"));
+			game.Wait(15);
+			game.Click(List.Replace("GuardianList/", "CrusaderMyGuardianList/GuardianBox_General1"));
+			game.Wait(15);
+			game.Click(Middle + "CrusaderMatchInfo/BtnStart");
+			Assert.True(game.RunUntil(() => StagePropertie.GameMode == GHGlobal.GameMode.MonsterArena && CrusaderMatchResultUI.instance != null, 300), game.Screen());
+			Assert.Equal(MatchGameType.Crusader, GHGlobal.instance.matchPlayerInfo.matchGameType);
+
+			// The battle's end as the last enemy's death starts it (MonsterFSM): the guardians' HP go to
+			// the server (CRUSADE_UPDATE) and its reply opens the result window.
+			CrusaderModeManager.instance.CrusaderResultUpdateSend_Server(true);
+			Assert.True(game.RunUntil(() => CrusaderMatchResultUI.instance.isPopup, 300), StageUI(game));
 		});
 	}
 }
