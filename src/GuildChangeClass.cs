@@ -653,6 +653,7 @@ public class GuildChangeClassItem : MonoBehaviour
         GuildManager.instance.MyGuildMember.Remove(GuildManager.instance.MyGuildMember.Find(x => x.eidUser == _MemberInfo.eidUser));
         string nickname = _MemberInfo.strNickname;
         GuildManager.instance.MyGuildInfo.nNowMemberCount--;
+        GuildManagement.instance.Init();
         GHSingleton<GuildChangeClass, GuildChangeClassAttribute>.instance.Init();
         ConfirmUI.ShowOnlyConfirm(null, GetLoc.Get("_확인"), string.Format(GetLoc.Get("{0}유저를 퇴출시켰습니다"), nickname));
     }

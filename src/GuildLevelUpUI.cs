@@ -145,6 +145,7 @@ public class GuildLevelUpUI : GHSingleton<GuildLevelUpUI,GuildLevelUpUIAttribute
                 gameObject.SetActive(false);
                 GHSingleton<GuildInfo, GuildInfoAttribute>.instance.RefreshGuildLevelUI();
                 GHSingleton<GuildInfo, GuildInfoAttribute>.instance.RefreshGuildPointUI();
+                GHSingleton<GuildInfo, GuildInfoAttribute>.instance.RefreshGuildMemberCountUI();
                 // The skill tab is rebuilt only if it is the one showing, so it reflects the new
                 // level.
                 if (GHSingleton<GuildWindow, GuildWindowAttribute>.instance.CurrentMode == GuildWindow.GuildWindowMode.GuildSkill)

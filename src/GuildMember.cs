@@ -27,14 +27,17 @@ public class GuildMember : GHSingleton<GuildMember, GuildMemberAttribute>
 			return;
 
 		template.gameObject.SetActive(false);
-		for (int i = 0; i < GuildManager.instance.MyGuildMember.Count; ++i)
+		foreach (GUILD_MEMBER_INFO member in GuildManager.instance.MyGuildMember)
 		{
+			// Join requesters (class 0) share the list; they are no members.
+			if (member.nGuildMemberClass == (int)GUILD_CLASS_KIND.JoinRequester)
+				continue;
 			GameObject row = (GameObject)TG.Instantiate(template.gameObject);
 			row.transform.parent = template.transform.parent;
 			row.transform.localScale = template.transform.localScale;
-			row.transform.localPosition = template.transform.localPosition + new Vector3(0f, -93f * i, 0f);
+			row.transform.localPosition = template.transform.localPosition + new Vector3(0f, -93f * rows.Count, 0f);
 			row.SetActive(true);
-			row.GetComponent<GuildMemberItem>().Init(GuildManager.instance.MyGuildMember[i], true);
+			row.GetComponent<GuildMemberItem>().Init(member, true);
 			rows.Add(row);
 		}
 	}

@@ -32,6 +32,10 @@ namespace GameServer
 		/// The guilds the server knows (Guild.cs).
 		/// </summary>
 		public List<Guild> guilds = new List<Guild>();
+		/// <summary>
+		/// The guild war: its phase and the guilds' standings (GuildWar.cs).
+		/// </summary>
+		public GuildWarState guildWar = new GuildWarState();
 
 		/// <summary>
 		/// The file's dates are written as seen at this time; loading moves each by the time since, so what
@@ -167,7 +171,6 @@ namespace GameServer
 		public int hunterPoint;
 		public int mileage;
 
-		public int maxCharacterLevel;
 		public int maxGuardianCount;
 		public int maxItemCount;
 		public int maxRuneCount;
@@ -427,7 +430,11 @@ namespace GameServer
 			info.nMedal = account.medal;
 			info.nHunterPoint = account.hunterPoint;
 			info.nStartCharType = account.startCharType;
-			info.nMaxCharacterLevel = account.maxCharacterLevel;
+			// The top level of the account's heroes (as IS_EXIST_MACHINE_UID answers it, Quests.cs).
+			foreach (Character character in account.characters)
+			{
+				info.nMaxCharacterLevel = Math.Max(info.nMaxCharacterLevel, character.level);
+			}
 			info.nMaxHaveGuardianCount = account.maxGuardianCount;
 			info.nMaxHaveItemCount = account.maxItemCount;
 			info.nMaxHaveRuneCount = account.maxRuneCount;

@@ -262,10 +262,13 @@ namespace GameServer
 				if (full)
 					AddMemoryStream(stream, Int32Bytes(member.guildClass));
 				AddMemoryStream(stream, TG.ToByteFixedSizeUnicodeCharArray(member.nickName, GUILD.CHAR_NAME_NOT_NULL_SIZE));
-				AddMemoryStream(stream, AccountRecords.Time(member.lastLogin).ToByte());
+				// The last login: the record's, else a known player's last play, else (the account) now.
+				Friend player = FindPlayer(member.eid);
+				DateTime lastLogin = member.lastLogin != default(DateTime) ? member.lastLogin : player != null ? player.lastPlay
+					: member.eid == data.account.accountKey ? DateTime.Now : default(DateTime);
+				AddMemoryStream(stream, AccountRecords.Time(lastLogin).ToByte());
 				AddMemoryStream(stream, AttendanceTime(member));
 				// The guardian shown beside the member: a known player's partner, the account's first guardian.
-				Friend player = FindPlayer(member.eid);
 				Guardian guardian = member.eid == data.account.accountKey && data.account.guardians.Count > 0 ? data.account.guardians[0] : null;
 				AddMemoryStream(stream, Int32Bytes(guardian != null ? guardian.cid : player != null ? player.partnerGuardian : 0));
 				AddMemoryStream(stream, Int32Bytes(guardian != null ? guardian.level : player != null ? player.partnerGuardianLevel : 0));

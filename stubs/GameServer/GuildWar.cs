@@ -1,7 +1,8 @@
 // Stand-in for the game server's guild war requests: the schedule, each guild's war standing
 // (GUILDWAR_GUILDINFO), the defence decks, the camp (mercenaries), cards, bans, attendance, the
 // attack entry and result, the battle log and the rank list. The guilds of the account file are
-// matched in pairs by their order (the first with the second, ...); a guild's standing starts empty.
+// matched in pairs by their order (the first with the second, ...); the war's phase and each guild's
+// standing are the file's "guildWar" (a guild it does not list starts with an empty standing).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -50,23 +51,29 @@ namespace GameServer
 		public DateTime start;
 	}
 
+	/// <summary>
+	/// The guild war of the account file: the schedule phase (GuildWarManager.GuildWar_Schedule_State:
+	/// 1 sign-up, 3 battle preparation, 5 battle, 6 result, ...), when it ends (absent: midnight) and
+	/// the guilds' standings.
+	/// </summary>
+	public class GuildWarState
+	{
+		public int phase = 5;
+		public DateTime phaseEnd;
+		public List<GuildWarStanding> standings = new List<GuildWarStanding>();
+	}
+
 	public partial class ServerStandIn
 	{
-		/// <summary>
-		/// The schedule phase (GuildWarManager.GuildWar_Schedule_State) and when it ends: the battle,
-		/// until midnight.
-		/// </summary>
-		public int GuildWarPhase = 5;
-		public DateTime GuildWarPhaseEnd = DateTime.Today.AddDays(1);
-		public List<GuildWarStanding> GuildWars = new List<GuildWarStanding>();
+		public GuildWarState GuildWar { get { return data.guildWar; } }
 
 		public GuildWarStanding GuildWarOf(long guild)
 		{
-			GuildWarStanding standing = GuildWars.Find(s => s.guild == guild);
+			GuildWarStanding standing = GuildWar.standings.Find(s => s.guild == guild);
 			if (standing == null && data.guilds.Exists(g => g.eid == guild))
 			{
 				standing = new GuildWarStanding { guild = guild };
-				GuildWars.Add(standing);
+				GuildWar.standings.Add(standing);
 			}
 			return standing;
 		}
@@ -186,8 +193,8 @@ namespace GameServer
 		{
 			SMESSAGE_REQUEST_GUILDWAR_GET_SCHEDULE_INFO request = new SMESSAGE_REQUEST_GUILDWAR_GET_SCHEDULE_INFO(frame);
 			MemoryStream stream = new MemoryStream();
-			AddMemoryStream(stream, Int32Bytes(GuildWarPhase));
-			AddMemoryStream(stream, AccountRecords.Time(GuildWarPhaseEnd).ToByte());
+			AddMemoryStream(stream, Int32Bytes(GuildWar.phase));
+			AddMemoryStream(stream, AccountRecords.Time(GuildWar.phaseEnd == default(DateTime) ? DateTime.Today.AddDays(1) : GuildWar.phaseEnd).ToByte());
 			SendResult(connection, request, Definition.Protocol.CGNETMESSAGE_RESULT_GUILDWAR_GET_SCHEDULE_INFO, true, stream.ToArray());
 		}
 
@@ -326,7 +333,7 @@ namespace GameServer
 			GuildMemberRecord record;
 			GuildWarStanding standing = AccountGuildWar(out record);
 			GuildWarStanding enemy = standing == null || MatchOf(standing.guild) != eidGuild ? null : GuildWarOf(eidGuild);
-			bool done = enemy != null && GuildWarPhase == 5 && enemy.defence.Exists(g => g.eidUser == eidUser);
+			bool done = enemy != null && GuildWar.phase == 5 && enemy.defence.Exists(g => g.eidUser == eidUser);
 			if (done)
 				standing.battles.Add(new GuildWarBattle { attacker = data.account.accountKey, defender = eidUser, card = enemy.cards.Card1_ID, score = -1, start = DateTime.Now });
 			Console.WriteLine("[Game]     guild war attack on {0} of guild {1}: {2}", eidUser, eidGuild, done ? "entered" : "refused");

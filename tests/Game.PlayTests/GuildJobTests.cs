@@ -36,6 +36,7 @@ namespace Game.Tests
 			Assert.Equal(50000, GHGlobal.instance.UserGold);
 			Assert.Equal(guild.eid, GuildManager.instance.UserGuildInfo.eidGuild);
 			Assert.True(GuildManager.instance.isGuildMaster());
+			Assert.Equal(16, GHGlobal.instance.userInfo.MaxLevel);
 			string screen = game.Screen();
 			Assert.Contains(Dialogs + "OnlyConfirmUI/LabelDescription  \"Your guild has been created.\"", screen);
 			Assert.Contains(Window + "GuildInfo/MyGuildInfo/GuildName/GuildName  \"Nightfall\"", screen);
@@ -45,7 +46,7 @@ namespace Game.Tests
 
 		// The list pages five guilds at a time (FIND_GUILD), a one-letter search is refused without
 		// a request, "dawn" finds two; Dawnguard is asked to join (REQUEST_JOIN_GUILD) and the
-		// request cancelled (CANCEL_REQUEST_JOIN_GUILD).
+		// request cancelled (CANCEL_REQUEST_JOIN_GUILD). The level 1 heroes may not create a guild.
 		[Fact]
 		public void Guild_FindJoinCancel() => GameSession.Run(game =>
 		{
@@ -53,6 +54,8 @@ namespace Game.Tests
 			GameServer.Guild dawnguard = game.Server.Guilds.Find(g => g.name == "Dawnguard");
 			OpenGuildWindow(game, Window + "FindGuild/PageText  \"1 / 2\"");
 			Assert.Contains(Rows + "GuildListItem4/GuildName  \"Moonwatch\"", game.Screen());
+			Assert.Equal(1, GHGlobal.instance.userInfo.MaxLevel);
+			Assert.False(UnityEngine.GameObject.Find("GuildWindow").transform.FindChild("NoGuild/BtnMakeGuild").GetComponent<UnityEngine.Collider>().enabled);
 			game.Click(Window + "FindGuild/BtnNext");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "FindGuild/PageText  \"2 / 2\""), 300), game.Screen());
 			Assert.Contains(Rows + "GuildListItem0/GuildName  \"DawnRiders\"", game.Screen());
@@ -91,14 +94,17 @@ namespace Game.Tests
 			Assert.Equal(0L, GuildManager.instance.UserGuildInfo.eidGuild);
 		});
 
-		// The account, a member of Dawnguard, sees its info (GUILD_INFO, GUILD_MEMBER_LIST) and
-		// leaves it (UNJOIN_GUILD); the window goes back to the guild list.
+		// The account, a member of Dawnguard, sees its info (GUILD_INFO, GUILD_MEMBER_LIST: Bram's
+		// join request is no member) and leaves it (UNJOIN_GUILD); the window goes back to the guild list.
 		[Fact]
 		public void Guild_InfoAndLeave() => GameSession.Run(game =>
 		{
 			GameServer.Guild dawnguard = JoinDawnguard(game);
+			dawnguard.members.Add(new GameServer.GuildMemberRecord { eid = 9002, nickName = "Bram" });
 			OpenGuildWindow(game, Window + "GuildInfo/MyGuildInfo/GuildName/GuildName  \"Dawnguard\"");
 			string screen = game.Screen();
+			Assert.Contains(Window + "GuildMember/GuildMemberItem/Nickname  \"Aria\"", screen);
+			Assert.DoesNotContain("Nickname  \"Bram\"", screen);
 			Assert.Contains(Window + "GuildInfo/MyGuildInfo/GuildMaster/GuildMaster  \"Aria\"", screen);
 			Assert.Contains(Window + "GuildInfo/MyGuildInfo/Member/MemberCount  \"2/20\"", screen);
 			Assert.Contains(Window + "GuildInfo/MyGuildInfo/Point/GuildPoint  \"400\"", screen);
@@ -109,7 +115,7 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => game.Screen().Contains("Leave the guild?"), 60), game.Screen());
 			game.Click(Dialogs + "ConfirmUI/ConfirmButton");
 			Assert.True(game.RunUntil(() => game.Screen().Contains("You left the guild."), 300), game.Screen());
-			Assert.Single(dawnguard.members);
+			Assert.Equal(2, dawnguard.members.Count);
 			game.Wait(15);
 			game.Click(Dialogs + "OnlyConfirmUI/ConfirmButton");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "NoGuild/BtnMakeGuild\n"), 300), game.Screen());
@@ -164,23 +170,27 @@ namespace Game.Tests
 
 		const string Requests = "MenuUI/MenuMainItemListUI/AnchorCenter/Panel/GuildManagementItemList/";
 
-		// A sub-master of Dawnguard with 3,500 points raises it to level 2 (GUILD_LEVELUP) for the
-		// 3,000 points level 2 needs: 25 members a guild.
+		// A sub-master of Dawnguard with 8,500 points raises it to level 2 (GUILD_LEVELUP) for the
+		// 3,000 points level 2 needs: 25 members a guild; level 3 is offered next.
 		[Fact]
 		public void Guild_LevelUp() => GameSession.Run(game =>
 		{
 			GameServer.Guild dawnguard = JoinDawnguard(game, GUILD_CLASS.OPERATE);
-			dawnguard.point = 3500;
-			OpenGuildWindow(game, Window + "GuildInfo/MyGuildInfo/Point/GuildPoint  \"3,500\"");
+			dawnguard.point = 8500;
+			OpenGuildWindow(game, Window + "GuildInfo/MyGuildInfo/Point/GuildPoint  \"8,500\"");
 			game.Click(Window + "GuildInfo/MyGuildInfo/BtnGuildLevelUp");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(LevelUp + "info1_right  \"Lv2\""), 60), game.Screen());
 			game.Click(LevelUp + "BtnConfirm");
 			Assert.True(game.RunUntil(() => game.Screen().Contains("The guild reached level 2."), 300), game.Screen());
 			Assert.Equal(2, dawnguard.level);
-			Assert.Equal(500, dawnguard.point);
+			Assert.Equal(5500, dawnguard.point);
 			Assert.Contains(Window + "GuildInfo/MyGuildInfo/Level/GuildLevel  \"Lv2\"", game.Screen());
-			Assert.Contains(Window + "GuildInfo/MyGuildInfo/Point/GuildPoint  \"500\"", game.Screen());
-			Assert.Equal(25, GlobalData.instance.guildAttributeMap[GuildManager.instance.MyGuildInfo.nGuildLevel].PeopleAmount);
+			Assert.Contains(Window + "GuildInfo/MyGuildInfo/Point/GuildPoint  \"5,500\"", game.Screen());
+			Assert.Contains(Window + "GuildInfo/MyGuildInfo/Member/MemberCount  \"2/25\"", game.Screen());
+			game.Wait(15);
+			game.Click(Dialogs + "OnlyConfirmUI/ConfirmButton");
+			game.Click(Window + "GuildInfo/MyGuildInfo/BtnGuildLevelUp");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(LevelUp + "info1_right  \"Lv3\""), 60), game.Screen());
 		});
 
 		const string LevelUp = "MenuContentsUI2/Camera/Panel/MiddleAnchor/GuildLevelUp/";
@@ -298,6 +308,8 @@ namespace Game.Tests
 			OpenGuildWindow(game, Window + "Tab/TabGuildManagement\n", "TabGuildManagement");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Members + "GuildChangeClassItem2/PlayerName  \"Aria\""), 300), game.Screen());
 			Assert.DoesNotContain(Members + "GuildChangeClassItem1/ClassChange/ButtonDelete\n", game.Screen());
+			System.DateTime login = System.DateTime.Now.AddHours(-3);	// Aria's last play: the file's 06:00 against its 09:00
+			Assert.Contains(Members + "GuildChangeClassItem2/LastestPlayTime  \"" + login.Year + "-" + login.Month + "-" + login.Day + "\"", game.Screen());
 			game.Click(Members + "GuildChangeClassItem2/ClassChange/ButtonDelete");
 			Assert.True(game.RunUntil(() => game.Screen().Contains("Expel Aria from the guild?"), 60), game.Screen());
 			game.Click(Dialogs + "ConfirmUI/ConfirmButton");
@@ -305,6 +317,7 @@ namespace Game.Tests
 			Assert.DoesNotContain(dawnguard.members, m => m.nickName == "Aria");
 			Assert.Equal(1, GuildManager.instance.MyGuildInfo.nNowMemberCount);
 			Assert.DoesNotContain(Members + "GuildChangeClassItem2/", game.Screen());
+			Assert.Contains(Window + "GuildManagement/GuildManagement/Member/MemberCount  \"1/20\"", game.Screen());
 		});
 
 		// A sub-master of Dawnguard refuses Bram's join request (REFUSE_JOIN_GUILD): it goes.

@@ -71,7 +71,7 @@ namespace Game.Tests
 			game.Wait(15);
 			game.Click(War + "BtnGroup/RightTopAnchor/BtnClose");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "GuildInfo/BtnGuildWar\n"), 60), game.Screen());
-			game.Server.GuildWarPhase = 6;
+			game.Server.GuildWar.phase = 6;
 			game.Click(Window + "GuildInfo/BtnGuildWar");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Result + "Title  \"Your guild won the guild war!\""), 300), game.Screen());
 			string screen = game.Screen();
@@ -87,7 +87,7 @@ namespace Game.Tests
 		public void GuildWar_DefenceDeck() => GameSession.Run(game =>
 		{
 			JoinDawnguard(game);
-			game.Server.GuildWarPhase = 3;
+			game.Server.GuildWar.phase = 3;
 			GameServer.GuildWarStanding standing = game.Server.GuildWarOf(7001);
 			OpenGuildWar(game);
 			int level = GHGlobal.instance.userInfo.MaxLevel;
@@ -125,7 +125,7 @@ namespace Game.Tests
 		public void GuildWar_Cards() => GameSession.Run(game =>
 		{
 			JoinDawnguard(game);
-			game.Server.GuildWarPhase = 3;
+			game.Server.GuildWar.phase = 3;
 			GameServer.GuildWarStanding standing = game.Server.GuildWarOf(7001);
 			OpenGuildWar(game);
 			OpenTactics(game, "");
@@ -166,17 +166,16 @@ namespace Game.Tests
 			Assert.DoesNotContain(Ranks + "GuildWarRankingItem6", screen);
 		});
 
-		// The camp (battle preparation): Aria's registered mercenary is listed
+		// The camp (battle preparation): Aria's mercenary of the account file is listed
 		// (GUILDWAR_GET_CAMP_GUARDIAN); a guardian of the defence deck is refused as the account's
 		// mercenary, another one is registered (GUILDWAR_SET_CAMP_GUARDIAN).
 		[Fact]
 		public void GuildWar_Camp() => GameSession.Run(game =>
 		{
 			JoinDawnguard(game);
-			game.Server.GuildWarPhase = 3;
+			game.Server.GuildWar.phase = 3;
 			GameServer.GuildWarStanding standing = game.Server.GuildWarOf(7001);
 			long key = game.Server.Account.accountKey;
-			standing.camp.Add(new GUILDWAR_GUARDIAN { eid = 8801, cid = 800002, nLev = 7, eidUser = 9001 });
 			standing.defence.Add(new GUILDWAR_GUARDIAN { eid = 301, cid = 800001, nLev = 1, eidUser = key });
 			OpenGuildWar(game);
 			game.Click(War + "BtnGroup/RightBottomAnchor/BtnCamp");
@@ -200,18 +199,15 @@ namespace Game.Tests
 			Assert.Equal(302, GHGlobal.instance.userInfo.myGuildWarMercenary);
 		});
 
-		// The history (GUILDWAR_GET_BATTLE_LOG): the account's attack on Bram for 3 stars on our
-		// tab, Bram's on Aria for 2 on the enemy's.
+		// The history (GUILDWAR_GET_BATTLE_LOG) of the account file's battles: Aria's attack on Bram
+		// for 3 stars on our tab, Bram's on Aria for 2 on the enemy's.
 		[Fact]
 		public void GuildWar_History() => GameSession.Run(game =>
 		{
 			JoinDawnguard(game);
-			long key = game.Server.Account.accountKey;
-			game.Server.GuildWarOf(7001).battles.Add(new GameServer.GuildWarBattle { attacker = key, defender = 9002, score = 3 });
-			game.Server.GuildWarOf(7002).battles.Add(new GameServer.GuildWarBattle { attacker = 9002, defender = 9001, score = 2 });
 			OpenGuildWar(game);
 			game.Click(War + "BtnGroup/RightBottomAnchor/BtnHistory");
-			Assert.True(game.RunUntil(() => game.Screen().Contains(History + "GuildWarHistoryItem0/LabelGroup/IDGroup/_Nickname  \"Hunter\""), 300), game.Screen());
+			Assert.True(game.RunUntil(() => game.Screen().Contains(History + "GuildWarHistoryItem0/LabelGroup/IDGroup/_Nickname  \"Aria\""), 300), game.Screen());
 			Assert.Contains(History + "GuildWarHistoryItem0/LabelGroup/Attack1Group/_Defender1  \"Bram\"", game.Screen());
 			Assert.Contains(History + "GuildWarHistoryItem0/SpriteGroup/_PointLabel  \"3\"", game.Screen());
 			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/GuildWarHistory/Tab/TabEnemy");
@@ -244,8 +240,8 @@ namespace Game.Tests
 			Assert.DoesNotContain(Member + "OurGuildMember/GuardianBoxPosition/Position2/GuardianBox_General", game.Screen());
 		});
 
-		// In the battle the enemy member's box (Bram, who defends with one guardian) opens his
-		// window; the attack button opens the attack deck without the account's defender; one
+		// In the battle the enemy member's box (Bram, who defends with one guardian in the account
+		// file) opens his window; the attack button opens the attack deck without the account's defender; one
 		// guardian attacks (GUILDWAR_ENTER_ATTACK, the reply names the enemy's card) and the battle
 		// stage loads (the fight itself runs there).
 		// Needs stubs/GameServer/Guild.cs OnGuildMemberList to write the members' guild war fields
@@ -255,10 +251,7 @@ namespace Game.Tests
 		{
 			JoinDawnguard(game);
 			long key = game.Server.Account.accountKey;
-			GameServer.GuildWarStanding ours = game.Server.GuildWarOf(7001), enemy = game.Server.GuildWarOf(7002);
-			enemy.attend = true;
-			enemy.cards.Card1_ID = 902;
-			enemy.defence.Add(new GUILDWAR_GUARDIAN { eid = 9901, cid = 800002, nLev = 5, eidUser = 9002 });
+			GameServer.GuildWarStanding ours = game.Server.GuildWarOf(7001);
 			ours.defence.Add(new GUILDWAR_GUARDIAN { eid = 301, cid = 800001, nLev = 1, eidUser = key });
 			OpenGuildWar(game);
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Map + "Position0/GuildWarMemberBox0/TextBox/TextBoxText  \"Bram\""), 120), game.Screen());
@@ -272,7 +265,7 @@ namespace Game.Tests
 			game.Click(Boxes + "GuildWarDefensiveTacticsItem20");
 			game.Click(Member + "GuildWarAttack/GuildWarDefender/BtnConfirm");
 			Assert.True(game.RunUntil(() => GHGlobal.instance.matchPlayerInfo.matchGameType == Server.MatchGameType.GuildWar, 120), game.Screen());
-			GameServer.GuildWarBattle battle = Assert.Single(ours.battles);
+			GameServer.GuildWarBattle battle = Assert.Single(ours.battles.FindAll(b => b.attacker == key));
 			Assert.Equal(9002, battle.defender);
 			Assert.Equal(-1, battle.score);
 			Assert.Equal(902, GuildWarManager.instance._enemyCurrentCard.CardID);
@@ -324,11 +317,17 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => game.Screen().Contains(War + "InfoGroup/CenterAnchor/EnemyGroup/EnemyGuildName  \"IronWolves\""), 300), game.Screen());
 		}
 
-		// The tactics button, until the defence deck shows its cost.
+		// The tactics button, until the defence deck shows its cost; no tab throws as the window opens.
 		static void OpenTactics(GameSession game, string cost)
 		{
+			System.IO.TextWriter console = System.Console.Out;
+			System.IO.StringWriter log = new System.IO.StringWriter();
+			System.Console.SetOut(log);
 			game.Click(War + "BtnGroup/RightBottomAnchor/BtnTactics");
-			Assert.True(game.RunUntil(() => game.Screen().Contains(Defender + "InfoGroup/LabelGroup/Cost" + cost), 120), game.Screen());
+			bool shown = game.RunUntil(() => game.Screen().Contains(Defender + "InfoGroup/LabelGroup/Cost" + cost), 120);
+			System.Console.SetOut(console);
+			Assert.DoesNotContain("Exception:", log.ToString());
+			Assert.True(shown, log + game.Screen());
 		}
 
 		static GameServer.Guild JoinDawnguard(GameSession game)

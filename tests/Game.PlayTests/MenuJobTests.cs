@@ -102,7 +102,7 @@ namespace Game.Tests
 		[Fact]
 		public void ReviewPrompt_AfterALevelUpOpensTheStorePage() => GameSession.Run(game =>
 		{
-			game.Server.Account.maxCharacterLevel = 10;
+			game.Server.Account.FindCharacter(game.Server.Account.startCharType).level = 10;
 			game.ReachMainMenu();
 			Assert.False(GHGlobal.instance.activeReviewUI);
 			GHGlobal.instance.userInfo.MaxLevel = 11;

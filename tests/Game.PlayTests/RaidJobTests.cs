@@ -31,7 +31,6 @@ namespace Game.Tests
 		public void BossRaid_OpensWithTheOpenedBossAndFullKeys() => GameSession.Run(game =>
 		{
 			game.Server.Account.FindCharacter(game.Server.Account.startCharType).level = 15;
-			game.Server.Account.maxCharacterLevel = 15;
 			Data.CBossRaidOpenedInfo opened = new Data.CBossRaidOpenedInfo { eidBossRaid = 1, nNowHP = 12000, nState = 1 };
 			opened.stOpenTime = AccountRecords.Time(DateTime.Now.AddMinutes(-10));
 			opened.stCloseTime = AccountRecords.Time(DateTime.Now.AddMinutes(110));
@@ -112,7 +111,6 @@ namespace Game.Tests
 		{
 			GameServer.Account account = game.Server.Account;
 			account.FindCharacter(account.startCharType).level = 15;
-			account.maxCharacterLevel = 15;
 			Data.CBossRaidOpenedInfo shared = new Data.CBossRaidOpenedInfo { eidBossRaid = 1, nNowHP = 8000, nState = 1, bIsShared = true };
 			shared.stOpenTime = AccountRecords.Time(DateTime.Now.AddMinutes(-10));
 			shared.stCloseTime = AccountRecords.Time(DateTime.Now.AddMinutes(110));
@@ -235,7 +233,6 @@ namespace Game.Tests
 		[Fact]
 		public void Raids_LockedBelowTheirLevels() => GameSession.Run(game =>
 		{
-			game.Server.Account.maxCharacterLevel = 1;
 			ReachHuntMenu(game);
 
 			string screen = game.Screen();
@@ -251,7 +248,6 @@ namespace Game.Tests
 		public void PartyPlay_EntersTheLobbyAndCreatesARoom() => GameSession.Run(game =>
 		{
 			game.Server.Account.FindCharacter(game.Server.Account.startCharType).level = 5;
-			game.Server.Account.maxCharacterLevel = 5;
 			ReachHuntMenu(game);
 
 			game.Click(HuntMenu + "EnterPartyPlay");
@@ -296,7 +292,6 @@ namespace Game.Tests
 		static void ReachPartyLobby(GameSession game, bool inMainMenu = false)
 		{
 			game.Server.Account.FindCharacter(game.Server.Account.startCharType).level = 5;
-			game.Server.Account.maxCharacterLevel = 5;
 			ReachHuntMenu(game, inMainMenu);
 			game.Click(HuntMenu + "EnterPartyPlay");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Party + "RightUI/StageList/BtnAttendRoom"), 300), "no party play screen:\n" + game.Screen());

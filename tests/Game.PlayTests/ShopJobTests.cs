@@ -59,7 +59,6 @@ namespace Game.Tests
 		public void BossRaidPointShop_BuyAStoneForHunterPoints() => GameSession.Run(game =>
 		{
 			game.Server.Account.FindCharacter(game.Server.Account.startCharType).level = 15;
-			game.Server.Account.maxCharacterLevel = 15;
 			game.ReachMainMenu();
 			GameServer.Account account = game.Server.Account;
 			int points = account.hunterPoint;
