@@ -48,7 +48,7 @@ namespace Game.Tests
 
 			game.Click(Middle + "LeagueInfo/BtnNext");
 			Assert.True(game.RunUntil(() => game.Screen().Contains("LeagueMonsterChange/Guardian2/Level  \"Lv 3\""), 300), game.Screen());
-			Assert.Contains("LeagueMonsterChange/Cost/TextCost  \"2 / 30\"", game.Screen());
+			Assert.Contains("LeagueMonsterChange/Cost/TextCost  \"2 / 10\"", game.Screen());	// the level 1 heroes' cost row
 			game.Click(Middle + "LeagueMonsterChange/BtnStart");
 			Assert.True(game.RunUntil(() => StagePropertie.GameMode == GHGlobal.GameMode.MonsterArena, 300), "the arena battle did not load:\n" + game.Screen());
 			Assert.Equal("Bram", GHGlobal.instance.matchPlayerInfo.matchUserInfo.nickName);

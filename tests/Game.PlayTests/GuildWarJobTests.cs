@@ -60,7 +60,7 @@ namespace Game.Tests
 		});
 
 		// After the battle the screen shows the result (the scores of GET_GUILDWAR_INFO):
-		// Dawnguard 12, IronWolves 9.
+		// Dawnguard 12, IronWolves 9; the winner's flag shines.
 		[Fact]
 		public void GuildWar_Result() => GameSession.Run(game =>
 		{
@@ -78,6 +78,7 @@ namespace Game.Tests
 			Assert.Contains(Result + "OurGroup/Point  \"12\"", screen);
 			Assert.Contains(Result + "EnemyGroup/Name  \"IronWolves\"", screen);
 			Assert.Contains(War + "InfoGroup/TopAnchor/TopGroup/MainGroup/ScheduleState  \"Results\"", screen);
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Result + "OurGroup/Flag/gemShineEffect/Particle System\n"), 120), game.Screen());
 		});
 
 		// In the battle preparation the defence deck (GuildWarDefender) takes guardians up to the cost
