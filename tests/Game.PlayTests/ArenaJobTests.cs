@@ -18,6 +18,7 @@ namespace Game.Tests
 		[Fact]
 		public void League_RanksProfileTeamAndMatch() => GameSession.Run(game =>
 		{
+			game.Server.Account.FindCharacter(game.Server.Account.startCharType).level = 10;	// the arena opens at 10 (MatchMenu)
 			game.Server.Account.guardians.Find(g => g.eid == 301).deployIndex = 0;
 			game.Server.Account.guardians.Find(g => g.eid == 302).deployIndex = 1;
 			game.ReachMainMenu();
@@ -48,7 +49,7 @@ namespace Game.Tests
 
 			game.Click(Middle + "LeagueInfo/BtnNext");
 			Assert.True(game.RunUntil(() => game.Screen().Contains("LeagueMonsterChange/Guardian2/Level  \"Lv 3\""), 300), game.Screen());
-			Assert.Contains("LeagueMonsterChange/Cost/TextCost  \"2 / 10\"", game.Screen());	// the level 1 heroes' cost row
+			Assert.Contains("LeagueMonsterChange/Cost/TextCost  \"2 / " + GlobalData.instance.costAttributeMap[10].LeagueCost + "\"", game.Screen());
 			game.Click(Middle + "LeagueMonsterChange/BtnStart");
 			Assert.True(game.RunUntil(() => StagePropertie.GameMode == GHGlobal.GameMode.MonsterArena, 300), "the arena battle did not load:\n" + game.Screen());
 			Assert.Equal("Bram", GHGlobal.instance.matchPlayerInfo.matchUserInfo.nickName);
@@ -59,6 +60,7 @@ namespace Game.Tests
 		[Fact]
 		public void League_SameGuardianTwice_IsRefused() => GameSession.Run(game =>
 		{
+			game.Server.Account.FindCharacter(game.Server.Account.startCharType).level = 10;	// the arena opens at 10 (MatchMenu)
 			game.Server.Account.guardians.Find(g => g.eid == 303).deployIndex = 0;
 			game.Server.Account.guardians.Find(g => g.eid == 304).deployIndex = 1;
 			game.ReachMainMenu();
@@ -81,6 +83,7 @@ namespace Game.Tests
 		[Fact]
 		public void InfiniteWar_RanksAndBegin() => GameSession.Run(game =>
 		{
+			game.Server.Account.FindCharacter(game.Server.Account.startCharType).level = 5;	// the infinite war opens at 5 (MatchMenu)
 			game.ReachMainMenu();
 			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnMatch");
 			game.Wait(30);
@@ -110,6 +113,7 @@ namespace Game.Tests
 		[Fact]
 		public void Crusade_StatusAndStartWithoutTeam() => GameSession.Run(game =>
 		{
+			game.Server.Account.FindCharacter(game.Server.Account.startCharType).level = 15;	// the crusade opens at 15 (MatchMenu)
 			game.ReachMainMenu();
 			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnMatch");
 			game.Wait(30);
