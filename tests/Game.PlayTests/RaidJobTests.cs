@@ -319,6 +319,7 @@ namespace Game.Tests
 		[Fact]
 		public void PartyPlay_InvitesAFriendToTheRoom() => GameSession.Run(game =>
 		{
+			game.Server.Account.FindCharacter(game.Server.Account.startCharType).level = 5;	// before the login: party play opens at 5
 			BefriendBram(game);
 			ReachPartyLobby(game, true);
 			game.Click(Party + "RightUI/StageList/BtnCreateRoom");
