@@ -133,7 +133,6 @@ namespace Game.Tests
 		{
 			Character warrior = game.Server.Account.FindCharacter((int)ClassType.PC_Warrior);
 			warrior.level = 10;
-			game.Server.Account.maxCharacterLevel = 10;
 			ReachMap(game);
 			int crystals = game.Server.Account.crystal + game.Server.Account.crystalFree;
 			game.Click("MenuAttackMonster/Anchor/Panel/FirstContinent/StageBtn/1/NumberButton");
