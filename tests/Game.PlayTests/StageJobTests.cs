@@ -182,8 +182,9 @@ namespace Game.Tests
 		});
 
 		// The hero falls in stage 1: the revive window offers a
-		// revive for the configured crystals; it is taken (USE_CRYSTAL) and the hero stands again. Fallen
-		// again, the window's give-up (STAGE_GIVEUP) leads to the castle.
+		// revive for the configured crystals; it is taken (USE_CRYSTAL) and the hero stands again. Felled
+		// again by hits, the window's give-up (STAGE_GIVEUP) leads to the castle, where the growth guide
+		// opens and closes back to the castle's menu.
 		[Fact]
 		public void Stage_HeroDiesRevivesForCrystalsOrGivesUp() => GameSession.Run(game =>
 		{
@@ -210,12 +211,26 @@ namespace Game.Tests
 			Assert.False(Player.SelectPlayer.IsDie());
 			Assert.DoesNotContain(Revive + "BtnRevive\n", game.Screen());
 
-			Player.SelectPlayer.SetHP(0);	// no monster here to fell the hero
+			// Felled again by hits, as a monster's attack delivers them (OnAttacked; the hero's dodge rate
+			// lets a few through undodged): the give-up leads to the castle, where the growth guide opens.
+			for (int i = 0; i < 20 && !Player.SelectPlayer.IsDie(); i++)
+			{
+				Player.SelectPlayer.OnAttacked(new Attackable.AttackInfo { forceDamage = 100000, attackPosition = Player.SelectPlayer.transform.position });
+				game.Wait(10);
+			}
+			Assert.True(Player.SelectPlayer.IsDie(), "every hit was dodged");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Revive + "BtnCancel\n"), 200), "no revive window:\n" + game.Screen());
 			game.Click(Revive + "BtnCancel");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "ConfirmButton\n"), 30), "no give-up question:\n" + game.Screen());
 			game.Click(Confirm + "ConfirmButton");
 			Assert.True(game.RunUntil(() => StagePropertie.GameMode == GHGlobal.GameMode.Menu && StagePropertie.IsStageStart, 900), "the castle did not load:\n" + game.Screen());
+			const string Guide = "MenuContentsUI/Camera/Panel/MiddleAnchor/GrowGuide/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Guide + "BtnClose\n"), 1200), "no growth guide:\n" + game.Screen());
+			Assert.False(GHGlobal.needGrothGuide);
+			game.Wait(30);
+			game.Click(Guide + "BtnClose");
+			Assert.True(game.RunUntil(() => !game.Screen().Contains(Guide), 60), "the growth guide stayed:\n" + game.Screen());
+			Assert.Contains("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnAttackMonster\n", game.Screen());
 		});
 
 		// The window dungeon the server pushes at check-in (open this week) shows its button on the
@@ -244,11 +259,13 @@ namespace Game.Tests
 			game.Click("MenuAttackMonsterConfirmUI/Camera/Anchor/Panel/OnlyConfirmUI/ConfirmButton");
 			game.Click(Team + "BtnClose");
 
-			PlayerPrefs.SetInt("WindowDungeonGuardian01UID", 301);
-			PlayerPrefs.SetInt("WindowDungeonGuardian02UID", 302);
+			// Each guardian slot opens the guardian list; a guardian touched there and "Select" place it in the team.
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "BtnEnterStage\n"), 60), "no window dungeon window:\n" + game.Screen());
 			game.Click(Window + "BtnEnterStage");
-			Assert.True(game.RunUntil(() => game.Screen().Contains(Team + "BtnStart\n"), 60), "no team window:\n" + game.Screen());
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Team + "Guardian1\n"), 60), "no team window:\n" + game.Screen());
+			Assert.Equal(ChooseGuardian(game, Team + "Guardian1", "GuardianItem2"), GHGlobal.windowdungeonData.guardian01UID);
+			Assert.Equal(ChooseGuardian(game, Team + "Guardian2", "GuardianItem3"), GHGlobal.windowdungeonData.guardian02UID);
+			Assert.Contains(Team + "Guardian2/GuardianInfoBox/GuardianBox_General\n", game.Screen());
 			game.Click(Team + "BtnStart");
 
 			Assert.True(game.RunUntil(() => game.Server.Account.windowDungeonRunsUsed == 1, 300), "not entered:\n" + game.Screen());
@@ -270,6 +287,25 @@ namespace Game.Tests
 			game.Click(Result + "Buttons/Home/BG");
 			Assert.True(game.RunUntil(() => StagePropertie.GameMode == GHGlobal.GameMode.Menu && StagePropertie.IsStageStart, 900), "the castle did not load:\n" + game.Screen());
 		});
+
+		const string GuardianList = "MenuAttackMonsterPopUpUI/Camera/Panel/MyGuardianListMenuAttackMonster/";
+		const string GuardianBoxes = "MenuAttackMonsterItemListUI2/AnchorCenter/Panel/MyGuardianListMenuAttackMonsterItems/GuardianList/";
+		// A team slot touched opens the guardian list; the box touched shows its guardian in the list's
+		// panel, and "Select" places it and brings the team window back.
+		static long ChooseGuardian(GameSession game, string slot, string box)
+		{
+			game.Click(slot);
+			Assert.True(game.RunUntil(() => game.Screen().Contains(GuardianBoxes + box + "\n"), 60), "no guardian list:\n" + game.Screen());
+			Assert.Contains(GuardianList + "TextTitle  \"Choose a guardian\"", game.Screen());
+			game.Wait(30);
+			long uid = GameObject.Find(GuardianBoxes + box).GetComponent<GuardianBox>().guardianInfo.itemUID;
+			game.Click(GuardianBoxes + box);
+			var info = MyGuardianListMenuAttackMonster.instance.GetComponentsInChildren<MyGuardianInfoUI>(true)[0];
+			Assert.True(game.RunUntil(() => info.guardianUID == uid && MyGuardianListMenuAttackMonster.instance.Get_isSelectOK(), 60), "the touched guardian is not shown:\n" + game.Screen());
+			game.Click(GuardianList + "BtnChange");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(slot + "/GuardianInfoBox/GuardianBox_General\n") && !game.Screen().Contains(GuardianList + "BtnChange\n"), 60), "not placed in the team:\n" + game.Screen());
+			return uid;
+		}
 
 		// In the window dungeon (guardians kept from an earlier visit) the pause menu's home button asks
 		// to give up; "yes" fells the hero, the defeat result sends GIVEUP_WINDOW_DUNGEON and leads to the
