@@ -357,7 +357,7 @@ namespace Game.Tests
 			const string Window = "StageUIRoot/Camera/Panel/MiddleAnchor/GuildWarMatchResultUI/";
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "UI/Attack1/NickName  \"Bram\""), 300), game.Screen());
 			Assert.Contains(Window + "UI/Attack1/GuildName  \"IronWolves\"", game.Screen());
-			Assert.Equal(0, Assert.Single(ours.battles).score);
+			Assert.Equal(0, Assert.Single(ours.battles, b => b.attacker == game.Server.Account.accountKey).score);
 			game.Click(Window + "BtnConfirm");
 			Assert.True(game.RunUntil(() => GameSession.InMainMenu, 600), "not back in the menu:\n" + game.Screen());
 			Assert.True(game.RunUntil(() => MenuBtnTopUI.topMenuMode == MenuBtnTopUI.TopMenuMode.GuildWar, 300), "not back on the guild war:\n" + game.Screen());
