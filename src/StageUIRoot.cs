@@ -30,8 +30,9 @@ public class StageUIRoot : MonoBehaviour
 		TG.ActiveFalse(panel, "InfiniteMatchPause").GetComponent<InfiniteMatchPause>().InitInstance();
 		TG.ActiveFalse(panel, "RaidPauseUI").GetComponent<RaidPauseUI>().InitInstance();
 		TG.ActiveFalse(panel, "BossRaidResult").GetComponent<BossRaidResult>().InitInstance();
-		// The battle modes' timer, the raid boss's state and the infinite war's score.
+		// The battle modes' timer, the boss's appearance, the raid boss's state and the infinite war's score.
 		transform.Find("Camera/NoneStaticPanel/TopAnchor/FightTime").GetComponent<FightTime>().InitInstance();
+		transform.Find("Camera/NoneStaticPanel/TopAnchor/BossAppearEffect").GetComponent<BossAppearEffect>().InitInstance();
 		transform.Find("Camera/NoneStaticPanel/TopAnchor/RaidBossStateUI").GetComponent<RaidBossStateUI>().InitInstance();
 		transform.Find("Camera/NoneStaticPanel/TopAnchor/InfiniteWarPointLabel").GetComponent<InfiniteWarPointLabel>().InitInstance();
 		// The match's intro (both sides' guardians), its READY/FIGHT title and the guild war's card show.
