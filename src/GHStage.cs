@@ -931,6 +931,7 @@ public class GHStage : MonoBehaviour
             }
 
             MonsterFSM guaridanFSM = LoadAttackGuardian(guardianInfo.guardianID, (int)guardianInfo.lev, guardianInfo.skillLev, helperGuardians[deployedIndex], false, true, guardianInfo, null, false);
+            guaridanFSM.SetOwnerPlayer(Player.SelectPlayer);
             
             if (BossRaidWarManager.instance)
             {
