@@ -101,6 +101,10 @@ namespace Game.Tests
 			Assert.Equal(4, game.Server.Account.bossRaidStamina);
 			Assert.Equal(4, GHGlobal.instance.userInfo.nBRStamina);
 			Assert.Equal(12000, GHGlobal.remainedRaidBossHp);
+			// The boss (its RaidBossFSM prefab), the level 15 hero and the deck's guardian come in and the fight starts.
+			Assert.True(game.RunUntil(() => GHStage.IsFight && MonsterFSM.userGuardians.Count == 1, 900), "the fight did not start:\n" + string.Join("\n", game.Exceptions));
+			game.Wait(60);
+			Assert.Empty(game.Exceptions);
 		});
 
 		// Bram, whose friend request the player takes first, shared the Goblin King he opened: the boss
@@ -136,9 +140,10 @@ namespace Game.Tests
 			Assert.Equal(9002, GHGlobal.instance.raidBossEnterResult.eidOpenUser);
 			Assert.Equal(8000, GHGlobal.remainedRaidBossHp);
 
-			// The raid's end as the boss's death starts it (MonsterFSM: ClearBossRaid, ShowBossRaidResultUI):
+			// The raid's end as the boss's death starts it (its HP shown 0; MonsterFSM: ClearBossRaid, ShowBossRaidResultUI):
 			// the damage done to Bram's boss (BOSS_RAID_UNJOIN with him as the opener) on the result window.
-			Assert.True(game.RunUntil(() => BossRaidWarManager.instance != null, 300), "no raid manager");
+			Assert.True(game.RunUntil(() => BossRaidWarManager.instance != null && GHStage.IsFight, 900), "no raid fight");
+			RaidBossStateUI.instance.SetHp(0, 0f);	// the boss's HP at its death
 			BossRaidWarManager.instance.ClearBossRaid();
 			typeof(BossRaidWarManager).GetMethod("ShowBossRaidResultUI", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(BossRaidWarManager.instance, new object[] { true });
 			const string Result = "StageUIRoot/Camera/Panel/MiddleAnchor/BossRaidResult/UI/";
