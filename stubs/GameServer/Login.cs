@@ -179,7 +179,8 @@ namespace GameServer
 		void CreateAccount(string loginId, string nickName, int startCharType)
 		{
 			Account account = data.CopyOfNewAccount();
-			account.accountKey = account.accountKey != 0 ? account.accountKey : DateTime.Now.Ticks & 0x7FFFFFFFFFFF;
+			// The key fits an int: the client keeps the opener of its own boss raid as one (SharedBossInfo.Init).
+			account.accountKey = account.accountKey != 0 ? account.accountKey : 1 + (DateTime.Now.Ticks & 0x3FFFFFFF);
 			account.certify = account.certify != 0 ? account.certify : new Random().Next(1, int.MaxValue);
 			account.loginId = loginId;
 			account.nickName = nickName;
