@@ -164,6 +164,9 @@ namespace Game.Tests
 			game.Click(Box);
 			Assert.True(game.RunUntil(() => StagePropertie.GameMode == GHGlobal.GameMode.Stage && StagePropertie.IsStageStart, 900), "the stage did not start:\n" + Shown(game));
 			Assert.True(game.RunUntil(() => Sentence() == "Here is the battle. Defeat the monsters!", 900), Shown(game));
+			// The helper's guardian (800163) came into the stage beside the hero; the entry threw nothing.
+			Assert.Equal(800163, Player.SelectPlayer.helperGuardians[1]?.GuardianID);
+			Assert.DoesNotContain(game.Exceptions, e => e.Contains("GHStage."));
 		});
 
 		static bool TutorialDelegateBoxOn()
