@@ -34,7 +34,7 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => Sentence() == "Welcome, hunter! Before we begin, tell me your name.", 3000), "no greeting:\n" + Shown(game));
 			// A sentence takes a tap once it has shown for 0.5 s (TutorialProcess.TypeAnimation).
 			game.Wait(20);
-			game.Click("TutorialProcess/Camera/Panel/Bg");
+			game.Click("TutorialProcess/Camera/Panel/UI");
 			Assert.True(game.RunUntil(() => GameObject.Find(NickName + "/BtnConfirm") != null, 300), "no nickname window:\n" + Shown(game));
 		}
 
@@ -98,7 +98,7 @@ namespace Game.Tests
 			Assert.Contains(game.Server.Account.items, i => i.cid == 500041);
 			Assert.True(game.RunUntil(() => GHGlobal.instance.IshaveItem(500041), 300));
 			game.Wait(20);
-			game.Click("TutorialProcess/Camera/Panel/Bg");
+			game.Click("TutorialProcess/Camera/Panel/UI");
 
 			// "Start the tutorial?" Proceed / Skip, then "Skip the tutorial?" Skip / Back.
 			Assert.True(game.RunUntil(() => GameObject.Find(Confirm + "ConfirmUI/CancelButton") != null, 300), Shown(game));
@@ -130,13 +130,17 @@ namespace Game.Tests
 
 			// 900 and 1000 are words: a tap each.
 			game.Wait(20);
-			game.Click("TutorialProcess/Camera/Panel/Bg");
+			game.Click("TutorialProcess/Camera/Panel/UI");
 			Assert.True(game.RunUntil(() => Sentence() == "Let us learn how to fight.", 300), Shown(game));
 			game.Wait(20);
-			game.Click("TutorialProcess/Camera/Panel/Bg");
+			game.Click("TutorialProcess/Camera/Panel/UI");
 			// 1100 the hunt button (past the potion question: no potion is equipped), 1150 the hunt menu's stage entry.
 			Assert.True(game.RunUntil(() => TutorialProcess.instance.currentStep.Index == 1100, 300), Shown(game));
+			// A tap beside the button falls on the blocking background and passes nothing.
 			game.Wait(10);
+			game.Click("TutorialProcess/Camera/Panel/Bg");
+			game.Wait(10);
+			Assert.Equal(1100, TutorialProcess.instance.currentStep.Index);
 			game.Click(Box);
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "ConfirmUI/LabelDescription  \"No potion is equipped. Go to the hunt anyway?\""), 60), Shown(game));
 			Assert.Contains(Confirm + "ConfirmUI/TextTitle  \"Warning\"", game.Screen());
@@ -147,7 +151,7 @@ namespace Game.Tests
 			// 1200 on the map, 1300 stage 1, 1400 its entry, 1500 the tutorial's helper.
 			Assert.True(game.RunUntil(() => Sentence() == "This is the map. Each stage holds monsters to hunt.", 900), Shown(game));
 			game.Wait(20);
-			game.Click("TutorialProcess/Camera/Panel/Bg");
+			game.Click("TutorialProcess/Camera/Panel/UI");
 			foreach (int step in new[] { 1300, 1400, 1500 })
 			{
 				Assert.True(game.RunUntil(() => TutorialProcess.instance.currentStep.Index == step && TutorialDelegateBoxOn(), 600), step + "\n" + game.Screen());
@@ -157,7 +161,7 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => Sentence() == game.Server.Account.nickName + ", a helper's guardian fights at your side. Let us go!", 300), Shown(game));
 			Assert.Equal("Adventurer", GHGlobal.instance.userInfo.friendInfo.userNickName);
 			game.Wait(20);
-			game.Click("TutorialProcess/Camera/Panel/Bg");
+			game.Click("TutorialProcess/Camera/Panel/UI");
 			// 1800 the start: the stage's scene and the battle's first word.
 			Assert.True(game.RunUntil(() => TutorialProcess.instance.currentStep.Index == 1800 && TutorialDelegateBoxOn(), 300), Shown(game));
 			game.Wait(40);
