@@ -140,6 +140,7 @@ namespace Game.Tests
 			game.Wait(30);
 
 			int gold = game.Server.Account.gold, guardians = game.Server.Account.guardians.Count;
+			using LogTee log = new LogTee();
 			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnGuardianSetup");
 			game.Wait(30);
 			game.Click(GuardianMenu + "BtnInventory");
@@ -164,6 +165,8 @@ namespace Game.Tests
 			}
 			Assert.Contains(MyGuardianList + "ItemInfo/AwakeningGroup/BtnAwakening", game.Screen());
 			Awaken("Max HP up");
+			// The window's first opening (its prefab saved hidden) throws no more (AwakeningReady.OnDisable).
+			Assert.DoesNotContain("Exception:", log.Text);
 			Assert.Equal(1, goblin.awakeLev);
 			Assert.Equal(guardians - 1, game.Server.Account.guardians.Count);
 			Assert.Equal(gold - 200, game.Server.Account.gold);
@@ -300,6 +303,7 @@ namespace Game.Tests
 			Assert.True(game.Touch(icon.gameObject));
 			Assert.True(game.RunUntil(() => game.Screen().Contains(detail + "NameTitleUI/Name  \"" + name + "\""), 300), "no detail:\n" + game.Screen());
 			Assert.Contains(detail + "DetailUI/StatLabels/MaxLevel  \"(MaxLv" + row.MaxLV + ")\"", game.Screen());
+			Assert.Contains(detail + "DetailUI/StatLabels/Type  \"Type\"", game.Screen());
 		});
 
 		// Guardians, Sell: the first guardian is picked (1 / 20, its price), Sell, OK; the server

@@ -3,10 +3,10 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// The lucky box job from the main menu: Summon, the crystal guardian box, OK (OPEN_LUCKBOX), then
-	// the event gacha the server pushed in its list, OK (OPEN_EVENT_LUCKBOX). The server draws each
-	// guardian from its own draws and charges the price; the client shows the drawn guardian, the
-	// crystals the server left and the event box's uses left.
+	// The lucky box job from the main menu: Summon, the crystal guardian box, OK (OPEN_LUCKBOX), the
+	// gold item box, OK, then the event gacha the server pushed in its list, OK (OPEN_EVENT_LUCKBOX).
+	// The server draws each guardian or item from its own draws and charges the price; the client
+	// shows the drawn guardian or item, the crystals the server left and the event box's uses left.
 	public class LuckyBoxJobTests
 	{
 		const string List = "MenuUI/MenuMainItemListUI/AnchorCenter/Panel/LuckyBoxItemList/";
@@ -58,7 +58,22 @@ namespace Game.Tests
 			Assert.Contains(Open(game, "LuckyBoxItem1", guardians).cid, new[] { 800001, 800002, 800003 });
 			Assert.Equal(crystals - 30, account.crystal + account.crystalFree);
 			Assert.Equal(crystals - 30, GHGlobal.instance.UserCrystal);
+			// The window's first opening (its prefab saved hidden) throws no more.
+			Assert.DoesNotContain("Exception:", log.Text);
 			game.Click(Window + "ButtonConfirm");
+			game.Wait(60);
+
+			// The gold item box: the server takes 100 gold and gives its one draw, the Warrior weapon,
+			// which the window shows (its box model LuckyItemBox plays first).
+			int gold = account.gold;
+			game.Click(List + "LuckyBoxItem0/BtnOpen");
+			game.Wait(30);
+			game.Click("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/ConfirmUI/ConfirmButton");
+			const string ItemWindow = "MenuContentsUI2/Camera/Panel/MiddleAnchor/OpenItemBox/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(ItemWindow + "ItemInfo/ItemName  \"Warrior weapon\"") && game.Screen().Contains(ItemWindow + "ButtonConfirm"), 600), "the drawn item is not shown:\n" + game.Screen());
+			Assert.Equal(gold - 100, account.gold);
+			Assert.DoesNotContain("Exception:", log.Text);
+			game.Click(ItemWindow + "ButtonConfirm");
 			game.Wait(60);
 			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/LuckyBox/TabGuardianBox");
 			game.Wait(60);
