@@ -281,11 +281,23 @@ public class StageResultUI : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Day dungeon clear: takes the bonus items, and opens the screen if the clear did not already.
+	/// Day dungeon clear: takes the bonus items and the two boxes' items (the first box's from sItem[0],
+	/// the paid box's from cItemCashReward, as the stage path builds them), and opens the screen if the
+	/// clear did not already.
 	/// </summary>
 	public void DayDungeonResultAnimation(SMESSAGE_RESULT_UPDATE_STAGE_CLEAR_INFO msgResult)
 	{
 		SetBonusItem(msgResult.sBounsItem);
+		ITEM.ENTITY first = msgResult.sItem[0];
+		if (GlobalData.instance.gemAttributesMap.ContainsKey(first.cid))
+			firstDropGem = new GemInventorySlotData(GlobalData.instance.gemAttributesMap[first.cid], first.cid, first.iGemLeftStyle, first.iGemMidStyle, first.iGemRightStyle, (long)first.eid);
+		else if (GlobalData.instance.itemAttributesMap.ContainsKey(first.cid))
+			firstDropItem = new InventorySlotData(GlobalData.instance.itemAttributesMap[first.cid], 1, 0, (long)first.eid, first.iGemLeftStyle, first.iGemMidStyle, first.iGemRightStyle, 0, 0, 0);
+		ITEM.CLASS second = msgResult.cItemCashReward;
+		if (GlobalData.instance.gemAttributesMap.ContainsKey(second.cid))
+			secondDropGem = new GemInventorySlotData(GlobalData.instance.gemAttributesMap[second.cid], second.cid, second.iGemLeftStyle, second.iGemMidStyle, second.iGemRightStyle, 0);
+		else if (GlobalData.instance.itemAttributesMap.ContainsKey(second.cid))
+			secondDropItem = new InventorySlotData(GlobalData.instance.itemAttributesMap[second.cid], 1, 0, 0, second.iGemLeftStyle, second.iGemMidStyle, second.iGemRightStyle, 0, 0, 0);
 		if (IsLiveStageReustUI)
 			return;
 

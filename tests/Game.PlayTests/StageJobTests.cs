@@ -339,7 +339,8 @@ namespace Game.Tests
 
 		// The day dungeon entered from its window with a helper (a run taken) and cleared (its last boss's
 		// death): UPDATE_STAGE_CLEAR_INFO gives its crystals and a first box to the account and the
-		// inventory, the result shows its boxes, and the map button leads back to the map.
+		// inventory, the result's first box and its paid second box open to the reply's items, and the
+		// map button leads back to the map.
 		[Fact]
 		public void DayDungeon_ClearGivesItsRewards() => GameSession.Run(game =>
 		{
@@ -363,6 +364,22 @@ namespace Game.Tests
 			Assert.Contains(game.Server.Account.items, i => i.cid == StageResultUI.instance.dropItemID);
 			Assert.True(GHGlobal.inventoryItemUIDMap.ContainsKey(game.Server.Account.items.Find(i => i.cid == StageResultUI.instance.dropItemID).eid));
 			game.Wait(60);
+			// Both boxes open to the reply's items (their icons are missing art): the first box's, and the paid
+			// box's (the day dungeon's bonusItemBoxCost is 0), which STAGE_CASH_REWARD_ITEM adds to the account.
+			Assert.Equal(StageResultUI.instance.dropItemID, StageResultUI.instance.firstDropItem.id);
+			game.Click(Result + "Box1");
+			Assert.True(game.RunUntil(() => StageRewardButton.SelectedItemButton != null && StageRewardButton.SelectedItemButton.isOpenedBox, 300), "the box did not open:\n" + game.Screen());
+			int cid = StageResultUI.instance.dropSecondID, count = game.Server.Account.items.Exists(i => i.cid == cid) ? game.Server.Account.items.Find(i => i.cid == cid).count : 0;
+			const string Confirm = "StageUIRoot/Camera/Panel/MiddleAnchor/ConfirmUI/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "ConfirmButton\n"), 60), "no second box offer:\n" + game.Screen());
+			game.Click(Confirm + "ConfirmButton");
+			Assert.True(game.RunUntil(() => StageResultUI.instance.isActiveSecondBox, 60), "no second box:\n" + game.Screen());
+			Assert.Equal(cid, StageResultUI.instance.cashStageRewardItemID);
+			Assert.Equal(cid, StageResultUI.instance.secondDropItem.id);
+			Assert.Equal(count + 1, game.Server.Account.items.Find(i => i.cid == cid).count);
+			game.Wait(30);
+			game.Click(Result + "Box2");
+			Assert.True(game.RunUntil(() => StageRewardButton.SelectedItemButton.name == "Box2" && StageRewardButton.SelectedItemButton.isOpenedBox, 300), "the second box did not open:\n" + game.Screen());
 			game.Click(Result + "BtnSelectMap");
 			Assert.True(game.RunUntil(() => game.Screen().Contains("AddFriendWindow/BtnCancel\n"), 60), "no friend offer:\n" + game.Screen());
 			game.Click("StageUIRoot/Camera/Panel/MiddleAnchor/AddFriendWindow/BtnCancel");
