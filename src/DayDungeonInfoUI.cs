@@ -1096,7 +1096,7 @@ public class DayDungeonInfoUI : GHSingleton<DayDungeonInfoUI, DayDungeonInfoUIAt
                 break;
         }
         ConfirmUI.ShowOnlyConfirm(null, GetLoc.Get("안내"),
-                        string.Format(GetLoc.Get("_DayDungeon_Refill_Complete"), characterName),
+                        string.Format(GetLoc.Get("_DayDungeon_Refill_Complete"), GetLoc.Get(characterName)),
                         Modalable.ModalType.Modal);
     }
 

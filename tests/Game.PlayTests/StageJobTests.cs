@@ -387,7 +387,7 @@ namespace Game.Tests
 		});
 
 		// The warrior has used today's day dungeon runs: the window shows 0 of 3 and its refill;
-		// the refill (RESET_DAYDUNGEON) costs the code's 30 crystals and gives the 3 runs back.
+		// the refill (RESET_DAYDUNGEON) costs the code's 30 crystals and gives the 3 runs back, as its notice says.
 		[Fact]
 		public void DayDungeon_RefillGivesThreeRunsForCrystals() => GameSession.Run(game =>
 		{
@@ -405,6 +405,7 @@ namespace Game.Tests
 			game.Click(Refill + "BtnConfirm");
 
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "PlayInfo/Warrior/icon_Warrior_Cnt  \"3 / 3\""), 150), "not refilled:\n" + game.Screen());
+			Assert.Contains("\"The Warrior's day dungeon runs are refilled.\"", game.Screen());
 			Assert.Equal(Definition.DAY_DUNGEON_COUNT_MAX, warrior.dayDungeonStamina);
 			Assert.Equal(crystals - 30, game.Server.Account.crystal + game.Server.Account.crystalFree);
 			Assert.Equal(crystals - 30, GHGlobal.instance.UserCrystal);
