@@ -196,12 +196,14 @@ namespace GameServer
 		public int infiniteWarStamina;
 		public int arenaStamina;
 		/// <summary>
-		/// Arena (monster league) points of the season and of the week, and the wins in a row
-		/// (UPDATE_MONSTER_ARENA_INFO, Arena.cs).
+		/// Arena (monster league) points of the season and of the week, the wins in a row, and the
+		/// matches won and lost (UPDATE_MONSTER_ARENA_INFO, Arena.cs).
 		/// </summary>
 		public int arenaPoint;
 		public int arenaPointWeek;
 		public int arenaWinStreak;
+		public int arenaWins;
+		public int arenaLosses;
 		/// <summary>
 		/// The infinite war's best score (INFINITE_WAR_RESULT).
 		/// </summary>
@@ -477,6 +479,12 @@ namespace GameServer
 			info.dwIWStaminaRefreshTime = Time(now);
 			info.nMAStamina = account.arenaStamina;
 			info.timeMAStaminaRefreshTime = Time(now);
+			// The arena's points, grade and record (the week's never ends here, so the season's record is the whole).
+			info.nMAPoint = account.arenaPoint;
+			info.nMAPointWeek = account.arenaPointWeek;
+			info.nMAGrade = ServerStandIn.ArenaGrade(account.arenaPoint);
+			info.nMAWinCount = info.nMAWinCountSeason = account.arenaWins;
+			info.nMALoseCount = info.nMALoseCountSeason = account.arenaLosses;
 			info.timeLastModify = Time(now);
 			info.m_nBundleVersionCode = account.bundleVersionCode;
 			info.nBRStamina = account.bossRaidStamina;

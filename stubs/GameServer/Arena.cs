@@ -169,7 +169,7 @@ namespace GameServer
 
 		/// <summary>
 		/// UPDATE_MONSTER_ARENA_INFO: the match's result (bMAResult) moves the season's and the
-		/// week's points; the grade is the highest row of monsterArenaAttributes whose point the
+		/// week's points and counts a win or a loss; the grade is the highest row of monsterArenaAttributes whose point the
 		/// season's points reach. Rising to a grade gives its reward (cashType, rewardMedal) in
 		/// infoReward; otherwise infoReward is eREWARD_NONE.
 		/// </summary>
@@ -193,11 +193,13 @@ namespace GameServer
 				result.nPointSuccessive = ArenaStreakPoint * account.arenaWinStreak;
 				change = ArenaWinPoint + result.nPointSuccessive;
 				++account.arenaWinStreak;
+				++account.arenaWins;
 			}
 			else
 			{
 				change = -Math.Min(ArenaLossPoint, account.arenaPoint);
 				account.arenaWinStreak = 0;
+				++account.arenaLosses;
 			}
 			account.arenaPoint += change;
 			account.arenaPointWeek = Math.Max(0, account.arenaPointWeek + change);
@@ -224,7 +226,7 @@ namespace GameServer
 			connection.Send(result.ToByte());
 		}
 
-		static int ArenaGrade(int point)
+		internal static int ArenaGrade(int point)
 		{
 			int grade = 0;
 			for (int index = 1; GuardianTables.Find("monsterArenaAttributes", "index", index) is JsonElement row; ++index)

@@ -571,6 +571,22 @@ namespace GameServer
 			result.rankList = Ranks(request.nStartRank, request.nEndRank, p => p.rankScore, p => p.rankScoreWeek);
 			Console.WriteLine("[Game]     arena ranks {0}..{1}: {2}", request.nStartRank, request.nEndRank, result.rankList.Count);
 			connection.Send(result.ToByte());
+			if (data.account == null)
+				return;
+			// The "and me" of the ranking (MONSTER_ARENA_INDIVIDUAL_RANK_INFO and _WEEK_INFO, pushed): the account's
+			// rank among the known players by its points and by the week's, and the top percent that rank is in.
+			int total = data.players.Count + 1;
+			SMESSAGE_MONSTER_ARENA_INDIVIDUAL_RANK_INFO own = Blank<SMESSAGE_MONSTER_ARENA_INDIVIDUAL_RANK_INFO>(Definition.Protocol.CGNETMESSAGE_MONSTER_ARENA_INDIVIDUAL_RANK_INFO);
+			own.nResult = 1;
+			own.nRank = 1 + data.players.FindAll(p => p.rankScore > data.account.arenaPoint).Count;
+			own.fPercent = 100f * own.nRank / total;
+			connection.Send(own.ToByte());
+			SMESSAGE_MONSTER_ARENA_INDIVIDUAL_RANK_WEEK_INFO week = Blank<SMESSAGE_MONSTER_ARENA_INDIVIDUAL_RANK_WEEK_INFO>(Definition.Protocol.CGNETMESSAGE_MONSTER_ARENA_INDIVIDUAL_RANK_WEEK_INFO);
+			week.nResult = 1;
+			week.nRank = 1 + data.players.FindAll(p => p.rankScoreWeek > data.account.arenaPointWeek).Count;
+			week.fPercent = 100f * week.nRank / total;
+			connection.Send(week.ToByte());
+			Console.WriteLine("[Game]     own arena rank {0}, this week {1} (of {2})", own.nRank, week.nRank, total);
 		}
 
 		void OnInfiniteWarRank(Connection connection, byte[] frame)

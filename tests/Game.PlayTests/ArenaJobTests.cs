@@ -13,13 +13,17 @@ namespace Game.Tests
 		const string Ranks = "MenuUI/MenuMainItemListUI/AnchorCenter/Panel/";
 		const string List = "MenuUI/MenuMainItemListUI2/AnchorCenter/Panel/GuardianList/";
 
-		// Monster league: the league screen (record, grade, attempts, the season's time left), the season ranking
-		// (MONSTER_ARENA_RANK), a ranker's profile (RANK_DETAILINFO), the team of two deployed guardians
-		// and its cost, and the match search (FIND_MONSTER_ARENA_MATCH_USER) that loads the arena battle.
+		// Monster league: the league screen (the account's record, points and grade, attempts, the season's time
+		// left), the season ranking (MONSTER_ARENA_RANK), a ranker's profile (RANK_DETAILINFO), the team of two
+		// deployed guardians and its cost, the match search (FIND_MONSTER_ARENA_MATCH_USER) that loads the arena
+		// battle, its intro and paid entry (ENTER_MONSTER_ARENA), and a lost match.
 		[Fact]
 		public void League_RanksProfileTeamAndMatch() => GameSession.Run(game =>
 		{
 			game.Server.Account.FindCharacter(game.Server.Account.startCharType).level = 10;	// the arena opens at 10 (MatchMenu)
+			game.Server.Account.arenaPoint = game.Server.Account.arenaPointWeek = 200;
+			game.Server.Account.arenaWins = 3;
+			game.Server.Account.arenaLosses = 2;
 			game.Server.Account.guardians.Find(g => g.eid == 301).deployIndex = 0;
 			game.Server.Account.guardians.Find(g => g.eid == 302).deployIndex = 1;
 			game.ReachMainMenu();
@@ -29,7 +33,8 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => LeagueInfo.monsterLeagueSeasonRankingData != null, 300), "no arena ranking came:\n" + game.Screen());
 			string screen = game.Screen();
 			Assert.Contains("LeagueInfo/ArenaInfo/LeagueName  \"Bronze League\"", screen);
-			Assert.Contains("LeagueInfo/ArenaInfo/BattlePoint  \"0 / 1000\"", screen);
+			Assert.Contains("LeagueInfo/ArenaInfo/BattlePoint  \"200 / 1000\"", screen);
+			Assert.Contains("LeagueInfo/ArenaInfo/WinningRate  \"3W 2L\"", screen);
 			Assert.Contains("LeagueInfo/RightInfo/PlayCount/ValidPlayCount  \"5/10\"", screen);
 			// The season's end (NOFITY_CALC_TIME, pushed before the ranking): the next Monday or Thursday 06:00.
 			Assert.True(game.RunUntil(() => game.Screen().Contains("Tip/TipText  \"Season ends in\""), 60), game.Screen());
@@ -61,18 +66,25 @@ namespace Game.Tests
 			game.Click(Middle + "LeagueMonsterChange/BtnStart");
 			Assert.True(game.RunUntil(() => StagePropertie.GameMode == GHGlobal.GameMode.MonsterArena, 300), "the arena battle did not load:\n" + game.Screen());
 			Assert.Equal("Bram", GHGlobal.instance.matchPlayerInfo.matchUserInfo.nickName);
-			Assert.Equal(5, game.Server.Account.arenaStamina);
+			Assert.True(game.RunUntil(() => game.Screen().Contains("MatchInfoUI/MyGuardianIcon/UserPointWeek  \"Current: 200 BP\""), 300), "no match intro:\n" + game.Screen());
 
-			// The battle's end as the last enemy's death starts it (MonsterFSM): the result
-			// (UPDATE_MONSTER_ARENA_INFO) on the result window, then back to the menu.
-			Assert.True(game.RunUntil(() => MatchResultUI.instance != null && MatchModeManager.instance != null, 300), game.Screen());
-			MatchResultUI.instance.MatchResultOpen(true);
-			Assert.True(game.RunUntil(() => game.Screen().Contains("MatchResultUI/UI/GetPoint  \"+100\""), 300), StageUI(game));
-			Assert.Contains("MatchResultUI/UI/CurrentPoint  \"100\"", game.Screen());
-			Assert.Equal(100, game.Server.Account.arenaPoint);
-			Assert.Equal(1, GHGlobal.instance.userInfo.mAWinCountSeason);
+			// The intro over, the entry is paid (ENTER_MONSTER_ARENA) and both teams stand; the battle's end
+			// as the last own guardian's death starts it (MonsterFSM): the loss (UPDATE_MONSTER_ARENA_INFO)
+			// takes 50 points and counts as a loss on the result window, then back to the menu.
+			MatchModeManager match = null;
+			Assert.True(game.RunUntil(() => (match = MatchModeManager.instance) != null && GHStage.IsArenaReady && match.myGuardians.Count == 2 && match.enemyGuardians.Count == 1, 600), StageUI(game));
+			Assert.Equal(4, game.Server.Account.arenaStamina);
+			MatchResultUI.instance.MatchResultOpen(false);
+			Assert.True(game.RunUntil(() => game.Screen().Contains("MatchResultUI/UI/GetPoint  \"-50\""), 300), StageUI(game));
+			Assert.Contains("MatchResultUI/UI/CurrentPoint  \"150\"", game.Screen());
+			Assert.Contains("MatchResultUI/UI/ResultTexts/RankValue  \"3 <color=#ffc600>W</color> / 3 L\"", game.Screen());
+			Assert.Equal(150, game.Server.Account.arenaPoint);
+			Assert.Equal(3, game.Server.Account.arenaLosses);
 			game.Click("StageUIRoot/Camera/Panel/MiddleAnchor/MatchResultUI/BtnConfirm");
-			Assert.True(game.RunUntil(() => GameSession.InMainMenu, 600), "not back in the menu:\n" + game.Screen());
+			// Back on the league screen: the record, the points and the week's rank (3rd of 4, after Cleo and Aria).
+			Assert.True(game.RunUntil(() => game.Screen().Contains("LeagueInfo/ArenaInfo/WinningRate  \"3W 3L\""), 900), "not back on the league screen:\n" + game.Screen());
+			Assert.Contains("LeagueInfo/ArenaInfo/BattlePoint  \"150 / 1000\"", game.Screen());
+			Assert.True(game.RunUntil(() => game.Screen().Contains("Season_Info/SeasonRank  \"Rank 3 (top 75%)\""), 300), game.Screen());
 		});
 
 		static string StageUI(GameSession game) => string.Join("\n", Array.FindAll(game.Screen().Split('\n'), line => line.StartsWith("StageUIRoot/Camera/Panel/")));
@@ -192,10 +204,19 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => StagePropertie.GameMode == GHGlobal.GameMode.MonsterArena && CrusaderMatchResultUI.instance != null, 300), game.Screen());
 			Assert.Equal(MatchGameType.Crusader, GHGlobal.instance.matchPlayerInfo.matchGameType);
 
-			// The battle's end as the last enemy's death starts it (MonsterFSM): the guardians' HP go to
-			// the server (CRUSADE_UPDATE) and its reply opens the result window.
+			// Once both teams stand, the battle's end as the last enemy's death starts it (MonsterFSM): the
+			// guardians' HP go to the server (CRUSADE_UPDATE), the round is won (its gold, round 2), the reply
+			// opens the result window, and its confirm leads back to the menu at round 2.
+			MatchModeManager match = null;
+			Assert.True(game.RunUntil(() => (match = MatchModeManager.instance) != null && GHStage.IsArenaReady && match.myGuardians.Count == 2 && match.enemyGuardians.Count == 1, 600), StageUI(game));
+			int gold = game.Server.Account.gold;
 			CrusaderModeManager.instance.CrusaderResultUpdateSend_Server(true);
-			Assert.True(game.RunUntil(() => CrusaderMatchResultUI.instance.isPopup, 300), StageUI(game));
+			Assert.True(game.RunUntil(() => game.Screen().Contains("CrusaderMatchResultUI/UI/RoundNum  \"Round 1\""), 300), StageUI(game));
+			Assert.Contains("CrusaderMatchResultUI/UI/Reward/ItemRewardList/SimpleItemBox_General\n", game.Screen());
+			Assert.Equal(gold + 100, game.Server.Account.gold);
+			Assert.Equal(gold + 100, GHGlobal.instance.UserGold);
+			game.Click("StageUIRoot/Camera/Panel/MiddleAnchor/CrusaderMatchResultUI/BtnConfirm");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("CrusaderMatchInfo/RoundText  \"Round 2\""), 900), "not back at round 2:\n" + game.Screen());
 		});
 	}
 }
