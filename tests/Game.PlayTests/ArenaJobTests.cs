@@ -131,6 +131,9 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => game.Screen().Contains("InfiniteMatchMonsterChange/Item1/Price  \"300\""), 300), game.Screen());
 			game.Wait(30);
 			int gold = game.Server.Account.gold;
+			// The 5-round skip is not open yet (no best round): touched, it says from when.
+			game.Click(Middle + "InfiniteMatchMonsterChange/Item2");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("InfiniteMatchMonsterChange/Tip/ItemInfo  \"Usable from round 5.\""), 60), game.Screen());
 			game.Click(Middle + "InfiniteMatchMonsterChange/Item1");
 			Assert.True(game.RunUntil(() => game.Screen().Contains("InfiniteMatchMonsterChange/PriceBox/Price  \"300\""), 60), game.Screen());
 			game.Click(Middle + "InfiniteMatchMonsterChange/BtnStart");
