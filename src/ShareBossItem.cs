@@ -308,6 +308,7 @@ public class ShareBossItem : MonoBehaviour
 	{
 		// Friend bosses are opened with the opener's id, the player's own bosses with the player's
 		// id, and guild raids with the guild id.
+		GHGlobal.bossRaidOpened = bossRaidOpenedInfo;
 		if (!isGuildRaid)
 		{
 			if (shareBossItemType == ShareBossItemType.FriendOpenBoss)

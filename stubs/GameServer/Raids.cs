@@ -229,8 +229,9 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// BOSS_RAID_SHARE (from the raid's result screen): the opened boss is shared with friends. The
-		/// result class only reads, so its fields (opener, boss, HP, type) follow the result head.
+		/// BOSS_RAID_SHARE (from the raid's result screen): the account's opened boss is shared with its
+		/// friends: each friend's shared list holds it. The result class only reads, so its fields
+		/// (opener, boss, HP, type) follow the result head.
 		/// </summary>
 		void OnBossRaidShare(Connection connection, byte[] frame)
 		{
@@ -241,8 +242,13 @@ namespace GameServer
 			if (opened != null)
 			{
 				opened.bIsShared = true;
+				foreach (Friend friend in data.account.friends)
+				{
+					friend.sharedBossRaids.Remove(opened);
+					friend.sharedBossRaids.Add(opened);
+				}
 			}
-			Console.WriteLine("[Game]     boss raid {0} shared: {1}", request.eidBossRaid, opened != null);
+			Console.WriteLine("[Game]     boss raid {0} shared: {1}, with {2} friends", request.eidBossRaid, opened != null, opened == null ? 0 : data.account.friends.Count);
 			MemoryStream fields = new MemoryStream();
 			MsgStruct.AddMemoryStream(fields, BitConverter.GetBytes(data.account == null ? 0L : data.account.accountKey));
 			MsgStruct.AddMemoryStream(fields, BitConverter.GetBytes(request.eidBossRaid));

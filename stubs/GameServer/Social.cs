@@ -58,6 +58,11 @@ namespace GameServer
 		/// the account (BOSS_RAID_SHARED_LIST, Raids.cs).
 		/// </summary>
 		public List<Data.CBossRaidOpenedInfo> openedBossRaids = new List<Data.CBossRaidOpenedInfo>();
+		/// <summary>
+		/// For a friend of the account: the bosses the account opened and shared with the friend
+		/// (BOSS_RAID_SHARE, Raids.cs), which the friend's BOSS_RAID_SHARED_LIST lists with the account as the opener.
+		/// </summary>
+		public List<Data.CBossRaidOpenedInfo> sharedBossRaids = new List<Data.CBossRaidOpenedInfo>();
 	}
 
 	public partial class ServerStandIn
