@@ -195,14 +195,21 @@ namespace Game.Tests
 
 		const string LevelUp = "MenuContentsUI2/Camera/Panel/MiddleAnchor/GuildLevelUp/";
 
-		// A sub-master of Dawnguard (400 points) uses the guardian attack skill (GUILD_SKILL_INFO,
-		// GUILD_SKILL_USE) for 100 points: it runs for a day and cannot be used again meanwhile.
+		// A sub-master of Dawnguard (400 points) cannot raise it to level 2 (3,000 points); uses the
+		// guardian attack skill (GUILD_SKILL_INFO, GUILD_SKILL_USE) for 100 points: it runs for a day and
+		// cannot be used again meanwhile.
 		[Fact]
 		public void Guild_UseSkill() => GameSession.Run(game =>
 		{
 			GameServer.Guild dawnguard = JoinDawnguard(game, GUILD_CLASS.OPERATE);
-			OpenGuildWindow(game, Window + "GuildInfo/MyGuildInfo/GuildName/GuildName  \"Dawnguard\"", "TabGuildSkill");
+			OpenGuildWindow(game, Window + "GuildInfo/MyGuildInfo/GuildName/GuildName  \"Dawnguard\"");
+			game.Click(Window + "GuildInfo/MyGuildInfo/BtnGuildLevelUp");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Dialogs + "OnlyConfirmUI/LabelDescription  \"Not enough guild points.\\n3000 needed\""), 60), game.Screen());
+			game.Wait(15);
+			game.Click(Dialogs + "OnlyConfirmUI/ConfirmButton");
+			game.Click(Window + "Tab/TabGuildSkill");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Skills + "ActiveItem2/SkillName  \"Guardian Attack\""), 300), game.Screen());
+			game.Wait(15);
 			game.Click(Skills + "ActiveItem2/BtnUse");
 			Assert.True(game.RunUntil(() => game.Screen().Contains("GuildSkillUseConfirm/Point  \"Cost: 100 guild points\""), 60), game.Screen());
 			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/GuildSkillUseConfirm/BtnConfirm");

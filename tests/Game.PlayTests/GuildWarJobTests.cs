@@ -57,6 +57,15 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => game.Screen().Contains("Your guild signed up for the guild war."), 300), game.Screen());
 			Assert.True(game.Server.GuildWarOf(7001).attend);
 			Assert.True(GuildManager.instance.MyGuildInfo.IsGuildWarAttend);
+
+			// With no defence deck of its own the account may not attack Bram (GuildWarMember.MessageAttack).
+			game.Wait(15);
+			game.Click(Dialogs + "OnlyConfirmUI/ConfirmButton");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Map + "Position0/GuildWarMemberBox0/TextBox/TextBoxText  \"Bram\""), 120), game.Screen());
+			game.Click(Map + "Position0/GuildWarMemberBox0");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Member + "EnemyGuildMember/ID  \"0. Bram\""), 60), game.Screen());
+			game.Click(Member + "EnemyGuildMember/BtnAttack");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("Set your guild war defence deck before you attack."), 60), game.Screen());
 		});
 
 		// After the battle the screen shows the result (the scores of GET_GUILDWAR_INFO):
@@ -263,6 +272,14 @@ namespace Game.Tests
 			foreach (GuildWarDefensiveTacticsListBox box in GuildWarDefender.attackerInstance.guardianChangeBoxs)
 				Assert.NotEqual(301, box.guardianInfo.itemUID);
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Boxes + "GuildWarDefensiveTacticsItem20/"), 60), game.Screen());
+			// IronWolves' three bans (the account file) leave the other five guardians listed; the Fire slime's
+			// ban bars the Slime of another star grade (306).
+			Assert.Equal(5, GuildWarDefender.attackerInstance.guardianChangeBoxs.size);
+			foreach (GuildWarDefensiveTacticsListBox box in GuildWarDefender.attackerInstance.guardianChangeBoxs)
+				Assert.Equal(box.guardianInfo.itemUID != 306, box.collider.enabled);
+			game.Click(Member + "GuildWarAttack/GuildWarDefender/BtnConfirm");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("Choose at least one guardian to attack with."), 60), game.Screen());
+			game.Click(Dialogs + "OnlyConfirmUI/ConfirmButton");
 			game.Click(Boxes + "GuildWarDefensiveTacticsItem20");
 			game.Click(Member + "GuildWarAttack/GuildWarDefender/BtnConfirm");
 			Assert.True(game.RunUntil(() => GHGlobal.instance.matchPlayerInfo.matchGameType == Server.MatchGameType.GuildWar, 120), game.Screen());

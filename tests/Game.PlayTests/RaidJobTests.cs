@@ -26,7 +26,8 @@ namespace Game.Tests
 
 		// A level 15 hero who opened the boss raid 1 (pushed at check-in) sees it on the boss raid
 		// screen with its HP left; the first visit explains the screen; the account's 5 keys are
-		// lit and full; a guardian set in the raid deck's window lets the challenge take a key.
+		// lit and full; a guardian set in the raid deck's window lets the challenge take a key; the
+		// result window shares the boss with the account's friend Bram.
 		[Fact]
 		public void BossRaid_OpensWithTheOpenedBossAndFullKeys() => GameSession.Run(game =>
 		{
@@ -35,6 +36,8 @@ namespace Game.Tests
 			opened.stOpenTime = AccountRecords.Time(DateTime.Now.AddMinutes(-10));
 			opened.stCloseTime = AccountRecords.Time(DateTime.Now.AddMinutes(110));
 			game.Server.Account.openedBossRaids.Add(opened);
+			GameServer.Friend bram = new GameServer.Friend { eid = 9002, nickName = "Bram", classType = 1, level = 12 };
+			game.Server.Account.friends.Add(bram);
 			ReachHuntMenu(game);
 
 			game.Click(HuntMenu + "EnterBossRaid");
@@ -104,6 +107,19 @@ namespace Game.Tests
 			// The boss (its RaidBossFSM prefab), the level 15 hero and the deck's guardian come in and the fight starts.
 			Assert.True(game.RunUntil(() => GHStage.IsFight && MonsterFSM.userGuardians.Count == 1, 900), "the fight did not start:\n" + string.Join("\n", game.Exceptions));
 			game.Wait(60);
+			Assert.Empty(game.Exceptions);
+
+			// The raid's end as the hero's death starts it (Player.4.cs): the result window's share, once
+			// asked, sends BOSS_RAID_SHARE for the boss entered, and Bram's shared list holds it.
+			typeof(BossRaidWarManager).GetMethod("ShowBossRaidResultUI", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(BossRaidWarManager.instance, new object[] { false });
+			const string Stage = "StageUIRoot/Camera/Panel/MiddleAnchor/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Stage + "BossRaidResult/UI/BtnReGame\n"), 400), game.Screen());
+			game.Click(Stage + "BossRaidResult/UI/BtnReGame");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Stage + "ConfirmUI/TextTitle  \"Share Boss\""), 60), game.Screen());
+			game.Click(Stage + "ConfirmUI/ConfirmButton");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Stage + "OnlyConfirmUI/TextTitle  \"Shared\""), 300), game.Screen());
+			Assert.Same(opened, Assert.Single(bram.sharedBossRaids));
+			Assert.True(opened.bIsShared);
 			Assert.Empty(game.Exceptions);
 		});
 
@@ -190,12 +206,14 @@ namespace Game.Tests
 		}
 
 		// The guild's sub-master calls the guild boss for its 300 guild points (GUILD_BOSS_CALL): the
-		// guild has 100 left and the boss is open with full HP on the guild raid screen; then fights it.
+		// guild has 100 left and the boss is open with full HP on the guild raid screen; then fights it
+		// with one of the account's 3 tries (the client's top).
 		[Fact]
 		public void GuildRaid_SubMasterCallsTheGuildBoss() => GameSession.Run(game =>
 		{
 			GameServer.Guild dawnguard = ReachGuildRaid(game, GUILD_CLASS.OPERATE);
 			Assert.Contains(GuildRow + "RemainTime  \"300\"", game.Screen());
+			Assert.Contains("MenuContentsUI2/Camera/Panel/MiddleAnchor/BossRaidInfo/GuildRaidObject/CanTryCount/Text  \"3 / 3\"", game.Screen());
 
 			game.Click(GuildRow + "BtnEnter");
 			const string Info = "MenuContentsUI2/Camera/Panel/MiddleAnchor/SharedBossInfo/";
@@ -215,10 +233,12 @@ namespace Game.Tests
 			game.Wait(30);
 			game.Click(GuildRow + "BtnEnter");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Info + "BtnChallenge/Text1  \"1\""), 300), "no guild boss information:\n" + game.Screen());
+			Assert.Contains(Info + "BtnChallenge/Text  \"Fight\"", game.Screen());
+			Assert.Contains(Info + "HelperlInfo/_Helper  \"Fight the boss with your raid deck.", game.Screen());
 			game.Wait(30);
 			game.Click(Info + "BtnChallenge");
 			Assert.True(game.RunUntil(() => Application.loadedLevelName == "BossRaid01", 300), "the guild raid did not start:\n" + game.Screen());
-			Assert.Equal(4, game.Server.Account.guildBossStamina);
+			Assert.Equal(2, game.Server.Account.guildBossStamina);
 			Assert.Equal(50000, GHGlobal.remainedRaidBossHp);
 		});
 
