@@ -27,6 +27,21 @@ public class HelpInfo : GHSingleton<HelpInfo, HelpInfoAttribute>
 
 	private SubCategoryInfo[] subCategoryInfos;
 
+	void OnEnable()
+	{
+		// The top bar hides its back button in help mode, so the back key closes the help through
+		// the closer stack, as its close button does; OnDisable removes the entry by instance id.
+		GHGlobal.UICloser uiCloser = new GHGlobal.UICloser(gameObject.GetInstanceID());
+		uiCloser.closeFn = MessageClose;
+		uiCloser.tr = transform;
+		GHGlobal.PushUiCloserStack(uiCloser);
+	}
+
+	void OnDisable()
+	{
+		GHGlobal.RemoveUiCloseStack(gameObject.GetInstanceID());
+	}
+
 	public void Init()
 	{
 		if (subCategoryInfos == null)

@@ -177,13 +177,22 @@ namespace Game.Tests
 			game.Command("key Escape");
 			game.Wait(30);
 			Assert.False(HelpInfo.IsActive);
-			game.Click(Bottom + "BtnGuardianSetup");
-			game.Wait(30);
-			game.Click("MenuContentsUI/Camera/Panel/MiddleAnchor/GuardianMenu/BtnHelp");
-			game.Wait(5);
-			Assert.Contains(Help + "Train/Text  \"Guardians grow with battles, food and enchanting; deploy the strongest ones.\"", game.Screen());
-			game.Click(Help + "BtnClose");
-			Assert.False(HelpInfo.IsActive);
+			for (int i = 0; i < 2; i++)
+			{
+				game.Click(Bottom + "BtnGuardianSetup");
+				game.Wait(30);
+				game.Click("MenuContentsUI/Camera/Panel/MiddleAnchor/GuardianMenu/BtnHelp");
+				game.Wait(15);
+				Assert.Contains(Help + "Train/Text  \"Guardians grow with battles, food and enchanting; deploy the strongest ones.\"", game.Screen());
+				// Its close button, then the back key, close it and leave the menu (no quit prompt).
+				if (i == 0)
+					game.Click(Help + "BtnClose");
+				else
+					game.Command("key Escape");
+				Assert.True(game.RunUntil(() => !HelpInfo.IsActive, 30), "the help stayed");
+			}
+			Assert.False(Engine.QuitRequested);
+			Assert.Contains("MenuBtnTopUI/Camera/Panel/TopAnchor/BtnMenu\n", game.Screen());
 		});
 
 		// Choosing the magician and closing keeps the warrior and sends nothing; choosing it again
