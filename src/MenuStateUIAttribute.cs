@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Tells the singleton loader where the MenuStateUI prefab is placed and which prefab name to load.
+/// Tells the singleton loader where the MenuStateUI panel is: the State panel of MenuContentsUI2,
+/// the sibling that NewItemInfoBox and ItemInfoBox look up by name, so no prefab is loaded.
 /// </summary>
 public class MenuStateUIAttribute : GHSingletonAttribute
 {
@@ -9,15 +10,7 @@ public class MenuStateUIAttribute : GHSingletonAttribute
     {
         get
         {
-            return GHSingletonAttribute.MenuContentsUIMiddleAnchor;
-        }
-    }
-
-    public override string PrefabName
-    {
-        get
-        {
-            return "MenuStateUI";
+            return GHSingletonAttribute.MenuContentsUI2MiddleAnchor + "/State";
         }
     }
 

@@ -11,14 +11,16 @@ namespace Game.Tests
 		// The back key closes the newest open window (the UI closer stack); on the bare menu it asks
 		// whether to quit (a native dialog), and confirming quits.
 		// Windows the player did not open stay hidden (reading a window's instance creates it
-		// hidden): the friends window read at the start, and the monster hunt menu and the guardian
-		// list that the inventory and guardian menus read; Escape closes each menu.
+		// hidden): the friends window read at the start, the hero's state panel beside the
+		// inventory (MenuStateUI), and the monster hunt menu and the guardian list that the
+		// inventory and guardian menus read; Escape closes each menu.
 		[Fact]
 		public void Escape_ClosesTheWindowThenAsksToQuit() => GameSession.Run(game =>
 		{
 			game.ReachMainMenu();
 			Assert.True(FriendListUI.IsInitInstance);
 			Assert.False(FriendListUI.IsActive);
+			Assert.DoesNotContain("MenuContentsUI2/Camera/Panel/MiddleAnchor/State\n", game.Screen());
 			foreach (string menu in new[] { "BtnInventory/ItemMenu", "BtnGuardianSetup/GuardianMenu" })
 			{
 				string shown = "MenuContentsUI/Camera/Panel/MiddleAnchor/" + menu.Split('/')[1] + "\n";
