@@ -142,7 +142,8 @@ namespace GameServer
 				connection.Send(result.ToByte());
 				return;
 			}
-			Guild guild = new Guild { eid = 7001, name = name };
+			// A guild's eid is its chat room, a guild room from 10000 (ServerMessage.StartGuildChannel) up.
+			Guild guild = new Guild { eid = 10001, name = name };
 			foreach (Guild other in data.guilds)
 				guild.eid = Math.Max(guild.eid, other.eid + 1);
 			guild.members.Add(new GuildMemberRecord { eid = account.accountKey, nickName = account.nickName, guildClass = (int)GUILD_CLASS.MASTER, lastLogin = DateTime.Now });

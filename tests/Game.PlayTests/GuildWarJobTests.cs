@@ -31,9 +31,9 @@ namespace Game.Tests
 		public void GuildWar_Info() => GameSession.Run(game =>
 		{
 			JoinDawnguard(game);
-			game.Server.GuildWarOf(7002).score = 7;
-			game.Server.GuildWarOf(7002).elo = 1200;
-			game.Server.GuildWarOf(7002).cards.Card1_ID = 903;
+			game.Server.GuildWarOf(10002).score = 7;
+			game.Server.GuildWarOf(10002).elo = 1200;
+			game.Server.GuildWarOf(10002).cards.Card1_ID = 903;
 			OpenGuildWar(game);
 			Assert.True(game.RunUntil(() => game.Screen().Contains(War + "InfoGroup/CenterAnchor/OurGroup/OurGuildRank  \"[48ff00]1000pts[-] [c5b49c]2. place[-]\""), 120), game.Screen());
 			string screen = game.Screen();
@@ -42,7 +42,7 @@ namespace Game.Tests
 			Assert.Contains(War + "InfoGroup/TopAnchor/TopGroup/HpGroup/EnemyGuild/Text  \"7\"", screen);
 			Assert.Contains(War + "InfoGroup/TopAnchor/TopGroup/MainGroup/ScheduleState  \"Battle\"", screen);
 			Assert.Contains(War + "InfoGroup/BottomLeftAnchor/PointInfoBox/InfoBox/AttackChance/Text  \"2 / 2\"", screen);
-			Assert.Equal(7002, GuildWarManager.instance._ourGuildWarMatchInfo.MatchGuildUID);
+			Assert.Equal(10002, GuildWarManager.instance._ourGuildWarMatchInfo.MatchGuildUID);
 			Assert.Equal(GuildWarManager.GuildWar_Schedule_State.GuildWar_Schedule_State_BATTLE, GuildWarManager.instance.guildwarScheduleState);
 
 			// The enemy's tactics: IronWolves' cards.
@@ -55,7 +55,7 @@ namespace Game.Tests
 			// The master signs the guild up (GUILDWAR_SET_ATTEND_INFO).
 			game.Click(War + "InfoGroup/CenterAnchor/AttendButtonGroup/AttendToggle");
 			Assert.True(game.RunUntil(() => game.Screen().Contains("Your guild signed up for the guild war."), 300), game.Screen());
-			Assert.True(game.Server.GuildWarOf(7001).attend);
+			Assert.True(game.Server.GuildWarOf(10001).attend);
 			Assert.True(GuildManager.instance.MyGuildInfo.IsGuildWarAttend);
 		});
 
@@ -65,8 +65,8 @@ namespace Game.Tests
 		public void GuildWar_Result() => GameSession.Run(game =>
 		{
 			JoinDawnguard(game);
-			game.Server.GuildWarOf(7001).score = 12;
-			game.Server.GuildWarOf(7002).score = 9;
+			game.Server.GuildWarOf(10001).score = 12;
+			game.Server.GuildWarOf(10002).score = 9;
 			OpenGuildWar(game);
 			game.Wait(15);
 			game.Click(War + "BtnGroup/RightTopAnchor/BtnClose");
@@ -89,7 +89,7 @@ namespace Game.Tests
 		{
 			JoinDawnguard(game);
 			game.Server.GuildWar.phase = 3;
-			GameServer.GuildWarStanding standing = game.Server.GuildWarOf(7001);
+			GameServer.GuildWarStanding standing = game.Server.GuildWarOf(10001);
 			OpenGuildWar(game);
 			int level = GHGlobal.instance.userInfo.MaxLevel;
 			GlobalData.instance.costAttributeMap[level] = new GlobalData.CostAttribute(level, 10, 10, 10, 10, 100, 100, 100, 100, 10, 2, 1);
@@ -127,7 +127,7 @@ namespace Game.Tests
 		{
 			JoinDawnguard(game);
 			game.Server.GuildWar.phase = 3;
-			GameServer.GuildWarStanding standing = game.Server.GuildWarOf(7001);
+			GameServer.GuildWarStanding standing = game.Server.GuildWarOf(10001);
 			OpenGuildWar(game);
 			OpenTactics(game, "");
 			game.Click(Tactics + "Tab/TabCard");
@@ -155,8 +155,8 @@ namespace Game.Tests
 		public void GuildWar_Rank() => GameSession.Run(game =>
 		{
 			JoinDawnguard(game);
-			game.Server.GuildWarOf(7003).elo = 1300;
-			game.Server.GuildWarOf(7003).win = 4;
+			game.Server.GuildWarOf(10003).elo = 1300;
+			game.Server.GuildWarOf(10003).win = 4;
 			OpenGuildWar(game);
 			game.Click(War + "BtnGroup/RightBottomAnchor/BtnRanking");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Ranks + "GuildWarRankingItem0/LabelGroup/_Nickname  \"Starfall\""), 300), game.Screen());
@@ -175,7 +175,7 @@ namespace Game.Tests
 		{
 			JoinDawnguard(game);
 			game.Server.GuildWar.phase = 3;
-			GameServer.GuildWarStanding standing = game.Server.GuildWarOf(7001);
+			GameServer.GuildWarStanding standing = game.Server.GuildWarOf(10001);
 			long key = game.Server.Account.accountKey;
 			standing.defence.Add(new GUILDWAR_GUARDIAN { eid = 301, cid = 800001, nLev = 1, eidUser = key });
 			OpenGuildWar(game);
@@ -225,7 +225,7 @@ namespace Game.Tests
 		{
 			JoinDawnguard(game);
 			long key = game.Server.Account.accountKey;
-			GameServer.GuildWarStanding standing = game.Server.GuildWarOf(7001);
+			GameServer.GuildWarStanding standing = game.Server.GuildWarOf(10001);
 			standing.defence.Add(new GUILDWAR_GUARDIAN { eid = 302, cid = 800002, nLev = 3, eidUser = key });
 			standing.defence.Add(new GUILDWAR_GUARDIAN { eid = 306, cid = 800001, nLev = 30, eidUser = key, deployIndex = 1 });
 			OpenGuildWar(game);
@@ -252,7 +252,7 @@ namespace Game.Tests
 		{
 			JoinDawnguard(game);
 			long key = game.Server.Account.accountKey;
-			GameServer.GuildWarStanding ours = game.Server.GuildWarOf(7001);
+			GameServer.GuildWarStanding ours = game.Server.GuildWarOf(10001);
 			ours.defence.Add(new GUILDWAR_GUARDIAN { eid = 301, cid = 800001, nLev = 1, eidUser = key });
 			OpenGuildWar(game);
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Map + "Position0/GuildWarMemberBox0/TextBox/TextBoxText  \"Bram\""), 120), game.Screen());
@@ -280,7 +280,7 @@ namespace Game.Tests
 		public void GuildWar_BanList() => GameSession.Run(game =>
 		{
 			JoinDawnguard(game);
-			GameServer.GuildWarStanding standing = game.Server.GuildWarOf(7001);
+			GameServer.GuildWarStanding standing = game.Server.GuildWarOf(10001);
 			OpenGuildWar(game);
 			OpenTactics(game, "");
 			game.Click(Tactics + "Tab/TabBanList");
@@ -338,7 +338,7 @@ namespace Game.Tests
 		public void GuildWar_AttackResult() => GameSession.Run(game =>
 		{
 			JoinDawnguard(game);
-			GameServer.GuildWarStanding ours = game.Server.GuildWarOf(7001), enemy = game.Server.GuildWarOf(7002);
+			GameServer.GuildWarStanding ours = game.Server.GuildWarOf(10001), enemy = game.Server.GuildWarOf(10002);
 			enemy.attend = true;
 			enemy.defence.Add(new GUILDWAR_GUARDIAN { eid = 9901, cid = 800002, nLev = 5, eidUser = 9002 });
 			ours.defence.Add(new GUILDWAR_GUARDIAN { eid = 301, cid = 800001, nLev = 1, eidUser = game.Server.Account.accountKey });

@@ -116,8 +116,12 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => MailManager.instance.GetMails().Count == mails - 1, 300), "the gold mail stayed");
 			game.Click(Dialogs + "RewardListInfoUI/BtnClose");
 
-			// A mail without a receiver is not sent.
+			// A mail without a receiver is not sent; the receiver is picked from the friends.
 			game.Click(Mail + "MailTypeTaps/TabWrite");
+			Assert.Contains(Mail + "WriteGroup/InputReceiver/Label  \"Choose a receiver\"", game.Screen());
+			game.Click(Mail + "WriteGroup/InputReceiver");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("SelectFriend/Title  \"Friends\""), 60), game.Screen());
+			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/SelectFriend/BtnClose");
 			game.Click(Mail + "WriteGroup/BtnSend");
 			Assert.True(game.RunUntil(() => game.Screen().Contains("Choose who gets the mail."), 300), game.Screen());
 			Assert.Equal(0, account.sendMailCount);
@@ -190,18 +194,34 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => MailManager.instance.FindMail(404) == null, 300), "the group mail stayed");
 		});
 
-		// Chat: the chat box enters the public channel through the game server's answer and the
-		// chat server, and a typed line goes out with the sender's name.
+		// Chat, as a member of Dawnguard (guild 10001): the chat box enters the public room and the
+		// guild's room once each (game ENTER_CHANNEL, then the chat server); a typed line goes to the
+		// public room with the sender's name, and after choosing the guild channel to the guild room.
 		[Fact]
-		public void Chat_EntersTheChannelAndSendsTheLine() => GameSession.Run(game =>
+		public void Chat_EntersTheRoomsAndSendsTheLines() => GameSession.Run(game =>
 		{
+			game.Server.Guilds.Find(g => g.name == "Dawnguard").members.Add(new GameServer.GuildMemberRecord { eid = game.Server.Account.accountKey, nickName = "Hunter", guildClass = (int)GUILD_CLASS.MEMBER });
 			game.ReachMainMenu();
-			game.Click(Chat + "BottomAnchor/ChatBtn");
-			Assert.True(game.RunUntil(() => game.Screen().Contains("You are in chat room 0."), 900), "the chat channel was not entered:\n" + game.Screen());
-			game.Input(Chat + "BottomLeftAnchor/UI/ChatInput", "Hello hunters");
-			game.Wait(30);
+			using (LogTee log = new LogTee())
+			{
+				game.Click(Chat + "BottomAnchor/ChatBtn");
+				Assert.True(game.RunUntil(() => game.Screen().Contains("You are in chat room 0."), 900), "the chat channel was not entered:\n" + game.Screen());
+				Assert.True(game.RunUntil(() => log.Text.Contains("[Chat]     channel 10001 entered: 1"), 300), "the guild room was not entered");
+				game.Input(Chat + "BottomLeftAnchor/UI/ChatInput", "Hello hunters");
+				game.Wait(30);
+				Assert.Contains("Hunter : Hello hunters", game.Screen());
+				Assert.Contains("[Chat]     channel 0, type 0: 'Hunter : Hello hunters'", log.Text);
 
-			Assert.Contains("Hunter : Hello hunters", game.Screen());
+				game.Click(Chat + "BottomLeftAnchor/UI/ChangeChannel");
+				game.Click("ChattingUIRoot/ChattingUI/KindListCamera/Panel/BottomLeftAnchor/KindListPanel/BtnChannelGuild");
+				Assert.Contains(Chat + "BottomLeftAnchor/UI/ChangeChannel/Text  \"Guild\"", game.Screen());
+				game.Input(Chat + "BottomLeftAnchor/UI/ChatInput", "Hello guild");
+				game.Wait(30);
+				Assert.Contains("[Chat]     channel 10001, type 0: 'Hunter : Hello guild'", log.Text);
+				Assert.Equal(2, log.Text.Split("[Chat] <- CGNETMESSAGE_REQUEST_ENTER_CHANNEL").Length - 1);
+			}
+			game.Click(Chat + "BottomLeftAnchor/UI/CheckBoxGuild");
+			Assert.Contains("Guild chat off.", game.Screen());
 		});
 	}
 }
