@@ -682,7 +682,9 @@ namespace GameServer
 
 		/// <summary>
 		/// CHANGE_ACCOUNT_NICKNAME for 100 crystals (NickNameChangeWindow.UserNameChange): the old
-		/// name must be the account's, the new one 2..8 characters and another.
+		/// name must be the account's, the new one 2..8 characters and another. A refusal is the
+		/// RESULT_ERROR for the request, which the client shows: its reply handler reads no result
+		/// code and takes any reply as done.
 		/// </summary>
 		void OnChangeAccountNickname(Connection connection, byte[] frame)
 		{
@@ -694,8 +696,10 @@ namespace GameServer
 				|| data.players.Exists(p => p.nickName == name) || !Spend(account, REWARD_TYPE.eREWARD_CRYSTAL, 100))
 			{
 				Console.WriteLine("[Game]     nickname change to \"{0}\" refused", name);
-				AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_INVALID_DATA);
-				connection.Send(result.ToByte());
+				SMESSAGE_RESULT_ERROR error = new SMESSAGE_RESULT_ERROR();
+				error.nResult = (int)ERROR_REASON.ERROR_REASON_INVALID_DATA;
+				error.wMsgDetail = (ushort)Definition.Protocol.CGNETMESSAGE_REQUEST_CHANGE_ACCOUNT_NICKNAME;
+				connection.Send(error.ToByte());
 				return;
 			}
 			account.nickName = name;

@@ -171,8 +171,9 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => !AccountLoadNSave.IsActive, 60), "the account choice stayed open:\n" + game.Screen());
 		});
 
-		// Options, account tab -> nickname change: a one-letter name is refused before sending; a
-		// good one is sent (CHANGE_ACCOUNT_NICKNAME, 100 crystals) and shown in the tab.
+		// Options, account tab -> nickname change: a one-letter name is refused before sending;
+		// another player's (Aria) is sent and refused by the server, which keeps the name and the
+		// crystals; a good one is sent (CHANGE_ACCOUNT_NICKNAME, 100 crystals) and shown in the tab.
 		[Fact]
 		public void AccountTab_NickNameChangeRefusesAShortNameThenTakesAGoodOne() => GameSession.Run(game =>
 		{
@@ -192,6 +193,18 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "OnlyConfirmUI/LabelDescription  \"The nickname is too short.\""), 60), game.Screen());
 			game.Click(Confirm + "OnlyConfirmUI/ConfirmButton");
 			Assert.Equal("Hunter", game.Server.Account.nickName);
+
+			game.Input(Window + "Sub/Input", "Aria");
+			game.Click(Window + "Sub/Cancellation/Checkbox");
+			game.Click(Window + "ChangeBtn/BG");
+			game.Wait(15);
+			game.Click(Confirm + "ConfirmUI/ConfirmButton");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "OnlyConfirmUI/LabelDescription  \"The server refused the request.\""), 300), game.Screen());
+			Assert.Equal("Hunter", GHGlobal.UserName);
+			Assert.Equal(crystals, GHGlobal.instance.userInfo.allCrystal);
+			Assert.Equal(crystals, game.Server.Account.crystal + game.Server.Account.crystalFree);
+			game.Wait(30);
+			game.Click(Confirm + "OnlyConfirmUI/ConfirmButton");
 
 			game.Input(Window + "Sub/Input", "Hunter2");
 			game.Click(Window + "Sub/Cancellation/Checkbox");
