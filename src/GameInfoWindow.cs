@@ -1,23 +1,36 @@
 using UnityEngine;
 
-/// <summary>
-/// Game information window opened from the options: shows the client version.
-/// </summary>
-public class GameInfoWindow : MonoBehaviour
+public class GameInfoWindowAttribute : GHSingletonAttribute
 {
-	public static GameInfoWindow instance;
-
-	void Awake()
+	public override string OrigianlPath
 	{
-		instance = this;
+		get { return GHSingletonAttribute.MenuContentsUI2MiddleAnchor; }
 	}
 
-	void OnDestroy()
+	public override string PrefabName
 	{
-		if (instance == this)
-		{
-			instance = null;
-		}
+		get { return "GameInfoWindow"; }
+	}
+}
+
+/// <summary>
+/// Game information window opened from the options: shows the client version. Made from its prefab
+/// under MenuContentsUI2's middle anchor on first use (as LicenseInfo); it closes through the shared
+/// closer stack like the other menu panels.
+/// </summary>
+public class GameInfoWindow : GHSingleton<GameInfoWindow, GameInfoWindowAttribute>
+{
+	void OnEnable()
+	{
+		GHGlobal.UICloser uiCloser = new GHGlobal.UICloser(gameObject.GetInstanceID());
+		uiCloser.closeFn = MessageClose;
+		uiCloser.tr = transform;
+		GHGlobal.PushUiCloserStack(uiCloser);
+	}
+
+	void OnDisable()
+	{
+		GHGlobal.RemoveUiCloseStack(gameObject.GetInstanceID());
 	}
 
 	public void Init()

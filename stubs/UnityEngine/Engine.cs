@@ -314,7 +314,8 @@ namespace UnityEngine
 
 		static readonly Dictionary<Type, Dictionary<string, MethodInfo>> methods = new Dictionary<Type, Dictionary<string, MethodInfo>>();
 
-		// The most derived instance method of that name (any visibility) with at most one parameter.
+		// The most derived method of that name (any visibility, static too: a button's message may name a static
+		// handler, as NewOptionGV.MessageGoCafe) with at most one parameter.
 		internal static MethodInfo FindMethod(Type type, string name)
 		{
 			Dictionary<string, MethodInfo> byName;
@@ -324,7 +325,7 @@ namespace UnityEngine
 			if (byName.TryGetValue(name, out found))
 				return found;
 			for (Type t = type; t != null && t != typeof(MonoBehaviour) && found == null; t = t.BaseType)
-				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					if (m.Name == name && m.GetParameters().Length <= 1 && !m.ContainsGenericParameters)
 					{
 						found = m;

@@ -175,7 +175,7 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
-		// Calls the method of that name (private too) on every MonoBehaviour of this active object.
+		// Calls the method of that name (private or static too) on every MonoBehaviour of this active object.
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			bool received = false;

@@ -260,7 +260,8 @@ namespace Game.Tests
 
 		// Options, normal tab: boss raid (2) and user mail (8) off leave guild mail (4) and stamina
 		// (16), sent when the window closes and kept in the options; push off, the low resolution
-		// and the music volume moved to 0.3 are kept for the next opening; the info tab shows the licences.
+		// and the music volume moved to 0.3 are kept for the next opening; the info tab shows the licences and
+		// the game info (the client version) and opens the community and customer centre pages.
 		[Fact]
 		public void OptionsNormalTab_PushBitsAreSentOnCloseAndSettingsKept() => GameSession.Run(game =>
 		{
@@ -299,9 +300,27 @@ namespace Game.Tests
 			Assert.Contains("MiddleAnchor/LicenseInfo/Text  \"This game uses open-source software under the licences of its authors.\"", game.Screen());
 			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/LicenseInfo/BtnClose");
 			Assert.False(LicenseInfo.IsActive);
+			game.Click(Options + "InfoUI/BtnGameInfo");
+			Assert.Contains("MiddleAnchor/GameInfoWindow/Version  \"Client version " + ServerMessage.instance.GetGameVersion() + "\"", game.Screen());
+			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/GameInfoWindow/BtnClose");
+			TextWriter console = Console.Out;
+			StringWriter log = new StringWriter();
+			Console.SetOut(log);
+			try
+			{
+				game.Click(Options + "InfoUI/BtnCafe");
+				game.Click(Options + "InfoUI/BtnCustomer");
+			}
+			finally
+			{
+				Console.SetOut(console);
+				console.Write(log.ToString());
+			}
+			Assert.Contains("[hsp screen] action=webview _title=Official Community weburl=https://community.example.com/en", log.ToString());
+			Assert.Contains("[native web view] https://social.example/page-en/", log.ToString());
 		});
 
-		// Options, game tab: the static pad and the boss raid mode's auto skill (hunter) are kept
+		// Options, game tab: the static pad, the outline and the boss raid mode's auto skill (hunter) are kept
 		// after closing; the story reset asks first, then starts the story dialogues over. These settings stay on the device: the server's
 		// account is not changed.
 		[Fact]
@@ -309,7 +328,7 @@ namespace Game.Tests
 		{
 			const string Tab = Options + "GameUI/";
 			game.ReachMainMenu();
-			bool pad = GHGlobal.instance.FixPad;
+			bool pad = GHGlobal.instance.FixPad, outLine = GHGlobal.instance.EnableOutLine;
 			int pushSet = game.Server.Account.pushSet;
 
 			game.Click(Bottom + "BtnOption");
@@ -317,6 +336,7 @@ namespace Game.Tests
 			game.Click(Options + "Taps/Game/Image");
 			game.Wait(5);
 			game.Click(Tab + "LeftTop/Options/StaticPad/Checkbox");
+			game.Click(Tab + "LeftTop/Options/OutLine/Checkbox");
 			game.Click(Tab + "Right/SceneTypes/BossRaid/BG");
 			game.Click(Tab + "Right/AutoSkilSetting/BtnAutoSkill");
 			game.Wait(15);
@@ -333,6 +353,7 @@ namespace Game.Tests
 			Assert.False(NewOptionGV.IsActive);
 
 			Assert.Equal(!pad, GHGlobal.instance.FixPad);
+			Assert.Equal(!outLine, GHGlobal.instance.EnableOutLine);
 			game.Click(Bottom + "BtnOption");
 			game.Wait(30);
 			game.Click(Options + "Taps/Game/Image");
