@@ -84,12 +84,19 @@ public class GuardianHunterSDKManager
 
 		bool facebook = loginType == GHLoginType.TROLL_FACEBOOK;
 		GHGlobal.ingFaceMapping = facebook;
-		// OptionGV's handlers answer the mapping (HspCbManager calls them); made here for that, it stays hidden.
+		// OptionGV's handlers answer the mapping (HspCbManager calls them); made here for that, it stays hidden
+		// until the identity turns out to be another member's. That answer is handled on the options screen the
+		// handlers were written for: it is shown under the question whether to take the identity over (the
+		// overwrite runs as its coroutine) or under the account load window (which closes it after a load).
 		bool made = !OptionGV.IsInitInstance;
 		OptionGV handler = OptionGV.instance;
 		if (made)
 			handler.gameObject.SetActive(false);
 		HSPCore.GetInstance().RequestMappingToAccount(facebook ? HSPCore.HSPMappingType.FACEBOOK : HSPCore.HSPMappingType.GOOGLE, false,
-			new HspCbManager.CallbackReqRemapping(handler.OnReceiveIsExistAccount, facebook ? HSPCore.HSPOAuthProviderType.FACEBOOK : HSPCore.HSPOAuthProviderType.GOOGLE));
+			new HspCbManager.CallbackReqRemapping(delegate (byte[] answer)
+			{
+				handler.gameObject.SetActive(true);
+				handler.OnReceiveIsExistAccount(answer);
+			}, facebook ? HSPCore.HSPOAuthProviderType.FACEBOOK : HSPCore.HSPOAuthProviderType.GOOGLE));
 	}
 }

@@ -25,6 +25,12 @@ namespace GameServer
 		public Account newAccount = new Account();
 		public Account account;
 		/// <summary>
+		/// Other members' accounts, each under its loginId (the platform's member number): linking to
+		/// a provider identity that such a member holds finds it (IS_EXIST_MACHINE_UID), and loading it
+		/// makes it the account the server holds, under the linking member's id (ACCOUNT_MAPPING).
+		/// </summary>
+		public List<Account> otherAccounts = new List<Account>();
+		/// <summary>
 		/// The other players the server knows: found by nickname, asked to be friends.
 		/// </summary>
 		public List<Friend> players = new List<Friend>();

@@ -620,15 +620,16 @@ namespace GameServer
 
 		/// <summary>
 		/// IS_EXIST_MACHINE_UID: nResult 1 with the nickname, start class and highest hunter level
-		/// when the account is mapped to that id; 0 when none is (OptionGV.OnReceiveIsExistAccount).
+		/// when an account (the one held or another member's) is mapped to that id; 0 when none is
+		/// (OptionGV.OnReceiveIsExistAccount).
 		/// </summary>
 		void OnIsExistMachineUid(Connection connection, byte[] frame)
 		{
 			SMESSAGE_REQUEST_IS_EXIST_MACHINE_UID request = new SMESSAGE_REQUEST_IS_EXIST_MACHINE_UID(frame);
 			SMESSAGE_RESULT_IS_EXIST_MACHINE_UID result = Blank<SMESSAGE_RESULT_IS_EXIST_MACHINE_UID>(Definition.Protocol.CGNETMESSAGE_RESULT_IS_EXIST_MACHINE_UID);
 			string id = (request.loginID.strID ?? string.Empty).TrimEnd('\0');
-			Account account = data.account;
-			bool exists = account != null && account.loginId == id;
+			Account account = FindAccount(id);
+			bool exists = account != null;
 			if (exists)
 			{
 				result.szNickName = account.nickName;
@@ -644,8 +645,18 @@ namespace GameServer
 		}
 
 		/// <summary>
+		/// The account mapped to that login id: the one held, or another member's; null if none.
+		/// </summary>
+		Account FindAccount(string loginId)
+		{
+			return data.account != null && data.account.loginId == loginId ? data.account : data.otherAccounts.Find(a => a.loginId == loginId);
+		}
+
+		/// <summary>
 		/// ACCOUNT_MAPPING (0 update the machine id, 1 delete the previous one, 2 transfer the
-		/// account): the one account is mapped to the new id when it was the previous id's.
+		/// account): the previous id's account is mapped to the new id. When it is another member's,
+		/// deleting drops it (the held account stays), and a transfer makes it the account held in
+		/// place of this member's (AccountSetting.LoadAccountfn: the guest data is replaced).
 		/// </summary>
 		void OnAccountMapping(Connection connection, byte[] frame)
 		{
@@ -654,12 +665,21 @@ namespace GameServer
 			result.iMessageType = request.iMessageType;
 			string previous = (request.previousLoginID.strID ?? string.Empty).TrimEnd('\0');
 			string next = (request.newLoadLoginID.strID ?? string.Empty).TrimEnd('\0');
-			Account account = data.account;
-			if (account == null || account.loginId != previous || request.iMessageType < 0 || request.iMessageType > 2)
+			Account account = FindAccount(previous);
+			if (account == null || request.iMessageType < 0 || request.iMessageType > 2)
 			{
 				AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_TRANSFER_ACCOUNT_NOT_EXIST);
 				connection.Send(result.ToByte());
 				return;
+			}
+			if (account != data.account)
+			{
+				data.otherAccounts.Remove(account);
+				if (request.iMessageType != 1)
+				{
+					data.account = account;
+					UseAccountId();
+				}
 			}
 			account.loginId = next;
 			Console.WriteLine("[Game]     account mapping {0}: {1} -> {2}", request.iMessageType, previous, next);

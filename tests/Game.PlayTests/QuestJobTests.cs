@@ -106,14 +106,35 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => game.Screen().Contains(InputCode + "AfterInput/RecommenderNickname  \"Aria\""), 60), game.Screen());
 		});
 
-		// Options, account tab -> link to Google: the platform maps the guest member to Google
-		// (same member number), the game sends ACCOUNT_MAPPING and says the account is linked; the
-		// server keeps the account under that id. Then the favourites are backed up (SAVE_DATA).
+		// A guardian (its info's mark) and an item (its box's button) are marked as favourites by
+		// touch. Options, account tab -> link to Google when the Google identity is another member's
+		// (8) that holds no account: the game asks whether to take it over and, on yes, the platform
+		// maps it to the guest member (same member number), the game sends ACCOUNT_MAPPING and says
+		// the account is linked; the server keeps the account under that id. Then the favourites are
+		// backed up (SAVE_DATA).
 		[Fact]
 		public void AccountTab_LinkToGoogleAndBackUp() => GameSession.Run(game =>
 		{
 			game.ReachMainMenu();
 			string loginId = game.Server.Account.loginId;
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnGuardianSetup");
+			game.Wait(30);
+			game.Click("MenuContentsUI/Camera/Panel/MiddleAnchor/GuardianMenu/BtnInventory");
+			game.Wait(60);
+			game.Click("MenuUI/MenuMainItemListUI2/AnchorCenter/Panel/GuardianList/GuardianItem2");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("MyGuardianList/ItemInfo/GuardianName  \"Slime\""), 300), game.Screen());
+			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/MyGuardianList/ItemInfo/LikeSprite");
+			Assert.Single(GHGlobal.instance.likeGuardianList.items);
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnInventory");
+			game.Wait(60);
+			game.Click("MenuContentsUI/Camera/Panel/MiddleAnchor/ItemMenu/BtnItemInventory");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("ItemListInventory/ItemBox\n"), 300), game.Screen());
+			game.Click("MenuUI/MenuMainItemListUI2/AnchorCenter/Panel/ItemListInventory/ItemBox");
+			game.Wait(30);
+			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/NewItemInfoBox/DetailItemInfo/BtnLike");
+			Assert.Single(GHGlobal.instance.likeItemList.items);
+
+			HspNative.MappedMemberNo = 8;
 			game.Click(Options);
 			game.Wait(30);
 			game.Click(OptionWindow + "Taps/Account/Image");
@@ -121,28 +142,31 @@ namespace Game.Tests
 			Assert.Contains(OptionWindow + "AccountUI/NickName/lblNickName  \"[B39876]Nickname[-] [ffffff]Hunter[-]\"", game.Screen());
 
 			game.Click(OptionWindow + "AccountUI/GameCenter/BG");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "ConfirmUI/LabelDescription  \"This account is linked to another member. Link it to this one?\""), 300), game.Screen());
+			game.Click(Confirm + "ConfirmUI/ConfirmButton");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "OnlyConfirmUI/LabelDescription  \"Your account was linked.\""), 300), game.Screen());
 			Assert.Equal(HSPCore.HSPLoginType.GOOGLE, HSPCore.GetInstance().GetLoginType());
 			Assert.Equal(loginId, game.Server.Account.loginId);
-			Assert.DoesNotContain("MiddleAnchor/OptionGV", game.Screen());
+			game.Wait(30);
 			game.Click(Confirm + "OnlyConfirmUI/ConfirmButton");
 			game.Wait(15);
 			game.Click(OptionWindow + "Taps/Account/Image");
 			game.Wait(5);
 			Assert.Contains(OptionWindow + "AccountUI/GameCenter/label  \"[e5a200]Google linked[-]\"", game.Screen());
 
-			game.Server.Account.events.likeGuardian = null;
 			game.Click(OptionWindow + "AccountUI/BtnSaveToCloud");
 			game.Wait(15);
 			game.Click(Confirm + "ConfirmUI/ConfirmButton");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "OnlyConfirmUI/LabelDescription  \"The backup was saved.\""), 300), game.Screen());
-			Assert.NotNull(game.Server.Account.events.likeGuardian);
+			Assert.Equal(UnityEngine.PlayerPrefs.GetString("isLikeGuardian"), game.Server.Account.events.likeGuardian);
+			Assert.Equal(UnityEngine.PlayerPrefs.GetString("isLikeItem"), game.Server.Account.events.likeItem);
 		});
 
 		// Options, account tab -> link to Google when the Google identity is another member's (7)
-		// and the server holds that member's account: IS_EXIST_MACHINE_UID finds it and the game
-		// offers to load it (AccountLoadNSave); loading signs in again, moves the account to this
-		// member (ACCOUNT_MAPPING) and restarts.
+		// and the account file holds that member's account (Rowan's, in otherAccounts):
+		// IS_EXIST_MACHINE_UID finds it and the game offers to load it (AccountLoadNSave); loading
+		// signs in again, moves Rowan's account to this member in place of the guest's
+		// (ACCOUNT_MAPPING) and restarts.
 		[Fact]
 		public void AccountTab_LinkToAnIdentityWithAnAccountOffersToLoadIt() => GameSession.Run(game =>
 		{
@@ -150,7 +174,6 @@ namespace Game.Tests
 			game.ReachMainMenu();
 			string loginId = game.Server.Account.loginId;
 			HspNative.MappedMemberNo = 7;
-			game.Server.Account.loginId = "7";
 			game.Click(Options);
 			game.Wait(30);
 			game.Click(OptionWindow + "Taps/Account/Image");
@@ -159,12 +182,13 @@ namespace Game.Tests
 			game.Click(OptionWindow + "AccountUI/GameCenter/BG");
 			Assert.True(game.RunUntil(() => AccountLoadNSave.IsActive, 300), game.Screen());
 			game.Wait(5);
-			Assert.Contains(Choice + "LoadGroup/LoadID  \"Warrior  Hunter\"", game.Screen());
+			Assert.Contains(Choice + "LoadGroup/LoadID  \"Archer  Rowan\"", game.Screen());
 
 			game.Click(Choice + "BtnLoad");
 			game.Wait(15);
 			game.Click(Confirm + "ConfirmUI/ConfirmButton");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "OnlyConfirmUI/LabelDescription  \"Your account was linked.\""), 600), game.Screen());
+			Assert.Equal("Rowan", game.Server.Account.nickName);
 			Assert.Equal(loginId, game.Server.Account.loginId);
 			game.Wait(30);
 			game.Click(Confirm + "OnlyConfirmUI/ConfirmButton");
