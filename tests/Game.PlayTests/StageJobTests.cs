@@ -166,7 +166,8 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => StageResultUI.instance.isActiveSecondBox, 60), "no second box:\n" + game.Screen());
 			Assert.Equal(crystals + 5 - 10, game.Server.Account.crystal + game.Server.Account.crystalFree);
 			Assert.Equal(crystals + 5 - 10, GHGlobal.instance.UserCrystal);
-			Assert.Contains(game.Server.Account.items, i => i.cid == StageResultUI.instance.cashStageRewardItemID);
+			Item bought = game.Server.Account.items.Find(i => i.cid == StageResultUI.instance.cashStageRewardItemID);
+			Assert.Equal(bought.cid, GHGlobal.inventoryItemUIDMap[bought.eid].id);
 			game.Wait(30);
 			game.Click(Result + "Box2");
 			Assert.True(game.RunUntil(() => StageRewardButton.SelectedItemButton.name == "Box2" && StageRewardButton.SelectedItemButton.isOpenedBox, 300), "the second box did not open:\n" + game.Screen());
