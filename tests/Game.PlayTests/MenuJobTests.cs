@@ -312,21 +312,13 @@ namespace Game.Tests
 			game.Click(Options + "InfoUI/BtnGameInfo");
 			Assert.Contains("MiddleAnchor/GameInfoWindow/Version  \"Client version " + ServerMessage.instance.GetGameVersion() + "\"", game.Screen());
 			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/GameInfoWindow/BtnClose");
-			TextWriter console = Console.Out;
-			StringWriter log = new StringWriter();
-			Console.SetOut(log);
-			try
+			using (LogTee log = new LogTee())
 			{
 				game.Click(Options + "InfoUI/BtnCafe");
 				game.Click(Options + "InfoUI/BtnCustomer");
+				Assert.Contains("[hsp screen] action=webview _title=Official Community weburl=https://community.example.com/en", log.Text);
+				Assert.Contains("[native web view] https://social.example/page-en/", log.Text);
 			}
-			finally
-			{
-				Console.SetOut(console);
-				console.Write(log.ToString());
-			}
-			Assert.Contains("[hsp screen] action=webview _title=Official Community weburl=https://community.example.com/en", log.ToString());
-			Assert.Contains("[native web view] https://social.example/page-en/", log.ToString());
 		});
 
 		// Options, game tab: the static pad, the outline and the boss raid mode's auto skill (hunter) are kept
