@@ -130,7 +130,10 @@ namespace Game.Tests
 			Console.SetOut(TextWriter.Synchronized(new LogWatch(Console.Out, game.Exceptions)));
 			Environment.SetEnvironmentVariable("GAME_ASSETS_DIR", Path.Combine(game.repo, "assets"));
 			game.StartServer(returning);
+			// Another test's process may have had this id: its settings (a tutorial step, say) are not this test's.
 			string settings = Path.Combine(Path.GetTempPath(), "game-tests-settings-" + Environment.ProcessId);
+			if (Directory.Exists(settings))
+				Directory.Delete(settings, true);
 			Host.Program.Configure(Path.Combine(game.repo, "assets"), settings, "127.0.0.1:" + game.loginPort, !returning);
 			Host.Program.RegisterScenes();
 			Engine.LoadFirstScene("MenuTitle");
