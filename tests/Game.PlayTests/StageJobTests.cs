@@ -366,15 +366,17 @@ namespace Game.Tests
 			Assert.True(GHGlobal.inventoryItemUIDMap.ContainsKey(game.Server.Account.items.Find(i => i.cid == StageResultUI.instance.dropItemID).eid));
 			game.Wait(60);
 			// Both boxes open to the reply's items (their icons are missing art): the first box's, and the paid
-			// box's (the day dungeon's bonusItemBoxCost is 0), which STAGE_CASH_REWARD_ITEM adds to the account.
+			// box's, for the day dungeon's bonusItemBoxCost (10 crystals, asked and paid), which STAGE_CASH_REWARD_ITEM adds to the account.
 			Assert.Equal(StageResultUI.instance.dropItemID, StageResultUI.instance.firstDropItem.id);
 			game.Click(Result + "Box1");
 			Assert.True(game.RunUntil(() => StageRewardButton.SelectedItemButton != null && StageRewardButton.SelectedItemButton.isOpenedBox, 300), "the box did not open:\n" + game.Screen());
 			int cid = StageResultUI.instance.dropSecondID, count = game.Server.Account.items.Exists(i => i.cid == cid) ? game.Server.Account.items.Find(i => i.cid == cid).count : 0;
 			const string Confirm = "StageUIRoot/Camera/Panel/MiddleAnchor/ConfirmUI/";
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "ConfirmButton\n"), 60), "no second box offer:\n" + game.Screen());
+			Assert.Contains("\"10 Crystals\"", game.Screen());
 			game.Click(Confirm + "ConfirmButton");
 			Assert.True(game.RunUntil(() => StageResultUI.instance.isActiveSecondBox, 60), "no second box:\n" + game.Screen());
+			Assert.Equal(crystals + 5 - 10, game.Server.Account.crystal + game.Server.Account.crystalFree);
 			Assert.Equal(cid, StageResultUI.instance.cashStageRewardItemID);
 			Assert.Equal(cid, StageResultUI.instance.secondDropItem.id);
 			Assert.Equal(count + 1, game.Server.Account.items.Find(i => i.cid == cid).count);
