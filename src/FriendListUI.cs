@@ -396,6 +396,16 @@ public class FriendListUI : GHSingleton<FriendListUI, FriendListUIAttribute>
 		}
 	}
 
+	public void ReceiveFriendListResponse(byte[] byteData)
+	{
+		SMESSAGE_RESULT_FRIEND_LIST s_MESSAGE_RESULT_FRIEND_LIST = new SMESSAGE_RESULT_FRIEND_LIST(byteData);
+		GHGlobal.instance.friendInfos.Clear();
+		for (int i = 0; i < s_MESSAGE_RESULT_FRIEND_LIST.friend_infos.Count; i++)
+		{
+			GHGlobal.instance.friendInfos.Add(new FriendInfo(s_MESSAGE_RESULT_FRIEND_LIST.friend_infos[i]));
+		}
+	}
+
 	internal void ReceiveFriendRequestList(List<FRIEND_REQUEST_RECV> list)
 	{
 		if (GHGlobal.ShowDebugLog)

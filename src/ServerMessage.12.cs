@@ -239,6 +239,17 @@ public partial class ServerMessage : MonoBehaviour
                 RequestFriendRequestList(Definition.Protocol.CGNETMESSAGE_RESULT_FRIEND_REQUEST_LIST, GHSingleton<FriendListUI, FriendListUIAttribute>.instance.ReceiveFriendRequestListResponse);
                 break;
 
+            case Definition.Protocol.CGNETMESSAGE_FRIEND_ADD:
+                {
+                    // A friend the server added (the player asked accepted): kept as an accepted request is.
+                    Server.MsgStruct.SMESSAGE_FRIEND_ADD friendAdd = new Server.MsgStruct.SMESSAGE_FRIEND_ADD(byteData);
+                    if (gHGlobal.friendInfos.Find(x => x.friendUID == friendAdd.infoFriend.eid) == null)
+                    {
+                        gHGlobal.friendInfos.Add(new Client.FriendInfo(friendAdd.infoFriend));
+                    }
+                }
+                break;
+
             case Definition.Protocol.CGNETMESSAGE_NOFITY_SET_CHATTING_BLOCK:
                 {
                     Server.MsgStruct.SMESSAGE_NOFITY_SET_CHATTING_BLOCK chattingBlock = new Server.MsgStruct.SMESSAGE_NOFITY_SET_CHATTING_BLOCK(byteData);

@@ -29,6 +29,12 @@ public partial class ServerMessage : MonoBehaviour
     this.SendToServer(clientMessage, protocol, cb, false);
   }
 
+  internal void RequestFriendList(Definition.Protocol protocol, CallBackFn cb)
+  {
+    MsgStruct.SMESSAGE_REQUEST_FRIEND_INFO clientMessage = new MsgStruct.SMESSAGE_REQUEST_FRIEND_INFO();
+    this.SendToServer(clientMessage, protocol, cb, false);
+  }
+
   #region SELL GUARDIAN
 
 

@@ -785,6 +785,7 @@ public class StagePropertie : MonoBehaviour
             }
 
             ServerMessage.instance.RequestFriendRequestList(Definition.Protocol.CGNETMESSAGE_RESULT_FRIEND_REQUEST_LIST, GHSingleton<FriendListUI, FriendListUIAttribute>.instance.ReceiveFriendRequestListResponse);
+            ServerMessage.instance.RequestFriendList(Definition.Protocol.CGNETMESSAGE_RESULT_FRIEND_LIST, GHSingleton<FriendListUI, FriendListUIAttribute>.instance.ReceiveFriendListResponse);
 
             // Wait while the notice UI is showing, unless a level-up alarm is pending.
             while (GHGlobal.instance.ingWaitNoticeUI && GHGlobal.needLevelUpAlarm == false)

@@ -53,6 +53,9 @@ namespace GameServer
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_FRIEND_REQUEST_LIST:
 					OnFriendRequestList(connection, frame);
 					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_FRIEND_LIST:
+					OnFriendList(connection, frame);
+					return true;
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_MY_QUEST_INFO:
 					OnMyQuestInfo(connection, frame);
 					return true;

@@ -132,6 +132,30 @@ namespace GameServer
 		}
 
 		/// <summary>
+		/// The account's friends (FRIEND_LIST), as FRIEND_INFO records.
+		/// </summary>
+		void OnFriendList(Connection connection, byte[] frame)
+		{
+			SMESSAGE_REQUEST_FRIEND_INFO request = new SMESSAGE_REQUEST_FRIEND_INFO(frame);
+			SMESSAGE_RESULT_FRIEND_LIST result = Blank<SMESSAGE_RESULT_FRIEND_LIST>(Definition.Protocol.CGNETMESSAGE_RESULT_FRIEND_LIST);
+			AnswerTo(result, request, data.account == null ? (int)ERROR_REASON.ERROR_REASON_NOACCOUNT_INFO : 1);
+			foreach (Friend friend in data.account == null ? new List<Friend>() : data.account.friends)
+			{
+				FRIEND_INFO record = new FRIEND_INFO();
+				record.eid = friend.eid;
+				record.aNickName = friend.nickName;
+				record.sMaxCharacterLev = (short)friend.level;
+				record.nRankScore = friend.rankScore;
+				record.cidPartnerGuardian = friend.partnerGuardian;
+				record.sPartnerGuardianLev = (short)friend.partnerGuardianLevel;
+				record.dtLastGamePlayTime = DbTime(friend.lastPlay);
+				result.friend_infos.Add(record);
+			}
+			Console.WriteLine("[Game]     {0} friends listed", result.friend_infos.Count);
+			connection.Send(result.ToByte());
+		}
+
+		/// <summary>
 		/// A player by nickname; the account's own name and unknown names are ERROR_REASON_NOT_EXIST_NICKNAME.
 		/// </summary>
 		void OnFindUser(Connection connection, byte[] frame)
