@@ -64,6 +64,17 @@ namespace Game.Tests
 			Assert.Empty(GHGlobal.instance.friendInfos);
 		});
 
+		// Friends at start: a friend the server holds (Cleo) is listed after login (FRIEND_LIST).
+		[Fact]
+		public void Friends_ListedAtStart() => GameSession.Run(game =>
+		{
+			game.Server.Account.friends.Add(new GameServer.Friend { eid = 9003, nickName = "Cleo", level = 31, partnerGuardian = 800001, partnerGuardianLevel = 8 });
+			game.ReachMainMenu();
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnFriend");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Rows + "FriendListItemBoxList/FriendListItemBox/PlayerName  \"Cleo\""), 300), game.Screen());
+			Assert.Contains(" 1 / 30", game.Screen());
+		});
+
 		// Friends, Facebook: the find tab shows the invite rewards of the language's "Facebook" code
 		// row (300, English) and, from FACEBOOK_FRIEND_LIST, the 12 friends invited (the 10 box
 		// checked). The Facebook tab asks to log in; the Facebook stand-in refuses, so no list comes.
