@@ -207,7 +207,8 @@ namespace Game.Tests
 
 		// Chat, as a member of Dawnguard (guild 10001): the chat box enters the public room and the
 		// guild's room once each (game ENTER_CHANNEL, then the chat server); a typed line goes to the
-		// public room with the sender's name, and after choosing the guild channel to the guild room.
+		// public room with the sender's name, and after choosing the guild channel to the guild room;
+		// the public channel is chosen again and room 5 entered by its number.
 		[Fact]
 		public void Chat_EntersTheRoomsAndSendsTheLines() => GameSession.Run(game =>
 		{
@@ -230,6 +231,16 @@ namespace Game.Tests
 				game.Wait(30);
 				Assert.Contains("[Chat]     channel 10001, type 0: 'Hunter : Hello guild'", log.Text);
 				Assert.Equal(2, log.Text.Split("[Chat] <- CGNETMESSAGE_REQUEST_ENTER_CHANNEL").Length - 1);
+
+				// Back to the public channel, then into room 5 by its number.
+				game.Click(Chat + "BottomLeftAnchor/UI/ChangeChannel");
+				game.Click("ChattingUIRoot/ChattingUI/KindListCamera/Panel/BottomLeftAnchor/KindListPanel/BtnChannelNormal");
+				Assert.Contains(Chat + "BottomLeftAnchor/UI/ChangeChannel/Text  \"Public\"", game.Screen());
+				game.Click(Chat + "BottomLeftAnchor/UI/ChatUpperBar");
+				game.Input("ChattingUIRoot/ChattingUI/ChannelInputCamera/Panel/TopAnchor/ChannelInput/ChannelInput", "5");
+				game.Click("ChattingUIRoot/ChattingUI/ChannelInputCamera/Panel/TopAnchor/ChannelInput/BtnConfirm");
+				Assert.True(game.RunUntil(() => game.Screen().Contains("You are in chat room 5."), 300), game.Screen());
+				Assert.Contains(Chat + "BottomLeftAnchor/UI/ChatUpperBar/Text  \"Room 5\"", game.Screen());
 			}
 			game.Click(Chat + "BottomLeftAnchor/UI/CheckBoxGuild");
 			Assert.Contains("Guild chat off.", game.Screen());
