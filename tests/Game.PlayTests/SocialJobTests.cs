@@ -64,6 +64,17 @@ namespace Game.Tests
 			Assert.Empty(GHGlobal.instance.friendInfos);
 		});
 
+		// Friends at start: a friend the server holds (Cleo) is listed after login (FRIEND_LIST).
+		[Fact]
+		public void Friends_ListedAtStart() => GameSession.Run(game =>
+		{
+			game.Server.Account.friends.Add(new GameServer.Friend { eid = 9003, nickName = "Cleo", level = 31, partnerGuardian = 800001, partnerGuardianLevel = 8 });
+			game.ReachMainMenu();
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnFriend");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Rows + "FriendListItemBoxList/FriendListItemBox/PlayerName  \"Cleo\""), 300), game.Screen());
+			Assert.Contains(" 1 / 30", game.Screen());
+		});
+
 		// Friends, Facebook: the find tab shows the invite rewards of the language's "Facebook" code
 		// row (300, English) and, from FACEBOOK_FRIEND_LIST, the 12 friends invited (the 10 box
 		// checked). The Facebook tab asks to log in; the Facebook stand-in refuses, so no list comes.
@@ -196,7 +207,8 @@ namespace Game.Tests
 
 		// Chat, as a member of Dawnguard (guild 10001): the chat box enters the public room and the
 		// guild's room once each (game ENTER_CHANNEL, then the chat server); a typed line goes to the
-		// public room with the sender's name, and after choosing the guild channel to the guild room.
+		// public room with the sender's name, and after choosing the guild channel to the guild room;
+		// the public channel is chosen again and room 5 entered by its number.
 		[Fact]
 		public void Chat_EntersTheRoomsAndSendsTheLines() => GameSession.Run(game =>
 		{
@@ -219,6 +231,16 @@ namespace Game.Tests
 				game.Wait(30);
 				Assert.Contains("[Chat]     channel 10001, type 0: 'Hunter : Hello guild'", log.Text);
 				Assert.Equal(2, log.Text.Split("[Chat] <- CGNETMESSAGE_REQUEST_ENTER_CHANNEL").Length - 1);
+
+				// Back to the public channel, then into room 5 by its number.
+				game.Click(Chat + "BottomLeftAnchor/UI/ChangeChannel");
+				game.Click("ChattingUIRoot/ChattingUI/KindListCamera/Panel/BottomLeftAnchor/KindListPanel/BtnChannelNormal");
+				Assert.Contains(Chat + "BottomLeftAnchor/UI/ChangeChannel/Text  \"Public\"", game.Screen());
+				game.Click(Chat + "BottomLeftAnchor/UI/ChatUpperBar");
+				game.Input("ChattingUIRoot/ChattingUI/ChannelInputCamera/Panel/TopAnchor/ChannelInput/ChannelInput", "5");
+				game.Click("ChattingUIRoot/ChattingUI/ChannelInputCamera/Panel/TopAnchor/ChannelInput/BtnConfirm");
+				Assert.True(game.RunUntil(() => game.Screen().Contains("You are in chat room 5."), 300), game.Screen());
+				Assert.Contains(Chat + "BottomLeftAnchor/UI/ChatUpperBar/Text  \"Room 5\"", game.Screen());
 			}
 			game.Click(Chat + "BottomLeftAnchor/UI/CheckBoxGuild");
 			Assert.Contains("Guild chat off.", game.Screen());
