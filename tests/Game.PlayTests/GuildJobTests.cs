@@ -209,6 +209,8 @@ namespace Game.Tests
 			game.Click(Dialogs + "OnlyConfirmUI/ConfirmButton");
 			game.Click(Window + "Tab/TabGuildSkill");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Skills + "ActiveItem2/SkillName  \"Guardian Attack\""), 300), game.Screen());
+			// A locked skill's text (GuildSkillItem.cs:282; every skill opens at level 1 here) has a key with '=' in it.
+			Assert.Equal("Usable from guild level <color=#ffff00>{0}</color>", GetLoc.Get("길드 레벨<color=#ffff00>{0}</color>부터 사용가능"));
 			game.Wait(15);
 			game.Click(Skills + "ActiveItem2/BtnUse");
 			Assert.True(game.RunUntil(() => game.Screen().Contains("GuildSkillUseConfirm/Point  \"Cost: 100 guild points\""), 60), game.Screen());

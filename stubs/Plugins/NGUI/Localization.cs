@@ -1,8 +1,8 @@
 // Stand-in for NGUI (Localization, with the studio's additions LoadCurrentLanguage, ContainsKey,
 // IsInitDictionary and ChangeLanguageNoCoroutine): a scene component that looks keys up in a
 // dictionary read from the text asset named after the language (assets/<language>.txt, one
-// "key = value" a line; lines starting with "//" and lines with no '=' are skipped; "\n" in a key or a
-// value becomes a line break).
+// "key = value" a line, split at the first " = ", or at the first '=' where there is none; lines starting
+// with "//" and lines with no '=' are skipped; "\n" in a key or a value becomes a line break).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -115,12 +115,19 @@ public class Localization : MonoBehaviour
 			string line = raw.Trim();
 			if (line.Length == 0 || line.StartsWith("//"))
 				continue;
-			int eq = line.IndexOf('=');
+			// Keys may hold '=' (a colour tag), so " = " splits the line where it has one.
+			int eq = line.IndexOf(" = ");
+			int valueStart = eq + 3;
+			if (eq < 0)
+			{
+				eq = line.IndexOf('=');
+				valueStart = eq + 1;
+			}
 			if (eq <= 0)
 				continue;
 			// Keys may hold line ends too (written \n, as in values).
 			string key = line.Substring(0, eq).Trim().Replace("\\n", "\n");
-			dictionary[key] = line.Substring(eq + 1).Trim().Replace("\\n", "\n");
+			dictionary[key] = line.Substring(valueStart).Trim().Replace("\\n", "\n");
 		}
 		mDictionary = dictionary;
 	}
