@@ -211,6 +211,10 @@ namespace GameServer
 		public int arenaWins;
 		public int arenaLosses;
 		/// <summary>
+		/// The league's matches, the latest first (UPDATE_MONSTER_ARENA_INFO adds one; MONSTER_ARENA_LOG lists them).
+		/// </summary>
+		public List<ArenaLog> arenaLog = new List<ArenaLog>();
+		/// <summary>
 		/// The infinite war's best score (INFINITE_WAR_RESULT).
 		/// </summary>
 		public int infiniteWarBestPoint;
@@ -347,6 +351,16 @@ namespace GameServer
 		public int mainAttacker;
 		public int subAttacker;
 		public long[] runes = new long[4];
+	}
+
+	public class ArenaLog
+	{
+		public long enemy;
+		public string nickName = string.Empty;
+		public bool win;
+		public int point;
+		public int[] guardians = new int[5];
+		public DateTime time;
 	}
 
 	public class CrusadeGuardian

@@ -1,4 +1,4 @@
-// Stand-in for the game server: the arena (monster league) match search, entry, result and season ends,
+// Stand-in for the game server: the arena (monster league) match search, entry, result, match log and season ends,
 // the infinite war's start and result and the crusade's status, enemy, team, result and round rewards. The opponents are the other players the server knows (account.json
 // "players"); each defends with its partner guardian.
 using System;
@@ -19,7 +19,8 @@ namespace GameServer
 		/// <summary>
 		/// NOFITY_CALC_TIME, pushed before the league's and the infinite war's rankings (their screens
 		/// wait for it to show the season's time left): both seasons end at the league's next end
-		/// (DataType.GetLeagueEndDateTime: Monday or Thursday 06:00), the next one that many days later.
+		/// (DataType.GetLeagueEndDateTime: Monday or Thursday 06:00), the next one that many days later;
+		/// the league season's title and subtitle (its end).
 		/// </summary>
 		void SendSeasonEnds(Connection connection)
 		{
@@ -29,6 +30,8 @@ namespace GameServer
 			seasons.timeCalcMA = AccountRecords.Time(end);
 			seasons.timeCalcIW = AccountRecords.Time(end);
 			seasons.intervalMA = seasons.intervalIW = (DataType.GetLeagueEndDateTime(end.AddDays(1)) - end).Days;
+			seasons.strTitleMA = "Monster League";
+			seasons.strSubTitleMA = string.Format("Season ends {0:yyyy-MM-dd HH:mm}", end);
 			Console.WriteLine("[Game]     seasons end {0:yyyy-MM-dd HH:mm}, then every {1} days", end, seasons.intervalMA);
 			connection.Send(seasons.ToByte());
 		}
@@ -204,6 +207,14 @@ namespace GameServer
 			account.arenaPoint += change;
 			account.arenaPointWeek = Math.Max(0, account.arenaPointWeek + change);
 			int grade = ArenaGrade(account.arenaPoint);
+			ArenaLog log = new ArenaLog { enemy = request.eidEnemy, win = request.bMAResult, point = account.arenaPointWeek - result.nPreviousPointWeek, time = DateTime.Now };
+			Friend enemy = data.players.Find(p => p.eid == request.eidEnemy);
+			if (enemy != null)
+			{
+				log.nickName = enemy.nickName;
+				log.guardians[0] = enemy.partnerGuardian;
+			}
+			account.arenaLog.Insert(0, log);
 			result.infoReward.nType = (int)REWARD_TYPE.eREWARD_NONE;
 			if (grade > oldGrade)
 			{
@@ -223,6 +234,34 @@ namespace GameServer
 			Console.WriteLine("[Game]     arena {0} against {1}: points {2} (week {3}), grade {4}, medals {5}",
 				request.bMAResult ? "won" : "lost", request.eidEnemy, account.arenaPoint, account.arenaPointWeek, grade, account.medal);
 			AnswerTo(result, request, 1);
+			connection.Send(result.ToByte());
+		}
+
+		/// <summary>
+		/// MONSTER_ARENA_LOG: the account's league matches, the latest first: the opponent, won or
+		/// lost, the week's points it moved and the opponent's guardians.
+		/// </summary>
+		void OnMonsterArenaLog(Connection connection, byte[] frame)
+		{
+			SMESSAGE_REQUEST_MONSTER_ARENA_LOG request = new SMESSAGE_REQUEST_MONSTER_ARENA_LOG(frame);
+			SMESSAGE_RESULT_MONSTER_ARENA_LOG result = Blank<SMESSAGE_RESULT_MONSTER_ARENA_LOG>(Definition.Protocol.CGNETMESSAGE_RESULT_MONSTER_ARENA_LOG);
+			foreach (ArenaLog log in data.account != null ? data.account.arenaLog : new List<ArenaLog>())
+			{
+				BATTLE_LOG_INFO info = new BATTLE_LOG_INFO();
+				info.eidEnemyUser = log.enemy;
+				info.nIsWin = log.win ? 1 : 0;
+				info.nGetPoint = log.point;
+				info.iEnemyGuardianCid1 = log.guardians[0];
+				info.iEnemyGuardianCid2 = log.guardians[1];
+				info.iEnemyGuardianCid3 = log.guardians[2];
+				info.iEnemyGuardianCid4 = log.guardians[3];
+				info.iEnemyGuardianCid5 = log.guardians[4];
+				info.strEnemyNickname = log.nickName;
+				info.timemRecordedTime = AccountRecords.Time(log.time);
+				result.battleLogListItemDatas.Add(info);
+			}
+			Console.WriteLine("[Game]     arena log: {0} matches", result.battleLogListItemDatas.Count);
+			AnswerTo(result, request, data.account != null ? 1 : (int)ERROR_REASON.ERROR_REASON_NOACCOUNT_INFO);
 			connection.Send(result.ToByte());
 		}
 

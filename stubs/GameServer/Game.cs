@@ -433,6 +433,9 @@ namespace GameServer
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_UPDATE_MONSTER_ARENA_INFO:
 					OnUpdateMonsterArenaInfo(connection, frame);
 					return true;
+				case Definition.Protocol.CGNETMESSAGE_REQUEST_MONSTER_ARENA_LOG:
+					OnMonsterArenaLog(connection, frame);
+					return true;
 				case Definition.Protocol.CGNETMESSAGE_REQUEST_INFINITE_WAR_BEGIN:
 					OnInfiniteWarBegin(connection, frame);
 					return true;
