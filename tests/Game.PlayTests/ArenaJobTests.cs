@@ -10,6 +10,7 @@ namespace Game.Tests
 	public class ArenaJobTests
 	{
 		const string Middle = "MenuContentsUI/Camera/Panel/MiddleAnchor/";
+		const string Middle2 = "MenuContentsUI2/Camera/Panel/MiddleAnchor/";
 		const string Ranks = "MenuUI/MenuMainItemListUI/AnchorCenter/Panel/";
 		const string List = "MenuUI/MenuMainItemListUI2/AnchorCenter/Panel/GuardianList/";
 
@@ -85,6 +86,33 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => game.Screen().Contains("LeagueInfo/ArenaInfo/WinningRate  \"3W 3L\""), 900), "not back on the league screen:\n" + game.Screen());
 			Assert.Contains("LeagueInfo/ArenaInfo/BattlePoint  \"150 / 1000\"", game.Screen());
 			Assert.True(game.RunUntil(() => game.Screen().Contains("Season_Info/SeasonRank  \"Rank 3 (top 75%)\""), 300), game.Screen());
+
+			// Its windows: the match record (MONSTER_ARENA_LOG) headed by the lost match, the season's record,
+			// the ranking's weekly rewards (the Ranking codes) and the grades.
+			game.Wait(30);
+			game.Click(Middle + "LeagueInfo/BtnMatchInfo");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("LeagueMatchRecordItemList/LeagueMatchRecordItem/EnamyName  \"Bram\""), 300), game.Screen());
+			Assert.Contains("LeagueMatchRecordItemList/LeagueMatchRecordItem/GetPoint  \"-50\"", game.Screen());
+			game.Wait(30);
+			game.Click(Middle2 + "LeagueMatchRecord/BtnClose");
+			game.Wait(30);
+			game.Click(Middle + "LeagueInfo/RightInfo/Season_Info");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("SeasonWeekHistory/AllJoinCount  \"6\""), 60), game.Screen());
+			game.Wait(30);
+			game.Click(Middle2 + "SeasonWeekHistory/BtnClose");
+			game.Wait(30);
+			game.Click(Middle + "LeagueInfo/BtnReward");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("ArenaRewardView/BtnClose"), 60), game.Screen());
+			Assert.Contains("LeagueRewardViewItemList/InfiniteWarRewardViewItem/titleText  \"0～10%\"", game.Screen());
+			game.Wait(30);
+			game.Click(Middle2 + "ArenaRewardView/BtnClose");
+			game.Wait(30);
+			game.Click(Middle + "LeagueInfo/BtnLeagueReward");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("LeagueRewardViewItem/title  \"<color=#ffffff>Bronze League</color>\""), 60), game.Screen());
+			game.Wait(30);
+			game.Click(Middle2 + "LeagueRewardView/BtnClose");
+			game.Wait(15);
+			Assert.DoesNotContain(Middle2 + "LeagueRewardView", game.Screen());
 		});
 
 		static string StageUI(GameSession game) => string.Join("\n", Array.FindAll(game.Screen().Split('\n'), line => line.StartsWith("StageUIRoot/Camera/Panel/")));
@@ -126,6 +154,16 @@ namespace Game.Tests
 			Assert.Contains("InfiniteWarRankItemBoxList/0/RatePoint  \"7,100 Points\"", screen);
 			Assert.Contains("InfiniteMatchInfo/RightInfo/PlayCount/ValidPlayCount  \"5/5\"", screen);
 			Assert.Contains("InfiniteMatchInfo/RightInfo/Reward/JoinRound  \"0<color=#a39080> times</color>\"", screen);
+			// The ranking's rewards (the Ranking codes), by rank and percent, then by runs played.
+			game.Click(Middle + "InfiniteMatchInfo/BtnRewardInfo");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("InfiniteWarRewardViewItem/titleText  \"11～50%\""), 60), game.Screen());
+			game.Wait(30);
+			game.Click(Middle2 + "InfiniteWarRewardView/BtnTabJoinReward");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("InfiniteWarRewardViewItem/rewardCount  \"500\""), 60), game.Screen());
+			game.Wait(30);
+			game.Click(Middle2 + "InfiniteWarRewardView/BtnClose");
+			game.Wait(30);
+			Assert.DoesNotContain(game.Exceptions, e => e.Contains("InfiniteWarRewardView"));
 
 			game.Click(Middle + "InfiniteMatchInfo/BtnNext");
 			Assert.True(game.RunUntil(() => game.Screen().Contains("InfiniteMatchMonsterChange/Item1/Price  \"300\""), 300), game.Screen());
