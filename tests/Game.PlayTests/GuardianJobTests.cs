@@ -28,6 +28,14 @@ namespace Game.Tests
 
 			game.Click(GuardianList + "GuardianItem2");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(MyGuardianList + "ItemInfo/GuardianName  \"Slime\""), 300), "no guardian info:\n" + game.Screen());
+			// The stats' arrow shows the stats; their skill box opens the skill popup (GuardianSkillInfo) with the stats.
+			const string skill = "MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/GuardianSkillInfo/";
+			game.Click(MyGuardianList + "ItemInfo/StatOpenBtn");
+			game.Click(MyGuardianList + "ItemInfo/Stat/Skill");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(skill + "Type  \"Tank\""), 60), "no skill popup:\n" + game.Screen());
+			game.Click(skill + "BtnClose");
+			game.Wait(5);
+			Assert.DoesNotContain(skill, game.Screen());
 			game.Click(MyGuardianList + "BtnSetAttacker");
 			game.Wait(30);
 			game.Click("MenuContentsUI/Camera/Panel/MiddleAnchor/GuardianAttacker/HelperGuardian1/BtnChange");
@@ -59,6 +67,10 @@ namespace Game.Tests
 			game.Click("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/SummonWindow/BtnSummon");
 
 			Assert.True(game.RunUntil(() => GHGlobal.instance.guardianInfoMap.Count == 7, 300), "nothing was summoned:\n" + game.Screen());
+			// The summon's staging shows the summoned guardian, then hides.
+			const string directing = "MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/GuardianSummonDirecting/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(directing + "GuardianName  \"Goblin\""), 30), "no summon staging:\n" + game.Screen());
+			Assert.True(game.RunUntil(() => !game.Screen().Contains(directing), 120), "the staging stayed:\n" + game.Screen());
 			Assert.Equal(7, game.Server.Account.guardians.Count);
 			Assert.Equal(800002, game.Server.Account.guardians[^1].cid);
 			Assert.Equal(2, game.Server.Account.items.Single(i => i.cid == 610002).count);
@@ -304,6 +316,20 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => game.Screen().Contains(detail + "NameTitleUI/Name  \"" + name + "\""), 300), "no detail:\n" + game.Screen());
 			Assert.Contains(detail + "DetailUI/StatLabels/MaxLevel  \"(MaxLv" + row.MaxLV + ")\"", game.Screen());
 			Assert.Contains(detail + "DetailUI/StatLabels/Type  \"Type\"", game.Screen());
+
+			// A guardian that awakens (the Goblin): its detail's awakening info lists the four steps.
+			const string awake = "MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/AwakeInfoUI/";
+			game.Click(detail + "BtnBack");
+			game.Wait(30);
+			GuardianBookBoxIcon goblin = Object.FindObjectsOfType<GuardianBookBoxIcon>().First(i => i.gameObject.activeInHierarchy && global::GlobalData.instance.guardianCollectRateAttributeMap[i.guardianID].MaxAwakeCount > 0);
+			Assert.True(game.Touch(goblin.gameObject));
+			Assert.True(game.RunUntil(() => game.Screen().Contains(detail + "AwakeInfoButton\n"), 300), "no awakening info button:\n" + game.Screen());
+			game.Click(detail + "AwakeInfoButton");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(awake + "InfoBoxs/Awake_0/lblName  \"Max HP up\""), 60), "no awakening info:\n" + game.Screen());
+			Assert.Contains(awake + "InfoBoxs/Awake_3/lblName  \"Critical rate up\"", game.Screen());
+			game.Click(awake + "BtnClose");
+			game.Wait(5);
+			Assert.DoesNotContain(awake, game.Screen());
 		});
 
 		// Guardians, Sell: the first guardian is picked (1 / 20, its price), Sell, OK; the server

@@ -164,6 +164,8 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => game.Screen().Contains(List + "GuardianItem2"), 300), "no guardian list:\n" + game.Screen());
 			game.Wait(30);
 			game.Click(List + "GuardianItem2");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Info + "StatOpenBtn\n"), 300), "no stats arrow:\n" + game.Screen());
+			game.Click(Info + "StatOpenBtn");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Info + "Stat/IconHelp\n"), 300), "no help icon:\n" + game.Screen());
 
 			game.Click(Info + "Stat/IconHelp");

@@ -73,6 +73,27 @@ namespace Game.Tests
 			Assert.Equal(medals + 5, GHGlobal.instance.UserMedalPoint);
 		});
 
+		// The hunt menu's stage entry with a full inventory (room for 2 items): the choice of extending or
+		// selling (multipleChoice, two buttons); Sell opens the item sale instead of the map.
+		[Fact]
+		public void Stage_EnterWithAFullInventoryOffersToSell() => GameSession.Run(game =>
+		{
+			const string choice = "MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/multipleChoice/";
+			game.Server.Account.maxItemCount = 2;
+			game.ReachMainMenu();
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnAttackMonster");
+			game.Wait(30);
+			if (game.Screen().Contains("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/ConfirmUI/ConfirmButton\n"))
+				game.Click("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/ConfirmUI/ConfirmButton");
+			game.Wait(30);
+			game.Click("MenuContentsUI/Camera/Panel/MiddleAnchor/AttackMonsterMenu/EnterStage");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(choice + "Btn2/Text"), 60), "no choice:\n" + game.Screen());
+			Assert.DoesNotContain(choice + "Btn3", game.Screen());
+			game.Click(choice + "Btn2");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("ItemSellUI/ItemList/lblBgaSpace2  \"Inventory ( 11 / 2 )\""), 300), "no item sale:\n" + game.Screen());
+			Assert.DoesNotContain(choice, game.Screen());
+		});
+
 		// In stage 1 the HUD's HP potion (the warrior's equipped 5) heals the hurt hero: USE_ITEM takes one
 		// from the account and the button shows 4. Back (the back key) the pause menu shows the stage; its
 		// home button asks to give up; "no" keeps the stage, "yes" sends STAGE_GIVEUP: the castle loads
