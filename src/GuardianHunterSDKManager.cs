@@ -84,10 +84,11 @@ public class GuardianHunterSDKManager
 
 		bool facebook = loginType == GHLoginType.TROLL_FACEBOOK;
 		GHGlobal.ingFaceMapping = facebook;
-		// OptionGV's handlers answer the mapping (HspCbManager calls them); made here for that, it stays hidden
-		// until the identity turns out to be another member's. That answer is handled on the options screen the
-		// handlers were written for: it is shown under the question whether to take the identity over (the
-		// overwrite runs as its coroutine) or under the account load window (which closes it after a load).
+		// OptionGV's handlers answer the mapping (HspCbManager calls them); made here for that, it stays hidden.
+		// Only the answer that the identity may be taken over needs it on screen: the overwrite runs as its
+		// coroutine once the question is answered. It is filled (Init, which resets the provider flag) before
+		// it shows and hidden again when that coroutine has sent the link, so the options window the link was
+		// started from is the one left.
 		bool made = !OptionGV.IsInitInstance;
 		OptionGV handler = OptionGV.instance;
 		if (made)
@@ -95,8 +96,30 @@ public class GuardianHunterSDKManager
 		HSPCore.GetInstance().RequestMappingToAccount(facebook ? HSPCore.HSPMappingType.FACEBOOK : HSPCore.HSPMappingType.GOOGLE, false,
 			new HspCbManager.CallbackReqRemapping(delegate (byte[] answer)
 			{
-				handler.gameObject.SetActive(true);
+				if (new Server.MsgStruct.SMESSAGE_RESULT_IS_EXIST_MACHINE_UID(answer).nResult == 0)
+				{
+					handler.Init();
+					GHGlobal.ingFaceMapping = facebook;
+					handler.gameObject.SetActive(true);
+					GHGlobal.instance.StartCoroutine(HideAfterOverwrite(handler));
+				}
 				handler.OnReceiveIsExistAccount(answer);
 			}, facebook ? HSPCore.HSPOAuthProviderType.FACEBOOK : HSPCore.HSPOAuthProviderType.GOOGLE));
+	}
+
+	/// <summary>
+	/// Hides the handler once the take-over question is answered and its overwrite coroutine, which
+	/// waits until the platform is online, has sent the link (a "no" closes it itself).
+	/// </summary>
+	static System.Collections.IEnumerator HideAfterOverwrite(OptionGV handler)
+	{
+		yield return null;
+		while (ConfirmUI.confirmUIMap[ConfirmUI.ConfirmTypes.defaultConfirm].gameObject.activeSelf
+			|| HSPCore.GetInstance().GetState() != HSPCore.HSPState.HSP_STATE_ONLINE)
+		{
+			yield return null;
+		}
+		yield return null;
+		handler.gameObject.SetActive(false);
 	}
 }

@@ -25,7 +25,8 @@ public class HspCbManager
         if (AccountLoadNSave.instance != null)
             AccountLoadNSave.instance.MessageClose();
 
-        if (OptionGV.IsInitInstance)
+        // Refreshes the old options window only when it is up: the link's handler (SetIDP) makes it hidden.
+        if (OptionGV.IsActive)
             OptionGV.instance.Init();
     }
 

@@ -143,13 +143,17 @@ namespace Game.Tests
 
 			game.Click(OptionWindow + "AccountUI/GameCenter/BG");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "ConfirmUI/LabelDescription  \"This account is linked to another member. Link it to this one?\""), 300), game.Screen());
+			// The old options window that runs the take-over is filled while it is up, and gone after the link.
+			Assert.Contains("MiddleAnchor/OptionGV/Info/MemberNumber  \"", game.Screen());
 			game.Click(Confirm + "ConfirmUI/ConfirmButton");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "OnlyConfirmUI/LabelDescription  \"Your account was linked.\""), 300), game.Screen());
 			Assert.Equal(HSPCore.HSPLoginType.GOOGLE, HSPCore.GetInstance().GetLoginType());
 			Assert.Equal(loginId, game.Server.Account.loginId);
 			game.Wait(30);
+			Assert.False(OptionGV.IsActive, "the old options window stayed");
 			game.Click(Confirm + "OnlyConfirmUI/ConfirmButton");
 			game.Wait(15);
+			Assert.False(OptionGV.IsActive, "the old options window came back");
 			game.Click(OptionWindow + "Taps/Account/Image");
 			game.Wait(5);
 			Assert.Contains(OptionWindow + "AccountUI/GameCenter/label  \"[e5a200]Google linked[-]\"", game.Screen());
@@ -183,6 +187,7 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => AccountLoadNSave.IsActive, 300), game.Screen());
 			game.Wait(5);
 			Assert.Contains(Choice + "LoadGroup/LoadID  \"Archer  Rowan\"", game.Screen());
+			Assert.False(OptionGV.IsActive, "the old options window is up under the choice");
 
 			game.Click(Choice + "BtnLoad");
 			game.Wait(15);
