@@ -195,6 +195,25 @@ namespace Game.Tests
 			Assert.Contains("MenuBtnTopUI/Camera/Panel/TopAnchor/BtnMenu\n", game.Screen());
 		});
 
+		// The menu's info panel (MainMenuHideInfo) opens from its button with its buttons; its
+		// attendance button shows the attendance window again, and its close button hides it.
+		[Fact]
+		public void InfoPanel_ShowsTheAttendanceAgainAndCloses() => GameSession.Run(game =>
+		{
+			const string Info = "MenuContentsUI/Camera/Panel/MiddleAnchor/MainMenuHideInfo/";
+			game.ReachMainMenu();
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/TopRightAnchor/BtnHideInfo");
+			game.Wait(15);
+			Assert.Contains(Info + "BtnQuestion\n", game.Screen());
+
+			game.Click(Info + "BtnAttendEvent");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Anchor + "AttendEvent/Days7/item1/Value  \"100\""), 300), "no attendance window:\n" + game.Screen());
+			game.Click(Anchor + "AttendEvent/BtnConfirm");
+			game.Wait(30);
+			game.Click(Info + "BtnClose");
+			Assert.False(MainMenuHideInfo.IsActive);
+		});
+
 		// Choosing the magician and closing keeps the warrior and sends nothing; choosing it again
 		// and changing makes it the start hunter on both sides.
 		[Fact]

@@ -62,6 +62,29 @@ namespace Game.Tests
 			Assert.Contains(Row + "Complete", game.Screen());
 		});
 
+		// A finished daily quest whose reward is a hero (REWARD_TYPE 23) asks for the class first
+		// (HunterChoiceUI); the class tapped is claimed on confirm and the window closes.
+		[Fact]
+		public void DailyQuest_HeroRewardAsksForTheClass() => GameSession.Run(game =>
+		{
+			const string Choice = Confirm + "HunterChoiceUI/";
+			game.Server.Account.events.serverQuests.Add(new GameServer.ServerQuest { id = 5002, questType = 1, groupId = 1, actionType = 1,
+				valueCount = 1, value = 1, rewardType = (int)REWARD_TYPE.eREWARD_HERO, rewardAmount = 1, name = "New hunter" });
+			game.ReachMainMenu();
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/TopRightAnchor/BtnQuest");
+			game.Wait(30);
+			game.Click("MenuContentsUI/Camera/Panel/MiddleAnchor/Quest/BtnTabDaily");
+			game.Wait(30);
+			game.Click("MenuUI/MenuMainItemListUI/AnchorCenter/Panel/QuestItemBoxList/NewQuestItemBox#2/UI/Right/GetBtn");
+			game.Wait(15);
+			Assert.Contains(Choice + "SelectBoxUI/SubBox/Archer/Name  \"Archer\"", game.Screen());
+
+			game.Click(Choice + "SelectBoxUI/SubBox/Archer");
+			game.Click(Choice + "BtnConfirm");
+			Assert.True(game.RunUntil(() => game.Server.Account.events.serverQuests[1].value == -1, 300), "the hero was not claimed:\n" + game.Screen());
+			Assert.False(HunterChoiceUI.IsActive);
+		});
+
 		// Options, info tab -> Coupon: an empty code is refused before sending; the 16-character code
 		// of the server's settings is accepted once, its gift (500 gold) is mailed and its title
 		// shown. Then Options -> Recommender.
