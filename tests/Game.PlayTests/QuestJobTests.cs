@@ -62,6 +62,29 @@ namespace Game.Tests
 			Assert.Contains(Row + "Complete", game.Screen());
 		});
 
+		// A finished daily quest whose reward is a hero (REWARD_TYPE 23) asks for the class first
+		// (HunterChoiceUI); the class tapped is claimed on confirm and the window closes.
+		[Fact]
+		public void DailyQuest_HeroRewardAsksForTheClass() => GameSession.Run(game =>
+		{
+			const string Choice = Confirm + "HunterChoiceUI/";
+			game.Server.Account.events.serverQuests.Add(new GameServer.ServerQuest { id = 5002, questType = 1, groupId = 1, actionType = 1,
+				valueCount = 1, value = 1, rewardType = (int)REWARD_TYPE.eREWARD_HERO, rewardAmount = 1, name = "New hunter" });
+			game.ReachMainMenu();
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/TopRightAnchor/BtnQuest");
+			game.Wait(30);
+			game.Click("MenuContentsUI/Camera/Panel/MiddleAnchor/Quest/BtnTabDaily");
+			game.Wait(30);
+			game.Click("MenuUI/MenuMainItemListUI/AnchorCenter/Panel/QuestItemBoxList/NewQuestItemBox#2/UI/Right/GetBtn");
+			game.Wait(15);
+			Assert.Contains(Choice + "SelectBoxUI/SubBox/Archer/Name  \"Archer\"", game.Screen());
+
+			game.Click(Choice + "SelectBoxUI/SubBox/Archer");
+			game.Click(Choice + "BtnConfirm");
+			Assert.True(game.RunUntil(() => game.Server.Account.events.serverQuests[1].value == -1, 300), "the hero was not claimed:\n" + game.Screen());
+			Assert.False(HunterChoiceUI.IsActive);
+		});
+
 		// Options, info tab -> Coupon: an empty code is refused before sending; the 16-character code
 		// of the server's settings is accepted once, its gift (500 gold) is mailed and its title
 		// shown. Then Options -> Recommender.
@@ -143,13 +166,17 @@ namespace Game.Tests
 
 			game.Click(OptionWindow + "AccountUI/GameCenter/BG");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "ConfirmUI/LabelDescription  \"This account is linked to another member. Link it to this one?\""), 300), game.Screen());
+			// The old options window that runs the take-over is filled while it is up, and gone after the link.
+			Assert.Contains("MiddleAnchor/OptionGV/Info/MemberNumber  \"", game.Screen());
 			game.Click(Confirm + "ConfirmUI/ConfirmButton");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "OnlyConfirmUI/LabelDescription  \"Your account was linked.\""), 300), game.Screen());
 			Assert.Equal(HSPCore.HSPLoginType.GOOGLE, HSPCore.GetInstance().GetLoginType());
 			Assert.Equal(loginId, game.Server.Account.loginId);
 			game.Wait(30);
+			Assert.False(OptionGV.IsActive, "the old options window stayed");
 			game.Click(Confirm + "OnlyConfirmUI/ConfirmButton");
 			game.Wait(15);
+			Assert.False(OptionGV.IsActive, "the old options window came back");
 			game.Click(OptionWindow + "Taps/Account/Image");
 			game.Wait(5);
 			Assert.Contains(OptionWindow + "AccountUI/GameCenter/label  \"[e5a200]Google linked[-]\"", game.Screen());
@@ -183,6 +210,7 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => AccountLoadNSave.IsActive, 300), game.Screen());
 			game.Wait(5);
 			Assert.Contains(Choice + "LoadGroup/LoadID  \"Archer  Rowan\"", game.Screen());
+			Assert.False(OptionGV.IsActive, "the old options window is up under the choice");
 
 			game.Click(Choice + "BtnLoad");
 			game.Wait(15);
