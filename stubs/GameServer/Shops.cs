@@ -786,6 +786,11 @@ namespace GameServer
 				case REWARD_TYPE.eREWARD_MEDAL: account.medal += goods.rewardInfo; break;
 				case REWARD_TYPE.eREWARD_HUNTER_POINT: account.hunterPoint += goods.rewardInfo; break;
 				case REWARD_TYPE.eREWARD_GUARDIAN: eid = AddGuardian(account, goods.rewardCid).eid; break;
+				case REWARD_TYPE.eREWARD_RUNE:
+					Rune rune = new Rune { eid = account.NewEid(), cid = goods.rewardCid };
+					account.runes.Add(rune);
+					eid = rune.eid;
+					break;
 				default: eid = AddItem(account, goods.rewardCid, goods.rewardInfo).eid; break;
 			}
 			return new REWARD_OBJECT(goods.rewardType, eid, goods.rewardCid, goods.rewardInfo);

@@ -11,15 +11,16 @@ namespace Game.Tests
 	{
 		const string Confirm = "MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/";
 
-		// Summon, Random shop: the server's offer is shown; the goods sold for hunter points is
-		// bought (the server takes the points and gives the guardian) and then takes no touches; the
-		// offer is refreshed for the crystals of the code table's first refresh.
+		// Summon, Random shop: the server's offer is shown, each goods by its name in the tables; the
+		// goods sold for hunter points is bought (the server takes the points and gives the fire
+		// stones) and then takes no touches; the rune sold for crystals goes into the rune inventory;
+		// the offer is refreshed for the crystals of the code table's first refresh.
 		[Fact]
 		public void RandomShop_BuyGoodsThenRefreshTheOffer() => GameSession.Run(game =>
 		{
 			game.ReachMainMenu();
 			GameServer.Account account = game.Server.Account;
-			int points = account.hunterPoint, crystals = account.crystal + account.crystalFree, guardians = account.guardians.Count;
+			int points = account.hunterPoint, crystals = account.crystal + account.crystalFree, runes = account.runes.Count;
 			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnLuckyBox");
 			game.Wait(90);
 			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/LuckyBox/TabRandomShop");
@@ -27,15 +28,16 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Shop + "RandomShopItemBox2/Goods/Price"), 300), "no offer:\n" + game.Screen());
 			int box = RandomShop.instance.gShopItemInfo.FindIndex(g => g.nCashType == (int)REWARD_TYPE.eREWARD_HUNTER_POINT);
 			Assert.Contains(Shop + "RandomShopItemBox" + box + "/Goods/Price  \"100\"", game.Screen());
+			Assert.Contains(Shop + "RandomShopItemBox" + box + "/Title  \"Fire stone\"", game.Screen());
+			Assert.DoesNotContain("eREWARD_", game.Screen());
 
 			game.Click(Shop + "RandomShopItemBox" + box);
 			game.Wait(30);
 			game.Click(Confirm + "ItemTradingConfirmUI/ConfirmButton");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "OnlyConfirmUI/TextTitle  \"Purchased\""), 300), "no purchase:\n" + game.Screen());
 			Assert.Equal(points - 100, account.hunterPoint);
-			Assert.Equal(800002, account.guardians[guardians].cid);
+			Assert.Equal(13, account.items.Find(i => i.cid == 510001).count);
 			Assert.Equal(points - 100, GHGlobal.instance.UserHunterPoint);
-			Assert.True(GHGlobal.instance.guardianInfoMap.ContainsUID(account.guardians[guardians].eid));
 			game.Click(Confirm + "OnlyConfirmUI/ConfirmButton");
 			// A bought goods takes no more touches: no second purchase is offered.
 			game.Click(Shop + "RandomShopItemBox" + box);
@@ -50,6 +52,8 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "OnlyConfirmUI/TextTitle  \"Purchased\""), 300), "no purchase:\n" + game.Screen());
 			Assert.Equal(crystals - 5, account.crystal + account.crystalFree);
 			Assert.Equal(crystals - 5, GHGlobal.instance.UserCrystal);
+			Assert.Equal(920101, account.runes[runes].cid);
+			Assert.True(GHGlobal.inventoryRuneUIDMap.ContainsKey(account.runes[runes].eid));
 			game.Click(Confirm + "OnlyConfirmUI/ConfirmButton");
 
 			game.Click(Shop + "BtnRefresh");
