@@ -56,8 +56,11 @@ namespace Game.Tests
 			game.Wait(15);
 			game.Click(Ranks + "MonsterLeagueRankItemList/MonsterLeagueRankItemBox1");
 			Assert.True(game.RunUntil(() => game.Screen().Contains("Profile/UserName  \"Aria\""), 300), game.Screen());
+			Assert.Contains(Middle + "RankerHome/Hero  \"Lv 20 Warrior\"", game.Screen());
+			Assert.Contains(Middle + "RankerHome/Score  \"Season 1,800 BP\"", game.Screen());
 			game.Click("MenuBtnTopUI/Camera/Panel/TopAnchor/BtnBack");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Middle + "LeagueInfo/BtnNext"), 300), game.Screen());
+			Assert.DoesNotContain(Middle + "RankerHome/", game.Screen());
 			game.Wait(30);
 
 			game.Click(Middle + "LeagueInfo/BtnNext");
