@@ -76,6 +76,7 @@ public class BossRaidAlarm : GHSingleton<BossRaidAlarm, BossRaidAlarmAttribute>
 		{
 			return ;
 		}
+		gameObject.SetActive(true);
 
 		if (!isSettingPrefabs)
 		{

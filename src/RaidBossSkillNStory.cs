@@ -52,6 +52,7 @@ public class RaidBossSkillNStory : GHSingleton<RaidBossSkillNStory, RaidBossSkil
 	public void Init(GlobalData.RaidBossAttribute selectedRaidBoss)
 	{
 		this.selectedRaidBoss = selectedRaidBoss;
+		gameObject.SetActive(true);
 
 		textLabel = transform.FindChild("TextLabel").GetComponent<UILabel>();
 

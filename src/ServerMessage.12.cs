@@ -256,6 +256,21 @@ public partial class ServerMessage : MonoBehaviour
                 }
                 break;
 
+            // Another player's act on a raid, with no request of this player waiting for it: a friend's
+            // share of a boss, another player's fight on this player's boss. Each becomes an alarm that
+            // the menu's raid alarm button shows (BossRaidAlarm).
+            case Definition.Protocol.CGNETMESSAGE_RESULT_BOSS_RAID_SHARE:
+                gHGlobal.raidShareAlramMsgs.Add(new Server.MsgStruct.SMESSAGE_RESULT_BOSS_RAID_SHARE(byteData));
+                if (MenuBtnUI.instance)
+                    MenuBtnUI.instance.RefreshRaidAlarmBtn();
+                break;
+
+            case Definition.Protocol.CGNETMESSAGE_RESULT_BOSS_RAID_UNJOIN:
+                gHGlobal.raidAlramMsgs.Add(new Server.MsgStruct.SMESSAGE_RESULT_BOSS_RAID_UNJOIN(byteData));
+                if (MenuBtnUI.instance)
+                    MenuBtnUI.instance.RefreshRaidAlarmBtn();
+                break;
+
             case Definition.Protocol.CGNETMESSAGE_RESULT_ERROR:
                 ShowErrorMsg(byteData);
                 break;

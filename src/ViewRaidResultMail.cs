@@ -68,6 +68,7 @@ public class ViewRaidResultMail : GHSingleton<ViewRaidResultMail, ViewRaidResult
 	public void Init(Server.MailInfo mailInfo, bool _isGuildRaid = false)
 	{
 		InitPrefab();
+		gameObject.SetActive(true);
 
 		_mailInfo = mailInfo;
 
@@ -106,6 +107,7 @@ public class ViewRaidResultMail : GHSingleton<ViewRaidResultMail, ViewRaidResult
 		// A zero x scale keeps dragging vertical only.
 		uIDraggableCamera.scale = new Vector2(0, 1);
 
+		m_ItemBox.SetActive(true);
 		ViewRaidResultMailContent ci = m_ItemBox.GetComponent<ViewRaidResultMailContent>();
 		ci.Init(bossRaidRewardInfo, _isGuildRaid);
 

@@ -533,7 +533,7 @@ namespace GameServer
 		/// <summary>
 		/// RESULT_USER_CHECKIN, the pushes the client reads before it uses the game server (code
 		/// table, guardian parameters, gacha, boss raid and window dungeon lists, the account's
-		/// BM events for BMEvent.OnResultBMEventWhenLogin), then
+		/// BM events for BMEvent.OnResultBMEventWhenLogin), the friends' shared bosses (RESULT_BOSS_RAID_SHARE), then
 		/// RESULT_USER_SOCKET_READY, after which the client sends its waiting requests.
 		/// Without an account the check-in is refused with ERROR_REASON_NOACCOUNT_INFO.
 		/// </summary>
@@ -592,6 +592,16 @@ namespace GameServer
 			connection.Send(Frame(guild.ToByte(), AccountGuildRecord()));
 
 			SendServerQuests(connection, account);
+
+			// The bosses the account's friends shared, each as its share's alarm (Raids.cs).
+			gameConnection = connection;
+			foreach (Friend friend in account.friends)
+			{
+				foreach (Data.CBossRaidOpenedInfo opened in friend.openedBossRaids.FindAll(b => b.bIsShared && b.nState == 1))
+				{
+					SendFriendShare(connection, friend, opened);
+				}
+			}
 
 			SMESSAGE_RESULT_USER_SOCKET_READY ready = Blank<SMESSAGE_RESULT_USER_SOCKET_READY>(Definition.Protocol.CGNETMESSAGE_RESULT_USER_SOCKET_READY);
 			AnswerTo(ready, request, 1);

@@ -1,6 +1,8 @@
 // Stand-in for the game server: boss raids (the bosses the account opened and those its friends shared,
 // opening one, their joiners, entering one for its keys, leaving it with the damage done, sharing it; the guild's
 // bosses, called for guild points, and who hit them; leaving the own, a shared or a guild boss) and the party play stages, lobby and room.
+// A friend's share and another player's fight on the account's boss are pushed to the account's game (the shares
+// made before check-in with check-in; a play test acts as the other player).
 // No other player's game is connected, so a random join finds no room, an invitation reaches nobody
 // and a party room holds the player alone; the account's friends are listed as on line to be invited.
 using System;
@@ -159,14 +161,7 @@ namespace GameServer
 			Data.CBossRaidOpenedInfo opened = JoinedBossRaid(request.eidOpenUser, request.eidBossRaid, request.sBossRaidType);
 			if (opened != null)
 			{
-				result.nDamagePoint = Math.Min(request.nDamagedBossHP, opened.nNowHP);
-				opened.nNowHP -= result.nDamagePoint;
-				result.nIsComplete = opened.nNowHP == 0 ? 1 : 0;
-				if (opened.nNowHP == 0)
-				{
-					opened.nState = 3;
-				}
-				result.nNowBossHP = opened.nNowHP;
+				Damage(opened, request.nDamagedBossHP, result);
 			}
 			Console.WriteLine("[Game]     boss raid {0} of {1} left: damage {2}, HP {3}", request.eidBossRaid, request.eidOpenUser, result.nDamagePoint, result.nNowBossHP);
 			AnswerTo(result, request, opened == null ? (int)ERROR_REASON.ERROR_REASON_INVALID_DATA : 1);
@@ -174,6 +169,21 @@ namespace GameServer
 			result.eidBossRaid = request.eidBossRaid;
 			result.sBossRaidType = request.sBossRaidType;
 			connection.Send(result.ToByte());
+		}
+
+		/// <summary>
+		/// The boss loses the damage done, down to 0, where it is over (BOSS_RAID_STATE_CLOSE, 3).
+		/// </summary>
+		static void Damage(Data.CBossRaidOpenedInfo opened, int damage, SMESSAGE_RESULT_BOSS_RAID_UNJOIN result)
+		{
+			result.nDamagePoint = Math.Min(damage, opened.nNowHP);
+			opened.nNowHP -= result.nDamagePoint;
+			result.nIsComplete = opened.nNowHP == 0 ? 1 : 0;
+			if (opened.nNowHP == 0)
+			{
+				opened.nState = 3;
+			}
+			result.nNowBossHP = opened.nNowHP;
 		}
 
 		/// <summary>
@@ -249,12 +259,73 @@ namespace GameServer
 				}
 			}
 			Console.WriteLine("[Game]     boss raid {0} shared: {1}, with {2} friends", request.eidBossRaid, opened != null, opened == null ? 0 : data.account.friends.Count);
+			connection.Send(BossRaidShareFrame(result, data.account == null ? 0L : data.account.accountKey, request.eidBossRaid, opened));
+		}
+
+		static byte[] BossRaidShareFrame(SMESSAGE_RESULT result, long eidOpenUser, long eidBossRaid, Data.CBossRaidOpenedInfo opened)
+		{
 			MemoryStream fields = new MemoryStream();
-			MsgStruct.AddMemoryStream(fields, BitConverter.GetBytes(data.account == null ? 0L : data.account.accountKey));
-			MsgStruct.AddMemoryStream(fields, BitConverter.GetBytes(request.eidBossRaid));
+			MsgStruct.AddMemoryStream(fields, BitConverter.GetBytes(eidOpenUser));
+			MsgStruct.AddMemoryStream(fields, BitConverter.GetBytes(eidBossRaid));
 			MsgStruct.AddMemoryStream(fields, Int32Bytes(opened == null ? 0 : opened.nNowHP));
 			MsgStruct.AddMemoryStream(fields, BitConverter.GetBytes(opened == null ? (short)0 : opened.sBossRaidType));
-			connection.Send(Frame(result.ToByte(), fields.ToArray()));
+			return Frame(result.ToByte(), fields.ToArray());
+		}
+
+		/// <summary>
+		/// The account's game (set at check-in): other players' acts on the account's raids reach it with
+		/// no request waiting. No other player's game connects here, so a friend's share made before
+		/// check-in is sent with check-in, and a play test acts as the other player through
+		/// FriendSharesBossRaid and PlayerFightsBossRaid.
+		/// </summary>
+		Connection gameConnection;
+
+		/// <summary>
+		/// A friend shares a boss he opened: it is in his shared bosses (BOSS_RAID_SHARED_LIST) and the
+		/// account's game gets RESULT_BOSS_RAID_SHARE with him as the opener.
+		/// </summary>
+		public void FriendSharesBossRaid(Friend friend, Data.CBossRaidOpenedInfo opened)
+		{
+			lock (gate)
+			{
+				opened.bIsShared = true;
+				if (!friend.openedBossRaids.Contains(opened))
+				{
+					friend.openedBossRaids.Add(opened);
+				}
+				SendFriendShare(gameConnection, friend, opened);
+			}
+		}
+
+		void SendFriendShare(Connection connection, Friend friend, Data.CBossRaidOpenedInfo opened)
+		{
+			SMESSAGE_RESULT result = new SMESSAGE_RESULT(Definition.Protocol.CGNETMESSAGE_RESULT_BOSS_RAID_SHARE);
+			result.nResult = 1;
+			Console.WriteLine("[Game]     {0} shares boss raid {1} (HP {2})", friend.nickName, opened.eidBossRaid, opened.nNowHP);
+			connection.Send(BossRaidShareFrame(result, friend.eid, opened.eidBossRaid, opened));
+		}
+
+		/// <summary>
+		/// Another player (eidFighter) fights the account's own open boss and leaves it with the damage
+		/// done, as BOSS_RAID_UNJOIN does; the account's game gets RESULT_BOSS_RAID_UNJOIN with the
+		/// fighter as the message's account (SMESSAGE_USER writes ServerMessage.M_idAccount there, the
+		/// account's own, so the fighter's id takes its place after the 6-byte head).
+		/// </summary>
+		public void PlayerFightsBossRaid(long eidFighter, Data.CBossRaidOpenedInfo opened, int damage)
+		{
+			lock (gate)
+			{
+				SMESSAGE_RESULT_BOSS_RAID_UNJOIN result = Blank<SMESSAGE_RESULT_BOSS_RAID_UNJOIN>(Definition.Protocol.CGNETMESSAGE_RESULT_BOSS_RAID_UNJOIN);
+				Damage(opened, damage, result);
+				result.nResult = 1;
+				result.eidOpenUser = data.account.accountKey;
+				result.eidBossRaid = opened.eidBossRaid;
+				result.sBossRaidType = opened.sBossRaidType;
+				byte[] frame = result.ToByte();
+				Array.Copy(BitConverter.GetBytes(eidFighter), 0, frame, 6, 8);
+				Console.WriteLine("[Game]     player {0} fights boss raid {1}: damage {2}, HP {3}", eidFighter, opened.eidBossRaid, result.nDamagePoint, result.nNowBossHP);
+				gameConnection.Send(frame);
+			}
 		}
 
 		/// <summary>

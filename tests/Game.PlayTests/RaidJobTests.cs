@@ -170,6 +170,83 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => GameSession.InMainMenu, 600), "not back in the menu:\n" + game.Screen());
 		});
 
+		// Raid alarms, which only another player's act causes (the server stand-in sends them as that player's game
+		// would, with no request of the player waiting): Bram, now a friend, shares the Goblin King he opened
+		// (RESULT_BOSS_RAID_SHARE) and Aria fights the player's own boss (RESULT_BOSS_RAID_UNJOIN). The game server's
+		// message switch keeps both as alarms; the menu's raid alarm button shows, its window lists them, and a row's
+		// touch opens the boss raid screen with Bram's boss and empties the alarms. The boss information's skills and
+		// story window opens and closes.
+		[Fact]
+		public void BossRaid_AlarmsOfAFriendsShareAndAnotherPlayersFight() => GameSession.Run(game =>
+		{
+			GameServer.Account account = game.Server.Account;
+			account.FindCharacter(account.startCharType).level = 15;
+			Data.CBossRaidOpenedInfo own = new Data.CBossRaidOpenedInfo { eidBossRaid = 1, nNowHP = 12000, nState = 1 };
+			own.stOpenTime = AccountRecords.Time(DateTime.Now.AddMinutes(-10));
+			own.stCloseTime = AccountRecords.Time(DateTime.Now.AddMinutes(110));
+			account.openedBossRaids.Add(own);
+			BefriendBram(game);
+			const string Button = "MenuUI/MenuBtnUI/Camera/Panel/CenterAnchor/BtnRaidAlarm";
+			Assert.DoesNotContain(Button + "\n", game.Screen());
+
+			Data.CBossRaidOpenedInfo shared = new Data.CBossRaidOpenedInfo { eidBossRaid = 1, nNowHP = 8000, nState = 1, stOpenTime = own.stOpenTime, stCloseTime = own.stCloseTime };
+			game.Server.FriendSharesBossRaid(account.friends.Find(f => f.nickName == "Bram"), shared);
+			game.Server.PlayerFightsBossRaid(9001, own, 2000);
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Button + "\n") && GHGlobal.instance.raidAlramMsgs.Count == 1, 300), "no raid alarm button:\n" + game.Screen());
+			Assert.Equal(9002, Assert.Single(GHGlobal.instance.raidShareAlramMsgs).eidOpenUser);
+			Assert.Equal(9001, GHGlobal.instance.raidAlramMsgs[0].idAccount.qwKey);
+			Assert.Equal(2000, GHGlobal.instance.raidAlramMsgs[0].nDamagePoint);
+			Assert.Equal(10000, own.nNowHP);
+
+			game.Click(Button);
+			const string Alarms = "MenuUI/MenuMainItemListUI/AnchorCenter/Panel/BossRaidAlarmList/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Alarms + "BossRaidAlarmItem2/Content"), 300), "no alarms:\n" + game.Screen());
+			game.Click(Alarms + "BossRaidAlarmItem1");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("(Friend)/RequestUser  \"Bram's boss\""), 300), "no boss raid screen:\n" + game.Screen());
+			Assert.DoesNotContain(Alarms, game.Screen());
+			Assert.DoesNotContain(Button + "\n", game.Screen());
+			Assert.Empty(GHGlobal.instance.raidAlramMsgs);
+
+			game.Wait(30);
+			game.Click("MenuUI/MenuMainItemListUI/AnchorCenter/Panel/ShareBossItemList/ShareBossItem1(MY)/BtnEnter");
+			const string Info = "MenuContentsUI2/Camera/Panel/MiddleAnchor/SharedBossInfo/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Info + "BtnBossInfo"), 300), "no boss information:\n" + game.Screen());
+			game.Wait(30);
+			game.Click(Info + "BtnBossInfo");
+			const string Story = "MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/RaidBossSkillNStory/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Story + "TextLabel  \"Swings his club"), 60), game.Screen());
+			game.Click(Story + "BtnClose");
+			game.Wait(15);
+			Assert.DoesNotContain(Story, game.Screen());
+			Assert.Empty(game.Exceptions);
+		});
+
+		// A boss raid's result mail (type 8, eMAIL_TYPE_BOSS_RAID_MAIN; its text the boss, its HP and each joiner's id,
+		// nickname, damage and reward flags) opens the raid result window from the mail list: the finder Bram with
+		// his damage and Aria's row with hers; Close shuts it.
+		[Fact]
+		public void BossRaid_ResultMailShowsTheFinderAndTheJoiners() => GameSession.Run(game =>
+		{
+			game.Server.Account.mails.Clear();
+			game.Server.Account.mails.Add(new GameServer.Mail { eid = 405, type = 8, rewardType = -1, sendTime = DateTime.Now.AddHours(-1),
+				text = "1&20000&2&9002&Bram&12000&4368&9001&Aria&8000&65536" });
+			game.ReachMainMenu();
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/TopRightAnchor/BtnMail");
+			game.Wait(30);
+			game.Click("MenuContentsUI/Camera/Panel/MiddleAnchor/Mail/MailTypeTaps/TabOtherList");
+			game.Wait(15);
+			game.Click("MenuUI/MenuMainItemListUI/AnchorCenter/Panel/ReceiveMailBoxList/ReceiveMailBox(Clone)0");
+			const string Content = "MenuUI/MenuMainItemListUI2/AnchorCenter/Panel/ViewRaidResultMailContent/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Content + "OpenerTr/OpenerName  \"<color=#00d2ff>Bram</color>\""), 300), "no raid result:\n" + game.Screen());
+			Assert.Contains(Content + "OpenerTr/OpenerDamage  \"12,000\"", game.Screen());
+			Assert.Contains("/Damage  \"8,000\"", game.Screen());
+			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/ViewRaidResultMail/BtnClose");
+			game.Wait(15);
+			Assert.DoesNotContain(Content, game.Screen());
+			Assert.DoesNotContain("MiddleAnchor/ViewRaidResultMail/", game.Screen());
+			Assert.Empty(game.Exceptions);
+		});
+
 		// From the main menu the player takes Bram's friend request and comes back to the main menu.
 		static void BefriendBram(GameSession game)
 		{
