@@ -9,11 +9,33 @@ public class BossRaidDeckInfo : GHSingleton<BossRaidDeckInfo, BossRaidDeckInfoAt
 	private RaidGuardianInfo raidGuardianInfo;
 	private MenuBtnTopUI.TopMenuMode saveTopMenuMode = MenuBtnTopUI.TopMenuMode.BossRaidInfo;
 
+	private GaurdianBoxSetting[] slotBoxes;
+
+	/// <summary>
+	/// Shows the selected deck: its name and, in each slot, its guardian's box (blank when empty).
+	/// </summary>
 	public void Init()
 	{
 		if (raidGuardianInfo == null)
 			raidGuardianInfo = GHGlobal.RaidGuardian;
 		gameObject.SetActive(true);
+
+		RadeGuardianDeck deck = raidGuardianInfo.deck[raidGuardianInfo.CurrentSelectIndex];
+		transform.Find("DeckGroup/DeckName").GetComponent<TextMesh>().text = deck.deckName;
+
+		if (slotBoxes == null)
+		{
+			slotBoxes = new GaurdianBoxSetting[RaidGuardianInfo.GuardianCount];
+			for (int i = 0; i < slotBoxes.Length; i++)
+			{
+				GameObject slot = transform.Find("Slot" + (i + 1)).gameObject;
+				slotBoxes[i] = new GaurdianBoxSetting();
+				slotBoxes[i].SetParentTr(slot.transform);
+				slotBoxes[i].onClickFn = (Boxinterface _box) => MessageSlot(slot);
+			}
+		}
+		for (int i = 0; i < slotBoxes.Length; i++)
+			GaurdianBoxSetting.RefreshGuardianBox(slotBoxes, deck.guardians[i].eid, i);
 	}
 
 	/// <summary>
