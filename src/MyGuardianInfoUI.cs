@@ -369,7 +369,7 @@ public class MyGuardianInfoUI : MonoBehaviour
 
             RotateByDrag rotateByDrag = previewGuardian.AddComponent<RotateByDrag>();
 
-            if (GHGlobal.myGuardianListType == GHGlobal.MyGuardianListType.General
+            if (GHGlobal.myGuardianListType == GHGlobal.MyGuardianListType.Stage
             || GHGlobal.myGuardianListType == GHGlobal.MyGuardianListType.PartyPlayRoom)
             {
                 // The drag rotation needs the camera of the UI that hosts this panel. For any
@@ -1083,7 +1083,7 @@ public class MyGuardianInfoUI : MonoBehaviour
         // Guardians that are marked for release from the active list ignore favourite toggles.
         bool isLike = GHGlobal.instance.likeGuardianList.Contains(selectGuardianInfo.itemUID);
         //				회수 몬스터는 like 이벤트 무시 
-        if (GHGlobal.myGuardianListType == GHGlobal.MyGuardianListType.General
+        if (GHGlobal.myGuardianListType == GHGlobal.MyGuardianListType.Stage
         || GHGlobal.myGuardianListType == GHGlobal.MyGuardianListType.PartyPlayRoom)
         {
             if (GHSingleton<MyGuardianList, MyGuardianListAttribute>.instance.deleteGuardianUIDs.Contains(guardianUID))
@@ -1106,7 +1106,7 @@ public class MyGuardianInfoUI : MonoBehaviour
 
             iconLike.spriteName = "iconLikeOn";
 
-            if (GHGlobal.myGuardianListType == GHGlobal.MyGuardianListType.General
+            if (GHGlobal.myGuardianListType == GHGlobal.MyGuardianListType.Stage
             || GHGlobal.myGuardianListType == GHGlobal.MyGuardianListType.PartyPlayRoom)
             {
                 GHSingleton<MyGuardianList, MyGuardianListAttribute>.instance.SetLikeIcon(true);
@@ -1122,7 +1122,7 @@ public class MyGuardianInfoUI : MonoBehaviour
 
             GHGlobal.instance.likeGuardianList.Remove(selectGuardianInfo.itemUID);
 
-            if (GHGlobal.myGuardianListType == GHGlobal.MyGuardianListType.General
+            if (GHGlobal.myGuardianListType == GHGlobal.MyGuardianListType.Stage
             || GHGlobal.myGuardianListType == GHGlobal.MyGuardianListType.PartyPlayRoom)
             {
                 GHSingleton<MyGuardianList, MyGuardianListAttribute>.instance.SetLikeIcon(false);
@@ -1138,7 +1138,7 @@ public class MyGuardianInfoUI : MonoBehaviour
         // The favourite list is saved on every toggle, so the change persists right away.
         GHGlobal.instance.likeGuardianList.Save();
 
-        if (GHGlobal.myGuardianListType == GHGlobal.MyGuardianListType.General
+        if (GHGlobal.myGuardianListType == GHGlobal.MyGuardianListType.Stage
         || GHGlobal.myGuardianListType == GHGlobal.MyGuardianListType.PartyPlayRoom)
         {
             GHSingleton<MyGuardianList, MyGuardianListAttribute>.instance.SetLikeIcon(isLike);
