@@ -239,11 +239,13 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A stack of cid grows; otherwise a new item is made.
+		/// A stack of cid grows while it keeps within its table row's stackMaxCount (a weapon's 1:
+		/// never); otherwise a new item is made.
 		/// </summary>
 		Item AddItem(Account account, int cid, int count)
 		{
-			Item item = account.items.Find(i => i.cid == cid);
+			ItemTable.Row row;
+			Item item = account.items.Find(i => i.cid == cid && (!Items.items.TryGetValue(cid, out row) || i.count + count <= row.stackMaxCount));
 			if (item == null)
 			{
 				item = new Item();
