@@ -39,6 +39,35 @@ namespace Game.Tests
 			Assert.Equal(800001, deployed.cid);
 		});
 
+		// Guardians, Inventory: the favourite toggled in the Slime's panel marks its box at once; the
+		// sort button's popup (GuardianSortPopup) hands the chosen sort to the list and hides: by
+		// level the Lv 30 guardian comes first, then the Lv 3; by favourite the Slime, marked again.
+		[Fact]
+		public void SortAndFavourite_InTheGuardianList() => GameSession.Run(game =>
+		{
+			const string Popup = "MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/GuardianSortPopup/";
+			game.ReachMainMenu();
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnGuardianSetup");
+			game.Wait(30);
+			game.Click(GuardianMenu + "BtnInventory");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(GuardianList + "GuardianItem6") && InfoReady(), 300), "the guardian list did not fill:\n" + game.Screen());
+			game.Click(GuardianList + "GuardianItem2");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(MyGuardianList + "ItemInfo/GuardianName  \"Slime\""), 300), "no guardian info:\n" + game.Screen());
+			game.Click(MyGuardianList + "ItemInfo/LikeSprite");
+			Assert.Contains(GuardianList + "GuardianItem2/UI/LikeSprite\n", game.Screen());
+
+			game.Click(MyGuardianList + "BtnAlign");
+			game.Click(Popup + "BtnLevel");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(GuardianList + "GuardianItem2/UI/Level  \"Lv 3\""), 300), "not sorted by level:\n" + game.Screen());
+			Assert.Contains(GuardianList + "GuardianItem1/UI/Level  \"Lv 30\"", game.Screen());
+			Assert.Contains(MyGuardianList + "BtnAlign/AlignText  \"Level\"", game.Screen());
+			Assert.DoesNotContain(Popup, game.Screen());
+			game.Click(MyGuardianList + "BtnAlign");
+			game.Click(Popup + "BtnLike");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(GuardianList + "GuardianItem1/UI/LikeSprite\n"), 300), "the favourite is not first:\n" + game.Screen());
+			Assert.DoesNotContain(GuardianList + "GuardianItem2/UI/LikeSprite\n", game.Screen());
+		});
+
 		// Guardians, Summon: the Goblin soul stone (12 of 10), Summon, Summon: the server takes
 		// 10 stones and SoulStone/NeedGold[0] gold and adds a Goblin; the client counts the same.
 		[Fact]

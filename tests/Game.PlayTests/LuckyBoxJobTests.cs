@@ -73,6 +73,10 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => game.Screen().Contains(ItemWindow + "ItemInfo/ItemName  \"Warrior weapon\"") && game.Screen().Contains(ItemWindow + "ButtonConfirm"), 600), "the drawn item is not shown:\n" + game.Screen());
 			Assert.Equal(gold - 100, account.gold);
 			Assert.DoesNotContain("Exception:", log.Text);
+			// A weapon does not stack (stackMaxCount 1): the drawn one is a new item beside the owned one.
+			List<GameServer.Item> weapons = account.items.FindAll(i => i.cid == 111001);
+			Assert.Equal(2, weapons.Count);
+			Assert.All(weapons, w => Assert.Equal(1, GHGlobal.inventoryItemUIDMap[w.eid].count));
 			game.Click(ItemWindow + "ButtonConfirm");
 			game.Wait(60);
 			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/LuckyBox/TabGuardianBox");

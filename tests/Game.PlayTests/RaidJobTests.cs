@@ -68,8 +68,9 @@ namespace Game.Tests
 			Assert.Contains("OnlyConfirmUI/TextTitle  \"No Guardian\"", game.Screen());
 			Assert.Equal(5, game.Server.Account.bossRaidStamina);
 
-			// The deck window: its first slot opens the guardian list, the first guardian goes in,
-			// and closing the window saves the deck and shows it on the boss raid screen.
+			// The deck window shows the deck's name: its first slot opens the guardian list, the first
+			// guardian goes in and shows in the slot, and closing the window saves the deck and shows it
+			// on the boss raid screen.
 			game.Click("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/OnlyConfirmUI/ConfirmButton");
 			game.Wait(15);
 			game.Click(Info + "BtnClose");
@@ -77,6 +78,7 @@ namespace Game.Tests
 			game.Click(Screen + "Deck_Info/BtnGuardianSetting");
 			const string Deck = "MenuContentsUI2/Camera/Panel/MiddleAnchor/BossRaidDeckInfo/";
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Deck + "Slot1"), 300), "no deck window:\n" + game.Screen());
+			Assert.Contains(Deck + "DeckGroup/DeckName  \"Raid Deck 1\"", game.Screen());
 			game.Click(Deck + "Slot1");
 			const string List = "MenuUI/MenuMainItemListUI2/AnchorCenter/Panel/GuardianList/";
 			Assert.True(game.RunUntil(() => game.Screen().Contains(List + "GuardianItem1"), 300), "no guardian list:\n" + game.Screen());
@@ -87,10 +89,12 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Deck + "BtnClose"), 300), "the deck window did not come back:\n" + game.Screen());
 			long placed = GHGlobal.RaidGuardian.deck[0].guardians[0].eid;
 			Assert.NotEqual(0, placed);
+			int level = game.Server.Account.guardians.Find(g => g.eid == placed).level;
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Deck + "Slot1/GuardianBox_General/UI/Level  \"Lv " + level + "\""), 60), game.Screen());
+			Assert.DoesNotContain(Deck + "Slot2/GuardianBox_General", game.Screen());
 			game.Click(Deck + "BtnClose");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Row + "BtnEnter"), 300), "no boss raid screen:\n" + game.Screen());
 			Assert.StartsWith("0|" + placed + ",", PlayerPrefs.GetString("RaidGuardianInfo" + GHGlobal.UserUID));
-			int level = game.Server.Account.guardians.Find(g => g.eid == placed).level;
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Screen + "GuardianItem0/UI/Level  \"Lv " + level + "\""), 60), game.Screen());
 
 			// With a guardian in the deck the challenge takes one key (BOSS_RAID_JOIN) and the
