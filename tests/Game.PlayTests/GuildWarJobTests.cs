@@ -263,6 +263,8 @@ namespace Game.Tests
 			long key = game.Server.Account.accountKey;
 			GameServer.GuildWarStanding ours = game.Server.GuildWarOf(10001);
 			ours.defence.Add(new GUILDWAR_GUARDIAN { eid = 301, cid = 800001, nLev = 1, eidUser = key });
+			// IronWolves set one ban, the Fire slime's (the two left 0 are the ordinary monsters' group 0).
+			game.Server.GuildWarOf(10002).bans = new GUILDWAR_BEN_LIST { Ben3_ID = 800004 };
 			OpenGuildWar(game);
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Map + "Position0/GuildWarMemberBox0/TextBox/TextBoxText  \"Bram\""), 120), game.Screen());
 			game.Click(Map + "Position0/GuildWarMemberBox0");
@@ -272,8 +274,7 @@ namespace Game.Tests
 			foreach (GuildWarDefensiveTacticsListBox box in GuildWarDefender.attackerInstance.guardianChangeBoxs)
 				Assert.NotEqual(301, box.guardianInfo.itemUID);
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Boxes + "GuildWarDefensiveTacticsItem20/"), 60), game.Screen());
-			// IronWolves' three bans (the account file) leave the other five guardians listed; the Fire slime's
-			// ban bars the Slime of another star grade (306).
+			// Five guardians are listed; the Fire slime's ban bars the Slime of another star grade (306).
 			Assert.Equal(5, GuildWarDefender.attackerInstance.guardianChangeBoxs.size);
 			foreach (GuildWarDefensiveTacticsListBox box in GuildWarDefender.attackerInstance.guardianChangeBoxs)
 				Assert.Equal(box.guardianInfo.itemUID != 306, box.collider.enabled);
