@@ -220,6 +220,21 @@ namespace Game.Tests
 			Assert.Equal(gold + 100, GHGlobal.instance.UserGold);
 			game.Click("StageUIRoot/Camera/Panel/MiddleAnchor/CrusaderMatchResultUI/BtnConfirm");
 			Assert.True(game.RunUntil(() => game.Screen().Contains("CrusaderMatchInfo/RoundText  \"Round 2\""), 900), "not back at round 2:\n" + game.Screen());
+
+			// The end button: the end question shows round 2's rewards; its confirm opens the complete window
+			// (one round cleared), whose confirm ends the crusade (CRUSADE_COMMAND_END) and offers a new team.
+			const string Dialogs = "MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/";
+			game.Wait(30);
+			game.Click(Middle + "CrusaderMatchInfo/BtnEnd");
+			Assert.True(game.RunUntil(() => game.Screen().Split("Panel3/CrusaderRewardItemList/SimpleItemBox_General\n").Length == 3, 300), game.Screen());
+			game.Click(Dialogs + "RewardConfirm/BtnConfirm");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Dialogs + "CrusaderCompleteWindow/BtnConfirm\n"), 60), game.Screen());
+			Assert.DoesNotContain(Dialogs + "RewardConfirm/", game.Screen());
+			Assert.Equal(string.Format(GetLoc.Get("_RoundClearMessage"), 1), UnityEngine.GameObject.Find(Dialogs + "CrusaderCompleteWindow/Text").GetComponent<UnityEngine.TextMesh>().text);
+			game.Click(Dialogs + "CrusaderCompleteWindow/BtnConfirm");
+			Assert.True(game.RunUntil(() => CrusaderModeManager.instance._nRound == 0 && game.Screen().Contains(Middle + "CrusaderMatchInfo/DeckBtnGroup\n"), 300), game.Screen());
+			Assert.DoesNotContain(Dialogs + "CrusaderCompleteWindow/", game.Screen());
+			Assert.Empty(game.Exceptions);
 		});
 	}
 }
