@@ -10,8 +10,8 @@ using static Server.MsgStruct;
 /// (rank), sends the stage clear request and shows the reward boxes; the server's answer fills
 /// the first box (dropItemID), the bonus items shown in the boxes not picked, and the paid second
 /// box (dropSecondID). After the first pick the player may buy the second box for crystals;
-/// isOnMenuButton turns true once the screen can move on. Its labels show the gold, the exp gained
-/// and the level reached.
+/// isOnMenuButton turns true once the screen can move on. Its labels show the gold, the exp gained,
+/// the level reached and the guardians collected.
 /// </summary>
 public class StageResultUI : MonoBehaviour
 {
@@ -250,9 +250,20 @@ public class StageResultUI : MonoBehaviour
 		bonusItems = items;
 	}
 
+	/// <summary>
+	/// The guardians collected in the stage (the clear reply's), by name on the result.
+	/// </summary>
 	public void SetGetGuardianIDs(int[] guardianIDs)
 	{
 		getGuardianIDs = guardianIDs;
+		List<string> names = new List<string>(guardianIDs.Length);
+		foreach (int guardianID in guardianIDs)
+		{
+			GlobalData.MonsterAttribute monster = GlobalData.GetMonsterAttributeByGuardianID(guardianID);
+			if (monster != null)
+				names.Add(GetLoc.Get(monster.Name));
+		}
+		transform.Find("GetGuardians").GetComponent<UILabel>().text = string.Join(", ", names.ToArray());
 	}
 
 	public void SetExpUI(int totalGainedExp, bool isRaiseLevel, GlobalData.PlayerAttribute playerAttribute)
@@ -390,9 +401,22 @@ public class StageResultUI : MonoBehaviour
 		return cashRewardCharacter;
 	}
 
+	/// <summary>
+	/// The screen may move on. A level that opens new content (GHGlobal.LevelUp) refuses the stage
+	/// list, so the player goes home to it; the next stage's result offers the list again.
+	/// </summary>
 	public void EnableNextStepButton()
 	{
 		isOnMenuButton = true;
+		transform.Find("BtnSelectMap").GetComponent<Collider>().enabled = EnableSelectMapBtn;
+		if (!EnableSelectMapBtn)
+			StagePropertie.OnUnLoadExcuteOnlyOnce.Add(EnableSelectMap);
+	}
+
+	void EnableSelectMap()
+	{
+		EnableSelectMapBtn = true;
+		transform.Find("BtnSelectMap").GetComponent<Collider>().enabled = true;
 	}
 
 	public IEnumerator NextCo()

@@ -120,7 +120,8 @@ namespace GameServer
 		/// all-clear crystals and the exp the client counted go to the account (levels by the class's nextExp);
 		/// the stage's clear rank and quests are kept (a day dungeon keeps none). The reward boxes are drawn
 		/// from the dungeon's drop group for the class (groupItemIDs, groupItemNormalAttributes): the first
-		/// box is the account's, the other two are shown, and one more is the paid second box.
+		/// box is the account's, the other two are shown, and one more is the paid second box. The guardians
+		/// collected (guardianKinds) are added and answered (guardianCollectInfo).
 		/// </summary>
 		void OnUpdateStageClearInfo(Connection connection, byte[] frame)
 		{
@@ -170,6 +171,18 @@ namespace GameServer
 			}
 			for (int i = 0; i < result.sBounsItem.Length; i++)
 				result.sBounsItem[i] = new ITEM.CLASS(DungeonTables.Draw(group, draws), 1);
+			// The guardians collected in the stage join the account at level 1.
+			foreach (GUARDIAN_KIND kind in request.guardianKinds)
+				for (int i = 0; i < kind.sGuardianCount; i++)
+				{
+					Guardian guardian = AddGuardian(account, kind.nGuardianID);
+					byte[] entity = new byte[16];
+					BitConverter.GetBytes(guardian.eid).CopyTo(entity, 0);
+					BitConverter.GetBytes(guardian.cid).CopyTo(entity, 8);
+					BitConverter.GetBytes(guardian.level).CopyTo(entity, 12);
+					int position = 0;
+					result.guardianCollectInfo.Add(new GUARDIAN.ENTITY_LEV(entity, ref position));
+				}
 			cashRewardStage = request.nStageID;
 			cashRewardCid = DungeonTables.Draw(group, draws);
 			result.cItemCashReward = new ITEM.CLASS(cashRewardCid, 1);

@@ -181,6 +181,44 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => GHGlobal.instance.DisableReviewAnswer, 300), "no review prompt:\n" + game.Screen());
 		});
 
+		// Stage 1 cleared by the level 9 warrior with a Wolf caught (GHStage.GetGuardian): the monsters' exp raise
+		// it to 10, where the arena opens (GHGlobal.LevelUp), so the result refuses the stage list and its home
+		// button leads to the castle; UPDATE_STAGE_CLEAR_INFO adds the Wolf to the account and the result names it.
+		[Fact]
+		public void Stage_ClearAtANewContentLevelLeadsHome() => GameSession.Run(game =>
+		{
+			game.Server.Account.FindCharacter((int)ClassType.PC_Warrior).level = 9;
+			ReachMap(game);
+			int wolves = game.Server.Account.guardians.FindAll(g => g.cid == 800003).Count;
+			game.Click("MenuAttackMonster/Anchor/Panel/FirstContinent/StageBtn/1/NumberButton");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Popup + "BtnEnterStage"), 150), "no stage information:\n" + game.Screen());
+			game.Click(Popup + "BtnEnterStage");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(HelperBox + "friendNickName  \"Aria\""), 300), "no recommended helper:\n" + game.Screen());
+			StartWithHelper(game);
+			Assert.True(game.RunUntil(() => GHStage.instance != null && StagePropertie.IsStageStart && GHStage.IsFight, 900), "the stage did not start:\n" + game.Screen());
+			game.Wait(30);
+
+			GHStage.instance.getGuardianID[800003] = 1;
+			Player.SelectPlayer.SetStageEarnedExp(900);	// level 9's nextExp
+			StageResultUI.instance.ShowUI(true);
+			const string Result = "StageUIRoot/Camera/Panel/MiddleAnchor/StageResultUI/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Result + "GetGuardians  \"Wolf\""), 120), "no guardians on the result:\n" + game.Screen());
+			Assert.Equal(wolves + 1, game.Server.Account.guardians.FindAll(g => g.cid == 800003).Count);
+			Assert.Contains(Result + "Level  \"Lv 10\"", game.Screen());
+			game.Wait(60);
+			game.Click(Result + "Box1");
+			Assert.True(game.RunUntil(() => StageResultUI.instance.isOnMenuButton, 300), "the box did not open:\n" + game.Screen());
+			const string Confirm = "StageUIRoot/Camera/Panel/MiddleAnchor/ConfirmUI/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "CancelButton\n"), 60), "no second box offer:\n" + game.Screen());
+			game.Click(Confirm + "CancelButton");
+			game.Wait(15);
+			Assert.False(game.Touch(Result + "BtnSelectMap"));
+			game.Click(Result + "BtnHome");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("AddFriendWindow/BtnCancel\n"), 60), "no friend offer:\n" + game.Screen());
+			game.Click("StageUIRoot/Camera/Panel/MiddleAnchor/AddFriendWindow/BtnCancel");
+			Assert.True(game.RunUntil(() => StagePropertie.GameMode == GHGlobal.GameMode.Menu && StagePropertie.IsStageStart, 900), "the castle did not load:\n" + game.Screen());
+		});
+
 		// The hero falls in stage 1: the revive window offers a
 		// revive for the configured crystals; it is taken (USE_CRYSTAL) and the hero stands again. Felled
 		// again by hits, the window's give-up (STAGE_GIVEUP) leads to the castle, where the growth guide
