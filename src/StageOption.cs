@@ -197,6 +197,7 @@ public class StageOption : MonoBehaviour
 
 		// 로드된 모든 씬에 대해 메세지를 받도록 현재 인스턴스 등록
 		StagePropertie.RegisteUnload(this, false, null); 
+		gameObject.SetActive(true);
 	}
 #endregion 
 #region MessageListener

@@ -74,8 +74,8 @@ namespace Game.Tests
 		});
 
 		// In stage 1 the HUD's HP potion (the warrior's equipped 5) heals the hurt hero: USE_ITEM takes one
-		// from the account and the button shows 4. Back (the back key) the pause menu shows the stage; its
-		// home button asks to give up; "no" keeps the stage, "yes" sends STAGE_GIVEUP: the castle loads
+		// from the account and the button shows 4. Back (the back key) the pause menu shows the stage and opens
+		// the options; its home button asks to give up; "no" keeps the stage, "yes" sends STAGE_GIVEUP: the castle loads
 		// and the stamina paid stays paid.
 		[Fact]
 		public void Stage_GiveUpFromThePauseMenuReturnsToTheCastle() => GameSession.Run(game =>
@@ -103,6 +103,12 @@ namespace Game.Tests
 			game.Command("key Escape");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Menu + "StageQuest/StageName  \"Stage 1\""), 60), "no pause menu:\n" + game.Screen());
 			Assert.Equal(Menu + "StageQuest/StageIndex  \"Stage 1\"", Array.Find(game.Screen().Split('\n'), line => line.StartsWith(Menu + "StageQuest/StageIndex")));
+			// Its options open the stage's option window (the auto skill's mode shown) and close back to it.
+			game.Click(Menu + "MenuBtns/OptionButton");
+			const string Option = "StageUIRoot/Camera/Panel/MiddleAnchor/StageOption/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Option + "SkillAutoListBox/BtnAutoSkill/AutoSkillText  \"Auto skill: all\""), 30), "no options:\n" + game.Screen());
+			game.Click(Option + "BtnClose");
+			Assert.True(game.RunUntil(() => !game.Screen().Contains(Option), 30), "the options stayed:\n" + game.Screen());
 			// A "no" to the give-up question keeps the stage.
 			Assert.Contains(Menu + "MenuBtns/HomeButton/New Text  \"Home\"", game.Screen());
 			game.Click(Menu + "MenuBtns/HomeButton");
