@@ -15,6 +15,7 @@ namespace GameServer
 		int arenaSearches;
 		int crusadeRound;
 		int crusadeStarts;
+		int crusadeHpRecoveries;
 
 		/// <summary>
 		/// NOFITY_CALC_TIME, pushed before the league's and the infinite war's rankings (their screens
@@ -100,7 +101,8 @@ namespace GameServer
 
 		/// <summary>
 		/// CRUSADE_STATUS: CHECK answers the crusade's state (not started, or started at its round),
-		/// START starts it at round 1, END ends it. SMESSAGE_REQUEST_CRUSADE_STATUS has no reader:
+		/// START starts it at round 1, END ends it, HP_RECOVERY heals the team for the code's crystals
+		/// (Crusade HP_RECOVERY; too few: INVALID_DATA). SMESSAGE_REQUEST_CRUSADE_STATUS has no reader:
 		/// its game request head, then the command. Other commands: ERROR_REASON_INVALID_DATA.
 		/// </summary>
 		void OnCrusadeStatus(Connection connection, byte[] frame)
@@ -110,7 +112,8 @@ namespace GameServer
 			int command = BitConverter.ToInt32(frame, request.ToByte().Length);
 			SMESSAGE_RESULT_CRUSADE_STATUS result = Blank<SMESSAGE_RESULT_CRUSADE_STATUS>(Definition.Protocol.CGNETMESSAGE_RESULT_CRUSADE_STATUS);
 			result.command = command;
-			if (data.account == null || command < 0 || command > 2)
+			if (data.account == null || command < 0 || command > 3
+				|| (command == 3 && (crusadeRound < 1 || !Spend(data.account, REWARD_TYPE.eREWARD_CRYSTAL, CodeValue("Crusade", "HP_RECOVERY", 0)))))
 			{
 				AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_INVALID_DATA);
 				connection.Send(result.ToByte());
@@ -124,12 +127,20 @@ namespace GameServer
 			else if (command == 2)
 			{
 				crusadeRound = 0;
+				crusadeHpRecoveries = 0;
 				crusadeEnemyHp.Clear();
+			}
+			else if (command == 3)
+			{
+				foreach (CrusadeGuardian guardian in data.account.crusadeGuardians)
+					guardian.hp = 100f;
+				++crusadeHpRecoveries;
 			}
 			// CRUSADE_STATUS: 0 available to start, 1 started.
 			result.status = crusadeRound > 0 ? 1 : 0;
 			result.round = crusadeRound;
 			result.startCount = crusadeStarts;
+			result.hpRecoveryCount = crusadeHpRecoveries;
 			result.crusadeStartTime = AccountRecords.Time(DateTime.Now);
 			Console.WriteLine("[Game]     crusade command {0}: status {1}, round {2}", command, result.status, crusadeRound);
 			AnswerTo(result, request, 1);

@@ -221,9 +221,22 @@ namespace Game.Tests
 			game.Click("StageUIRoot/Camera/Panel/MiddleAnchor/CrusaderMatchResultUI/BtnConfirm");
 			Assert.True(game.RunUntil(() => game.Screen().Contains("CrusaderMatchInfo/RoundText  \"Round 2\""), 900), "not back at round 2:\n" + game.Screen());
 
-			// The end button: the end question shows round 2's rewards; its confirm opens the complete window
-			// (one round cleared), whose confirm ends the crusade (CRUSADE_COMMAND_END) and offers a new team.
+			// The end button: the end question shows round 2's rewards. Its HP button heals the team for the
+			// code's 10 crystals (CRUSADE_COMMAND_HP_RECOVERY); its confirm opens the complete window (one round
+			// cleared), whose confirm ends the crusade (CRUSADE_COMMAND_END) and offers a new team.
 			const string Dialogs = "MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/";
+			int crystals = game.Server.Account.crystal + game.Server.Account.crystalFree;
+			game.Server.Account.crusadeGuardians[0].hp = 40f;
+			game.Wait(30);
+			game.Click(Middle + "CrusaderMatchInfo/BtnEnd");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Dialogs + "RewardConfirm/BtnHpRegen\n"), 300), game.Screen());
+			game.Click(Dialogs + "RewardConfirm/BtnHpRegen");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Dialogs + "ConfirmUI/ConfirmButton\n"), 60), game.Screen());
+			game.Click(Dialogs + "ConfirmUI/ConfirmButton");
+			Assert.True(game.RunUntil(() => CrusaderModeManager.instance._nHPRecoveryCount == 1, 300), game.Screen());
+			Assert.Equal(crystals - 10, game.Server.Account.crystal + game.Server.Account.crystalFree);
+			Assert.Equal(crystals - 10, GHGlobal.instance.UserCrystal);
+			Assert.All(game.Server.Account.crusadeGuardians, g => Assert.Equal(100f, g.hp));
 			game.Wait(30);
 			game.Click(Middle + "CrusaderMatchInfo/BtnEnd");
 			Assert.True(game.RunUntil(() => game.Screen().Split("Panel3/CrusaderRewardItemList/SimpleItemBox_General\n").Length == 3, 300), game.Screen());
