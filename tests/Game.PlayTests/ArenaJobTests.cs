@@ -261,6 +261,34 @@ namespace Game.Tests
 			Assert.Equal(gold + 100, GHGlobal.instance.UserGold);
 			game.Click("StageUIRoot/Camera/Panel/MiddleAnchor/CrusaderMatchResultUI/BtnConfirm");
 			Assert.True(game.RunUntil(() => game.Screen().Contains("CrusaderMatchInfo/RoundText  \"Round 2\""), 900), "not back at round 2:\n" + game.Screen());
+
+			// The end button: the end question shows round 2's rewards. Its HP button heals the team for the
+			// code's 10 crystals (CRUSADE_COMMAND_HP_RECOVERY); its confirm opens the complete window (one round
+			// cleared), whose confirm ends the crusade (CRUSADE_COMMAND_END) and offers a new team.
+			const string Dialogs = "MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/";
+			int crystals = game.Server.Account.crystal + game.Server.Account.crystalFree;
+			game.Server.Account.crusadeGuardians[0].hp = 40f;
+			game.Wait(30);
+			game.Click(Middle + "CrusaderMatchInfo/BtnEnd");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Dialogs + "RewardConfirm/BtnHpRegen\n"), 300), game.Screen());
+			game.Click(Dialogs + "RewardConfirm/BtnHpRegen");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Dialogs + "ConfirmUI/ConfirmButton\n"), 60), game.Screen());
+			game.Click(Dialogs + "ConfirmUI/ConfirmButton");
+			Assert.True(game.RunUntil(() => CrusaderModeManager.instance._nHPRecoveryCount == 1, 300), game.Screen());
+			Assert.Equal(crystals - 10, game.Server.Account.crystal + game.Server.Account.crystalFree);
+			Assert.Equal(crystals - 10, GHGlobal.instance.UserCrystal);
+			Assert.All(game.Server.Account.crusadeGuardians, g => Assert.Equal(100f, g.hp));
+			game.Wait(30);
+			game.Click(Middle + "CrusaderMatchInfo/BtnEnd");
+			Assert.True(game.RunUntil(() => game.Screen().Split("Panel3/CrusaderRewardItemList/SimpleItemBox_General\n").Length == 3, 300), game.Screen());
+			game.Click(Dialogs + "RewardConfirm/BtnConfirm");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Dialogs + "CrusaderCompleteWindow/BtnConfirm\n"), 60), game.Screen());
+			Assert.DoesNotContain(Dialogs + "RewardConfirm/", game.Screen());
+			Assert.Equal(string.Format(GetLoc.Get("_RoundClearMessage"), 1), UnityEngine.GameObject.Find(Dialogs + "CrusaderCompleteWindow/Text").GetComponent<UnityEngine.TextMesh>().text);
+			game.Click(Dialogs + "CrusaderCompleteWindow/BtnConfirm");
+			Assert.True(game.RunUntil(() => CrusaderModeManager.instance._nRound == 0 && game.Screen().Contains(Middle + "CrusaderMatchInfo/DeckBtnGroup\n"), 300), game.Screen());
+			Assert.DoesNotContain(Dialogs + "CrusaderCompleteWindow/", game.Screen());
+			Assert.Empty(game.Exceptions);
 		});
 	}
 }

@@ -95,8 +95,8 @@ namespace Game.Tests
 		});
 
 		// In stage 1 the HUD's HP potion (the warrior's equipped 5) heals the hurt hero: USE_ITEM takes one
-		// from the account and the button shows 4. Back (the back key) the pause menu shows the stage; its
-		// home button asks to give up; "no" keeps the stage, "yes" sends STAGE_GIVEUP: the castle loads
+		// from the account and the button shows 4. Back (the back key) the pause menu shows the stage and opens
+		// the options; its home button asks to give up; "no" keeps the stage, "yes" sends STAGE_GIVEUP: the castle loads
 		// and the stamina paid stays paid.
 		[Fact]
 		public void Stage_GiveUpFromThePauseMenuReturnsToTheCastle() => GameSession.Run(game =>
@@ -124,6 +124,12 @@ namespace Game.Tests
 			game.Command("key Escape");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Menu + "StageQuest/StageName  \"Stage 1\""), 60), "no pause menu:\n" + game.Screen());
 			Assert.Equal(Menu + "StageQuest/StageIndex  \"Stage 1\"", Array.Find(game.Screen().Split('\n'), line => line.StartsWith(Menu + "StageQuest/StageIndex")));
+			// Its options open the stage's option window (the auto skill's mode shown) and close back to it.
+			game.Click(Menu + "MenuBtns/OptionButton");
+			const string Option = "StageUIRoot/Camera/Panel/MiddleAnchor/StageOption/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Option + "SkillAutoListBox/BtnAutoSkill/AutoSkillText  \"Auto skill: all\""), 30), "no options:\n" + game.Screen());
+			game.Click(Option + "BtnClose");
+			Assert.True(game.RunUntil(() => !game.Screen().Contains(Option), 30), "the options stayed:\n" + game.Screen());
 			// A "no" to the give-up question keeps the stage.
 			Assert.Contains(Menu + "MenuBtns/HomeButton/New Text  \"Home\"", game.Screen());
 			game.Click(Menu + "MenuBtns/HomeButton");
@@ -200,6 +206,44 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => GameObject.Find("MenuAttackMonster/Anchor/Panel/FirstContinent/StageBtn/1/NumberButton/StageIcon") != null, 900), "the map did not load:\n" + game.Screen());
 			// The top level rose past 10: the map asks for a review (answered OK).
 			Assert.True(game.RunUntil(() => GHGlobal.instance.DisableReviewAnswer, 300), "no review prompt:\n" + game.Screen());
+		});
+
+		// Stage 1 cleared by the level 9 warrior with a Wolf caught (GHStage.GetGuardian): the monsters' exp raise
+		// it to 10, where the arena opens (GHGlobal.LevelUp), so the result refuses the stage list and its home
+		// button leads to the castle; UPDATE_STAGE_CLEAR_INFO adds the Wolf to the account and the result names it.
+		[Fact]
+		public void Stage_ClearAtANewContentLevelLeadsHome() => GameSession.Run(game =>
+		{
+			game.Server.Account.FindCharacter((int)ClassType.PC_Warrior).level = 9;
+			ReachMap(game);
+			int wolves = game.Server.Account.guardians.FindAll(g => g.cid == 800003).Count;
+			game.Click("MenuAttackMonster/Anchor/Panel/FirstContinent/StageBtn/1/NumberButton");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Popup + "BtnEnterStage"), 150), "no stage information:\n" + game.Screen());
+			game.Click(Popup + "BtnEnterStage");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(HelperBox + "friendNickName  \"Aria\""), 300), "no recommended helper:\n" + game.Screen());
+			StartWithHelper(game);
+			Assert.True(game.RunUntil(() => GHStage.instance != null && StagePropertie.IsStageStart && GHStage.IsFight, 900), "the stage did not start:\n" + game.Screen());
+			game.Wait(30);
+
+			GHStage.instance.getGuardianID[800003] = 1;
+			Player.SelectPlayer.SetStageEarnedExp(900);	// level 9's nextExp
+			StageResultUI.instance.ShowUI(true);
+			const string Result = "StageUIRoot/Camera/Panel/MiddleAnchor/StageResultUI/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Result + "GetGuardians  \"Wolf\""), 120), "no guardians on the result:\n" + game.Screen());
+			Assert.Equal(wolves + 1, game.Server.Account.guardians.FindAll(g => g.cid == 800003).Count);
+			Assert.Contains(Result + "Level  \"Lv 10\"", game.Screen());
+			game.Wait(60);
+			game.Click(Result + "Box1");
+			Assert.True(game.RunUntil(() => StageResultUI.instance.isOnMenuButton, 300), "the box did not open:\n" + game.Screen());
+			const string Confirm = "StageUIRoot/Camera/Panel/MiddleAnchor/ConfirmUI/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "CancelButton\n"), 60), "no second box offer:\n" + game.Screen());
+			game.Click(Confirm + "CancelButton");
+			game.Wait(15);
+			Assert.False(game.Touch(Result + "BtnSelectMap"));
+			game.Click(Result + "BtnHome");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("AddFriendWindow/BtnCancel\n"), 60), "no friend offer:\n" + game.Screen());
+			game.Click("StageUIRoot/Camera/Panel/MiddleAnchor/AddFriendWindow/BtnCancel");
+			Assert.True(game.RunUntil(() => StagePropertie.GameMode == GHGlobal.GameMode.Menu && StagePropertie.IsStageStart, 900), "the castle did not load:\n" + game.Screen());
 		});
 
 		// The hero falls in stage 1: the revive window offers a
