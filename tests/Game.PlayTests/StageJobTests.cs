@@ -17,8 +17,8 @@ namespace Game.Tests
 		const string Helper = "SelectHelperUIRoot/HelperBoxUI/Camera1/BottomLeftAnchor/Panel/SelectHelperWindow/";
 		const string HelperBox = "SelectHelperUIRoot/HelperBoxList/ListCamera/Panel/HelperBox1/";
 
-		// From the main menu to the map select (the hunt menu's stage entry, after the potion question).
-		static void ReachMap(GameSession game)
+		// From the main menu to the hunt menu's stage entry, after the potion question.
+		static void EnterStage(GameSession game)
 		{
 			game.ReachMainMenu();
 			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnAttackMonster");
@@ -27,6 +27,12 @@ namespace Game.Tests
 				game.Click("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/ConfirmUI/ConfirmButton");
 			game.Wait(30);
 			game.Click("MenuContentsUI/Camera/Panel/MiddleAnchor/AttackMonsterMenu/EnterStage");
+		}
+
+		// From the main menu to the map select.
+		static void ReachMap(GameSession game)
+		{
+			EnterStage(game);
 			Assert.True(game.RunUntil(() => GameObject.Find("MenuAttackMonster/Anchor/Panel/FirstContinent/StageBtn/1/NumberButton/StageIcon") != null, 900), "the map did not start:\n" + game.Screen());
 		}
 
@@ -80,13 +86,7 @@ namespace Game.Tests
 		{
 			const string choice = "MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/multipleChoice/";
 			game.Server.Account.maxItemCount = 2;
-			game.ReachMainMenu();
-			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnAttackMonster");
-			game.Wait(30);
-			if (game.Screen().Contains("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/ConfirmUI/ConfirmButton\n"))
-				game.Click("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/ConfirmUI/ConfirmButton");
-			game.Wait(30);
-			game.Click("MenuContentsUI/Camera/Panel/MiddleAnchor/AttackMonsterMenu/EnterStage");
+			EnterStage(game);
 			Assert.True(game.RunUntil(() => game.Screen().Contains(choice + "Btn2/Text"), 60), "no choice:\n" + game.Screen());
 			Assert.DoesNotContain(choice + "Btn3", game.Screen());
 			game.Click(choice + "Btn2");
