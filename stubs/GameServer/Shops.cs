@@ -239,6 +239,19 @@ namespace GameServer
 		}
 
 		/// <summary>
+		/// A guardian as the replies carry it (GUARDIAN.ENTITY_LEV: eid, cid, level).
+		/// </summary>
+		static GUARDIAN.ENTITY_LEV EntityLev(Guardian guardian)
+		{
+			MemoryStream stream = new MemoryStream();
+			MsgStruct.AddMemoryStream(stream, BitConverter.GetBytes(guardian.eid));
+			MsgStruct.AddMemoryStream(stream, Int32Bytes(guardian.cid));
+			MsgStruct.AddMemoryStream(stream, BitConverter.GetBytes(guardian.level));
+			int at = 0;
+			return new GUARDIAN.ENTITY_LEV(stream.ToArray(), ref at);
+		}
+
+		/// <summary>
 		/// A stack of cid grows while it keeps within its table row's stackMaxCount (a weapon's 1:
 		/// never); otherwise a new item is made.
 		/// </summary>
@@ -422,12 +435,7 @@ namespace GameServer
 			{
 				Draw draw = PickDraw(random, drawn.draws);
 				Guardian guardian = AddGuardian(account, draw.cid);
-				MemoryStream stream = new MemoryStream();
-				MsgStruct.AddMemoryStream(stream, BitConverter.GetBytes(guardian.eid));
-				MsgStruct.AddMemoryStream(stream, Int32Bytes(guardian.cid));
-				MsgStruct.AddMemoryStream(stream, BitConverter.GetBytes(guardian.level));
-				int at = 0;
-				result.m_vectorAddedGuardianInfo.Add(new GUARDIAN.ENTITY_LEV(stream.ToArray(), ref at));
+				result.m_vectorAddedGuardianInfo.Add(EntityLev(guardian));
 				Console.WriteLine("[Game]     event gacha {0} (drawn from {1}): guardian {2}, eid {3}", gacha.uid, drawn.uid, guardian.cid, guardian.eid);
 			}
 			if (count == null)

@@ -174,15 +174,7 @@ namespace GameServer
 			// The guardians collected in the stage join the account at level 1.
 			foreach (GUARDIAN_KIND kind in request.guardianKinds)
 				for (int i = 0; i < kind.sGuardianCount; i++)
-				{
-					Guardian guardian = AddGuardian(account, kind.nGuardianID);
-					byte[] entity = new byte[16];
-					BitConverter.GetBytes(guardian.eid).CopyTo(entity, 0);
-					BitConverter.GetBytes(guardian.cid).CopyTo(entity, 8);
-					BitConverter.GetBytes(guardian.level).CopyTo(entity, 12);
-					int position = 0;
-					result.guardianCollectInfo.Add(new GUARDIAN.ENTITY_LEV(entity, ref position));
-				}
+					result.guardianCollectInfo.Add(EntityLev(AddGuardian(account, kind.nGuardianID)));
 			cashRewardStage = request.nStageID;
 			cashRewardCid = DungeonTables.Draw(group, draws);
 			result.cItemCashReward = new ITEM.CLASS(cashRewardCid, 1);
