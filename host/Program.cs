@@ -5,6 +5,8 @@
 // device too: it reads commands from standard input, one a line, run between frames:
 //   click <object path>         NGUI's OnPress/OnClick on that object (UICamera.SimulateClick); no
 //                               touch reaches a disabled collider or what a modal window in front hides
+//   press <object path>         a touch that goes down on that object and is held (OnPress(true))
+//   release                     lets the held touch go (OnPress(false), then OnClick as NGUI gives it)
 //   input <object path> <text>  types the text into the UIInput there and submits it; on a UISlider,
 //                               the text is the value (0..1) a drag sets, e.g. "input .../Slider 0.5"
 //   key Escape                  the key is down during the next frame (Input.GetKeyDown)
@@ -369,7 +371,12 @@ namespace Host
 			switch (verb)
 			{
 				case "click":
-					Click(rest);
+				case "press":
+					Click(rest, verb == "press");
+					break;
+				case "release":
+					if (!UICamera.SimulateRelease())
+						Console.WriteLine("host: no touch is held");
 					break;
 				case "input":
 				{
@@ -421,14 +428,14 @@ namespace Host
 				case "quit":
 					return true;
 				default:
-					Console.WriteLine("host: commands are click, input, key, dialog, wait, screen, pause, resume, quit");
+					Console.WriteLine("host: commands are click, press, release, input, key, dialog, wait, screen, pause, resume, quit");
 					break;
 			}
 			return false;
 		}
 
-		// The click command: a touch on the object at path; false when it takes none.
-		public static bool Click(string path)
+		// The click command (press: a touch held there): a touch on the object at path; false when it takes none.
+		public static bool Click(string path, bool hold = false)
 		{
 			GameObject go = FindObject(path);
 			GameObject window = go == null ? null : WindowInFront(go);
@@ -436,7 +443,7 @@ namespace Host
 				Console.WriteLine("host: no object " + path);
 			else if (window != null)
 				Console.WriteLine("host: {0} is behind the window {1}", path, window.name);
-			else if (UICamera.SimulateClick(go))
+			else if (hold ? UICamera.SimulatePress(go) : UICamera.SimulateClick(go))
 				return true;
 			else
 				Console.WriteLine("host: {0} does not take touches now", path);

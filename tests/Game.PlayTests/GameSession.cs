@@ -240,6 +240,15 @@ namespace Game.Tests
 
 		public bool Touch(GameObject go) { return go != null && Touch(PathOf(go.transform)); }
 
+		/// <summary>
+		/// The host's press: a touch held on the object at path (or on go) till Release lets it go.
+		/// </summary>
+		public bool Press(string path) { return Host.Program.Click(path, true); }
+
+		public bool Press(GameObject go) { return go != null && Press(PathOf(go.transform)); }
+
+		public void Release() { Command("release"); }
+
 		// A path the host takes: "Name#n" for the n-th child of a name.
 		static string PathOf(Transform t)
 		{
@@ -255,7 +264,7 @@ namespace Game.Tests
 		public void Input(string path, string text) { Command("input " + path + " " + text); }
 
 		/// <summary>
-		/// One host command (click, input, key, dialog, wait, screen); a wait runs its frames.
+		/// One host command (click, press, release, input, key, dialog, wait, screen); a wait runs its frames.
 		/// </summary>
 		public void Command(string line)
 		{

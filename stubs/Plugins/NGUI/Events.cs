@@ -1,6 +1,6 @@
 // Stand-in for NGUI (UICamera, with the studio's nextEnableClickTime): no raycasting; the host's
-// input stand-in calls SimulateClick / SimulateInput to deliver what a touch on an object would
-// (a drag for a slider: SimulateInput sets its value).
+// input stand-in calls SimulateClick (or SimulatePress, then SimulateRelease) / SimulateInput to
+// deliver what a touch on an object would (a drag for a slider: SimulateInput sets its value).
 using UnityEngine;
 
 public class UICamera : MonoBehaviour
@@ -19,12 +19,34 @@ public class UICamera : MonoBehaviour
 	// raycast does not hit it), or when the UICamera that sees it (the nearest one above it) is disabled.
 	public static bool SimulateClick(GameObject go)
 	{
+		return SimulatePress(go) && SimulateRelease();
+	}
+
+	// The object a held touch went down on (SimulatePress), till it is let go.
+	static GameObject held;
+
+	// A touch that goes down on the object and stays: OnPress(true), as for a tap.
+	public static bool SimulatePress(GameObject go)
+	{
 		if (!CanTouch(go))
 			return false;
 		RaycastHit hit = new RaycastHit();
 		hit.point = go.transform.position;
 		lastHit = hit;
+		held = go;
 		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		return true;
+	}
+
+	// Lets the held touch go where it went down: OnPress(false), then OnClick, as NGUI 2 ends a touch
+	// that has not moved off its object, however long it was held (an object gone inactive or
+	// destroyed meanwhile gets neither); false when no touch is held.
+	public static bool SimulateRelease()
+	{
+		GameObject go = held;
+		held = null;
+		if (go == null)
+			return false;
 		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		return true;
