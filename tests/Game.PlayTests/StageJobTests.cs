@@ -45,9 +45,9 @@ namespace Game.Tests
 			game.Click(Helper + "BtnStartAttack");
 		}
 
-		// Stage 1: its information shows the stamina cost; with a recommended helper chosen the
-		// stage is entered (ENTER_STAGE takes the cost from the account and credits the helper's
-		// medals) and its scene starts.
+		// Stage 1: its information shows the stamina cost and, while a drop is held, its tip; with a
+		// recommended helper chosen the stage is entered (ENTER_STAGE takes the cost from the account
+		// and credits the helper's medals) and its scene starts.
 		[Fact]
 		public void Stage_EnterWithHelperStartsTheStage() => GameSession.Run(game =>
 		{
@@ -58,6 +58,12 @@ namespace Game.Tests
 			game.Click("MenuAttackMonster/Anchor/Panel/FirstContinent/StageBtn/1/NumberButton");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Popup + "content1  \"Stage 1\""), 150), "no stage information:\n" + game.Screen());
 			Assert.Contains(Popup + "EnterCost/TextPrice  \"1\"", game.Screen());
+			// The drops' box shows the item's tip while held (the enchant stone; the HP potion is not listed).
+			const string tip = "MenuAttackMonsterPopUpUI/ItemInfoCamera/Anchor/Panel/ItemInfo/ItemName  \"Enchant stone\"";
+			Assert.True(game.Press("MenuAttackMonsterItemListUI4/AnchorCenter/Panel/DropItemList/DropItemBox0"), "no drop listed:\n" + game.Screen());
+			Assert.True(game.RunUntil(() => game.Screen().Contains(tip), 30), "no tip while held:\n" + game.Screen());
+			game.Release();
+			Assert.DoesNotContain(tip, game.Screen());
 
 			game.Click(Popup + "BtnEnterStage");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(HelperBox + "friendNickName  \"Aria\""), 300), "no recommended helper:\n" + game.Screen());
