@@ -11,7 +11,7 @@ namespace Game.Tests
 		const string ItemMenu = "MenuContentsUI/Camera/Panel/MiddleAnchor/ItemMenu/";
 
 		// Sale: Inventory, Sell ("Sellable items: 6"); the HP potions (item 104, 5 held) open the count
-		// window, Plus twice makes 3; the warrior weapon (item 101); Sell, OK. The server pays the table's
+		// window, Plus twice makes 3; the warrior weapon (item 101: held, its tip; let go, chosen); Sell, OK. The server pays the table's
 		// sell prices and drops the weapon and 3 potions; the client too. Left by the bottom bar
 		// (Inventory, Items), the sale's boxes are gone from the list: no enchant stone box in the Items tab.
 		[Fact]
@@ -34,7 +34,15 @@ namespace Game.Tests
 			Assert.Contains(Count + "sliderCount  \"3\"", game.Screen());
 			game.Click(Count + "ConfirmButton");
 			game.Wait(30);
-			Assert.True(game.Touch(Box(111001)));
+			// Held half a second, the weapon's box shows its tip; let go, the tip goes and (NGUI's click
+			// on release) the weapon is chosen.
+			const string tip = "MenuUI/MenuInfoUI/Camera/Panel/MiddleAnchor/ItemInfo/ItemName  \"Warrior weapon\"";
+			Assert.True(game.Press(Box(111001)));
+			game.Wait(10);
+			Assert.DoesNotContain(tip, game.Screen());
+			Assert.True(game.RunUntil(() => game.Screen().Contains(tip), 30), "no tip while held:\n" + game.Screen());
+			game.Release();
+			Assert.DoesNotContain(tip, game.Screen());
 			game.Wait(60);
 			Assert.Contains("SellItemList/SellCntLabels/lblSellCnt  \"2 / 20\"", game.Screen());
 			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/ItemSellUI/SellItemList/SellBtn/ImageBtn");

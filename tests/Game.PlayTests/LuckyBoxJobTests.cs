@@ -52,6 +52,12 @@ namespace Game.Tests
 			game.Click(Ratio + "BtnClose");
 			game.Click(List + "LuckyBoxItem0/BtnPreView");
 			Assert.True(game.RunUntil(() => game.Screen().Contains("LuckyBoxPreviewIemList/LuckyBoxPreviewIem/ItemName  \"Warrior weapon\""), 300), "no item preview:\n" + game.Screen());
+			// A held row shows the item's tip; let go, the tip goes.
+			const string tip = "MenuUI/MenuInfoUI/Camera/Panel/MiddleAnchor/ItemInfo/ItemName  \"Warrior weapon\"";
+			Assert.True(game.Press("MenuUI/MenuMainItemListUI2/AnchorCenter/Panel/LuckyBoxPreviewIemList/LuckyBoxPreviewIem"));
+			Assert.True(game.RunUntil(() => game.Screen().Contains(tip), 30), "no tip while held:\n" + game.Screen());
+			game.Release();
+			Assert.DoesNotContain(tip, game.Screen());
 			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/LuckyBoxPreview/BtnClose");
 			Assert.DoesNotContain("Exception:", log.Text);
 
