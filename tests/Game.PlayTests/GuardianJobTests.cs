@@ -216,6 +216,12 @@ namespace Game.Tests
 			// The list's info shows the first step's icon unlocked.
 			Assert.True(game.RunUntil(() => game.Screen().Contains(MyGuardianList + "ItemInfo/AwakeningGroup/Awakening1/AwakeningIcon\n"), 300), "no awakening icon:\n" + game.Screen());
 			Assert.DoesNotContain(MyGuardianList + "ItemInfo/AwakeningGroup/Awakening2/AwakeningIcon\n", game.Screen());
+			// Held, the icon shows its step's tip; let go, the tip goes.
+			const string tip = "MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/GuardianAwakeningInfo/AwakeningName  \"Max HP up\"";
+			Assert.True(game.Press(MyGuardianList + "ItemInfo/AwakeningGroup/Awakening1/AwakeningIcon"));
+			Assert.True(game.RunUntil(() => game.Screen().Contains(tip), 30), "no tip while held:\n" + game.Screen());
+			game.Release();
+			Assert.DoesNotContain(tip, game.Screen());
 
 			Awaken("Attack up");
 			Assert.Equal(2, goblin.awakeLev);
@@ -243,6 +249,12 @@ namespace Game.Tests
 			game.Click(MyGuardianList + "BtnExtraGrowth");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(growth + "ExceedInfo/Left_Info/Text_Exceed  \"Guardians (0 / 10)\""), 300), "no extra growth window:\n" + game.Screen());
 			Assert.Equal(2, game.Screen().Split('\n').Count(l => l == material || l.StartsWith(material + "#") && !l.Substring(material.Length).Contains('/')));
+			// Held, the first step's icon shows the step's tip; let go, the tip goes.
+			const string tip = "MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/GuardianAwakeningInfo/AwakeningName  \"Attack up\"";
+			Assert.True(game.Press(growth + "ExceedInfo/Right_Info/Skill_1/SkBase"));
+			Assert.True(game.RunUntil(() => game.Screen().Contains(tip), 30), "no tip while held:\n" + game.Screen());
+			game.Release();
+			Assert.DoesNotContain(tip, game.Screen());
 			game.Click(material);
 			Assert.True(game.RunUntil(() => game.Screen().Contains(growth + "CommonInfo/Right_Info/Cost_Gold/Cost_Text  \"100\""), 300), "no material chosen:\n" + game.Screen());
 			game.Click(growth + "BtnExceed");
@@ -306,8 +318,18 @@ namespace Game.Tests
 			game.Click(GuardianMenu + "BtnEvolution");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(box + "/UI/level  \"30\""), 300), "no guardian to evolve:\n" + game.Screen());
 			Assert.Contains(evolution + "ElementalBase/Elementals/Fire/FireCnt  \"10\"", game.Screen());
-			game.Click(box);
+			// Held, the box shows the guardian's tip; let go, the tip goes and (NGUI's click on release) the guardian is chosen.
+			const string tip = "MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/MiniGuardianInfo/GuardianName  ";
+			Assert.True(game.Press(box));
+			Assert.True(game.RunUntil(() => game.Screen().Contains(tip + "\"Lv.30 Slime\""), 30), "no tip while held:\n" + game.Screen());
+			game.Release();
+			Assert.DoesNotContain(tip, game.Screen());
 			Assert.True(game.RunUntil(() => game.Screen().Contains(evolution + "FixEvolution/EvolutionInfo/EvolutionPrice  \"300\""), 300), "the guardian was not chosen:\n" + game.Screen());
+			// The evolution's target icon, held, shows the target's tip.
+			Assert.True(game.Press(evolution + "FixEvolution/EvolutionInfo/MakeTargetGuardian1/MakeTargetGuardianIcon"));
+			Assert.True(game.RunUntil(() => game.Screen().Split('\n').Any(l => l.StartsWith(tip) && l.EndsWith(" Fire slime\"")), 30), "no tip while held:\n" + game.Screen());
+			game.Release();
+			Assert.DoesNotContain(tip, game.Screen());
 			game.Click(evolution + "FixEvolution/EvolutionInfo/BtnCompose");
 
 			Assert.True(game.RunUntil(() => game.Server.Account.guardians.Any(g => g.cid == 800004), 300), "nothing evolved:\n" + game.Screen());
