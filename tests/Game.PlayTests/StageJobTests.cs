@@ -355,14 +355,16 @@ namespace Game.Tests
 
 		const string GuardianList = "MenuAttackMonsterPopUpUI/Camera/Panel/MyGuardianListMenuAttackMonster/";
 		const string GuardianBoxes = "MenuAttackMonsterItemListUI2/AnchorCenter/Panel/MyGuardianListMenuAttackMonsterItems/GuardianList/";
-		// A team slot touched opens the guardian list; the box touched shows its guardian in the list's
-		// panel, and "Select" places it and brings the team window back.
+		// A team slot touched opens the guardian list (its boxes show their guardians' levels); the box
+		// touched shows its guardian in the list's panel, and "Select" places it and brings the team
+		// window back.
 		static long ChooseGuardian(GameSession game, string slot, string box)
 		{
 			game.Click(slot);
 			Assert.True(game.RunUntil(() => game.Screen().Contains(GuardianBoxes + box + "\n"), 60), "no guardian list:\n" + game.Screen());
 			Assert.Contains(GuardianList + "TextTitle  \"Choose a guardian\"", game.Screen());
 			game.Wait(30);
+			Assert.Contains(GuardianBoxes + box + "/UI/Level  \"Lv ", game.Screen());
 			long uid = GameObject.Find(GuardianBoxes + box).GetComponent<GuardianBox>().guardianInfo.itemUID;
 			game.Click(GuardianBoxes + box);
 			var info = MyGuardianListMenuAttackMonster.instance.GetComponentsInChildren<MyGuardianInfoUI>(true)[0];
