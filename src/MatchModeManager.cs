@@ -1531,6 +1531,9 @@ public class MatchModeManager : MonoBehaviour
         
         int cc = 0;
 
+        // The panel (hidden until a match shows it) is shown before its icons are filled, as in
+        // StartRegenEnemyGuardian: SetIconByFriendGuardianID needs the icons' Awake to have run.
+        (enemyGuardianIcons[0].transform.parent as Transform).gameObject.SetActive(true);
         for (int ii = 0; ii < enemyGuardianIcons.Length; ii++) 
         {
             enemyGuardianIcons[ii].gameObject.SetActive(false);
@@ -1577,8 +1580,6 @@ public class MatchModeManager : MonoBehaviour
                 Debug.LogWarning(ex.Message);
             }
         }
-
-        (enemyGuardianIcons[0].transform.parent as Transform).gameObject.SetActive(true);
     }
         
     public void StartGuildWarRegenEnemyGuardian()
@@ -1593,6 +1594,9 @@ public class MatchModeManager : MonoBehaviour
 
         int cc = 0;
 
+        // The panel (hidden until a match shows it) is shown before its icons are filled, as in
+        // StartRegenEnemyGuardian: SetIconByFriendGuardianID needs the icons' Awake to have run.
+        (enemyGuardianIcons[0].transform.parent as Transform).gameObject.SetActive(true);
         for (int ii = 0; ii < enemyGuardianIcons.Length; ii++) 
         {
             enemyGuardianIcons[ii].gameObject.SetActive(false);
@@ -1631,7 +1635,5 @@ public class MatchModeManager : MonoBehaviour
                 Debug.LogWarning(ex.Message);
             }
         }
-
-        (enemyGuardianIcons[0].transform.parent as Transform).gameObject.SetActive(true);
     }
 }

@@ -78,6 +78,7 @@ namespace Game.Tests
 			MatchModeManager match = null;
 			Assert.True(game.RunUntil(() => (match = MatchModeManager.instance) != null && GHStage.IsArenaReady && match.myGuardians.Count == 2 && match.enemyGuardians.Count == 1, 600), StageUI(game));
 			Assert.Equal(4, game.Server.Account.arenaStamina);
+			Assert.Contains(Defenders + "Monster1\n", game.Screen());
 			MatchResultUI.instance.MatchResultOpen(false);
 			Assert.True(game.RunUntil(() => game.Screen().Contains("MatchResultUI/UI/GetPoint  \"-50\""), 300), StageUI(game));
 			Assert.Contains("MatchResultUI/UI/CurrentPoint  \"150\"", game.Screen());
@@ -117,6 +118,9 @@ namespace Game.Tests
 			game.Wait(15);
 			Assert.DoesNotContain(Middle2 + "LeagueRewardView", game.Screen());
 		});
+
+		// The arena's defender panel (the enemy's guardians), which only the arena's battle shows.
+		const string Defenders = "StageUIRoot/Camera/NoneStaticPanel/TopLeftAnchor/MatchDefenderMosnter/";
 
 		static string StageUI(GameSession game) => string.Join("\n", Array.FindAll(game.Screen().Split('\n'), line => line.StartsWith("StageUIRoot/Camera/Panel/")));
 
@@ -187,6 +191,7 @@ namespace Game.Tests
 			// The run's end as the hero's death starts it (Player → InfiniteWarManager.PlayerDieUI), with
 			// gold picked up on the way: the result (INFINITE_WAR_RESULT) on the result window, then back.
 			Assert.True(game.RunUntil(() => InfiniteWarManager.instance != null && GainMoney.instance != null, 300), StageUI(game));
+			Assert.DoesNotContain(Defenders, game.Screen());
 			GainMoney.instance.AddMoney(120);
 			typeof(InfiniteWarManager).GetMethod("PlayerDieUI", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(InfiniteWarManager.instance, null);
 			Assert.True(game.RunUntil(() => game.Screen().Contains("InfiniteMatchResult/PlayedRound  \"1 <color=#a39080>times</color>\""), 300), StageUI(game));
