@@ -208,13 +208,14 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => GHGlobal.instance.DisableReviewAnswer, 300), "no review prompt:\n" + game.Screen());
 		});
 
-		// Stage 1 cleared by the level 9 warrior with a Wolf caught (GHStage.GetGuardian): the monsters' exp raise
-		// it to 10, where the arena opens (GHGlobal.LevelUp), so the result refuses the stage list and its home
+		// Stage 1 cleared by the level 11 warrior with a Wolf caught (GHStage.GetGuardian): the monsters' exp raise
+		// it to 12, where the evolution opens (GHGlobal.LevelUp), so the result refuses the stage list and its home
 		// button leads to the castle; UPDATE_STAGE_CLEAR_INFO adds the Wolf to the account and the result names it.
+		// The castle opens the level-up alarm (LevelUpAlarm), whose close button closes it.
 		[Fact]
 		public void Stage_ClearAtANewContentLevelLeadsHome() => GameSession.Run(game =>
 		{
-			game.Server.Account.FindCharacter((int)ClassType.PC_Warrior).level = 9;
+			game.Server.Account.FindCharacter((int)ClassType.PC_Warrior).level = 11;
 			ReachMap(game);
 			int wolves = game.Server.Account.guardians.FindAll(g => g.cid == 800003).Count;
 			game.Click("MenuAttackMonster/Anchor/Panel/FirstContinent/StageBtn/1/NumberButton");
@@ -226,12 +227,12 @@ namespace Game.Tests
 			game.Wait(30);
 
 			GHStage.instance.getGuardianID[800003] = 1;
-			Player.SelectPlayer.SetStageEarnedExp(900);	// level 9's nextExp
+			Player.SelectPlayer.SetStageEarnedExp(1100);	// level 11's nextExp
 			StageResultUI.instance.ShowUI(true);
 			const string Result = "StageUIRoot/Camera/Panel/MiddleAnchor/StageResultUI/";
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Result + "GetGuardians  \"Wolf\""), 120), "no guardians on the result:\n" + game.Screen());
 			Assert.Equal(wolves + 1, game.Server.Account.guardians.FindAll(g => g.cid == 800003).Count);
-			Assert.Contains(Result + "Level  \"Lv 10\"", game.Screen());
+			Assert.Contains(Result + "Level  \"Lv 12\"", game.Screen());
 			game.Wait(60);
 			game.Click(Result + "Box1");
 			Assert.True(game.RunUntil(() => StageResultUI.instance.isOnMenuButton, 300), "the box did not open:\n" + game.Screen());
@@ -244,6 +245,13 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => game.Screen().Contains("AddFriendWindow/BtnCancel\n"), 60), "no friend offer:\n" + game.Screen());
 			game.Click("StageUIRoot/Camera/Panel/MiddleAnchor/AddFriendWindow/BtnCancel");
 			Assert.True(game.RunUntil(() => StagePropertie.GameMode == GHGlobal.GameMode.Menu && StagePropertie.IsStageStart, 900), "the castle did not load:\n" + game.Screen());
+			const string Alarm = "MenuContentsUI/Camera/Panel/MiddleAnchor/LevelUpAlarm/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Alarm + "TitleText  \"You reached level 12!\""), 600), "no level-up alarm:\n" + game.Screen());
+			Assert.Contains("LevelUpAlarmItemList/LevelUpAlarmItem/ItemText  \"More friends allowed\"", game.Screen());
+			game.Wait(30);
+			game.Click(Alarm + "BtnClose");
+			game.Wait(15);
+			Assert.DoesNotContain(Alarm, game.Screen());
 		});
 
 		// The hero falls in stage 1: the revive window offers a
