@@ -214,13 +214,14 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => GHGlobal.instance.DisableReviewAnswer, 300), "no review prompt:\n" + game.Screen());
 		});
 
-		// Stage 1 cleared by the level 9 warrior with a Wolf caught (GHStage.GetGuardian): the monsters' exp raise
-		// it to 10, where the arena opens (GHGlobal.LevelUp), so the result refuses the stage list and its home
+		// Stage 1 cleared by the level 11 warrior with a Wolf caught (GHStage.GetGuardian): the monsters' exp raise
+		// it to 12, where the evolution opens (GHGlobal.LevelUp), so the result refuses the stage list and its home
 		// button leads to the castle; UPDATE_STAGE_CLEAR_INFO adds the Wolf to the account and the result names it.
+		// The castle opens the level-up alarm (LevelUpAlarm), whose close button closes it.
 		[Fact]
 		public void Stage_ClearAtANewContentLevelLeadsHome() => GameSession.Run(game =>
 		{
-			game.Server.Account.FindCharacter((int)ClassType.PC_Warrior).level = 9;
+			game.Server.Account.FindCharacter((int)ClassType.PC_Warrior).level = 11;
 			ReachMap(game);
 			int wolves = game.Server.Account.guardians.FindAll(g => g.cid == 800003).Count;
 			game.Click("MenuAttackMonster/Anchor/Panel/FirstContinent/StageBtn/1/NumberButton");
@@ -232,12 +233,12 @@ namespace Game.Tests
 			game.Wait(30);
 
 			GHStage.instance.getGuardianID[800003] = 1;
-			Player.SelectPlayer.SetStageEarnedExp(900);	// level 9's nextExp
+			Player.SelectPlayer.SetStageEarnedExp(1100);	// level 11's nextExp
 			StageResultUI.instance.ShowUI(true);
 			const string Result = "StageUIRoot/Camera/Panel/MiddleAnchor/StageResultUI/";
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Result + "GetGuardians  \"Wolf\""), 120), "no guardians on the result:\n" + game.Screen());
 			Assert.Equal(wolves + 1, game.Server.Account.guardians.FindAll(g => g.cid == 800003).Count);
-			Assert.Contains(Result + "Level  \"Lv 10\"", game.Screen());
+			Assert.Contains(Result + "Level  \"Lv 12\"", game.Screen());
 			game.Wait(60);
 			game.Click(Result + "Box1");
 			Assert.True(game.RunUntil(() => StageResultUI.instance.isOnMenuButton, 300), "the box did not open:\n" + game.Screen());
@@ -250,6 +251,13 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => game.Screen().Contains("AddFriendWindow/BtnCancel\n"), 60), "no friend offer:\n" + game.Screen());
 			game.Click("StageUIRoot/Camera/Panel/MiddleAnchor/AddFriendWindow/BtnCancel");
 			Assert.True(game.RunUntil(() => StagePropertie.GameMode == GHGlobal.GameMode.Menu && StagePropertie.IsStageStart, 900), "the castle did not load:\n" + game.Screen());
+			const string Alarm = "MenuContentsUI/Camera/Panel/MiddleAnchor/LevelUpAlarm/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Alarm + "TitleText  \"You reached level 12!\""), 600), "no level-up alarm:\n" + game.Screen());
+			Assert.Contains("LevelUpAlarmItemList/LevelUpAlarmItem/ItemText  \"More friends allowed\"", game.Screen());
+			game.Wait(30);
+			game.Click(Alarm + "BtnClose");
+			game.Wait(15);
+			Assert.DoesNotContain(Alarm, game.Screen());
 		});
 
 		// The hero falls in stage 1: the revive window offers a
@@ -361,14 +369,16 @@ namespace Game.Tests
 
 		const string GuardianList = "MenuAttackMonsterPopUpUI/Camera/Panel/MyGuardianListMenuAttackMonster/";
 		const string GuardianBoxes = "MenuAttackMonsterItemListUI2/AnchorCenter/Panel/MyGuardianListMenuAttackMonsterItems/GuardianList/";
-		// A team slot touched opens the guardian list; the box touched shows its guardian in the list's
-		// panel, and "Select" places it and brings the team window back.
+		// A team slot touched opens the guardian list (its boxes show their guardians' levels); the box
+		// touched shows its guardian in the list's panel, and "Select" places it and brings the team
+		// window back.
 		static long ChooseGuardian(GameSession game, string slot, string box)
 		{
 			game.Click(slot);
 			Assert.True(game.RunUntil(() => game.Screen().Contains(GuardianBoxes + box + "\n"), 60), "no guardian list:\n" + game.Screen());
 			Assert.Contains(GuardianList + "TextTitle  \"Choose a guardian\"", game.Screen());
 			game.Wait(30);
+			Assert.Contains(GuardianBoxes + box + "/UI/Level  \"Lv ", game.Screen());
 			long uid = GameObject.Find(GuardianBoxes + box).GetComponent<GuardianBox>().guardianInfo.itemUID;
 			game.Click(GuardianBoxes + box);
 			var info = MyGuardianListMenuAttackMonster.instance.GetComponentsInChildren<MyGuardianInfoUI>(true)[0];
