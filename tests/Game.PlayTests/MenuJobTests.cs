@@ -216,6 +216,7 @@ namespace Game.Tests
 			Assert.False(MainMenuHideInfo.IsActive);
 		});
 
+		// The castle's hero zoomed in shows its stats (the level 1 warrior's critical rate 0.05 as 5.0%).
 		// Choosing the magician and closing keeps the warrior and sends nothing; choosing it again
 		// and changing makes it the start hunter on both sides.
 		[Fact]
@@ -224,6 +225,10 @@ namespace Game.Tests
 			const string Window = "MenuContentsUI2/Camera/Panel/MiddleAnchor/ChangeCharacter/";
 			game.ReachMainMenu();
 			Assert.Equal(ClassType.PC_Warrior, MenuMainCastle.SelectCharacterType);
+			game.Click("MenuContentsUI/Camera/Panel/MiddleAnchor/MenuCharacterInfo/ZoomInButton");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("MenuCharacterInfo/StateUI/Critical  \"5.0%\""), 60), "no hero stats:\n" + game.Screen());
+			game.Command("key Escape");
+			game.Wait(30);
 
 			game.Click(Bottom + "BtnHero");
 			game.Wait(30);
