@@ -1,7 +1,8 @@
 // Stand-in for the game server: stages and dungeons (entering a stage or a day dungeon, giving up,
 // clearing it and its paid second reward box, the day dungeon's refill, the window dungeons' entry counts,
 // clear and give-up). A dungeon's costs come from its row
-// in assets/GlobalData.json (dungeonAttributes, eventDungeonAttributes), the rows the client reads.
+// in assets/GlobalData.json (dungeonAttributes, dungeonHardAttributes, dungeonEliteAttributes, eventDungeonAttributes),
+// the rows the client reads.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -488,7 +489,7 @@ namespace GameServer
 						}
 					}
 				}
-				foreach (string table in new[] { "dungeonAttributes", "eventDungeonAttributes" })
+				foreach (string table in new[] { "dungeonAttributes", "dungeonHardAttributes", "dungeonEliteAttributes", "eventDungeonAttributes" })
 				{
 					JsonElement rows;
 					if (fields.ValueKind != JsonValueKind.Object || !fields.TryGetProperty(table, out rows))

@@ -94,22 +94,32 @@ namespace Game.Tests
 			Assert.DoesNotContain(choice, game.Screen());
 		});
 
-		// In stage 1 the HUD's HP potion (the warrior's equipped 5) heals the hurt hero: USE_ITEM takes one
-		// from the account and the button shows 4. Back (the back key) the pause menu shows the stage and opens
+		// Stage 1, its normal and hard cleared by the warrior: its information's hard tab, then its elite tab
+		// (map 1001 plus 10000 and 20000) are chosen and the elite stage is entered. The HUD's HP potion (the
+		// warrior's equipped 5) heals the hurt hero: USE_ITEM takes one from the account and the button shows 4.
+		// Back (the back key) the pause menu shows the stage, its difficulty and its three clear conditions and opens
 		// the options; its home button asks to give up; "no" keeps the stage, "yes" sends STAGE_GIVEUP: the castle loads
 		// and the stamina paid stays paid.
 		[Fact]
 		public void Stage_GiveUpFromThePauseMenuReturnsToTheCastle() => GameSession.Run(game =>
 		{
-			game.Server.Account.FindCharacter((int)ClassType.PC_Warrior).hpPotion = 104;
+			Character warrior = game.Server.Account.FindCharacter((int)ClassType.PC_Warrior);
+			warrior.hpPotion = 104;
+			warrior.stageClear.Add(3);
+			warrior.stageHardClear.Add(3);
 			ReachMap(game);
 			int stamina = game.Server.Account.FindCharacter(game.Server.Account.startCharType).stamina;
 			game.Click("MenuAttackMonster/Anchor/Panel/FirstContinent/StageBtn/1/NumberButton");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Popup + "BtnEnterStage"), 150), "no stage information:\n" + game.Screen());
+			game.Click(Popup + "BtnTabHard");
+			Assert.Equal((int)DungeonType.StageHard, GHGlobal.instance.keepDifficultLevelWarrior.Get(1001));
+			game.Click(Popup + "BtnTabElite");
+			Assert.Equal((int)DungeonType.StageElite, GHGlobal.instance.keepDifficultLevelWarrior.Get(1001));
 			game.Click(Popup + "BtnEnterStage");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(HelperBox + "friendNickName  \"Aria\""), 300), "no recommended helper:\n" + game.Screen());
 			StartWithHelper(game);
 			Assert.True(game.RunUntil(() => GHStage.instance != null && StagePropertie.IsStageStart && GHMenu.instance != null, 900), "the stage did not start:\n" + game.Screen());
+			Assert.Equal(21001, StagePropertie.StageID);
 			game.Wait(30);
 
 			const string Potion = "StageUIRoot/Camera/NoneStaticPanel/HUD/BottomRight/BtnHpPotion";
@@ -124,6 +134,10 @@ namespace Game.Tests
 			game.Command("key Escape");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Menu + "StageQuest/StageName  \"Stage 1\""), 60), "no pause menu:\n" + game.Screen());
 			Assert.Equal(Menu + "StageQuest/StageIndex  \"Stage 1\"", Array.Find(game.Screen().Split('\n'), line => line.StartsWith(Menu + "StageQuest/StageIndex")));
+			Assert.Contains(Menu + "StageQuest/StageDifficulty  \"<color=#76df19>(Elite)</color>\"", game.Screen());
+			Assert.Contains(Menu + "StageQuest/StageQuest/ClearCondition1/ClearCondition  \"Take 10 hits or fewer\"", game.Screen());
+			Assert.Contains(Menu + "StageQuest/StageQuest/ClearCondition2/ClearCondition  \"Clear within 3m\"", game.Screen());
+			Assert.Contains(Menu + "StageQuest/StageQuest/ClearCondition3/ClearCondition  \"Reach a 20 combo\"", game.Screen());
 			// Its options open the stage's option window (the auto skill's mode shown) and close back to it.
 			game.Click(Menu + "MenuBtns/OptionButton");
 			const string Option = "StageUIRoot/Camera/Panel/MiddleAnchor/StageOption/";
