@@ -28,11 +28,14 @@ namespace Game.Tests
 
 			game.Click(GuardianList + "GuardianItem2");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(MyGuardianList + "ItemInfo/GuardianName  \"Slime\""), 300), "no guardian info:\n" + game.Screen());
-			// The stats' arrow shows the stats; their skill box opens the skill popup (GuardianSkillInfo) with the stats.
+			// The stats' arrow shows the stats; their skill box opens the skill popup (GuardianSkillInfo) with the stats
+			// and the Slime's active skill: its name and cool time (20 s, less 1 s for each of its skill levels above 1: 16 at Lv.5).
 			const string skill = "MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/GuardianSkillInfo/";
 			game.Click(MyGuardianList + "ItemInfo/StatOpenBtn");
 			game.Click(MyGuardianList + "ItemInfo/Stat/Skill");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(skill + "Type  \"Tank\""), 60), "no skill popup:\n" + game.Screen());
+			Assert.Contains(skill + "SkillName  \"Sticky shield\"", game.Screen());
+			Assert.Contains(skill + "CoolTime  \"16\"", game.Screen());
 			game.Click(skill + "BtnClose");
 			game.Wait(5);
 			Assert.DoesNotContain(skill, game.Screen());
