@@ -19,6 +19,19 @@ public class AutoSkillSelectPopup : GHSingleton<AutoSkillSelectPopup, AutoSkillS
 	private SelectAutoMode currentMode;
 	private GHGlobal.GameMode gameMode;
 
+	void OnEnable()
+	{
+		GHGlobal.UICloser uiCloser = new GHGlobal.UICloser(gameObject.GetInstanceID());
+		uiCloser.closeFn = MessageClose;
+		uiCloser.tr = transform;
+		GHGlobal.PushUiCloserStack(uiCloser);
+	}
+
+	void OnDisable()
+	{
+		GHGlobal.RemoveUiCloseStack(gameObject.GetInstanceID());
+	}
+
 	/// <summary>
 	/// Opened from a stage pause window.
 	/// </summary>

@@ -342,9 +342,9 @@ namespace Game.Tests
 			}
 		});
 
-		// Options, game tab: the static pad, the outline and the boss raid mode's auto skill (hunter) are kept
-		// after closing; the story reset asks first, then starts the story dialogues over. These settings stay on the device: the server's
-		// account is not changed.
+		// Options, game tab: Escape closes the auto skill popup alone; the static pad, the outline and the boss raid mode's auto skill
+		// (hunter) are kept after closing; the story reset asks first, then starts the story dialogues over. These settings stay on the
+		// device: the server's account is not changed.
 		[Fact]
 		public void OptionsGameTab_SettingsAreKeptAfterClosing() => GameSession.Run(game =>
 		{
@@ -360,6 +360,12 @@ namespace Game.Tests
 			game.Click(Tab + "LeftTop/Options/StaticPad/Checkbox");
 			game.Click(Tab + "LeftTop/Options/OutLine/Checkbox");
 			game.Click(Tab + "Right/SceneTypes/BossRaid/BG");
+			game.Click(Tab + "Right/AutoSkilSetting/BtnAutoSkill");
+			game.Wait(15);
+			game.Command("key Escape");
+			game.Wait(15);
+			Assert.False(AutoSkillSelectPopup.IsActive);
+			Assert.True(NewOptionGV.IsActive);
 			game.Click(Tab + "Right/AutoSkilSetting/BtnAutoSkill");
 			game.Wait(15);
 			game.Click(Anchor + "AutoSkillSelectPopup/BtnHunter");
