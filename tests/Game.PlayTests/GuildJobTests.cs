@@ -95,7 +95,7 @@ namespace Game.Tests
 		});
 
 		// The account, a member of Dawnguard, sees its info (GUILD_INFO, GUILD_MEMBER_LIST: Bram's
-		// join request is no member) and leaves it (UNJOIN_GUILD); the window goes back to the guild list.
+		// join request is no member) and the buffs by level, and leaves it (UNJOIN_GUILD); the window goes back to the guild list.
 		[Fact]
 		public void Guild_InfoAndLeave() => GameSession.Run(game =>
 		{
@@ -110,6 +110,11 @@ namespace Game.Tests
 			Assert.Contains(Window + "GuildInfo/MyGuildInfo/Point/GuildPoint  \"400\"", screen);
 			Assert.DoesNotContain(Window + "Tab/TabGuildManagement\n", screen);
 			Assert.False(GuildInfo.IsAttendCompleteToDay());
+
+			game.Click(Window + "GuildInfo/MyGuildInfo/BtnAboutGuildLevel");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("Buffs by level"), 60), game.Screen());
+			Assert.Contains("OnlyConfirmUI/LabelDescription  \"Guild Lv 1\\nMembers up to 20, 5% more experience,5% more gold,Guardians have 10% more health for a day,", game.Screen());
+			game.Click(Dialogs + "OnlyConfirmUI/ConfirmButton");
 
 			game.Click(Window + "GuildInfo/MyGuildInfo/BtnLeaveGuild");
 			Assert.True(game.RunUntil(() => game.Screen().Contains("Leave the guild?"), 60), game.Screen());
