@@ -39,6 +39,7 @@ namespace Game.Tests
 			int crystals = game.Server.Account.crystal;
 			game.Click(Inventory + "/Inventory/BtnAlign");
 			game.Wait(5);
+			Assert.Contains("GemSortPopup/BtnGradeLow/Label  \"Grade (low)\"", game.Screen());
 			game.Click("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/GemSortPopup/BtnGradeLow");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Inventory + "/Inventory/BtnAlign/AlignText  \"Grade (low)\""), 30), game.Screen());
 			game.Wait(10);
@@ -236,6 +237,7 @@ namespace Game.Tests
 			OpenRunes(game);
 			game.Click(Runes + "Inventory/BtnAlign");
 			game.Wait(5);
+			Assert.Contains("RuneSortPopup/BtnName/Label  \"Name\"", game.Screen());
 			game.Click("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/RuneSortPopup/BtnLevel");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Runes + "Inventory/BtnAlign/AlignText  \"Level\""), 30), game.Screen());
 			game.Wait(10);

@@ -65,6 +65,7 @@ namespace Game.Tests
 			Assert.Contains(GuardianList + "GuardianItem2/UI/LikeSprite\n", game.Screen());
 
 			game.Click(MyGuardianList + "BtnAlign");
+			Assert.Contains(Popup + "BtnLike/Label  \"Liked\"", game.Screen());
 			game.Click(Popup + "BtnLevel");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(GuardianList + "GuardianItem2/UI/Level  \"Lv 3\""), 300), "not sorted by level:\n" + game.Screen());
 			Assert.Contains(GuardianList + "GuardianItem1/UI/Level  \"Lv 30\"", game.Screen());
@@ -374,6 +375,9 @@ namespace Game.Tests
 			game.Click(GuardianMenu + "BtnSell");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(sell + "ItemList/lblBgaSpace  \"Guardian storage ( 6 / 100 )\""), 300), "the sale window did not open:\n" + game.Screen());
 			game.Wait(30);
+			game.Click(sell + "BtnAlign");
+			Assert.Contains("GuardianSellSortPopup/BtnGrade/Label  \"Grade\"", game.Screen());
+			game.Click("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/GuardianSellSortPopup/BtnClose");
 			game.Click(GuardianList + "GuardianItem");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(sell + "SellItemList/SellCntLabels/lblSellCnt  \"1 / 20\""), 300), "no guardian picked:\n" + game.Screen());
 			string price = game.Screen().Split('\n').Single(l => l.StartsWith(sell + "SellItemList/SellTotalGold/lblTotalGoldCnt"));
