@@ -271,6 +271,7 @@ namespace Game.Tests
 			game.Wait(30);
 			game.Click(Middle + "CrusaderMatchInfo/BtnEnd");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Dialogs + "RewardConfirm/BtnHpRegen\n"), 300), game.Screen());
+			Assert.Contains(Dialogs + "RewardConfirm/TextTitle  \"Crusade over\"", game.Screen());
 			game.Click(Dialogs + "RewardConfirm/BtnHpRegen");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Dialogs + "ConfirmUI/ConfirmButton\n"), 60), game.Screen());
 			game.Click(Dialogs + "ConfirmUI/ConfirmButton");

@@ -170,6 +170,7 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Result + "BossInfo/HpGroup/HpLabel  \"0 / 20,000\""), 400), game.Screen());
 			Assert.Contains(Result + "BossInfo/RaidDamage  \"8,000\"", game.Screen());
 			Assert.Equal(0, shared.nNowHP);
+			Assert.Contains(Result + "BtnHome/_Share  \"Home\"", game.Screen());
 			game.Click(Result + "BtnHome");
 			Assert.True(game.RunUntil(() => GameSession.InMainMenu, 600), "not back in the menu:\n" + game.Screen());
 		});
@@ -219,6 +220,7 @@ namespace Game.Tests
 			game.Click(Info + "BtnBossInfo");
 			const string Story = "MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/RaidBossSkillNStory/";
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Story + "TextLabel  \"Swings his club"), 60), game.Screen());
+			Assert.Contains(Story + "TabStory/Text  \"Story\"", game.Screen());
 			game.Click(Story + "BtnClose");
 			game.Wait(15);
 			Assert.DoesNotContain(Story, game.Screen());
@@ -244,6 +246,7 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Content + "OpenerTr/OpenerName  \"<color=#00d2ff>Bram</color>\""), 300), "no raid result:\n" + game.Screen());
 			Assert.Contains(Content + "OpenerTr/OpenerDamage  \"12,000\"", game.Screen());
 			Assert.Contains("/Damage  \"8,000\"", game.Screen());
+			Assert.Contains("MiddleAnchor/ViewRaidResultMail/BtnDelete/Text  \"Delete\"", game.Screen());
 			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/ViewRaidResultMail/BtnClose");
 			game.Wait(15);
 			Assert.DoesNotContain(Content, game.Screen());

@@ -128,6 +128,7 @@ namespace Game.Tests
 			game.Click(Menu + "MenuBtns/OptionButton");
 			const string Option = "StageUIRoot/Camera/Panel/MiddleAnchor/StageOption/";
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Option + "SkillAutoListBox/BtnAutoSkill/AutoSkillText  \"Auto skill: all\""), 30), "no options:\n" + game.Screen());
+			Assert.Contains(Option + "FixPadCheckBox/Label  \"Static pad\"", game.Screen());
 			game.Click(Option + "BtnClose");
 			Assert.True(game.RunUntil(() => !game.Screen().Contains(Option), 30), "the options stayed:\n" + game.Screen());
 			// A "no" to the give-up question keeps the stage.
