@@ -340,7 +340,7 @@ namespace GameServer
 		public int cid;
 		public int exp;
 		public int level = 1;
-		public int skillLev;
+		public int skillLev = 1;
 		public int awakeLev;
 		/// <summary>
 		/// Exceed (extra growth) level and its experience; not part of the login record.
