@@ -308,7 +308,9 @@ public class ShareBossItem : MonoBehaviour
 	{
 		// Friend bosses are opened with the opener's id, the player's own bosses with the player's
 		// id, and guild raids with the guild id.
-		GHGlobal.bossRaidOpened = bossRaidOpenedInfo;
+		GHGlobal.bossRaidOpened = shareBossItemType != ShareBossItemType.FriendOpenBoss ? bossRaidOpenedInfo : new CBossRaidOpenedInfo {
+			eidBossRaid = bossRaidSharedInfo.eidBossRaid, stOpenTime = bossRaidSharedInfo.stOpenTime, stCloseTime = bossRaidSharedInfo.stCloseTime,
+			nNowHP = bossRaidSharedInfo.nNowHP, bIsShared = true, sBossRaidType = bossRaidSharedInfo.sBossRaidType };
 		if (!isGuildRaid)
 		{
 			if (shareBossItemType == ShareBossItemType.FriendOpenBoss)

@@ -134,6 +134,7 @@ namespace GameServer
 					account.guildBossStamina -= boss.m_EnterStaminaCount;
 				else
 					account.bossRaidStamina -= boss.m_EnterStaminaCount;
+				joinedOpenUser = request.eidOpenUser;
 				result.nJoinCount = 1;
 				result.nNowBossHP = opened.nNowHP;
 				result.nDamagableBossHP = opened.nNowHP;
@@ -239,27 +240,33 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// BOSS_RAID_SHARE (from the raid's result screen): the account's opened boss is shared with its
-		/// friends: each friend's shared list holds it. The result class only reads, so its fields
-		/// (opener, boss, HP, type) follow the result head.
+		/// The opener of the boss the account last joined (BOSS_RAID_JOIN): the account or a friend.
+		/// </summary>
+		long joinedOpenUser;
+
+		/// <summary>
+		/// BOSS_RAID_SHARE (from the raid's result screen): the boss the account joined, its own or a
+		/// friend's, is shared with its friends: each other friend's shared list holds it. The result
+		/// class only reads, so its fields (opener, boss, HP, type) follow the result head.
 		/// </summary>
 		void OnBossRaidShare(Connection connection, byte[] frame)
 		{
 			SMESSAGE_REQUEST_BOSS_RAID_SHARE request = new SMESSAGE_REQUEST_BOSS_RAID_SHARE(frame);
-			Data.CBossRaidOpenedInfo opened = data.account == null ? null : data.account.openedBossRaids.Find(b => b.eidBossRaid == request.eidBossRaid);
+			Data.CBossRaidOpenedInfo opened = JoinedBossRaid(joinedOpenUser, request.eidBossRaid, (short)BossRaidType.BossRaid);
+			List<Friend> friends = opened == null ? new List<Friend>() : data.account.friends.FindAll(f => f.eid != joinedOpenUser);
 			SMESSAGE_RESULT result = new SMESSAGE_RESULT(Definition.Protocol.CGNETMESSAGE_RESULT_BOSS_RAID_SHARE);
 			AnswerTo(result, request, opened == null ? (int)ERROR_REASON.ERROR_REASON_INVALID_DATA : 1);
 			if (opened != null)
 			{
 				opened.bIsShared = true;
-				foreach (Friend friend in data.account.friends)
+				foreach (Friend friend in friends)
 				{
 					friend.sharedBossRaids.Remove(opened);
 					friend.sharedBossRaids.Add(opened);
 				}
 			}
-			Console.WriteLine("[Game]     boss raid {0} shared: {1}, with {2} friends", request.eidBossRaid, opened != null, opened == null ? 0 : data.account.friends.Count);
-			connection.Send(BossRaidShareFrame(result, data.account == null ? 0L : data.account.accountKey, request.eidBossRaid, opened));
+			Console.WriteLine("[Game]     boss raid {0} of {1} shared: {2}, with {3} friends", request.eidBossRaid, joinedOpenUser, opened != null, friends.Count);
+			connection.Send(BossRaidShareFrame(result, joinedOpenUser, request.eidBossRaid, opened));
 		}
 
 		static byte[] BossRaidShareFrame(SMESSAGE_RESULT result, long eidOpenUser, long eidBossRaid, Data.CBossRaidOpenedInfo opened)

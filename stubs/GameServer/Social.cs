@@ -59,8 +59,8 @@ namespace GameServer
 		/// </summary>
 		public List<Data.CBossRaidOpenedInfo> openedBossRaids = new List<Data.CBossRaidOpenedInfo>();
 		/// <summary>
-		/// For a friend of the account: the bosses the account opened and shared with the friend
-		/// (BOSS_RAID_SHARE, Raids.cs), which the friend's BOSS_RAID_SHARED_LIST lists with the account as the opener.
+		/// For a friend of the account: the bosses the account shared with the friend, its own or another
+		/// friend's (BOSS_RAID_SHARE, Raids.cs), which the friend's BOSS_RAID_SHARED_LIST lists with their opener.
 		/// </summary>
 		public List<Data.CBossRaidOpenedInfo> sharedBossRaids = new List<Data.CBossRaidOpenedInfo>();
 	}

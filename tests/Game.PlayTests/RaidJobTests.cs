@@ -129,7 +129,8 @@ namespace Game.Tests
 
 		// Bram, whose friend request the player takes first, shared the Goblin King he opened: the boss
 		// raid screen lists it under his name (BOSS_RAID_SHARED_LIST), and its challenge joins his boss
-		// (BOSS_RAID_JOIN with him as the opener) for one key; the boss's map starts with the HP he left.
+		// (BOSS_RAID_JOIN with him as the opener) for one key; the boss's map starts with the HP he left. Given up, the
+		// boss is shared on from the result window, then retried and killed.
 		[Fact]
 		public void BossRaid_JoinsABossAFriendShared() => GameSession.Run(game =>
 		{
@@ -160,15 +161,38 @@ namespace Game.Tests
 			Assert.Equal(9002, GHGlobal.instance.raidBossEnterResult.eidOpenUser);
 			Assert.Equal(8000, GHGlobal.remainedRaidBossHp);
 
+			// The player gives up after 3,000 damage (the pause's BtnGiveUp): the result window's share (BtnReGame) shares
+			// Bram's boss, and its retry (BtnRetry) joins it again for a key.
+			const string Stage = "StageUIRoot/Camera/Panel/MiddleAnchor/";
+			Assert.True(game.RunUntil(() => BossRaidWarManager.instance != null && GHStage.IsFight, 900), "no raid fight");
+			RaidBossStateUI.instance.SetHp(5000, 0f);
+			game.Command("key Escape");
+			game.Wait(15);
+			game.Click(Stage + "RaidPauseUI/BtnGiveUp");
+			game.Wait(15);
+			game.Click(Stage + "ConfirmUI/ConfirmButton");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Stage + "BossRaidResult/UI/BossInfo/HpGroup/HpLabel  \"5,000 / 20,000\""), 400), game.Screen());
+			game.Click(Stage + "BossRaidResult/UI/BtnReGame");
+			game.Wait(15);
+			game.Click(Stage + "ConfirmUI/ConfirmButton");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Stage + "OnlyConfirmUI/TextTitle  \"Shared\""), 300), game.Screen());
+			Assert.Empty(game.Exceptions);
+			game.Wait(15);
+			game.Click(Stage + "OnlyConfirmUI/ConfirmButton");
+			game.Wait(15);
+			BossRaidWarManager first = BossRaidWarManager.instance;
+			game.Click(Stage + "BossRaidResult/UI/BtnRetry");
+
 			// The raid's end as the boss's death starts it (its HP shown 0; MonsterFSM: ClearBossRaid, ShowBossRaidResultUI):
 			// the damage done to Bram's boss (BOSS_RAID_UNJOIN with him as the opener) on the result window.
-			Assert.True(game.RunUntil(() => BossRaidWarManager.instance != null && GHStage.IsFight, 900), "no raid fight");
+			Assert.True(game.RunUntil(() => BossRaidWarManager.instance != null && BossRaidWarManager.instance != first && GHStage.IsFight, 900), "no raid fight");
+			Assert.Equal(3, account.bossRaidStamina);
 			RaidBossStateUI.instance.SetHp(0, 0f);	// the boss's HP at its death
 			BossRaidWarManager.instance.ClearBossRaid();
 			typeof(BossRaidWarManager).GetMethod("ShowBossRaidResultUI", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(BossRaidWarManager.instance, new object[] { true });
 			const string Result = "StageUIRoot/Camera/Panel/MiddleAnchor/BossRaidResult/UI/";
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Result + "BossInfo/HpGroup/HpLabel  \"0 / 20,000\""), 400), game.Screen());
-			Assert.Contains(Result + "BossInfo/RaidDamage  \"8,000\"", game.Screen());
+			Assert.Contains(Result + "BossInfo/RaidDamage  \"5,000\"", game.Screen());
 			Assert.Equal(0, shared.nNowHP);
 			game.Click(Result + "BtnHome");
 			Assert.True(game.RunUntil(() => GameSession.InMainMenu, 600), "not back in the menu:\n" + game.Screen());
