@@ -362,9 +362,9 @@ namespace GameServer
 
 		/// <summary>
 		/// Puts a mail's attachment into the account and removes the mail. Currencies are added,
-		/// an item becomes a new item of the account (its count in rewardInfo); other kinds are
-		/// given back as they are. The reward carries the amount given, which the client adds
-		/// (RewardManager.AddReceiveItem).
+		/// an item becomes a new item of the account (its count in rewardInfo), a rune a new rune, a
+		/// gem a new gem of a rolled shape and option; other kinds are given back as they are. The
+		/// reward carries the amount given and the new entity, which the client adds (RewardManager.AddReceiveItem).
 		/// </summary>
 		REWARD_OBJECT TakeAttachment(Account account, Mail mail)
 		{
@@ -394,6 +394,18 @@ namespace GameServer
 					item.count = Math.Max(1, mail.rewardInfo);
 					account.items.Add(item);
 					reward.eid = item.eid;
+					break;
+				case REWARD_TYPE.eREWARD_RUNE:
+					Rune rune = new Rune { eid = account.NewEid(), cid = mail.attachItem };
+					account.runes.Add(rune);
+					reward.eid = rune.eid;
+					break;
+				case REWARD_TYPE.eREWARD_GEM:
+					Gem gem = new Gem { eid = account.NewEid(), cid = mail.attachItem, style = gemRandom.Next(1, 4) };
+					System.Text.Json.JsonElement? row = GemTables.Gem(gem.cid);
+					RollGemOption(gem, row == null ? 0 : GemTables.Int(row.Value, "gemGrade"));
+					account.gems.Add(gem);
+					reward = new REWARD_OBJECT(mail.rewardType, gem.eid, gem.cid, mail.rewardInfo, 0, 0, 0, gem.style, gem.optionType, gem.optionLev);
 					break;
 			}
 			account.mails.Remove(mail);
@@ -515,7 +527,8 @@ namespace GameServer
 					continue;
 				}
 				REWARD_OBJECT reward = TakeAttachment(data.account, mail);
-				result.rewardInfo.Add(new REWARD_OBJECT_MAILUID(mail.eid, reward.nType, reward.eid, reward.cid, reward.nAdditionalInfo));
+				result.rewardInfo.Add(new REWARD_OBJECT_MAILUID(mail.eid, reward.nType, reward.eid, reward.cid, reward.nAdditionalInfo)
+					{ iStyle = reward.iStyle, iOptionType1 = reward.iOptionType1, iOptionLev1 = reward.iOptionLev1 });
 			}
 			connection.Send(result.ToByte());
 		}

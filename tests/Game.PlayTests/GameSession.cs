@@ -104,7 +104,8 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// The exceptions the engine has logged since the start (its "Exception: " lines, with the stack).
+		/// The exceptions the engine has logged since the start (its "Exception: " lines, with the stack), and
+		/// those the game's main-thread queues caught and logged as errors (GHGlobal.Update, StagePropertie: "Error: main...").
 		/// </summary>
 		public readonly System.Collections.Generic.List<string> Exceptions = new System.Collections.Generic.List<string>();
 
@@ -118,7 +119,7 @@ namespace Game.Tests
 			public override void Write(char value) { inner.Write(value); }
 			public override void WriteLine(string value)
 			{
-				if (value != null && value.StartsWith("Exception: "))
+				if (value != null && (value.StartsWith("Exception: ") || value.StartsWith("Error: main")))
 					lock (exceptions) exceptions.Add(value);
 				inner.WriteLine(value);
 			}

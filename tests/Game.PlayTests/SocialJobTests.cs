@@ -104,15 +104,18 @@ namespace Game.Tests
 		});
 
 		// Mail: the button shows the new-mail badge; the gold mail is received (RECV_ITEM_IN_MAIL), Aria's mail is read (READ_MAIL) and
-		// answered (SEND_MAIL), the item mail is taken with receive all (TAP_ALL_GET_MAIL_ITEM) and
+		// answered (SEND_MAIL), the item, rune and gem mails are taken with receive all (TAP_ALL_GET_MAIL_ITEM) and
 		// the read mail is deleted (DELETE_MAIL).
 		[Fact]
 		public void Mail_ReceiveReadReplyReceiveAllDelete() => GameSession.Run(game =>
 		{
-			game.ReachMainMenu();
 			GameServer.Account account = game.Server.Account;
+			System.DateTime older = account.mails.Find(m => m.eid == 403).sendTime.AddHours(-1);
+			account.mails.Add(new GameServer.Mail { eid = 406, type = 1, rewardType = (int)REWARD_TYPE.eREWARD_RUNE, attachItem = 920101, rewardInfo = 1, sendTime = older });
+			account.mails.Add(new GameServer.Mail { eid = 407, type = 1, rewardType = (int)REWARD_TYPE.eREWARD_GEM, attachItem = 850101, rewardInfo = 1, sendTime = older });
+			game.ReachMainMenu();
 			int gold = account.gold;
-			int items = account.items.Count;
+			int items = account.items.Count, runes = account.runes.Count, gems = account.gems.Count;
 			int mails = MailManager.instance.GetMails().Count;
 			Assert.True(game.RunUntil(() => game.Screen().Contains("TopRightAnchor/BtnMail/TagNewIcon"), 300), "no new-mail badge:\n" + game.Screen());
 			game.Click("MenuUI/MenuBtnUI/Camera/Panel/TopRightAnchor/BtnMail");
@@ -157,6 +160,14 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => account.items.Count == items + 1, 300), "the item mail was not received");
 			Assert.Contains(account.items, i => i.cid == 500005 && i.count == 3);
 			Assert.True(game.RunUntil(() => MailManager.instance.FindMail(402) == null, 300), "the item mail stayed");
+			// The rune and the gem are the account's and listed in their boxes (RuneBox_General, GemBox_General).
+			Assert.Equal(runes + 1, account.runes.Count);
+			Assert.Equal(gems + 1, account.gems.Count);
+			Assert.True(GHGlobal.inventoryRuneUIDMap.ContainsKey(account.runes[runes].eid));
+			Assert.True(GHGlobal.inventoryGemUIDMap.ContainsKey(account.gems[gems].eid));
+			Assert.Contains("/ReceiveItemBox/RuneBox_General(Clone)/UI/RuneIcon", game.Screen());
+			Assert.Contains("/ReceiveItemBox/GemBox_General(Clone)/UI/GemIcon", game.Screen());
+			Assert.Empty(game.Exceptions);
 			// Aria's mail has nothing to receive and stays; read, it goes with "Delete read" (DELETE_MAIL).
 			Assert.NotNull(MailManager.instance.FindMail(403));
 			Assert.Contains(account.mails, m => m.eid == 403);
