@@ -251,13 +251,15 @@ namespace Game.Tests
 
 		// A boss raid's result mail (type 8, eMAIL_TYPE_BOSS_RAID_MAIN; its text the boss, its HP and each joiner's id,
 		// nickname, damage and reward flags) opens the raid result window from the mail list: the finder Bram with
-		// his damage and Aria's row with hers; Close shuts it.
+		// his damage and Aria's row with hers; Close shuts it. A guild raid's result mail (type 22) has its own note.
 		[Fact]
 		public void BossRaid_ResultMailShowsTheFinderAndTheJoiners() => GameSession.Run(game =>
 		{
 			game.Server.Account.mails.Clear();
 			game.Server.Account.mails.Add(new GameServer.Mail { eid = 405, type = 8, rewardType = -1, sendTime = DateTime.Now.AddHours(-1),
 				text = "1&20000&2&9002&Bram&12000&4368&9001&Aria&8000&65536" });
+			game.Server.Account.mails.Add(new GameServer.Mail { eid = 406, type = 22, rewardType = -1, sendTime = DateTime.Now.AddHours(-2),
+				text = "1&20000&1&9001&Aria&8000&65536" });
 			game.ReachMainMenu();
 			game.Click("MenuUI/MenuBtnUI/Camera/Panel/TopRightAnchor/BtnMail");
 			game.Wait(30);
@@ -272,6 +274,8 @@ namespace Game.Tests
 			game.Wait(15);
 			Assert.DoesNotContain(Content, game.Screen());
 			Assert.DoesNotContain("MiddleAnchor/ViewRaidResultMail/", game.Screen());
+			game.Click("MenuUI/MenuMainItemListUI/AnchorCenter/Panel/ReceiveMailBoxList/ReceiveMailBox(Clone)1");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Content + "ViewRaidResultMailContent_Text3  \"The guild raid's rewards come in separate mails.\""), 300), game.Screen());
 			Assert.Empty(game.Exceptions);
 		});
 
