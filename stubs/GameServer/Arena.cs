@@ -106,7 +106,8 @@ namespace GameServer
 		/// CRUSADE_STATUS: CHECK answers the crusade's state (not started, or started at its round),
 		/// START starts it at round 1, END ends it, HP_RECOVERY heals the team for the code's crystals
 		/// (Crusade HP_RECOVERY; too few: INVALID_DATA). SMESSAGE_REQUEST_CRUSADE_STATUS has no reader:
-		/// its game request head, then the command. Other commands: ERROR_REASON_INVALID_DATA.
+		/// its game request head, then the command. Other commands: ERROR_REASON_INVALID_DATA. A refused
+		/// command changes nothing and answers the crusade's state as it is.
 		/// </summary>
 		void OnCrusadeStatus(Connection connection, byte[] frame)
 		{
@@ -115,14 +116,13 @@ namespace GameServer
 			int command = BitConverter.ToInt32(frame, request.ToByte().Length);
 			SMESSAGE_RESULT_CRUSADE_STATUS result = Blank<SMESSAGE_RESULT_CRUSADE_STATUS>(Definition.Protocol.CGNETMESSAGE_RESULT_CRUSADE_STATUS);
 			result.command = command;
-			if (data.account == null || command < 0 || command > 3
-				|| (command == 3 && (crusadeRound < 1 || !Spend(data.account, REWARD_TYPE.eREWARD_CRYSTAL, CodeValue("Crusade", "HP_RECOVERY", 0)))))
+			bool refused = data.account == null || command < 0 || command > 3
+				|| (command == 3 && (crusadeRound < 1 || !Spend(data.account, REWARD_TYPE.eREWARD_CRYSTAL, CodeValue("Crusade", "HP_RECOVERY", 0))));
+			if (refused)
 			{
-				AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_INVALID_DATA);
-				connection.Send(result.ToByte());
-				return;
+				Console.WriteLine("[Game]     crusade command {0}: refused", command);
 			}
-			if (command == 1)
+			else if (command == 1)
 			{
 				crusadeRound = 1;
 				++crusadeStarts;
@@ -146,7 +146,7 @@ namespace GameServer
 			result.hpRecoveryCount = crusadeHpRecoveries;
 			result.crusadeStartTime = AccountRecords.Time(DateTime.Now);
 			Console.WriteLine("[Game]     crusade command {0}: status {1}, round {2}", command, result.status, crusadeRound);
-			AnswerTo(result, request, 1);
+			AnswerTo(result, request, refused ? (int)ERROR_REASON.ERROR_REASON_INVALID_DATA : 1);
 			connection.Send(result.ToByte());
 		}
 

@@ -278,6 +278,20 @@ namespace Game.Tests
 			Assert.Equal(crystals - 10, game.Server.Account.crystal + game.Server.Account.crystalFree);
 			Assert.Equal(crystals - 10, GHGlobal.instance.UserCrystal);
 			Assert.All(game.Server.Account.crusadeGuardians, g => Assert.Equal(100f, g.hp));
+			// With 5 crystals left the recovery is refused, and the crusade stays at round 2.
+			game.Server.Account.crystal = 5;
+			game.Server.Account.crystalFree = 0;
+			game.Wait(30);
+			game.Click(Middle + "CrusaderMatchInfo/BtnEnd");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Dialogs + "RewardConfirm/BtnHpRegen\n"), 300), game.Screen());
+			game.Click(Dialogs + "RewardConfirm/BtnHpRegen");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Dialogs + "ConfirmUI/ConfirmButton\n"), 60), game.Screen());
+			game.Click(Dialogs + "ConfirmUI/ConfirmButton");
+			game.Wait(60);
+			Assert.Equal(2, CrusaderModeManager.instance._nRound);
+			Assert.Equal(1, CrusaderModeManager.instance._nHPRecoveryCount);
+			Assert.DoesNotContain(Middle + "CrusaderMatchInfo/DeckBtnGroup\n", game.Screen());
+			Assert.Equal(5, game.Server.Account.crystal);
 			game.Wait(30);
 			game.Click(Middle + "CrusaderMatchInfo/BtnEnd");
 			Assert.True(game.RunUntil(() => game.Screen().Split("Panel3/CrusaderRewardItemList/SimpleItemBox_General\n").Length == 3, 300), game.Screen());
