@@ -5,7 +5,8 @@ using System.Collections;
 /// Localises the text or image of its object: a UILabel, TextMesh or UI Text shows
 /// GetLoc.Get(key), and a UITexture loads the icon that GetLoc.Get(key) names. The key is taken
 /// from the text the object starts with, and setting it applies it at once; the text is applied
-/// again whenever the object is enabled, with any text code wrote over it meanwhile as the key.
+/// again whenever the object is enabled or a language is loaded, with any text code wrote over it
+/// meanwhile as the key.
 /// With dontLocalize set nothing is changed, so code that writes finished text keeps it (callers
 /// that do localise themselves also write the finished text as the key, which GetLoc then hands
 /// back unchanged).
@@ -66,6 +67,12 @@ public class GHLocalize : MonoBehaviour
 		UITexture uiTexture = GetComponent<UITexture>();
 		if (uiTexture != null && uiTexture.mainTexture != null)
 			uiTexture.color = color;
+	}
+
+	// Sent by Localization when a language is loaded: the text is applied again in it.
+	void OnLocalize(Localization localization)
+	{
+		OnEnable();
 	}
 
 	string CurrentText()

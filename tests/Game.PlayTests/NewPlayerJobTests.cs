@@ -38,24 +38,25 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => GameObject.Find(NickName + "/BtnConfirm") != null, 300), "no nickname window:\n" + Shown(game));
 		}
 
-		// Row 2-4: the language chosen on the first run is kept, the terms are recorded as agreed,
-		// and the opening story plays to its end on its own before the tutorial greets the player.
+		// Row 2-4: the language chosen on the first run (Korean, from its row) is kept and its texts
+		// shown, the terms are recorded as agreed, and the opening story plays to its end on its own
+		// before the tutorial greets the player.
 		[Fact]
 		public void FirstRun_LanguageTermsAndOpeningStory() => GameSession.Run(game =>
 		{
 			Assert.True(game.RunUntil(() => GameObject.Find(Languages + "/BtnOk") != null, 600), "no language choice:\n" + Shown(game));
 			Assert.Null(game.Server.Account);
-			game.Click(Languages + "/SelectionEnglish/Checkbox");
+			game.Click(Languages + "/SelectionKorean");
 			game.Click(Languages + "/BtnOk");
 
 			Assert.True(game.RunUntil(() => PlayerPrefs.GetInt("HspAgreeTerms") == 1, 300), "the terms were not saved as agreed");
 			Assert.True(game.RunUntil(() => OpeningStory.instance != null, 300), "no opening story:\n" + Shown(game));
-			Assert.Equal("English", PlayerPrefs.GetString("Language"));
-			Assert.True(game.RunUntil(() => game.Screen().Contains("OpeningStory/OpeningText  \"(Opening story, part 1)\""), 300), Shown(game));
+			Assert.Equal("Korean", PlayerPrefs.GetString("Language"));
+			Assert.True(game.RunUntil(() => game.Screen().Contains("OpeningStory/OpeningText  \"(오프닝 스토리, 1부)\""), 300), Shown(game));
 			// Its end opens the first tip (TipImageWindow, issue 10 row 66).
-			Assert.True(game.RunUntil(() => game.Screen().Contains("TipImageWindow/TipText  \"Tap the screen for the next tip.\""), 3000), "no first tip:\n" + Shown(game));
+			Assert.True(game.RunUntil(() => game.Screen().Contains("TipImageWindow/TipText  \"화면을 터치하면 다음 팁을 볼 수 있습니다.\""), 3000), "no first tip:\n" + Shown(game));
 			Assert.True(game.RunUntil(() => !string.IsNullOrEmpty(Sentence()), 3000), "the opening story did not end:\n" + Shown(game));
-			Assert.Equal("Welcome, hunter! Before we begin, tell me your name.", Sentence());
+			Assert.Equal("어서 오세요, 헌터님! 시작하기 전에 이름을 알려 주세요.", Sentence());
 
 			// Quitting before any login saves the settings without a throw.
 			Host.Program.Quit();
@@ -199,6 +200,7 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => game.Server.Account.language == 100, 90), "SET_LANGUAGE did not reach the server");
 			Assert.Equal("Korean", Localization.instance.currentLanguage);
 			Assert.Contains(Option + "/NormalUI/RightBot/BtnLanguage/SelectLanguageText  \"한국어\"", game.Screen());
+			Assert.Contains("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnAttackMonster/Label  \"몬스터 사냥\"", game.Screen());
 			Assert.False(SelectLanguageWindow.IsActive);
 		});
 	}

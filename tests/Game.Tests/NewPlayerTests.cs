@@ -233,6 +233,29 @@ namespace Game.Tests
 			UnityEngine.Object.DestroyImmediate(localization);
 		}
 
+		// Issue 50: each language the choice offers besides English has a text asset (assets/<language>.txt,
+		// as Localization loads it) that holds every key of English.txt.
+		[Fact]
+		public void LanguageTexts_HoldEveryKeyOfTheEnglishOne()
+		{
+			foreach (AssemblyMetadataAttribute meta in typeof(NewPlayerTests).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>())
+				if (meta.Key == "Repository")
+					Engine.AssetsPath = Path.Combine(meta.Value, "assets");
+			Localization localization = new GameObject("Localization").AddComponent<Localization>();
+			foreach (string language in new[] { "Korean", "Japanese", "ChineseS", "ChineseT", "Thai" })
+			{
+				localization.ChangeLanguageNoCoroutine(language);
+				Assert.True(localization.IsInitDictionary(), "no text asset for " + language);
+				foreach (string line in File.ReadAllLines(Path.Combine(Engine.AssetsPath, "English.txt")))
+				{
+					int eq = line.IndexOf(" = ") < 0 ? line.IndexOf('=') : line.IndexOf(" = ");
+					if (!line.StartsWith("//") && eq > 0)
+						Assert.True(localization.ContainsKey(line.Substring(0, eq).Trim().Replace("\\n", "\n")), language + " has no " + line);
+				}
+			}
+			UnityEngine.Object.DestroyImmediate(localization.gameObject);
+		}
+
 		// Issue 10 row 65: a rise of the top level from a multiple of 5 above 9 asks for a review
 		// (shown at the next non-stage scene); other rises, or an answered prompt, do not.
 		[Theory]

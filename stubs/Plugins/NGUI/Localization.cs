@@ -2,7 +2,8 @@
 // IsInitDictionary and ChangeLanguageNoCoroutine): a scene component that looks keys up in a
 // dictionary read from the text asset named after the language (assets/<language>.txt, one
 // "key = value" a line, split at the first " = ", or at the first '=' where there is none; lines starting
-// with "//" and lines with no '=' are skipped; "\n" in a key or a value becomes a line break).
+// with "//" and lines with no '=' are skipped; "\n" in a key or a value becomes a line break); a language
+// loaded sends OnLocalize to the active objects.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -130,5 +131,8 @@ public class Localization : MonoBehaviour
 			dictionary[key] = line.Substring(valueStart).Trim().Replace("\\n", "\n");
 		}
 		mDictionary = dictionary;
+		// As NGUI does when a language is loaded, every active object hears OnLocalize.
+		foreach (GameObject go in Object.FindObjectsOfType<GameObject>())
+			go.SendMessage("OnLocalize", this, SendMessageOptions.DontRequireReceiver);
 	}
 }
