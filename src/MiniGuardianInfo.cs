@@ -3,7 +3,8 @@ using UnityEngine;
 /// <summary>
 /// Small guardian pop-up, the guardian twin of MiniItemInfo: one instance is registered per UI
 /// mode (InitInstance) and instance returns the one of the current mode. It shows a guardian's
-/// name and level; ShowGuardianInfoFixedStat shows fixed stats for a guardian nobody owns.
+/// name and level (level 0, a guardian the player does not own, shows the name alone);
+/// ShowGuardianInfoFixedStat shows fixed stats for a guardian nobody owns.
 /// </summary>
 public class MiniGuardianInfo : MonoBehaviour
 {
@@ -67,14 +68,14 @@ public class MiniGuardianInfo : MonoBehaviour
 		Transform nameTransform = transform.Find("GuardianName");
 		if (nameTransform != null && nameTransform.GetComponent<TextMesh>() != null)
 		{
-			nameTransform.GetComponent<TextMesh>().text = monsterAttribute == null ? string.Empty : string.Format("Lv.{0} {1}", guardianLevel, GetLoc.Get(monsterAttribute.Name));
+			nameTransform.GetComponent<TextMesh>().text = monsterAttribute == null ? string.Empty : guardianLevel == 0 ? GetLoc.Get(monsterAttribute.Name) : string.Format("Lv.{0} {1}", guardianLevel, GetLoc.Get(monsterAttribute.Name));
 		}
 		gameObject.SetActive(true);
 	}
 
 	public void ShowGuardianInfoFixedStat(int _guardianID, int _level, int _skillLevel, float hpRatio, float attackRatio, bool showLevel)
 	{
-		ShowGuardianInfo(_guardianID, _level, _skillLevel);
+		ShowGuardianInfo(_guardianID, showLevel ? _level : 0, _skillLevel);
 	}
 
 	public void HideItemInfo()

@@ -48,6 +48,8 @@ namespace Game.Tests
 			screen = game.Screen();
 			Assert.Contains("MonsterLeagueRankItemList/MonsterLeagueRankItemBox0/NickName  \"Cleo\"", screen);
 			Assert.Contains("MonsterLeagueRankItemList/MonsterLeagueRankItemBox1/Ranking  \"2nd\"", screen);
+			Assert.Contains(Middle + "LeagueInfo/Ranking/GaeinRanking/soloRankText  \"Solo ranking\"", screen);
+			Assert.Contains(Middle + "LeagueInfo/Ranking/GuildRanking/guildRankText  \"Guild ranking\"", screen);
 			// The guild tab ranks the guilds by their members' weekly points: Cleo's Starfall (420) first.
 			game.Click(Middle + "LeagueInfo/Ranking/GuildRanking");
 			game.Wait(15);

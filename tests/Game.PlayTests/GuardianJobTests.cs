@@ -329,9 +329,9 @@ namespace Game.Tests
 			game.Release();
 			Assert.DoesNotContain(tip, game.Screen());
 			Assert.True(game.RunUntil(() => game.Screen().Contains(evolution + "FixEvolution/EvolutionInfo/EvolutionPrice  \"300\""), 300), "the guardian was not chosen:\n" + game.Screen());
-			// The evolution's target icon, held, shows the target's tip.
+			// The evolution's target icon, held, shows the target's tip: its name, with no level (not owned).
 			Assert.True(game.Press(evolution + "FixEvolution/EvolutionInfo/MakeTargetGuardian1/MakeTargetGuardianIcon"));
-			Assert.True(game.RunUntil(() => game.Screen().Split('\n').Any(l => l.StartsWith(tip) && l.EndsWith(" Fire slime\"")), 30), "no tip while held:\n" + game.Screen());
+			Assert.True(game.RunUntil(() => game.Screen().Contains(tip + "\"Fire slime\""), 30), "no tip while held:\n" + game.Screen());
 			game.Release();
 			Assert.DoesNotContain(tip, game.Screen());
 			game.Click(evolution + "FixEvolution/EvolutionInfo/BtnCompose");

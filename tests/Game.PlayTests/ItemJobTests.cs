@@ -26,7 +26,10 @@ namespace Game.Tests
 			game.Click(ItemMenu + "BtnItemSell");
 			Assert.True(game.RunUntil(() => Box(100101) != null, 300), "the sale shows no HP potion:\n" + game.Screen());
 			Assert.Contains("ItemSellUI/ItemList/lblBgaSpace  \"Sellable items: 6\"", game.Screen());
-			Assert.True(game.Touch(Box(100101)));
+			// Held, the potion's tip names its option (HP recovery); let go, it opens the count window.
+			Assert.True(game.Press(Box(100101)));
+			Assert.True(game.RunUntil(() => game.Screen().Contains("ItemInfo/TextAttributeName1  \"<color=#b0995c>HP recovery</color>"), 30), "no tip while held:\n" + game.Screen());
+			game.Release();
 			game.Wait(30);
 			Assert.Contains(Count + "Title  \"Choose the count\"", game.Screen());
 			game.Click(Count + "PlusButton");
