@@ -796,6 +796,7 @@ public class MatchModeManager : MonoBehaviour
                     // The give-up button sends a message by method name, so it must match one of
                     // the public MatchClear methods in each mode.
                     eButton.functionName = "MatchClear";
+                    eButton.target = gameObject;
                     break;
                 }
 
@@ -811,6 +812,7 @@ public class MatchModeManager : MonoBehaviour
                     Transform uiRoot = GameObject.Find("StageUIRoot").transform;
                     GHButtonMessage eButton = uiRoot.FindChild("Camera/NoneStaticPanel/TopLeftAnchor/MatchDefenderMosnter/BtnGiveUp").GetComponent<GHButtonMessage>();
                     eButton.functionName = "CrusaderMatchClear";
+                    eButton.target = gameObject;
                     break;
                 }
 
@@ -827,6 +829,7 @@ public class MatchModeManager : MonoBehaviour
                     Transform uiRoot = GameObject.Find("StageUIRoot").transform;
                     GHButtonMessage eButton = uiRoot.FindChild("Camera/NoneStaticPanel/TopLeftAnchor/MatchDefenderMosnter/BtnGiveUp").GetComponent<GHButtonMessage>();
                     eButton.functionName = "GuildWarMatchClear";
+                    eButton.target = gameObject;
                     break;
                 }
         }

@@ -72,19 +72,22 @@ namespace Game.Tests
 			Assert.Equal("Bram", GHGlobal.instance.matchPlayerInfo.matchUserInfo.nickName);
 			Assert.True(game.RunUntil(() => game.Screen().Contains("MatchInfoUI/MyGuardianIcon/UserPointWeek  \"Current: 200 BP\""), 300), "no match intro:\n" + game.Screen());
 
-			// The intro over, the entry is paid (ENTER_MONSTER_ARENA) and both teams stand; the battle's end
-			// as the last own guardian's death starts it (MonsterFSM): the loss (UPDATE_MONSTER_ARENA_INFO)
+			// The intro over, the entry is paid (ENTER_MONSTER_ARENA) and both teams stand; the defender panel's
+			// give-up button asks, and given up the match ends as a loss (UPDATE_MONSTER_ARENA_INFO) that
 			// takes 50 points and counts as a loss on the result window, then back to the menu.
 			MatchModeManager match = null;
 			Assert.True(game.RunUntil(() => (match = MatchModeManager.instance) != null && GHStage.IsArenaReady && match.myGuardians.Count == 2 && match.enemyGuardians.Count == 1, 600), StageUI(game));
 			Assert.Equal(4, game.Server.Account.arenaStamina);
 			Assert.Contains(Defenders + "Monster1\n", game.Screen());
-			MatchResultUI.instance.MatchResultOpen(false);
+			game.Click(Defenders + "BtnGiveUp");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("ConfirmUI/LabelDescription  \"Give up this match?\""), 30), StageUI(game));
+			game.Click("StageUIRoot/Camera/Panel/MiddleAnchor/ConfirmUI/ConfirmButton");
 			Assert.True(game.RunUntil(() => game.Screen().Contains("MatchResultUI/UI/GetPoint  \"-50\""), 300), StageUI(game));
 			Assert.Contains("MatchResultUI/UI/CurrentPoint  \"150\"", game.Screen());
 			Assert.Contains("MatchResultUI/UI/ResultTexts/RankValue  \"3 <color=#ffc600>W</color> / 3 L\"", game.Screen());
 			Assert.Equal(150, game.Server.Account.arenaPoint);
 			Assert.Equal(3, game.Server.Account.arenaLosses);
+			game.Wait(30);
 			game.Click("StageUIRoot/Camera/Panel/MiddleAnchor/MatchResultUI/BtnConfirm");
 			// Back on the league screen: the record, the points and the week's rank (3rd of 4, after Cleo and Aria).
 			Assert.True(game.RunUntil(() => game.Screen().Contains("LeagueInfo/ArenaInfo/WinningRate  \"3W 3L\""), 900), "not back on the league screen:\n" + game.Screen());
