@@ -141,6 +141,9 @@ public class MatchModeManager : MonoBehaviour
             instance = null;
         }
 
+        // The defender panel the regens showed goes with the match's field (StageUIRoot is kept across scenes).
+        if (enemyGuardianIcons[0] != null) enemyGuardianIcons[0].transform.parent.gameObject.SetActive(false);
+
         // League info is reloaded unless a next match was requested. The flag is then cleared.
         if (isFindNextMatch == false)
         {

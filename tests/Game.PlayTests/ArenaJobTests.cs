@@ -17,7 +17,7 @@ namespace Game.Tests
 		// Monster league: the league screen (the account's record, points and grade, attempts, the season's time
 		// left), the season ranking (MONSTER_ARENA_RANK), a ranker's profile (RANK_DETAILINFO), the team of two
 		// deployed guardians and its cost, the match search (FIND_MONSTER_ARENA_MATCH_USER) that loads the arena
-		// battle, its intro and paid entry (ENTER_MONSTER_ARENA), and a lost match.
+		// battle, its intro and paid entry (ENTER_MONSTER_ARENA), a match given up, and the infinite war after it.
 		[Fact]
 		public void League_RanksProfileTeamAndMatch() => GameSession.Run(game =>
 		{
@@ -120,6 +120,18 @@ namespace Game.Tests
 			game.Click(Middle2 + "LeagueRewardView/BtnClose");
 			game.Wait(15);
 			Assert.DoesNotContain(Middle2 + "LeagueRewardView", game.Screen());
+
+			// The next battle, the infinite war, shows no defender panel: the match's field hid it.
+			game.Click("MenuBtnTopUI/Camera/Panel/TopAnchor/BtnBack");
+			game.Wait(60);
+			game.Click(Middle + "MatchMenu/EnterInfinite");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("InfiniteWarRankItemBoxList/0/NickName  \"Bram\""), 300), game.Screen());
+			game.Click(Middle + "InfiniteMatchInfo/BtnNext");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("InfiniteMatchMonsterChange/Item1/Price  \"300\""), 300), game.Screen());
+			game.Wait(30);
+			game.Click(Middle + "InfiniteMatchMonsterChange/BtnStart");
+			Assert.True(game.RunUntil(() => InfiniteWarManager.instance != null && GainMoney.instance != null, 900), StageUI(game));
+			Assert.DoesNotContain(Defenders, game.Screen());
 		});
 
 		// The arena's defender panel (the enemy's guardians), which only the arena's battle shows.
