@@ -141,6 +141,9 @@ public class MatchModeManager : MonoBehaviour
             instance = null;
         }
 
+        // The defender panel the regens showed goes with the match's field (StageUIRoot is kept across scenes).
+        if (enemyGuardianIcons[0] != null) enemyGuardianIcons[0].transform.parent.gameObject.SetActive(false);
+
         // League info is reloaded unless a next match was requested. The flag is then cleared.
         if (isFindNextMatch == false)
         {
@@ -796,6 +799,7 @@ public class MatchModeManager : MonoBehaviour
                     // The give-up button sends a message by method name, so it must match one of
                     // the public MatchClear methods in each mode.
                     eButton.functionName = "MatchClear";
+                    eButton.target = gameObject;
                     break;
                 }
 
@@ -811,6 +815,7 @@ public class MatchModeManager : MonoBehaviour
                     Transform uiRoot = GameObject.Find("StageUIRoot").transform;
                     GHButtonMessage eButton = uiRoot.FindChild("Camera/NoneStaticPanel/TopLeftAnchor/MatchDefenderMosnter/BtnGiveUp").GetComponent<GHButtonMessage>();
                     eButton.functionName = "CrusaderMatchClear";
+                    eButton.target = gameObject;
                     break;
                 }
 
@@ -827,6 +832,7 @@ public class MatchModeManager : MonoBehaviour
                     Transform uiRoot = GameObject.Find("StageUIRoot").transform;
                     GHButtonMessage eButton = uiRoot.FindChild("Camera/NoneStaticPanel/TopLeftAnchor/MatchDefenderMosnter/BtnGiveUp").GetComponent<GHButtonMessage>();
                     eButton.functionName = "GuildWarMatchClear";
+                    eButton.target = gameObject;
                     break;
                 }
         }

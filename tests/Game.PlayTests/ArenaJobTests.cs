@@ -17,7 +17,7 @@ namespace Game.Tests
 		// Monster league: the league screen (the account's record, points and grade, attempts, the season's time
 		// left), the season ranking (MONSTER_ARENA_RANK), a ranker's profile (RANK_DETAILINFO), the team of two
 		// deployed guardians and its cost, the match search (FIND_MONSTER_ARENA_MATCH_USER) that loads the arena
-		// battle, its intro and paid entry (ENTER_MONSTER_ARENA), and a lost match.
+		// battle, its intro and paid entry (ENTER_MONSTER_ARENA), a match given up, and the infinite war after it.
 		[Fact]
 		public void League_RanksProfileTeamAndMatch() => GameSession.Run(game =>
 		{
@@ -74,19 +74,22 @@ namespace Game.Tests
 			Assert.Equal("Bram", GHGlobal.instance.matchPlayerInfo.matchUserInfo.nickName);
 			Assert.True(game.RunUntil(() => game.Screen().Contains("MatchInfoUI/MyGuardianIcon/UserPointWeek  \"Current: 200 BP\""), 300), "no match intro:\n" + game.Screen());
 
-			// The intro over, the entry is paid (ENTER_MONSTER_ARENA) and both teams stand; the battle's end
-			// as the last own guardian's death starts it (MonsterFSM): the loss (UPDATE_MONSTER_ARENA_INFO)
+			// The intro over, the entry is paid (ENTER_MONSTER_ARENA) and both teams stand; the defender panel's
+			// give-up button asks, and given up the match ends as a loss (UPDATE_MONSTER_ARENA_INFO) that
 			// takes 50 points and counts as a loss on the result window, then back to the menu.
 			MatchModeManager match = null;
 			Assert.True(game.RunUntil(() => (match = MatchModeManager.instance) != null && GHStage.IsArenaReady && match.myGuardians.Count == 2 && match.enemyGuardians.Count == 1, 600), StageUI(game));
 			Assert.Equal(4, game.Server.Account.arenaStamina);
 			Assert.Contains(Defenders + "Monster1\n", game.Screen());
-			MatchResultUI.instance.MatchResultOpen(false);
+			game.Click(Defenders + "BtnGiveUp");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("ConfirmUI/LabelDescription  \"Give up this match?\""), 30), StageUI(game));
+			game.Click("StageUIRoot/Camera/Panel/MiddleAnchor/ConfirmUI/ConfirmButton");
 			Assert.True(game.RunUntil(() => game.Screen().Contains("MatchResultUI/UI/GetPoint  \"-50\""), 300), StageUI(game));
 			Assert.Contains("MatchResultUI/UI/CurrentPoint  \"150\"", game.Screen());
 			Assert.Contains("MatchResultUI/UI/ResultTexts/RankValue  \"3 <color=#ffc600>W</color> / 3 L\"", game.Screen());
 			Assert.Equal(150, game.Server.Account.arenaPoint);
 			Assert.Equal(3, game.Server.Account.arenaLosses);
+			game.Wait(30);
 			game.Click("StageUIRoot/Camera/Panel/MiddleAnchor/MatchResultUI/BtnConfirm");
 			// Back on the league screen: the record, the points and the week's rank (3rd of 4, after Cleo and Aria).
 			Assert.True(game.RunUntil(() => game.Screen().Contains("LeagueInfo/ArenaInfo/WinningRate  \"3W 3L\""), 900), "not back on the league screen:\n" + game.Screen());
@@ -119,6 +122,18 @@ namespace Game.Tests
 			game.Click(Middle2 + "LeagueRewardView/BtnClose");
 			game.Wait(15);
 			Assert.DoesNotContain(Middle2 + "LeagueRewardView", game.Screen());
+
+			// The next battle, the infinite war, shows no defender panel: the match's field hid it.
+			game.Click("MenuBtnTopUI/Camera/Panel/TopAnchor/BtnBack");
+			game.Wait(60);
+			game.Click(Middle + "MatchMenu/EnterInfinite");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("InfiniteWarRankItemBoxList/0/NickName  \"Bram\""), 300), game.Screen());
+			game.Click(Middle + "InfiniteMatchInfo/BtnNext");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("InfiniteMatchMonsterChange/Item1/Price  \"300\""), 300), game.Screen());
+			game.Wait(30);
+			game.Click(Middle + "InfiniteMatchMonsterChange/BtnStart");
+			Assert.True(game.RunUntil(() => InfiniteWarManager.instance != null && GainMoney.instance != null, 900), StageUI(game));
+			Assert.DoesNotContain(Defenders, game.Screen());
 		});
 
 		// The arena's defender panel (the enemy's guardians), which only the arena's battle shows.
