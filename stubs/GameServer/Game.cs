@@ -589,8 +589,6 @@ namespace GameServer
 			// The notice list comes with check-in: GHGlobal.tempNotice starts non-null, so the menu
 			// never asks for it, and the attendance check waits for its end (nResult 10).
 			SendNotices(connection, request);
-			// The client asks for popups only after one came (ServerMessage.ingCheckPopupEvent).
-			SendPopupMessages(connection, request);
 
 			// The account's guild (GuildManager.UserGuildInfo; Guild.cs).
 			SMESSAGE_RESULT guild = new SMESSAGE_RESULT(Definition.Protocol.CGNETMESSAGE_NOFITY_ACCOUNT_GUILD);

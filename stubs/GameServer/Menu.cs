@@ -48,6 +48,7 @@ namespace GameServer
 
 		/// <summary>
 		/// Each waiting popup text once as POPUP_MESSAGE ("$" a new line); nothing when none waits.
+		/// Sent with the login result (Login.cs) and when the client asks after a scene load.
 		/// </summary>
 		void SendPopupMessages(Connection connection, SMESSAGE_REQUEST request)
 		{
@@ -61,7 +62,7 @@ namespace GameServer
 				AnswerTo(popup, request, 1);
 				popup.strMessage = text;
 				connection.Send(popup.ToByte());
-				Console.WriteLine("[Game]     popup: {0}", text);
+				Console.WriteLine("[{0}]     popup: {1}", connection.kind, text);
 			}
 			data.account.popupMessages.Clear();
 		}

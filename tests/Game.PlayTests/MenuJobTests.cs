@@ -54,7 +54,7 @@ namespace Game.Tests
 
 		// A main-menu notice (place 0) shows before the attendance window; "hide today" is kept
 		// for its uid and today's day of year. The server's popup text comes as a native alert
-		// with "$" made a new line.
+		// with "$" made a new line, once, though the client asks for popups again after its load.
 		[Fact]
 		public void Notices_PopupShowsAndHideTodayIsKept() => GameSession.Run(game =>
 		{
@@ -74,6 +74,7 @@ namespace Game.Tests
 				console.Write(log.ToString());
 			}
 			Assert.Contains("[native alert] Notice: Server check at 04:00\nPlease log out before.", log.ToString());
+			Assert.Equal(log.ToString().IndexOf("[native alert] Notice:"), log.ToString().LastIndexOf("[native alert] Notice:"));
 			Assert.Contains("PopupNoticeList/NoticeText  \"New guardians and a snow map.\"", game.Screen());
 			Assert.True(GHGlobal.instance.ingWaitNoticeUI);
 			Assert.False(AttendEvent.IsActive);
