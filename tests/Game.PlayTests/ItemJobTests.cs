@@ -102,6 +102,8 @@ namespace Game.Tests
 			Assert.True(game.Touch(Box(111001)), "no box for the warrior weapon:\n" + game.Screen());
 			game.Wait(30);
 			Assert.Contains(InfoBox + "1stButton/Text  \"Equip\"", game.Screen());
+			// Its main stat heads the rows; no explanation is written over it (NewItemInfoBox.cs:1725).
+			Assert.Contains(InfoBox + "DetailItemInfo/Attributes/TextAttributeName1  \"[b0995c]Attack[-]\"", game.Screen());
 
 			game.Click(InfoBox + "1stButton");
 
