@@ -508,11 +508,14 @@ namespace GameServer
 			}
 
 			/// <summary>
-			/// The exp the class's level needs for the next (playerData's nextExp); 0 past the table.
+			/// The exp the class's level needs for the next (playerData's nextExp); 0 past the table and at
+			/// the top level 50, where a hero rises no more (Player.IncreaseExp, ClassAttribute.Level).
 			/// </summary>
 			public static int NextExp(int classType, int level)
 			{
 				Dungeon(0);
+				if (level >= 50)
+					return 0;
 				foreach (JsonElement data in fields.GetProperty("playerData").EnumerateArray())
 					if (data.GetProperty("classType").GetString() == ((ClassType)classType).ToString())
 						foreach (JsonElement row in data.GetProperty("playerAttribute").EnumerateArray())

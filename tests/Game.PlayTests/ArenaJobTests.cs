@@ -151,7 +151,7 @@ namespace Game.Tests
 		[Fact]
 		public void InfiniteWar_RanksAndBegin() => GameSession.Run(game =>
 		{
-			game.Server.Account.FindCharacter(game.Server.Account.startCharType).level = 5;	// the infinite war opens at 5 (MatchMenu)
+			game.Server.Account.FindCharacter(game.Server.Account.startCharType).level = 16;	// the infinite war opens at 5 (MatchMenu); 16 is past the warrior's first 15 levels
 			game.ReachMainMenu();
 			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnMatch");
 			game.Wait(30);
@@ -192,6 +192,8 @@ namespace Game.Tests
 			// gold picked up on the way: the result (INFINITE_WAR_RESULT) on the result window, then back.
 			Assert.True(game.RunUntil(() => InfiniteWarManager.instance != null && GainMoney.instance != null, 300), StageUI(game));
 			Assert.DoesNotContain(Defenders, game.Screen());
+			// The hero stands with its level's row of the level table (Player.OnStart).
+			Assert.True(game.RunUntil(() => Player.SelectPlayer?.playerAttribute?.Lv == 16, 300), string.Join("\n", game.Exceptions));
 			GainMoney.instance.AddMoney(120);
 			typeof(InfiniteWarManager).GetMethod("PlayerDieUI", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(InfiniteWarManager.instance, null);
 			Assert.True(game.RunUntil(() => game.Screen().Contains("InfiniteMatchResult/PlayedRound  \"1 <color=#a39080>times</color>\""), 300), StageUI(game));

@@ -51,6 +51,7 @@ namespace Game.Tests
 		[Fact]
 		public void Stage_EnterWithHelperStartsTheStage() => GameSession.Run(game =>
 		{
+			game.Server.Account.FindCharacter((int)ClassType.PC_Warrior).level = 16;	// past the warrior's first 15 levels
 			ReachMap(game);
 			int stamina = game.Server.Account.FindCharacter(game.Server.Account.startCharType).stamina;
 			int medals = game.Server.Account.medal;
@@ -79,6 +80,7 @@ namespace Game.Tests
 
 			Assert.True(game.RunUntil(() => GHStage.instance != null && StagePropertie.GameMode == GHGlobal.GameMode.Stage && StagePropertie.IsStageStart, 900), "the stage did not start:\n" + game.Screen());
 			Assert.Equal(1001, StagePropertie.StageID);
+			Assert.True(game.RunUntil(() => Player.SelectPlayer?.playerAttribute?.Lv == 16, 300), string.Join("\n", game.Exceptions));	// its level's row (Player.OnStart)
 			Assert.Equal(stamina - 1, game.Server.Account.FindCharacter(game.Server.Account.startCharType).stamina);
 			Assert.Equal(stamina - 1, GHGlobal.instance.CurrentCharacterStamina);
 			Assert.Equal(medals + 5, game.Server.Account.medal);	// Aria is no friend
