@@ -268,6 +268,9 @@ namespace Game.Tests
 
 			game.Click("MenuBtnTopUI/Camera/Panel/TopAnchor/Menu/BtnChangeHero");
 			game.Wait(60);
+			// The box shows the skill's damage at the next grade and its explanation (SkillBox.InitSkillUpgradeUI).
+			Assert.Contains(Skill + "StatBefore1  \"<color=#c0ae9c>Attack</color> \t160%\"", game.Screen());
+			Assert.Contains(Skill + "Scale/Explain  \"Swings the sword with full strength through the enemies in front.\"", game.Screen());
 			game.Click(Skill + "BtnUpgrade");
 			game.Wait(15);
 			Assert.Contains("ConfirmUI/TextTitle  \"Skill upgrade\"", game.Screen());
@@ -280,6 +283,7 @@ namespace Game.Tests
 			Assert.Contains("OnlyConfirmUI/TextTitle  \"Upgrade done\"", game.Screen());
 			game.Click(Anchor + "OnlyConfirmUI/ConfirmButton");
 			Assert.True(game.RunUntil(() => !HeroUI.instance.IngEnchantMessage && game.Screen().Contains(Skill + "SkillLevel  \"1 / 2\""), 300), "the skill box was not refreshed:\n" + game.Screen());
+			Assert.Contains(Skill + "StatAfter1  \"180%\"", game.Screen());
 			Assert.True(game.RunUntil(() => game.Screen().Contains("TopAnchor/Money/Gold/Label  \"" + (gold - 300) + "\""), 300), "the gold was not refreshed:\n" + game.Screen());
 
 			// The next grade's level is not reached: SkillBox disables the button, which takes no touch.
