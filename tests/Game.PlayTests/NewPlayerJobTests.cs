@@ -180,7 +180,8 @@ namespace Game.Tests
 		}
 
 		// Row 2, later from the options (returning player): picking the language in use sends
-		// nothing; another is sent (SET_LANGUAGE) and shown.
+		// nothing; another is sent (SET_LANGUAGE) and shown. The info tab's community button opens
+		// the page of each of the six languages (the code table's "공식카페" row of its language code).
 		[Fact]
 		public void OptionsLanguage_IsSentOnlyWhenItChanges() => GameSession.Run(game =>
 		{
@@ -202,6 +203,24 @@ namespace Game.Tests
 			Assert.Contains(Option + "/NormalUI/RightBot/BtnLanguage/SelectLanguageText  \"한국어\"", game.Screen());
 			Assert.Contains("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnAttackMonster/Label  \"몬스터 사냥\"", game.Screen());
 			Assert.False(SelectLanguageWindow.IsActive);
+
+			string[] languages = { "Korean", "Japanese", "ChineseS", "ChineseT", "Thai", "English" };
+			string[] pages = { "공식 커뮤니티 weburl=https://community.example.com/ko", "公式コミュニティ weburl=https://community.example.com/ja",
+				"官方社区 weburl=https://community.example.com/zh-hans", "官方社群 weburl=https://community.example.com/zh-hant",
+				"คอมมูนิตี้ทางการ weburl=https://community.example.com/th", "Official Community weburl=https://community.example.com/en" };
+			for (int i = 0; i < languages.Length; i++)
+			{
+				game.Click(Option + "/Taps/Normal/Image");
+				game.Click(Option + "/NormalUI/RightBot/BtnLanguage");
+				game.Click(OptionLanguages + "/Btn" + languages[i]);
+				Assert.Equal(languages[i], Localization.instance.currentLanguage);
+				game.Click(Option + "/Taps/Info/Image");
+				using (LogTee log = new LogTee())
+				{
+					game.Click(Option + "/InfoUI/BtnCafe");
+					Assert.Contains("[hsp screen] action=webview _title=" + pages[i] + "\n", log.Text);
+				}
+			}
 		});
 	}
 }

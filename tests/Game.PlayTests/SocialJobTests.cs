@@ -78,6 +78,7 @@ namespace Game.Tests
 		// Friends, Facebook: the find tab shows the invite rewards of the language's "Facebook" code
 		// row (300, English) and, from FACEBOOK_FRIEND_LIST, the 12 friends invited (the 10 box
 		// checked). The Facebook tab asks to log in; the Facebook stand-in refuses, so no list comes.
+		// With each other language picked in the options, the find tab shows its language's rewards.
 		[Fact]
 		public void Facebook_InviteRewardsThenTheLoginIsRefused() => GameSession.Run(game =>
 		{
@@ -101,6 +102,27 @@ namespace Game.Tests
 			Assert.False(global::FB.IsLoggedIn);
 			Assert.Empty(GHFacebookManager.instance.facebookFriendInfoList);
 			Assert.DoesNotContain(Rows + "FriendListItemBoxList/FriendListItemBox", game.Screen());
+
+			const string Options = "MenuContentsUI/Camera/Panel/MiddleAnchor/NewOptionGV/";
+			string[] languages = { "Japanese", "ChineseS", "ChineseT", "Thai", "Korean" };
+			string[] rewards = { "50ゴールド\"\n", "50金币\"\n", "50金幣\"\n", "50 โกลด์\"\n", "골드 50\"\n" };
+			string[] invited = { "招待したFacebookの友達: 12", "已邀请的Facebook好友：12", "已邀請的Facebook好友：12", "เชิญเพื่อน Facebook แล้ว: 12", "초대한 페이스북 친구: 12" };
+			using (LogTee log = new LogTee())
+				for (int i = 0; i < languages.Length; i++)
+				{
+					game.Click("MenuBtnTopUI/Camera/Panel/TopAnchor/Menu/BtnOption");
+					Assert.True(game.RunUntil(() => NewOptionGV.IsActive, 60), "the options did not open");
+					game.Click(Options + "Taps/Normal/Image");
+					game.Click(Options + "NormalUI/RightBot/BtnLanguage");
+					game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/SelectLanguageWindow/Btn" + languages[i]);
+					game.Click(Options + "BtnClose");
+					game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnFriend");
+					game.Wait(30);
+					game.Click(Friend + "TabFind");
+					Assert.True(game.RunUntil(() => game.Screen().Contains(Rewards + "FriendCountSocial/FriendCountSocial  \"" + invited[i] + "\""), 300), game.Screen());
+					Assert.Contains(Rewards + "invite10box/InviteRewardText  \"" + rewards[i], game.Screen());
+					Assert.DoesNotContain("Error: L 1059", log.Text);
+				}
 		});
 
 		// Mail: the button shows the new-mail badge; the gold mail is received (RECV_ITEM_IN_MAIL), Aria's mail is read (READ_MAIL) and
