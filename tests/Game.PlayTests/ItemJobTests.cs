@@ -149,8 +149,18 @@ namespace Game.Tests
 			OpenInventory(game);
 			game.Click("MenuContentsUI/Camera/Panel/MiddleAnchor/NewInventory/Inventory/ItemTpyeTap/Consumable");
 			Assert.True(game.RunUntil(() => Box(500050) != null, 300), "no box for the EXP boost:\n" + game.Screen());
+			// Row 0 reads each item's effect, not its name: the potion's option, the stone's and the boost's
+			// explanation (NewItemInfoBox.cs:1725).
+			const string Row0 = InfoBox + "DetailItemInfo/Attributes/TextAttributeName1  ";
+			Assert.True(game.Touch(Box(100101)));
+			game.Wait(30);
+			Assert.Contains(Row0 + "\"[b0995c]HP recovery[-]\"", game.Screen());
+			Assert.True(game.Touch(Box(500005)));
+			game.Wait(30);
+			Assert.Contains(Row0 + "\"[dfd8bd]Enchants weapons and armour, and changes gem options.[-]\"", game.Screen());
 			game.Touch(Box(500050));
 			game.Wait(30);
+			Assert.Contains(Row0 + "\"[dfd8bd]For 2 hours, hunts give x2 EXP.[-]\"", game.Screen());
 			game.Click(InfoBox + "1stButton");
 			game.Wait(30);
 			game.Click("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/ConfirmUI/ConfirmButton");
@@ -202,6 +212,8 @@ namespace Game.Tests
 			game.Touch(Box(100201, shopList));
 			game.Wait(30);
 			Assert.Contains("ItemInfoBox/TextPriteMoneyValue  \"100\"", game.Screen());
+			// Its first row reads its option, not its name (ItemInfoBox.cs:699).
+			Assert.Contains("ItemInfoBox/TextAttributeName1  \"<color=#b0995c>SP recovery</color>", game.Screen());
 			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/ItemInfoBox/3stButton");
 			game.Wait(30);
 			const string Trade = "MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/ItemTradingConfirmUI/";
