@@ -219,7 +219,7 @@ namespace Game.Tests
 
 		// The castle's hero zoomed in shows its stats (the level 1 warrior's critical rate 0.05 as 5.0%).
 		// Choosing the magician and closing keeps the warrior and sends nothing; choosing it again
-		// and changing makes it the start hunter on both sides.
+		// and changing makes it the start hunter on both sides, the one that enters a stage.
 		[Fact]
 		public void ChangeHero_CancelKeepsTheClassAndChangeMakesTheMagicianTheStartHunter() => GameSession.Run(game =>
 		{
@@ -256,6 +256,27 @@ namespace Game.Tests
 			game.Wait(30);
 			game.Click("MenuBtnTopUI/Camera/Panel/TopAnchor/Menu/BtnChangeHero");
 			Assert.True(game.RunUntil(() => game.Screen().Contains("SkillBoxList/SkillBox0/SkillName  \"Magician skill\""), 120), "no wizard skill:\n" + game.Screen());
+
+			// The wizard enters stage 1 as the hero (its prefab Magician_FP; in the HUD's slot) and gives it up back to the castle.
+			game.Command("key Escape");
+			game.Wait(30);
+			StageJobTests.ReachMap(game);
+			game.Click("MenuAttackMonster/Anchor/Panel/FirstContinent/StageBtn/1/NumberButton");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(StageJobTests.Popup + "BtnEnterStage\n"), 150), "no stage information:\n" + game.Screen());
+			game.Click(StageJobTests.Popup + "BtnEnterStage");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(StageJobTests.HelperBox + "friendNickName  \"Aria\""), 300), "no recommended helper:\n" + game.Screen());
+			StageJobTests.StartWithHelper(game);
+			Assert.True(game.RunUntil(() => GHStage.instance != null && StagePropertie.IsStageStart && GHMenu.instance != null, 900), "the stage did not start:\n" + game.Screen());
+			game.Wait(30);
+			Assert.True(game.Screen().Contains("StageUIRoot/Camera/NoneStaticPanel/HUD/CharacterSlots/Slot1\n"), "no hero in the HUD:\n" + string.Join("\n", game.Exceptions));
+			Assert.Equal(ClassType.PC_Magician, Player.SelectPlayer.classType);
+			Assert.Empty(game.Exceptions);
+			game.Command("key Escape");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("GHMenu/UI/MenuBtns/HomeButton\n"), 60), "no pause menu:\n" + game.Screen());
+			game.Click("StageUIRoot/Camera/Panel/MiddleAnchor/GHMenu/UI/MenuBtns/HomeButton");
+			Assert.True(game.RunUntil(() => GiveUpStage.instance.Live_GiveUpStageObj(), 30), "no give-up question:\n" + game.Screen());
+			game.Click("StageUIRoot/Camera/Panel/MiddleAnchor/GiveUpStage/BtnConfirm");
+			Assert.True(game.RunUntil(() => StagePropertie.GameMode == GHGlobal.GameMode.Menu && StagePropertie.IsStageStart, 900), "the castle did not load:\n" + game.Screen());
 		});
 
 		// The warrior's first skill costs 300 gold at grade 1; grade 2 needs level 5, so a level 1

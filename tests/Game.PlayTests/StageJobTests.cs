@@ -13,9 +13,9 @@ namespace Game.Tests
 	// scene has started.
 	public class StageJobTests
 	{
-		const string Popup = "MenuAttackMonsterPopUpUI/Camera/Anchor/Panel/Popup/";
-		const string Helper = "SelectHelperUIRoot/HelperBoxUI/Camera1/BottomLeftAnchor/Panel/SelectHelperWindow/";
-		const string HelperBox = "SelectHelperUIRoot/HelperBoxList/ListCamera/Panel/HelperBox1/";
+		internal const string Popup = "MenuAttackMonsterPopUpUI/Camera/Anchor/Panel/Popup/";
+		internal const string Helper = "SelectHelperUIRoot/HelperBoxUI/Camera1/BottomLeftAnchor/Panel/SelectHelperWindow/";
+		internal const string HelperBox = "SelectHelperUIRoot/HelperBoxList/ListCamera/Panel/HelperBox1/";
 
 		// From the main menu to the hunt menu's stage entry, after the potion question.
 		static void EnterStage(GameSession game)
@@ -30,14 +30,14 @@ namespace Game.Tests
 		}
 
 		// From the main menu to the map select.
-		static void ReachMap(GameSession game)
+		internal static void ReachMap(GameSession game)
 		{
 			EnterStage(game);
 			Assert.True(game.RunUntil(() => GameObject.Find("MenuAttackMonster/Anchor/Panel/FirstContinent/StageBtn/1/NumberButton/StageIcon") != null, 900), "the map did not start:\n" + game.Screen());
 		}
 
 		// The recommended helper chosen, the stage's start.
-		static void StartWithHelper(GameSession game)
+		internal static void StartWithHelper(GameSession game)
 		{
 			game.Click(HelperBox.TrimEnd('/'));
 			Assert.True(game.RunUntil(() => GHGlobal.instance.userInfo.friendInfo != null, 60), "no helper chosen:\n" + game.Screen());
@@ -405,12 +405,14 @@ namespace Game.Tests
 			return uid;
 		}
 
-		// In the window dungeon (guardians kept from an earlier visit) the pause menu's home button asks
-		// to give up; "yes" fells the hero, the defeat result sends GIVEUP_WINDOW_DUNGEON and leads to the
-		// castle; the run stays used, nothing is given.
+		// In the window dungeon (guardians kept from an earlier visit) with the archer as the start hunter
+		// (its prefab Archer_FP: the hero in the HUD's slot) the pause menu's home button asks to give up;
+		// "yes" fells the hero, the defeat result sends GIVEUP_WINDOW_DUNGEON and leads to the castle; the
+		// run stays used, nothing is given.
 		[Fact]
 		public void WindowDungeon_GiveUpFromThePauseMenu() => GameSession.Run(game =>
 		{
+			game.Server.Account.startCharType = (int)ClassType.PC_Archer;
 			PlayerPrefs.SetInt("WindowDungeonGuardian01UID", 301);
 			PlayerPrefs.SetInt("WindowDungeonGuardian02UID", 302);
 			ReachMap(game);
@@ -423,6 +425,8 @@ namespace Game.Tests
 			game.Click("MenuAttackMonsterPopUpUI/Camera/Panel/WindowDungeonGuardianChange/BtnStart");
 			Assert.True(game.RunUntil(() => Application.loadedLevelName == "Stage01" && StagePropertie.IsStageStart && GHMenu.instance != null, 600), "the window dungeon's scene did not load:\n" + game.Screen());
 			game.Wait(60);
+			Assert.True(game.Screen().Contains("StageUIRoot/Camera/NoneStaticPanel/HUD/CharacterSlots/Slot1\n"), "no hero in the HUD:\n" + string.Join("\n", game.Exceptions));
+			Assert.Equal(ClassType.PC_Archer, Player.SelectPlayer.classType);
 
 			game.Command("key Escape");
 			const string Menu = "StageUIRoot/Camera/Panel/MiddleAnchor/GHMenu/UI/";
@@ -432,6 +436,7 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "ConfirmButton\n"), 60), "no give-up question:\n" + game.Screen());
 			game.Click(Confirm + "ConfirmButton");
 			Assert.True(game.RunUntil(() => StagePropertie.GameMode == GHGlobal.GameMode.Menu && StagePropertie.IsStageStart, 1200), "the castle did not load:\n" + game.Screen());
+			Assert.Empty(game.Exceptions);
 			Assert.Equal(1, game.Server.Account.windowDungeonRunsUsed);
 			Assert.Equal(stones, game.Server.Account.items.Find(i => i.cid == 610002).count);
 		});
