@@ -339,14 +339,12 @@ namespace Game.Tests
 		// The tactics button, until the defence deck shows its cost; no tab throws as the window opens.
 		static void OpenTactics(GameSession game, string cost)
 		{
-			System.IO.TextWriter console = System.Console.Out;
-			System.IO.StringWriter log = new System.IO.StringWriter();
-			System.Console.SetOut(log);
+			LogTee log = new LogTee();
 			game.Click(War + "BtnGroup/RightBottomAnchor/BtnTactics");
 			bool shown = game.RunUntil(() => game.Screen().Contains(Defender + "InfoGroup/LabelGroup/Cost" + cost), 120);
-			System.Console.SetOut(console);
-			Assert.DoesNotContain("Exception:", log.ToString());
-			Assert.True(shown, log + game.Screen());
+			log.Dispose();
+			Assert.DoesNotContain("Exception:", log.Text);
+			Assert.True(shown, log.Text + game.Screen());
 		}
 
 		// The attack's end as the battle's end starts it (MonsterFSM: GuildWarAttackResultUpdateSend_Server):

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using GameServer;
 using Server;
 using UnityEngine;
@@ -36,20 +35,13 @@ namespace Game.Tests
 			// "To the notices" asks the server for the notices page (MAINTAINANCE_URL) and opens it.
 			game.Click("MenuUI/MenuBtnUI/Camera/Panel/TopRightAnchor/BtnMail");
 			game.Wait(15);
-			TextWriter console = Console.Out;
-			StringWriter log = new StringWriter();
-			Console.SetOut(log);
-			try
+			LogTee log = new LogTee();
+			using (log)
 			{
 				game.Click(Anchor + "ConfirmUI/ConfirmButton");
-				game.RunUntil(() => log.ToString().Contains("[hsp screen]"), 120);
+				game.RunUntil(() => log.Text.Contains("[hsp screen]"), 120);
 			}
-			finally
-			{
-				Console.SetOut(console);
-				console.Write(log.ToString());
-			}
-			Assert.Contains("[hsp screen] action=webview _title=Maintenance weburl=" + game.Server.Settings.maintainanceURL, log.ToString());
+			Assert.Contains("[hsp screen] action=webview _title=Maintenance weburl=" + game.Server.Settings.maintainanceURL, log.Text);
 		});
 
 		// A main-menu notice (place 0) shows before the attendance window; "hide today" is kept
@@ -61,20 +53,13 @@ namespace Game.Tests
 			game.Server.Account.notices.Clear();
 			game.Server.Account.notices.Add(new Notice { eid = 12, place = 0, listOrder = 1, title = "Winter update", text = "New guardians and a snow map.",
 				start = DateTime.Now.AddDays(-1), end = DateTime.Now.AddDays(3) });
-			TextWriter console = Console.Out;
-			StringWriter log = new StringWriter();
-			Console.SetOut(log);
-			try
+			LogTee log = new LogTee();
+			using (log)
 			{
 				Assert.True(game.RunUntil(() => GameSession.InMainMenu && game.Screen().Contains("IncludeTitleText  \"Winter update\""), 3000), "no notice:\n" + game.Screen());
 			}
-			finally
-			{
-				Console.SetOut(console);
-				console.Write(log.ToString());
-			}
-			Assert.Contains("[native alert] Notice: Server check at 04:00\nPlease log out before.", log.ToString());
-			Assert.Equal(log.ToString().IndexOf("[native alert] Notice:"), log.ToString().LastIndexOf("[native alert] Notice:"));
+			Assert.Contains("[native alert] Notice: Server check at 04:00\nPlease log out before.", log.Text);
+			Assert.Equal(log.Text.IndexOf("[native alert] Notice:"), log.Text.LastIndexOf("[native alert] Notice:"));
 			Assert.Contains("PopupNoticeList/NoticeText  \"New guardians and a snow map.\"", game.Screen());
 			Assert.True(GHGlobal.instance.ingWaitNoticeUI);
 			Assert.False(AttendEvent.IsActive);
@@ -98,20 +83,13 @@ namespace Game.Tests
 			game.ReachMainMenu();
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Banner + "\n"), 300), "no banner:\n" + game.Screen());
 
-			TextWriter console = Console.Out;
-			StringWriter log = new StringWriter();
-			Console.SetOut(log);
-			try
+			LogTee log = new LogTee();
+			using (log)
 			{
 				game.Click(Banner);
 				game.Wait(5);
 			}
-			finally
-			{
-				Console.SetOut(console);
-				console.Write(log.ToString());
-			}
-			Assert.Contains("[hsp screen] action=webview _title=Official Community weburl=http://www.example.com/events/snow", log.ToString());
+			Assert.Contains("[hsp screen] action=webview _title=Official Community weburl=http://www.example.com/events/snow", log.Text);
 		});
 
 		// The review prompt: the hunter's max level rising from a multiple of 5 (10 -> 11, set as the
@@ -127,10 +105,8 @@ namespace Game.Tests
 			GHGlobal.instance.userInfo.MaxLevel = 11;
 			Assert.True(GHGlobal.instance.activeReviewUI);
 
-			TextWriter console = Console.Out;
-			StringWriter log = new StringWriter();
-			Console.SetOut(log);
-			try
+			LogTee log = new LogTee();
+			using (log)
 			{
 				game.Click(Bottom + "BtnAttackMonster");
 				game.Wait(30);
@@ -140,13 +116,8 @@ namespace Game.Tests
 				game.Click("MenuContentsUI/Camera/Panel/MiddleAnchor/AttackMonsterMenu/EnterStage");
 				Assert.True(game.RunUntil(() => GHGlobal.instance.DisableReviewAnswer, 900), "no review prompt:\n" + game.Screen());
 			}
-			finally
-			{
-				Console.SetOut(console);
-				console.Write(log.ToString());
-			}
-			Assert.Contains("[native alert] Enjoying the hunt?: Would you rate the game in the store? [OK] [Cancel]", log.ToString());
-			Assert.Contains("[open url] " + game.Server.Settings.appReviewURLs[1], log.ToString());
+			Assert.Contains("[native alert] Enjoying the hunt?: Would you rate the game in the store? [OK] [Cancel]", log.Text);
+			Assert.Contains("[open url] " + game.Server.Settings.appReviewURLs[1], log.Text);
 			Assert.False(GHGlobal.instance.activeReviewUI);
 			Assert.Equal(1, PlayerPrefs.GetInt(Keys.DisableReviewAnswer, 0));
 		});
