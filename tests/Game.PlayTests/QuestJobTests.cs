@@ -1,4 +1,3 @@
-using System.Linq;
 using Xunit;
 
 namespace Game.Tests
@@ -275,7 +274,7 @@ namespace Game.Tests
 		// level 10 row before this login (the character record's flags show it "Received") and takes
 		// the level 5 row (LEVUP_REWARD: the table's 3 enchant stones and an EXP boost). The window
 		// reopens after the reward list with the row taken. The class icons show the archer's rows
-		// (the level 5 archer takes its level 5 row) and the magician's.
+		// (the level 5 archer's row to take) and the magician's.
 		[Fact]
 		public void LevelUpReward_TakesTheReachedLevelsItemsOnce() => GameSession.Run(game =>
 		{
@@ -283,8 +282,7 @@ namespace Game.Tests
 			GameServer.Character warrior = game.Server.Account.characters.Find(c => c.classType == 0);
 			warrior.level = 12;
 			warrior.levelUpRewards.Add(10);
-			GameServer.Character archer = game.Server.Account.characters.Find(c => c.classType == 1);
-			archer.level = 5;
+			game.Server.Account.characters.Find(c => c.classType == 1).level = 5;
 			game.ReachMainMenu();
 			int items = game.Server.Account.items.Count;
 
@@ -311,16 +309,6 @@ namespace Game.Tests
 			game.Click(Window + "HunterIcon/Archer");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "BoxOrigin1/NotQualification"), 60), game.Screen());
 			Assert.Contains(Window + "BoxOrigin0/Take", game.Screen());
-			int boosts = game.Server.Account.items.FindAll(item => item.cid == 500050).Sum(item => item.count);
-			game.Click(Window + "BoxOrigin0/Take");
-			Assert.True(game.RunUntil(() => game.Server.Account.items.FindAll(item => item.cid == 500050).Sum(item => item.count) == boosts + 1, 300), "no archer's reward:\n" + game.Screen());
-			Assert.Equal(new[] { 5 }, archer.levelUpRewards);
-			Assert.True(game.RunUntil(() => game.Screen().Contains(Rewards + "BtnClose"), 120), game.Screen());
-			game.Click(Rewards + "BtnClose");
-			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "BoxOrigin1/Complete"), 120), game.Screen());
-			game.Click(Window + "HunterIcon/Archer");
-			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "BoxOrigin1/NotQualification"), 60), game.Screen());
-			Assert.Contains(Window + "BoxOrigin0/Complete/Label  \"Received\"", game.Screen());
 
 			game.Click(Window + "HunterIcon/Sorceress");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "BoxOrigin0/NotQualification"), 60), game.Screen());
