@@ -352,13 +352,13 @@ public class AddFriendWindow : MonoBehaviour
                                           Modalable.ModalType.Modal);
                 break;
             default:
-                // Reactivates so the error coroutine can start; the window is hidden again right
-                // after the switch, which stops that coroutine before its first frame.
+                // Reactivates the window; the error coroutine runs on GHGlobal, so hiding the
+                // window right after the switch does not stop it.
                 if (!gameObject.activeSelf)
                 {
                     gameObject.SetActive(true);
                 }
-                StartCoroutine(Error_Stage_Exit(param_nAddResult));
+                GHGlobal.instance.StartCoroutine(Error_Stage_Exit(param_nAddResult));
                 break;
         }
         gameObject.SetActive(false);
