@@ -1213,6 +1213,10 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 		{
 			for (int l = 0; l < 4; l++)
 			{
+				if (currentRaidDeck.guardians.Count <= l)
+				{
+					continue;
+				}
 				// Empty or non-positive slots clear the deck entry. The deck is changed in place,
 				// with main slots at indices 0..3 and sub slots at 4..7.
 				if (preDeployedGuardianEids[l] <= 0)
@@ -1231,6 +1235,10 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 		case ArenaGuardianManagingUI.RefreshType.RaidSubDeck:
 			for (int j = 0; j < 4; j++)
 			{
+				if (currentRaidDeck.guardians.Count <= j + 4)
+				{
+					continue;
+				}
 				if (preDeployedGuardianEids[j] <= 0)
 				{
 					currentRaidDeck.guardians[j + 4].eid = 0L;
