@@ -117,9 +117,9 @@ public class ArenaMatchingUI : GHSingleton<ArenaMatchingUI, ArenaMatchingUIAttri
 				interval = new DateTime(GHGlobal.GetCurrentRealTimeTicks()) - userInfo.GetMALastRefreshStaminaTime();
 			}
 
-			// The refresh time restarts from now rather than advancing by 30 minutes, so time
-			// spent past the mark is not carried over.
-			userInfo.SetMALastRefreshStaminaTime(new DateTime(GHGlobal.GetCurrentRealTimeTicks()));
+			// The refresh time advances by 30 minutes, so time spent past the mark is carried over
+			// and every elapsed period restores a ticket.
+			userInfo.SetMALastRefreshStaminaTime(userInfo.GetMALastRefreshStaminaTime().AddMinutes(30));
 			++userInfo.MAStaminaCount;
 			staminaCount.text = String.Format("{0} / {1}", userInfo.MAStaminaCount, 10);
 
@@ -544,9 +544,10 @@ public class ArenaMatchingUI : GHSingleton<ArenaMatchingUI, ArenaMatchingUIAttri
 		}
 
 		// On a server error the stamina, crystals and scene stay unchanged. Only the two fields
-		// above and the duplicate flag have been touched.
+		// above have been touched, and the duplicate flag is cleared so a later entry is handled.
 		if (ErrorDefinition.ShowErrorConfirmMessage(message, null, ConfirmUI.ConfirmTypes.onlyConfirm))
 		{
+			receiveResultMessage = false;
 			return;
 		}
 
