@@ -354,6 +354,7 @@ public class ArenaTest : MonoBehaviour
 
             testStart = false;
 
+            StopAllCoroutines();
             StartCoroutine(Start());
         }
     }
