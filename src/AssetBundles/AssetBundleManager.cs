@@ -152,7 +152,7 @@ namespace AssetBundles
                         // download of the same key succeeds.
                         foreach (string key in m_DownloadingErrors.Keys)
                         {
-                            AddDownloadOrLoadQueue(key, LoadOrDownloadKind.Download);
+                            AddDownloadOrLoadQueue(key, LoadOrDownloadKind.DownloadAndLoad);
                         }
                     }
                     else
@@ -200,8 +200,11 @@ namespace AssetBundles
                 {
                     string dependency = dependencies[i];
                     // Dependencies are mapped through bundleNameMap. A dependency with no entry
-                    // gives null and would make the recursive lookup throw.
-                    AddLoadedAssetAndDependencies(GetAssetName(dependency), alreadyLoadAssets);
+                    // gives null and is skipped.
+                    string key = GetAssetName(dependency);
+                    if (key == null)
+                        continue;
+                    AddLoadedAssetAndDependencies(key, alreadyLoadAssets);
                 }
             }
         }
@@ -362,19 +365,20 @@ namespace AssetBundles
             if (string.IsNullOrEmpty(removeKeepAssetName))
                 return;
 
+            removeKeepAssetName = removeKeepAssetName.ToLower();
+
             if (keepAssetList.ContainsKey(keepType))
                 keepAssetList[keepType].Remove(removeKeepAssetName.ToLower());
 
             string[] dependencies = null;
-            // Dependencies are looked up with the caller's original case and raw dependency names,
-            // while AddKeepDependentAssetList stores lowercased mapped names. Entries are removed
-            // only when both forms match.
+            // Dependencies are looked up with the lowercased name and mapped dependency names,
+            // matching the entries AddKeepDependentAssetList stores.
             if (m_Dependencies.TryGetValue(removeKeepAssetName, out dependencies))
             {
                 for (int i = 0; i < dependencies.Length; ++i)
                 {
-                    string dependency = dependencies[i];
-                    if (!keepDependentAssetList.ContainsKey(dependency))
+                    string dependency = GetAssetName(dependencies[i]);
+                    if (dependency == null || !keepDependentAssetList.ContainsKey(dependency))
                     {
                         Debug.Log("RemoveKeepBundleList : " + removeKeepAssetName);
                         continue;
@@ -461,7 +465,10 @@ namespace AssetBundles
             // Loop dependencies.
             foreach (var dependency in dependencies)
             {
-                UnloadAssetBundleInternal(GetAssetName(dependency));
+                string key = GetAssetName(dependency);
+                if (key == null)
+                    continue;
+                UnloadAssetBundleInternal(key);
             }
         }
         /// <summary>
@@ -850,6 +857,8 @@ namespace AssetBundles
                 foreach(string dependency in dependencies)
                 {
                     string assetName = GetAssetName(dependency);
+                    if (assetName == null)
+                        continue;
                     if (m_DownloadingErrors.TryGetValue(assetName, out error))
                         return bundle;
 
