@@ -761,11 +761,16 @@ public partial class Attackable : GHObject
         float minDistance = float.MaxValue;
         Attackable nearestTarget = null;
 
-        // The provoke pass ignores maxDistance, state and Kind, so a provoker anywhere on the map,
-        // even dead or a prop, can be picked.
+        // The provoke pass ignores maxDistance and Kind, so a live provoker anywhere on the map,
+        // even a prop, can be picked.
         foreach (Attackable unit in provokeSet)
         {
             if (unit == null)
+            {
+                continue;
+            }
+
+            if (unit.state == State.Die || unit.state == State.NotAttackedable)
             {
                 continue;
             }
@@ -830,8 +835,8 @@ public partial class Attackable : GHObject
                     continue;
                 }
 
-                // Fallback search skips dead, untargetable and prop units, which the provoke pass
-                // does not.
+                // Fallback search skips dead, untargetable and prop units; the provoke pass skips
+                // only the first two.
                 if (unit.state == State.Die || unit.state == State.NotAttackedable || (unit.kind == Kind.Prop))
                 {
                     continue;
@@ -1748,7 +1753,7 @@ public partial class Attackable : GHObject
     /// <summary>
     /// Applies a timed state buff keyed by FsmState. The entry is created disabled on first use; a
     /// repeat ElementShield tears down the old shield first. The effect object is spawned before
-    /// the invincibility check, so a rejected debuff still leaves its effect spawned.
+    /// the invincibility check and is destroyed again when a debuff is refused.
     /// </summary>
     public IEnumerator StartFsmStateBuffSkill(MonsterFSM.FsmState _fsmState, float _skilltime, float _value, float _addValue,
         string _effectName, float _attackDamage, MonsterElement _element, MonsterFSM _UseMonster)
@@ -1804,6 +1809,10 @@ public partial class Attackable : GHObject
         {
             if (invincible == true || immunity == true)
             {
+                if (newSkillEffect != null)
+                    GameObject.Destroy(newSkillEffect);
+                if (_fsmState == MonsterFSM.FsmState.MassPowerDecrease)
+                    EndFsmBuff(_fsmState);
                 yield break;
             }
         }
@@ -1884,8 +1893,10 @@ public partial class Attackable : GHObject
                 if (mtlCache)
                     mtlCache.color = new Color(1f, 1f, 1f, 0.2f);
 
-                // Dodge adds up across casts; EndFsmBuff subtracts this entry's value and floors
-                // at 0.
+                // A recast replaces the running entry's dodge share; EndFsmBuff subtracts this
+                // entry's value and floors at 0.
+                if (buffInfoMap[_fsmState].isBuffOn)
+                    valueDodge -= buffInfoMap[_fsmState].buffValue;
                 valueDodge += _value;
 
                 if (_addValue != 0)
