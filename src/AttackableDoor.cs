@@ -19,7 +19,7 @@ public class AttackableDoor : AttackableProp
 
 	protected override void OnStart ()
 	{
-		if (arrow == null) {
+		if (string.IsNullOrEmpty(arrow)) {
 			arrow = GoblinHunterOption.instance.navigateArrowName;
 		}
 		base.OnStart();
