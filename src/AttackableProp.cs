@@ -39,9 +39,8 @@ public class AttackableProp : EnemyAttackable
 
 	protected virtual bool CanDamage()
 	{
-		// Zero HP still counts as damageable; SetHP then returns false and the destroy path runs
-		// again.
-		if (HP < 0f) {
+		// Zero HP means the prop is already broken, so it takes no further damage.
+		if (HP <= 0f) {
 			return false;
 		}
 		return true;
