@@ -88,8 +88,9 @@ public class AudioVolumeController : MonoBehaviour
 
     bool IsContinueSound()
     {
-        // Both sources must already have a clip, since the comparison reads clip.name on each.
-        return (previousBGM && previousBGM.GetComponent<AudioSource>() && previousBGM.GetComponent<AudioSource>().clip.name == GetComponent<AudioSource>().clip.name);
+        // A source whose clip is not loaded yet is compared by clipName, the name it loads; a
+        // previous BGM without a clip never counts as continuing.
+        return (previousBGM && previousBGM.GetComponent<AudioSource>() && previousBGM.GetComponent<AudioSource>().clip && previousBGM.GetComponent<AudioSource>().clip.name == (GetComponent<AudioSource>().clip ? GetComponent<AudioSource>().clip.name : clipName));
     }
 
     public void SetOriginalVolume(float volumeValue)
