@@ -73,6 +73,8 @@ public class AwakeningComplete : BasicMainUI<AwakeningComplete, AwakeningComplet
         nowGuardianInfo = _guardianInfo;
         awakeningValue = _awakeningIconName;
 
+        isAbleClose = false;
+
         StartCoroutine(PlayEffectAnimation());
     }
 
