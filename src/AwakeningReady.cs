@@ -376,7 +376,10 @@ public class AwakeningReady : GHSingleton<AwakeningReady, AwakeningReadyAttribut
         int needGold = 0;
         // The gold table is indexed by the current awake level, so it needs an entry for every
         // level below the max, and the entry must parse as an int.
-        needGold = int.Parse(CodeMGR.GetCode("AwakeValue", "AwakeNeedGold", true)[nowAwakeningGuardianInfo.awakeLev]);
+        if (!isMaxAwakeLevel)
+        {
+            needGold = int.Parse(CodeMGR.GetCode("AwakeValue", "AwakeNeedGold", true)[nowAwakeningGuardianInfo.awakeLev]);
+        }
         m_GoldValue.text = string.Format("{0:n0}", needGold);
 
         // Rebuilt on every Init. It collects the UIDs of guardians placed in attack, sub-attack,
