@@ -949,10 +949,9 @@ public class BMEvent : MonoBehaviour
         // runs.
         if(remainWeek <= 0) remainWeek = 0;
     
-        // Operator precedence makes this startValue + (remainWeek % 5), not (startValue +
-        // remainWeek) % 5. Example: startValue 2, remainWeek 7 gives 2 + 2 = 4; startValue 4,
-        // remainWeek 3 gives 7, which the range check below resets to 1.
-        int index = startValue + remainWeek % 5;
+        // The index advances by one each week from startValue and wraps within 1..5. Example:
+        // startValue 2, remainWeek 7 gives 4; startValue 4, remainWeek 3 gives 2.
+        int index = (startValue - 1 + remainWeek) % 5 + 1;
         if(index < 1 || index > 5)
         {
             index = 1;
