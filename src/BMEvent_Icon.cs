@@ -655,6 +655,11 @@ public class BMEvent_Icon : MonoBehaviour {
 				dtNow = GHGlobal.GetCurrentRealDateTime();
 				span = nextReceiveTime - dtNow;
 
+				if(span.TotalMilliseconds <= 0d) {
+					isOkGetItem = true;
+					break;
+				}
+
 				// The text is rewritten only when the hour or minute changes. span.Hours drops
 				// whole days, which is fine here because the wait is under 24 hours.
 				if (lastHours != span.Hours || lastMinutes != span.Minutes) {
