@@ -66,6 +66,9 @@ public class BezierCurves : MonoBehaviour
         }
         else
         {
+            if (BezierSegments > 0)
+                BezierInterval = 1.0f / (float)BezierSegments;
+
             GetPointFunc = new GetInfoFunc(GetPointInCompute);
             GetFowardFunc = new GetInfoFunc(GetForwardInCompute);
             GetUpFunc = new GetInfoFunc(GetUpInCompute);
