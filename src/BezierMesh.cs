@@ -129,6 +129,8 @@ public class BezierMesh : MonoBehaviour
         // add end transform
         controlPoses[posNum] = bezierCurves.BezierEndTransform.position;
         controlVectors[posNum] = bezierCurves.BezierEndTransform.up;
+        Array.Resize(ref controlPoses, posNum + 1);
+        Array.Resize(ref controlVectors, posNum + 1);
 
 		// make mesh poses
 		Vector3 currentPathPos = Vector3.zero;     // Origin Pos
