@@ -35,7 +35,9 @@ public class BGMPlayer : MonoBehaviour
 	
 	private void OnDestroy()
 	{
-		instance = null;
+		if (instance == this) {
+			instance = null;
+		}
 	}
 	
 	private IEnumerator Start()
