@@ -20,11 +20,12 @@ public class BossGauage : MonoBehaviour {
     bool isVisible = true;
 	
 	/// <summary>
-	/// Clears the static reference only; a duplicate destroyed in Awake also sets it to null here.
+	/// Clears the static reference only when it points to this object; a duplicate destroyed in Awake leaves it.
 	/// </summary>
 	void OnDestroy()
 	{
-		instance = null;
+		if (instance == this)
+			instance = null;
 	}
     
     /// <summary>
