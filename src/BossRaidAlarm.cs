@@ -151,9 +151,10 @@ public class BossRaidAlarm : GHSingleton<BossRaidAlarm, BossRaidAlarmAttribute>
                 string msg = string.Empty;
                 string nameOpenUser = GHGlobal.GetFriendNameOrGuildName(GHGlobal.instance.raidShareAlramMsgs[i].eidOpenUser);
 
-                // If no raid matches, cRaidInfo is null and the next line throws. The catch then
-                // skips the rest, and the queues are not cleared.
+                // If no raid matches, cRaidInfo is null and the alert is skipped.
                 Data.CBossRaidInfo cRaidInfo = GHGlobal.BossRaidList.Find(x => x.m_UID == GHGlobal.instance.raidShareAlramMsgs[i].eidBossRaid);
+                if (cRaidInfo == null)
+                    continue;
                 GlobalData.RaidBossAttribute bossAttribute = GlobalData.instance.raidBossAttributeMap[cRaidInfo.m_BossID];
                 string iconIndex = bossAttribute.IconIndex;
                 // A raid counts as a guild raid when its map name contains "GuildBoss", compared
@@ -212,6 +213,8 @@ public class BossRaidAlarm : GHSingleton<BossRaidAlarm, BossRaidAlarmAttribute>
                 }
 
                 Data.CBossRaidInfo cRaidInfo = GHGlobal.BossRaidList.Find(x => x.m_UID == GHGlobal.instance.raidAlramMsgs[i].eidBossRaid);
+                if (cRaidInfo == null)
+                    continue;
                 GlobalData.RaidBossAttribute bossAttribute = GlobalData.instance.raidBossAttributeMap[cRaidInfo.m_BossID];
                 string iconIndex = bossAttribute.IconIndex;
                 bool isGuildBossRaid = bossAttribute.MapName.ToLower().Contains("GuildBoss".ToLower());
