@@ -916,12 +916,12 @@ public class BossRaidInfo : GHSingleton<BossRaidInfo , BossRaidInfoAttribute>
                     return -1;
 
                 else if (param2canWarresult == true)
-                    return -1;
+                    return 0;
             }
 
             else if (param1canWarResult == param2canWarresult)
             {
-                return -1;
+                return 0;
             }
 
             else if (param1canWarResult == false)
