@@ -62,15 +62,15 @@ public class BossRaidSpawnPoint : MonoBehaviour {
 				CustomSpawnPosition currentCustomSpawnPosition = s_CustomSpawnPositions[ spawnTypeIndex ];
 				switch (currentCustomSpawnPosition.spawnType) {
 					case CustomSpawnPosition.FromSpawnType.FromPlayer:
-						// Both components are non-negative, so the direction always lies in the
-						// +x/+z quarter, and the point lands at exactly distance from the player.
-						Vector3 randomDirFromPlayer = new Vector3( Random.Range( 0.0f, 1.0f ), 0.0f, Random.Range( 0.0f, 1.0f ) );
+						// Both components range over [-1, 1], so the direction may face any side,
+						// and the point lands at exactly distance from the player.
+						Vector3 randomDirFromPlayer = new Vector3( Random.Range( -1.0f, 1.0f ), 0.0f, Random.Range( -1.0f, 1.0f ) );
 						randomDirFromPlayer.Normalize();
 						sampledPos = Player.SelectPlayer.transform.position + ( currentCustomSpawnPosition.distance * randomDirFromPlayer );
 						return sampledPos;
 						
 					case CustomSpawnPosition.FromSpawnType.FromBoss:
-						Vector3 randomDirFromBoss = new Vector3( Random.Range( 0.0f, 1.0f ), 0.0f, Random.Range( 0.0f, 1.0f ) );
+						Vector3 randomDirFromBoss = new Vector3( Random.Range( -1.0f, 1.0f ), 0.0f, Random.Range( -1.0f, 1.0f ) );
 						randomDirFromBoss.Normalize();
 						// Before the boss is loaded GetBossPos returns zero, so this offsets from
 						// the world origin.
