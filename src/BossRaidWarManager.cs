@@ -590,10 +590,9 @@ public class BossRaidWarManager : MonoBehaviour {
 		yield return new WaitForSeconds( 3.5f );
 		HUDController.instance.Hide();
 
-		Player.SelectPlayer.playerAttackBase.enabled = false;
-		Player.SelectPlayer.PlayAnimation( AniKind.idle );
-		
 		if( Player.SelectPlayer != null ) {
+			Player.SelectPlayer.playerAttackBase.enabled = false;
+			Player.SelectPlayer.PlayAnimation( AniKind.idle );
 			Player.SelectPlayer.enabled = false;
 			if( Player.SelectPlayer.moveControll != null ) Player.SelectPlayer.moveControll.enabled = false;
 		}
