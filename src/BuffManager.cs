@@ -102,9 +102,8 @@ public class BuffManager : MonoBehaviour
 			// steps still run.
 			stopBuff = true;
 
-			// Removes the first entry of this type, not this exact object. That works because each
-			// list keeps at most one entry per type.
-			containingBuffMap.Remove (containingBuffMap.Find (p => p.buffType == buffType));
+			// Removes this exact entry from its list.
+			containingBuffMap.Remove (this);
 		}
     }
 
@@ -144,12 +143,11 @@ public class BuffManager : MonoBehaviour
     /// </summary>
     public void EndDebuff()
     {
-        for (int i = 0; i < badBuffMap.Count; i++)
+        for (int i = badBuffMap.Count - 1; i >= 0; i--)
         {
             BuffDamageType buff = badBuffMap[i];
-			// EndBuff removes the entry from badBuffMap while this loop runs, so the index moves
-			// and every other entry can be skipped. The flag and Clear below still stop all of
-			// them.
+			// EndBuff removes the entry from badBuffMap while this loop runs, so the loop walks
+			// backwards and reaches every entry.
 			buff.EndBuff ();
         }
         isBadBuffStop = true;
@@ -163,7 +161,7 @@ public class BuffManager : MonoBehaviour
 
     public void EndNiceBuff()
     {
-        for (int i = 0; i < niceBuffMap.Count; i++)
+        for (int i = niceBuffMap.Count - 1; i >= 0; i--)
         {
             BuffDamageType buff = niceBuffMap[i];
 			buff.EndBuff ();
@@ -607,7 +605,7 @@ public class BuffManager : MonoBehaviour
                         // buff.effect is null here when manageDestroyEffect is false. Names are
                         // compared without the clone suffix Unity adds, so they only match where
                         // something renamed the object.
-                        if (buff.effect.name == "Icon_Silence" || buff.effect.name == "Icon_Provoke" || buff.effect.name == "Icon_AtkDown" || buff.effect.name == "addedDamageEffect" || buff.effect.name == "armorReduceBuff" || buff.effect.name == "Icon_Fear")
+                        if (buff.effect != null && (buff.effect.name == "Icon_Silence" || buff.effect.name == "Icon_Provoke" || buff.effect.name == "Icon_AtkDown" || buff.effect.name == "addedDamageEffect" || buff.effect.name == "armorReduceBuff" || buff.effect.name == "Icon_Fear"))
                         {
                             iconDebuffs.Add(buff.effect);
 
@@ -851,9 +849,10 @@ public class BuffManager : MonoBehaviour
             }
         }
 
-        // Restore steps set fixed neutral values, not the values held before. If two effects
-        // change the same stat, the first to end undoes the other.
-        if (m_target)
+        // Restore steps set fixed neutral values, not the values held before, and are skipped while
+        // a newer entry of the same type runs in this list. Otherwise, if two effects change the
+        // same stat, the first to end undoes the other.
+        if (m_target && !buff.containingBuffMap.Exists(p => p != buff && p.buffType == buff.buffType))
         {
             switch (buff.buffType)
             {
