@@ -80,6 +80,7 @@ public class BundleManager : MonoBehaviour {
 
                 if (www.assetBundle == null) {
                     Debug.LogError(string.Format("www.assetBundle == null :: {0}, {1}", filePath, www.error));
+                    CurrentLoadedAssetBundles.Remove(bundleName);
                     yield break;
                 }
                 CurrentLoadedAssetBundles[bundleName] = www.assetBundle;
@@ -277,6 +278,7 @@ public class BundleManager : MonoBehaviour {
             }
 
             StopCoroutine("CdnUpdateCo");
+            ingCdnUpdateCo = false;
         }
 
         ingCdnUpdateVersion = cdnVersion;
@@ -1229,7 +1231,7 @@ public class BundleManager : MonoBehaviour {
     public static GameObject LoadGlobalPrefab(string bundleName, string prefabName) {
         GameObject returnGameObj = null;
 
-        if (!CurrentLoadedAssetBundles.ContainsKey(bundleName)) {
+        if (!CurrentLoadedAssetBundles.ContainsKey(bundleName) || CurrentLoadedAssetBundles[bundleName] == null) {
             Debug.LogWarning(string.Format("(prefabAssetBundles.ContainsKey(prefabName) == null) : {0}", bundleName));
             return null;
         }
