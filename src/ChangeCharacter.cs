@@ -242,9 +242,9 @@ public class ChangeCharacter : GHSingleton<ChangeCharacter, ChangeCharacterAttri
         {
             if (GHGlobal.classAttributeMap.ContainsKey(classType))
             {
-                // Exactly the class stored in MenuMainCastle is marked selected; the others are
+                // Exactly the class being shown is marked selected; the others are
                 // cleared.
-                GHGlobal.classAttributeMap[classType].IsSelect = ((classType == MenuMainCastle.SelectCharacterType));
+                GHGlobal.classAttributeMap[classType].IsSelect = ((classType == setClassType));
             }
         }
 
