@@ -796,12 +796,14 @@ public class ChattingUI : MonoBehaviour
                     // name is never filtered.
                     message = newMessage.Substring(dotIndex + 1).TrimStart(' '); // 캐릭터이름:Space:욕설믹싱
                     string addMessage = string.Format("\n{0} : {1}", sender, GHGlobal.GetCleanString(message));
+                    displayMessage = addMessage;
                     baseText.text += addMessage;
                     PartyPlayManager.instance.AddChattingLine(addMessage);
                 }
                 else
                 {
                     string addMessage = string.Format("\n{0}", GHGlobal.GetCleanString(message));
+                    displayMessage = addMessage;
                     baseText.text += addMessage;
                     PartyPlayManager.instance.AddChattingLine(addMessage);
                 }
@@ -844,8 +846,8 @@ public class ChattingUI : MonoBehaviour
                 baseText.text = baseText.text.Substring(baseText.text.IndexOf('\n', 1));
             }
         }
-        // The floating line must stay a single row, so newlines are stripped. displayMessage is
-        // not touched by the ChatGroup cleaning, so the floating line shows the raw text.
+        // The floating line must stay a single row, so newlines are stripped. For ChatGroup,
+        // displayMessage holds the cleaned line that was added to the history.
         ShowMiniChatMessage(messageType, displayMessage.Replace("\n", string.Empty), chatModeEnum);
     }
 
