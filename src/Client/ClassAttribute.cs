@@ -224,7 +224,7 @@ namespace Client
 		{
 			int retValue = 0;
 			// Index i maps to stage slots with gaps: 0..39 stay, 40..49 become 60..69, 50 and
-			// above add 30. With 128 entries, i of 98 or more reads past the array.
+			// above add 30. Slots that would fall past the end of the array are not checked.
 			for (int i = 0; i < stageClearInfo.Length; ++i)
 			{
 				if (i >= 50)
@@ -238,6 +238,11 @@ namespace Client
 				else
 				{
 					retValue = i;
+				}
+
+				if (retValue >= stageClearInfo.Length)
+				{
+					break;
 				}
 
 				if (stageClearInfo[retValue] == 0)
