@@ -61,6 +61,7 @@ public class ControlExplanation : MonoBehaviour
         {
             bossRaidGroup.SetActive(true);
             btnClose.SetActive(true);
+            btnClose.GetComponent<Collider>().enabled = true;
             btnClose.transform.FindChild("Background").GetComponent<UISprite>().color = Color.white;
         }
     }
@@ -70,6 +71,7 @@ public class ControlExplanation : MonoBehaviour
         // Unity stops this coroutine if the popup is deactivated within three seconds.
         yield return new WaitForSeconds(3f);
         btnClose.SetActive(true);
+        btnClose.GetComponent<Collider>().enabled = true;
 
         btnClose.transform.FindChild("Background").GetComponent<UISprite>().color = Color.white;
     }
