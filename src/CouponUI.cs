@@ -40,8 +40,8 @@ public class CouponUI : GHSingleton<CouponUI, CouponUIAttribute>
 	private static bool receiveRecommenderInfo = false;
 
 	/// <summary>
-	/// -1 means nothing has been received yet. MessageConfirm treats both 0 and -1 as having no
-	/// recommender.
+	/// -1 means nothing has been received yet. MessageConfirm treats both 0 and -1, with no
+	/// recommender nickname, as having no recommender.
 	/// </summary>
 	private static long recommenderUserUID = -1L;
 
@@ -143,7 +143,7 @@ public class CouponUI : GHSingleton<CouponUI, CouponUIAttribute>
 		case CouponUI.CouponUIType.recommender:
 			// With no recommender registered, confirm submits the typed name; once one exists,
 			// confirm only closes.
-			if (CouponUI.recommenderUserUID == 0L || CouponUI.recommenderUserUID == -1L)
+			if ((CouponUI.recommenderUserUID == 0L || CouponUI.recommenderUserUID == -1L) && string.IsNullOrEmpty(CouponUI.recommenderUserNickname))
 			{
 				this.RecommendUserConfirm();
 			}
@@ -187,6 +187,7 @@ public class CouponUI : GHSingleton<CouponUI, CouponUIAttribute>
 		ConfirmUI.ShowOnlyConfirm(null, GetLoc.Get("_RegisterRecommend_Title"), string.Format(GetLoc.Get("초대_내용_보상획득"), 10), Modalable.ModalType.Modal, string.Empty, string.Empty, true);
 		// The local crystal balance goes up by the same 10 named in the reward message.
 		GHGlobal.instance.UserCrystal += 10;
+		CouponUI.recommenderUserNickname = this.sendName;
 		UnityEngine.Debug.Log(string.Format("recommenderUserUID={0}, recommenderUserNickname={1}, nCountRecommendMe={2}", CouponUI.recommenderUserUID, CouponUI.recommenderUserNickname, CouponUI.nCountRecommendMe));
 		// Switches to the registered view using the name just sent, along with the cached UID and
 		// count.
