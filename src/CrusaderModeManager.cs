@@ -348,6 +348,7 @@ public class CrusaderModeManager
             _info.hp = _hp;
             _request.crusadeGuardianDeploy.Add(_info);
         }
+        List<CRUSADE_GUARDIAN> _usedEnemies = new List<CRUSADE_GUARDIAN>();
         for (int i = 0; i < MatchModeManager.instance.enemyGuardians.Count; i++)
         {
             long _tUID = 0;			// 가디언 wUID
@@ -359,10 +360,11 @@ public class CrusaderModeManager
 
             foreach (CRUSADE_GUARDIAN _info in instance._GuardianEnemyInfos)
             {
-                // Enemies are matched by guardian type id (cid), so with two enemies of the same
-                // type both map to the first entry.
-                if (_info.cid == MatchModeManager.instance.enemyGuardians[i].GuardianID)
+                // Enemies are matched by guardian type id (cid); entries already matched are
+                // skipped, so two enemies of the same type map to distinct entries.
+                if (_info.cid == MatchModeManager.instance.enemyGuardians[i].GuardianID && !_usedEnemies.Contains(_info))
                 {
+                    _usedEnemies.Add(_info);
                     _tUID = _info.eid;
                     _nIndex = _info.deployIndex;
                     break;
