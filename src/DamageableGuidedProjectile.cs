@@ -100,7 +100,7 @@ public class DamageableGuidedProjectile : Damageable {
 		GameObject sideArrowObject = (GameObject)TG.Instantiate(gameObject, transform.position, transform.rotation);
 		sideArrowObject.transform.RotateAround(sideArrowObject.transform.position, Vector3.up, sideArrowAngle * index);
 		
-		DamageableProjectile sideDamageProjectile = sideArrowObject.GetComponent<DamageableProjectile>();
+		DamageableGuidedProjectile sideDamageProjectile = sideArrowObject.GetComponent<DamageableGuidedProjectile>();
 		sideDamageProjectile.beginDamageTime = beginDamageTime;
 		sideDamageProjectile.damageRange = damageRange;
 		sideDamageProjectile.targetMoveBack = targetMoveBack;
