@@ -84,10 +84,9 @@ public class DamageableOnTriggerEnter : MonoBehaviour
 			}
 		}
 		
-		// Assumes the hit object's root has an Attackable. If it doesn't, OnAttackPlayer receives
-		// null.
+		// The hit object's root may have no Attackable. In that case no damage is applied.
 		Attackable attackable = other.transform.root.GetComponent<Attackable>();
-		OnAttackPlayer(attackable);
+		if(attackable != null) OnAttackPlayer(attackable);
 	}
 	
 	protected bool IsInDamageRange(Attackable attackable)
@@ -124,6 +123,7 @@ public class DamageableOnTriggerEnter : MonoBehaviour
 						OnAttackPlayer(attackable);
 					}
 				}
+				Destroy(gameObject);
 			}
 				break;
 			}
