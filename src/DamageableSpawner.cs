@@ -138,6 +138,7 @@ public class DamageableSpawner : Damageable
 		if (ismonsterHit)
 		{
 			SpawnAttackEffect(secondEffectPosition);
+			Destroy(this.gameObject);
 			return;
 		}
 		else
