@@ -814,12 +814,10 @@ public class UPDATE_CHARACTER
         MsgStruct.AddMemoryStream(s, BitConverter.GetBytes(eid));
         MsgStruct.AddMemoryStream(s, BitConverter.GetBytes(nLev));
         MsgStruct.AddMemoryStream(s, BitConverter.GetBytes(nExp));
-        // Each of the 128 bytes goes out widened to a 2-byte short, so this section is 256 bytes
-        // on write, while ByteToClass reads it back as 128 single bytes. The two methods therefore
-        // do not round-trip, and anything written after this field would be read at the wrong
-        // offset.
+        // Each of the 128 entries goes out as a single byte, so this section is 128 bytes on
+        // write, matching the 128 single bytes ByteToClass reads back.
         for (int i = 0; i < 128; ++i)
-            MsgStruct.AddMemoryStream(s, BitConverter.GetBytes((short)arrayClearInfo[i]));
+            MsgStruct.AddMemoryStream(s, new byte[] { arrayClearInfo[i] });
 
         return s.ToArray();
     }
