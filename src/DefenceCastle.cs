@@ -16,7 +16,7 @@ public class DefenceCastle : MonoBehaviour
     /// <summary>
     /// 소환한 각 슬롯별 수호몬스터(0=Boss, 1~5=일반)
     /// </summary>
-    public GameObject[] spawnMonster = new GameObject[4];
+    public GameObject[] spawnMonster = new GameObject[6];
 
     /// <summary>
     /// 수호몬스터 ID별 슬롯 인덱스
