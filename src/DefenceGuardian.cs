@@ -6,7 +6,7 @@ using UnityEngine;
 public class DefenceGuardian : MonoBehaviour
 {
     /// <summary>
-    /// Cached scene references for one of the four slots, plus the model spawned into it.
+    /// Cached scene references for one of the five slots, plus the model spawned into it.
     /// </summary>
     public class GuardianSlotButton
     {
@@ -25,7 +25,7 @@ public class DefenceGuardian : MonoBehaviour
     /// Slot 0 is the boss and 1 to 4 the normal guardians, matching the ListType values cast to an
     /// index.
     /// </summary>
-    private readonly GuardianSlotButton[] guardianSlotButtons = new GuardianSlotButton[4];
+    private readonly GuardianSlotButton[] guardianSlotButtons = new GuardianSlotButton[5];
 
     private void OnDestroy()
     {
@@ -36,7 +36,7 @@ public class DefenceGuardian : MonoBehaviour
     {
         instance = this;
 
-        for (var i = 0; i < 4; i++)
+        for (var i = 0; i < guardianSlotButtons.Length; i++)
         {
             guardianSlotButtons[i] = new GuardianSlotButton();
             var currentGuardian = transform.FindChild(string.Format("Guardian{0}", i));
