@@ -86,14 +86,14 @@ public class DelayMonsterEffectSpawner : MonsterDamageable
 
         yield return new WaitForSeconds(preEffectDelayTime);
         // Stops if the object was destroyed during the wait.
-        if (object.Equals(m_go, null))
+        if (m_go == null)
         {
             yield break;
         }
 
         yield return new WaitForSeconds(delayTime);
 
-        if (object.Equals(m_go, null))
+        if (m_go == null)
         {
             yield break;
         }
