@@ -10,7 +10,7 @@ public class EnterGuideAttribute : GHSingletonAttribute
 /// Guide shown when the item bag or guardian storage is full. Each button relays a click by method
 /// name through SendMessageParent, so the Message* methods below must keep their names.
 /// </summary>
-public class EnterGuide : GHSingleton<EnterGuide, LevelUpAlarmAttribute>
+public class EnterGuide : GHSingleton<EnterGuide, EnterGuideAttribute>
 {
 	TextMesh titleText;
 	TextMesh guideText;
