@@ -754,10 +754,10 @@ public class DominateMode : MonoBehaviour
                 destroyEnemyDownTower = true;
                 break;
             case TowerPosition.LeftKing:
-                SetEndGame(true);
+                SetEndGame(s_regenDirection == RegenDirection.RightRide);
                 break;
             case TowerPosition.RightKing:
-                SetEndGame(false);
+                SetEndGame(s_regenDirection == RegenDirection.LeftSide);
                 break;
         }
         RefreshShowDistrictDeployArea();
@@ -1048,7 +1048,7 @@ public class DominateMode : MonoBehaviour
 
     /// <summary>
     /// This picks the next card from deck entries not currently shown in the icons. A draw of 0
-    /// returns guardianInfos[0] rather than canUseGuardian[0]. When every entry is shown, Next(0,
+    /// returns canUseGuardian[0] when it exists. When every entry is shown, Next(0,
     /// 0) yields 0, so the first deck entry is returned.
     /// </summary>
     private static Client.MatchGuardianInfo GetNextGuardian(List<Client.MatchGuardianInfo> guardianInfos, List<MatchAttackMonster> icons, System.Random _random)
@@ -1070,7 +1070,7 @@ public class DominateMode : MonoBehaviour
             {
                 Debug.LogError("guardianInfos.Count == 0");
             }
-            return guardianInfos[0];
+            return canUseGuardian.Count > 0 ? canUseGuardian[0] : guardianInfos[0];
         }
         else
         {
@@ -2452,7 +2452,7 @@ public class DominateMode : MonoBehaviour
     AttackTower GetAttackTower(short towerNetworkID)
     {
         // The same uid comparison as TowerInit, so IDs map back to the same towers.
-        bool enemyIsBigNetwork = enemyInfo.llUid < myInfo.llUid;
+        bool enemyIsBigNetwork = (enemyInfo.llUid < myInfo.llUid) == (s_regenDirection == RegenDirection.LeftSide);
         AttackTower destroyTower = null;
         if (enemyIsBigNetwork)
         {
@@ -2652,7 +2652,7 @@ public class DominateMode : MonoBehaviour
         }
         // The IDs are 1–3 for one side and 5–7 for the other, ordered by uid rather than by screen
         // side. OnReceive relies on tower IDs staying below 10.
-        bool enemyIsBigNetwork = enemyInfo.llUid < myInfo.llUid;
+        bool enemyIsBigNetwork = (enemyInfo.llUid < myInfo.llUid) == (s_regenDirection == RegenDirection.LeftSide);
         if (enemyIsBigNetwork)
         {
             SetNetworkID(TowerPosition.RightKing, 1);
