@@ -81,6 +81,8 @@ public class EffectRewardInfoUI : BasicMainUI<EffectRewardInfoUI, EffectRewardIn
     public void ShowUI(int _groupItemID, List<REWARD_OBJECT_SERVER> _rewardList)
     {
         List<int> deleteList = new List<int>();
+        var originalRewardList = new List<REWARD_OBJECT_SERVER>(_rewardList);
+        var mergedCounts = new Dictionary<int, int>();
 
         for (int i = 0; i < _rewardList.Count; ++i)
         {
@@ -106,7 +108,9 @@ public class EffectRewardInfoUI : BasicMainUI<EffectRewardInfoUI, EffectRewardIn
             var findData = _rewardList.Find(p => p.cid == deleteList[i]);
             // RemoveAll returns how many were removed, so three copies add 3; the first copy is
             // then appended back once, moving it to the end.
-            rewardCount += _rewardList.RemoveAll(p => p.cid == deleteList[i]);
+            int removedCount = _rewardList.RemoveAll(p => p.cid == deleteList[i]);
+            rewardCount += removedCount;
+            mergedCounts[deleteList[i]] = removedCount;
             _rewardList.Add(findData);
         }
 
@@ -124,9 +128,9 @@ public class EffectRewardInfoUI : BasicMainUI<EffectRewardInfoUI, EffectRewardIn
             // 그룹 데이터가 없을 경우 요청 후 다시 출력
             var itemList = new List<int>();
             itemList.Add(_groupItemID);
-            // The callback calls this method again with the already merged list, so the merge
-            // finds nothing new and rewardCount is 0 on that pass.
-            GroupItemDataManager.instance.SendGetGroupItemInfo(itemList, 1, (none) => { ShowUI(_groupItemID, _rewardList); });
+            // The callback calls this method again with the list as it was before merging, so the
+            // merge runs again and the counts are rebuilt on that pass.
+            GroupItemDataManager.instance.SendGetGroupItemInfo(itemList, 1, (none) => { ShowUI(_groupItemID, originalRewardList); });
 
             return;
         }
@@ -161,6 +165,9 @@ public class EffectRewardInfoUI : BasicMainUI<EffectRewardInfoUI, EffectRewardIn
 
             // Contents are drawn at half scale to fit the list rows.
             GroupItemBoxList[i].transform.localScale = new Vector3(0.5f, 0.5f, 1);
+            int mergedCount;
+            if (mergedCounts.TryGetValue(_rewardList[i].cid, out mergedCount) && 1 < mergedCount)
+                GroupItemBoxList[i].SetCount(mergedCount);
             GroupItemList[i].transform.Find("Name").GetComponent<UILabel>().text = GroupItemBoxList[i].m_ItemName;
         }
 
