@@ -131,8 +131,8 @@ public class EnemyBomb : MonoBehaviour, IRangeable, IDamageable
 
         foreach (MonsterFSM fsm in monsters)
         {
-            // Allied monsters are never damaged by this bomb.
-            if (fsm.isAlly) continue;
+            // Without Get_AtkInfo, allied monsters are never damaged by this bomb.
+            if (!isBombflexibleAtk && fsm.isAlly) continue;
 
             var distance = Vector3.Distance(fsm.transform.position, transform.position);
             if (distance < attackDistance + fsm.GetRadius())
@@ -158,7 +158,7 @@ public class EnemyBomb : MonoBehaviour, IRangeable, IDamageable
         {
             if (attackable == null)
             {
-                Debug.Log(attackable.ToString());
+                Debug.Log(attackable);
                 continue;
             }
 
