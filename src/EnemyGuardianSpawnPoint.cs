@@ -53,8 +53,7 @@ public class EnemyGuardianSpawnPoint : MonoBehaviour
 		if(EnemyGuardianSpawnPointMap.Count == 0)
 			return null;
 		
-		// The random number is used as a key, not a position, so this lookup only succeeds when
-		// the indices run 0..Count-1. With indices {1,2}, a roll of 0 throws KeyNotFoundException.
-		return EnemyGuardianSpawnPointMap[UnityEngine.Random.Range(0, EnemyGuardianSpawnPointMap.Count)];
+		// The random number is used as a position among the registered points, not as a key.
+		return new List<EnemyGuardianSpawnPoint>(EnemyGuardianSpawnPointMap.Values)[UnityEngine.Random.Range(0, EnemyGuardianSpawnPointMap.Count)];
 	}
 }
