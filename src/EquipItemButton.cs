@@ -294,17 +294,21 @@ public class EquipItemButton : MonoBehaviour
 
 					equipIcons[x.Key].bg.shader = StagePropertie.AlphaTest;
 					equipIcons[x.Key].bg.enabled = false;
+					equipIcons[x.Key].inventorySlotData = null;
 					
 					equipIcons[x.Key].enchantLabel.enabled = false;
 
-					// An empty weapon or armor slot hides both socket rows, since these buttons
-					// hold references to both.
-					if(x.Key == ITEM_TYPE.WEAPON || x.Key == ITEM_TYPE.ARMOR)
+					// An empty weapon or armor slot hides only its own socket row, though these
+					// buttons hold references to both.
+					if(x.Key == ITEM_TYPE.WEAPON)
 					{
 						equipIcons[x.Key].weaponSlots.SetActive(false);
 						equipIcons[x.Key].weaponGemSlot1.transform.parent.gameObject.SetActive(false);
 						equipIcons[x.Key].weaponGemSlot2.transform.parent.gameObject.SetActive(false);
 						equipIcons[x.Key].weaponGemSlot3.transform.parent.gameObject.SetActive(false);
+					}
+					if(x.Key == ITEM_TYPE.ARMOR)
+					{
 						
 						equipIcons[x.Key].armorSlots.SetActive(false);						
 						equipIcons[x.Key].armorGemSlot1.transform.parent.gameObject.SetActive(false);
