@@ -84,7 +84,7 @@ public class FollowGuardianCamera : MonoBehaviour
         }
         else if (this.cameraPosition == FollowGuardianCamera.CameraPosition.Free)
         {
-            this.chagePos = new Vector3(base.transform.position.x + this.followTarget.transform.position.x, base.transform.position.y, base.transform.position.z + this.followTarget.transform.position.z);
+            this.chagePos = new Vector3(this.addPosX + this.followTarget.transform.position.x, base.transform.position.y, this.addPosZ + this.followTarget.transform.position.z);
             base.transform.position = this.chagePos;
         }
     }
