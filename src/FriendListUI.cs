@@ -734,6 +734,7 @@ public class FriendListUI : GHSingleton<FriendListUI, FriendListUIAttribute>
 				{
 					nickName = GHGlobal.instance.friendInfos[i].userNickName;
 					flag = true;
+					break;
 				}
 				else
 				{
