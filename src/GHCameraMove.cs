@@ -314,16 +314,18 @@ public class GHCameraMove : MonoBehaviour
 	{
 		if (m_go == null) return;
 				
-		// This also ends a Start coroutine that is still waiting, so any step after its waits does
-		// not run.
-		StopAllCoroutines();		
-		StartCoroutine(SetChildAnimation(startDelay, clip));
+		// Only a previous camera move is ended; a Start coroutine that is still waiting keeps
+		// running.
+		if (cameraMoveCoroutine != null) StopCoroutine(cameraMoveCoroutine);
+		cameraMoveCoroutine = StartCoroutine(SetChildAnimation(startDelay, clip));
 	}
+	
+	private Coroutine cameraMoveCoroutine;
 	
 	public void StartCameraMove(float startDelay, AnimationClip clip, float cameraMoveTime)
 	{
-		StopAllCoroutines();		
-		StartCoroutine(SetChildAnimation(startDelay, clip, cameraMoveTime));
+		if (cameraMoveCoroutine != null) StopCoroutine(cameraMoveCoroutine);
+		cameraMoveCoroutine = StartCoroutine(SetChildAnimation(startDelay, clip, cameraMoveTime));
 	}
 
 	
