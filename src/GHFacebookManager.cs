@@ -224,7 +224,7 @@ public class GHFacebookManager : MonoBehaviour
 		Dictionary<string, object> dictionaryResult = dataResult as Dictionary<string, object>;
 
 		// 친구가 없을 때, 데이터를 가져오지 못하기 때문에...
-		if( !dictionaryResult.ContainsKey("data") )
+		if( dictionaryResult == null || !dictionaryResult.ContainsKey("data") )
 		{
 			return;
 		}
@@ -300,10 +300,11 @@ public class GHFacebookManager : MonoBehaviour
 		List<object> friends = dictionaryResult["to"] as List<object>;			
 		//##############################################################		
 		
+		appRequestIDList.Clear();
 		for( int i = 0; i < friends.Count; i++)
 		{
-			// These IDs are only ever appended, so each filter pass below also re-scans invitees
-			// from earlier requests.
+			// The list holds only the invitees of this request, so the filter pass below scans
+			// them alone.
 			appRequestIDList.Add( friends[i].ToString() );
 		}
 		FilterDontInstalledFriends();
@@ -314,6 +315,7 @@ public class GHFacebookManager : MonoBehaviour
 		if(GHGlobal.ShowDebugLog)
 		Debug.Log("FilterDontInstalledFriends");
 
+		appRequestDontInstalledIDList.Clear();
 		for( int count = 0; count < appRequestIDList.Count; count++)
 		{
 			// An invitee missing from friendIDList counts as not installed.
