@@ -635,7 +635,7 @@ public partial class GHGlobal : MonoBehaviour
 
 				if(bufferList[checkIndex].GetComponent<AudioSource>().priority < priority)
 				{
-					playPossibleIndex = i;
+					playPossibleIndex = checkIndex;
 				}
 			}
 		}
