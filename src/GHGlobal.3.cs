@@ -174,9 +174,8 @@ public partial class GHGlobal : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Deletes only files one directory level below the cache folder; files directly in the folder
-	/// are not visited. The deletion rule comes from cacheImageDeleteType, and NoDelete returns
-	/// before any file access.
+	/// Deletes files directly in the cache folder and one directory level below it. The deletion
+	/// rule comes from cacheImageDeleteType, and NoDelete returns before any file access.
 	/// </summary>
 	public static void DeleteCacheTexture(DeleteCacheTextureTiming deleteCacheTextureTiming)
 	{
@@ -188,7 +187,8 @@ public partial class GHGlobal : MonoBehaviour
 		if (Directory.Exists(folderPath) == false)
 			return;
 		DirectoryInfo di = new DirectoryInfo(folderPath);
-		DirectoryInfo[] dia = di.GetDirectories();
+		List<DirectoryInfo> dia = new List<DirectoryInfo>(di.GetDirectories());
+		dia.Add(di);
 		foreach(DirectoryInfo d in dia)
 		{
 			FileInfo[] fia = d.GetFiles();
@@ -274,7 +274,13 @@ public partial class GHGlobal : MonoBehaviour
 			Directory.Delete(imgPath);
 			return;
 		}
-		WWW inventoryItemtexture = new WWW(string.Format("file://{0}", imgPath)); desTexture.mainTexture = inventoryItemtexture.texture;
+		WWW inventoryItemtexture = new WWW(string.Format("file://{0}", imgPath)); instance.StartCoroutine(LoadTextureCo(inventoryItemtexture, desTexture));
+	}
+
+	private static IEnumerator LoadTextureCo(WWW www, UITexture desTexture)
+	{
+		yield return www;
+		desTexture.mainTexture = www.texture;
 	}
 
 	/// <summary>
@@ -847,13 +853,13 @@ public partial class GHGlobal : MonoBehaviour
 	}
 
 	/// <summary>
-	/// An equip prompt appears only if the bought item can be equipped by the starting class.
+	/// An equip prompt appears only if the bought item can be equipped by the selected character.
 	/// Potions get their own wording. Otherwise buyItem is released immediately.
 	/// </summary>
 	private void EquipCB(ConfirmUI.QueryType queryType)
 	{
 		bool isExistAttribute = buyItem != null && buyItem.attribute != null;
-		bool isEquip = isExistAttribute && ItemInfoBox.IsEquipableItem(buyItem.attribute, instance.userInfo.startCharacterClassType, true);
+		bool isEquip = isExistAttribute && ItemInfoBox.IsEquipableItem(buyItem.attribute, MenuMainCastle.SelectCharacterType, true);
 		if (isEquip) // Equip이 바로 클릭하는게 나을것 같아서 확인 절차를 추가
 		{
 			if (buyItem.attribute.StoreTapType == GlobalData.ItemLobbyUiTabType.POTION)
