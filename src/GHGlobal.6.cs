@@ -26,7 +26,7 @@ public partial class GHGlobal : MonoBehaviour
         DateTime currDate = GetCurrentRealDateTime();
         DateTime tommorowCurrDate = currDate.AddDays(1);
         DateTime endSettleTime = eventList.nEventEndTime_Hour < currDate.Hour
-            && eventList.nEventEndTime_Minute < currDate.Minute
+            || (eventList.nEventEndTime_Hour == currDate.Hour && eventList.nEventEndTime_Minute < currDate.Minute)
             ? tommorowCurrDate : currDate;
         startDungeonEventTime = new DateTime(
             endSettleTime.Year,
