@@ -174,6 +174,8 @@ public partial class GHGlobal : MonoBehaviour
 	public static float GetCodeTableReturnFloatValue (string _group, string _code, int _i = 0)
 	{
 		float result = 0;
+		if (CodeMGR.GetCode (_group, _code, true) == null)
+			return 0;
 		string e = CodeMGR.GetCode (_group, _code, true) [_i];
 		if (string.IsNullOrEmpty (e))
 			return 0;
@@ -188,6 +190,8 @@ public partial class GHGlobal : MonoBehaviour
 	{
 		
 		int result = 0;
+		if (CodeMGR.GetCode (_group, _code, true) == null)
+			return 0;
 		string e = CodeMGR.GetCode (_group, _code, true) [_i];
 		
 		if (string.IsNullOrEmpty (e))
@@ -201,6 +205,8 @@ public partial class GHGlobal : MonoBehaviour
 
 	public static string GetCodeTableReturnStringValue (string _group, string _code, int _i = 0)
 	{
+		if (CodeMGR.GetCode (_group, _code, true) == null)
+			return string.Empty;
 		string e = CodeMGR.GetCode (_group, _code, true) [_i];
 		
 		if (string.IsNullOrEmpty (e))
