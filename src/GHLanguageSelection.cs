@@ -101,9 +101,11 @@ public class GHLanguageSelection: GHSingleton< GHLanguageSelection, GHLanguageSe
 			SetDefaultCheck(checkboxChineseS);			
 			CheckMessageSelectionChineseS();
 			break;
-		// JP also maps to Traditional Chinese here; the Japanese checkbox is never the default.
+		case "JP":
+			SetDefaultCheck(checkboxJapanese);
+			CheckMessageSelectionJapanese();
+			break;
 		case "TW":	// 대만,중국,홍콩
-		case "JP":	
 		case "HK":
 		case "MO":
 			SetDefaultCheck(checkboxChineseT);			

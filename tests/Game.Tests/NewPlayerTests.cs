@@ -76,11 +76,11 @@ namespace Game.Tests
 		}
 
 		// The first run checks the device country's language; countries without their own language
-		// (and an unknown "ZZ") get English, Japan gets Traditional Chinese.
+		// (and an unknown "ZZ") get English.
 		[Theory]
 		[InlineData("KR", "Korean")]
 		[InlineData("CN", "ChineseS")]
-		[InlineData("JP", "ChineseT")]
+		[InlineData("JP", "Japanese")]
 		[InlineData("HK", "ChineseT")]
 		[InlineData("LA", "Thai")]
 		[InlineData("ZZ", "English")]
