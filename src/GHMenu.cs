@@ -136,7 +136,8 @@ public class GHMenu : MonoBehaviour
 	}
 
 	//모드타입이 상점인지 확인용 변수
-	public bool ShopUIOpen { get { return ShopUIOpen; } }
+	private bool shopUIOpen;
+	public bool ShopUIOpen { get { return shopUIOpen; } }
 	public void ToggleFullscreen()
 	{
 		GHGlobal.instance.ToggleVisibleDebugInfo();
@@ -247,6 +248,12 @@ public class GHMenu : MonoBehaviour
 		}
 
 		UIManager.instance.SetCurrentMenu(UIManager.MenuType.Menu);
+
+		if (Player.SelectPlayer)
+		{
+			keepLookAtLockState = Player.SelectPlayer.moveControll.LockLookAt;
+			keepActionLockState = Player.SelectPlayer.LockAction;
+		}
 
 		// menu info
 		// 무한 대전의 경우 따로 설정
@@ -420,7 +427,11 @@ public class GHMenu : MonoBehaviour
 
 	IEnumerator isVisbleOn()
 	{
-		yield return new WaitForSeconds(1f);
+		float revealTime = Time.realtimeSinceStartup + 1f;
+		while (Time.realtimeSinceStartup < revealTime)
+		{
+			yield return null;
+		}
 
 		GlobalData.DungeonAttribute stageInfo = GlobalData.instance.dungeonAttributeMap[GHStage.instance.stageID];
 		stageName.text = string.Format("{0}", GetLoc.Get(stageInfo.DungeonName));
