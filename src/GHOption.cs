@@ -19,6 +19,7 @@ public class GHOption : MonoBehaviour
         private int originalQuality = 2;
         private float originalVolumn = 1.0f;
         private string originalRes = "1024 x 768";
+        private string selectedRes = "1024 x 768";
         private bool originalFullscreen;
 
         private GameObject fullScreenResList;
@@ -44,6 +45,7 @@ public class GHOption : MonoBehaviour
 				if(GHGlobal.ShowDebugLog)
                 	Debug.Log("Warning");
                 GameObject.Destroy(gameObject);
+                return;
             }
 				 
 			instance = this;
@@ -76,8 +78,8 @@ public class GHOption : MonoBehaviour
             }
 
             HideOption();
-            // Enabled only after setup, so checkbox events raised while the UI is built do not
-            // overwrite originalFullscreen.
+            // Enabled only after setup, so checkbox events raised while the UI is built are
+            // ignored.
             checkBoxChangeable = true;
 		}
 
@@ -87,9 +89,10 @@ public class GHOption : MonoBehaviour
 			// The volume changes live while the slider moves; Cancel resets it to originalVolumn.
 			AudioListener.volume = volume;
 		}
+        private bool shopUIOpen;
         public bool ShopUIOpen
         {
-            get { return ShopUIOpen; }
+            get { return shopUIOpen; }
         }
         public void ToggleVisible()
         {
@@ -205,6 +208,7 @@ public class GHOption : MonoBehaviour
  			}
 			
             originalRes = w + " x " + h;
+            selectedRes = originalRes;
             originalQuality = QualitySettings.GetQualityLevel();
             originalFullscreen = Screen.fullScreen;
             originalVolumn = AudioListener.volume;
@@ -224,8 +228,8 @@ public class GHOption : MonoBehaviour
 
             if (fullScreenCheckbox.isChecked)
             {
-                string[] size = originalRes.Split(' ');
-                // originalRes always has the form "W x H", so splitting on spaces gives width at
+                string[] size = selectedRes.Split(' ');
+                // selectedRes always has the form "W x H", so splitting on spaces gives width at
                 // [0] and height at [2]; "1280 x 720" becomes 1280 and 720. The popup entries and
                 // KeepSetting must keep this format or int.Parse fails.
                 Screen.SetResolution(int.Parse(size[0]), int.Parse(size[2]), true);// Full screen (size[1] is x)
@@ -242,7 +246,7 @@ public class GHOption : MonoBehaviour
         {
             // Trimming keeps the stored string splittable into exactly three parts.
             getMessage = getMessage.Trim();
-            originalRes = getMessage;
+            selectedRes = getMessage;
         }
 
         public void Cancle()
@@ -272,7 +276,6 @@ public class GHOption : MonoBehaviour
             // Ignores events fired before Start has finished.
             if(!checkBoxChangeable)
                 return;
-            originalFullscreen = state;
             if (fullScreenResList)
             {
                 if (state)
