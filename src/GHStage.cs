@@ -729,7 +729,7 @@ public class GHStage : MonoBehaviour
                     {
                         continue;
                     }
-                    if (dropIndex == spawnCount)
+                    if (dropIndex == spawnCount - 1)
                     {
                         dropIndex = 0;
                     }
@@ -2043,7 +2043,10 @@ public class GHStage : MonoBehaviour
                     {
                         Player.SelectPlayer.transform.position += networkActorPos[index];
                     }
-                    PartyPlayManager.instance.UserInfoList[index].player = player;
+                    if (index != -1)
+                    {
+                        PartyPlayManager.instance.UserInfoList[index].player = player;
+                    }
                 }
             }
             else
@@ -2423,7 +2426,7 @@ public class GHStage : MonoBehaviour
 
     /// <summary>
     /// Only one item buff effect is kept per player, so the previous one is destroyed. The stats
-    /// are applied now and removed after continueTime by calling again with the value negated.
+    /// are applied now and removed after continueTime by calling again with a zero value.
     /// </summary>
     IEnumerator StartBuffTimer(Player player, GlobalData.SkillOption skillOption, GlobalData.OptionOperator optionOperator, float optionValue, float continueTime)
     {
@@ -2463,12 +2466,12 @@ public class GHStage : MonoBehaviour
 
         Destroy(newEffect, continueTime);
         yield return new WaitForSeconds(continueTime);
-        CalcurateSkillOption(player, skillOption, optionOperator, -optionValue);
+        CalcurateSkillOption(player, skillOption, optionOperator, 0f);
     }
 
     /// <summary>
-    /// Every skill buff sum and multiplier is zeroed before the one option is applied, so only the
-    /// most recent buff's stat is in effect.
+    /// Every skill buff sum is zeroed and every multiplier set back to 1 before the one option is
+    /// applied, so only the most recent buff's stat is in effect.
     /// </summary>
     private static void CalcurateSkillOption(Player player, GlobalData.SkillOption skillOption, GlobalData.OptionOperator optionOperator, float optionValue)
     {
@@ -2482,16 +2485,17 @@ public class GHStage : MonoBehaviour
         player.skillBuffSumCritical = 0f;
         player.skillBuffSumDodge = 0f;
         player.skillBuffSumAllStat = 0f;
-        player.skillBuffMultiplyMaxHp = 0f;
-        player.skillBuffMultiplyMaxSp = 0f;
-        player.skillBuffMultiplyAttackDamage = 0f;
-        player.skillBuffMultiplyDefence = 0f;
-        player.skillBuffMultiplyMoveSpeed = 0f;
-        player.skillBuffMultiplyHpRegen = 0f;
-        player.skillBuffMultiplySpRegen = 0f;
-        player.skillBuffMultiplyCritical = 0f;
-        player.skillBuffMultiplyDodge = 0f;
-        player.skillBuffMultiplyAllStat = 0f;
+        player.skillBuffSumAddFixedDamage = 0f;
+        player.skillBuffMultiplyMaxHp = 1f;
+        player.skillBuffMultiplyMaxSp = 1f;
+        player.skillBuffMultiplyAttackDamage = 1f;
+        player.skillBuffMultiplyDefence = 1f;
+        player.skillBuffMultiplyMoveSpeed = 1f;
+        player.skillBuffMultiplyHpRegen = 1f;
+        player.skillBuffMultiplySpRegen = 1f;
+        player.skillBuffMultiplyCritical = 1f;
+        player.skillBuffMultiplyDodge = 1f;
+        player.skillBuffMultiplyAllStat = 1f;
         switch (skillOption)
         {
             case GlobalData.SkillOption.HPMax:
