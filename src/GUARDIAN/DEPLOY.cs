@@ -62,7 +62,7 @@ namespace GUARDIAN
 			this.nEquipRuneLev4 = GI.RuneLevel4;
 		}
 		
-		public DEPLOY(byte[] data, ref int bytePosition)
+		public DEPLOY(byte[] data, ref int bytePosition) : this()
 		{			
 			ByteToClass(data, ref bytePosition);
 		}
