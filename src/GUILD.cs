@@ -100,8 +100,7 @@ public class DATA_GUILD_INFO
 		eidGuild = TG.ByteToENTITY_ID(data, ref bytePosition);
 
 		nClass = TG.ByteToint(data, ref bytePosition);
-		// Reads the name as a fixed-size char array, but ToByte writes it with the variable-size
-		// encoder, so bytes from ToByte do not round-trip through this method.
+		// Reads the name as a fixed-size char array, matching the fixed-size encoder in ToByte.
 		strGuildName = TG.ByteToFixedSizeUnicodeCharArray(data, ref bytePosition, GUILD.CHAR_GUILDNAME_NOT_NULL_SIZE);
 		nLevel = TG.ByteToint(data, ref bytePosition);
 		timeAttendance.ByteToClass(data, ref bytePosition);
@@ -126,7 +125,7 @@ public class DATA_GUILD_INFO
 		Server.MsgStruct.AddMemoryStream(output, System.BitConverter.GetBytes(eidGuild));
 
 		Server.MsgStruct.AddMemoryStream(output, System.BitConverter.GetBytes(nClass));
-		Server.MsgStruct.AddMemoryStream(output, TG.ToByteVariableSizeUnicodeCharArray(strGuildName));
+		Server.MsgStruct.AddMemoryStream(output, TG.ToByteFixedSizeUnicodeCharArray(strGuildName, GUILD.CHAR_GUILDNAME_NOT_NULL_SIZE));
 		Server.MsgStruct.AddMemoryStream(output, System.BitConverter.GetBytes(nLevel));
 		Server.MsgStruct.AddMemoryStream(output, timeAttendance.ToByte());
 		Server.MsgStruct.AddMemoryStream(output, timeLastUnjoin.ToByte());
