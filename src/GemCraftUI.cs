@@ -191,7 +191,7 @@ public class GemCraftUI : GHSingleton<GemCraftUI, GemCraftUIAttribute>
 			                  this._GemSlot1Icon,
 			                  this._GemSlot1IconBG,
 			                  (int)this._InventorySlotData.leftStyle,
-			                  (int)this._InventorySlotData.eidGemLeftStyle );
+			                  this._InventorySlotData.eidGemLeftStyle );
 			
 			break;
 		case GemCraftUI.SlotType.Mid:
@@ -207,7 +207,7 @@ public class GemCraftUI : GHSingleton<GemCraftUI, GemCraftUIAttribute>
 				this._GemSlot2Icon     ,
 				this._GemSlot2IconBG   ,
 				(int)this._InventorySlotData.midStyle,
-				(int)this._InventorySlotData.eidGemMidStyle );
+				this._InventorySlotData.eidGemMidStyle );
 			break;
 		case GemCraftUI.SlotType.Right:
 			this.SloatSetting(
@@ -222,7 +222,7 @@ public class GemCraftUI : GHSingleton<GemCraftUI, GemCraftUIAttribute>
 				this._GemSlot3Icon     ,
 				this._GemSlot3IconBG   ,
 				(int)this._InventorySlotData.rightStyle,
-				(int)this._InventorySlotData.eidGemRightStyle );
+				this._InventorySlotData.eidGemRightStyle );
 			break;
 		}
 		
@@ -254,7 +254,7 @@ public class GemCraftUI : GHSingleton<GemCraftUI, GemCraftUIAttribute>
 	                          UITexture  p_GemSlotIcon,
 	                          UITexture  p_GemSlotIconBG,
 	                          int p_GemStyle,
-	                          int p_eidGemStyle
+	                          long p_eidGemStyle
 	                          )
 	{
 		// Style 0 means the socket has no frame: it shows the Empty group with its background at
