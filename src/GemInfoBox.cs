@@ -340,13 +340,13 @@ public class GemInfoBox : GHSingleton<GemInfoBox, GemInfoBoxAttribute>
 			switch (this.slotNum)
 			{
 			case 1:
-				num = (int)this.gemInventorySlotData.itemUID;
+				num = this.gemInventorySlotData.itemUID;
 				break;
 			case 2:
-				num2 = (int)this.gemInventorySlotData.itemUID;
+				num2 = this.gemInventorySlotData.itemUID;
 				break;
 			case 3:
-				num3 = (int)this.gemInventorySlotData.itemUID;
+				num3 = this.gemInventorySlotData.itemUID;
 				break;
 			default:
 				UnityEngine.Debug.Log("error");
