@@ -82,8 +82,8 @@ public class GetItemWindow : GHSingleton<GetItemWindow, GetItemWindowAttribute>
         // lines aligned.
         if (runeInfoAttribute.Value1 > 0)
         {
-            statName.text += StringConverter.ConvertRuneOption(runeInfoAttribute.OptionType1);
-            statValue.text += String.Format("{0:n0}%", runeInfoAttribute.Value1);
+            statName.text += StringConverter.ConvertRuneOption(runeInfoAttribute.OptionType1) + "\n";
+            statValue.text += String.Format("{0:n0}%\n", runeInfoAttribute.Value1);
         }
         if (runeInfoAttribute.Value2 > 0)
         {
