@@ -204,7 +204,9 @@ public class GetRewardWindow : MonoBehaviour
         // Callback runs before hiding, so it sees the window still active.
         if (_cbClose != null)
         {
-            _cbClose.Invoke();
+            Action cb = _cbClose;
+            _cbClose = null;
+            cb.Invoke();
         }
 
         gameObject.SetActive(false);
