@@ -98,8 +98,9 @@ public class GlobalConfirmUI : MonoBehaviour
         // Does nothing when no callback is set, and the popup is not closed here.
         if(fnCancel != null)
         {
-            fnCancel();
+            Action fn = fnCancel;
             Clear(); // 콜백이 또 콜할수도 있으니까 먼저 넘겨주고 처리
+            fn();
         }
     }
 
@@ -107,8 +108,9 @@ public class GlobalConfirmUI : MonoBehaviour
     {   // 특별한 경우가 많음을 가정한 설계는 아니고, 단순하게 set된 펑션 포인터를 실행시키는 정도다.
         if(fnConfirm != null)
         {
-            fnConfirm();
+            Action fn = fnConfirm;
             Clear(); // 콜백이 또 콜할수도 있으니까 먼저 넘겨주고 처리
+            fn();
         }
     }
 }
