@@ -1691,7 +1691,7 @@ public partial class GlobalData : MonoBehaviour {
             this.monsterSkillDamageRatio = skillDamageRatio;
             this.guardianSkillDamageRatio = guardianSkillDamageRatio;
             this.prefabName = prefabName.Trim(new char[] { ' ', '?' });
-            this.guardianName = prefabName.Remove(prefabName.Length - 1);
+            this.guardianName = this.prefabName.Remove(this.prefabName.Length - 1);
             this.guardianName += "G";
             this.iconIndex = iconIndex.Trim(new char[] { ' ', '?' });
             this.guardianExp = guardianExp;
