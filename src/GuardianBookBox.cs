@@ -38,6 +38,7 @@ public class GuardianBookBox : MonoBehaviour
 	GlobalData.GuardianAttribute guardianCollectRateAttribute;
 
 	UITexture uITexture;
+	List<UITexture> uITextures = new List<UITexture>();
 	#endregion
 	
 	#region Methods			
@@ -54,7 +55,10 @@ public class GuardianBookBox : MonoBehaviour
 			SelectSlot.instance.transform.parent = transform.parent.transform;
 		}
 
-		GHGlobal.Release(uITexture);
+		foreach(UITexture tex in uITextures)
+		{
+			GHGlobal.Release(tex);
+		}
 	}
 	
 	internal float Init(SortedDictionary<int, int> guardianList, KeyValuePair<string, string> _Name)
@@ -254,9 +258,10 @@ public class GuardianBookBox : MonoBehaviour
 	
 	private void ChangeGuardianSprite(ref int collectedCount, int guardianID, GameObject go, MonsterType GuardianType)
 	{
-		// Each call replaces the stored texture field, so OnDestroy releases only the texture of
-		// the last icon built.
+		// Each call replaces the stored texture field; every icon's texture is also kept in a list
+		// that OnDestroy releases.
 		uITexture = go.AddComponent<UITexture>();
+		uITextures.Add(uITexture);
 
 		go.SetActive(true);
 
