@@ -988,7 +988,7 @@ public class GuardianBox : MonoBehaviour
         }
         else if (!isSelectOK)
         {
-            StartCoroutine(isListSelectOK());
+            StartCoroutine(isMenuAttackMonsterListSelectOK());
         }
 
         if (GHSingleton<MyGuardianListMenuAttackMonster, MyGuardianListMenuAttackMonsterAttribute>.IsInitInstance)
@@ -1033,6 +1033,16 @@ public class GuardianBox : MonoBehaviour
 		yield return new	WaitForSeconds(1f);
 		
 		GHSingleton<MyGuardianList, MyGuardianListAttribute>.instance.Change_isSelectOK(true);
+	}
+
+	/// <summary>
+	/// Re-enables selection on the attack-monster list one second after a blocked tap.
+	/// </summary>
+	private	IEnumerator	isMenuAttackMonsterListSelectOK()
+	{
+		yield return new	WaitForSeconds(1f);
+		
+		GHSingleton<MyGuardianListMenuAttackMonster, MyGuardianListMenuAttackMonsterAttribute>.instance.Change_isSelectOK(true);
 	}
 	
 	/// <summary>
