@@ -324,6 +324,9 @@ public class GuardianBox_General : Boxinterface
             spriteName = "IconStarAwake";
         }
 
+        for (int i = starMaxValue; i < m_StarGrades.Length; i++)
+            m_StarGrades[i].gameObject.SetActive(false);
+
         for (int i = 0; i < starMaxValue; i++)
         {
             m_StarGrades[i].spriteName = i >= guardianStarValue ? "iconStarOff" : spriteName;
@@ -352,6 +355,9 @@ public class GuardianBox_General : Boxinterface
 
         if (_faceRect != null)
         {
+            foreach (var effect in effectList)
+                Object.Destroy(effect);
+            effectList.Clear();
             _faceRect.spriteName = guardianFaceRectName;
             _faceRect.MakePixelPerfect();
             if (_awakeLevel > 0)
