@@ -838,13 +838,13 @@ public class GuardianCompose : GHSingleton<GuardianCompose, GuardianComposeAttri
 				textHpAdd.text = string.Format("{0:n0}", nextHp);
 
 				// Quest progress counts only when the quest's category matches the guardian's star
-				// grade and the stored level, already set to the server result, equals the cap.
+				// grade and the level just reached equals the cap.
 				if(GHGlobal.instance.userInfo.mainQuestInfo.guardianUpgradeComplete.IngQuest())
 				{
 					GlobalData.GuardianAttribute guardianAttribute = GlobalData.instance.guardianCollectRateAttributeMap[guardianInfo.guardianID];
 					int materialStarGrade = guardianAttribute.StarGrade;
 					if(GHGlobal.instance.userInfo.mainQuestInfo.guardianUpgradeComplete.CategoryType == materialStarGrade &&
-					   guardianInfo.lev == allowMaxLevel)
+					   curLevel == allowMaxLevel)
 					{
 						GHGlobal.instance.userInfo.mainQuestInfo.guardianUpgradeComplete.ProgressValue += 1;
 					}
