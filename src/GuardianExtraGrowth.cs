@@ -428,12 +428,22 @@ public class GuardianExtraGrowth : GHSingleton<GuardianExtraGrowth, GuardianExtr
 			___currentExp+=ga.ExceedGuardianAddExp;
 		}
 
-		// This allows only one level-up, unlike the while loop in RefreshExpGauge, so material exp
-		// that covers several levels counts here as a single level.
-		if(___currentExp>=___RequireExp)
+		// This allows several level-ups, like the while loop in RefreshExpGauge, so material exp
+		// that covers several levels counts here as that many levels.
+		while(___currentExp>=___RequireExp)
 		{
 			___currentExp-= ___RequireExp;
 			++___currentLevel;
+
+			if (___currentLevel>11)
+			{
+				___codetag = string.Format("Exp{0}",11);
+			}
+			else
+			{
+				___codetag = string.Format("Exp{0}",___currentLevel);
+			}
+			___RequireExp = float.Parse(CodeMGR.GetCode("ExceedGuardian", ___codetag)[0]);
 		}
 
 		// Full means the projected level has reached the number of exceed steps defined for this
