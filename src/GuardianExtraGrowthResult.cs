@@ -153,11 +153,14 @@ public class GuardianExtraGrowthResult : BasicMainUI<GuardianExtraGrowthResult, 
 			GlobalData.GuardianExceedInfo exceedInfo = currentExceedAttribute.guardianExceedInfoList [i];
 
 			if (!GlobalData.instance.exceedValueAttributeMap.ContainsKey (exceedInfo.exceedName)) {
+				listCurrentGuardianExceedValue.Add (null);
 				continue;
 			}
 
 			if (GlobalData.instance.exceedValueAttributeMap [exceedInfo.exceedName] [exceedInfo.exceedIndex] != null) {
 				listCurrentGuardianExceedValue.Add (GlobalData.instance.exceedValueAttributeMap[exceedInfo.exceedName][exceedInfo.exceedIndex]);
+			} else {
+				listCurrentGuardianExceedValue.Add (null);
 			}
 		}
 
@@ -170,7 +173,7 @@ public class GuardianExtraGrowthResult : BasicMainUI<GuardianExtraGrowthResult, 
 
 		for (int i = 0; i < diffLevel.Count; i++) {
 
-			if (listCurrentGuardianExceedValue [diffLevel [i]] == null) {
+			if (diffLevel [i] >= listCurrentGuardianExceedValue.Count || listCurrentGuardianExceedValue [diffLevel [i]] == null) {
 				continue;
 			}
 
