@@ -63,7 +63,7 @@ public class GuildManagementItem :MonoBehaviour
 	
 	void RefreshUI()
 	{
-		_PlayerName.text = string.Format( _MemberInfo.strNickname );
+		_PlayerName.text = _MemberInfo.strNickname;
 		
 		GlobalData.MonsterAttribute monsterAttribute = GlobalData.GetMonsterAttributeByGuardianID(_MemberInfo.nGuardianID);
 		GlobalData.GuardianAttribute guardianAttribute = GlobalData.GetGuardianAttributeByGuardianID(_MemberInfo.nGuardianID);
