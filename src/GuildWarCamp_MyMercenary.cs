@@ -75,6 +75,7 @@ public class GuildWarCamp_MyMercenary : GHSingleton<GuildWarCamp_MyMercenary, Gu
         {
             selectedBox.DestroyBottomGuardianBox();
         }
+        mercenaryGuardianID = 0;
     }
 
     public void Init()
