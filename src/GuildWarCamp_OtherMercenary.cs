@@ -227,12 +227,12 @@ public class GuildWarCamp_OtherMercenary : GHSingleton<GuildWarCamp_OtherMercena
         // Borrowing is allowed only in the BATTLE phase. Any other phase shows an error instead.
         if (GuildWarManager.instance.guildwarScheduleState == GuildWarManager.GuildWar_Schedule_State.GuildWar_Schedule_State_BATTLE)
         {
-            ServerMessage.instance.GuildWarUseCampGuardian(selectedFriendMercenary.eid, Definition.Protocol.CGNETMESSAGE_RESULT_GUILDWAR_USE_CAMP_GUARDIAN, (byte[] datas) =>
+            var requestedEid = selectedFriendMercenary.eid;
+            ServerMessage.instance.GuildWarUseCampGuardian(requestedEid, Definition.Protocol.CGNETMESSAGE_RESULT_GUILDWAR_USE_CAMP_GUARDIAN, (byte[] datas) =>
             {
-                // The local borrow record changes only in the success callback. It reads
-                // selectedFriendMercenary at reply time, so a selection changed while waiting is
-                // the one stored.
-                GHSingleton<GuildWarInfo, GuildWarInfoAttribute>.instance.myGuildMemberInfo.eidUseCampGuardian = selectedFriendMercenary.eid;
+                // The local borrow record changes only in the success callback. It stores the
+                // eid that was sent, so a selection changed while waiting does not affect it.
+                GHSingleton<GuildWarInfo, GuildWarInfoAttribute>.instance.myGuildMemberInfo.eidUseCampGuardian = requestedEid;
 
                 ConfirmUI.ShowOnlyConfirm(null, GetLoc.Get("_GuildWarOtherMercenary_Title"), GetLoc.Get("_GuildWarOtherMercenary_Explanation"), Modalable.ModalType.Modal, string.Empty, string.Empty, true);
             });
