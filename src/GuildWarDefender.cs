@@ -978,13 +978,12 @@ public class GuildWarDefender : MonoBehaviour
 		if (selectedGuardianList.ContainsKey(_info))
 		{
 			selectedGuardianList[_info].SetActive(false);
-			selectedGuardianList.Remove(_info);
 
-			// Slots are matched by monsterID against the guardian's attribute Id. The cost is
+			// Slots are matched by the check mark this guardian was given on selection. The cost is
 			// subtracted for each matching slot and clamped at zero.
 			for (int i = 0; i < selectedBox.Length; ++i)
 			{
-				if (selectedBox[i].monsterID == _info.monsterAttribute.Id)
+				if (checkMark[i] == selectedGuardianList[_info])
 				{
 					selectedBox[i].DestroyBottomGuardianBox();
 
@@ -996,6 +995,8 @@ public class GuildWarDefender : MonoBehaviour
 					}
 				}
 			}
+
+			selectedGuardianList.Remove(_info);
 		}
 
 		WriteCostLabel();
