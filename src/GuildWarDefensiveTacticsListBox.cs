@@ -171,6 +171,7 @@ public class GuildWarDefensiveTacticsListBox : MonoBehaviour {
 			if (!isSelectedBox) {
 				// Mercenary picks skip the deck duplicate check; only use elsewhere in the guild
 				// war is checked.
+				if (guardianInfo == null) { isPleaseChanged = false; break; }
 				GuildWarManager.GuildWarGuardianType anotherMenuCheck = GuildWarManager.instance.CheckOverLapGuardianFromGuildWar(GuildWarManager.GuildWarGuardianType.GuildWar_Mercenary, guardianInfo.itemUID);
 				if( anotherMenuCheck == GuildWarManager.GuildWarGuardianType.None)
 				{
