@@ -95,7 +95,10 @@ public class GuildWarInfo : GHSingleton<GuildWarInfo, GuildWarInfoAttribute>
 		this.gameObject.SetActive(false);
 		this.EndOption();
 		MenuBtnTopUI.instance.SetMode(MenuBtnTopUI.TopMenuMode.Guild);
-		mapObject.SetActive(false);
+		if (mapObject != null)
+		{
+			mapObject.SetActive(false);
+		}
 		isOpenedGuildWar = false;
 
 		GuildWindow.instance.Init();
@@ -416,21 +419,21 @@ public class GuildWarInfo : GHSingleton<GuildWarInfo, GuildWarInfoAttribute>
             }
         }
 
-        // This reply and the member request at 415 are not ordered, so SetUITextGuildWarInfo can
-        // read _enemyGuildWarMatchInfo before this one stores it.
+        // The member request is sent only after this reply stores _enemyGuildWarMatchInfo, so
+        // SetUITextGuildWarInfo reads the current match info.
         ServerMessage.instance.GetGuildWarGuildInfo(enemyGuildEid, Definition.Protocol.CGNETMESSAGE_RESULT_GET_GUILDWAR_INFO, (datas) =>
         {
             Server.MsgStruct.SMESSAGE_RESULT_GET_GUILDWAR_INFO msgResult = new Server.MsgStruct.SMESSAGE_RESULT_GET_GUILDWAR_INFO(datas);
             GuildWarManager.instance._enemyGuildWarMatchInfo = msgResult.guildInfo;
+
+            GuildManager.instance.GetRequestGuildInfoAndGuildMember(enemyGuildEid, (msgGuildInfo, msgMember) =>
+            {
+                GuildWarManager.instance._enemyGuildInfo = msgGuildInfo;
+                GuildWarManager.instance._enemyGuildMemberInfoList = msgMember.listGuildMemberInfo;
+
+                SetUITextGuildWarInfo(_isDepth);
+            });
         });
-
-        GuildManager.instance.GetRequestGuildInfoAndGuildMember(enemyGuildEid, (msgGuildInfo, msgMember) =>
-		{
-			GuildWarManager.instance._enemyGuildInfo = msgGuildInfo;
-			GuildWarManager.instance._enemyGuildMemberInfoList = msgMember.listGuildMemberInfo;
-
-            SetUITextGuildWarInfo(_isDepth);
-		});
 	}
 
     void SetUITextGuildWarInfo(bool _isDepth)
