@@ -186,6 +186,9 @@ public class GuildWarMember : GHSingleton<GuildWarMember, GuildWarMemberAttribut
         int index = 0;
         foreach(var item in selectedCardMap)
         {
+            // The slot follows the card number, not the position in the attribute table.
+            index = item.Key == GuildWarManager.instance._enemyGuildWarMatchInfo.CardList.Card1_ID ? 0
+                : (item.Key == GuildWarManager.instance._enemyGuildWarMatchInfo.CardList.Card2_ID ? 1 : 2);
             // The coroutine runs on BundleManager, so its lifetime is tied to that object and not
             // to this panel.
             BundleManager.instance.StartCoroutine(BundleManager.BundleTextureLoad(m_CardTexture[index], item.Value.CardThumIcon));
