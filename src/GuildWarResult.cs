@@ -72,7 +72,7 @@ public class GuildWarResult : GHSingleton<GuildWarResult, GuildWarResultAttribut
 		GHGlobal.needGrothGuide		= false;
 		SettingPrefab();
 
-		// A draw sets neither title nor text nor effect, leaving whatever the prefab shows.
+		// A draw clears the title and text and sets no effect.
 		if(_ourPoint > _enemyPoint)
 		{
 			m_ResultTitle.mainTexture		= TG.GetIcon("textVictory");
@@ -89,6 +89,11 @@ public class GuildWarResult : GHSingleton<GuildWarResult, GuildWarResultAttribut
 
 			m_ResultText.text				= GetLoc.Get("_GuildWarResult_Lose");
 			StartCoroutine(CreateEffect(m_EnemyFlagTrans));
+		}
+		else
+		{
+			m_ResultTitle.mainTexture		= null;
+			m_ResultText.text				= "";
 		}
 
 		m_OurPoint.text = _ourPoint.ToString();
