@@ -288,12 +288,16 @@ public class HSPCore {
 			return true;
 		}
 
-		// The instance is assigned before Init runs. If Init fails, later calls still see an
-		// instance and return true without trying again.
+		// The instance is assigned before Init runs. If Init fails, it is cleared again so that a
+		// later call tries to initialise once more.
 		instance = new HSPCore ();
 		// The launching zone is read at this point, so HSPConfiguration.LaunchingZone must be set
 		// before this call.
-		return HspCoreImpl.Instance.Init(gameNo, gameId, gameVersion, HSPConfiguration.LaunchingZone);
+		bool initialized = HspCoreImpl.Instance.Init(gameNo, gameId, gameVersion, HSPConfiguration.LaunchingZone);
+		if (!initialized) {
+			instance = null;
+		}
+		return initialized;
 	}
 
 	public static bool CreateInstance () {
