@@ -89,8 +89,11 @@ public class HSPUiExample : MonoBehaviour {
 			if (!string.IsNullOrEmpty(paramUrl))
 			{
 				HSPUiUri uri = HSPUgalleLix.GetUiUri("webview");
-				uri.SetParameter("_title", "HSP web view");
-				uri.SetParameter("weburl", paramUrl);
+				if (uri != null)
+				{
+					uri.SetParameter("_title", "HSP web view");
+					uri.SetParameter("weburl", paramUrl);
+				}
 				bool result = HSPUiLauncher.GetInstance().Launch(uri);
 				if (result)
 				{
