@@ -113,9 +113,9 @@ public class HelperBox : MonoBehaviour
                 System.DateTime remainTimeDateTime = new System.DateTime(remainTimeLong);
                 if (remainTimeDateTime.Day > 1)
                 {
-                    remainTime.text = string.Format("{0}{1} {2}{3}", remainTimeDateTime.Day, GetLoc.Get("일"), remainTimeDateTime.Hour, GetLoc.Get("시간"));
+                    remainTime.text = string.Format("{0}{1} {2}{3}", remainTimeDateTime.Day - 1, GetLoc.Get("일"), remainTimeDateTime.Hour, GetLoc.Get("시간"));
                 }
-                else if (remainTimeDateTime.Hour > 1)
+                else if (remainTimeDateTime.Hour >= 1)
                 {
                     remainTime.text = string.Format("{0}{1} {2}{3}", remainTimeDateTime.Hour, GetLoc.Get("시간"), remainTimeDateTime.Minute, GetLoc.Get("분"));
                 }
