@@ -329,9 +329,9 @@ public class HeroUI : GHSingleton<HeroUI, HeroUIAttribute>
 			sprite.MakePixelPerfect();
 			newPassiveSkillIcon = newIcon;
 		}
-		// The scroll height uses 120 per box, while boxes are spaced 146 apart. With 5 boxes the
-		// height is 600, while the last box sits at y = -584.
-		float itemListHeight = (float)(120 * listCount);
+		// The scroll height uses 146 per box, the same spacing as the boxes. With 5 boxes the
+		// height is 730, while the last box sits at y = -584.
+		float itemListHeight = (float)(146 * listCount);
 		ScrollPosition listScrollPosition = InvenScrollBar.GetComponent<ScrollPosition>();
 		listScrollPosition.SetScrollbarSize(itemListHeight, InvenScrollBar, topLeft, bottomRight, false);
 		PopupListCamera.Show(visible: true);
