@@ -340,7 +340,11 @@ public class InfiniteWarManager : MonoBehaviour
         isGameOver = true;
         yield return new WaitForSeconds(2f);
 
-        PopupResultWindow();
+        if (!m_IsInitOneCall)
+        {
+            PopupResultWindow();
+            m_IsInitOneCall = true;
+        }
     }
     
 	IEnumerator StartRegenMonster()
@@ -512,8 +516,8 @@ public class InfiniteWarManager : MonoBehaviour
         TextAlert.instance.ShowText("GAME OVER");
         yield return new WaitForSeconds(4f);
 
-        // m_IsInitOneCall stops repeated GameOverCo runs from opening the window twice. It does
-        // not cover the popup from the time-over path.
+        // m_IsInitOneCall stops repeated GameOverCo runs from opening the window twice. The
+        // time-over path sets it too.
         if (!m_IsInitOneCall)
         {
             PopupResultWindow();
