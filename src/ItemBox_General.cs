@@ -118,10 +118,11 @@ public class ItemBox_General : Boxinterface
         }
 
         // The enhancement label shows only on the inventory and sell screens and only at +1 or
-        // above; once disabled it is never enabled again here, so a reused box keeps it hidden.
+        // above; otherwise it is disabled.
         if ((MenuMainCastle.instance.currentUI == MenuMainCastle.UIType.Inventory || MenuMainCastle.instance.currentUI == MenuMainCastle.UIType.ItemSell) && m_ItemInfo.enchantIndex > 0 && m_lblEnchant)
         {
             m_lblEnchant.text = string.Format("+{0}", m_ItemInfo.enchantIndex);
+            m_lblEnchant.enabled = true;
         }
         else
         {
@@ -174,6 +175,14 @@ public class ItemBox_General : Boxinterface
                     m_SlotBG3.transform.parent.gameObject.SetActive(false);
                 }
             }
+            else
+            {
+                m_GemSlot.SetActive(false);
+            }
+        }
+        else
+        {
+            m_GemSlot.SetActive(false);
         }
     }
 
