@@ -124,20 +124,18 @@ public class ItemInfoBox : GHSingleton<ItemInfoBox, ItemInfoBoxAttribute>
             if (item.ItemType == Server.ITEM_TYPE.POTION1 ||
                        item.ItemType == Server.ITEM_TYPE.POTION2)
             {
-                if (GlobalData.instance.itemAttributesMap.ContainsKey(item.Id) == false)
-                    Debug.LogError(string.Format(" GlobalData.instance.itemAttributesMap.ContainsKey(item.id) == false) :: bundleBaseID : {0}, ID : {1}", item.BundleBaseID, item.Id));
-
-                // For a bundled potion the options come from the bundle base entry. The check
-                // above only logs when item.Id is missing; the lookup here uses BundleBaseID and
-                // throws KeyNotFoundException if that key is absent.
-                itemPotion = GlobalData.instance.itemAttributesMap[item.BundleBaseID];
+                // For a bundled potion the options come from the bundle base entry. If that key is
+                // absent it is logged and the bundle's own options are shown.
+                if (GlobalData.instance.itemAttributesMap.ContainsKey(item.BundleBaseID) == false)
+                    Debug.LogError(string.Format(" GlobalData.instance.itemAttributesMap.ContainsKey(item.BundleBaseID) == false) :: bundleBaseID : {0}, ID : {1}", item.BundleBaseID, item.Id));
+                else
+                    itemPotion = GlobalData.instance.itemAttributesMap[item.BundleBaseID];
             }
         }
 
         // Buttons depend on both checks. IsEquipableItem with checkLevel true indexes
-        // classAttributeMap[currentCharType] directly, so it runs before the ContainsKey test and
-        // throws if the selected class has no entry.
-        bool equipable = ItemInfoBox.IsEquipableItem(item, currentCharType, true) && GHGlobal.classAttributeMap.ContainsKey(currentCharType);
+        // classAttributeMap[currentCharType] directly, so the ContainsKey test runs first.
+        bool equipable = GHGlobal.classAttributeMap.ContainsKey(currentCharType) && ItemInfoBox.IsEquipableItem(item, currentCharType, true);
         // 판매 가능한 아이템인지 판단하자.
         bool isBuyItem =
             (item.StoreTapType == GlobalData.ItemLobbyUiTabType.ARMOR
