@@ -17,7 +17,7 @@ public class ItemEnchantResultWindowAttribute : GHSingletonAttribute
         get { return "ItemEnchantResultWindow"; }
     }
 
-    public override MessageVector3 LocalScale
+    public override MessageVector3 LocalPosition
     {
         get
         {
