@@ -800,29 +800,27 @@ public class ItemSellUI : BasicMainUI<ItemSellUI, ItemSellUIAttribute>
                     case ITEM_TYPE.POTION2:
                     case ITEM_TYPE.Skin:
                         {
-                            // These lookups use the indexer without ContainsKey, so each of the
-                            // three class maps must contain all three classes and every listed
-                            // ITEM_TYPE key. Otherwise this throws a KeyNotFoundException partway
-                            // through the sale.
-                            Dictionary<ITEM_TYPE, Client.InventorySlotData> e = GHGlobal.classAttributeMap[ClassType.PC_Warrior].equipItemMap;
+                            // Each class and ITEM_TYPE key is checked before it is read, since a
+                            // class or its equip map may lack the entry.
+                            Dictionary<ITEM_TYPE, Client.InventorySlotData> e = GHGlobal.classAttributeMap.ContainsKey(ClassType.PC_Warrior) ? GHGlobal.classAttributeMap[ClassType.PC_Warrior].equipItemMap : null;
 
-                            if (e[sell.SlotItemInfo.attribute.ItemType] == sell.SlotItemInfo)
+                            if (e != null && e.ContainsKey(sell.SlotItemInfo.attribute.ItemType) && e[sell.SlotItemInfo.attribute.ItemType] == sell.SlotItemInfo)
                             {
                                 GHGlobal.classAttributeMap[ClassType.PC_Warrior].RemoveEquipItem(sell.SlotItemInfo);
                             }
                             
-                            Dictionary<ITEM_TYPE, Client.InventorySlotData> e2 = GHGlobal.classAttributeMap[ClassType.PC_Archer].equipItemMap;
-                            if (e2[sell.SlotItemInfo.attribute.ItemType] == sell.SlotItemInfo)
+                            Dictionary<ITEM_TYPE, Client.InventorySlotData> e2 = GHGlobal.classAttributeMap.ContainsKey(ClassType.PC_Archer) ? GHGlobal.classAttributeMap[ClassType.PC_Archer].equipItemMap : null;
+                            if (e2 != null && e2.ContainsKey(sell.SlotItemInfo.attribute.ItemType) && e2[sell.SlotItemInfo.attribute.ItemType] == sell.SlotItemInfo)
                             {
                                 // The Archer and Magician matches call RemoveEquipItem on the
-                                // Warrior entry, exactly as written.
-                                GHGlobal.classAttributeMap[ClassType.PC_Warrior].RemoveEquipItem(sell.SlotItemInfo);
+                                // class that has the item equipped.
+                                GHGlobal.classAttributeMap[ClassType.PC_Archer].RemoveEquipItem(sell.SlotItemInfo);
                             }
                             
-                            Dictionary<ITEM_TYPE, Client.InventorySlotData> e3 = GHGlobal.classAttributeMap[ClassType.PC_Magician].equipItemMap;
-                            if (e3[sell.SlotItemInfo.attribute.ItemType] == sell.SlotItemInfo)
+                            Dictionary<ITEM_TYPE, Client.InventorySlotData> e3 = GHGlobal.classAttributeMap.ContainsKey(ClassType.PC_Magician) ? GHGlobal.classAttributeMap[ClassType.PC_Magician].equipItemMap : null;
+                            if (e3 != null && e3.ContainsKey(sell.SlotItemInfo.attribute.ItemType) && e3[sell.SlotItemInfo.attribute.ItemType] == sell.SlotItemInfo)
                             {
-                                GHGlobal.classAttributeMap[ClassType.PC_Warrior].RemoveEquipItem(sell.SlotItemInfo);
+                                GHGlobal.classAttributeMap[ClassType.PC_Magician].RemoveEquipItem(sell.SlotItemInfo);
                             }
                         }
                         break;
