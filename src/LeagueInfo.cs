@@ -496,6 +496,11 @@ public class LeagueInfo : GHSingleton<LeagueInfo, LeagueInfoAttribute>
 
     void MessageInitRankingInvidualSeasonRank()
     {
+        if (monsterLeagueSeasonRankingData == null)
+        {
+            return;
+        }
+
         InitRankingInvidualSeasonRank(monsterLeagueSeasonRankingData);
     }
 
