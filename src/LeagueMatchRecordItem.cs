@@ -39,9 +39,11 @@ public class LeagueMatchRecordItem : MonoBehaviour {
 
         for (int i = 0; i < guardianIcon.Length; i++)
         {
-            // Adds a new UITexture to each icon child on every Init. Awake had only fetched the
-            // existing one.
-            guardianIcon[i] = transform.FindChild("GuardianIcon" + (i + 1)).gameObject.AddComponent<UITexture>();
+            // Fetches each icon child's UITexture again, and adds one only if the child has none.
+            GameObject iconObject = transform.FindChild("GuardianIcon" + (i + 1)).gameObject;
+            guardianIcon[i] = iconObject.GetComponent<UITexture>();
+            if (guardianIcon[i] == null)
+                guardianIcon[i] = iconObject.AddComponent<UITexture>();
             guardianIcon[i].gameObject.SetActive(false);
         }
 
