@@ -140,7 +140,7 @@ public class LeftMenuPanel : MonoBehaviour
 			chattingCamera.enabled = true;
 		}
 
-		while(!menuPanel.GetComponent<Animation>().isPlaying)
+		if(!menuPanel.GetComponent<Animation>().isPlaying)
 		{
 			DontClickMenuBtn(true);
 		}
