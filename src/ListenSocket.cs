@@ -51,7 +51,8 @@ class ListenSocket : SimpleSocket
 
         SocketAsyncEventArgs acceptArg = new SocketAsyncEventArgs();
         acceptArg.Completed += Accept_Completed;
-        listenSocket.AcceptAsync(acceptArg);
+        if (!listenSocket.AcceptAsync(acceptArg))
+            Accept_Completed(listenSocket, acceptArg);
     }
 
     /// <summary>
@@ -71,19 +72,24 @@ class ListenSocket : SimpleSocket
         OnAcceptCB(null);
         Socket remote = e.AcceptSocket;
 
-        SocketAsyncEventArgs receiveArg = new SocketAsyncEventArgs();
-        receiveArg.Completed += Receive_Complete;
-        SocketInfo newInfo = GetSocketInfo(remote);
-        receiveArg.SetBuffer(newInfo.receiveBuffer, 0, newInfo.receiveBuffer.Length);
-        receiveArg.UserToken = new SocketMessage(remote, null, ServerMessage.ServerType.None, Definition.Protocol.NULL_REQUEST, null);
-        remote.ReceiveAsync(receiveArg);
+        if (e.SocketError == SocketError.Success)
+        {
+            SocketAsyncEventArgs receiveArg = new SocketAsyncEventArgs();
+            receiveArg.Completed += Receive_Complete;
+            SocketInfo newInfo = GetSocketInfo(remote);
+            receiveArg.SetBuffer(newInfo.receiveBuffer, 0, newInfo.receiveBuffer.Length);
+            receiveArg.UserToken = new SocketMessage(remote, null, ServerMessage.ServerType.None, Definition.Protocol.NULL_REQUEST, null);
+            if (!remote.ReceiveAsync(receiveArg))
+                Receive_Complete(remote, receiveArg);
+        }
 
 
         Socket socket = sender as Socket;
         // AcceptSocket must be cleared before the same args are reused, or the next accept would
         // try to reuse the old socket.
         e.AcceptSocket = null;
-        socket.AcceptAsync(e); //다음 손님 요청 받기
+        if (!socket.AcceptAsync(e)) //다음 손님 요청 받기
+            Accept_Completed(socket, e);
     }
 
     internal void StopListen()
