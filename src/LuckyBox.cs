@@ -233,11 +233,11 @@ public class LuckyBox : GHSingleton<LuckyBox,LuckyBoxAttribute>
 		eventBennerGo.transform.parent = ItemHierarchyPosition;
 
 		LuckyBoxEventBox LEventBox = eventBennerGo.GetComponentInChildren<LuckyBoxEventBox>();
-		// Assigns this banner the first link index that has a web URL and is not yet taken;
+		// Assigns this banner the link index of its own notice, if not yet taken;
 		// cantusenum is cleared per load so indexes are reused only across loads.
 		for(int i = 0; i < moveURL.Length; i++)
 		{
-			if(string.IsNullOrEmpty(moveURL[i]) == false && !cantusenum.Contains(i))
+			if(i == index && !cantusenum.Contains(i))
 			{
 				LEventBox.Change_BoxNumber(i);
 				cantusenum.Add(i);
@@ -309,7 +309,7 @@ public class LuckyBox : GHSingleton<LuckyBox,LuckyBoxAttribute>
 			}
 		}
 		bannercount = 0;
-		StartCoroutine(LoadBannerArray( urlString ));
+		StartCoroutine("LoadBannerArray", urlString);
 	}
 	
 	/// <summary>
@@ -354,6 +354,7 @@ public class LuckyBox : GHSingleton<LuckyBox,LuckyBoxAttribute>
 
 	private int bannercount;
 	private int bannerNowNum;
+	private IEnumerator bannerImageCo;
 	IEnumerator LoadBannerArray(string[] STR)
 	{
 		yield return null;
@@ -364,7 +365,8 @@ public class LuckyBox : GHSingleton<LuckyBox,LuckyBoxAttribute>
 			{
 				// Banners are loaded one at a time: each waits for its texture before the next
 				// starts, so bannercount gives each new banner its X slot in order.
-				yield return StartCoroutine(LoadDownLoadImage(STR[i], 1));
+				bannerImageCo = LoadDownLoadImage(STR[i], i);
+				yield return StartCoroutine(bannerImageCo);
 				isHavePopupImage = true;
 				bannercount++;
 			}
@@ -377,7 +379,7 @@ public class LuckyBox : GHSingleton<LuckyBox,LuckyBoxAttribute>
 		// arrow buttons are created.
 		if(bannercount > 1)
 		{
-			StartCoroutine(BoxAutoMove());
+			StartCoroutine("BoxAutoMove");
 			StartCoroutine(LoadDirBtn());
 		}
 		
@@ -667,6 +669,10 @@ public class LuckyBox : GHSingleton<LuckyBox,LuckyBoxAttribute>
 	List<GameObject> bannerObjects = new List<GameObject>();
 	void DestroyBannerObject()
 	{
+		StopCoroutine("LoadBannerArray");
+		if (bannerImageCo != null)
+			StopCoroutine(bannerImageCo);
+		StopCoroutine("BoxAutoMove");
 		if( bannerObjects.Count > 0)
 		{
 			for( int i = 0; i < bannerObjects.Count ; i ++ )
