@@ -430,10 +430,11 @@ public class LuckyBoxItem : MonoBehaviour {
 
 		//가지고 있는 아이템
 		int haveItemID = 0;
-		// An owned ticket always takes priority over currency. The ticket path never sets
-		// tempCost, so SpendMoney later uses whatever value tempCost still holds.
+		// An owned ticket always takes priority over currency. The ticket path sets tempCost
+		// to 0, so SpendMoney later takes no currency.
 		if (GHGlobal.instance.IshaveItem(useableTicketItemID)) {
 			haveItemID = useableTicketItemID;
+			tempCost = 0;
 		}
 
 		stringBoxName = luckyBoxAttribute.Name;
@@ -456,10 +457,14 @@ public class LuckyBoxItem : MonoBehaviour {
 			
 
 			int level = GHGlobal.classAttributeMap[GHGlobal.instance.userInfo.startCharacterClassType].Level;
-			// A missing level is only logged. The switch below then throws KeyNotFoundException
-			// for item boxes.
+			// A missing level is logged. Item boxes then clear the on-going flag and stop.
 			if (!GlobalData.instance.costAttributeMap.ContainsKey(level)) {
 				Debug.LogWarning(level);
+				if (boxType == LuckyBoxType.CharacterItemNormal || boxType == LuckyBoxType.WeaponCash
+				    || boxType == LuckyBoxType.ArmorCash || boxType == LuckyBoxType.AccessoryCash) {
+					GHSingleton<LuckyBox, LuckyBoxAttribute>.instance.SetIsOnGoing(false);
+					return;
+				}
 			}
 			switch (boxType) {
 			case LuckyBoxType.CharacterItemNormal:
