@@ -40,8 +40,14 @@ public class LuckyBoxResult : GHSingleton<LuckyBoxResult, LuckyBoxResultAttribut
 		GHGlobal.UIScaleTween(this.gameObject);
 
 		GHGlobal.UICloser uiCloser = new GHGlobal.UICloser(gameObject.GetInstanceID());
-		// Back closes the bonus window, which also finishes the pending popup wait.
-		uiCloser.closeFn = MessageCloseAddItemWindow;
+		// Back closes whichever window is showing; closing the bonus window also finishes the pending popup wait.
+		uiCloser.closeFn = () =>
+		{
+			if (getGuardianWindow != null && getGuardianWindow.activeSelf)
+				MessageCloseGuardianWindow();
+			else
+				MessageCloseAddItemWindow();
+		};
 		uiCloser.tr = transform;
 		GHGlobal.PushUiCloserStack(uiCloser);
 	}
@@ -135,6 +141,7 @@ public class LuckyBoxResult : GHSingleton<LuckyBoxResult, LuckyBoxResultAttribut
 		if (infoRewards.Length == 0)
 		{
 			gameObject.SetActive(false);
+			BMEvent.instance.SetFalseIsWaitDirectPopup();
 			return;
 		}
 		
