@@ -182,9 +182,10 @@ public class MainMenuHideInfo : GHSingleton<MainMenuHideInfo, MainMenuHideInfoAt
 
 		if(Prime31.PlayGameServices.isSignedIn() == false)
 		{	
-			// The flag keeps repeated presses from starting a second sign-in wait while one is
-			// already running.
-			if(!ingDelayShowPlayGameAchievement) StartCoroutine("DelayShowPlayGameAchievement");				
+			// A press while a sign-in wait is running stops that wait and starts a fresh one, so
+			// only one wait runs at a time.
+			if(ingDelayShowPlayGameAchievement) StopCoroutine("DelayShowPlayGameAchievement");
+			StartCoroutine("DelayShowPlayGameAchievement");
 
 			return;
 		}
