@@ -158,9 +158,9 @@ public class ManualAnimatedUV : MonoBehaviour
 	/// <param name="percentIndex">Percent index.</param>
 	public void SetUVIndexPercent(float percentIndex)
 	{	
-		// A percent of 1.0 gives an index equal to the cell count, which wraps to row 4 and lands
-		// below the texture.
-		int index = (int) (percentIndex * colCount * rowCount);
+		// A percent of 1.0 gives an index equal to the cell count, so it is held at the last
+		// cell.
+		int index = Mathf.Min((int) (percentIndex * colCount * rowCount), colCount * rowCount - 1);
 		
 		int uIndex = index % colCount;
 		int vIndex = index / colCount;
