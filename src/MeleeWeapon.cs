@@ -12,10 +12,12 @@ public class MeleeWeapon : MonoBehaviour
     public delegate void FunctionPointer(Collider other);
 
     /// <summary>
-    /// This list is static, so all weapons share it, and any weapon's stay tick hits every listed
-    /// collider.
+    /// This list is static, so all weapons share it; a weapon's stay tick hits only the listed
+    /// colliders that are inside that weapon.
     /// </summary>
     public static List<Collider> meleeTriggerStayList = new List<Collider>();
+
+    private HashSet<Collider> touchingColliders = new HashSet<Collider>();
 
     private Player player;
 
@@ -81,11 +83,18 @@ public class MeleeWeapon : MonoBehaviour
             // per tick.
             if (meleeTriggerStayList.Contains(other) == false)
                 meleeTriggerStayList.Add(other);
+            touchingColliders.Add(other);
         }
+    }
+
+    void OnDisable()
+    {
+        touchingColliders.Clear();
     }
 
     public void OnTriggerExit(Collider other)
     {
+        touchingColliders.Remove(other);
         if (meleeTriggerStayList.Contains(other))
             meleeTriggerStayList.Remove(other);
     }
@@ -101,6 +110,8 @@ public class MeleeWeapon : MonoBehaviour
 
     public void OnTriggerStay(Collider other)
     {
+        if (other.tag == TagKind.Goblin || other.tag == TagKind.Prop)
+            touchingColliders.Add(other);
         if (meleeTriggerStayList.Contains(other))
             SetStayDamage(other);
         else if (other.tag == TagKind.Goblin || other.tag == TagKind.Prop)
@@ -109,7 +120,7 @@ public class MeleeWeapon : MonoBehaviour
 
     private void SetStayDamage(Collider other)
     {
-        // Whichever stay callback passes this gate hits the whole list, not just `other`.
+        // Whichever stay callback passes this gate hits every listed collider inside this weapon, not just `other`.
         if (nextEnableTime > Time.time) return;
         nextEnableTime = Time.time + triggerdmgtime;
 
@@ -118,7 +129,7 @@ public class MeleeWeapon : MonoBehaviour
             for (int i = 0; i < meleeTriggerStayList.Count; i++)
             {
                 // Destroyed colliders compare equal to null in Unity, so they are skipped.
-                if (meleeTriggerStayList[i] != null)
+                if (meleeTriggerStayList[i] != null && touchingColliders.Contains(meleeTriggerStayList[i]))
                     DefaultMeleeAttack(meleeTriggerStayList[i].GetComponent<Collider>());
             }
         }
