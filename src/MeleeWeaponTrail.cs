@@ -108,8 +108,16 @@ public class MeleeWeaponTrail : MonoBehaviour {
 		_o.GetComponent<MeshFilter>().mesh = _trailMesh;
 	}
 
+	void OnEnable(){
+		if (_o) _o.SetActive(true);
+	}
+
 	void OnDisable(){
-        Destroy(_o);
+        if (_o) _o.SetActive(false);
+	}
+
+	void OnDestroy(){
+		if (_o) Destroy(_o);
 	}
 
 	[SerializeField]
