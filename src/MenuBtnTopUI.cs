@@ -167,16 +167,17 @@ public class MenuBtnTopUI : MonoBehaviour
 			NextMenuUI = TopMenuMode.MenuAttackMonster;
 		}
 
+		// SetMode and the registration with GHGlobal wait until its instance exists, which can be
+		// later than this Start.
+		while (GHGlobal.instance == null)
+			yield return null;
+
 		SetMode(NextMenuUI);
 		// NextMenuUI is consumed once: after applying it, the next scene load defaults to MainMenu
 		// unless a caller sets it again.
 		NextMenuUI = TopMenuMode.MainMenu;
 		// 뉴 알림 갱신
 		RefreshAllNewAlarm();
-		// Registration with GHGlobal waits until its instance exists, which can be later than this
-		// Start.
-		while (GHGlobal.instance == null)
-			yield return null;
 		GHGlobal.instance.GetMenuBtnTopUI(this);
 		yield return null;
 	}
@@ -352,8 +353,10 @@ public class MenuBtnTopUI : MonoBehaviour
 				menuTitleIcon_Sprite.spriteName = "IconGuardianListBook";
 				menuTitleIcon_Sprite.transform.localScale = new Vector3(75f, 46f, 1f);
 				// 스타트 코루틴을 동시에 2개 돌리면 에러 나서 멈추는 오류가 있어서 로드 함수 분류 후 중지, 코루틴 신규 시작함
-				GHGlobal.instance.StopCoroutine(LoadNewGuardianBook());
-				GHGlobal.instance.StartCoroutine(LoadNewGuardianBook());
+				if (newGuardianBookCo != null)
+					GHGlobal.instance.StopCoroutine(newGuardianBookCo);
+				newGuardianBookCo = LoadNewGuardianBook();
+				GHGlobal.instance.StartCoroutine(newGuardianBookCo);
 				break; 
 
 			case TopMenuMode.InfiniteWarMonsterChange:
@@ -637,6 +640,8 @@ public class MenuBtnTopUI : MonoBehaviour
 		BossRaidInfo.instance.Init(_topMenuMode);
 	}
 
+	private IEnumerator newGuardianBookCo = null;
+
 	private IEnumerator LoadNewGuardianBook()
 	{
 		while (!StagePropertie.IsStageStart)
@@ -739,6 +744,7 @@ public class MenuBtnTopUI : MonoBehaviour
 			// Leaving a friend's home restores the player's own profile and castle, then reopens
 			// the window the visit came from, using FromSceneM.
 			case TopMenuMode.FriendHome: // 리그매치, 무한의 탑 5문제에서 넘어온
+				NextMenuUI = TopMenuMode.MainMenu;
 				SetMode(TopMenuMode.MainMenu);
 				SetUserProfile(); // 원본 MainProfile, 내 정보
 				MenuMainCastle.instance.CurrentVisitFriendInfo = null;
@@ -793,6 +799,7 @@ public class MenuBtnTopUI : MonoBehaviour
 			case TopMenuMode.HelpInfoGuardian:
 			case TopMenuMode.HelpInfoRaid:
 			case TopMenuMode.HelpInfoEvolution:
+			case TopMenuMode.HelpInfoAwake:
 				HelpInfo.instance.MessageClose();
 				break;
 			
@@ -828,11 +835,11 @@ public class MenuBtnTopUI : MonoBehaviour
 		uICamera.enabled = true;
 	}
 
-	private Client.FriendInfo friendInfo = null;
+	private static Client.FriendInfo friendInfo = null;
 
 	public void MoveFriendHome(Client.FriendInfo friendInfo)
 	{
-		this.friendInfo = friendInfo;
+		MenuBtnTopUI.friendInfo = friendInfo;
 		FriendHome.instance.friendInfo = friendInfo;
 		SetMode(TopMenuMode.FriendHome);
 		// NextMenuUI is set after SetMode, so a scene reload reopens the friend's home rather than
