@@ -841,12 +841,12 @@ public class MenuBtnUI : MonoBehaviour
 			
 			if (MenuMainCastle.instance.attackerGuardian1)
 			{
-				MenuMainCastle.instance.attackerGuardian1.transform.rotation = Quaternion.EulerAngles(0, 210, 0);
+				MenuMainCastle.instance.attackerGuardian1.transform.rotation = Quaternion.Euler(0, 210, 0);
 			}
 			
 			if (MenuMainCastle.instance.attackerGuardian2)
 			{
-				MenuMainCastle.instance.attackerGuardian2.transform.rotation = Quaternion.EulerAngles(0, 204.7f, 0);
+				MenuMainCastle.instance.attackerGuardian2.transform.rotation = Quaternion.Euler(0, 204.7f, 0);
 			}
 		}
 	}
