@@ -352,7 +352,10 @@ public class MiniItemInfo : MonoBehaviour
                         // type, except in preview.
                         if (optinoType.optionType == GlobalData.SkillOption.AddFixedDamage)
                         {
-                            InventorySlotData inventorySlotData = GHGlobal.classAttributeMap[currentSelectedClassType].equipItemMap[attribute.ItemType];
+                            InventorySlotData inventorySlotData = null;
+                            if (GHGlobal.classAttributeMap.ContainsKey(currentSelectedClassType) &&
+                                GHGlobal.classAttributeMap[currentSelectedClassType].equipItemMap.ContainsKey(attribute.ItemType))
+                                inventorySlotData = GHGlobal.classAttributeMap[currentSelectedClassType].equipItemMap[attribute.ItemType];
                             GlobalData.EnchantAttribute enchantAttribute = null;
 
                             if (inventorySlotData != null)
