@@ -487,11 +487,11 @@ public partial class MonsterFSM : AnimateEnemy
                     float ReHP_Stage = guardianRevive_Stage.HpMax * HPpercent;
                     guardianRevive_Stage.SetHP(ReHP_Stage);
 
-                    // The revived guardian goes into the first helper slot that does not hold this
-                    // guardian. Its active skill then starts on this guardian's cooldown.
+                    // The revived guardian goes into the helper slot that holds this guardian. Its
+                    // active skill then starts on this guardian's cooldown.
                     for (int i = 0; i < OwnerPlayer.helperGuardians.Length; ++i)
                     {
-                        if (OwnerPlayer.helperGuardians[i] != this)
+                        if (OwnerPlayer.helperGuardians[i] == this)
                         {
                             OwnerPlayer.helperGuardians[i] = guardianRevive_Stage;
                             
@@ -555,6 +555,7 @@ public partial class MonsterFSM : AnimateEnemy
                         guardianRevive_SelfArena_Enemy.isAlly = this.isAlly;
                         NavMeshAgent reviveGuardian_NavMeshAgent_SelfArena_Enemy = guardianRevive_SelfArena_Enemy.GetComponent<NavMeshAgent>();
 
+                        if (guardianRevive_SelfArena_Enemy.matchAttackMonster)
                         {
                             guardianRevive_SelfArena_Enemy.matchAttackMonster.SetGaurdianRevive();
                         }
@@ -590,7 +591,10 @@ public partial class MonsterFSM : AnimateEnemy
                     guardianRevive_bossRaid.isAlly = this.isAlly;
                     NavMeshAgent reviveGuardian_NavMeshAgent_bossRaid = guardianRevive_bossRaid.GetComponent<NavMeshAgent>();
 
-                    guardianRevive_bossRaid.matchAttackMonster.SetGaurdianRevive();
+                    if (guardianRevive_bossRaid.matchAttackMonster)
+                    {
+                        guardianRevive_bossRaid.matchAttackMonster.SetGaurdianRevive();
+                    }
 
                     reviveGuardian_NavMeshAgent_bossRaid.enabled = false;
                     // A BossRaid revive that is not tied to the selected player is placed at the
