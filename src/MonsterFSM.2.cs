@@ -314,15 +314,15 @@ public partial class MonsterFSM : AnimateEnemy
 				if (StagePropertie.GameMode == GHGlobal.GameMode.Stage || StagePropertie.GameMode == GHGlobal.GameMode.StageRaid || StagePropertie.GameMode == GHGlobal.GameMode.StageRaidBoss || StagePropertie.GameMode == GHGlobal.GameMode.WindowDungeon)
 				{
 					// In stage-type modes the boss appearance waits for stage init. This wait
-					// happens only when BossAppearEffect.instance exists, but TurnOn below is
-					// called either way outside InfiniteWar.
+					// happens only when BossAppearEffect.instance exists, and TurnOn below is
+					// likewise called only then, outside InfiniteWar.
 					while (!GHStage.IsInitInstance)
 					{
 						yield return null;
 					}
 				}
 			}
-			if (StagePropertie.GameMode != GHGlobal.GameMode.InfiniteWar)
+			if (StagePropertie.GameMode != GHGlobal.GameMode.InfiniteWar && BossAppearEffect.instance)
 			{
 				BossAppearEffect.instance.TurnOn();
 			}
