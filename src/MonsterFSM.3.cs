@@ -675,6 +675,11 @@ public partial class MonsterFSM : AnimateEnemy {
 		{
 			dungeonAttribute	= GlobalData.instance.dungeonAttributeMap[GHStage.instance.stageID];
 
+			if(gHGlobal == null)
+			{
+				return;
+			}
+
 			//여기서 SpawnTrigger.GoldRatio로 뽑도록 한다. 아이템 박스랑, 보스 골드 비율 계산해서 전체에서 몬스터 비율 계산해서
 			float mobGoldRatio = goldRatio * gHGlobal.mobGold
 					* (1f - SpawnTrigger.itemBoxGoldRatio - SpawnTrigger.BossGoldRatio)
