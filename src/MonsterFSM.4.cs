@@ -638,7 +638,9 @@ public partial class MonsterFSM : AnimateEnemy {
                 monsterFsm.reviveHitPoint = revivalValue;
                 NavMeshAgent navMeshAgent = monsterFsm.GetComponent<NavMeshAgent>();
                
-                 matchAttackMonster.SetGaurdianRevive();
+                if (matchAttackMonster != null) {
+                    matchAttackMonster.SetGaurdianRevive();
+                }
 
                 // The NavMeshAgent is switched off while the copy is moved, so the agent does not
                 // hold on to its old position, and then switched back on.
