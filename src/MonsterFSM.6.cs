@@ -612,11 +612,12 @@ public partial class MonsterFSM : AnimateEnemy
 						// A projectile flagged targetHunter is redirected to the owner when one
 						// exists. Without any target it aims at a point 100 units straight ahead.
 						if(newAttackTarget) {
+							Attackable projectileTarget = newAttackTarget;
 							if(monsterProjectileInfo[i].targetHunter && OwnerPlayer != null) {
-								newAttackTarget = OwnerPlayer;
+								projectileTarget = OwnerPlayer;
 							}
-							monsterProjectileInfo[i].targetTransform = newAttackTarget;
-							monsterProjectileInfo[i].targetPosition = newAttackTarget.transform.position; 
+							monsterProjectileInfo[i].targetTransform = projectileTarget;
+							monsterProjectileInfo[i].targetPosition = projectileTarget.transform.position;
 						} else {
 							monsterProjectileInfo[i].targetPosition = transform.position + transform.forward * 100;
 						}
