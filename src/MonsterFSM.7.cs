@@ -1132,9 +1132,9 @@ public partial class MonsterFSM : AnimateEnemy
 			WalkableMask = 1;
 		}
 
-		// Calling the iterator method without StartCoroutine or assigning it as a state does not
+		// Wandering runs as the next state, since calling the iterator method directly would not
 		// run it.
-		RandomMove();
+		NetworkValueCheckFsm = RandomMove;
 	}
 
 	public void SetWarpFsm()
