@@ -310,6 +310,7 @@ public partial class MonsterFSM : AnimateEnemy
 			monsterFsm.state = Attackable.State.Die;
 
 		MonsterFSM.DamageStruct TempDamageStruct = new MonsterFSM.DamageStruct();
+		TempDamageStruct.customAttack = monsterFsm.damageStruct.customAttack;
 		TempDamageStruct.attackedType = monsterFsm.damageStruct.attackedType;
 		TempDamageStruct.moveBack = monsterFsm.damageStruct.moveBack;
 		TempDamageStruct.attackDirection = monsterFsm.damageStruct.attackDirection;
@@ -663,9 +664,10 @@ public partial class MonsterFSM : AnimateEnemy
 		} // while
 
 		monsterFsm.isTimeStop = false;
-		// The state is already Normal here, so the Sleep check that follows does not change the
-		// result.
-		monsterFsm.state = Attackable.State.Normal;
+		// The state is already Normal here unless the monster died, so the Sleep check that
+		// follows does not change the result.
+		if ( monsterFsm.state != Attackable.State.Die )
+			monsterFsm.state = Attackable.State.Normal;
 
 		if ( monsterFsm.damageStruct.attackedType == Attackable.AttackedType.Sleep && monsterFsm.state != Attackable.State.Die )
 			monsterFsm.state = Attackable.State.Normal;
@@ -687,7 +689,7 @@ public partial class MonsterFSM : AnimateEnemy
 			}
 		}
 
-		if ( !monsterFsm.stateChange )
+		if ( !monsterFsm.stateChange && monsterFsm.state != Attackable.State.Die )
             monsterFsm.OnDetectRange();
 	}
 
@@ -807,9 +809,8 @@ public partial class MonsterFSM : AnimateEnemy
 			}
 			if ( item.isAlly )
 			{
-				// MenuIdle is a coroutine, and calling it without StartCoroutine does not run its
-				// body.
-				item.MenuIdle();
+				// MenuIdle becomes the ally's state, so it idles until its state changes.
+				item.NetworkValueCheckFsm = item.MenuIdle;
 			}
 		}
 	}
