@@ -77,6 +77,9 @@ public partial class MonsterFSM : AnimateEnemy
 		}
 
 		GlobalData.MonsterAttribute monsterAttribute = GlobalData.instance.monsterAttributeMap[fixedChangeAppearnceMonsterID];
+		// Set before the first yield, so a second call made while the bundle loads or the copy
+		// starts up exits at the guard above.
+		ischangeAppearnce = true;
 		// The prefab's asset bundle must be ready before InstantiateObject on it.
 		yield return StartCoroutine(BundleManager.ReadyToLoadAssetBundle(monsterAttribute.PrefabName));
 
@@ -93,11 +96,6 @@ public partial class MonsterFSM : AnimateEnemy
 				particleSystemList[i].gameObject.SetActive(false);
 			}
 		}
-
-		// Set before the first yield that follows, so a second call made while the copy starts up
-		// exits at the guard above.
-		ischangeAppearnce = true;
-
 
 		meshRenderer.enabled = false;
 		navMeshAgent.enabled = false;
@@ -610,8 +608,8 @@ public partial class MonsterFSM : AnimateEnemy
 	{
 		Parameter_Atkfloat = 1.0f;
 		Parameter_Hpfloat = 1.0f;
-		// Because the cooldown factor starts at 0 and is multiplied, type 2 always leaves it at 0,
-		// and the cooldown on the last line does not change.
+		// The cooldown factor starts at 0, so the cooldown on the last line does not change unless
+		// type 2 sets it to m_Value percent: 20 cuts it by a fifth.
 		Parameter_CDfloat = 0f;
 
 		//가디언 패러미터
@@ -649,7 +647,7 @@ public partial class MonsterFSM : AnimateEnemy
 						}
 
 						if (_boo)
-							Parameter_CDfloat = Parameter_CDfloat * GHGlobal.GuardianParameterListMap[(int)GuardianID].m_Value;
+							Parameter_CDfloat = GHGlobal.GuardianParameterListMap[(int)GuardianID].m_Value * 0.01f;
 				}
 				break;
 					
