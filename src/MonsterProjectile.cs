@@ -451,6 +451,7 @@ public class MonsterProjectile : MonoBehaviour {
 				GHGlobal.instance.StartCoroutine(OnShieldFixed(transform.position));
 				gameObject.SetActive(false);
 				this.GetComponent<Collider>().enabled = false;
+				Destroy(gameObject);
 				return;
 			}
 			monster.AttackTarget = this.ownerTransform as Attackable;
@@ -667,6 +668,9 @@ public class MonsterProjectile : MonoBehaviour {
 		}
 
 		public void ArcUpdate() {
+			if (transform == null) {
+				return;
+			}
 			Vector3 position = new Vector3();
 			float time = Time.time - moveStartTime;
 
