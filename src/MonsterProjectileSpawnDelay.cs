@@ -76,7 +76,7 @@ public class MonsterProjectileSpawnDelay : MonoBehaviour {
 			}
 		}
 
-		for (int i = 0; i < childObj.Length; i++) {
+		for (int i = 0; childObj != null && i < childObj.Length; i++) {
 			childObj[i].gameObject.SetActive(true);
 		}
 		Destroy(this);
