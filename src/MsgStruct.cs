@@ -181,6 +181,9 @@ public class SMESSAGE_REQUEST : SMESSAGE_HEAD
     public static byte[] GetStaticByte(Definition.Protocol _command)
     {
         sHead.command = _command;
+        sHead.counter = s_counter++;
+        sHead.userUID = GHGlobal.UserUID;
+        sHead.requestTime = GHGlobal.GetStageTimeTicks();
         return sHead.ToByte();
     }
 }
