@@ -664,9 +664,8 @@ public class MyGuardianInfoUI : MonoBehaviour
 
         if (iconLike != null)
         {
-            // The favourite state is read from selectGuardianInfo, which is only set by Init, not
-            // from the guardianUID passed in here.
-            isLikeGuardian = GHGlobal.instance.likeGuardianList.Contains(selectGuardianInfo.itemUID);
+            // The favourite state is read from the guardianUID passed in here.
+            isLikeGuardian = GHGlobal.instance.likeGuardianList.Contains(guardianUID);
 
             if (isLikeGuardian)
             {
