@@ -985,7 +985,7 @@ public partial class MyGuardianList : GHSingleton<MyGuardianList, MyGuardianList
 			{
 				// A guardian that is not deployed is left for the UnDeployed pass. In every other
 				// pass it is skipped so it is not drawn twice.
-				if (showListType == ListType.UnDeployed)
+				if (showListType != ListType.UnDeployed)
 				{
 					continue;
 				}
