@@ -384,13 +384,14 @@ namespace NE.Hsp {
                 }
 
                 // The server time is expected as 14 digits with no separators, for example
-                // 20240101093005 for 09:30:05. ParseExact throws on any other shape, including an
-                // empty string from a failed request, and the callback is then never reached or
-                // unregistered.
+                // 20240101093005 for 09:30:05. Any other shape, including an empty string from a
+                // failed request, yields DateTime.MinValue and the callback still receives the result.
                 string format = "yyyyMMddHHmmss";
                 // A null provider means the current culture is used. The parsed DateTime has Kind
                 // Unspecified even though the value is UTC.
-                callback.OnServerUTCReceive(DateTime.ParseExact(StringBuilder.GetStringValue(ref res), format, null), result);
+                DateTime serverTime;
+                DateTime.TryParseExact(StringBuilder.GetStringValue(ref res), format, null, System.Globalization.DateTimeStyles.None, out serverTime);
+                callback.OnServerUTCReceive(serverTime, result);
                 HSPCallbackHandler.UnregisterCallback(runBlockHandle);
             }
         }
