@@ -216,12 +216,16 @@ namespace NE.Hsp
                         }
                     }
 
-                    // If gameInfoString is missing, no login runs and the callback is never
-                    // invoked.
+                    // If gameInfoString is missing, no login runs and the callback receives an
+                    // error result.
                     Hanoi.Orange.Login(loginType, parameters, delegate(OrangeResult result)
                         {
                             OnLogin(result, callback);
                         });
+                }
+                else if (callback != null)
+                {
+                    callback(new HSPResult("LOGINSERVICE", 1, 0, "gameInfoString is missing"));
                 }
             }
             else if (loginType.ToLower().Equals("facebook"))
