@@ -319,9 +319,8 @@ namespace NE.Hsp
         
         public void ReportBirthDate(int year, int month, int day, Int32 handle)
         {
-            // The date parts are joined without zero padding, so 2001, 2, 3 becomes "200123", and
-            // different dates can produce the same string.
-            Hanoi.Orange.ModifyAge(string.Format("{0}{1}{2}", year, month, day), delegate(OrangeResult result)
+            // The month and day are zero padded to two digits, so 2001, 2, 3 becomes "20010203".
+            Hanoi.Orange.ModifyAge(string.Format("{0}{1:D2}{2:D2}", year, month, day), delegate(OrangeResult result)
                                    {
                 HSPMyProfile.HSPReportBirthDateCB callback = HSPCallbackHandler.GetCallback(handle) as HSPMyProfile.HSPReportBirthDateCB;
                 
