@@ -121,10 +121,7 @@ public class NewGuardianAlert : MonoBehaviour
 			Sub_Evo.SetActive(true);
 			break;
 		}
-		if (isNew)
-		{
-			newIcon.SetActive(true);
-		}
+		newIcon.SetActive(isNew);
 		// Stays on screen 2.5 s, then moves 1 unit up over 0.4 s before hiding.
 		yield return new WaitForSeconds(2.5f);
 		iTween.MoveAdd(base.gameObject, new Vector3(0f, 1f, 0f), 0.4f, true);
