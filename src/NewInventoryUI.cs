@@ -128,7 +128,7 @@ public class NewInventoryUI : GHSingleton<NewInventoryUI, NewInventoryUIAttribut
         // 인벤토리 닫을때 레벨업 알람
         if (isLevelUp == true)
         {
-            StartCoroutine(LevelUpAlarm.instance.Init());
+            GHGlobal.instance.StartCoroutine(LevelUpAlarm.instance.Init());
             IsLevelUp = false;
         }
 
