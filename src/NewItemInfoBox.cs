@@ -1020,6 +1020,12 @@ public class NewItemInfoBox : GHSingleton<NewItemInfoBox, NewItemInfoBoxAttribut
            {
                Server.MsgStruct.SMESSAGE_RESULT_USE_ITEM_INVEN msg = new Server.MsgStruct.SMESSAGE_RESULT_USE_ITEM_INVEN(_byte);
 
+               if (msg.nResult != 1)
+               {
+                   ErrorDefinition.ShowErrorConfirmMessage(msg.nResult);
+                   return;
+               }
+
                #region 서버 캐릭터 데이터 갱신
                // Level and EXP come straight from the reply and overwrite the local values.
                GHGlobal.classAttributeMap[classType].Level = msg.nLev;
