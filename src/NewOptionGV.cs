@@ -1485,9 +1485,8 @@ public class NewOptionGV : BasicMainUI<NewOptionGV, NewOptionGVAttribute>
 				sb.AppendLine(string.Format("{0} x {1}", res.width, res.height));
 			}
 
-			// The midpoint is computed before max is updated from the resolution list, so here it
-			// uses the starting max of 640.
-			mid = (int)((low+max)*0.5f);
+			// The midpoint uses the height of the last (highest) entry of the resolution list.
+			mid = (int)((low+resolutionses[resolutionses.Length-1].height)*0.5f);
 			Resolution midRes = resolutionses[0];
 			int dif = int.MaxValue;
 			foreach(var res in resolutionses)
