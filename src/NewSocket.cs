@@ -166,7 +166,8 @@ public static NewSocket getInstance
 	}
 	~NewSocket()
 	{
-		SocketClose();
+		if (null != inst)
+			SocketClose();
 	}
 	static public void DestoryInstance()
 	{
@@ -222,7 +223,8 @@ public static NewSocket getInstance
 	protected void SendRemainList(object obj)
 	{
 		foreach(_SendPacket sp in m_tempSendList){
-			Send (sp);
+			if (!m_ResendList.Contains(sp))
+				Send (sp);
 		}
 
 		m_tempSendList.Clear ();
@@ -739,6 +741,7 @@ public static NewSocket getInstance
                 // closes, can be told apart.
                 ingDisConnectSocket = socket;
                 SocketClose();
+                ConnectStatus = SocketConnectState.Ing;
             }
 
             socket = new Socket(ipEndPoint.Address.AddressFamily, SocketType.Stream, ProtocolType.IP);
@@ -772,6 +775,7 @@ public static NewSocket getInstance
 	{
 		SocketAsyncEventArgs ar = new SocketAsyncEventArgs();
 		ar.Completed += new EventHandler<SocketAsyncEventArgs>(IO_Completed);
+		ar.UserToken = socket;
 		StartReceive(ar);
 	}
 	protected void StartReceive(SocketAsyncEventArgs ar)
@@ -795,12 +799,12 @@ public static NewSocket getInstance
 	{
 		try
 		{
-            if (ar.BytesTransferred <= 0 && ar.SocketError != SocketError.Success)
+            if (ar.BytesTransferred <= 0 || ar.SocketError != SocketError.Success)
 			{
 
-                // A reset while the state is still Succeed only re-arms the receive, without
-                // tearing the connection down.
-                if (SocketError.ConnectionReset == ar.SocketError && SocketConnectState.Succeed == ConnectStatus)
+                // A reset while the state is still Succeed and the socket still reports a
+                // connection only re-arms the receive, without tearing the connection down.
+                if (SocketError.ConnectionReset == ar.SocketError && SocketConnectState.Succeed == ConnectStatus && IsConnected())
                 {
                     InitReceive(null);
                     return;
@@ -812,10 +816,10 @@ public static NewSocket getInstance
 
                 log("NewSocket ar.BytesTransferred <= 0 && ar.SocketError != SocketError.Success : " + ar.SocketError);
 
-				_SendPacket ctx = (_SendPacket)ar.UserToken;
+				Socket recvSocket = ar.UserToken as Socket;
                 // Only a token that belongs to a socket other than the one being closed triggers a
                 // disconnect, so errors from the replaced socket are ignored.
-                if(null != ctx && ctx.socket != ingDisConnectSocket)//이전의 소켓일 경우 무시
+                if(null != recvSocket && recvSocket != ingDisConnectSocket)//이전의 소켓일 경우 무시
 	                ProcessDisconnect(ar);
                 return;
 			}
@@ -914,6 +918,7 @@ public static NewSocket getInstance
                     GHGlobal.SetGuiText(string.Format("!! Not ready {0}", sendData.protocol));
 
                     m_resultList.Remove(sendData);
+                    m_sendList.Remove(sendData);
                     m_sendList.Add(sendData);
 					m_mainThreadExcuteQueue.enqueue(new _ExecuteItem((obj)=>{ServerMessage.instance.CheckSocketReady( CheckSocketReadyWaitCondition, CheckSocketReadyExcuteFn, 25f, ReconnectTimeOut);},null)); 
                 }
@@ -948,9 +953,10 @@ public static NewSocket getInstance
 		catch (Exception ex)
 		{
             EtceteraUtil.ShowToast(ex.ToString(), true);
-            // On a send exception the context is appended to the list again, after which the
-            // disconnect path runs.
-            m_sendList.Add(ctx);
+            // On a send exception the context is kept in the list, appended only if it is
+            // missing, after which the disconnect path runs.
+            if (!m_sendList.Contains(ctx))
+                m_sendList.Add(ctx);
 			ProcessDisconnect(ar);
 		}
 	}
