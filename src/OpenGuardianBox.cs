@@ -176,11 +176,13 @@ public class OpenGuardianBox : GHSingleton<OpenGuardianBox, OpenGuardianBoxAttri
 
         Server.MsgStruct.SMESSAGE_RESULT_OPEN_LUCKY_BOX resultOpenLuckyBox = new Server.MsgStruct.SMESSAGE_RESULT_OPEN_LUCKY_BOX(byteData);
         int nResult = resultOpenLuckyBox.nResult;
-        // On failure only the error is shown and no reveal starts, leaving the window as
-        // InitSetting left it.
+        // On failure the error is shown, no reveal starts, and the window closes.
         if (nResult != (int)eERROR_CODE.eERROR_CODE_SUCCESS)
         {
             ErrorDefinition.ShowErrorConfirmMessage(nResult);
+            GHSingleton<LuckyBox, LuckyBoxAttribute>.instance.SetIsOnGoing(false);
+            if (gameObject)
+                gameObject.SetActive(false);
             return;
         }
 
