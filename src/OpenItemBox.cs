@@ -146,10 +146,11 @@ public class OpenItemBox : GHSingleton<OpenItemBox, OpenItemBoxAttribute> {
 		int rightStyle_1 = buffer.eItem.iGemRightStyle;
 		int count = buffer.eItem.nCount;
 
-		// Any result other than 1 shows an error and stops here. Inventory, price and animation
-		// are left unchanged.
+		// Any result other than 1 shows an error, frees the box screen for another opening and stops
+		// here. Inventory, price and animation are left unchanged.
 		if (result != 1) {
 			ErrorDefinition.ShowErrorConfirmMessage(result);
+			GHSingleton<LuckyBox, LuckyBoxAttribute>.instance.SetIsOnGoing(false);
 			return;
 		}
 
@@ -161,11 +162,11 @@ public class OpenItemBox : GHSingleton<OpenItemBox, OpenItemBoxAttribute> {
 		//열기버튼에 비용갱신
 		SetOneMorePrice();
 
-		// Gem cids get no inventory entry here. For item cids this replaces the entry AddItem may
-		// just have updated, and the count becomes the raw count from the message.
+		// Gem cids and gold get no inventory entry here. For other item cids this replaces the entry
+		// AddItem may just have updated, and the count becomes the item's count from the message.
 		if (GlobalData.instance.gemAttributesMap.ContainsKey(cid)) {
 		}
-		else if (GlobalData.instance.itemAttributesMap.ContainsKey(cid)) {
+		else if (cid != 500012 && GlobalData.instance.itemAttributesMap.ContainsKey(cid)) {
 			GHGlobal.inventoryItemUIDMap[uid] = new InventorySlotData(
 				GlobalData.instance.itemAttributesMap[cid], count, 0, uid, 
 				leftStyle_1, midStyle_1, rightStyle_1);
@@ -307,10 +308,9 @@ public class OpenItemBox : GHSingleton<OpenItemBox, OpenItemBoxAttribute> {
 			bgBlackSprite.GetComponent<UISprite>().depth = 0;
 		}
 
-		// Runs only when calledBox is set and receivedItem is null; the second test then reads a
-		// member of a null receivedItem. When receivedItem is already set, the loop never runs and
-		// display starts right away.
-		while (calledBox &&  receivedItem == null && receivedItem.id != 0) {
+		// Runs only while calledBox is set and receivedItem holds an id of 0. When receivedItem is
+		// null or already set, the loop never runs and display starts right away.
+		while (calledBox &&  receivedItem != null && receivedItem.id == 0) {
 			yield return null;
 		}
 
