@@ -111,7 +111,7 @@ public class OpeningStory : GHSingleton<OpeningStory, OpeningStoryAttribute>
         // A zero duration applies the color at once: the black cover starts transparent so the
         // first image shows without a fade-in.
         TweenColor.Begin(blackSprite.gameObject, 0f, trColor);
-        TweenColor.Begin(openingText.gameObject, 0f, trColor);
+        TweenColor.Begin(openingText.gameObject, 0f, Color.white);
 
         float lastTime = Time.time;
         // Each phase ends on a timeout or as soon as isSkip is set; isSkip is cleared right after
