@@ -139,9 +139,12 @@ public partial class PartyPlayManager
             }
             // The boss level comes from the level spread of members found in UserInfoList. Spread
             // 0..2 gives max+5 (levels 10 and 12 give 17), 3..5 gives max (10 and 14 give 14),
-            // above 5 gives min (10 and 20 give 10). If no user is found, maxLev - minLev
-            // overflows from int.MinValue - int.MaxValue, which wraps to 1, so the result is
-            // int.MinValue + 5.
+            // above 5 gives min (10 and 20 give 10). If no user is found, the boss level follows
+            // the local character's level.
+            if (maxLev == int.MinValue)
+            {
+                return GHGlobal.instance.CurrentCharacterInfo.Level;
+            }
             int calcMaxmin = maxLev - minLev;
 
             if (calcMaxmin <= 2)
@@ -621,12 +624,13 @@ public partial class PartyPlayManager
         // The OnEndStageRaid cleanup is registered after the load call, so it runs on the next
         // unload, which is the end of the raid.
         Application.LoadLevel(scene);
+        yield return null;
         StagePropertie.OnUnLoadExcuteOnlyOnce.Add(delegate ()
         {
             OnEndStageRaid();
         });
-        // The player spawn point is read right after LoadLevel. Application.LoadLevel completes at
-        // the end of the frame, so this lookup runs before the new scene is active.
+        // The player spawn point is read one frame after LoadLevel. Application.LoadLevel completes at
+        // the end of the frame, so this lookup runs once the new scene is active.
         Vector3 position = BossRaidSpawnPoint.GetPosition(BossRaidSpawnPoint.SpawnType.Player, false);
         for (int i = 0; i < dontDestroyItems.Count; i++)
         {
