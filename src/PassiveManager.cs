@@ -177,8 +177,9 @@ public class PassiveManager : UnityEngine.MonoBehaviour
 		
 		// The buff is applied at once and then again every fsmStateRepeatingTime seconds. A value
 		// of 0 or less repeats it every frame.
-		while(reTime > UnityEngine.Time.time)
+		do
 			yield return null;
+		while(reTime > UnityEngine.Time.time);
 		
 		PlayOnFsmState(); //실행되면 주기적인 시간 후 다시 실행됩니다.
 	}
