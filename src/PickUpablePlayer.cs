@@ -191,10 +191,12 @@ public class PickUpablePlayer : MonoBehaviour {
 		// Items without a prefab only fire their pick-up event.
 		if( dropedItem.useableItemPrefab == null ) return;
 		UseableItem useable = dropedItem.useableItemPrefab.GetComponent<UseableItem>();
-		// Throwing items fire on the prefab's own component here, with no instance spawned.
+		// Throwing items spawn a fresh instance at the player and act through that copy.
 		if( useable.GetUseType == UseableItem.UseType.throwing ){
-			useable.fromPlayer = player;
-			useable.OnUseItemEvent(player);
+			GameObject throwObj = (GameObject)TG.Instantiate(dropedItem.useableItemPrefab,player.transform.position,Quaternion.identity);
+			UseableItem useableScript = throwObj.GetComponent<UseableItem>();
+			useableScript.fromPlayer = player;
+			useableScript.OnUseItemEvent(player);
 		}
 	}		
 		
