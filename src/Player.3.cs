@@ -351,12 +351,11 @@ public partial class Player : Attackable
 			float inDamage = damage;
 
 			// Each attack element is matched against the defence stat of a different element. The
-			// None case clears reduceElementalDamage instead, so gemReduceElementalDamage keeps
-			// whatever value it held before.
+			// None case clears gemReduceElementalDamage, so no elemental defence applies.
 			switch(element)
 			{
 				case MonsterElement.None:
-				reduceElementalDamage = 0;
+				gemReduceElementalDamage = 0;
 				break;
 			case MonsterElement.Fire:
 				gemReduceElementalDamage = IceDefence;
