@@ -233,7 +233,10 @@ public partial class Player : Attackable
 
 		PlayAnimation(AniKind.die);
 
-        hitPointMesh.enabled = false;
+        if (hitPointMesh != null)
+        {
+            hitPointMesh.enabled = false;
+        }
 
         if (GHGlobal.UseHunterTagSystem && SelectNextPlayer())
         {
@@ -298,9 +301,9 @@ public partial class Player : Attackable
 			GHGlobal.TimeScale = 0.1f;
 			yield return new WaitForSeconds(0.2f);
 
-			// This compares against Time.time, not against a moment taken when the effect began,
-			// so the ramp loop runs only while the game clock is under one second.
-			while (Time.time < 1f)
+			// The ramp runs for one second of game time, measured from the moment it begins.
+			float rampEndTime = Time.time + 1f;
+			while (Time.time < rampEndTime)
 			{
 				GHGlobal.TimeScale = GHGlobal.TimeScale + 0.02f;
 				yield return null;
@@ -846,9 +849,8 @@ public partial class Player : Attackable
 				weaponEffect.transform.localPosition = Vector3.zero;
 				if (weaponGO.offsetScale != 0)
 				{
-					// The X and Y scale are set to zero here, and only Z is set from 1 +
-					// offsetScale.
-					weaponEffect.transform.localScale = new Vector3(0, 0, 1 + weaponGO.offsetScale);
+					// All three axes are set from 1 + offsetScale.
+					weaponEffect.transform.localScale = new Vector3(1 + weaponGO.offsetScale, 1 + weaponGO.offsetScale, 1 + weaponGO.offsetScale);
 				}
 
 				if (classType == Server.ClassType.PC_Archer)
