@@ -129,8 +129,8 @@ public partial class Player : Attackable
         {
             Destroy(m_bip.gameObject);
         }
-        // this binds to isSuper through the implicit bool conversion of UnityEngine.Object, so
-        // isSuper is true while this object is alive and player stays null.
+        // This binds to the overload that takes the player (Player.4.cs), so this object is passed
+        // as the player and isSuper is false.
         string prefabName = GetBodyObject(classType, this, false);
         yield return StartCoroutine(BundleManager.ReadyToLoadAssetBundle(prefabName));
         // go is checked again after every yield because the object may have been torn down while
