@@ -392,8 +392,8 @@ public partial class Player : Attackable
                     float hpDistance = (transform.position - nearHpDropItem.transform.position).sqrMagnitude;
                     float mpDistance = (transform.position - nearMpDropItem.transform.position).sqrMagnitude;
 
-                    // Picks the item with the larger squared distance, the farther of the two.
-                    nearDropItem = hpDistance > mpDistance ? nearHpDropItem : nearMpDropItem;
+                    // Picks the item with the smaller squared distance, the nearer of the two.
+                    nearDropItem = hpDistance < mpDistance ? nearHpDropItem : nearMpDropItem;
 
                 }
                 else
