@@ -121,6 +121,10 @@ public class PlayerAttackBase : GHObject {
 
 	bool instanceSkillEnable;
 
+	bool slowTimeRunning;
+
+	SkinnedMeshRenderer hiddenMeshRender;
+
 	#region Serialized
 
 	[Serializable]
@@ -758,6 +762,16 @@ public class PlayerAttackBase : GHObject {
 		RestorePropertiesAndRestoreKeyState ();
 
 		StopAllCoroutines ();
+
+		if (slowTimeRunning) {
+			slowTimeRunning = false;
+			GHGlobal.TimeScale = 1f;
+		}
+
+		if (hiddenMeshRender != null) {
+			hiddenMeshRender.material.shader = Shader.Find("Unlit/Texture");
+			hiddenMeshRender = null;
+		}
 	}
 
     // 속성을 복구하고 사용중인 버튼의 속성을 초기화
@@ -938,8 +952,10 @@ public class PlayerAttackBase : GHObject {
 	}
 
 	IEnumerator StartSlowTime(float slowTime, float timeScale) {
+		slowTimeRunning = true;
 		GHGlobal.TimeScale = timeScale;
 		yield return new WaitForSeconds (slowTime);
+		slowTimeRunning = false;
 		if (GHGlobal.ShowDebugLog) {
 			Debug.Log("StartSlowTime :: Time.timeScale = 1");
 		}
@@ -1339,8 +1355,10 @@ public class PlayerAttackBase : GHObject {
 		SkinnedMeshRenderer sMeshRender = gameObject.GetComponentInChildren<SkinnedMeshRenderer>();
 		sMeshRender.material.shader = Shader.Find("EVDEFEN/Transparent");
 		sMeshRender.material.SetColor("_MainColor", attack.transColor);
+		hiddenMeshRender = sMeshRender;
 		yield return new WaitForSeconds(hideTime);
 		sMeshRender.material.shader = Shader.Find("Unlit/Texture");
+		hiddenMeshRender = null;
 	}
 
 	void LookAtMouse() {
