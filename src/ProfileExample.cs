@@ -198,8 +198,14 @@ public class ProfileExample : MonoBehaviour,
 		textString = HSPExampleUtil.GetDisplayHSPResult (result);
 		if (result.IsSuccess ()) {
 			textString += HSPExampleUtil.GetDisplayCallbackResult ("Total count", profiles.Count);
-			// The list is kept for the detailed profile chain even though each entry is disposed
-			// below.
+			// The list is kept for the detailed profile chain; the entries of the previous list
+			// are disposed when it is replaced.
+			if (profileList != null)
+			{
+				foreach (HSPProfile old in profileList) {
+					old.Dispose ();
+				}
+			}
 			profileList = profiles;
 			
 			foreach (HSPProfile off in profiles) {
@@ -210,7 +216,6 @@ public class ProfileExample : MonoBehaviour,
 				textString += HSPExampleUtil.GetDisplayCallbackResult ("Thumbnail URL", off.GetProfileImageURL (true));
 				textString += "\n";
 				
-				off.Dispose ();
 			}
 		}
 	}
