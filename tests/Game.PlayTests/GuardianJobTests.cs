@@ -231,6 +231,31 @@ namespace Game.Tests
 			Assert.Equal(2, goblin.awakeLev);
 		});
 
+		// Guardians, Inventory: the Goblin 302 at its last step (awakening 4 of maxAwakeCount 4),
+		// Awaken: the window says it is fully awakened, asks no gold and still lists the materials.
+		[Fact]
+		public void Awaken_AtTheLastStep_ShowsFullyAwakened() => GameSession.Run(game =>
+		{
+			const string ready = "MenuContentsUI2/Camera/Panel/MiddleAnchor/AwakeningReady/";
+			Guardian goblin = game.Server.Account.guardians.Single(g => g.eid == 302);
+			goblin.level = 60;
+			goblin.skillLev = 5;
+			goblin.awakeLev = 4;
+			game.ReachMainMenu();
+			using LogTee log = new LogTee();
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnGuardianSetup");
+			game.Wait(30);
+			game.Click(GuardianMenu + "BtnInventory");
+			Assert.True(game.RunUntil(() => BoxOfLevel(game, 60) != null && InfoReady(), 300), "the guardian list did not fill:\n" + game.Screen());
+			game.Click(BoxOfLevel(game, 60));
+			Assert.True(game.RunUntil(() => game.Screen().Contains(MyGuardianList + "ItemInfo/GuardianName  \"Goblin\"") && InfoReady(), 300), "the Goblin was not chosen:\n" + game.Screen());
+			game.Click(MyGuardianList + "ItemInfo/AwakeningGroup/BtnAwakening");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(ready + "State/Stat/NextAwakeningName  \"Fully awakened\""), 300), "no awakening window:\n" + game.Screen());
+			Assert.True(game.RunUntil(() => game.Screen().Contains("MenuUI/MenuMainItemListUI2/AnchorCenter/Panel/GuardianListAwakening/GuardianItem/UI/Level"), 300), "no materials listed:\n" + game.Screen());
+			Assert.Contains(ready + "State/Gold/GoldValue  \"0\"", game.Screen());
+			Assert.DoesNotContain("Exception:", log.Text);
+		});
+
 		// Guardians, Inventory: the Goblin 302, Extra growth: a Wolf (exceed material of the Goblin,
 		// ExceedGuardianAddExp 100) as material costs Gold[0] × Gold[1] × 1 × (0 + 1) = 100; Exceed:
 		// the server takes the gold and the Wolf and raises the exceed level to 1 (Exp0 100); the
