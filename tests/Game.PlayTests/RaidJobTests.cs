@@ -251,6 +251,26 @@ namespace Game.Tests
 			Assert.Empty(game.Exceptions);
 		});
 
+		// An alarm whose boss raid (99) is in no raid list is left out; the window lists the other
+		// one and empties the alarms.
+		[Fact]
+		public void BossRaid_AlarmOfAnUnlistedRaidIsLeftOut() => GameSession.Run(game =>
+		{
+			GameServer.Account account = game.Server.Account;
+			account.FindCharacter(account.startCharType).level = 15;
+			Data.CBossRaidOpenedInfo own = new Data.CBossRaidOpenedInfo { eidBossRaid = 1, nNowHP = 12000, nState = 1 };
+			game.ReachMainMenu();
+			game.Server.PlayerFightsBossRaid(9001, new Data.CBossRaidOpenedInfo { eidBossRaid = 99, nNowHP = 12000, nState = 1 }, 2000);
+			game.Server.PlayerFightsBossRaid(9001, own, 2000);
+			const string Button = "MenuUI/MenuBtnUI/Camera/Panel/CenterAnchor/BtnRaidAlarm";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Button + "\n") && GHGlobal.instance.raidAlramMsgs.Count == 2, 300), "no raid alarm button:\n" + game.Screen());
+			game.Click(Button);
+			const string Alarms = "MenuUI/MenuMainItemListUI/AnchorCenter/Panel/BossRaidAlarmList/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Alarms + "BossRaidAlarmItem1/Content"), 300), "no alarms:\n" + game.Screen());
+			Assert.DoesNotContain(Alarms + "BossRaidAlarmItem2", game.Screen());
+			Assert.Empty(GHGlobal.instance.raidAlramMsgs);
+		});
+
 		// A boss raid's result mail (type 8, eMAIL_TYPE_BOSS_RAID_MAIN; its text the boss, its HP and each joiner's id,
 		// nickname, damage and reward flags) opens the raid result window from the mail list: the finder Bram with
 		// his damage and Aria's row with hers; Close shuts it. A guild raid's result mail (type 22) has its own note.
