@@ -155,7 +155,7 @@ public class SceneLoadButton : MonoBehaviour
                     Debug.Log("//인벤토리가 가득 찼습니다. \n인벤토리를 정리 후 입장해 주세요.");
                 }
                 
-                GHSingleton<EnterGuide, LevelUpAlarmAttribute>.instance.Init(MenuMainCastle.UIType.Inventory);
+                GHSingleton<EnterGuide, EnterGuideAttribute>.instance.Init(MenuMainCastle.UIType.Inventory);
                 return;
             }
             else if (GHGlobal.instance.userInfo.maxHaveGuardianCount <= GHGlobal.instance.guardianInfoMap.Count )
@@ -164,7 +164,7 @@ public class SceneLoadButton : MonoBehaviour
                 {
                     Debug.Log("//가디언보관함이 가득 찼습니다.\n보관함을 정리 후 입장해 주세요.");
                 }
-                GHSingleton<EnterGuide, LevelUpAlarmAttribute>.instance.Init(MenuMainCastle.UIType.GuardianMenu);
+                GHSingleton<EnterGuide, EnterGuideAttribute>.instance.Init(MenuMainCastle.UIType.GuardianMenu);
                 return;
             }
             
