@@ -127,6 +127,14 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => GHGlobal.instance.UserCrystal == crystals + 10, 60), "the game kept its crystals");
 			Assert.Contains(Confirm + "OnlyConfirmUI/LabelDescription  \"You received 10 crystals.\"", game.Screen());
 			Assert.True(game.RunUntil(() => game.Screen().Contains(InputCode + "AfterInput/RecommenderNickname  \"Aria\""), 60), game.Screen());
+
+			// Confirm on the registered view only closes it; the name is not sent again.
+			game.Click(Confirm + "OnlyConfirmUI/ConfirmButton");
+			game.Wait(15);
+			game.Click(InputCode + "BtnConfirm");
+			game.Wait(60);
+			Assert.DoesNotContain("No player has that nickname.", game.Screen());
+			Assert.False(CouponUI.IsActive, game.Screen());
 		});
 
 		// A guardian (its info's mark) and an item (its box's button) are marked as favourites by

@@ -47,6 +47,19 @@ namespace Game.Tests
 				new List<int>(), 0, 0);
 		}
 
+		// The hunt map opens at the first uncleared stage slot (MenuAttackMonster); a hunter who
+		// cleared every slot gets 0, and no slot past the 128 is read.
+		[Fact]
+		public void EnterableStage_FirstUnclearedSlotOrZeroWhenAllAreCleared()
+		{
+			ClassAttribute hunter = new ClassAttribute(ClassType.PC_Warrior);
+			for (int i = 0; i < hunter.stageClearInfo.Length; i++)
+				hunter.stageClearInfo[i] = 3;
+			Assert.Equal(0, hunter.GetEnterableStageNumber());
+			hunter.stageClearInfo[85] = 0;
+			Assert.Equal(85, hunter.GetEnterableStageNumber());
+		}
+
 		// Stage stamina: cap 5, a point per full 20 minutes past the last refresh (exactly 20 is not
 		// yet one); at the cap the clock restarts, below it the clock keeps the part of a period.
 		[Theory]
