@@ -178,9 +178,9 @@ public class ShopItemBox : MonoBehaviour
         if (itemAttribute.attribute.ItemType == Server.ITEM_TYPE.ARMOR ||
             itemAttribute.attribute.ItemType == Server.ITEM_TYPE.WEAPON)
         {
-            int leftEid = (int)itemAttribute.eidGemLeftStyle;
-            int midEid = (int)itemAttribute.eidGemMidStyle;
-            int rightEid = (int)itemAttribute.eidGemRightStyle;
+            long leftEid = itemAttribute.eidGemLeftStyle;
+            long midEid = itemAttribute.eidGemMidStyle;
+            long rightEid = itemAttribute.eidGemRightStyle;
 
             Client.GemInventorySlotData gemInfo = null;
 
