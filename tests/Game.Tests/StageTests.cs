@@ -180,5 +180,23 @@ namespace Game.Tests
 				offset.SetValue(null, 0L);
 			}
 		}
+
+		// An item buff (GHStage.OnBuff) adds its value while it lasts; when it ends the hunter's
+		// attack is back to what it was.
+		[Fact]
+		public void ItemBuffEndsWithTheStatBack()
+		{
+			Player player = holder.AddComponent<Player>();
+			player.playerAttribute = new GlobalData.PlayerAttribute(1, "Warrior", 1, 100, 1, 50, 1, 20, 5, 1, 1, 4, 10);
+			player.InitUpgradeValue();
+			float attack = player.AttackDamage;
+			System.Collections.IEnumerator buff = (System.Collections.IEnumerator)typeof(GHStage).GetMethod("StartBuffTimer", BindingFlags.NonPublic | BindingFlags.Instance)
+				.Invoke(holder.AddComponent<GHStage>(), new object[] { player, GlobalData.SkillOption.AttackPower, GlobalData.OptionOperator.Plus, 10f, 5f });
+
+			Assert.True(buff.MoveNext());
+			Assert.Equal(attack + 10f, player.AttackDamage, 3);
+			Assert.False(buff.MoveNext());
+			Assert.Equal(attack, player.AttackDamage, 3);
+		}
 	}
 }
