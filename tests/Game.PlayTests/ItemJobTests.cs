@@ -68,6 +68,34 @@ namespace Game.Tests
 			Assert.Null(Box(500005));
 		});
 
+		// Sale of a whole stack the archer has in its HP potion slot (all 5 of item 104): the archer's
+		// slot is emptied, not the warrior's.
+		[Fact]
+		public void SellItem_EquippedByAnotherClass() => GameSession.Run(game =>
+		{
+			const string Count = "MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/ItemSellWindow/";
+			game.Server.Account.FindCharacter((int)ClassType.PC_Archer).hpPotion = 104;
+			game.ReachMainMenu();
+			Assert.Equal(104, GHGlobal.classAttributeMap[ClassType.PC_Archer].equipItemMap[ITEM_TYPE.POTION1]?.itemUID);
+
+			game.Click(BtnInventory);
+			game.Wait(60);
+			game.Click(ItemMenu + "BtnItemSell");
+			Assert.True(game.RunUntil(() => Box(100101) != null, 300), "the sale shows no HP potion:\n" + game.Screen());
+			Assert.True(game.Touch(Box(100101)));
+			game.Wait(30);
+			game.Input(Count + "Slider", "1");
+			Assert.Contains(Count + "sliderCount  \"5\"", game.Screen());
+			game.Click(Count + "ConfirmButton");
+			game.Wait(30);
+			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/ItemSellUI/SellItemList/SellBtn/ImageBtn");
+			game.Wait(60);
+			game.Click("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/ConfirmUI/ConfirmButton");
+
+			Assert.True(game.RunUntil(() => !GHGlobal.inventoryItemUIDMap.ContainsKey(104), 300), "the sale did not go through:\n" + game.Screen());
+			Assert.Null(GHGlobal.classAttributeMap[ClassType.PC_Archer].equipItemMap[ITEM_TYPE.POTION1]);
+		});
+
 		const string InventoryList = "MenuUI/MenuMainItemListUI2/AnchorCenter/Panel/ItemListInventory";
 		const string InfoBox = "MenuContentsUI2/Camera/Panel/MiddleAnchor/NewItemInfoBox/";
 
