@@ -68,6 +68,23 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => game.Screen().Contains("Set your guild war defence deck before you attack."), 60), game.Screen());
 		});
 
+		// Escape as soon as the screen shows, before its map has loaded: the screen closes and the guild
+		// window comes back.
+		[Fact]
+		public void GuildWar_CloseBeforeTheMapLoads() => GameSession.Run(game =>
+		{
+			JoinDawnguard(game);
+			game.ReachMainMenu();
+			game.Click(Bottom + "BtnGuild");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "GuildInfo/MyGuildInfo/GuildName/GuildName  \"Dawnguard\""), 300), game.Screen());
+			game.Click(Window + "GuildInfo/BtnGuildWar");
+			Assert.True(game.RunUntil(() => GuildWarInfo.IsActive, 300), game.Screen());
+			game.Command("key Escape");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "GuildInfo/MyGuildInfo/GuildName/GuildName  \"Dawnguard\""), 120), game.Screen());
+			Assert.False(GuildWarInfo.isOpenedGuildWar);
+			Assert.Empty(game.Exceptions);
+		});
+
 		// After the battle the screen shows the result (the scores of GET_GUILDWAR_INFO):
 		// Dawnguard 12, IronWolves 9; the winner's flag shines.
 		[Fact]
