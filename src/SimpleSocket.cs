@@ -151,7 +151,8 @@ public class SimpleSocket
 			if (ProcessReceive((Socket)sender, e)) {
 				// Re-arms the receive only when processing succeeded; a failure has already
 				// reported the disconnect.
-				s.ReceiveAsync(e);	//다시 받을 준비를 한다.
+				if (!s.ReceiveAsync(e))	//다시 받을 준비를 한다.
+					Receive_Complete(s, e);
 			}
 			break;
 		case SocketAsyncOperation.Send :
