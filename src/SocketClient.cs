@@ -76,7 +76,8 @@ public class SocketClient : SimpleSocket
 			recvArg.SetBuffer(socketInfo.receiveBuffer, 0, socketInfo.receiveBuffer.Length);
 			recvArg.Completed += new EventHandler<SocketAsyncEventArgs>(Receive_Complete);
 			// Receiving starts before the connect callback so no incoming data is missed.
-			socket.ReceiveAsync(recvArg);
+			if (!socket.ReceiveAsync(recvArg))
+				Receive_Complete(socket, recvArg);
 			
 			onConnectCompleteCB(e, result);			
 		}
