@@ -122,7 +122,8 @@ public partial class ServerMessage : MonoBehaviour
                 saeaReceiveArgs.SetBuffer(si.receiveBuffer, 0, si.receiveBuffer.Length);
                 saeaReceiveArgs.Completed += new EventHandler<SocketAsyncEventArgs>(OnReceiveLogin);
 
-                loginServerSocket.ReceiveAsync(saeaReceiveArgs);
+                if (!loginServerSocket.ReceiveAsync(saeaReceiveArgs))
+                    OnReceiveLogin(loginServerSocket, saeaReceiveArgs);
             }
         }
         catch
@@ -248,7 +249,8 @@ public partial class ServerMessage : MonoBehaviour
             saeaReceiveArgs.SetBuffer(si.receiveBuffer, 0, si.receiveBuffer.Length);
             saeaReceiveArgs.Completed += new EventHandler<SocketAsyncEventArgs>(OnReceiveLogin);
             
-            loginServerSocket.ReceiveAsync(saeaReceiveArgs);
+            if (!loginServerSocket.ReceiveAsync(saeaReceiveArgs))
+                OnReceiveLogin(loginServerSocket, saeaReceiveArgs);
         }
         yield return null;
     }
