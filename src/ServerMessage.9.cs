@@ -324,6 +324,8 @@ public partial class ServerMessage : MonoBehaviour
 		socketAsyncEventArgs.Completed += new EventHandler<SocketAsyncEventArgs>(this.OnReceiveGame);
 		bool flag = this.gameServerSocket.ReceiveAsync(socketAsyncEventArgs);
 		print(string.Format("ret GameServer: {0}", flag));
+		if (!flag)
+			this.OnReceiveGame(this.gameServerSocket, socketAsyncEventArgs);
         // Check-in is posted only after the receive has been armed, so its reply can be read.
         gHGlobal.mainThreadExcuteNetworkFn.Add(RequestAccountcheckin);
     }
