@@ -95,6 +95,39 @@ namespace Game.Tests
 			Assert.Equal(1, GHGlobal.EventGachaInfos.Find(i => i.eidGacha == 7001).nCount);
 			Assert.Contains("Money/Crystal/Label  \"" + (crystals - 70) + "\"", game.Screen());
 		});
+
+		// The server refuses an opening it can't charge for (its own balance is 0): the error shows, the
+		// guardian box's window closes, and once paid the box screen opens a box again.
+		[Fact]
+		public void RefusedOpening_ClosesTheWindowAndFreesTheBoxes() => GameSession.Run(game =>
+		{
+			game.ReachMainMenu();
+			GameServer.Account account = game.Server.Account;
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/BtnLuckyBox");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(List + "LuckyBoxItem0/cost  \"40\""), 300), "no event gacha in the list:\n" + game.Screen());
+			game.Wait(60);
+			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/LuckyBox/TabItemBox");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(List + "LuckyBoxItem1/cost  \"30\""), 300), "no guardian box in the list:\n" + game.Screen());
+			const string Error = "MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/OnlyConfirmUI/";
+			int gold = account.gold;
+			account.crystal = account.crystalFree = account.gold = 0;
+			foreach (string box in new[] { "LuckyBoxItem1", "LuckyBoxItem0" })
+			{
+				game.Click(List + box + "/BtnOpen");
+				game.Wait(30);
+				game.Click("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/ConfirmUI/ConfirmButton");
+				Assert.True(game.RunUntil(() => game.Screen().Contains(Error + "LabelDescription  \"The server refused the request.\""), 300), "no error:\n" + game.Screen());
+				Assert.DoesNotContain("MiddleAnchor/OpenGuardianBox", game.Screen());
+				Assert.True(game.RunUntil(() => game.Touch(Error + "ConfirmButton"), 90), "the error takes no touch:\n" + game.Screen());
+				game.Wait(30);
+			}
+
+			account.gold = gold;
+			game.Click(List + "LuckyBoxItem0/BtnOpen");
+			game.Wait(30);
+			game.Click("MenuUI/MenuConfirmUI/Camera/Panel/MiddleAnchor/ConfirmUI/ConfirmButton");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("MiddleAnchor/OpenItemBox/ItemInfo/ItemName  \"Warrior weapon\""), 600), "the box does not open again:\n" + game.Screen());
+		});
 	}
 }
 
