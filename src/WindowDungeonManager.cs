@@ -534,11 +534,12 @@ public class WindowDungeonManager : MonoBehaviour
 	private IEnumerator ClearWindowDungeonCo()
 	{
 		GHStage.instance.StageClear();
-		// Brief slow motion on clear. Time scale starts at 0.1 and rises by 0.02 per frame while
-		// the loop runs, then snaps back to 1.
+		// Brief slow motion on clear. Time scale starts at 0.1 and rises by 0.02 per frame for one
+		// second of game time, then snaps back to 1.
 		GHGlobal.TimeScale = 0.1f;
 		yield return new WaitForSeconds(0.2f);
-		while (Time.time < 1f)
+		float rampEndTime = Time.time + 1f;
+		while (Time.time < rampEndTime)
 		{
 			GHGlobal.TimeScale += 0.02f;
 			yield return null;
