@@ -577,9 +577,9 @@ public class BossRaidWarManager : MonoBehaviour {
 
 		yield return new WaitForSeconds( 0.2f );
 
-		// Time.time counts since game start, so past one second this loop is skipped and time
-		// scale jumps straight back to 1.
-		while( Time.time < 1f ) {
+		// Time scale rises by 0.02 per frame for one second of game time, then snaps back to 1.
+		float rampEndTime = Time.time + 1f;
+		while( Time.time < rampEndTime ) {
 			GHGlobal.TimeScale += 0.02f;
 			yield return null;
 		}
