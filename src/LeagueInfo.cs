@@ -276,9 +276,9 @@ public class LeagueInfo : GHSingleton<LeagueInfo, LeagueInfoAttribute>
                 intervalTime = new DateTime(GHGlobal.GetCurrentRealTimeTicks()) - userInfo.GetMALastRefreshStaminaTime();
             }
 
-            // The refresh time restarts from now, so the next attempt needs a full 30 minutes from
-            // this moment.
-            userInfo.SetMALastRefreshStaminaTime(new DateTime(GHGlobal.GetCurrentRealTimeTicks()));
+            // The refresh time advances by 30 minutes, so time spent past the mark is carried over
+            // and every elapsed period restores an attempt.
+            userInfo.SetMALastRefreshStaminaTime(userInfo.GetMALastRefreshStaminaTime().AddMinutes(30));
             ++userInfo.MAStaminaCount;
             validPlayCount.text = string.Format("{0} / {1}", userInfo.MAStaminaCount, 10); 
 
