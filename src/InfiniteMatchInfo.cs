@@ -221,9 +221,9 @@ public class InfiniteMatchInfo : GHSingleton<InfiniteMatchInfo, InfiniteMatchInf
                 yield return new WaitForSeconds(1);
                 interval = new DateTime(GHGlobal.GetCurrentRealTimeTicks()) - userInfo.lastRefreshInfiniteWarStaminaTime;
             }
-            // The next point's 30 minutes are counted from the moment this loop grants the current
-            // point.
-            userInfo.lastRefreshInfiniteWarStaminaTime = new DateTime(GHGlobal.GetCurrentRealTimeTicks());
+            // The refresh time advances by 30 minutes, so time spent past the mark is carried over
+            // and every elapsed period restores a point.
+            userInfo.lastRefreshInfiniteWarStaminaTime = userInfo.lastRefreshInfiniteWarStaminaTime.AddMinutes(30);
             ++userInfo.InfiniteWarStaminaCount;
             validPlayCount.text = string.Format("{0}/{1}", GHGlobal.instance.userInfo.InfiniteWarStaminaCount, 5);
             if (userInfo.InfiniteWarStaminaCount == 5)
