@@ -326,10 +326,9 @@ public class BossRaidInfo : GHSingleton<BossRaidInfo , BossRaidInfoAttribute>
                     interval = new DateTime(GHGlobal.GetCurrentRealTimeTicks()) - userInfo.GetBRLastRefreshStaminaTime();
                 }
 
-                // The refresh stamp is reset to now after each key is granted, so the next
-                // countdown starts from this moment rather than from the server's last refresh
-                // time.
-                userInfo.SetBRLastRefreshStaminaTime(new DateTime(GHGlobal.GetCurrentRealTimeTicks()));
+                // The refresh stamp advances by one restore period after each key is granted, so
+                // time spent past the mark is carried over and every elapsed period grants a key.
+                userInfo.SetBRLastRefreshStaminaTime(userInfo.GetBRLastRefreshStaminaTime().AddMinutes(Definition.RESTORE_BOSS_RAID_STAMINA_MIN));
                 userInfo.nBRStamina++;
                 if (userInfo.nBRStamina == 5)
                 {

@@ -168,7 +168,8 @@ namespace Game.Tests
 
 		// The boss raid keys (5 at most): the screen counts down from the last refresh to the next
 		// key, one every RESTORE_BOSS_RAID_STAMINA_MIN minutes (the shown time keeps its last 59 s);
-		// a key that is due is added and its countdown starts again from now; 5 keys show "Full".
+		// a key that is due is added and the refresh time advances by one period, so the time past it
+		// is carried over; 5 keys show "Full".
 		[Theory]
 		[InlineData(3, 10, 3, "59:49")]
 		[InlineData(3, 59 * 60 + 5, 4, null)]
@@ -187,7 +188,7 @@ namespace Game.Tests
 
 			Assert.Equal(keysAfter, global.userInfo.nBRStamina);
 			if (keysAfter > keys)
-				Assert.True(new DateTime(GHGlobal.GetCurrentRealTimeTicks()) - global.userInfo.GetBRLastRefreshStaminaTime() < TimeSpan.FromSeconds(1));
+				Assert.InRange((new DateTime(GHGlobal.GetCurrentRealTimeTicks()) - global.userInfo.GetBRLastRefreshStaminaTime()).TotalSeconds, secondsSinceRefresh - Definition.RESTORE_BOSS_RAID_STAMINA_MIN * 60 - 1, secondsSinceRefresh - Definition.RESTORE_BOSS_RAID_STAMINA_MIN * 60 + 1);
 			if (label != null)
 				Assert.Equal(label, time.text);
 		}
