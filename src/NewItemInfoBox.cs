@@ -174,20 +174,21 @@ public class NewItemInfoBox : GHSingleton<NewItemInfoBox, NewItemInfoBoxAttribut
         {
             if (item.ItemType == Server.ITEM_TYPE.POTION1 || item.ItemType == Server.ITEM_TYPE.POTION2)
             {
-                // This check only logs. Execution continues to the BundleBaseID lookup below
-                // whatever it finds.
-                if (false == GlobalData.instance.itemAttributesMap.ContainsKey(item.Id))
+                // If the base entry is absent it is logged and the item's own options are shown.
+                if (false == GlobalData.instance.itemAttributesMap.ContainsKey(item.BundleBaseID))
                 {
-                    Debug.LogError(string.Format(" GlobalData.instance.itemAttributesMap.ContainsKey(item.id) == false) :: bundleBaseID : {0}, ID : {1}", item.BundleBaseID, item.Id));
+                    Debug.LogError(string.Format(" GlobalData.instance.itemAttributesMap.ContainsKey(item.BundleBaseID) == false) :: bundleBaseID : {0}, ID : {1}", item.BundleBaseID, item.Id));
                 }
-
-                itemOption = GlobalData.instance.itemAttributesMap[item.BundleBaseID];
+                else
+                {
+                    itemOption = GlobalData.instance.itemAttributesMap[item.BundleBaseID];
+                }
             }
         }
 
         // IsEquipableItem is called with checkLevel true, so it indexes classAttributeMap by the
-        // selected class before the ContainsKey test on the right runs.
-        bool isEquipable = IsEquipableItem(item, currentClassTypes, true) && GHGlobal.classAttributeMap.ContainsKey(currentClassTypes);
+        // selected class; the ContainsKey test runs first.
+        bool isEquipable = GHGlobal.classAttributeMap.ContainsKey(currentClassTypes) && IsEquipableItem(item, currentClassTypes, true);
 
         // Decides whether the enchant button and the enchant label apply. Both the item's class
         // and the selected class must have entries in classAttributeMap.
