@@ -859,7 +859,7 @@ public partial class GHGlobal : MonoBehaviour
 	private void EquipCB(ConfirmUI.QueryType queryType)
 	{
 		bool isExistAttribute = buyItem != null && buyItem.attribute != null;
-		bool isEquip = isExistAttribute && ItemInfoBox.IsEquipableItem(buyItem.attribute, MenuMainCastle.SelectCharacterType, true);
+		bool isEquip = isExistAttribute && GHGlobal.classAttributeMap.ContainsKey(MenuMainCastle.SelectCharacterType) && ItemInfoBox.IsEquipableItem(buyItem.attribute, MenuMainCastle.SelectCharacterType, true);
 		if (isEquip) // Equip이 바로 클릭하는게 나을것 같아서 확인 절차를 추가
 		{
 			if (buyItem.attribute.StoreTapType == GlobalData.ItemLobbyUiTabType.POTION)
