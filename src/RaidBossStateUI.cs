@@ -284,8 +284,9 @@ public class RaidBossStateUI : MonoBehaviour {
 			}
 		}
 
-		// currentHpBarStep still holds the value from the previous SetHp call here, because it is
-		// recomputed further down.
+		// currentHpBarStep is computed from this call's fill amount before the label and back bar
+		// use it.
+		currentHpBarStep = (int)((fillAmount - 0.001f) / (1f / hpBarStep));
 		int currentStep = currentHpBarStep + 1;
 		if(currentStep > 1)
 		{
