@@ -8,6 +8,7 @@ using System.Collections;
 public class RandomDotDamage : Damageable {
 
     private bool endAttack = false;
+    private bool damageStarted = false;
 
     public float randomStartTime = 0.5f;
     public float attackDuration = 2f;
@@ -39,6 +40,7 @@ public class RandomDotDamage : Damageable {
         // Total ratio is spread over the ticks in the duration; e.g. ratio 1, tick 0.5, duration 2
         // gives 0.25 per hit. This runs once per BeginDamage, so it must not be called twice.
         realDamageRatio = realDamageRatio * ticTime / attackDuration;
+        damageStarted = true;
         foreach (MonsterFSM monster in MonsterFSM.monsters)
         {
             // Skips targets on the same side.
@@ -147,11 +149,14 @@ public class RandomDotDamage : Damageable {
 
 
     /// <summary>
-    /// Monsters entering after the initial sweep get their own damage loop; one already inside can
-    /// get a second, overlapping loop.
+    /// Monsters entering after the initial sweep get their own damage loop; one entering before it
+    /// is left to the sweep.
     /// </summary>
     void OnTriggerEnter(Collider other)
     {
+        if (damageStarted == false)
+            return;
+
         if (other.transform.root.tag == "Goblin")
         {
             MonsterFSM monsterFSM = other.transform.root.GetComponent<MonsterFSM>();
