@@ -58,6 +58,10 @@ public class RankingRewardInfo
             {
                 var codeKey = String.Format("{0}{1}", codeKeyPrefix, i + 1);
                 var log = CodeMGR.GetCode("Ranking", codeKey, true);
+                if (log == null)
+                {
+                    break;
+                }
                 log.ForEach(x => Debug.Log(x));
             }            
         }
