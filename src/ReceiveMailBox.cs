@@ -324,10 +324,10 @@ public class ReceiveMailBox : MonoBehaviour
 
             Transform componetTransform = rMailBox.transform;
             if (m_ItemIcon == null)
-                m_ItemIcon = componetTransform.FindChild("ReceivedItem/Icon").gameObject.AddComponent<UITexture>();
+                m_ItemIcon = rMailBox._ItemIcon = componetTransform.FindChild("ReceivedItem/Icon").gameObject.AddComponent<UITexture>();
 
             if (m_ItemIconBg == null)
-                m_ItemIconBg = componetTransform.FindChild("ReceivedItem/BackGround").gameObject.AddComponent<UITexture>();
+                m_ItemIconBg = rMailBox._ItemIconBg = componetTransform.FindChild("ReceivedItem/BackGround").gameObject.AddComponent<UITexture>();
 
 			if (m_ItemCount == null)
 				m_ItemCount = componetTransform.FindChild("ReceivedItem/Label").GetComponent<UILabel>();
@@ -477,9 +477,10 @@ public class ReceiveMailBox : MonoBehaviour
             case REWARD_TYPE.eREWARD_GROUPITEM:
                 if (_mailInfo.mailType == 15 || _mailInfo.mailType == 23 )    // 보스 레이드 보상 우편일 경우
                 {
-                    // Flags are checked from lowest to highest and the first set one wins, so a
-                    // mail with several flags shows only the earliest reason.
-                    if (Server.FlagsHelperInt.IsSet(_mailInfo.nRewardAdditionalInfo, 0))
+                    // A mail with no flag (0, BR_JOINER_INFO.REWARD_NORMAL) is the participation
+                    // reward. Flags are checked from lowest to highest and the first set one wins, so
+                    // a mail with several flags shows only the earliest reason.
+                    if (_mailInfo.nRewardAdditionalInfo == 0)
                     {
                         item = GetLoc.Get("참여보상");
                     }
