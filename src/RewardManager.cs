@@ -303,17 +303,13 @@ public class RewardManager
 
     public void AddReceiveItem(List<REWARD_OBJECT_SERVER> infoReward)
     {
-        // The start character class is used only when the list is empty; otherwise each entry
-        // overwrites it, so the last reward's characterType applies to the whole batch.
+        // Each entry is applied with its own characterType.
         ClassType classType = GHGlobal.instance.userInfo.startCharacterClassType;
-        List<REWARD_OBJECT> reward = new List<REWARD_OBJECT>();
         for (int i = 0; i < infoReward.Count; i++)
         {
             classType = (ClassType)infoReward[i].characterType;
-            reward.Add(new REWARD_OBJECT(infoReward[i].nType, infoReward[i].eid, infoReward[i].cid, infoReward[i].nAdditionalInfo));
+            AddReceiveItem(new REWARD_OBJECT(infoReward[i].nType, infoReward[i].eid, infoReward[i].cid, infoReward[i].nAdditionalInfo), classType);
         }
-        
-        AddReceiveItem(reward, classType);
     }
 
     public void AddReceiveItem(List<REWARD_OBJECT> infoReward, ClassType classType)

@@ -43,6 +43,7 @@ namespace Game.Tests
 			ServerMessage.instance = null;
 			UserInfo.QuestData.delaySendMap.Clear();
 			GHGlobal.classAttributeMap.Remove(ClassType.PC_Warrior);
+			GHGlobal.classAttributeMap.Remove(ClassType.PC_Archer);
 			GHGlobal.BadWord_Regex = null;
 			UnityEngine.Object.DestroyImmediate(holder);
 		}
@@ -223,6 +224,22 @@ namespace Game.Tests
 			Assert.False(quest.IsQuestClear());
 			quest.AchieveCount = 2;
 			Assert.True(quest.IsQuestClear());
+		}
+
+		// A story quest's reward list (RewardManager.AddReceiveItem of the reply's entries) gives
+		// each entry's stamina to the hunter that entry names.
+		[Fact]
+		public void RewardList_StaminaGoesToTheHunterOfEachEntry()
+		{
+			GHGlobal.classAttributeMap[ClassType.PC_Warrior] = new ClassAttribute(ClassType.PC_Warrior);
+			GHGlobal.classAttributeMap[ClassType.PC_Archer] = new ClassAttribute(ClassType.PC_Archer);
+
+			RewardManager.instance.AddReceiveItem(new List<REWARD_OBJECT_SERVER> {
+				new REWARD_OBJECT_SERVER { nType = (int)REWARD_TYPE.eREWARD_STAMINA, nAdditionalInfo = 5, characterType = (int)ClassType.PC_Warrior },
+				new REWARD_OBJECT_SERVER { nType = (int)REWARD_TYPE.eREWARD_STAMINA, nAdditionalInfo = 3, characterType = (int)ClassType.PC_Archer } });
+
+			Assert.Equal(5, GHGlobal.classAttributeMap[ClassType.PC_Warrior].StageStaminaCount);
+			Assert.Equal(3, GHGlobal.classAttributeMap[ClassType.PC_Archer].StageStaminaCount);
 		}
 
 		// A level-up reward row: the claim flag of its five-level step (level 10 reads flag 2) wins,
