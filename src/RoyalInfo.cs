@@ -331,7 +331,9 @@ public class RoyalInfo : GHSingleton<RoyalInfo, RoyalInfoAttribute>
         if (GUILayout.Button("뒤로가기", GUILayout.MinHeight(guiMinHeight)))
         {
             uiMode = UiMode.OnlyUI;
+            showGUI = false;
             GUILayout.EndHorizontal();
+            GUILayout.EndScrollView();
             return;
         }
 
