@@ -530,11 +530,12 @@ public class RuneEnchantInventory : GHSingleton<RuneEnchantInventory, RuneEnchan
     public void MessageClose()
     {
         DestroyTempObject();
+        Client.GuardianInfo closingGuardian = guardianInfo;
         gameObject.SetActive(false);
 
         // Reopens the rune inventory for the same guardian on a host object, since this object has
         // just been deactivated.
-        GHGlobal.instance.StartCoroutine(RuneInventory.instance.Init(guardianInfo));
+        GHGlobal.instance.StartCoroutine(RuneInventory.instance.Init(closingGuardian));
     }
 
     void DestroyTempObject()
@@ -553,8 +554,6 @@ public class RuneEnchantInventory : GHSingleton<RuneEnchantInventory, RuneEnchan
     /// </summary>
     void MessageConfirm()
     {
-        DestroyTempObject();
-
         List<long> enchantList_RUNE = new List<long>(8);
 
         foreach (RuneItem item in selectedRuneItems)
@@ -585,6 +584,7 @@ public class RuneEnchantInventory : GHSingleton<RuneEnchantInventory, RuneEnchan
             {
                 // Consumed runes are removed before the list rebuild, so they do not reappear.
                 GHGlobal.inventoryRuneUIDMap.Remove(item.item.eid);
+                inventoryRunes.Remove(item.item);
             }
             selectedRuneItems.Clear(); //선택된 인벤룬들 리셋
 

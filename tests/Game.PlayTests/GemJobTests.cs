@@ -267,6 +267,9 @@ namespace Game.Tests
 			Assert.Contains("RuneEnchantResult/StatGroup/AfterLevel  \"Lv 3\"", screen);
 			// Level 3 is below the cap of 10 (RuneInventory's runeLevelMax): the low table's next level is 300 exp away.
 			Assert.Contains("RuneEnchantResult/StatGroup/ExpGroup/Exp  \"40 / 300\"", screen);
+			// The rebuilt material list holds no consumed rune.
+			game.Wait(30);
+			Assert.Null(RuneBox(602, "RuneEnchantItemList"));
 		});
 
 		static UnityEngine.GameObject RuneBox(long eid, string listName = "RuneItemList")
