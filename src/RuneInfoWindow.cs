@@ -68,8 +68,8 @@ public class RuneInfoWindow : MonoBehaviour
         ability2Value = transform.FindChild("Ability2Value").GetComponent<TextMesh>();
         ability3Value = transform.FindChild("Ability3Value").GetComponent<TextMesh>();
 
-        // The ExpGroup node is optional. Without it, level, exp and sliderFill stay unset, yet
-        // both ShowRuneInfo overloads write to level.
+        // The ExpGroup node is optional. Without it, level, exp and sliderFill stay unset, and
+        // both ShowRuneInfo overloads skip them.
         if (transform.FindChild("ExpGroup"))
         {
             level = transform.FindChild("ExpGroup/Level").GetComponent<UILabel>();
@@ -122,6 +122,7 @@ public class RuneInfoWindow : MonoBehaviour
         ability1Value.text = string.Format("{0:n0}%", StringConverter.ConvertRuneStatusAbility(runeInfoAttribute.RuneGrade,
             runeInfoAttribute.RuneStatusType, runeInfo.iLevel) * 100);
 
+        if (level == null) return;
         level.text = string.Format("Lv {0}", runeInfo.iLevel);
         int maxExp = StringConverter.ConvertRuneNextExp(runeInfoAttribute.RuneGrade, runeInfo.iLevel);
         exp.text = string.Format("{0} / {1}", runeInfo.iExp, maxExp);
@@ -175,6 +176,7 @@ public class RuneInfoWindow : MonoBehaviour
         ability1Value.text = string.Format("{0:n0}%", StringConverter.ConvertRuneStatusAbility(runeInfoAttribute.RuneGrade,
             runeInfoAttribute.RuneStatusType, 1) * 100);
 
+        if (level == null) return;
         level.text = string.Format("Lv 1");
         sliderFill.enabled = false;
 
