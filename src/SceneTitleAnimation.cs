@@ -60,6 +60,8 @@ public class SceneTitleAnimation : MonoBehaviour {
 		StagePropertie.RegisteUnload(this,false) ;
 
 		this.title.text = title ;
+		this.explane.text = explane ;
+		this.explaneShadow.text = explane ;
 		
 		cbDisable = cbdisable ;
 
