@@ -18,11 +18,15 @@ public class SelectCharacterLobbyUI : MonoBehaviour
     private void Awake()
     {
         if (trainingSelectCharacters == null)
+        {
             trainingSelectCharacters = new BetterList<SelectCharacterLobbyUI>();
+            selectCharacterType = GHGlobal.SelectPlayerType;
+        }
 
         trainingSelectCharacters.Add(this);
         backgroundSprite = GetComponentInChildren<UISprite>();
-        // Initial highlight follows GHGlobal.SelectPlayerType, not the static selectCharacterType.
+        // Initial highlight follows GHGlobal.SelectPlayerType, which the first tab copies into the
+        // static selectCharacterType.
         SetState(GHGlobal.SelectPlayerType == this.classType);
     }
 
