@@ -113,6 +113,9 @@ public class SelectFriend : GHSingleton<SelectFriend, SelectFriendAttribute> {
 		}
 		else {
 			_NoFriendMsg.text = GetLoc.Get(noFriendMsg);
+			if (p_FriendList == null) {
+				p_FriendList = new List<FriendInfo>();
+			}
 		}
 
 		m_MaxAddFriend = p_MaxAddFriend;
