@@ -201,7 +201,9 @@ public class SelectHelperWindow : MonoBehaviour
         {
             // In Monster Arena the close button is removed, so the window cannot be dismissed from
             // here.
-            Destroy(transform.Find("BtnClose").gameObject);
+            Transform btnClose = transform.Find("BtnClose");
+            if (btnClose != null)
+                Destroy(btnClose.gameObject);
         }
 
         myHelperClassIconM.shader = StagePropertie.AlphaTest;
