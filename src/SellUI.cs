@@ -418,9 +418,9 @@ public partial class SellUI : BasicMainUI<SellUI, SellUIAttribute> {
 				int y = m_SellItemIndex / m_SellLimitIndex;
 				_item.ItemBox.transform.localPosition = new Vector3((77 * x), (-77 * y), 0);
 				m_SellItemIndex++;
-				// Re-layout after a removal rebuilds the total from PriceSell alone, one entry per
-				// sell-list row.
-				m_SellTotalGold += _item.SlotItemInfo.attribute.PriceSell;
+				// Re-layout after a removal rebuilds the total from PriceSell times each row's
+				// SellCount.
+				m_SellTotalGold += _item.SlotItemInfo.attribute.PriceSell * _item.SellCount;
 			}
 			break;
 
@@ -869,6 +869,7 @@ public partial class SellUI : BasicMainUI<SellUI, SellUIAttribute> {
 				Destroy(_item.ItemBox);
 
 				guardianSellList.Remove(_item);
+				deleteGuardianUIDs.Remove(guardianInfo.itemUID);
 
 				// Move Position
 				ResetSellItemListPos_TotalGold();
@@ -1816,12 +1817,12 @@ public partial class SellUI : BasicMainUI<SellUI, SellUIAttribute> {
 
 					Dictionary<ITEM_TYPE, InventorySlotData> tempEquipInfoMap2 = GHGlobal.classAttributeMap[ClassType.PC_Archer].equipItemMap;
 					if (tempEquipInfoMap2[_item.SlotItemInfo.attribute.ItemType] == _item.SlotItemInfo) {
-						GHGlobal.classAttributeMap[ClassType.PC_Warrior].RemoveEquipItem (_item.SlotItemInfo);
+						GHGlobal.classAttributeMap[ClassType.PC_Archer].RemoveEquipItem (_item.SlotItemInfo);
 					}
 
 					Dictionary<ITEM_TYPE, InventorySlotData> tempEquipInfoMap3 = GHGlobal.classAttributeMap[ClassType.PC_Magician].equipItemMap;
 					if (tempEquipInfoMap3[_item.SlotItemInfo.attribute.ItemType] == _item.SlotItemInfo) {
-						GHGlobal.classAttributeMap[ClassType.PC_Warrior].RemoveEquipItem (_item.SlotItemInfo);
+						GHGlobal.classAttributeMap[ClassType.PC_Magician].RemoveEquipItem (_item.SlotItemInfo);
 					}
 
 				}
