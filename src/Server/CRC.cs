@@ -17,7 +17,7 @@ namespace Server
 		{
 			byte result = 0;
 			
-			for (int i = offset; i < count; i++) {
+			for (int i = offset; i < offset + count; i++) {
 				byte index = (byte)(result ^ bytes [i]);
 				result = (byte)((result >> 8) ^ table [index]);
 			}
