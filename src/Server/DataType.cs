@@ -325,16 +325,15 @@ namespace Server
             switch (day)
             {
                 case DataType.DayOfTheWeek.Sun:
-                    // On Sunday, an hour after LeagueEndHour gives 4 days, so the end is Thursday.
-                    // At or before that hour it is 3 days, so the end is Wednesday. The comparison
-                    // uses only the whole hour, so 06:59 counts as not yet past.
+                    // On Sunday, either side of LeagueEndHour gives 1 day, so the end is Monday.
+                    // The comparison uses only the whole hour, so 06:59 counts as not yet past.
                     if (dt.Hour > LeagueEndHour)
                     {
-                        addingDay = 4;
+                        addingDay = 1;
                     }
                     else
                     {
-                        addingDay = 3;
+                        addingDay = 1;
                     }
                     break;
                 case DataType.DayOfTheWeek.Mon:
@@ -344,15 +343,15 @@ namespace Server
                     addingDay = 4-(int)day;
                     break;
                 case DataType.DayOfTheWeek.Thu:
-                    // On Thursday, after LeagueEndHour gives 3 days, so the end is Sunday. At or
-                    // before that hour it is 4 days, so the end is the following Monday.
-                    if (dt.Hour > LeagueEndHour)
+                    // On Thursday, from LeagueEndHour on gives 4 days, so the end is the following
+                    // Monday. Before that hour it is 0 days, so the end is that Thursday.
+                    if (dt.Hour >= LeagueEndHour)
                     {
-                        addingDay = 3;
+                        addingDay = 4;
                     }
                     else
                     {
-                        addingDay = 4;
+                        addingDay = 0;
                     }
                     break;
                 case DataType.DayOfTheWeek.Fri:

@@ -35,9 +35,11 @@ namespace Game.Tests
 		[InlineData("2026-12-14T10:00", "2026-12-17T06:00")]	// Monday -> Thursday
 		[InlineData("2026-12-15T23:00", "2026-12-17T06:00")]	// Tuesday -> Thursday
 		[InlineData("2026-12-16T01:00", "2026-12-17T06:00")]	// Wednesday -> Thursday
-		[InlineData("2026-12-17T05:00", "2026-12-21T06:00")]	// Thursday up to the hour -> Monday
+		[InlineData("2026-12-17T05:00", "2026-12-17T06:00")]	// Thursday before the hour -> that Thursday
+		[InlineData("2026-12-17T06:30", "2026-12-21T06:00")]	// Thursday from the hour -> Monday
 		[InlineData("2026-12-18T12:00", "2026-12-21T06:00")]	// Friday -> Monday
 		[InlineData("2026-12-19T12:00", "2026-12-21T06:00")]	// Saturday -> Monday
+		[InlineData("2026-12-20T12:00", "2026-12-21T06:00")]	// Sunday -> Monday
 		public void LeagueSeasonEndsOnMondayOrThursdayAtSix(string now, string end)
 		{
 			Assert.Equal(DateTime.Parse(end), DataType.GetLeagueEndDateTime(DateTime.Parse(now)));
