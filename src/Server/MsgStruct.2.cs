@@ -87,9 +87,8 @@ namespace Server
 				MemoryStream mem = new MemoryStream();
 				AddMemoryStream(mem, base.ToByte());
 				AddMemoryStream(mem, m_sData.ToByte());
-				// Only m_sData is written here; m_sDataExt, which ByteToClass reads right after
-				// m_sData, is not, so bytes from this method do not parse back through the byte[]
-				// constructor.
+				AddMemoryStream(mem, m_sDataExt.ToByte());
+				// m_sDataExt is written right after m_sData, matching the order ByteToClass reads.
 				TG.AddMemoryStream<DATA_CHARACTER_INFO>(mem, m_infoCharacter);
 				TG.AddMemoryStream<DATA_ITEM_INFO>(mem, m_infoItem);
 				TG.AddMemoryStream<DATA_GUARDIAN_INFO>(mem, m_infoGuardian);
