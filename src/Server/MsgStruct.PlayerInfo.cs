@@ -900,7 +900,7 @@ namespace Server
             {
                 base.ByteToClass(data, ref bytePosition);
 
-                nStageID = TG.ByteToshort(data, ref bytePosition);
+                nStageID = TG.ByteToint(data, ref bytePosition);
 
                 return bytePosition;
             }
