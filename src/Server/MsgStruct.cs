@@ -719,9 +719,8 @@ namespace Server
 			{
 				base.ByteToClass(data, ref bytePosition);
 
-				// This reads the identification block a second time, at the position after the one
-				// the base already read. The infoServer field is not filled here.
-				bytePosition = infoIdentificatino.ByteToClass(data, ref bytePosition);
+				// The server-specific info follows the identification block the base already read.
+				bytePosition = infoServer.ByteToClass(data, ref bytePosition);
 				return bytePosition;
 			}
 			
@@ -730,9 +729,9 @@ namespace Server
 				MemoryStream send = new MemoryStream();
 				
 				MsgStruct.AddMemoryStream(send, base.ToByte());
-				// This writes the identification block a second time instead of infoServer. The
-				// bytes match what ByteToClass above reads.
-				MsgStruct.AddMemoryStream(send, infoIdentificatino.ToByte());
+				// This writes the server info after the identification block. The bytes match
+				// what ByteToClass above reads.
+				MsgStruct.AddMemoryStream(send, infoServer.ToByte());
 				
 				return SetLength(send).ToArray();
 			}
