@@ -29,9 +29,10 @@ public partial class ServerMessage : MonoBehaviour
 		{
 			float result = -1.0f;
 			string versionString = SystemInfo.operatingSystem.Replace("iPhone OS ", string.Empty);
-			float.TryParse(versionString.Substring(0, 1), out result);
+			string majorString = versionString.Split('.')[0];
+			float.TryParse(majorString, out result);
 
-			Debug.Log(string.Format("versionString:{0}, SystemInfo.operatingSystem:{1}, osVersion:{2}, {3}", versionString, SystemInfo.operatingSystem, result, versionString.Substring(0, 1)));
+			Debug.Log(string.Format("versionString:{0}, SystemInfo.operatingSystem:{1}, osVersion:{2}, {3}", versionString, SystemInfo.operatingSystem, result, majorString));
 			return result;
 		}
 	}
