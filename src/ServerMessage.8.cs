@@ -517,8 +517,8 @@ public partial class ServerMessage : MonoBehaviour
                             Destroy(gm.gameObject);
                         }
 
-                        // With no guardian found the wait id is -1. The delayed call then waits
-                        // until NetworkMonsters holds -1, so it only fires once that key exists.
+                        // With no guardian found the wait id is -1. The delayed call keeps waiting
+                        // while NetworkMonsters still holds that id, so -1 fires at once.
                         long waitNetworkID = (!gm) ? -1 : gm.NetworkID;
                         GlobalDelegate.instance.DeleayFunctionCall(() =>
                         {
@@ -636,8 +636,8 @@ public partial class ServerMessage : MonoBehaviour
 
         //네트워크 몬스터 복구
         List<Attackable> allMonsterLoadComplete = new List<Attackable>();
-        // Monsters load in parallel. Each one is added to the shared list only when it spawns, so
-        // the wait below completes only when every load has succeeded.
+        // Monsters load in parallel. Each one adds an entry to the shared list when its load
+        // ends (null if it failed to spawn), so the wait below completes when every load is done.
         for (int ii = 0; ii < networkInfo.monsterInfo.Count; ii++)
         {
             StartCoroutine(LoadNetworkRestoreGameMonster(networkInfo.monsterInfo[ii], allMonsterLoadComplete));
@@ -648,8 +648,8 @@ public partial class ServerMessage : MonoBehaviour
             return allMonsterLoadComplete.Count == networkInfo.monsterInfo.Count;
         });
 
-        // Sending is allowed again only after every restored monster exists. Events for monsters
-        // that are not loaded yet would have no target.
+        // Sending is allowed again only after every restored monster load has ended. Events for
+        // monsters that are not loaded yet would have no target.
         waitRestoreGameSign = false;
 
     }
@@ -686,8 +686,9 @@ public partial class ServerMessage : MonoBehaviour
         if (spawnObject == null)
         {
             Debug.LogWarning("monsterType==null" + spawnMonsterName + name);
-            // If spawning fails the item is never added, so the restore wait in RestoreStageRaid
-            // never finishes.
+            // If spawning fails a null entry is added, so the restore wait in RestoreStageRaid
+            // still finishes.
+            existItems.Add(null);
             yield break;
         }
 
