@@ -549,9 +549,15 @@ public partial class ServerMessage : MonoBehaviour
         }
 
 		HSPServiceProperties hspProperties = HSPCore.GetInstance().GetServiceProperties();
-        // Only the log is guarded, so a null properties object still throws on the next line.
-        if (hspProperties == null && GHGlobal.ShowDebugLog)
-            Debug.Log("hspproperties null");
+        // A null properties object is retried on the next frame, like an empty address.
+        if (hspProperties == null)
+        {
+            if (GHGlobal.ShowDebugLog)
+                Debug.Log("hspproperties null");
+            yield return null;
+            StartCoroutine(GetServerAddressFromHSP());
+            yield break;
+        }
 
         string hspGameServerAddress = hspProperties.GetServerAddress( HSPServiceProperties.HSPServerName.HSP_SERVERNAME_GAMESVR );
 
