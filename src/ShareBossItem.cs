@@ -19,20 +19,13 @@ public class ShareBossItem : MonoBehaviour
 			bool canwarOne = param1.GetisCanWar();
 			bool canwarTwo = param2.GetisCanWar();
 
-			// The comparer reports equal whenever the first item cannot fight or the second can,
-			// and only otherwise swaps the two items' local positions; List.Sort may call it many
-			// times, so each swap moves entries on screen.
-			if (canwarOne == false || canwarTwo == true)
+			// Items that can fight sort after items that cannot; items in the same state are equal.
+			if (canwarOne == canwarTwo)
 			{
 				return 0;
 			}
 			else if (canwarOne == true && canwarTwo == false)
 			{
-				// Swapping positions here is a side effect of comparing, so the on-screen order
-				// depends on which pairs Sort happens to visit.
-				Vector3 tempTransform = param2.transform.localPosition;
-				param2.transform.localPosition = param1.transform.localPosition;
-				param1.transform.localPosition = tempTransform;
 				return 1;
 			}
 			else
@@ -155,6 +148,7 @@ public class ShareBossItem : MonoBehaviour
 		remainTime.text = string.Empty;
 
 		StagePropertie.RegisteUnload(this);
+		StopAllCoroutines();
 		StartCoroutine(RefreshRemainTime(openedTime, endTime));
 
 		if (btnEnter != null)
@@ -204,6 +198,7 @@ public class ShareBossItem : MonoBehaviour
 
 		StagePropertie.RegisteUnload(this);
 
+		StopAllCoroutines();
 		StartCoroutine(
 			RefreshRemainTime(
 				TG.GetDateTimeFromSystemTime(bossRaidOpenedInfo.stOpenTime),
@@ -333,7 +328,12 @@ public class ShareBossItem : MonoBehaviour
 	public void SortShareBossItemGuildBoss()
 	{
 		var canWarComparer = new CanWarComparer();
+		List<Vector3> positions = new List<Vector3>();
+		foreach (ShareBossItem item in shareBossItems)
+			positions.Add(item.transform.localPosition);
 		shareBossItems.Sort(canWarComparer);
+		for (int i = 0; i < shareBossItems.Count; i++)
+			shareBossItems[i].transform.localPosition = positions[i];
 	}
 
 	public bool GetisCanWar()
