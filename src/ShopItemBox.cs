@@ -92,6 +92,7 @@ public class ShopItemBox : MonoBehaviour
     {
         if (MenuMainCastle.instance.currentUI != MenuMainCastle.UIType.ItemSell) return;
 
+        OriginIteminfoPos = MiniItemInfo.instance.transform.position;
         StartCoroutine("ShowItemInfo_Deley");
     }
 
@@ -288,8 +289,9 @@ public class ShopItemBox : MonoBehaviour
             MenuMainCastle.instance.currentUI == MenuMainCastle.UIType.ItemSell) && inventorySlotData.enchantIndex > 0 && labelEnchant != null)
         {
             labelEnchant.text = string.Format("+{0}", inventorySlotData.enchantIndex);
+            labelEnchant.enabled = true;
         }
-        else
+        else if (labelEnchant != null)
         {
             labelEnchant.enabled = false;
         }
