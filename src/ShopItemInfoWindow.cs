@@ -116,9 +116,10 @@ public class ShopItemInfoWindow : ConfirmUI
         textSellPriceValue.text = inventorySlotData.attribute.PriceBuy.ToString();
         textEquipLevelValue.text = inventorySlotData.attribute.Lv.ToString();
 
-        // Only weapons and armor fill the first attribute row; other types leave earlier text in
-        // place.
+        // Only weapons and armor fill the first attribute row; other types leave it blank.
         int nominalAttributeIndex = 0;
+        textAttributeNames[nominalAttributeIndex].text = string.Empty;
+        textAttributeValues[nominalAttributeIndex].text = string.Empty;
         switch (inventorySlotData.attribute.ItemType)
         {
             case Server.ITEM_TYPE.WEAPON:
