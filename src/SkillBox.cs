@@ -412,8 +412,8 @@ public class SkillBox : MonoBehaviour
 				return;
 			}
 			
-			// Set before the dialog opens; cleared on No, or after a successful reply refreshes
-			// the panel.
+			// Set before the dialog opens; cleared on No, on a failed reply, or after a successful
+			// reply refreshes the panel.
 			GHSingleton<HeroUI, HeroUIAttribute>.instance.IngEnchantMessage = true;
 			
 			if(skillGrade == 0)
@@ -461,8 +461,8 @@ public class SkillBox : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Only result 1 updates grade and gold; any other result leaves IngEnchantMessage set, so
-	/// later upgrade requests return early.
+	/// Only result 1 updates grade and gold; any other result clears IngEnchantMessage so later
+	/// upgrade requests can proceed.
 	/// </summary>
 	private void OnResultUpgradeSkill(byte[] receiveByte)
 	{
@@ -478,6 +478,11 @@ public class SkillBox : MonoBehaviour
 
 			ConfirmUI.ShowOnlyConfirm(new ConfirmUI.ExcuteFn(SkillUpgradeConfirmCompleteCB), GetLoc.Get("스킬_강화완료"), 
 				string.Format(GetLoc.Get("SkillBox_스킬레벨업"), GetLoc.Get(nextSkillAttribute.Name), nextGrade));
+		}
+		else
+		{
+			GHSingleton<HeroUI, HeroUIAttribute>.instance.IngEnchantMessage = false;
+			PopupListCamera.Show(true);
 		}
 	}
 	

@@ -288,6 +288,29 @@ namespace Game.Tests
 			Assert.Equal(1, game.Server.Account.FindCharacter(0).skillGrade[0]);
 		});
 
+		// The server refuses the upgrade (its gold spent since the login, the client's not): the refusal
+		// clears the busy flag, so the next touch asks again.
+		[Fact]
+		public void SkillUpgrade_RefusedByTheServerCanBeAskedAgain() => GameSession.Run(game =>
+		{
+			const string Skill = "MenuUI/MenuMainItemListUI2/AnchorCenter/Panel/SkillBoxList/SkillBox0/";
+			game.ReachMainMenu();
+			game.Server.Account.gold = 0;
+
+			game.Click("MenuBtnTopUI/Camera/Panel/TopAnchor/Menu/BtnChangeHero");
+			game.Wait(60);
+			game.Click(Skill + "BtnUpgrade");
+			game.Wait(15);
+			game.Click(Anchor + "ConfirmUI/ConfirmButton");
+
+			Assert.True(game.RunUntil(() => !HeroUI.instance.IngEnchantMessage, 300), "the refused upgrade stays busy");
+			Assert.Equal(0, GHGlobal.classAttributeMap[ClassType.PC_Warrior].skillGradeMap[511001]);
+			game.Wait(15);
+			game.Click(Skill + "BtnUpgrade");
+			game.Wait(15);
+			Assert.Contains("ConfirmUI/TextTitle  \"Skill upgrade\"", game.Screen());
+		});
+
 		const string Options = "MenuContentsUI/Camera/Panel/MiddleAnchor/NewOptionGV/";
 
 		// Options, normal tab: boss raid (2) and user mail (8) off leave guild mail (4) and stamina
