@@ -64,7 +64,8 @@ public class SocketCallBack {
 			e.UserToken = new SocketMessageTemp(_socket, sendMsg);
 			// Send failures before completion are logged and reported as a disconnect with no
 			// event args.
-			_socket.SendAsync(e);
+			if(!_socket.SendAsync(e))
+				Send_Completed_temp(_socket, e);
 		}
 		catch (Exception ex) {
 			AddLog(ex.Message, 4);
@@ -90,7 +91,8 @@ public class SocketCallBack {
 			e.SetBuffer(sendByte, 0, sendByte.Length);
 			e.Completed += new EventHandler<SocketAsyncEventArgs>(Send_Completed);
 			e.UserToken = new SocketMessage(_socket, sendMsg);
-			_socket.SendAsync(e);
+			if(!_socket.SendAsync(e))
+				Send_Completed(_socket, e);
 		}
 		catch (Exception ex) {
 			AddLog(ex.Message, 4);
