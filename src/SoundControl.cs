@@ -46,8 +46,8 @@ public class SoundControl : MonoBehaviour
 	{
 		isPlay = true;
 		float fadeInStartTime = Time.time;
-		// Also ends at the fadeInTime field, not the time argument.
-		float fadeInEndTime = Time.time + fadeInTime; 
+		// Ends at the time argument.
+		float fadeInEndTime = Time.time + time; 
 		
 		float startVolume = GetComponent<AudioSource>().volume;
 	
