@@ -27,6 +27,7 @@ public class SpawnMonster : MonoBehaviour
 			Vector3 spawnPoint = new Vector3((float)Random.Range(2, 5), 0, (float)Random.Range(2, 5));
 			TG.Instantiate(spawnMonster, spawnPoint, this.transform.rotation);			
 		}
+		StartCoroutine(RespawnMonster());
 	}
 
 	IEnumerator RespawnMonster()
