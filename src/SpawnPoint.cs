@@ -57,7 +57,7 @@ public class SpawnPoint : MonsterSpawner
 		/// </summary>
 		public byte[] ToByte()
 		{
-			return AddMemoryStream(null).ToArray();
+			return AddMemoryStream(new System.IO.MemoryStream()).ToArray();
 		}
 
 		public System.IO.MemoryStream AddMemoryStream(System.IO.MemoryStream s)
