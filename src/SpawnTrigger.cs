@@ -248,6 +248,8 @@ public class SpawnTrigger : MonoBehaviour
             isInObject.Remove(other);
 
         if (other.tag != "Hunter") return;
+        Player exitingPlayer = other.GetComponent<Player>();
+        if (exitingPlayer != null && exitingPlayer.IsNetworkActor) return;
         // Clearing this also ends any IsInAlly wait loop in EnterTrriger.
         playerInTrigger = null;
         StopCoroutine("EnterTrriger");
