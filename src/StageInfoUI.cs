@@ -520,6 +520,13 @@ public class StageInfoUI : MonoBehaviour
 
 		isEventDungeon = true;
 
+		isEventNormalDungeon = false;
+		isEventHardDungeon = false;
+		isEventElitDungeon = false;
+		eventNormalDungeonID = 0;
+		eventHardDungeonID = 0;
+		eventElitDungeonID = 0;
+
 		foreach(var eventDungeonId in eventDungeonIDs)
 		{
 			var mosterLevel = GlobalData.instance.dungeonAttributeMap[eventDungeonId].MonsterLevel;
@@ -779,9 +786,10 @@ public class StageInfoUI : MonoBehaviour
 			}
 
 			// Every guardian icon is loaded once with the default shader. An owned guardian is
-			// reloaded with the colored shader and an unowned one with gray. For an unknown
-			// monster ID the IconIndex lookup above already throws before the ContainsKey check is
-			// reached.
+			// reloaded with the colored shader and an unowned one with gray. A monster ID missing
+			// from the monster table is skipped before any copy is made.
+			if (!GlobalData.instance.monsterAttributeMap.ContainsKey(monsterId))
+				continue;
 			GameObject itemCopy = (GameObject)TG.Instantiate(m_ItemBox);
 			UITexture itemTexture = itemCopy.AddComponent<UITexture>();
 			BundleManager.instance.StartCoroutine(
@@ -799,8 +807,6 @@ public class StageInfoUI : MonoBehaviour
 					if (GHGlobal.ShowDebugLog)
 						Debug.Log(string.Format("liveGuardianId[i] == false::::{0}", monsterId));
 
-					// Skipping here leaves the instantiated copy outside itemBoxs, so
-					// DestroyItemBox will not remove it.
 					continue;
 				}
 
