@@ -65,6 +65,7 @@ public class StageNoticeUI : MonoBehaviour
 		// StagePlayTime.OpenUI also do.
 		StagePropertie.RegisteUnload(this, false, null);
 
+		StopAllCoroutines();
 		StartCoroutine(ShowCompleteQuest(message, showTime));
 	}
 #endregion
