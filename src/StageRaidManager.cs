@@ -512,8 +512,8 @@ public partial class StageRaidManager : MonoBehaviour
                 monsterInfo.monsterType = MonsterType.IsBoss;
             }
             
-            // A nonzero GuardianID overrides the boss and raid-boss type set above, and so does
-            // the plain Monster branch, so the sent monsterType is only ever Guardian or Monster.
+            // A nonzero GuardianID overrides the boss and raid-boss type set above; other
+            // monsters keep that type and are plain Monster otherwise.
             if (item.Value.GuardianID != 0)
             {
                 monsterInfo.guardianID = monsterFsm.GuardianID;
@@ -522,7 +522,7 @@ public partial class StageRaidManager : MonoBehaviour
             }
             else
             {
-                monsterInfo.monsterType = MonsterType.Monster;
+                if (!(monsterFsm is RaidBossFSM) && !monsterFsm.isBoss) monsterInfo.monsterType = MonsterType.Monster;
                 stagePlayInfo.monsterInfos.Add(monsterInfo);
             }
 
