@@ -391,13 +391,16 @@ public class StageRewardButton : MonoBehaviour
 
                 if(!GHGlobal.classAttributeMap.ContainsKey((ClassType)serverCharacter.cid) && GHGlobal.ShowDebugLog)Debug.Log(string.Format("{0}, {1}", GHGlobal.classAttributeMap.Count,serverCharacter.cid));
 
-                clientCharcter = GHGlobal.classAttributeMap[(ClassType)serverCharacter.cid];
-                clientCharcter.Exp = serverCharacter.iExp;
-                if (clientCharcter.Level < serverCharacter.nLev)
+                if (GHGlobal.classAttributeMap.ContainsKey((ClassType)serverCharacter.cid))
                 {
-                    clientCharcter.Level = serverCharacter.nLev;
-                    clientCharcter.LastRefreshStaminaTime = TG.GetDateTimeFromSystemTime(serverCharacter.timeLastRefreshStamina);
-                    clientCharcter.StageStaminaCount = serverCharacter.nStamina;
+                    clientCharcter = GHGlobal.classAttributeMap[(ClassType)serverCharacter.cid];
+                    clientCharcter.Exp = serverCharacter.iExp;
+                    if (clientCharcter.Level < serverCharacter.nLev)
+                    {
+                        clientCharcter.Level = serverCharacter.nLev;
+                        clientCharcter.LastRefreshStaminaTime = TG.GetDateTimeFromSystemTime(serverCharacter.timeLastRefreshStamina);
+                        clientCharcter.StageStaminaCount = serverCharacter.nStamina;
+                    }
                 }
             }
         }
@@ -442,6 +445,7 @@ public class StageRewardButton : MonoBehaviour
             if (GlobalData.instance.itemAttributesMap.ContainsKey(dropItemID) == false && GlobalData.instance.gemAttributesMap.ContainsKey(dropItemID) == false)
             {
                 if (GHGlobal.ShowDebugLog)Debug.Log(dropItemID); 
+                return;
             }
 
             if (GlobalDataUtil.instance.GetObjectType(dropItemID) == GlobalDataUtil.ObejctType.Gem)
