@@ -378,7 +378,8 @@ public class StoryQuestBook : BasicMainUI<StoryQuestBook, StoryQuestBookAttribut
             return;
 
         // Animating stays true until the reward animation finishes, or until the group-select
-        // popup is cancelled. While it is true, item clicks and Clear are blocked.
+        // popup is cancelled; the hunter choice, which has no cancel callback, sets it again only
+        // on confirm. While it is true, item clicks and Clear are blocked.
         Animating = true;
         
         if (SelectQuestInfo.Info.RewardType == (int)REWARD_TYPE.HUNTER)
@@ -386,8 +387,10 @@ public class StoryQuestBook : BasicMainUI<StoryQuestBook, StoryQuestBookAttribut
             GHSingleton<HunterChoiceUI, HunterChoiceUIAttribute>.instance.UIOpen(GetLoc.Get("_SelectHunter_"), GetLoc.Get("_AcceptHunterSelect_"), GetLoc.Get("취소"), GetLoc.Get("수령"), 
                 (Server.ClassType _classType) =>
             {
+                Animating = true;
                 StoryQuestManager.instance.RequestQuestReward(SelectQuestInfo, _classType, -1, -1, ReciveReward);
             });
+            Animating = false;
         }
         else if (SelectQuestInfo.Info.RewardType == (int)REWARD_TYPE.CUSTOMREWARD_LIST)
         {
