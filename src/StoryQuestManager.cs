@@ -292,6 +292,8 @@ public class StoryQuestManager : BASEManager
             }
         }
 
+        if (groupList.Count <= 0) return null;
+
         // 전부 클리어 한경우
         return groupList[groupList.Count - 1];
     }
