@@ -53,6 +53,8 @@ public class SummonGuardianBox : MonoBehaviour
         SettingPrefab();
 
         BoxObejctSetActive(false);
+        bool wasSetting = IsSetting;
+        IsSetting = false;
 
         m_ItemEID = ItemCid;
         m_ItemInfo = ItemAttribute;
@@ -66,6 +68,9 @@ public class SummonGuardianBox : MonoBehaviour
         {
             m_nAllRoundStoneCnt = ItemAttribute.UseAllRoundStoneMaxCount;
         }
+
+        if (wasSetting && m_UI.activeSelf)
+            SoulStoneInfoSetting();
     }
 
     private void SoulStoneInfoSetting()
