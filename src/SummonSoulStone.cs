@@ -204,7 +204,7 @@ public class GuardianSummonUI : GHSingleton<GuardianSummonUI, GuardianSummonUIAt
 			foreach (KeyValuePair<long, InventorySlotData> item in GHGlobal.inventoryItemUIDMap)
 			{
 				// The search for item 600000 stops once it is found. Until then, each inventory
-				// scan breaks on 600000 before matching the current stone. Its count therefore
+				// scan skips past 600000 and goes on matching the current stone. Its count therefore
 				// comes from the first attribute pass, and later passes only look for the stone
 				// itself.
 				if (!isFind)
@@ -215,7 +215,7 @@ public class GuardianSummonUI : GHSingleton<GuardianSummonUI, GuardianSummonUIAt
 						m_lblAllRoundStoneCount.text = nAllRound_StoneCount.ToString();
 
 						isFind = true;
-						break;
+						continue;
 					}
 				}
 
