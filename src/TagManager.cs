@@ -136,7 +136,10 @@ class TagManager
             return false;
 
         if (_TagIconList[tag.m_UID].ContainsKey(tag.m_TagImageName) == false)
+        {
+            TagDestroy(tag.m_UID);
             return false;
+        }
 
         GameObject Icon = _TagIconList[tag.m_UID][tag.m_TagImageName];
         if (Icon == null)
