@@ -86,6 +86,7 @@ public class TalkWindow : MonoBehaviour {
 	public void ShowText(List<TalkWindowInfo> _infoList)
 	{
 		talkWindowInfoList = _infoList;
+		talkIndex = 0;
 		StartCoroutine(ShowTextList());
 		// This resets talkIndex to 0 for each new list.
 		StartCoroutine(GetTouchEvent());
