@@ -53,8 +53,8 @@ public class TimeBar : MonoBehaviour
 		float remainTime = 0;
 		float maxTime = 0;
 
-		remainTime = overallTime + Time.time - remainTime;
-		maxTime = overallTime + Time.time;
+		remainTime = overallTime;
+		maxTime = overallTime;
 
 		// Since remainTime equals maxTime here, the bar starts full at 1.
 		if (remainTime != 0 && maxTime != 0)
