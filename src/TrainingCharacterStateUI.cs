@@ -167,7 +167,7 @@ public class TrainingCharacterStateUI : MonoBehaviour
         else
         {
             float expGageRatio = 0.01f;
-            if(GHGlobal.classAttributeMap[classType].Level != 50)
+            if(MenuMainCastle.instance.CurrentVisitFriendInfo.friendAdditoryInfo.sCharacterLev != 50)
             {
                 exp.text = string.Format("{0} / {1}", characterExp, playerAttribute.NextExp);
 
