@@ -45,9 +45,8 @@ public class UserInfoWindow : GHSingleton<UserInfoWindow, UserInfoWindowAttribut
 
         if (rankingData == null) return;
 
-        // Both visit and add-friend send the same request and callback, so this currently opens
-        // the friend's home.
-        ServerMessage.instance.RequestFriendDetailInfo(rankingData.userUID, Definition.Protocol.CGNETMESSAGE_RESULT_DETAIL_FRIEND_INFO, OnRecieveFriendInfo);
+        // Same request as visit, but the reply opens the add-friend dialog.
+        ServerMessage.instance.RequestFriendDetailInfo(rankingData.userUID, Definition.Protocol.CGNETMESSAGE_RESULT_DETAIL_FRIEND_INFO, OnRecieveFriendAdditoryInfo);
     }
     /// <summary>
     /// Merges the ranking entry with the server's guardian and character data into a find-user
