@@ -382,7 +382,7 @@ public class WindowDungeonGuardianChange : GHSingleton< WindowDungeonGuardianCha
 		# region  param 설정
 		// send to server current select dungeon infomation
 		int windowDungeonID	= GHGlobal.windowdungeonData.currentWindowDungeonInfo.m_UID;
-		// Hell has no case, so it is sent as 0, the same as Normal.
+		// Each difficulty is sent as its index: Normal 0, Hard 1, Elite 2, Hell 3.
 		int windowDungeonDifficulty = 0; // base difficulty
 		int currentStageId = StagePropertie.prevStagePropertieInfo.prev_StageID;
 		
@@ -397,6 +397,9 @@ public class WindowDungeonGuardianChange : GHSingleton< WindowDungeonGuardianCha
 			break;
 		case WindowdungeonGlobalData.WindowDungeonDifficulty.Elite:
 			windowDungeonDifficulty = 2;
+			break;
+		case WindowdungeonGlobalData.WindowDungeonDifficulty.Hell:
+			windowDungeonDifficulty = 3;
 			break;
 		}
 		#endregion
