@@ -150,6 +150,12 @@ public class WindowDungeonResult : MonoBehaviour
             Debug.Log(sb.ToString());
         }
 
+        if ((int)ResultMessage.nResult != 1)
+        {
+            gameObject.SetActive(true);
+            return;
+        }
+
         GlobalData.NormalItemAttribute normalItemAttribute = null;
 
         long itemId = 0;
@@ -287,7 +293,7 @@ public class WindowDungeonResult : MonoBehaviour
         //현재 경험치 숫자
         Vector3 localScale = m_ExpAddSliderFill.transform.localScale;
         float scaleX = localScale.x;
-        localScale.x = (int)Player.SelectPlayer.classAttribute.Exp / ((float)maxExp) * scaleX;
+        localScale.x = (maxExp != 0 ? (int)Player.SelectPlayer.classAttribute.Exp / ((float)maxExp) : 0f) * scaleX;
         m_ExpAddSliderFill.transform.localScale = localScale;
 
         //이번에 흭득한 경험치 양.
@@ -295,7 +301,7 @@ public class WindowDungeonResult : MonoBehaviour
         float scaleX2 = localScale2.x;
         // The old-exp fill is the current exp minus this gain, clamped at 0 when the gain is
         // larger than the exp in this level.
-        localScale2.x = (((int)Player.SelectPlayer.classAttribute.Exp) - getExp) / ((float)maxExp) * scaleX2;
+        localScale2.x = (maxExp != 0 ? (((int)Player.SelectPlayer.classAttribute.Exp) - getExp) / ((float)maxExp) : 0f) * scaleX2;
         if (localScale2.x < 0f)
         {
             localScale2.x = 0f;

@@ -441,6 +441,37 @@ namespace Game.Tests
 			Assert.Equal(stones, game.Server.Account.items.Find(i => i.cid == 610002).count);
 		});
 
+		// A clear the server refuses (CLEAR_WINDOW_DUNGEON of a run it no longer holds: INVALID_DATA)
+		// gives nothing: no soul stone in the inventory and the hero's exp stays; the result still
+		// shows and its home button leads to the castle.
+		[Fact]
+		public void WindowDungeon_RefusedClearGivesNothing() => GameSession.Run(game =>
+		{
+			PlayerPrefs.SetInt("WindowDungeonGuardian01UID", 301);
+			PlayerPrefs.SetInt("WindowDungeonGuardian02UID", 302);
+			ReachMap(game);
+			Assert.True(game.RunUntil(() => game.Screen().Contains("MenuAttackMonsterItemListUI/WindowDungeon/BtnWindowDungeon\n"), 90), "no window dungeon:\n" + game.Screen());
+			game.Click("MenuAttackMonsterItemListUI/WindowDungeon/BtnWindowDungeon");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("WindowDungeonPopup/BtnEnterStage\n"), 90), "no window dungeon window:\n" + game.Screen());
+			game.Click("MenuAttackMonsterPopUpUI/Camera/Panel/WindowDungeonPopup/BtnEnterStage");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("WindowDungeonGuardianChange/BtnStart\n"), 60), "no team window:\n" + game.Screen());
+			game.Click("MenuAttackMonsterPopUpUI/Camera/Panel/WindowDungeonGuardianChange/BtnStart");
+			Assert.True(game.RunUntil(() => Application.loadedLevelName == "Stage01" && StagePropertie.IsStageStart, 600), "the window dungeon's scene did not load:\n" + game.Screen());
+			game.Wait(30);
+
+			typeof(ServerStandIn).GetField("windowDungeonGame", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(game.Server, 0L);
+			int items = GHGlobal.inventoryItemUIDMap.Count;
+			int exp = (int)Player.SelectPlayer.classAttribute.Exp;
+			WindowDungeonManager.instance.ClearWindowDungeon();
+			typeof(WindowDungeonManager).GetMethod("ShowWindowDungeonResultUI", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(WindowDungeonManager.instance, new object[] { true });
+			const string Result = "StageUIRoot/Camera/Panel/MiddleAnchor/WindowDungeonResult/";
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Result + "Buttons/Home/BG\n"), 600), "no result:\n" + game.Screen());
+			Assert.Equal(items, GHGlobal.inventoryItemUIDMap.Count);
+			Assert.Equal(exp, (int)Player.SelectPlayer.classAttribute.Exp);
+			game.Click(Result + "Buttons/Home/BG");
+			Assert.True(game.RunUntil(() => StagePropertie.GameMode == GHGlobal.GameMode.Menu && StagePropertie.IsStageStart, 900), "the castle did not load:\n" + game.Screen());
+		});
+
 		// The day dungeon entered from its window with a helper (a run taken) and cleared (its last boss's
 		// death): UPDATE_STAGE_CLEAR_INFO gives its crystals and a first box to the account and the
 		// inventory, the result's first box and its paid second box open to the reply's items, and the
