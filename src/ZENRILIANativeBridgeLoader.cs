@@ -27,6 +27,7 @@ public class ZENRILIANativeBridgeLoader : MonoBehaviour {
 			}
 		}
 		
+#if UNITY_ANDROID
 		// Only these Android objects are kept across scene loads.
 		foreach(GameObject go in singletonsGameObjects_Android)
 		{
@@ -37,5 +38,15 @@ public class ZENRILIANativeBridgeLoader : MonoBehaviour {
 				TG.DontDestroyOnLoad(instanceObj);
 			}
 		}
+#elif UNITY_IOS
+		foreach(GameObject go in singletonsGameObjects_IOS)
+		{
+			if(GameObject.Find(go.name) == false)
+			{
+				GameObject instanceObj = (GameObject)Instantiate(go);
+				instanceObj.name = go.name;
+			}
+		}
+#endif
 	}
 }
