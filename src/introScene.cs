@@ -92,7 +92,7 @@ public class introScene : MonoBehaviour
 		readingSpeed = 0.01f;
 		readingOut = false;
 
-		for ( int i = 0; i < text.Length; ++i )
+		for ( int i = 0; i <= text.Length; ++i )
 		{
 			introSentence.text = text.Substring( 0, i );
 
