@@ -3208,6 +3208,7 @@ public class DominateMode : MonoBehaviour
         {
             uiMode = UiMode.ShowMyGuardian;
             GUILayout.EndHorizontal();
+            GUILayout.EndScrollView();
             return ;
         }
         for (int i = 0; i < allGuardians[currentGrade].Count; ++i)
