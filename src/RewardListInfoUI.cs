@@ -111,16 +111,18 @@ public class RewardListInfoUI : BasicMainUI<RewardListInfoUI, RewardListInfoUIAt
 
     public void UIOpen(List<REWARD_OBJECT_SERVER> mailInfos, bool isAddReceiveItem, bool isOverlapMerge = true, Action closeCallBack = null)
     {
-        // The class type passed on is the last entry's character type; the start character class
-        // stays only when the list is empty.
+        // Each entry is added with its own character type; the class type passed on is the last
+        // entry's, and the start character class stays only when the list is empty.
         Server.ClassType _ClassType = GHGlobal.instance.userInfo.startCharacterClassType;
         List<REWARD_OBJECT> temp = new List<REWARD_OBJECT>();
         for(int i=0; i< mailInfos.Count; i++)
         {
             _ClassType = (Server.ClassType)mailInfos[i].characterType;
             temp.Add(new REWARD_OBJECT(mailInfos[i].nType, mailInfos[i].eid,mailInfos[i].cid,mailInfos[i].nAdditionalInfo, mailInfos[i].iGemLeftStyle, mailInfos[i].iGemMidStyle, mailInfos[i].iGemRightStyle, mailInfos[i].iStyle, mailInfos[i].iOptionType1, mailInfos[i].iOptionLev1));
+            if (isAddReceiveItem)
+                RewardManager.instance.AddReceiveItem(temp[i], _ClassType);
         }
-        UIOpen(temp, _ClassType, isAddReceiveItem, isOverlapMerge, closeCallBack);
+        UIOpen(temp, _ClassType, false, isOverlapMerge, closeCallBack);
     }
 
     public void UIOpen(List<REWARD_OBJECT> mailInfos, Server.ClassType classType, bool isAddReceiveItem, bool isOverlapMerge = true, Action closeCallBack = null)
