@@ -284,12 +284,13 @@ public class TowerMatchResult : MonoBehaviour
 		List<REWARD_OBJECT> rewardInfos = new List<REWARD_OBJECT>();
 		for (int i = 0; i < currentResultInfo.infoRewards.Count; ++i)
 		{
-			// Each reward overwrites the class type, so every reward is recorded under the class
-			// of the last reward in the list. With no rewards, the start character class is used.
+			// Each reward is recorded under its own class.
 			classType = (ClassType)currentResultInfo.infoRewards[i].characterType;
 			rewardInfos.Add(new REWARD_OBJECT(currentResultInfo.infoRewards[i].nType, currentResultInfo.infoRewards[i].eid, currentResultInfo.infoRewards[i].cid, currentResultInfo.infoRewards[i].nAdditionalInfo,
 				currentResultInfo.infoRewards[i].iGemLeftStyle, currentResultInfo.infoRewards[i].iGemMidStyle, currentResultInfo.infoRewards[i].iGemRightStyle, currentResultInfo.infoRewards[i].iStyle, //!< 스타일
 				currentResultInfo.infoRewards[i].iOptionType1, currentResultInfo.infoRewards[i].iOptionLev1)); //!< 옵션정보
+			if (RewardManager.instance != null)
+				RewardManager.instance.AddReceiveItem(rewardInfos[i], classType);
 		}
 
 		// All slots are hidden first, and ShotRewardItemIcon turns on only the slots that get a
@@ -312,16 +313,9 @@ public class TowerMatchResult : MonoBehaviour
 			return;
 		}
 
-		// Currencies are merged before rewards are handed to RewardManager and before icons are
-		// drawn. Both therefore see one entry per currency, and more rewards can fit in the three
-		// icon slots.
+		// Currencies are merged before icons are drawn, so they see one entry per currency, and
+		// more rewards can fit in the three icon slots.
 		OverlapItemsMerge(ref rewardInfos);
-
-		for (int i = 0; i < rewardInfos.Count; ++i)
-		{
-			if (RewardManager.instance != null)
-				RewardManager.instance.AddReceiveItem(rewardInfos[i], classType);
-		}
 
 		for (int i = 0; i < rewardInfos.Count; ++i)
 		{
