@@ -339,8 +339,9 @@ namespace Server
                 case DataType.DayOfTheWeek.Mon:
                 case DataType.DayOfTheWeek.Tue:
                 case DataType.DayOfTheWeek.Wed:
-                    // Monday gives 3, Tuesday 2 and Wednesday 1, all landing on Thursday.
-                    addingDay = 4-(int)day;
+                    // Monday gives 3 (before LeagueEndHour 0, so the end is that Monday), Tuesday 2
+                    // and Wednesday 1, all landing on Thursday.
+                    addingDay = (day == DataType.DayOfTheWeek.Mon && dt.Hour < LeagueEndHour) ? 0 : 4-(int)day;
                     break;
                 case DataType.DayOfTheWeek.Thu:
                     // On Thursday, from LeagueEndHour on gives 4 days, so the end is the following

@@ -32,6 +32,7 @@ namespace Game.Tests
 
 		// A league season ends at 06:00 on a Monday or a Thursday: the next one from the given time.
 		[Theory]
+		[InlineData("2026-12-14T05:00", "2026-12-14T06:00")]	// Monday before the hour -> that Monday
 		[InlineData("2026-12-14T10:00", "2026-12-17T06:00")]	// Monday -> Thursday
 		[InlineData("2026-12-15T23:00", "2026-12-17T06:00")]	// Tuesday -> Thursday
 		[InlineData("2026-12-16T01:00", "2026-12-17T06:00")]	// Wednesday -> Thursday
