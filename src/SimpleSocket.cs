@@ -87,7 +87,7 @@ public class SimpleSocket
 	
 	#region methods
 	/// <summary>
-	/// Polls with timeout -1, which waits until the socket reaches the polled state; any exception
+	/// Polls with timeout 0, which returns the current state without waiting; any exception
 	/// counts as disconnected.
 	/// </summary>
 	public static ConnectState SocketConnected(Socket s)
@@ -106,18 +106,18 @@ public class SimpleSocket
 			ConnectState ret = ConnectState.Connected;
 			// Writable counts as connected; an error is checked only when the socket is neither
 			// writable nor readable.
-			if (s.Poll(-1, SelectMode.SelectWrite))
+			if (s.Poll(0, SelectMode.SelectWrite))
 			{   // Free to write to
 			}
 			else
 			{
-				if (s.Poll(-1, SelectMode.SelectRead))
+				if (s.Poll(0, SelectMode.SelectRead))
 				{
 				}
 				else
 				{
 					// Error probably
-					if (s.Poll(-1, SelectMode.SelectError))
+					if (s.Poll(0, SelectMode.SelectError))
 					{
 						if(GHGlobal.ShowDebugLog)
 						{
