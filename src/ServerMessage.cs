@@ -264,15 +264,15 @@ public partial class ServerMessage : MonoBehaviour
                 _return = false;
             else if (!s.Connected)
                 _return = false;
-            else if (s.Poll(-1, SelectMode.SelectWrite))
+            else if (s.Poll(0, SelectMode.SelectWrite))
             {
                 // Set _return to true to pass
             }
-            else if (s.Poll(-1, SelectMode.SelectRead))
+            else if (s.Poll(0, SelectMode.SelectRead))
             {
                 // Set _return to true to pass
             }
-            else if (s.Poll(-1, SelectMode.SelectError))
+            else if (s.Poll(0, SelectMode.SelectError))
             {
                 Debug.LogWarning("This Socket has an error.");
                 return false;
