@@ -128,7 +128,8 @@ public partial class ServerMessage : MonoBehaviour
 						// The token carries everything Send_Completed needs to re-queue the
 						// message if the asynchronous send fails.
 						socketAsyncEventArgs.UserToken = new SocketMessage(clientSocket, msgToSend, sendServerString, resultProtocol, waitCallBackFn);
-						clientSocket.SendAsync(socketAsyncEventArgs);
+						if (!clientSocket.SendAsync(socketAsyncEventArgs))
+							this.Send_Completed(clientSocket, socketAsyncEventArgs);
 					}
 				}
 				catch (Exception message)
