@@ -347,6 +347,7 @@ public class ShareBossItem : MonoBehaviour
 	{
 		// Unlike the other Init methods, unload registration comes before the child lookups here.
 		StagePropertie.RegisteUnload(this);
+		StopAllCoroutines();
 
 		if (!isSettingPrefabs)
 		{
@@ -495,6 +496,7 @@ public class ShareBossItem : MonoBehaviour
 		remainTime.text = string.Empty;
 
 		StagePropertie.RegisteUnload(this);
+		StopAllCoroutines();
 		remainTime.text = string.Format("{0:n0}", nNeedGuildPoint);
 		remainTime.transform.localPosition = new Vector3(-58f, -16f, -10f);
 
