@@ -29,9 +29,8 @@ public class SoundControl : MonoBehaviour
 	{
 		isPlay = true;
 		float fadeInStartTime = Time.time;
-		// The end time comes from the fadeInTime field, while progress divides by the time
-		// argument; both are equal only when the same value is passed.
-		float fadeInEndTime = Time.time + fadeInTime; 
+		// Ends at the time argument.
+		float fadeInEndTime = Time.time + time; 
 	
 		while(Time.time < fadeInEndTime)
 		{
