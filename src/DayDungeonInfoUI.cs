@@ -542,6 +542,9 @@ public class DayDungeonInfoUI : GHSingleton<DayDungeonInfoUI, DayDungeonInfoUIAt
 
         foreach (int monidx in getableMonsters)
         {
+            if (!GlobalData.instance.monsterAttributeMap.ContainsKey(monidx))
+                continue;
+
             GameObject ItemBox;
             ItemBox = (GameObject) TG.Instantiate(m_ItemBox);
 
