@@ -739,7 +739,7 @@ public partial class ServerMessage : MonoBehaviour
         if (Player.Players.ContainsKey(classType))
         {
             // Integer division: the bar receives 0 until currentExp reaches nextLevelExp.
-            Player.Players[classType].SetExpBar(currentExp / nextLevelExp);
+            Player.Players[classType].SetExpBar(nextLevelExp != 0 ? currentExp / nextLevelExp : 0);
         }
 
         // 플레이어 레벨업
