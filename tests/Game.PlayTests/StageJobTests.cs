@@ -405,6 +405,19 @@ namespace Game.Tests
 			return uid;
 		}
 
+		// From the map, the window dungeon's button, its window and the team window's start (the team kept
+		// from an earlier visit) load the window dungeon's scene.
+		static void EnterWindowDungeon(GameSession game)
+		{
+			Assert.True(game.RunUntil(() => game.Screen().Contains("MenuAttackMonsterItemListUI/WindowDungeon/BtnWindowDungeon\n"), 90), "no window dungeon:\n" + game.Screen());
+			game.Click("MenuAttackMonsterItemListUI/WindowDungeon/BtnWindowDungeon");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("WindowDungeonPopup/BtnEnterStage\n"), 90), "no window dungeon window:\n" + game.Screen());
+			game.Click("MenuAttackMonsterPopUpUI/Camera/Panel/WindowDungeonPopup/BtnEnterStage");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("WindowDungeonGuardianChange/BtnStart\n"), 60), "no team window:\n" + game.Screen());
+			game.Click("MenuAttackMonsterPopUpUI/Camera/Panel/WindowDungeonGuardianChange/BtnStart");
+			Assert.True(game.RunUntil(() => Application.loadedLevelName == "Stage01" && StagePropertie.IsStageStart, 600), "the window dungeon's scene did not load:\n" + game.Screen());
+		}
+
 		// In the window dungeon (guardians kept from an earlier visit) with the archer as the start hunter
 		// (its prefab Archer_FP: the hero in the HUD's slot) the pause menu's home button asks to give up;
 		// "yes" fells the hero, the defeat result sends GIVEUP_WINDOW_DUNGEON and leads to the castle; the
@@ -417,13 +430,8 @@ namespace Game.Tests
 			PlayerPrefs.SetInt("WindowDungeonGuardian02UID", 302);
 			ReachMap(game);
 			int stones = game.Server.Account.items.Find(i => i.cid == 610002).count;
-			Assert.True(game.RunUntil(() => game.Screen().Contains("MenuAttackMonsterItemListUI/WindowDungeon/BtnWindowDungeon\n"), 90), "no window dungeon:\n" + game.Screen());
-			game.Click("MenuAttackMonsterItemListUI/WindowDungeon/BtnWindowDungeon");
-			Assert.True(game.RunUntil(() => game.Screen().Contains("WindowDungeonPopup/BtnEnterStage\n"), 90), "no window dungeon window:\n" + game.Screen());
-			game.Click("MenuAttackMonsterPopUpUI/Camera/Panel/WindowDungeonPopup/BtnEnterStage");
-			Assert.True(game.RunUntil(() => game.Screen().Contains("WindowDungeonGuardianChange/BtnStart\n"), 60), "no team window:\n" + game.Screen());
-			game.Click("MenuAttackMonsterPopUpUI/Camera/Panel/WindowDungeonGuardianChange/BtnStart");
-			Assert.True(game.RunUntil(() => Application.loadedLevelName == "Stage01" && StagePropertie.IsStageStart && GHMenu.instance != null, 600), "the window dungeon's scene did not load:\n" + game.Screen());
+			EnterWindowDungeon(game);
+			Assert.True(game.RunUntil(() => GHMenu.instance != null, 600), "no pause menu's holder:\n" + game.Screen());
 			game.Wait(60);
 			Assert.True(game.Screen().Contains("StageUIRoot/Camera/NoneStaticPanel/HUD/CharacterSlots/Slot1\n"), "no hero in the HUD:\n" + string.Join("\n", game.Exceptions));
 			Assert.Equal(ClassType.PC_Archer, Player.SelectPlayer.classType);
@@ -450,13 +458,7 @@ namespace Game.Tests
 			PlayerPrefs.SetInt("WindowDungeonGuardian01UID", 301);
 			PlayerPrefs.SetInt("WindowDungeonGuardian02UID", 302);
 			ReachMap(game);
-			Assert.True(game.RunUntil(() => game.Screen().Contains("MenuAttackMonsterItemListUI/WindowDungeon/BtnWindowDungeon\n"), 90), "no window dungeon:\n" + game.Screen());
-			game.Click("MenuAttackMonsterItemListUI/WindowDungeon/BtnWindowDungeon");
-			Assert.True(game.RunUntil(() => game.Screen().Contains("WindowDungeonPopup/BtnEnterStage\n"), 90), "no window dungeon window:\n" + game.Screen());
-			game.Click("MenuAttackMonsterPopUpUI/Camera/Panel/WindowDungeonPopup/BtnEnterStage");
-			Assert.True(game.RunUntil(() => game.Screen().Contains("WindowDungeonGuardianChange/BtnStart\n"), 60), "no team window:\n" + game.Screen());
-			game.Click("MenuAttackMonsterPopUpUI/Camera/Panel/WindowDungeonGuardianChange/BtnStart");
-			Assert.True(game.RunUntil(() => Application.loadedLevelName == "Stage01" && StagePropertie.IsStageStart, 600), "the window dungeon's scene did not load:\n" + game.Screen());
+			EnterWindowDungeon(game);
 			game.Wait(30);
 
 			typeof(ServerStandIn).GetField("windowDungeonGame", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(game.Server, 0L);
