@@ -70,7 +70,10 @@ namespace Game.Tests
 				{
 					// The failure first (its message may hold a screen dump), then the log that led to it.
 					string text = output.ToString();
-					int failed = Math.Max(0, text.IndexOf("TEST FAILED:"));
+					// A child that was stopped has no failure: the log's tail shows where it stood.
+					int failed = text.IndexOf("TEST FAILED:");
+					if (failed < 0)
+						failed = text.Length;
 					throw new Xunit.Sdk.XunitException(text.Substring(failed, Math.Min(6000, text.Length - failed)) + "\n--- log ---\n" + Tail(text.Substring(0, failed), 80));
 				}
 			}
@@ -109,18 +112,31 @@ namespace Game.Tests
 		/// </summary>
 		public readonly System.Collections.Generic.List<string> Exceptions = new System.Collections.Generic.List<string>();
 
-		// Passes the console on and keeps the engine's exception lines.
+		// The text of the LogTee in use, or null.
+		internal static StringBuilder Tee;
+
+		// Passes the console on, keeps the engine's exception lines and copies the text to the LogTee in use.
+		// It stays the console's writer for the whole test, so every thread writes through the same lock.
 		sealed class LogWatch : TextWriter
 		{
 			readonly TextWriter inner;
 			readonly System.Collections.Generic.List<string> exceptions;
 			public LogWatch(TextWriter inner, System.Collections.Generic.List<string> exceptions) { this.inner = inner; this.exceptions = exceptions; }
 			public override Encoding Encoding { get { return inner.Encoding; } }
-			public override void Write(char value) { inner.Write(value); }
+			public override void Write(char value)
+			{
+				StringBuilder tee = Tee;
+				if (tee != null)
+					lock (tee) tee.Append(value);
+				inner.Write(value);
+			}
 			public override void WriteLine(string value)
 			{
 				if (value != null && (value.StartsWith("Exception: ") || value.StartsWith("Error: main")))
 					lock (exceptions) exceptions.Add(value);
+				StringBuilder tee = Tee;
+				if (tee != null)
+					lock (tee) tee.Append(value).Append(NewLine);
 				inner.WriteLine(value);
 			}
 		}

@@ -134,15 +134,11 @@ namespace Game.Tests
 namespace Game.Tests
 {
 	// The game's log (the engine stand-in writes it to the console) while a test runs, still shown.
-	sealed class LogTee : System.IO.TextWriter
+	sealed class LogTee : System.IDisposable
 	{
-		readonly System.IO.TextWriter console = System.Console.Out;
 		readonly System.Text.StringBuilder text = new System.Text.StringBuilder();
-		public LogTee() { System.Console.SetOut(this); }
+		public LogTee() { GameSession.Tee = text; }
 		public string Text { get { lock (text) return text.ToString(); } }
-		public override System.Text.Encoding Encoding { get { return console.Encoding; } }
-		public override void Write(char value) { lock (text) text.Append(value); console.Write(value); }
-		public override void Write(string value) { lock (text) text.Append(value); console.Write(value); }
-		protected override void Dispose(bool disposing) { System.Console.SetOut(console); }
+		public void Dispose() { GameSession.Tee = null; }
 	}
 }
