@@ -246,9 +246,10 @@ namespace Game.Tests
 		public void Chat_EntersTheRoomsAndSendsTheLines() => GameSession.Run(game =>
 		{
 			game.Server.Guilds.Find(g => g.name == "Dawnguard").members.Add(new GameServer.GuildMemberRecord { eid = game.Server.Account.accountKey, nickName = "Hunter", guildClass = (int)GUILD_CLASS.MEMBER });
-			game.ReachMainMenu();
 			using (LogTee log = new LogTee())
 			{
+				// The rooms may be entered at the login already, when the login data is in before the game server's socket is ready.
+				game.ReachMainMenu();
 				game.Click(Chat + "BottomAnchor/ChatBtn");
 				Assert.True(game.RunUntil(() => game.Screen().Contains("You are in chat room 0."), 900), "the chat channel was not entered:\n" + game.Screen());
 				Assert.True(game.RunUntil(() => log.Text.Contains("[Chat]     channel 10001 entered: 1"), 300), "the guild room was not entered");
