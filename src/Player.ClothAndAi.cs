@@ -129,7 +129,7 @@ public partial class Player : Attackable
         {
             Destroy(m_bip.gameObject);
         }
-        // This binds to the overload that takes the player (Player.4.cs), so this object is passed
+        // This binds to the overload that takes the player (Player.HpAndWeapon.cs), so this object is passed
         // as the player and isSuper is false.
         string prefabName = GetBodyObject(classType, this, false);
         yield return StartCoroutine(BundleManager.ReadyToLoadAssetBundle(prefabName));

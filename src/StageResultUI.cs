@@ -391,7 +391,7 @@ public class StageResultUI : MonoBehaviour
 		cashStageRewardItemID = msg.eItem.cid;
 		cashStageRewardItemValue = msg.eItem.nCount;
 		cashRewardCharacter = msg.eCharcter;
-		// The bought item goes into the inventory as the clear's drops do (ServerMessage.4.cs).
+		// The bought item goes into the inventory as the clear's drops do (ServerMessage.StageClear.cs).
 		RewardManager.instance.AddReceiveItem(new REWARD_OBJECT_SERVER { nType = (int)REWARD_TYPE.eREWARD_ITEM, eid = (long)msg.eItem.eid, cid = msg.eItem.cid, nAdditionalInfo = msg.eItem.nCount, characterType = msg.eCharcter.cid });
 		isActiveSecondBox = true;
 	}

@@ -224,7 +224,7 @@ namespace GameServer
 			connection.Send(AccountRecords.LoginResult(head, account, DateTime.Now));
 			// The waiting popups come with the login result, not with check-in. The client asks again
 			// after the next scene load whether it showed a popup or dropped it in a load
-			// (ServerMessage.3.cs:820, EtceteraUtil.cs:17, SceneLoader.cs:293), so a resent popup would
+			// (ServerMessage.LoginServer.cs:820, EtceteraUtil.cs:17, SceneLoader.cs:293), so a resent popup would
 			// show twice: each is used up once sent and must come where no load runs. That is before
 			// REQUEST_ENTER_USER; check-in races the menu load that the title starts two frames after
 			// the game server connects (TitleScene.cs:58-71).

@@ -113,7 +113,7 @@ namespace Game.Tests
 			game.Wait(60);
 			Assert.Empty(game.Exceptions);
 
-			// The raid's end as the hero's death starts it (Player.4.cs): the result window's share, once
+			// The raid's end as the hero's death starts it (Player.HpAndWeapon.cs): the result window's share, once
 			// asked, sends BOSS_RAID_SHARE for the boss entered, and Bram's shared list holds it.
 			typeof(BossRaidWarManager).GetMethod("ShowBossRaidResultUI", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(BossRaidWarManager.instance, new object[] { false });
 			const string Stage = "StageUIRoot/Camera/Panel/MiddleAnchor/";
