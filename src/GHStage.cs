@@ -129,10 +129,10 @@ public class GHStage : MonoBehaviour
     public static bool MonsterRestoreOnWarpGate = true;
 
     /// <summary>
-    /// Sends ServerMessage.S() at most once per stage instance. sendState latches true before the
+    /// Sends ServerMessage.SendIsJungSang() at most once per stage instance. sendState latches true before the
     /// send, so later calls from OnDestroy or the delayed coroutine do nothing.
     /// </summary>
-    public static void S()
+    public static void SendIsJungSang()
     {
         if (instance == null)
         {
@@ -145,7 +145,7 @@ public class GHStage : MonoBehaviour
         instance.sendState = true;
         if (ServerMessage.instance != null)
         {
-            ServerMessage.instance.S();
+            ServerMessage.instance.SendIsJungSang();
         }
     }
 
@@ -346,9 +346,9 @@ public class GHStage : MonoBehaviour
 
     void OnDestroy()
     {
-        // S() runs before the duplicate check, so even a duplicate being destroyed may trigger the
+        // SendIsJungSang() runs before the duplicate check, so even a duplicate being destroyed may trigger the
         // send for the live instance.
-        S();
+        SendIsJungSang();
         
         // This object is a duplicate created in raid modes and already replaced. It must not clear
         // the shared instance or its lists.
@@ -398,7 +398,7 @@ public class GHStage : MonoBehaviour
     IEnumerator Start()
     {
         isSetEndMonsterRatio = false;
-        // AttackMonster mode marks the S() send as already done, so it is never sent in that mode.
+        // AttackMonster mode marks the SendIsJungSang() send as already done, so it is never sent in that mode.
         sendState = StagePropertie.GameMode == GHGlobal.GameMode.AttackMonster;
 
         while (GHGlobal.classAttributeMap.Count == 0)
@@ -742,11 +742,11 @@ public class GHStage : MonoBehaviour
             }
         }
 
-        // Unless the send already happened (sendState starts true in AttackMonster mode), S() is
+        // Unless the send already happened (sendState starts true in AttackMonster mode), SendIsJungSang() is
         // sent once at a random time within the first 180 seconds of the stage.
         if (!sendState)
         {
-            StartCoroutine(StartSendS());
+            StartCoroutine(StartSendIsJungSang());
         }
         // Set again here so modes that skip drop planning still report the ratio step as finished.
         isSetEndMonsterRatio = true;
@@ -848,11 +848,11 @@ public class GHStage : MonoBehaviour
         return isSetEndMonsterRatio;
     }
 
-    IEnumerator StartSendS()
+    IEnumerator StartSendIsJungSang()
     {
         // Random.value is in [0,1], so the wait is between 0 and 180 seconds.
         yield return new WaitForSeconds((Random.value * 60 * 3));
-        S();
+        SendIsJungSang();
     }
 
     public void BeginLoadRaidGuardian()

@@ -326,7 +326,7 @@ public partial class ServerMessage : MonoBehaviour
     {
     }
 
-    internal void S()
+    internal void SendIsJungSang()
     {
         SMESSAGE_REQUEST_IS_JUNG_SANG msg = new SMESSAGE_REQUEST_IS_JUNG_SANG();
 
