@@ -5,7 +5,7 @@ using Server;
 
 /// <summary>
 /// The under-prison tower, guardian exceed, story talk, story quest and hunter level-up reward
-/// tables: the serialized rows, the maps InitVariable2 builds from them, and their lookups.
+/// tables: the serialized rows, the maps InitTowerAndStoryMaps builds from them, and their lookups.
 /// </summary>
 public partial class GlobalData : MonoBehaviour {
 
@@ -42,7 +42,7 @@ public partial class GlobalData : MonoBehaviour {
 	/// <summary>
 	/// Builds the maps of the tables above; InitVariable calls it.
 	/// </summary>
-	static void InitVariable2(GlobalData to, GlobalData from)
+	static void InitTowerAndStoryMaps(GlobalData to, GlobalData from)
 	{
 		to.towerInfoAttributeMap.Clear();
 		to.towerInfoAttributes = from.towerInfoAttributes;

@@ -167,7 +167,7 @@ public partial class GlobalData : MonoBehaviour {
 
 	public static void InitVariable(GlobalData to, GlobalData from)
 	{
-		InitVariable2(to, from);
+		InitTowerAndStoryMaps(to, from);
 		BonusCrystal.Clear();
 		float iOSRate = from.changeMoneyAttributes[0].Crystal / (float)from.changeMoneyAttributes[0].IosCrystalDollar;
 		float AndroidRate = ((float)from.changeMoneyAttributes[0].Crystal) / from.changeMoneyAttributes[0].AndroidCrystalWon;
