@@ -113,7 +113,7 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 		// example, with 4 marks in a raid deck the fifth pick is refused.
 		if (selectMarkMap.Count >= preDeployedGuardianEids.Length)
 		{
-			return string.Format("최대_{0}마리_배치_가능합니다", (object)preDeployedGuardianEids.Length);
+			return string.Format("최대_{0}마리_배치_가능합니다", preDeployedGuardianEids.Length);
 		}
 		// In raid modes the whole raid deck is scanned, main and sub alike, so the same guardian
 		// cannot appear in both halves. The clicked guardian's own entry is skipped.
@@ -403,7 +403,7 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 			m_ItemListParent = new GameObject("ArenaDeployItemList").GetComponent<Transform>();
 			m_ItemListParent.parent = menuMainItemListUI.Find("AnchorCenter/Panel");
 			m_ItemListParent.localScale = Vector3.one;
-			m_ItemListParent.gameObject.layer = (m_ItemBox.layer = ((Component)menuMainItemListUI).gameObject.layer);
+			m_ItemListParent.gameObject.layer = (m_ItemBox.layer = menuMainItemListUI.gameObject.layer);
 			AdjustPositionItemListParent();
 			m_TopListDot = CreateDot(m_ItemListParent);
 			m_BotListDot = CreateDot(m_ItemListParent);
@@ -615,7 +615,7 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 			m_SelectBox.SetActive(value: false);
 			btnIconDown = base.transform.Find("DeployableList/BtnAlign/UpDown/Icon_down").GetComponent<UISprite>();
 			btnIconUp = base.transform.Find("DeployableList/BtnAlign/UpDown/Icon_up").GetComponent<UISprite>();
-			((UIWidget)btnIconDown).alpha = 1f;
+			btnIconDown.alpha = 1f;
 			MyGuardianList.SetScendingIcon(sortKeeper.Order, btnIconUp, btnIconDown);
 			m_CameraInitPosTr = base.transform.Find("DeployableList/ListArea");
 			CreateTopLeftBottomRight(ref m_TopLeft, ref m_BottomRight, m_CameraInitPosTr);
@@ -658,7 +658,7 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 		UISprite uISprite = obj.AddComponent<UISprite>();
 		uISprite.atlas = AtlasInfo.atlasMap["bigatlas"];
 		uISprite.spriteName = "dot";
-		obj.layer = ((Component)parentTransform).gameObject.layer;
+		obj.layer = parentTransform.gameObject.layer;
 		obj.transform.parent = parentTransform;
 		obj.transform.localScale = Vector3.one;
 		return obj.transform;
@@ -674,7 +674,7 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 		UIDragCamera uIDragCamera = m_CameraInitPosTr.GetComponent<UIDragCamera>();
 		if (uIDragCamera == null)
 		{
-			uIDragCamera = ((Component)m_CameraInitPosTr).gameObject.AddComponent<UIDragCamera>();
+			uIDragCamera = m_CameraInitPosTr.gameObject.AddComponent<UIDragCamera>();
 		}
 		uIDragCamera.draggableCamera = m_uiDraggableCamera;
 	}
@@ -905,17 +905,17 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 		Transform transform = m_ItemListParent.Find(text);
 		if (transform == null)
 		{
-			GameObject gameObject = (GameObject)TG.Instantiate(m_SelectBox, true);
+			GameObject gameObject = TG.Instantiate(m_SelectBox, true);
 			gameObject.name = text;
 			transform = gameObject.transform;
-			gameObject.layer = ((Component)m_ItemListParent).gameObject.layer;
+			gameObject.layer = m_ItemListParent.gameObject.layer;
 			gameObject.SetActive(value: true);
 			Vector3 localScale = gameObject.transform.localScale;
 			gameObject.transform.parent = m_ItemListParent;
 			gameObject.transform.localScale = localScale;
 			gameObject.transform.localPosition = Vector3.zero;
 		}
-		return ((Component)transform).GetComponent<UISprite>();
+		return transform.GetComponent<UISprite>();
 	}
 
 	private void MessageShowSortingButton()
@@ -1341,10 +1341,10 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 	public static GameObject ShowSelectEffect(Transform _parentTransform)
 	{
 		GameObject gameObject = (GameObject)BundleManager.InstantiateObject(selectEffectName);
-		gameObject.layer = ((Component)_parentTransform).gameObject.layer;
+		gameObject.layer = _parentTransform.gameObject.layer;
 		gameObject.transform.parent = _parentTransform;
 		gameObject.transform.localPosition = new Vector3(0f, 0f, -5f);
-		NGUITools.SetLayer(gameObject, ((Component)_parentTransform).gameObject.layer);
+		NGUITools.SetLayer(gameObject, _parentTransform.gameObject.layer);
 		return gameObject;
 	}
 

@@ -141,7 +141,7 @@ public class ArenaRewardView : GHSingleton<ArenaRewardView, ArenaRewardViewAttri
         int nPreRank = 0;
         for (int i = 0; i < weekReward.iwRewardInfo.Count; i++)
         {
-            RANKING_REWARD_INFO rankingMsgItem = weekReward.iwRewardInfo[(int)i];
+            RANKING_REWARD_INFO rankingMsgItem = weekReward.iwRewardInfo[i];
             GameObject msg = (GameObject)TG.Instantiate(m_ItemBox);
 
             InfiniteWarRewardViewItem scriptMsg = msg.GetComponent<InfiniteWarRewardViewItem>();
@@ -194,7 +194,7 @@ public class ArenaRewardView : GHSingleton<ArenaRewardView, ArenaRewardViewAttri
         short nPreRank = 0;
         for (int i = 0; i < weekReward.iwRewardInfo.Count; i++)
         {
-            RANKING_REWARD_INFO rankingMsgItem = weekReward.iwRewardInfo[(int)i];
+            RANKING_REWARD_INFO rankingMsgItem = weekReward.iwRewardInfo[i];
 
             GameObject msg = (GameObject)TG.Instantiate(m_ItemBox);
 

@@ -582,12 +582,12 @@ public partial class Attackable : GHObject
                 // with its argument list.
                 Debug.Log(String.Format("{0}, {3}, {1}, {2}",
                                     this.name,
-                                    previousFsm == null ? "previousFsm == null" : ((Delegate)previousFsm).Method.ToString().Split(' ')[1],
-                                    fsm == null ? "fsm == null" : ((Delegate)fsm).Method.ToString().Split(' ')[1],
+                                    previousFsm == null ? "previousFsm == null" : previousFsm.Method.ToString().Split(' ')[1],
+                                    fsm == null ? "fsm == null" : fsm.Method.ToString().Split(' ')[1],
                                     IsNetworkActor), this.transform);
 
                 if (LogtextMesh)
-                    LogtextMesh.text = ( fsm == null ? "fsm == null" : ((Delegate)fsm).Method.ToString().Split(' ')[1] );
+                    LogtextMesh.text = ( fsm == null ? "fsm == null" : fsm.Method.ToString().Split(' ')[1] );
             }
     }
 
@@ -1048,8 +1048,8 @@ public partial class Attackable : GHObject
         // Value1 is the duration in seconds, stored as an absolute end time; Value2 and Value3 are
         // kept as the buff values.
         _mapInfo.buffTime = (float)_cardInfo.Value1 + Time.time;
-        _mapInfo.buffValue1 = (float)_cardInfo.Value2;
-        _mapInfo.buffValue2 = (float)_cardInfo.Value3;
+        _mapInfo.buffValue1 = _cardInfo.Value2;
+        _mapInfo.buffValue2 = _cardInfo.Value3;
 
         switch (_cardInfo.CardAffectType)
         {
@@ -1443,7 +1443,7 @@ public partial class Attackable : GHObject
         }
         if (!methodToNumber.ContainsKey(method))
         {
-            UnityEngine.Debug.LogWarning(String.Format("methodToNumber.ContainsKey(method) == false :: {0}, {1}", ((Delegate)method).Method.ToString(), methodToNumber.Count));
+            UnityEngine.Debug.LogWarning(String.Format("methodToNumber.ContainsKey(method) == false :: {0}, {1}", method.Method.ToString(), methodToNumber.Count));
             return null;
         }
         return methodToNumber[method];

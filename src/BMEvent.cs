@@ -192,7 +192,7 @@ public class BMEvent : MonoBehaviour
 
         BMEventInfomation bmInfomation = new BMEventInfomation(); 
 
-        bmInfomation.popupType = (BMPopupType)bmEventInfo.PopupType; 
+        bmInfomation.popupType = bmEventInfo.PopupType; 
         bmInfomation.nAttendTableClient = new List<int>();                         
         bmInfomation.canBuyIapCount = bmEventInfo.CanBuyIapCount;
         bmInfomation.canBuySingleCount = bmEventInfo.CanBuySingleCount;

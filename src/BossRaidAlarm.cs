@@ -333,7 +333,7 @@ public class BossRaidAlarmItem : MonoBehaviour
 		
 		
 
-		UIDragCamera uiDragcamera = GetComponent<UIDragCamera>() as UIDragCamera;
+		UIDragCamera uiDragcamera = GetComponent<UIDragCamera>();
 		uiDragcamera.enabled = isDragable;
     }
 

@@ -305,7 +305,7 @@ public class BossRaidInfo : GHSingleton<BossRaidInfo , BossRaidInfoAttribute>
             // The extra 59 seconds keep the countdown from showing 00:00 for a whole second before
             // the key arrives: with a 30-minute restore and 10 seconds elapsed, the label shows
             // 29:59 rather than 29:50 minus one.
-            DateTime needRestoreTime = new DateTime(1, 1, 1, 0, (int)Definition.RESTORE_BOSS_RAID_STAMINA_MIN, 59);
+            DateTime needRestoreTime = new DateTime(1, 1, 1, 0, Definition.RESTORE_BOSS_RAID_STAMINA_MIN, 59);
 
             // Grants keys on the client side one per restore period until the count reaches 5; the
             // loop ends on its own when the stamina is already full.

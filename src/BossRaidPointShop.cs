@@ -366,9 +366,9 @@ public class BossRaidPointShop : GHSingleton<BossRaidPointShop, BossRaidPointSho
     {
         // Greys and disables the button together; without the collider change, a greyed button
         // would still take clicks.
-        _btnBuy.FindChild("ItemPriceIcon").GetComponent<UISprite>().color = !enable ? (Color)UIColor.tr20 : Color.white;
-        _btnBuy.FindChild("Background").GetComponent<UISprite>().color = !enable ? (Color)UIColor.tr20 : Color.white;
-        _btnBuy.FindChild("_Buy").GetComponent<MaterialConfig>().ChangeFontColor( !enable ? (Color)UIColor.tr20 : Color.white);
+        _btnBuy.FindChild("ItemPriceIcon").GetComponent<UISprite>().color = !enable ? UIColor.tr20 : Color.white;
+        _btnBuy.FindChild("Background").GetComponent<UISprite>().color = !enable ? UIColor.tr20 : Color.white;
+        _btnBuy.FindChild("_Buy").GetComponent<MaterialConfig>().ChangeFontColor( !enable ? UIColor.tr20 : Color.white);
         _btnBuy.GetComponent<BoxCollider>().enabled = enable;
     }
 

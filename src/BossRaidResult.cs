@@ -267,8 +267,8 @@ public class BossRaidResult : MonoBehaviour
 
     private void SetBtn(GameObject btnGo, bool enable)
     {
-        btnGo.transform.FindChild("Background").GetComponent<UISprite>().color = !enable ? (Color)UIColor.tr20 : Color.white;
-        btnGo.transform.FindChild("_Share").GetComponent<MaterialConfig>().ChangeFontColor( !enable ? (Color)UIColor.tr20 : Color.white);
+        btnGo.transform.FindChild("Background").GetComponent<UISprite>().color = !enable ? UIColor.tr20 : Color.white;
+        btnGo.transform.FindChild("_Share").GetComponent<MaterialConfig>().ChangeFontColor( !enable ? UIColor.tr20 : Color.white);
         btnGo.GetComponent<Collider>().enabled = enable;
     }
 

@@ -273,7 +273,7 @@ public class BossRaidWarManager : MonoBehaviour {
 			BundleManager.ReadyToLoadAssetBundle("SpawnEffectPre")
 		);
 		
-		GameObject inst = (GameObject)LimitPool.instance.Spawn(
+		GameObject inst = LimitPool.instance.Spawn(
 			(GameObject)
 			BundleManager.Load("SpawnEffectPre", typeof(GameObject))
 		);

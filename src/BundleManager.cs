@@ -558,7 +558,7 @@ public class BundleManager : MonoBehaviour {
 			OnExitCdnUpdateCo();
 			yield break;
 		}
-		GameObject loadingUIPrefabGo = (GameObject)GHStage.InstantiateSingletonObject(abName);
+		GameObject loadingUIPrefabGo = GHStage.InstantiateSingletonObject(abName);
 
 		TG.DontDestroyOnLoad(loadingUIPrefabGo);
 		

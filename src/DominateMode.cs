@@ -1344,7 +1344,7 @@ public class DominateMode : MonoBehaviour
         }
         // One card can spawn several units. Each gets networkID + i, so the sender must reserve
         // RoyalRegenCount consecutive IDs. A count of zero yields an empty array, which is logged.
-        MonsterFSM[] regenMonsters = new MonsterFSM[(int)monsterAttribute.RoyalRegenCount];
+        MonsterFSM[] regenMonsters = new MonsterFSM[monsterAttribute.RoyalRegenCount];
 
         List<Renderer> renderers = new List<Renderer>(regenMonsters.Length);
         for (int i = 0; i < monsterAttribute.RoyalRegenCount; ++i)

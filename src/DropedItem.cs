@@ -225,7 +225,7 @@ public class DropedItem : DropItem
         else
         {
             // A non-zero BundleBaseID takes the place of the item's own ID.
-            int getItemID = consumeDropItemAttribute.BundleBaseID == 0 ? (int)consumeDropItemAttribute.Id : consumeDropItemAttribute.BundleBaseID;
+            int getItemID = consumeDropItemAttribute.BundleBaseID == 0 ? consumeDropItemAttribute.Id : consumeDropItemAttribute.BundleBaseID;
             Debug.Log(getItemID);
 
             GHStage.instance.getItemID.Add(getItemID);

@@ -34,7 +34,7 @@ public class EquipItemButton : MonoBehaviour
 	
 	void Awake()
 	{
-		iconTexture = (UITexture) GetComponent<UITexture>();
+		iconTexture = GetComponent<UITexture>();
 		
 		// A second button with the same itemType replaces the first in the map. OnDestroy of
 		// either one then removes the entry.

@@ -379,7 +379,7 @@ public class FixEvolution : MonoBehaviour
                 // Four boxes per row. The box at index 5 goes to column 1, row 1, which is local
                 // position (1*95+43, -94*1-18) = (138, -112).
                 _posX = _guardianCount % 4;
-                _posY = (int)(_guardianCount / 4);
+                _posY = _guardianCount / 4;
 
                 GameObject _item = (GameObject)TG.Instantiate(guardianEvolutionItem);
                 _item.name = string.Format("{0}{1}", guardianEvolutionItem.name, _guardianCount);

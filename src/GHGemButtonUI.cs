@@ -117,7 +117,7 @@ public class GHGemButtonUI : MonoBehaviour
         {
             // Icons at an index not below the stamina value are dimmed; a value of 2 keeps icons 0
             // and 1 white.
-            stamina[i].color = i >= currentValue ? (Color)UIColor.tr20 : Color.white;
+            stamina[i].color = i >= currentValue ? UIColor.tr20 : Color.white;
         }
 
         // 캐릭터가 직업 바꾼것에 대한 처리.

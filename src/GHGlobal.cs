@@ -589,7 +589,7 @@ public partial class GHGlobal : MonoBehaviour
 	public static bool needLevelUpAlarm = false;
 	
 
-	public Dictionary<Server.ClassType, NewAlarm> newStageAlarm = new Dictionary<Server.ClassType, NewAlarm>((int)3);
+	public Dictionary<Server.ClassType, NewAlarm> newStageAlarm = new Dictionary<Server.ClassType, NewAlarm>(3);
 	public NewAlarm newSkillAlarm;
 	public NewAlarm newItemAlarm;
 	public NewAlarm newGuardianAlarm;

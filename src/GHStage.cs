@@ -328,7 +328,7 @@ public class GHStage : MonoBehaviour
             }
             item = (GameObject)ResourceManager.Instantiate(bundleObject);
             item.name = resourceName;
-            StagePropertie.destroyOnUnloadObjects.Remove(item as UnityEngine.GameObject);
+            StagePropertie.destroyOnUnloadObjects.Remove(item);
         }
         return item;
     }

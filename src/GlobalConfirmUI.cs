@@ -24,7 +24,7 @@ public class GlobalConfirmUI : MonoBehaviour
             {
                 // Searches GHGlobal's children including inactive ones, because the popup object
                 // stays disabled while hidden. The result is cached after the first call.
-                mInstance = (GlobalConfirmUI)(GHGlobal.instance.GetComponentsInChildren<GlobalConfirmUI>(true)[0]);
+                mInstance = GHGlobal.instance.GetComponentsInChildren<GlobalConfirmUI>(true)[0];
             }   
         
             return mInstance;

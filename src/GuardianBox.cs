@@ -1543,7 +1543,7 @@ public class GuardianBox : MonoBehaviour
 	{
 		if (faceIcon == null)
 		{
-			faceIcon = transform.FindChild("UI/faceIcon").gameObject.AddComponent<UITexture>() as UITexture;
+			faceIcon = transform.FindChild("UI/faceIcon").gameObject.AddComponent<UITexture>();
 		}
 
 		guardianInfo = item;
@@ -1558,7 +1558,7 @@ public class GuardianBox : MonoBehaviour
 	{
         if (faceIcon == null)
         {
-			faceIcon	=	transform.FindChild("UI/faceIcon").gameObject.AddComponent<UITexture>()	as	UITexture;
+			faceIcon	=	transform.FindChild("UI/faceIcon").gameObject.AddComponent<UITexture>();
         }
         
 		guardianInfo	=	item;
@@ -1625,11 +1625,11 @@ public class GuardianBox : MonoBehaviour
 		
 		guardianInfo	=	_guardianInfo;
 		
-        ((UIDragCamera)GetComponent<UIDragCamera>()).enabled = isScroll;
+        GetComponent<UIDragCamera>().enabled = isScroll;
 
         if (faceIcon == null)
         {
-			faceIcon	=	transform.FindChild("UI/faceIcon").gameObject.AddComponent<UITexture>()	as	UITexture;
+			faceIcon	=	transform.FindChild("UI/faceIcon").gameObject.AddComponent<UITexture>();
             // A fresh icon starts grey until the caller changes its colour.
             faceIcon.shader = StagePropertie.UnlitTransparentColored;
             faceIcon.color = icongrayColor;
@@ -1639,7 +1639,7 @@ public class GuardianBox : MonoBehaviour
         
 		// Waits for the icon bundle to be ready, because TG.GetIcon reads from it synchronously.
 		yield	return	StartCoroutine(BundleManager.ReadyToLoadAssetBundle(guardianInfo.monsterAttribute.IconIndex));
-		faceIcon.mainTexture = TG.GetIcon(guardianInfo.monsterAttribute.IconIndex) as Texture;
+		faceIcon.mainTexture = TG.GetIcon(guardianInfo.monsterAttribute.IconIndex);
 	}
 	
 	
@@ -1681,7 +1681,7 @@ public class GuardianBox : MonoBehaviour
 		
         if (faceIcon == null)
         {
-			faceIcon	=	transform.FindChild("UI/faceIcon").gameObject.AddComponent<UITexture>()	as	UITexture;
+			faceIcon	=	transform.FindChild("UI/faceIcon").gameObject.AddComponent<UITexture>();
             faceIcon.shader = StagePropertie.UnlitTransparentColored;
             faceIcon.color = icongrayColor;
         }
@@ -1689,7 +1689,7 @@ public class GuardianBox : MonoBehaviour
 		isSelectedMark.enabled	=	false;
         
 		yield	return	StartCoroutine(BundleManager.ReadyToLoadAssetBundle(guardianInfo.monsterAttribute.IconIndex));
-		faceIcon.mainTexture = TG.GetIcon(guardianInfo.monsterAttribute.IconIndex) as Texture;
+		faceIcon.mainTexture = TG.GetIcon(guardianInfo.monsterAttribute.IconIndex);
 		hpGroup = transform.FindChild("UI/HpGroup").gameObject;
 		hpGroup.SetActive(true);
 		transform.FindChild("UI/IsSelectedMark").gameObject.SetActive(false);
@@ -1707,7 +1707,7 @@ public class GuardianBox : MonoBehaviour
 
         if (faceIcon == null)
         {
-            faceIcon = transform.FindChild("UI/faceIcon").gameObject.AddComponent<UITexture>() as UITexture;
+            faceIcon = transform.FindChild("UI/faceIcon").gameObject.AddComponent<UITexture>();
         }
 		
 		if(GlobalData.instance ==	null)															return;

@@ -227,7 +227,7 @@ public class GuardianExtraGrowth : GHSingleton<GuardianExtraGrowth, GuardianExtr
 	// 가디언 (가디언 아이콘) 을 지정한다
 	private void SetCurrentGuardian()
 	{
-		objectMainGuardian = (GameObject)TG.Instantiate(_GuardianBox_General, true);
+		objectMainGuardian = TG.Instantiate(_GuardianBox_General, true);
 		GuardianBox_General guardianBox = objectMainGuardian.GetComponent<GuardianBox_General>();
 
 		Boxinterface.BoxBasicInfo boxInfo = new Boxinterface.BoxBasicInfo(0);
@@ -705,7 +705,7 @@ public class GuardianExtraGrowth : GHSingleton<GuardianExtraGrowth, GuardianExtr
 		{
 			GuardianInfo guardianinfo = sortedGuardianList[i];
 			
-			GameObject newGuardianBox = (GameObject)TG.Instantiate(m_materialBox, true);
+			GameObject newGuardianBox = TG.Instantiate(m_materialBox, true);
 			
 			float tempVar = i%divVar ;
 			float secondTempVar = i/divVar ;
@@ -999,7 +999,7 @@ public class GuardianExtraGrowth : GHSingleton<GuardianExtraGrowth, GuardianExtr
 		// 진화 재료 UI 애니메이션 적용
 		for ( int i = 0 ; i < listSelectedMaterial.Count ; i++ )
 		{
-			GameObject newObject = (GameObject)TG.Instantiate(_GuardianBox_General, true);
+			GameObject newObject = TG.Instantiate(_GuardianBox_General, true);
 			GuardianBox_General _guardianBox = newObject.GetComponent<GuardianBox_General>();
 			
 			Boxinterface.BoxBasicInfo boxInfo = new Boxinterface.BoxBasicInfo(0);

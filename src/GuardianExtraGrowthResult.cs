@@ -177,7 +177,7 @@ public class GuardianExtraGrowthResult : BasicMainUI<GuardianExtraGrowthResult, 
 				continue;
 			}
 
-			GameObject skillObject = (GameObject)TG.Instantiate (m_SkillBox, true);
+			GameObject skillObject = TG.Instantiate (m_SkillBox, true);
 			skillObject.transform.parent = _uiParent;
 			// Each box sits 100 units below the previous one. Because i also counts skipped null
 			// entries, a skipped level leaves a gap in the list.

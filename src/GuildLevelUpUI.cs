@@ -104,7 +104,7 @@ public class GuildLevelUpUI : GHSingleton<GuildLevelUpUI,GuildLevelUpUIAttribute
 
 		string tmpStr = levelUpStrs.ToString();
 		// Passing null trims all trailing whitespace, which drops the final "\n" of the last line.
-		tmpStr = tmpStr.TrimEnd((char[]) null);
+		tmpStr = tmpStr.TrimEnd(null);
 		info2.text = tmpStr;
 
         cost.text = string.Format("{0:#,###}", nextGuildAttri.NeedPoint);

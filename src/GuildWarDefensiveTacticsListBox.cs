@@ -80,7 +80,7 @@ public class GuildWarDefensiveTacticsListBox : MonoBehaviour {
 		monsterID = _info.monsterAttribute.Id;
 		guardianInfo = _info;
 
-		guardianGeneralBox = (GameObject)GHGlobal.instance.CreateGuardianBoxGeneral(transform, guardianInfo.itemUID, GuardianBox_General.BoxGroupType.eNoneGroup, true); 
+		guardianGeneralBox = GHGlobal.instance.CreateGuardianBoxGeneral(transform, guardianInfo.itemUID, GuardianBox_General.BoxGroupType.eNoneGroup, true); 
 	}
 
 	public void MercenaryInit(Client.GuardianInfo _info, bool _isBottomBox, bool _isSelectedBox, GuildWarManager.GuildWarTacticsMode _modeType, GUILDWAR_GUARDIAN _guardian) {

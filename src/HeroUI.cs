@@ -69,7 +69,7 @@ public class HeroUI : GHSingleton<HeroUI, HeroUIAttribute>
 	/// </summary>
 	public static void SetActive(bool active)
 	{
-		if (active || (UnityEngine.Object)GHSingleton<HeroUI, HeroUIAttribute>.instance != (UnityEngine.Object)null)
+		if (active || GHSingleton<HeroUI, HeroUIAttribute>.instance != null)
 		{
 			GHSingleton<HeroUI, HeroUIAttribute>.instance.gameObject.SetActive(active);
 		}
@@ -88,7 +88,7 @@ public class HeroUI : GHSingleton<HeroUI, HeroUIAttribute>
 			{
 				itemBoxs = new BetterList<GameObject>();
 			}
-			if ((UnityEngine.Object)scrollPosition == (UnityEngine.Object)null)
+			if (scrollPosition == null)
 			{
 				scrollPosition = base.transform.Find("ScrollBar").GetComponent<ScrollPosition>();
 			}
@@ -198,7 +198,7 @@ public class HeroUI : GHSingleton<HeroUI, HeroUIAttribute>
 		yield return null;
 		// A null camera reference means the cached scene references no longer point at live
 		// objects, so the init guard is cleared to let SettingPrefabs look them all up again.
-		if ((UnityEngine.Object)uIDraggableCamera == (UnityEngine.Object)null)
+		if (uIDraggableCamera == null)
 		{
 			init = false;
 			SettingPrefabs();
@@ -299,7 +299,7 @@ public class HeroUI : GHSingleton<HeroUI, HeroUIAttribute>
 		}
 		// A badge is only created when none exists. The reference is cleared by
 		// HideNewIcon_ActiveSkillList, so after that a later refresh can create a new one.
-		if (newActiveSkill && (UnityEngine.Object)newActiveSkillIcon == (UnityEngine.Object)null)
+		if (newActiveSkill && newActiveSkillIcon == null)
 		{
 			// The bundle must finish loading before InstantiateObject. This yield also delays the
 			// scroll setup below until the icons are placed.
@@ -316,7 +316,7 @@ public class HeroUI : GHSingleton<HeroUI, HeroUIAttribute>
 			sprite.MakePixelPerfect();
 			newActiveSkillIcon = newIcon;
 		}
-		if (newTraining && (UnityEngine.Object)newPassiveSkillIcon == (UnityEngine.Object)null)
+		if (newTraining && newPassiveSkillIcon == null)
 		{
 			yield return StartCoroutine(BundleManager.ReadyToLoadAssetBundle("iconNew"));
 			GameObject newIcon = (GameObject)BundleManager.InstantiateObject("iconNew");
@@ -364,7 +364,7 @@ public class HeroUI : GHSingleton<HeroUI, HeroUIAttribute>
 	/// </summary>
 	public void HideNewIcon_ActiveSkillList()
 	{
-		if ((UnityEngine.Object)newActiveSkillIcon != (UnityEngine.Object)null)
+		if (newActiveSkillIcon != null)
 		{
 			newActiveSkillIcon.SetActive(false);
 			newActiveSkillIcon = null;
@@ -373,7 +373,7 @@ public class HeroUI : GHSingleton<HeroUI, HeroUIAttribute>
 
 	public void HideNewIcon_PassiveSkillList()
 	{
-		if ((UnityEngine.Object)newPassiveSkillIcon != (UnityEngine.Object)null)
+		if (newPassiveSkillIcon != null)
 		{
 			newPassiveSkillIcon.SetActive(false);
 			newPassiveSkillIcon = null;

@@ -304,7 +304,7 @@ public class InfiniteWarRewardView : GHSingleton<InfiniteWarRewardView, Infinite
 	{
         if (btn.transform.GetComponentInChildren<MaterialConfig>() != null)
         {
-            btn.transform.GetComponentInChildren<MaterialConfig>().ChangeFontColor((Color)(isActive ? UIColor.ActiveTabText : UIColor.DeactiveTabText));
+            btn.transform.GetComponentInChildren<MaterialConfig>().ChangeFontColor(isActive ? UIColor.ActiveTabText : UIColor.DeactiveTabText);
         }
 
         if (btn.transform.GetComponentInChildren<UISprite>() != null)

@@ -152,12 +152,12 @@ public class ItemEnchantWindow : GHSingleton<ItemEnchantWindow, ItemEnchantWindo
 
 
 
-        needStoneCount.text = itemUpgradeAttribute.consumeStone[(int)currentEnchantGrade].ToString();
+        needStoneCount.text = itemUpgradeAttribute.consumeStone[currentEnchantGrade].ToString();
         enchantStoneCount.text = GHGlobal.instance.UserEnchantStone.Count.ToString();
         crystalCount.text = GHGlobal.instance.UserCrystal.ToString();
 
         // Not enough stones only recolours the cost text; the button itself is left as it is.
-        if (GHGlobal.instance.UserEnchantStone.Count < itemUpgradeAttribute.consumeStone[(int)currentEnchantGrade])
+        if (GHGlobal.instance.UserEnchantStone.Count < itemUpgradeAttribute.consumeStone[currentEnchantGrade])
         {
             IsNormalEnchanteEnable(false);
         }

@@ -75,7 +75,7 @@ public class ItemInfo : MonoBehaviour {
     {
         if (itemType == ItemType.Item)
         {
-            MiniItemInfo.instance.ShowItemInfo(itemID, false, 0, (Client.GemInventorySlotData)null);
+            MiniItemInfo.instance.ShowItemInfo(itemID, false, 0, null);
             // Popups are placed by this widget's local position, so they line up only when they
             // share the same parent space.
             MiniItemInfo.instance.transform.localPosition = new Vector3(this.transform.localPosition.x - 66f, this.transform.localPosition.y - 33, 0);

@@ -740,12 +740,12 @@ public class ItemSellUI : BasicMainUI<ItemSellUI, ItemSellUIAttribute>
                     {
                         SELL_ITEMS_INFO newItems = new SELL_ITEMS_INFO();
 
-                        newItems.eidItem = ((InventorySlotData)NewSellITem.SlotItemInfo).itemUID;
+                        newItems.eidItem = NewSellITem.SlotItemInfo.itemUID;
                         newItems.sItemSellCount = NewSellITem.SellCount;
                         // Each entry carries the unit price that the client sees, not the line
                         // total. The gold added afterwards comes from the server's nSellPrice, not
                         // from this value.
-                        newItems.nItemSellPrice = ((InventorySlotData)NewSellITem.SlotItemInfo).attribute.PriceSell;
+                        newItems.nItemSellPrice = NewSellITem.SlotItemInfo.attribute.PriceSell;
 
                         items.Add(newItems);
                     }

@@ -290,7 +290,7 @@ public class ItemSellWindow : GHSingleton<ItemSellWindow, ItemSellWindowAttribut
 		Title.text = GetLoc.Get("_판매확인");
 		itemName.text 			= string.Format(GetLoc.Get("ItemSellWindow_판매"), GetLoc.Get(runeInfoAttribute.Name) );
 		// The rune price comes from its grade and level, not from a stored item price.
-		price.text 			= string.Format( "{0:n0}", StringConverter.ConvertRuneSellPrice( runeInfoAttribute.RuneGrade, (int)runeItem.iLevel ) );
+		price.text 			= string.Format( "{0:n0}", StringConverter.ConvertRuneSellPrice( runeInfoAttribute.RuneGrade, runeItem.iLevel ) );
 		labelEnchant.text 	= string.Empty;
 		grade.text			= StringConverter.ConvertRuneGrade( this.runeInfoAttribute.RuneGrade );
 		

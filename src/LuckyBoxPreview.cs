@@ -108,7 +108,7 @@ public class LuckyBoxPreview : GHSingleton<LuckyBoxPreview,LuckyBoxPreviewAttrib
 	private void ShowPreviewBoxList()
 	{
 		Client.ClassAttribute classAttribute = GHGlobal.classAttributeMap[GHGlobal.instance.userInfo.startCharacterClassType];
-		int curClassLevel = (int)classAttribute.Level;
+		int curClassLevel = classAttribute.Level;
 
 		int minLevel = curClassLevel - (int)GlobalData.instance.configDataMap["LuckyBoxShowMinLevel"];
 		minLevel = Math.Max(minLevel, 1);

@@ -327,7 +327,7 @@ public class MailUI : BasicMainUI<MailUI,MailUIAttribute>
 			// = -400.
 			itembox.transform.localPosition		= new Vector3(0f, -100 * iCount, 0f);
 			itembox.transform.localScale		= Vector3.one;
-			itembox.name						= ((GameObject)mc.itemBox).name + iCount;
+			itembox.name						= mc.itemBox.name + iCount;
 			iCount++;
 		}
 		

@@ -1539,7 +1539,7 @@ public class MatchModeManager : MonoBehaviour
 
         // The panel (hidden until a match shows it) is shown before its icons are filled, as in
         // StartRegenEnemyGuardian: SetIconByFriendGuardianID needs the icons' Awake to have run.
-        (enemyGuardianIcons[0].transform.parent as Transform).gameObject.SetActive(true);
+        enemyGuardianIcons[0].transform.parent.gameObject.SetActive(true);
         for (int ii = 0; ii < enemyGuardianIcons.Length; ii++) 
         {
             enemyGuardianIcons[ii].gameObject.SetActive(false);
@@ -1602,7 +1602,7 @@ public class MatchModeManager : MonoBehaviour
 
         // The panel (hidden until a match shows it) is shown before its icons are filled, as in
         // StartRegenEnemyGuardian: SetIconByFriendGuardianID needs the icons' Awake to have run.
-        (enemyGuardianIcons[0].transform.parent as Transform).gameObject.SetActive(true);
+        enemyGuardianIcons[0].transform.parent.gameObject.SetActive(true);
         for (int ii = 0; ii < enemyGuardianIcons.Length; ii++) 
         {
             enemyGuardianIcons[ii].gameObject.SetActive(false);

@@ -36,7 +36,7 @@ public class MenuMainItemListUI2 : MonoBehaviour {
 		CopyItem(item.Find("AnchorCenter/Panel/IsSelectMark").gameObject, transform.Find("AnchorCenter/Panel"),dfc);
 	}
 	private void CopyItem(GameObject from ,Transform parent,UIDraggableCamera d){
-		GameObject go = (GameObject) TG.Instantiate(from,false);
+		GameObject go = TG.Instantiate(from,false);
 		go.transform.parent = parent;
 		// Layer must match the parent so this list's cameras render the copy.
 		NGUITools.SetLayer( go,  parent.gameObject.layer);

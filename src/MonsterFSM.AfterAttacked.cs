@@ -16,7 +16,7 @@ public partial class MonsterFSM : AnimateEnemy
 		if ( clip == null )
 			return;
 
-		this.attackMotionDic[ ( ( UnityEngine.Object ) clip ).name ] = this.m_bip[ ( ( UnityEngine.Object ) clip ).name ].speed;
+		this.attackMotionDic[ clip.name ] = this.m_bip[ clip.name ].speed;
 	}
 
 	/// <summary>
@@ -40,7 +40,7 @@ public partial class MonsterFSM : AnimateEnemy
 	/// </summary>
 	private IEnumerator ChangeisDontMez( float _waittime )
 	{
-		yield return ( object ) new WaitForSeconds( _waittime );
+		yield return new WaitForSeconds( _waittime );
 		this.isDontMez = false;
 		yield break;
 	}
@@ -125,7 +125,7 @@ public partial class MonsterFSM : AnimateEnemy
 
 					if ( this is MonsterFSM )
 					{
-						MonsterFSM _thisMonsterFSM = this as MonsterFSM;
+						MonsterFSM _thisMonsterFSM = this;
 						float _resiDisable = 0;
 
 						if ( TempDamageStruct.attackedType == Attackable.AttackedType.StunAttack )
@@ -171,22 +171,22 @@ public partial class MonsterFSM : AnimateEnemy
 						// extends the stun.
 						if ( !string.IsNullOrEmpty( _effectName ) )
 						{
-							if ( ( UnityEngine.Object ) this.disableObjectMap[ TempDamageStruct.attackedType ] == ( UnityEngine.Object ) null )
+							if ( this.disableObjectMap[ TempDamageStruct.attackedType ] == null )
 							{
 								// Checks the slot again after the bundle load yields, because
 								// another running copy of this coroutine may have filled it
 								// meanwhile. This keeps two effects from being spawned for one
 								// type.
-								yield return ( object ) this.StartCoroutine( BundleManager.ReadyToLoadAssetBundle( _effectName ) );
+								yield return this.StartCoroutine( BundleManager.ReadyToLoadAssetBundle( _effectName ) );
 
-								if ( ( UnityEngine.Object ) this.disableObjectMap[ TempDamageStruct.attackedType ] == ( UnityEngine.Object ) null )
+								if ( this.disableObjectMap[ TempDamageStruct.attackedType ] == null )
 								{
 									GameObject _bundleObject = BundleManager.Load( _effectName, typeof( GameObject ) ) as GameObject;
-									this.disableObjectMap[ TempDamageStruct.attackedType ] = TG.Instantiate( ( UnityEngine.Object) _bundleObject, _effectPos, Quaternion.identity ) as GameObject;
+									this.disableObjectMap[ TempDamageStruct.attackedType ] = TG.Instantiate( _bundleObject, _effectPos, Quaternion.identity ) as GameObject;
 								}
 							}
 
-							if ( ( UnityEngine.Object ) this.disableObjectMap[ TempDamageStruct.attackedType ] != ( UnityEngine.Object ) null )
+							if ( this.disableObjectMap[ TempDamageStruct.attackedType ] != null )
 							{
 
 								if ( TempDamageStruct.attackedType == Attackable.AttackedType.Frozen )
@@ -224,24 +224,24 @@ public partial class MonsterFSM : AnimateEnemy
 						// time.
 						if ( !this.isRaidBoss )
 						{
-							if ( ( UnityEngine.Object ) this.disableObjectMap[ TempDamageStruct.attackedType ] == ( UnityEngine.Object ) null )
+							if ( this.disableObjectMap[ TempDamageStruct.attackedType ] == null )
 							{
-								yield return ( object ) this.StartCoroutine( BundleManager.ReadyToLoadAssetBundle( GoblinHunterOption.instance.sleepEffect ) );
+								yield return this.StartCoroutine( BundleManager.ReadyToLoadAssetBundle( GoblinHunterOption.instance.sleepEffect ) );
 
-								if ( ( UnityEngine.Object ) this.disableObjectMap[ TempDamageStruct.attackedType ] == ( UnityEngine.Object ) null )
+								if ( this.disableObjectMap[ TempDamageStruct.attackedType ] == null )
 								{
 									GameObject sleepEffect = BundleManager.Load( GoblinHunterOption.instance.sleepEffect, typeof( GameObject ) ) as GameObject;
 
-									if ( ( bool ) ( UnityEngine.Object ) sleepEffect )
+									if ( ( bool ) sleepEffect )
 									{
-										this.disableObjectMap[ TempDamageStruct.attackedType ] = TG.Instantiate( ( UnityEngine.Object ) sleepEffect, this.GetEffectPos(), Quaternion.identity ) as GameObject;
+										this.disableObjectMap[ TempDamageStruct.attackedType ] = TG.Instantiate( sleepEffect, this.GetEffectPos(), Quaternion.identity ) as GameObject;
 
-										if ( ( bool ) ( UnityEngine.Object ) this.disableObjectMap[ TempDamageStruct.attackedType ] )
+										if ( ( bool ) this.disableObjectMap[ TempDamageStruct.attackedType ] )
 										{
 											MoveToTarget sleepmovetotarget =
 												this.disableObjectMap[ TempDamageStruct.attackedType ].GetComponent<MoveToTarget>();
 
-											if ( sleepmovetotarget != ( UnityEngine.Object ) null )
+											if ( sleepmovetotarget != null )
 											{
 												sleepmovetotarget.target = this.transform;
 											} // if
@@ -291,8 +291,8 @@ public partial class MonsterFSM : AnimateEnemy
 			if ( this.isDisabledAttackedTypeMap.ContainsKey( TempDamageStruct.attackedType ) )
 				this.isDisabledAttackedTypeMap[TempDamageStruct.attackedType] = false;
 		
-			if ( this.disableObjectMap.ContainsKey( TempDamageStruct.attackedType ) && ( bool ) ( UnityEngine.Object ) this.disableObjectMap[ TempDamageStruct.attackedType ] )
-				UnityEngine.Object.Destroy(( UnityEngine.Object ) this.disableObjectMap[ TempDamageStruct.attackedType ]);
+			if ( this.disableObjectMap.ContainsKey( TempDamageStruct.attackedType ) && ( bool ) this.disableObjectMap[ TempDamageStruct.attackedType ] )
+				UnityEngine.Object.Destroy(this.disableObjectMap[ TempDamageStruct.attackedType ]);
 		} // if
 	}
 

@@ -479,7 +479,7 @@ public partial class MonsterFSM : AnimateEnemy {
 
 				if(bundleObject != null)
 				{
-					if (spawnPool != null) inst = (GameObject)spawnPool.Spawn(bundleObject);
+					if (spawnPool != null) inst = spawnPool.Spawn(bundleObject);
 					else inst = TG.Instantiate(bundleObject) as GameObject;
 
 					inst.transform.position = transform.position;
@@ -610,7 +610,7 @@ public partial class MonsterFSM : AnimateEnemy {
 				GameObject bundleObject	= BundleManager.Load(attackedText, typeof(GameObject)) as GameObject;
 				GameObject inst = null;
 
-				if (spawnPool != null) inst = (GameObject)spawnPool.Spawn(bundleObject);
+				if (spawnPool != null) inst = spawnPool.Spawn(bundleObject);
 				else inst = TG.Instantiate(bundleObject) as GameObject;
 				if (inst == null || transform == null || inst.transform == null)
 					return;
@@ -631,7 +631,7 @@ public partial class MonsterFSM : AnimateEnemy {
 
 				inst.transform.localScale = new Vector3(15f, 15f, 15f);
 
-				UINumberLabel uiNumberLabel	= inst.gameObject.GetComponent<UINumberLabel>() as UINumberLabel;
+				UINumberLabel uiNumberLabel	= inst.gameObject.GetComponent<UINumberLabel>();
 
 				// Numbers show yellow on enemies and red on allies.
 				uiNumberLabel.PlayChildAnimation(damage.ToString(), isAlly == false ? Color.yellow : Color.red);
@@ -726,7 +726,7 @@ public partial class MonsterFSM : AnimateEnemy {
 				spawnDieEffect	= true;
 
 				GameObject inst;
-				if (spawnPool != null) inst = (GameObject)spawnPool.Spawn((BundleManager.Load(monsterDie, typeof(GameObject)) as GameObject));
+				if (spawnPool != null) inst = spawnPool.Spawn((BundleManager.Load(monsterDie, typeof(GameObject)) as GameObject));
 				else inst = BundleManager.InstantiateObject(monsterDie) as GameObject;
 				inst.transform.localScale = new Vector3(320f, 320f, 320f) * scale;
 				inst.transform.position		= transform.position;

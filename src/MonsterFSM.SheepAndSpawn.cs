@@ -613,11 +613,11 @@ public partial class MonsterFSM : AnimateEnemy
 		Parameter_CDfloat = 0f;
 
 		//가디언 패러미터
-		if (GHGlobal.GuardianParameterListMap.ContainsKey((int)GuardianID))
+		if (GHGlobal.GuardianParameterListMap.ContainsKey(GuardianID))
 		{
-			if (GHGlobal.GuardianParameterListMap[(int)GuardianID].m_GuardianID == GuardianID)
+			if (GHGlobal.GuardianParameterListMap[GuardianID].m_GuardianID == GuardianID)
 			{
-                switch (GHGlobal.GuardianParameterListMap[(int)GuardianID].m_Type)
+                switch (GHGlobal.GuardianParameterListMap[GuardianID].m_Type)
 				{
 				case 0:
                 {
@@ -631,7 +631,7 @@ public partial class MonsterFSM : AnimateEnemy
 						}
 
 						if (_boo)
-							Parameter_Atkfloat = Parameter_Atkfloat * GHGlobal.GuardianParameterListMap[(int)GuardianID].m_Value;
+							Parameter_Atkfloat = Parameter_Atkfloat * GHGlobal.GuardianParameterListMap[GuardianID].m_Value;
 				}
 				break;
                     
@@ -647,7 +647,7 @@ public partial class MonsterFSM : AnimateEnemy
 						}
 
 						if (_boo)
-							Parameter_CDfloat = GHGlobal.GuardianParameterListMap[(int)GuardianID].m_Value * 0.01f;
+							Parameter_CDfloat = GHGlobal.GuardianParameterListMap[GuardianID].m_Value * 0.01f;
 				}
 				break;
 					
@@ -663,7 +663,7 @@ public partial class MonsterFSM : AnimateEnemy
 						}
 
 						if (_boo)
-							Parameter_Hpfloat = Parameter_Hpfloat * GHGlobal.GuardianParameterListMap[(int)GuardianID].m_Value;
+							Parameter_Hpfloat = Parameter_Hpfloat * GHGlobal.GuardianParameterListMap[GuardianID].m_Value;
 					}
 					break;				
 				}

@@ -1176,7 +1176,7 @@ public class MyGuardianInfoUI : MonoBehaviour
             // gives a factor of 0.8.
             if (gp != null && gp.m_Type == 2)
             {
-                coolTimeDelta = 1f - ((float)gp.m_Value) * 0.01f;
+                coolTimeDelta = 1f - gp.m_Value * 0.01f;
             }
 
             Dictionary<int, GlobalData.GuardianSkillAttribute> srcGuardianActiveSkillAttribute2 =

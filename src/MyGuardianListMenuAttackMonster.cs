@@ -712,7 +712,7 @@ public class MyGuardianListMenuAttackMonster : GHSingleton<MyGuardianListMenuAtt
 
             box.SetActive(true);
             lastIndex = viewItemIndex % limitIndex;
-            lastLine = (int)(viewItemIndex / limitIndex);
+            lastLine = viewItemIndex / limitIndex;
             box.transform.parent = itemListParent;
             box.transform.localPosition = new Vector3((lastIndex * 95) + 43, -45f, 0f);
             box.transform.localScale = Vector3.one;
@@ -819,7 +819,7 @@ public class MyGuardianListMenuAttackMonster : GHSingleton<MyGuardianListMenuAtt
             itemBoxs.Add(blankBox);
             blankBox.SetActive(true);
             lastIndex = viewItemIndex % limitIndex;
-            lastLine = (int)(viewItemIndex / limitIndex);
+            lastLine = viewItemIndex / limitIndex;
             blankBox.transform.parent = itemListParent;
             blankBox.transform.localPosition = new Vector3((lastIndex * 95) + 43, ((-94) * lastLine) - 45, 0f);
             blankBox.transform.localScale = Vector3.one;
@@ -983,7 +983,7 @@ public class MyGuardianListMenuAttackMonster : GHSingleton<MyGuardianListMenuAtt
                 // column 7 % 5 = 2 and row 7 / 5 = 1, so it sits at x = 2 * 95 + 43 = 233 and y =
                 // -94 * 1 - 45 = -139.
                 lastIndex = viewItemIndex % limitIndex;
-                lastLine = (int)(viewItemIndex / limitIndex);
+                lastLine = viewItemIndex / limitIndex;
                 box.transform.parent = itemListParent;
                 box.transform.localPosition = new Vector3((lastIndex * 95) + 43, ((-94) * lastLine) - 45, 0f);
                 box.transform.localScale = Vector3.one;
@@ -1149,7 +1149,7 @@ public class MyGuardianListMenuAttackMonster : GHSingleton<MyGuardianListMenuAtt
                 itemBoxs.Add(box);
                 box.SetActive(true);
                 lastIndex = viewItemIndex % limitIndex;
-                lastLine = (int)(viewItemIndex / limitIndex);
+                lastLine = viewItemIndex / limitIndex;
                 box.transform.parent = itemListParent;
                 box.transform.localPosition = new Vector3((lastIndex * 95) + 43, ((-94) * lastLine) - 45, 0f);
                 box.transform.localScale = Vector3.one;

@@ -21,7 +21,7 @@ public class MyInfoUI : MonoBehaviour
 	{
 		// Waits until the global instance exists and login data is loaded, since the rating comes
 		// from that data.
-		while ((Object)GHGlobal.instance == (Object)null || !GHGlobal.instance.initLoginData)
+		while (GHGlobal.instance == null || !GHGlobal.instance.initLoginData)
 		{
 			yield return null;
 		}
@@ -34,7 +34,7 @@ public class MyInfoUI : MonoBehaviour
 	{
 		if (GHGlobal.ShowDebugLog)
 		{
-			Debug.Log((object)"OnClick");
+			Debug.Log("OnClick");
 		}
 		HSPUiUri uiUri = HSPUgalleLix.GetUiUri("profile.myprofile");
 		if (uiUri != null)

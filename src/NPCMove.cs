@@ -10,7 +10,7 @@ public class NPCMove : GHMouseMove
 		base.OnStart();
 		if (GHGlobal.ShowDebugLog)
 		{
-			Debug.Log((object)"OnStart");
+			Debug.Log("OnStart");
 		}
 	}
 

@@ -22,7 +22,7 @@ public class NavAgentControll : MonoBehaviour
 		navMeshAgent = GetComponent<NavMeshAgent>();
 		if (maximumAliveTime > 0f)
 		{
-			Object.Destroy((Object)base.gameObject, maximumAliveTime);
+			Object.Destroy(base.gameObject, maximumAliveTime);
 		}
 		if (stopNavAgentTime > 0f)
 		{
@@ -51,7 +51,7 @@ public class NavAgentControll : MonoBehaviour
 			}
 			yield return new WaitForSeconds(0.2f);
 		}
-		Object.Destroy((Object)base.gameObject);
+		Object.Destroy(base.gameObject);
 	}
 
 	private IEnumerator StopNavAgent()

@@ -29,7 +29,7 @@ public class NavArrow : MonoBehaviour
 		Renderer childRenderer = GetComponentInChildren<Renderer>();
 		if (maximumAliveTime > 0f)
 		{
-			Object.Destroy((Object)base.gameObject, maximumAliveTime);
+			Object.Destroy(base.gameObject, maximumAliveTime);
 		}
 		// Hidden until the agent is stopped, so the arrow appears only where it came to rest.
 		childRenderer.enabled = false;
@@ -37,7 +37,7 @@ public class NavArrow : MonoBehaviour
 		{
 			yield return new WaitForSeconds(stopNavAgentTime);
 			// The agent is stopped only while the object is active and the agent has a valid path.
-			if (base.gameObject.activeInHierarchy && (Object)navMeshAgent != (Object)null && navMeshAgent.pathStatus != NavMeshPathStatus.PathInvalid)
+			if (base.gameObject.activeInHierarchy && navMeshAgent != null && navMeshAgent.pathStatus != NavMeshPathStatus.PathInvalid)
 			{
 				navMeshAgent.Stop();
 			}
@@ -47,7 +47,7 @@ public class NavArrow : MonoBehaviour
 		{
 			yield return new WaitForSeconds(blinkTime);
 		}
-		Object.Destroy((Object)base.gameObject);
+		Object.Destroy(base.gameObject);
 	}
 
 	private IEnumerator DestroyOnDestination()
@@ -58,7 +58,7 @@ public class NavArrow : MonoBehaviour
 		}
 		yield return null;
 		float remainDistance = navMeshAgent.remainingDistance;
-		while ((Object)base.transform != (Object)null && (double)remainDistance > (double)navMeshAgent.radius + 0.2)
+		while (base.transform != null && (double)remainDistance > (double)navMeshAgent.radius + 0.2)
 		{
 			if ((destinationTarget ? true : false))
 			{
@@ -67,12 +67,12 @@ public class NavArrow : MonoBehaviour
 			yield return new WaitForSeconds(0.2f);
 			// The transform is non-null while the object lives, so this loop ends after its first
 			// wait and destruction falls to Start or the lifetime timer.
-			if ((Object)base.transform != (Object)null)
+			if (base.transform != null)
 			{
 				yield break;
 			}
 			remainDistance = navMeshAgent.remainingDistance;
 		}
-		Object.Destroy((Object)base.gameObject);
+		Object.Destroy(base.gameObject);
 	}
 }

@@ -44,7 +44,7 @@ public class NewGuardianAlert : MonoBehaviour
 	/// </summary>
 	private void Destroy()
 	{
-		if ((Object)instance == (Object)this)
+		if (instance == this)
 		{
 			instance = null;
 		}
@@ -72,11 +72,11 @@ public class NewGuardianAlert : MonoBehaviour
 		{
 			alertText = base.transform.FindChild("AlertText").GetComponent<TextMesh>();
 			newIcon = base.transform.FindChild("IconNew").gameObject;
-			if ((Object)base.transform.FindChild("Sub_Enc") != (Object)null)
+			if (base.transform.FindChild("Sub_Enc") != null)
 			{
 				Sub_Enc = base.transform.FindChild("Sub_Enc").gameObject;
 			}
-			if ((Object)base.transform.FindChild("Sub_Evo") != (Object)null)
+			if (base.transform.FindChild("Sub_Evo") != null)
 			{
 				Sub_Evo = base.transform.FindChild("Sub_Evo").gameObject;
 			}

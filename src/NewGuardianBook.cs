@@ -93,7 +93,7 @@ public class NewGuardianBook : GHSingleton<NewGuardianBook, NewGuardianBookAttri
 		uiCloser.closeFn = MessageClose;
 		uiCloser.tr = base.transform;
 		GHGlobal.PushUiCloserStack(uiCloser);
-		if ((Object)itemListParent != (Object)null)
+		if (itemListParent != null)
 		{
 			itemListParent.gameObject.SetActive(true);
 		}
@@ -175,7 +175,7 @@ public class NewGuardianBook : GHSingleton<NewGuardianBook, NewGuardianBookAttri
 		}
 		// Requires scene objects named MenuMainItemListUI and MenuContentsUI; GameObject.Find
 		// skips inactive objects.
-		if ((Object)menuMainItemListUI == (Object)null)
+		if (menuMainItemListUI == null)
 		{
 			menuMainItemListUI = GameObject.Find("MenuMainItemListUI").transform;
 			m_CameraCollider = menuMainItemListUI.Find("AnchorCenter/Panel/GuardianBookBoxList/UIDragCollider");
@@ -184,14 +184,14 @@ public class NewGuardianBook : GHSingleton<NewGuardianBook, NewGuardianBookAttri
 			uIDraggableCamera = menuMainItemListUI.Find("Camera").GetComponent<UIDraggableCamera>();
 			uIViewport = menuMainItemListUI.Find("Camera").GetComponent<UIViewport>();
 		}
-		if ((Object)menuContentsUI == (Object)null)
+		if (menuContentsUI == null)
 		{
 			menuContentsUI = GameObject.Find("MenuContentsUI").transform;
 			topLeft = menuContentsUI.Find("Camera/GuardianBookBoxArea/TopLeft").transform;
 			bottomRight = menuContentsUI.Find("Camera/GuardianBookBoxArea/BottomRight").transform;
 			cameraInitPosTr = menuContentsUI.Find("Camera/GuardianBookBoxArea/CameraInitPos").transform;
 		}
-		if ((Object)itemListParent == (Object)null)
+		if (itemListParent == null)
 		{
 			itemListParent = menuMainItemListUI.Find("AnchorCenter/Panel/GuardianBookBoxList").transform;
 			m_Top_Dot = itemListParent.Find("Top_Dot");
@@ -330,7 +330,7 @@ public class NewGuardianBook : GHSingleton<NewGuardianBook, NewGuardianBookAttri
 	/// </summary>
 	private IEnumerator ShowGuardianBookList(Category selectCategory)
 	{
-		((Component)uIDraggableCamera).transform.position = cameraInitPosTr.position;
+		uIDraggableCamera.transform.position = cameraInitPosTr.position;
 		uIDraggableCamera.scale = new Vector2(0f, 1f);
 		GlobalData.ChapterMonster[] chapterMonsters = GlobalData.instance.chapterMonsters;
 		foreach (GlobalData.ChapterMonster chapterMonster in chapterMonsters)

@@ -146,7 +146,7 @@ public class OpenGuardianBox : GHSingleton<OpenGuardianBox, OpenGuardianBoxAttri
 
         // 수호신 스폰 연출
         int GuardianID = rewardGuardian.cid;
-        long eid = (long)rewardGuardian.eid;
+        long eid = rewardGuardian.eid;
         int nCount = rewardGuardian.nAdditionalInfo;
         receivedItem = new Client.GuardianInfo(eid, GuardianID, nCount, 1, 0);
 
@@ -363,7 +363,7 @@ public class OpenGuardianBox : GHSingleton<OpenGuardianBox, OpenGuardianBoxAttri
 		foreach (var addedGuardian in resultOpenLuckyBox.m_vectorAddedGuardianInfo)
 		{
 			int GuardianID = addedGuardian.cid;
-			long eid = (long)addedGuardian.eid;
+			long eid = addedGuardian.eid;
 			int nLev = addedGuardian.nLev;
 			getGuardianListIDs[index] = addedGuardian.cid;
 			index++;

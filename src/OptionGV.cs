@@ -219,7 +219,7 @@ public class OptionGV : GHSingleton<OptionGV, OptionGVAttribute>
         if (btPush)
         {
             btPush.gameObject.SetActive(true);
-            btnText = (TextMesh)this.transform.Find("BtnAdPush/Text").GetComponent<TextMesh>();
+            btnText = this.transform.Find("BtnAdPush/Text").GetComponent<TextMesh>();
             // Stores the language check in isUserContryKorea as a side effect while it picks the
             // label key.
             btnText.text = GetLoc.Get((isUserContryKorea = IsUserLanguageKorean()) ? "_SetadPush_" : "OptionGV_Push_Title");

@@ -462,7 +462,7 @@ public class RoyalInfo : GHSingleton<RoyalInfo, RoyalInfoAttribute>
     {	// pos값은 아이템의 칠할 영역의 가장 대표되는 곳을 지정해준다, 즉 피어난 꽃의 중간마다 하나가 있는거임, y축은 각 depth마다 유닛박스의 높이만큼 반드시 증감해야함
         for (int i = 0; i < depth; i++)
         {
-            GameObject go = (GameObject)TG.Instantiate(royalMapBox.gameObject, true);
+            GameObject go = TG.Instantiate(royalMapBox.gameObject, true);
             go.SetActive(true);
 
             go.transform.parent = royalItemList;

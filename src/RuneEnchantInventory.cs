@@ -519,9 +519,9 @@ public class RuneEnchantInventory : GHSingleton<RuneEnchantInventory, RuneEnchan
 
     private void SetConfirmBtn(bool enable)
     {
-        btnConfirm.transform.FindChild("Background").GetComponent<UISprite>().color = (enable ? Color.white : (Color)UIColor.tr20);
-        btnConfirm.transform.FindChild("Icon").GetComponent<UISprite>().color = (enable ? Color.white : (Color)UIColor.tr20);
-        btnConfirm.transform.FindChild("Text").GetComponent<MaterialConfig>().ChangeFontColor(enable ? Color.white : (Color)UIColor.tr20);
+        btnConfirm.transform.FindChild("Background").GetComponent<UISprite>().color = (enable ? Color.white : UIColor.tr20);
+        btnConfirm.transform.FindChild("Icon").GetComponent<UISprite>().color = (enable ? Color.white : UIColor.tr20);
+        btnConfirm.transform.FindChild("Text").GetComponent<MaterialConfig>().ChangeFontColor(enable ? Color.white : UIColor.tr20);
         btnConfirm.GetComponent<Collider>().enabled = enable;
     }
 

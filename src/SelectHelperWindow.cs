@@ -1037,8 +1037,8 @@ public class SelectHelperWindow : MonoBehaviour
 
 
         GHGlobal.instance.UpdateCurrentCharacterStamina(sMESSAGE_RESULT_ENTER_STAGE.nUpdateStamina
-            , TG.GetDateTimeFromSystemTime( (SYSTEMTIME) sMESSAGE_RESULT_ENTER_STAGE.timeLastRefreshStamina )
-            , TG.GetDateTimeFromSystemTime( (SYSTEMTIME)sMESSAGE_RESULT_ENTER_STAGE.timeCurrentTime ));
+            , TG.GetDateTimeFromSystemTime( sMESSAGE_RESULT_ENTER_STAGE.timeLastRefreshStamina )
+            , TG.GetDateTimeFromSystemTime( sMESSAGE_RESULT_ENTER_STAGE.timeCurrentTime ));
 
         
 		// A helper who is not on the friend list gives 5 medal points and a friend gives 10. The

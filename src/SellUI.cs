@@ -804,7 +804,7 @@ public partial class SellUI : BasicMainUI<SellUI, SellUIAttribute> {
 
 			guardianIndex++;
 
-			GameObject _itemBox = (GameObject)TG.Instantiate(m_ItemBox, true);
+			GameObject _itemBox = TG.Instantiate(m_ItemBox, true);
 			GuardianBox _guardianBox = _itemBox.GetComponent<GuardianBox>();
 
 			deployableBoxes.Add(sortedGuardianList[i], _guardianBox);
@@ -926,7 +926,7 @@ public partial class SellUI : BasicMainUI<SellUI, SellUIAttribute> {
 		bool _addCount = false;
 		GUARDIAN_SELL_LIST item = new GUARDIAN_SELL_LIST();
 
-		GameObject _itemBox = (GameObject)TG.Instantiate(m_ItemBox, true);
+		GameObject _itemBox = TG.Instantiate(m_ItemBox, true);
 		GuardianBox _guardianBox = _itemBox.GetComponent<GuardianBox>();
 
 		item.SlotItemInfo = guardianInfo;
@@ -1508,7 +1508,7 @@ public partial class SellUI : BasicMainUI<SellUI, SellUIAttribute> {
 		bool isVisible = true;
 		
 		for (int i=0; i<itemList.size; i++) {
-			GameObject _itemBox = (GameObject)TG.Instantiate(m_ItemBox, true);
+			GameObject _itemBox = TG.Instantiate(m_ItemBox, true);
 			itemBoxs.Add(_itemBox);
 			ShopItemBox _shopItemBox = _itemBox.GetComponent<ShopItemBox>();
 			_shopItemBox.Init(itemList[i], uIDraggableCamera, true);
@@ -1700,7 +1700,7 @@ public partial class SellUI : BasicMainUI<SellUI, SellUIAttribute> {
 	{
 		ITEM_SELL_LIST item = new ITEM_SELL_LIST();
 
-		GameObject _itemBox = (GameObject)TG.Instantiate(m_ItemBox, true);
+		GameObject _itemBox = TG.Instantiate(m_ItemBox, true);
 		ShopItemBox _shopItemBox = _itemBox.GetComponent<ShopItemBox>();
 
 		

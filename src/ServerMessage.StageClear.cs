@@ -786,7 +786,7 @@ public partial class ServerMessage : MonoBehaviour
 		for (int i = 0; i < 4; ++i)
 		{
 			ITEM.ENTITY itemInfo = stageClearResult.sItem[i];
-			long itemUID = (long)itemInfo.eid;
+			long itemUID = itemInfo.eid;
 			int cid = itemInfo.cid;
 			int count = itemInfo.nCount;
 			int iGemLeftStyle = itemInfo.iGemLeftStyle;
@@ -904,7 +904,7 @@ public partial class ServerMessage : MonoBehaviour
         for (int i = 0; i < 4; ++i)
         {
             ITEM.ENTITY itemInfo = stageClearResult.sItem[i];
-            long itemUID = (long)itemInfo.eid;
+            long itemUID = itemInfo.eid;
             int cid = itemInfo.cid;
             int count = itemInfo.nCount;
             int iGemLeftStyle = itemInfo.iGemLeftStyle;

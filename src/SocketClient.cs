@@ -40,7 +40,7 @@ public class SocketClient : SimpleSocket
 	{
 		ipEndPoint = _epServer;
 		
-		EndPoint endServer = (EndPoint)ipEndPoint;
+		EndPoint endServer = ipEndPoint;
 		
 		// TCP uses a stream socket; any other protocol uses datagrams.
 		SocketType sockType = (protocolType == ProtocolType.Tcp) ? SocketType.Stream : SocketType.Dgram;

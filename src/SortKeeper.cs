@@ -59,7 +59,7 @@ public class SortKeeper
             if (mLastElementFilter == MyGuardianList.ElementFilterType.NotInit)
             {
                 // With nothing stored the filter starts as the enum value 0.
-                mLastElementFilter = (MyGuardianList.ElementFilterType)UnityEngine.PlayerPrefs.GetInt(ElementTypeKey, (int)0);
+                mLastElementFilter = (MyGuardianList.ElementFilterType)UnityEngine.PlayerPrefs.GetInt(ElementTypeKey, 0);
             }
             return mLastElementFilter;
         }
@@ -82,7 +82,7 @@ public class SortKeeper
         {
             if (mLastGradeFilter == GuardianGrade.NotInit)
             {
-                mLastGradeFilter = (GuardianGrade)UnityEngine.PlayerPrefs.GetInt(GradeTypeKey, (int)0);
+                mLastGradeFilter = (GuardianGrade)UnityEngine.PlayerPrefs.GetInt(GradeTypeKey, 0);
             }
             return mLastGradeFilter;
         }

@@ -425,9 +425,9 @@ public class SpawnPoint : MonsterSpawner
 	{
 		// The fight area is looked up two or three levels up the parent chain, so the spawner must
 		// sit at that depth.
-		fightArea = (FightArea)transform.parent.parent.transform.GetComponent<FightArea>();
+		fightArea = transform.parent.parent.transform.GetComponent<FightArea>();
 		if (fightArea == null)
-			fightArea = (FightArea)transform.parent.parent.parent.transform.GetComponent<FightArea>();
+			fightArea = transform.parent.parent.parent.transform.GetComponent<FightArea>();
 
         yield return StartCoroutine(BundleManager.ReadyToLoadAssetBundle(spawnMonsterName));
 

@@ -301,9 +301,9 @@ public class StageResultUI : MonoBehaviour
 		SetBonusItem(msgResult.sBounsItem);
 		ITEM.ENTITY first = msgResult.sItem[0];
 		if (GlobalData.instance.gemAttributesMap.ContainsKey(first.cid))
-			firstDropGem = new GemInventorySlotData(GlobalData.instance.gemAttributesMap[first.cid], first.cid, first.iGemLeftStyle, first.iGemMidStyle, first.iGemRightStyle, (long)first.eid);
+			firstDropGem = new GemInventorySlotData(GlobalData.instance.gemAttributesMap[first.cid], first.cid, first.iGemLeftStyle, first.iGemMidStyle, first.iGemRightStyle, first.eid);
 		else if (GlobalData.instance.itemAttributesMap.ContainsKey(first.cid))
-			firstDropItem = new InventorySlotData(GlobalData.instance.itemAttributesMap[first.cid], 1, 0, (long)first.eid, first.iGemLeftStyle, first.iGemMidStyle, first.iGemRightStyle, 0, 0, 0);
+			firstDropItem = new InventorySlotData(GlobalData.instance.itemAttributesMap[first.cid], 1, 0, first.eid, first.iGemLeftStyle, first.iGemMidStyle, first.iGemRightStyle, 0, 0, 0);
 		ITEM.CLASS second = msgResult.cItemCashReward;
 		if (GlobalData.instance.gemAttributesMap.ContainsKey(second.cid))
 			secondDropGem = new GemInventorySlotData(GlobalData.instance.gemAttributesMap[second.cid], second.cid, second.iGemLeftStyle, second.iGemMidStyle, second.iGemRightStyle, 0);
@@ -392,7 +392,7 @@ public class StageResultUI : MonoBehaviour
 		cashStageRewardItemValue = msg.eItem.nCount;
 		cashRewardCharacter = msg.eCharcter;
 		// The bought item goes into the inventory as the clear's drops do (ServerMessage.StageClear.cs).
-		RewardManager.instance.AddReceiveItem(new REWARD_OBJECT_SERVER { nType = (int)REWARD_TYPE.eREWARD_ITEM, eid = (long)msg.eItem.eid, cid = msg.eItem.cid, nAdditionalInfo = msg.eItem.nCount, characterType = msg.eCharcter.cid });
+		RewardManager.instance.AddReceiveItem(new REWARD_OBJECT_SERVER { nType = (int)REWARD_TYPE.eREWARD_ITEM, eid = msg.eItem.eid, cid = msg.eItem.cid, nAdditionalInfo = msg.eItem.nCount, characterType = msg.eCharcter.cid });
 		isActiveSecondBox = true;
 	}
 

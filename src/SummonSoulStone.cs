@@ -221,8 +221,8 @@ public class GuardianSummonUI : GHSingleton<GuardianSummonUI, GuardianSummonUIAt
 
 				if (item.Value.id == array[i].Id)
 				{
-					info.nCnt = (int)item.Value.count;
-					info.eid = (long)item.Value.itemUID;
+					info.nCnt = item.Value.count;
+					info.eid = item.Value.itemUID;
 					break;
 				}
 			}

@@ -151,7 +151,7 @@ class TargetingFinderInRange : TargetingFinder
         }
 
         Distance_Comparer myComparer = new Distance_Comparer();
-        m_lFindedInfo.Sort((IComparer<FindedInfo>)myComparer);
+        m_lFindedInfo.Sort(myComparer);
         return true;
     }
 }

@@ -248,7 +248,7 @@ public class TowerFloorInfo : MonoBehaviour
         m_Title.text = string.Format(GetLoc.Get(floorInfo.StageExplanation), floorInfo.StageOrder);       //지하감옥 타이틀
 
         //지하감옥 제한시간 표기
-        string tmpTime = ((int)floorInfo.EndTime /60).ToString("00") + ":" + (floorInfo.EndTime % 60).ToString("00");
+        string tmpTime = (floorInfo.EndTime /60).ToString("00") + ":" + (floorInfo.EndTime % 60).ToString("00");
         m_LimitTime.text = string.Format("[aaaaaa]{0}[-] [99ff88]{1}[-]",GetLoc.Get("_제한시간"),tmpTime);
 
 
@@ -828,7 +828,7 @@ public class TowerFloorInfo : MonoBehaviour
             case ConfirmUI.QueryType.Yes:
                 // Crystals are checked on the client before the reset request; when there are too
                 // few, the player is offered the shop instead.
-                if ((int)(GHGlobal.instance.UserCrystal) >= (int)(int.Parse(CodeMGR.GetCode("UnderPrison", "ResetValue", true)[1])))
+                if (GHGlobal.instance.UserCrystal >= int.Parse(CodeMGR.GetCode("UnderPrison", "ResetValue", true)[1]))
                 {
                     // Item boxes are destroyed before the reset so the old floor boxes do not stay
                     // on screen.

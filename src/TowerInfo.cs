@@ -198,7 +198,7 @@ public class TowerInfo : GHSingleton<TowerInfo, TowerInfoUIAttribute> {
 		float yValue = 0f;
 		bool isWhile = true;
 		while (isWhile) {
-			GameObject _boxObj = (GameObject)TG.Instantiate (m_patternImage.gameObject, true);
+			GameObject _boxObj = TG.Instantiate (m_patternImage.gameObject, true);
 			_boxObj.name = string.Format ("{0}{1}", m_patternImage.name, tIndex);
 			_boxObj.transform.parent = m_patternImageParent;
 			_boxObj.layer = m_patternImageParent.gameObject.layer;
@@ -252,7 +252,7 @@ public class TowerInfo : GHSingleton<TowerInfo, TowerInfoUIAttribute> {
             if (UnderPrisonManager.instance.underPrisonInfo.cidServerID != pair.Value.ServerID)
                 continue;
 
-            GameObject _boxObj = (GameObject)TG.Instantiate (m_ItemBox, true);
+            GameObject _boxObj = TG.Instantiate (m_ItemBox, true);
             _boxObj.name = string.Format ("{0}{1}", m_ItemBox.name, tIndex);
             _boxObj.transform.parent = m_ItemListParent;
             _boxObj.layer = m_ItemListParent.gameObject.layer;

@@ -786,7 +786,7 @@ public class TowerMonsterChange : GHSingleton<TowerMonsterChange, TowerMonsterCh
         Transform getMarkTransform = m_ItemMyGuardianListParent.transform.Find(selectMarkName);
         if (getMarkTransform == null)
         {
-            GameObject obj = (GameObject)TG.Instantiate(m_SelectBox, true);
+            GameObject obj = TG.Instantiate(m_SelectBox, true);
             obj.name = selectMarkName;
             getMarkTransform = obj.transform;
             obj.layer = m_ItemMyGuardianListParent.gameObject.layer;
@@ -1163,7 +1163,7 @@ public class TowerMonsterChange : GHSingleton<TowerMonsterChange, TowerMonsterCh
                 continue;
             }
 
-            GameObject getObj = (GameObject)TG.Instantiate(baseHelperBox, true);
+            GameObject getObj = TG.Instantiate(baseHelperBox, true);
             getObj.name = baseHelperBox.name + viewCount;
             getObj.transform.parent = m_ItemFriendListParent.transform;
             NGUITools.SetLayer(getObj, m_ItemFriendListParent.gameObject.layer);

@@ -304,7 +304,7 @@ public class TradingConfirmUI : GHSingleton<TradingConfirmUI, TradingConfirmUIAt
 				                                                                        , GlobalData.instance.runeInfoAttributeMap [randomShopInfo.nRewardCID].IconIndex
 				                                                                        , StagePropertie.AlphaTest));
 				BundleManager.instance.StartCoroutine (BundleManager.BundleTextureLoad (itemIconBG
-				                                                                        , GHGlobal.LoadIconBgByGrade ((int)GlobalData.instance.runeInfoAttributeMap [randomShopInfo.nRewardCID].RuneGrade)
+				                                                                        , GHGlobal.LoadIconBgByGrade (GlobalData.instance.runeInfoAttributeMap [randomShopInfo.nRewardCID].RuneGrade)
 				                                                                        , StagePropertie.AlphaTest));
 			}
 			break;

@@ -141,7 +141,7 @@ public class WindowDungeonResult : MonoBehaviour
         if (GHGlobal.ShowDebugLog)
         {
             StringBuilder sb = new StringBuilder();
-            sb.AppendFormat("nResult = {0}\n", (int)ResultMessage.nResult);
+            sb.AppendFormat("nResult = {0}\n", ResultMessage.nResult);
             sb.AppendFormat("Uid = {0}, Stamina = {1}, refillMaxStamina = {2}, getExp = {3}\n", ResultMessage.uid, ResultMessage.windowDungeonStamina, ResultMessage.RefillStamina, ResultMessage.getExp);
             sb.AppendFormat("sItem Cid = {0}, sItem Eid = {1}, sItem nCount = {2}\n", ResultMessage.sItem.cid, ResultMessage.sItem.eid, ResultMessage.sItem.nCount);
             sb.AppendFormat("ES_cid = {0}, ES_eid = {1}, ES_iExp = {2}, ES_nLev = {3}, ES_refreshStamina = {4}, ES_currentTime = {5}, ES_nStamina = {6}",
@@ -150,7 +150,7 @@ public class WindowDungeonResult : MonoBehaviour
             Debug.Log(sb.ToString());
         }
 
-        if ((int)ResultMessage.nResult != 1)
+        if (ResultMessage.nResult != 1)
         {
             gameObject.SetActive(true);
             return;

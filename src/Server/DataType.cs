@@ -224,7 +224,7 @@ namespace Server
                     int num = (int)timeDurning.TotalMinutes / RestoreMinute;
                     if (num > 0)
                     {
-                        currentCount = (short)System.Math.Min((int)MaxStaminaCount, (int)(currentCount + num));
+                        currentCount = (short)System.Math.Min(MaxStaminaCount, currentCount + num);
                         // When the count reaches the cap, the clock resets to now, so time spent
                         // full does not count toward the next point.
                         if (currentCount == MaxStaminaCount)
@@ -236,7 +236,7 @@ namespace Server
                             // Below the cap, the clock advances only by whole periods, so partial
                             // progress toward the next point carries over. For example, 50 minutes
                             // at 20 per point leaves 10 minutes credited.
-                            lastRefreshTime = lastRefreshTime.AddMinutes((double)((int)RestoreMinute * num));
+                            lastRefreshTime = lastRefreshTime.AddMinutes((double)(RestoreMinute * num));
                         }
                     }
                 }                

@@ -60,7 +60,7 @@ namespace Server
 				// is 4 + 2 = 6.
 				uint tlength = (uint)result.Length;
 				
-				tempbyte = BitConverter.GetBytes((uint)tlength);
+				tempbyte = BitConverter.GetBytes(tlength);
 				
 				// Writing at position 0 overwrites the first four bytes in place and does not
 				// insert them. The buffer must already hold at least four bytes, or the write
