@@ -119,7 +119,7 @@ public class ArenaMatchingUI : GHSingleton<ArenaMatchingUI, ArenaMatchingUIAttri
 
 			// The refresh time advances by 30 minutes, so time spent past the mark is carried over
 			// and every elapsed period restores a ticket.
-			userInfo.SetMALastRefreshStaminaTime(userInfo.GetMALastRefreshStaminaTime().AddMinutes(30));
+			userInfo.SetMALastRefreshStaminaTime(userInfo.GetMALastRefreshStaminaTime().AddMinutes(Definition.RESTORE_MONSTER_ARENA_STAMINA_MIN));
 			++userInfo.MAStaminaCount;
 			staminaCount.text = String.Format("{0} / {1}", userInfo.MAStaminaCount, 10);
 

@@ -223,7 +223,7 @@ public class InfiniteMatchInfo : GHSingleton<InfiniteMatchInfo, InfiniteMatchInf
             }
             // The refresh time advances by 30 minutes, so time spent past the mark is carried over
             // and every elapsed period restores a point.
-            userInfo.lastRefreshInfiniteWarStaminaTime = userInfo.lastRefreshInfiniteWarStaminaTime.AddMinutes(30);
+            userInfo.lastRefreshInfiniteWarStaminaTime = userInfo.lastRefreshInfiniteWarStaminaTime.AddMinutes(Definition.RESTORE_INFINITE_WAR_STAMINA_MIN);
             ++userInfo.InfiniteWarStaminaCount;
             validPlayCount.text = string.Format("{0}/{1}", GHGlobal.instance.userInfo.InfiniteWarStaminaCount, 5);
             if (userInfo.InfiniteWarStaminaCount == 5)

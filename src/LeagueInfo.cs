@@ -278,7 +278,7 @@ public class LeagueInfo : GHSingleton<LeagueInfo, LeagueInfoAttribute>
 
             // The refresh time advances by 30 minutes, so time spent past the mark is carried over
             // and every elapsed period restores an attempt.
-            userInfo.SetMALastRefreshStaminaTime(userInfo.GetMALastRefreshStaminaTime().AddMinutes(30));
+            userInfo.SetMALastRefreshStaminaTime(userInfo.GetMALastRefreshStaminaTime().AddMinutes(Definition.RESTORE_MONSTER_ARENA_STAMINA_MIN));
             ++userInfo.MAStaminaCount;
             validPlayCount.text = string.Format("{0} / {1}", userInfo.MAStaminaCount, 10); 
 
