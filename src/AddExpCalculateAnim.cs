@@ -52,7 +52,7 @@ public class AddExpCalculateAnim : MonoBehaviour {
         int virtualEXP = currHunterInfo.Exp;
         int virtualNextEXP = playerInfo.playerAttributeMap[virtualLevel].NextExp;
         int virtualAddEXP = p_AddExp;
-        while (virtualAddEXP > 0 && virtualLevel < 50)
+        while (virtualAddEXP > 0 && virtualLevel < Server.DataType.MaxCharacterLevel)
         {
             // The fraction grows with elapsed time, and each frame adds that share of the
             // remaining exp. For example, 1000 left at fraction 0.25 adds 250 and leaves 750. Once
