@@ -413,7 +413,7 @@ public partial class Player : Attackable
 		// attack, is cancelled.
 		bool cancelSkill = 
 		playerAttackBase.currentUseAttack == null || 
-		(int)playerAttackBase.currentUseAttack.key != 324;
+		playerAttackBase.currentUseAttack.key != KeyCode.Mouse1;
 		if(cancelSkill)
 		{
 			// 스킬 사용중이던 것 취소
