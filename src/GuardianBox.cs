@@ -1316,11 +1316,6 @@ public class GuardianBox : MonoBehaviour
         
     
     /// <summary>
-    /// True only when _joinID is in _usedID's group and the two star grades differ. The same grade,
-    /// or not in the group, returns false, so callers check an exact guardianID match separately.
-    /// _usedID must be a key of guardianGroupMap, or the indexer throws.
-    /// </summary>
-    /// <summary>
     /// The same guardianID, or a guardian of _usedID's group with another star grade.
     /// </summary>
     internal static bool IsSameGuardianCheckForDeck(int _usedID, int _joinID)
@@ -1332,6 +1327,11 @@ public class GuardianBox : MonoBehaviour
         return SameGuardianCheckForDeck(_usedID, _joinID);
     }
 
+    /// <summary>
+    /// True only when _joinID is in _usedID's group and the two star grades differ. The same grade,
+    /// or not in the group, returns false, so callers check an exact guardianID match separately.
+    /// _usedID must be a key of guardianGroupMap, or the indexer throws.
+    /// </summary>
     private	static bool	SameGuardianCheckForDeck(int _usedID, int _joinID)
     {
 		List<int>	group = GlobalData.instance.guardianGroupMap[_usedID];

@@ -139,10 +139,6 @@ public class ShopItemBox : MonoBehaviour
     }
 
     /// <summary>
-    /// Coroutine: fills the slot from inventory data, waiting for the icon's asset bundle before
-    /// assigning the texture.
-    /// </summary>
-    /// <summary>
     /// Init for a list dragged by draggableCamera (null keeps the box's own); the fill runs as a
     /// coroutine on BundleManager, as the icon loads do.
     /// </summary>
@@ -162,6 +158,10 @@ public class ShopItemBox : MonoBehaviour
         return mark != null && mark.gameObject.activeSelf;
     }
 
+    /// <summary>
+    /// Coroutine: fills the slot from inventory data, waiting for the icon's asset bundle before
+    /// assigning the texture.
+    /// </summary>
     internal IEnumerator Init(Client.InventorySlotData inventorySlotData, bool isScroll)
     {
         StagePropertie.RegisteUnload(this);
