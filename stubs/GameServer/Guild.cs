@@ -109,7 +109,7 @@ namespace GameServer
 			if (guild != null)
 				UseAutoSkills(guild);
 			MemoryStream stream = new MemoryStream();
-			AddMemoryStream(stream, Int32Bytes(guild == null ? 0 : record.guildClass == 0 ? 2 : 1));
+			AddMemoryStream(stream, Int32Bytes(guild == null ? 0 : record.guildClass == (int)GUILD_CLASS.REQUEST ? 2 : 1));
 			AddMemoryStream(stream, BitConverter.GetBytes(guild == null ? 0L : guild.eid));
 			AddMemoryStream(stream, Int32Bytes(guild == null ? 0 : record.guildClass));
 			AddMemoryStream(stream, TG.ToByteFixedSizeUnicodeCharArray(guild == null ? string.Empty : guild.name, GUILD.CHAR_GUILDNAME_NOT_NULL_SIZE));
@@ -171,7 +171,7 @@ namespace GameServer
 				Guild guild = found[i];
 				GuildMemberRecord master = guild.members.Find(m => m.guildClass == (int)GUILD_CLASS.MASTER);
 				result.listFindedGuildInfo.Add(new FINDED_GUILD_INFO { eidGuild = guild.eid, strGuildName = guild.name, strMasterNickname = master == null ? string.Empty : master.nickName,
-					nGuildLev = guild.level, nNowMemberCount = guild.members.FindAll(m => m.guildClass != 0).Count, nGuildTotalPoint = guild.point });
+					nGuildLev = guild.level, nNowMemberCount = guild.members.FindAll(m => m.guildClass != (int)GUILD_CLASS.REQUEST).Count, nGuildTotalPoint = guild.point });
 			}
 			Console.WriteLine("[Game]     find guild (type {0}, \"{1}\", page {2}): {3} of {4}", request.nFindType, text, request.nPageNum, result.listFindedGuildInfo.Count, found.Count);
 			AnswerTo(result, request, 1);
@@ -234,8 +234,8 @@ namespace GameServer
 			result.strNotice = guild.notice;
 			result.nGuildLevel = guild.level;
 			result.nGuildPoint = guild.point;
-			result.nNowMemberCount = guild.members.FindAll(m => m.guildClass != 0).Count;
-			result.nAttendanceCnt = guild.members.FindAll(m => m.guildClass != 0 && m.attendance.Date == DateTime.Now.Date).Count;
+			result.nNowMemberCount = guild.members.FindAll(m => m.guildClass != (int)GUILD_CLASS.REQUEST).Count;
+			result.nAttendanceCnt = guild.members.FindAll(m => m.guildClass != (int)GUILD_CLASS.REQUEST && m.attendance.Date == DateTime.Now.Date).Count;
 			result.IsGuildWarAttend = GuildWarOf(guild.eid).attend;
 			AnswerTo(result, request, 1);
 			connection.Send(result.ToByte());
@@ -251,13 +251,13 @@ namespace GameServer
 			SMESSAGE_RESULT_GAME head = new SMESSAGE_RESULT_GAME(Definition.Protocol.CGNETMESSAGE_RESULT_GUILD_MEMBER_LIST);
 			Guild guild = data.guilds.Find(g => g.eid == request.eidGuild);
 			GuildMemberRecord own;
-			bool ownGuild = guild != null && AccountGuild(out own) == guild && own.guildClass != 0;
-			List<GuildMemberRecord> listed = guild == null ? new List<GuildMemberRecord>() : guild.members.FindAll(m => m.guildClass != 0 || ownGuild);
+			bool ownGuild = guild != null && AccountGuild(out own) == guild && own.guildClass != (int)GUILD_CLASS.REQUEST;
+			List<GuildMemberRecord> listed = guild == null ? new List<GuildMemberRecord>() : guild.members.FindAll(m => m.guildClass != (int)GUILD_CLASS.REQUEST || ownGuild);
 			MemoryStream stream = new MemoryStream();
 			AddMemoryStream(stream, Int32Bytes(listed.Count));
 			foreach (GuildMemberRecord member in listed)
 			{
-				bool full = member.guildClass != 0;
+				bool full = member.guildClass != (int)GUILD_CLASS.REQUEST;
 				AddMemoryStream(stream, Int32Bytes(full ? 0 : 1));
 				AddMemoryStream(stream, BitConverter.GetBytes(member.eid));
 				if (full)
@@ -294,7 +294,7 @@ namespace GameServer
 			SMESSAGE_RESULT_UNJOIN_GUILD result = Blank<SMESSAGE_RESULT_UNJOIN_GUILD>(Definition.Protocol.CGNETMESSAGE_RESULT_UNJOIN_GUILD);
 			GuildMemberRecord own;
 			Guild guild = AccountGuild(out own);
-			GuildMemberRecord member = guild == null ? null : guild.members.Find(m => m.eid == request.eidUserUID && m.guildClass != 0);
+			GuildMemberRecord member = guild == null ? null : guild.members.Find(m => m.eid == request.eidUserUID && m.guildClass != (int)GUILD_CLASS.REQUEST);
 			bool self = member != null && member == own;
 			if (member == null || (!self && own.guildClass <= member.guildClass))
 			{
@@ -330,7 +330,7 @@ namespace GameServer
 			GuildMemberRecord own;
 			Guild guild = AccountGuild(out own);
 			result.nGold = account.gold;
-			if (guild == null || own.guildClass == 0 || request.nGold <= 0 || request.nGold > account.gold)
+			if (guild == null || own.guildClass == (int)GUILD_CLASS.REQUEST || request.nGold <= 0 || request.nGold > account.gold)
 			{
 				Console.WriteLine("[Game]     donation of {0} gold refused", request.nGold);
 				AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_INVALID_DATA);
@@ -369,7 +369,7 @@ namespace GameServer
 			GuildMemberRecord own;
 			Guild guild = AccountGuild(out own);
 			List<GuildMemberRecord> asking = guild == null || own.guildClass < (int)GUILD_CLASS.OPERATE ? new List<GuildMemberRecord>()
-				: guild.members.FindAll(m => m.guildClass == 0 && (m.eid == user || (!allow && user == 0)));
+				: guild.members.FindAll(m => m.guildClass == (int)GUILD_CLASS.REQUEST && (m.eid == user || (!allow && user == 0)));
 			foreach (GuildMemberRecord member in asking)
 			{
 				if (allow)
@@ -511,8 +511,8 @@ namespace GameServer
 			SMESSAGE_RESULT_GUILD_CLASS_CHANGE result = Blank<SMESSAGE_RESULT_GUILD_CLASS_CHANGE>(Definition.Protocol.CGNETMESSAGE_RESULT_GUILD_CLASS_CHANGE);
 			GuildMemberRecord own;
 			Guild guild = AccountGuild(out own);
-			GuildMemberRecord member = guild == null ? null : guild.members.Find(m => m.eid == request.eidUserUID && m.guildClass != 0 && m != own);
-			int nResult = member == null || own.guildClass != (int)GUILD_CLASS.MASTER || !Enum.IsDefined(typeof(GUILD_CLASS), request.nClass) || request.nClass == 0 ? (int)ERROR_REASON.ERROR_REASON_INVALID_DATA
+			GuildMemberRecord member = guild == null ? null : guild.members.Find(m => m.eid == request.eidUserUID && m.guildClass != (int)GUILD_CLASS.REQUEST && m != own);
+			int nResult = member == null || own.guildClass != (int)GUILD_CLASS.MASTER || !Enum.IsDefined(typeof(GUILD_CLASS), request.nClass) || request.nClass == (int)GUILD_CLASS.REQUEST ? (int)ERROR_REASON.ERROR_REASON_INVALID_DATA
 				: request.nClass == (int)GUILD_CLASS.OPERATE && member.guildClass != request.nClass && guild.members.FindAll(m => m.guildClass == (int)GUILD_CLASS.OPERATE).Count >= Definition.MAX_SUBMASTER_COUNT ? (int)ERROR_REASON.ERROR_REASON_GUILD_OVER_SUBMASTER_COUNT : 1;
 			if (nResult == 1)
 			{
@@ -536,7 +536,7 @@ namespace GameServer
 			SMESSAGE_RESULT_GUILD_ATTENDANCE result = Blank<SMESSAGE_RESULT_GUILD_ATTENDANCE>(Definition.Protocol.CGNETMESSAGE_RESULT_GUILD_ATTENDANCE);
 			GuildMemberRecord own;
 			Guild guild = AccountGuild(out own);
-			bool allowed = guild != null && own.guildClass != 0 && own.attendance.Date != DateTime.Now.Date;
+			bool allowed = guild != null && own.guildClass != (int)GUILD_CLASS.REQUEST && own.attendance.Date != DateTime.Now.Date;
 			if (allowed)
 			{
 				own.attendance = DateTime.Now;
@@ -599,7 +599,7 @@ namespace GameServer
 				return;
 			}
 			own.mailCount++;
-			int receivers = guild.members.FindAll(m => m.guildClass != 0 && m != own).Count;
+			int receivers = guild.members.FindAll(m => m.guildClass != (int)GUILD_CLASS.REQUEST && m != own).Count;
 			Console.WriteLine("[Game]     guild mail to {0} members of {1}: \"{2}\"; {3} sent today", receivers, guild.name, (request.strContentsText ?? string.Empty).TrimEnd('\0'), own.mailCount);
 			result.nGuildSendMailCnt = own.mailCount;
 			AnswerTo(result, request, 1);

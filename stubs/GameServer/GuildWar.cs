@@ -90,7 +90,7 @@ namespace GameServer
 		GuildWarStanding AccountGuildWar(out GuildMemberRecord record)
 		{
 			Guild guild = AccountGuild(out record);
-			return guild == null || record.guildClass == 0 ? null : GuildWarOf(guild.eid);
+			return guild == null || record.guildClass == (int)GUILD_CLASS.REQUEST ? null : GuildWarOf(guild.eid);
 		}
 
 		/// <summary>

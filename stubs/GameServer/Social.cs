@@ -654,7 +654,7 @@ namespace GameServer
 				RANK_INFO_BASE info = new RANK_INFO_BASE();
 				info.eidUser = guild.eid;
 				info.aNickName = guild.name;
-				foreach (GuildMemberRecord member in guild.members.FindAll(m => m.guildClass > 0))
+				foreach (GuildMemberRecord member in guild.members.FindAll(m => m.guildClass > (int)GUILD_CLASS.REQUEST))
 				{
 					Friend player = data.players.Find(p => p.eid == member.eid);
 					info.nScore += player == null ? 0 : player.rankScore;
