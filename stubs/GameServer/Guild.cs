@@ -57,17 +57,6 @@ namespace GameServer
 
 	public partial class ServerStandIn
 	{
-		/// <summary>
-		/// GlobalData.WantedRequiredSilverForCreateGuild and NoGuild's level limit.
-		/// </summary>
-		const int CREATE_GUILD_GOLD = 200000;
-		const int CREATE_GUILD_LEVEL = 15;
-
-		/// <summary>
-		/// FindGuild shows five guilds a page (its max page is the total over 5, rounded up).
-		/// </summary>
-		const int GUILDS_PER_PAGE = 5;
-
 		public List<Guild> Guilds { get { return data.guilds; } }
 
 		/// <summary>
@@ -131,9 +120,9 @@ namespace GameServer
 			string name = (request.strGuildName ?? string.Empty).TrimEnd('\0');
 			GuildMemberRecord record;
 			string refused = AccountGuild(out record) != null ? "the account is in a guild or asked to join one"
-				: account.gold < CREATE_GUILD_GOLD ? "not enough gold"
-				: account.characters.TrueForAll(c => c.level < CREATE_GUILD_LEVEL) ? "level under " + CREATE_GUILD_LEVEL
-				: name.Length < 2 || name.Length > 10 ? "a name of 2 to 10 characters is needed"
+				: account.gold < GlobalData.WantedRequiredSilverForCreateGuild ? "not enough gold"
+				: account.characters.TrueForAll(c => c.level < Definition.REQUIRE_LEVEL_CREATE_GUILD) ? "level under " + Definition.REQUIRE_LEVEL_CREATE_GUILD
+				: name.Length < Definition.MIN_GUILD_NAMESIZE || name.Length > Definition.MAX_GUILD_NAMESIZE ? "a name of 2 to 10 characters is needed"
 				: data.guilds.Exists(g => g.name == name) ? "the name is taken" : null;
 			if (refused != null)
 			{
@@ -148,7 +137,7 @@ namespace GameServer
 				guild.eid = Math.Max(guild.eid, other.eid + 1);
 			guild.members.Add(new GuildMemberRecord { eid = account.accountKey, nickName = account.nickName, guildClass = (int)GUILD_CLASS.MASTER, lastLogin = DateTime.Now });
 			data.guilds.Add(guild);
-			account.gold -= CREATE_GUILD_GOLD;
+			account.gold -= GlobalData.WantedRequiredSilverForCreateGuild;
 			Console.WriteLine("[Game]     guild {0} \"{1}\" created, master {2}; gold {3}", guild.eid, name, account.nickName, account.gold);
 			result.eidGuild = guild.eid;
 			result.strGuildName = name;
@@ -166,7 +155,7 @@ namespace GameServer
 			string text = (request.strGuildName ?? string.Empty).TrimEnd('\0');
 			List<Guild> found = data.guilds.FindAll(g => request.nFindType == 0 || g.name.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0);
 			result.nTotalGuildCount = found.Count;
-			for (int i = (request.nPageNum - 1) * GUILDS_PER_PAGE; i >= 0 && i < found.Count && i < request.nPageNum * GUILDS_PER_PAGE; ++i)
+			for (int i = (request.nPageNum - 1) * Definition.GUILD_LIST_ONE_PAGE_ROW_SIZE; i >= 0 && i < found.Count && i < request.nPageNum * Definition.GUILD_LIST_ONE_PAGE_ROW_SIZE; ++i)
 			{
 				Guild guild = found[i];
 				GuildMemberRecord master = guild.members.Find(m => m.guildClass == (int)GUILD_CLASS.MASTER);
@@ -338,8 +327,8 @@ namespace GameServer
 				return;
 			}
 			account.gold -= request.nGold;
-			guild.point += request.nGold / 100;
-			own.point += request.nGold / 100;
+			guild.point += request.nGold / Definition.GUILD_GOLD_TO_POINT;
+			own.point += request.nGold / Definition.GUILD_GOLD_TO_POINT;
 			result.nGold = account.gold;
 			Console.WriteLine("[Game]     {0} gold given to guild {1}: {2} points, gold {3}", request.nGold, guild.name, guild.point, account.gold);
 			AnswerTo(result, request, 1);
@@ -548,8 +537,6 @@ namespace GameServer
 			connection.Send(result.ToByte());
 		}
 
-		const int GUILD_MAILS_A_DAY = 5;
-
 		/// <summary>
 		/// The guild mails the account sent today and when that count was last reset.
 		/// </summary>
@@ -590,7 +577,7 @@ namespace GameServer
 			Guild guild = AccountGuild(out own);
 			if (guild != null)
 				CountGuildMailsToday(own);
-			if (guild == null || own.guildClass < (int)GUILD_CLASS.OPERATE || own.mailCount >= GUILD_MAILS_A_DAY)
+			if (guild == null || own.guildClass < (int)GUILD_CLASS.OPERATE || own.mailCount >= Definition.MAX_GUILD_MAIL_SEND_COUNT)
 			{
 				Console.WriteLine("[Game]     guild mail refused");
 				result.nGuildSendMailCnt = own == null ? 0 : own.mailCount;
