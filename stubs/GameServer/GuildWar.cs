@@ -58,7 +58,7 @@ namespace GameServer
 	/// </summary>
 	public class GuildWarState
 	{
-		public int phase = 5;
+		public int phase = (int)GuildWarManager.GuildWar_Schedule_State.GuildWar_Schedule_State_BATTLE;
 		public DateTime phaseEnd;
 		public List<GuildWarStanding> standings = new List<GuildWarStanding>();
 	}
@@ -333,7 +333,7 @@ namespace GameServer
 			GuildMemberRecord record;
 			GuildWarStanding standing = AccountGuildWar(out record);
 			GuildWarStanding enemy = standing == null || MatchOf(standing.guild) != eidGuild ? null : GuildWarOf(eidGuild);
-			bool done = enemy != null && GuildWar.phase == 5 && enemy.defence.Exists(g => g.eidUser == eidUser);
+			bool done = enemy != null && GuildWar.phase == (int)GuildWarManager.GuildWar_Schedule_State.GuildWar_Schedule_State_BATTLE && enemy.defence.Exists(g => g.eidUser == eidUser);
 			if (done)
 				standing.battles.Add(new GuildWarBattle { attacker = data.account.accountKey, defender = eidUser, card = enemy.cards.Card1_ID, score = -1, start = DateTime.Now });
 			Console.WriteLine("[Game]     guild war attack on {0} of guild {1}: {2}", eidUser, eidGuild, done ? "entered" : "refused");
@@ -425,7 +425,7 @@ namespace GameServer
 				AddMemoryStream(stream, Int32Bytes(standing.win));
 				AddMemoryStream(stream, Int32Bytes(standing.lose));
 				AddMemoryStream(stream, Int32Bytes(standing.draw));
-				AddMemoryStream(stream, TG.ToByteFixedSizeUnicodeCharArray(guild.name, 33));
+				AddMemoryStream(stream, TG.ToByteFixedSizeUnicodeCharArray(guild.name, GUILD.CHAR_GUILDNAME_NOT_NULL_SIZE));
 				AddMemoryStream(stream, TG.ToByteFixedSizeUnicodeCharArray(master == null ? string.Empty : master.nickName, GUILD.CHAR_NAME_NOT_NULL_SIZE));
 			}
 			SendResult(connection, request, Definition.Protocol.CGNETMESSAGE_RESULT_GUILDWAR_RANK_LIST, true, stream.ToArray());
