@@ -17,12 +17,6 @@ namespace GameServer
 
 	public partial class ServerStandIn
 	{
-		/// <summary>
-		/// GemCraftUI.ExpandGemSlotCB: the socket hammer; RuneInventory.UseRuneHammer: the rune hammer.
-		/// </summary>
-		const int SocketHammerID = 500078;
-		const int RuneHammerID = 500075;
-
 		readonly Random gemRandom = new Random();
 
 		/// <summary>
@@ -306,7 +300,7 @@ namespace GameServer
 			SMESSAGE_RESULT_NEWSOCKET_GEM result = new SMESSAGE_RESULT_NEWSOCKET_GEM();
 			Account account = data.account;
 			Item item = account == null ? null : account.items.Find(i => i.eid == request.eidItem);
-			Item hammer = account == null ? null : account.items.Find(i => i.eid == request.eidSocketTool && i.cid == SocketHammerID && i.count > 0);
+			Item hammer = account == null ? null : account.items.Find(i => i.eid == request.eidSocketTool && i.cid == DataType.itemSlotHammerItemID && i.count > 0);
 			ItemTable.Row row = null;
 			bool weaponOrArmour = item != null && Items.items.TryGetValue(item.cid, out row) && (row.itemType == ITEM_TYPE.WEAPON || row.itemType == ITEM_TYPE.ARMOR);
 			result.eidSocketTool = request.eidSocketTool;
@@ -341,7 +335,7 @@ namespace GameServer
 			JsonElement? row = gem == null ? null : GemTables.Gem(gem.cid);
 			int grade = row == null ? 0 : GemTables.Int(row.Value, "gemGrade");
 			int cost = CodeValue("Gem", request.nType == 0 ? "OptionChange" : "Option2Change", grade);
-			Item stones = account == null ? null : account.items.Find(i => i.eid == request.eidEnchantStone && i.cid == EnchantStoneID);
+			Item stones = account == null ? null : account.items.Find(i => i.eid == request.eidEnchantStone && i.cid == DataType.enchantStoneID);
 			result.nType = request.nType;
 			result.eidEnchantStone = request.eidEnchantStone;
 			result.eidPrevGemUID = request.eChangOptionGem.eid;
@@ -407,7 +401,7 @@ namespace GameServer
 			result.idPacket = request.idPacket;
 			Account account = data.account;
 			Guardian guardian = account == null ? null : account.guardians.Find(g => g.eid == request.guardianEid);
-			Item hammer = account == null ? null : account.items.Find(i => i.eid == request.eItemRuneHammer.eid && i.cid == RuneHammerID && i.count > 0);
+			Item hammer = account == null ? null : account.items.Find(i => i.eid == request.eItemRuneHammer.eid && i.cid == DataType.itemRuneHammerItemID && i.count > 0);
 			int slot = guardian == null || request.runeEid == 0 ? -1 : Array.IndexOf(guardian.runes, request.runeEid);
 			if (slot < 0 || hammer == null)
 			{

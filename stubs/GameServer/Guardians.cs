@@ -16,11 +16,6 @@ namespace GameServer
 	public partial class ServerStandIn
 	{
 		/// <summary>
-		/// Soul stone that stands in for missing stones of any guardian (SummonSoulStone).
-		/// </summary>
-		const int AllRoundSoulStoneID = 600000;
-
-		/// <summary>
 		/// Awakening has four steps (AwakeValue/AwakeNeedGold holds one price per step).
 		/// </summary>
 		const int MaxAwakeLevel = 4;
@@ -84,7 +79,7 @@ namespace GameServer
 			int need = GuardianTables.Int(stoneRow, "soulNeedCnt");
 			JsonElement? guardianRow = GuardianTables.Guardian(guardianID);
 			int cost = CodeValue("SoulStone", "NeedGold", GuardianTables.Int(guardianRow, "starGrade") - 1);
-			Item allRound = account == null ? null : account.items.Find(i => i.cid == AllRoundSoulStoneID);
+			Item allRound = account == null ? null : account.items.Find(i => i.cid == Definition.ALLROUND_STONE_ID);
 			// All-round stones count up to the stone's useAllRoundStoneMaxCount (SoulStoneListRefresh).
 			int allRoundCount = request.nAllRoundStone == 1 && allRound != null ? Math.Min(allRound.count, GuardianTables.Int(stoneRow, "useAllRoundStoneMaxCount")) : 0;
 			int available = stone == null ? 0 : stone.count + allRoundCount;

@@ -124,20 +124,10 @@ namespace GameServer
 	public partial class ServerStandIn
 	{
 		/// <summary>
-		/// GHGlobal.UserEnchantStone: the enchant stones are the stacks of this item.
-		/// </summary>
-		const int EnchantStoneID = 500005;
-
-		/// <summary>
 		/// TradingConfirmUI.ExtendInventoryItem offers "5 slots"; NewInventoryUI.MessageExtend stops at 1000.
 		/// </summary>
 		const int ExtendSlots = 5;
 		const int MaxInventorySize = 1000;
-
-		/// <summary>
-		/// ItemUpgradeAttribute.MAX_GRADE: the highest enchant index.
-		/// </summary>
-		const int MaxEnchant = 7;
 
 		ItemTable itemTable;
 		readonly Random enchantRandom = new Random();
@@ -416,7 +406,7 @@ namespace GameServer
 			row = null;
 			next = default;
 			Item item = account == null ? null : account.items.Find(i => i.eid == eid);
-			if (item == null || item.grade >= MaxEnchant || !Items.items.TryGetValue(item.cid, out row) || !Items.enchants.TryGetValue(item.grade + 1, out next))
+			if (item == null || item.grade >= GlobalData.ItemUpgradeAttribute.MAX_GRADE || !Items.items.TryGetValue(item.cid, out row) || !Items.enchants.TryGetValue(item.grade + 1, out next))
 			{
 				return null;
 			}
@@ -445,7 +435,7 @@ namespace GameServer
 			Item item = EnchantableItem(account, request.eidItem, out row, out next);
 			int[] stones;
 			int cost = 0;
-			List<Item> stoneStacks = account == null ? new List<Item>() : account.items.FindAll(i => i.cid == EnchantStoneID);
+			List<Item> stoneStacks = account == null ? new List<Item>() : account.items.FindAll(i => i.cid == DataType.enchantStoneID);
 			int have = 0;
 			stoneStacks.ForEach(s => have += s.count);
 			if (item == null || !Items.upgradeStones.TryGetValue(row.lv, out stones) || item.grade >= stones.Length || (cost = stones[item.grade]) > have)
