@@ -564,12 +564,12 @@ namespace GameServer
 			info.i64EquipHpPotion = c.hpPotion;
 			info.i64EquipMpPotion = c.mpPotion;
 			info.i64EquipSkin = c.skin;
-			info.byteSkillGrade = Bytes(c.skillGrade, 20);
-			info.byteStageClearInfo = Bytes(c.stageClear, 128);
+			info.byteSkillGrade = Bytes(c.skillGrade, Definition.SKILL_INFO_BYTE);
+			info.byteStageClearInfo = Bytes(c.stageClear, Definition.STAGE_CLEAR_INFO_BYTE);
 			info.byteStageQuestInfo = Bytes(c.stageQuest, 128);
-			info.byteStageHardClearInfo = Bytes(c.stageHardClear, 128);
+			info.byteStageHardClearInfo = Bytes(c.stageHardClear, Definition.STAGE_CLEAR_INFO_BYTE);
 			info.byteStageHardQuestInfo = Bytes(c.stageHardQuest, 128);
-			info.byteStageEliteClearInfo = Bytes(c.stageEliteClear, 128);
+			info.byteStageEliteClearInfo = Bytes(c.stageEliteClear, Definition.STAGE_CLEAR_INFO_BYTE);
 			info.byteStageEliteQuestInfo = Bytes(c.stageEliteQuest, 128);
 			info.iStamina = c.stamina;
 			info.dwStaminaRefreshTime = Time(now);
