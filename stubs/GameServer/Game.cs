@@ -749,7 +749,7 @@ namespace GameServer
 			SMESSAGE_REQUEST_UPDATE_MAIN_QUEST_PROGRESS request = new SMESSAGE_REQUEST_UPDATE_MAIN_QUEST_PROGRESS(frame);
 			SMESSAGE_RESULT_GAME result = new SMESSAGE_RESULT_GAME(Definition.Protocol.CGNETMESSAGE_RESULT_UPDATE_MAINQUEST_PROGRESS);
 			Account account = data.account;
-			if (account == null || request.nIndex < 0 || request.nIndex >= 37)
+			if (account == null || request.nIndex < 0 || request.nIndex >= Definition.MAX_MAINQUEST_COUNT)
 			{
 				AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_INVALID_DATA);
 				connection.Send(result.ToByte());
