@@ -582,7 +582,7 @@ namespace GameServer
 			}
 			account.events.recommenderEid = player.eid;
 			account.events.recommender = player.nickName;
-			account.crystalFree += 10;
+			account.crystalFree += DataType.RegisteRecommenderCrystalRewardCount;
 			Console.WriteLine("[Game]     recommender {0} registered; crystals {1}", nickName, account.crystal + account.crystalFree);
 			AnswerTo(result, request, 1);
 			connection.Send(result.ToByte());
@@ -666,7 +666,7 @@ namespace GameServer
 			string previous = (request.previousLoginID.strID ?? string.Empty).TrimEnd('\0');
 			string next = (request.newLoadLoginID.strID ?? string.Empty).TrimEnd('\0');
 			Account account = FindAccount(previous);
-			if (account == null || request.iMessageType < 0 || request.iMessageType > 2)
+			if (account == null || request.iMessageType < (int)ACCOUNT_MAPPING_TYPE.UPDATE_MACHINEUID || request.iMessageType > (int)ACCOUNT_MAPPING_TYPE.TRANSFER_ACCOUNT)
 			{
 				AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_TRANSFER_ACCOUNT_NOT_EXIST);
 				connection.Send(result.ToByte());
@@ -675,7 +675,7 @@ namespace GameServer
 			if (account != data.account)
 			{
 				data.otherAccounts.Remove(account);
-				if (request.iMessageType != 1)
+				if (request.iMessageType != (int)ACCOUNT_MAPPING_TYPE.DELETE_PREVIOUS_MACHINEUID)
 				{
 					data.account = account;
 					UseAccountId();
@@ -712,7 +712,7 @@ namespace GameServer
 			SMESSAGE_RESULT_GAME result = new SMESSAGE_RESULT_GAME(Definition.Protocol.CGNETMESSAGE_RESULT_CHANGE_ACCOUNT_NICKNAME);
 			Account account = data.account;
 			string name = request.newNickName ?? string.Empty;
-			if (account == null || request.oldNickName != account.nickName || name.Length < 2 || name.Length > 8 || name == account.nickName
+			if (account == null || request.oldNickName != account.nickName || name.Length < 2 || name.Length > DataType.MaxNicknameLength || name == account.nickName
 				|| data.players.Exists(p => p.nickName == name) || !Spend(account, REWARD_TYPE.eREWARD_CRYSTAL, 100))
 			{
 				Console.WriteLine("[Game]     nickname change to \"{0}\" refused", name);
