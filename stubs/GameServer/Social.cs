@@ -72,11 +72,6 @@ namespace GameServer
 		/// </summary>
 		const int RESULT_FRIEND_REQUEST_GONE = 510;
 
-		/// <summary>
-		/// MailUI.MessageSendMail: at most 50 mails a day, one per receiver.
-		/// </summary>
-		const int MAX_SEND_MAIL_COUNT = 50;
-
 		static DBTIMESTAMP DbTime(DateTime time)
 		{
 			DBTIMESTAMP stamp = new DBTIMESTAMP();
@@ -522,7 +517,7 @@ namespace GameServer
 			foreach (long eidMail in mailUIDs)
 			{
 				Mail mail = data.account.mails.Find(m => m.eid == eidMail);
-				if (mail == null || mail.rewardType == -1)
+				if (mail == null || mail.rewardType == (int)REWARD_TYPE.eREWARD_NONE)
 				{
 					continue;
 				}
@@ -566,7 +561,7 @@ namespace GameServer
 				AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_NOACCOUNT_INFO);
 			}
 			else if (request.ReceiveIDs.Count == 0 || !request.ReceiveIDs.TrueForAll(id => FindPlayer(id) != null)
-				|| account.sendMailCount + request.ReceiveIDs.Count > MAX_SEND_MAIL_COUNT)
+				|| account.sendMailCount + request.ReceiveIDs.Count > Definition.MAX_MAILSEND_COUNT)
 			{
 				AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_INVALID_DATA);
 			}
