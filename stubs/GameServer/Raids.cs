@@ -220,7 +220,7 @@ namespace GameServer
 			Account account = data.account;
 			Data.CBossRaidInfo boss = data.settings.bossRaids.Find(b => b.m_UID == request.eidBossRaid);
 			DateTime now = DateTime.Now;
-			if (account == null || boss == null || boss.m_IsClass == 1 || account.openedBossRaids.Exists(b => b.eidBossRaid == boss.m_UID && b.nState != 3))
+			if (account == null || boss == null || boss.m_IsClass == (int)BossRaidType.GUILD_BOSSRAID || account.openedBossRaids.Exists(b => b.eidBossRaid == boss.m_UID && b.nState != 3))
 			{
 				AnswerTo(result, request, (int)ERROR_REASON.ERROR_REASON_INVALID_DATA);
 				connection.Send(result.ToByte());
