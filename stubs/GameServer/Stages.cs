@@ -45,7 +45,7 @@ namespace GameServer
 				// A helper gives medals, as the client shows them: 5 from a stranger, 10 from a friend, to at most 10000.
 				if (request.eidHelperUser != 0)
 				{
-					account.medal = Math.Min(account.medal + (account.friends.Exists(f => f.eid == request.eidHelperUser) ? 10 : 5), 10000);
+					account.medal = Math.Min(account.medal + (account.friends.Exists(f => f.eid == request.eidHelperUser) ? DataType.FriendAddPoint : DataType.NotFriendAddPoint), DataType.MaxMedalPoint);
 				}
 				result.mobGold = row.Value.GetProperty("mobGold").GetInt32();
 				result.mobExp = row.Value.GetProperty("giftExp").GetInt32();
@@ -514,7 +514,7 @@ namespace GameServer
 			public static int NextExp(int classType, int level)
 			{
 				Dungeon(0);
-				if (level >= 50)
+				if (level >= DataType.MaxCharacterLevel)
 					return 0;
 				foreach (JsonElement data in fields.GetProperty("playerData").EnumerateArray())
 					if (data.GetProperty("classType").GetString() == ((ClassType)classType).ToString())
