@@ -227,12 +227,12 @@ namespace GameServer
 			Item item = account == null ? null : account.items.Find(i => i.eid == request.eidMountedItem);
 			ItemTable.Row itemRow = null;
 			bool valid = item != null && Items.items.TryGetValue(item.cid, out itemRow) && (itemRow.itemType == ITEM_TYPE.WEAPON || itemRow.itemType == ITEM_TYPE.ARMOR);
-			long[] now = valid ? new long[] { item.gemLeft, item.gemMid, item.gemRight } : new long[3];
+			long[] mounted = valid ? new long[] { item.gemLeft, item.gemMid, item.gemRight } : new long[3];
 			long[] wanted = { request.eidLeftGem, request.eidMidGem, request.eidRightGem };
 			int[] shapes = valid ? new int[] { item.style, item.optionType, item.optionLev } : new int[3];
 			for (int i = 0; valid && i < 3; ++i)
 			{
-				if (wanted[i] == 0 || wanted[i] == now[i])
+				if (wanted[i] == 0 || wanted[i] == mounted[i])
 				{
 					continue;
 				}

@@ -114,7 +114,7 @@ namespace GameServer
 
 		// The paid second box that the last clear offered (STAGE_CASH_REWARD_ITEM takes it): stage and item.
 		int cashRewardStage, cashRewardCid;
-		static readonly Random draws = new Random();
+		static readonly Random dropRandom = new Random();
 
 		/// <summary>
 		/// UPDATE_STAGE_CLEAR_INFO (a stage, normal, hard or elite, or a day dungeon): the gold picked up, the
@@ -162,7 +162,7 @@ namespace GameServer
 			int group = groups.GetArrayLength() > character.classType ? groups[character.classType].GetInt32() : 0;
 			for (int i = 0; i < result.sItem.Length; i++)
 				result.sItem[i] = new ITEM.ENTITY();
-			int first = DungeonTables.Draw(group, draws);
+			int first = DungeonTables.Draw(group, dropRandom);
 			if (first != 0)
 			{
 				Item item = AddItem(account, first, 1);
@@ -171,13 +171,13 @@ namespace GameServer
 				result.sItem[0].nCount = 1;
 			}
 			for (int i = 0; i < result.sBounsItem.Length; i++)
-				result.sBounsItem[i] = new ITEM.CLASS(DungeonTables.Draw(group, draws), 1);
+				result.sBounsItem[i] = new ITEM.CLASS(DungeonTables.Draw(group, dropRandom), 1);
 			// The guardians collected in the stage join the account at level 1.
 			foreach (GUARDIAN_KIND kind in request.guardianKinds)
 				for (int i = 0; i < kind.sGuardianCount; i++)
 					result.guardianCollectInfo.Add(EntityLev(AddGuardian(account, kind.nGuardianID)));
 			cashRewardStage = request.nStageID;
-			cashRewardCid = DungeonTables.Draw(group, draws);
+			cashRewardCid = DungeonTables.Draw(group, dropRandom);
 			result.cItemCashReward = new ITEM.CLASS(cashRewardCid, 1);
 
 			AnswerTo(result, request, 1);
