@@ -420,7 +420,7 @@ namespace UnityEngine
 					co.done = true;
 					// A coroutine waiting for this one goes on in the same frame.
 					foreach (Coroutine waiter in coroutines.ToArray())
-						if (!waiter.done && waiter.wait == (object)co)
+						if (!waiter.done && waiter.wait == co)
 							Step(waiter);
 					return;
 				}
