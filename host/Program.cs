@@ -254,9 +254,8 @@ namespace Host
 		// The object at the path from a root, made (with blank objects) where it is not there yet.
 		static GameObject At(string path)
 		{
-			string[] parts = path.Split('/');
 			Transform t = null;
-			foreach (string part in parts)
+			foreach (string part in path.Split('/'))
 			{
 				Transform next = null;
 				if (t == null)

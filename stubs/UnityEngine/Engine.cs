@@ -80,8 +80,7 @@ namespace UnityEngine
 				if (!mb.started && Runs(mb))
 				{
 					mb.started = true;
-					object r = Call(mb, "Start", null);
-					var routine = r as IEnumerator;
+					var routine = Call(mb, "Start", null) as IEnumerator;
 					if (routine != null)
 						StartCoroutine(mb, routine, null);
 					// Nothing is culled here: what runs is in view from its first frame.
