@@ -73,7 +73,7 @@ namespace Game.Tests
 			DateTime lastRefresh = now.AddMinutes(-minutesSinceRefresh);
 			DateTime refresh = lastRefresh;
 
-			int result = DataType.UpdateStaminaCount(now, 5, 20, count, ref refresh);
+			int result = DataType.UpdateStaminaCount(now, Definition.STAGE_STAMINA_MAX, Definition.RESTORE_STAGE_STAMINA_MIN, count, ref refresh);
 
 			Assert.Equal(expected, result);
 			Assert.Equal(lastRefresh.AddMinutes(clockMovedMinutes), refresh);
