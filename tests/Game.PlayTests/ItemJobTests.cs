@@ -139,7 +139,7 @@ namespace Game.Tests
 			game.Click(InfoBox + "1stButton");
 
 			Assert.True(game.RunUntil(() => GHGlobal.classAttributeMap[ClassType.PC_Warrior].equipItemMap[ITEM_TYPE.WEAPON]?.itemUID == 101, 300), "the weapon was not equipped:\n" + game.Screen());
-			Assert.Equal(101, game.Server.Account.characters.Find(c => c.classType == 0).weapon);
+			Assert.Equal(101, game.Server.Account.characters.Find(c => c.classType == (int)ClassType.PC_Warrior).weapon);
 			Assert.Null(Box(111001));
 			Assert.Contains(InfoBox + "1stButton/Text  \"Unequip\"", game.Screen());
 			// The hero's attack takes the weapon's 10 (Player.InitUpgradeValue).

@@ -212,14 +212,14 @@ namespace Game.Tests
 			game.Click(Window + "BtnClose");
 			game.Wait(30);
 			Assert.Equal(ClassType.PC_Warrior, MenuMainCastle.SelectCharacterType);
-			Assert.Equal(0, game.Server.Account.startCharType);
+			Assert.Equal((int)ClassType.PC_Warrior, game.Server.Account.startCharType);
 
 			game.Click(Bottom + "BtnHero");
 			game.Wait(30);
 			game.Click(Window + "PC_Magician");
 			game.Click(Window + "Button");
 
-			Assert.True(game.RunUntil(() => game.Server.Account.startCharType == 2, 300), "the server kept the start hunter");
+			Assert.True(game.RunUntil(() => game.Server.Account.startCharType == (int)ClassType.PC_Magician, 300), "the server kept the start hunter");
 			Assert.Equal(ClassType.PC_Magician, MenuMainCastle.SelectCharacterType);
 			Assert.Equal(ClassType.PC_Magician, GHGlobal.instance.userInfo.startCharacterClassType);
 
@@ -271,7 +271,7 @@ namespace Game.Tests
 
 			Assert.True(game.RunUntil(() => GHGlobal.classAttributeMap[ClassType.PC_Warrior].skillGradeMap[511001] == 1, 300), "the grade did not change");
 			Assert.Equal(gold - 300, game.Server.Account.gold);
-			Assert.Equal(1, game.Server.Account.FindCharacter(0).skillGrade[0]);
+			Assert.Equal(1, game.Server.Account.FindCharacter((int)ClassType.PC_Warrior).skillGrade[0]);
 			game.Wait(15);
 			Assert.Contains("OnlyConfirmUI/TextTitle  \"Upgrade done\"", game.Screen());
 			game.Click(Anchor + "OnlyConfirmUI/ConfirmButton");
@@ -285,7 +285,7 @@ namespace Game.Tests
 			game.Wait(15);
 			Assert.False(HeroUI.instance.IngEnchantMessage);
 			Assert.Equal(gold - 300, game.Server.Account.gold);
-			Assert.Equal(1, game.Server.Account.FindCharacter(0).skillGrade[0]);
+			Assert.Equal(1, game.Server.Account.FindCharacter((int)ClassType.PC_Warrior).skillGrade[0]);
 		});
 
 		// The server refuses the upgrade (its gold spent since the login, the client's not): the refusal

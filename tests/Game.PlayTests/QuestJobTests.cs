@@ -1,3 +1,4 @@
+using Server;
 using Xunit;
 
 namespace Game.Tests
@@ -287,10 +288,10 @@ namespace Game.Tests
 		public void LevelUpReward_TakesTheReachedLevelsItemsOnce() => GameSession.Run(game =>
 		{
 			const string Window = "MenuContentsUI2/Camera/Panel/RightAnchor/AchieveLevelUp/UI/";
-			GameServer.Character warrior = game.Server.Account.characters.Find(c => c.classType == 0);
+			GameServer.Character warrior = game.Server.Account.characters.Find(c => c.classType == (int)ClassType.PC_Warrior);
 			warrior.level = 12;
 			warrior.levelUpRewards.Add(10);
-			game.Server.Account.characters.Find(c => c.classType == 1).level = 5;
+			game.Server.Account.characters.Find(c => c.classType == (int)ClassType.PC_Archer).level = 5;
 			game.ReachMainMenu();
 			int items = game.Server.Account.items.Count;
 
