@@ -79,7 +79,7 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => game.Screen().Contains("Ask to join Dawnguard?"), 60), game.Screen());
 			game.Click(Dialogs + "ConfirmUI/ConfirmButton");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Rows + "GuildListItem0/BtnJoinGuild/Text  \"Cancel Request\""), 300), game.Screen());
-			Assert.Contains(dawnguard.members, m => m.eid == key && m.guildClass == 0);
+			Assert.Contains(dawnguard.members, m => m.eid == key && m.guildClass == (int)GUILD_CLASS.REQUEST);
 			Assert.Equal((int)GUILD_STATE_KIND.ApplyJoin, GuildManager.instance.UserGuildInfo.nState);
 			Assert.Contains("Your request to join was sent.", game.Screen());
 			game.Wait(15);
@@ -392,7 +392,7 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => game.Screen().Contains("Ask to join Dawnguard?"), 60), game.Screen());
 			game.Click(Dialogs + "ConfirmUI/ConfirmButton");
 			Assert.True(game.RunUntil(() => game.Screen().Contains("Your request to join was sent."), 300), game.Screen());
-			Assert.Contains(dawnguard.members, m => m.eid == game.Server.Account.accountKey && m.guildClass == 0);
+			Assert.Contains(dawnguard.members, m => m.eid == game.Server.Account.accountKey && m.guildClass == (int)GUILD_CLASS.REQUEST);
 			Assert.Equal((int)GUILD_STATE_KIND.ApplyJoin, GuildManager.instance.UserGuildInfo.nState);
 			Assert.DoesNotContain(Other + "BtnJoin\n", game.Screen());
 		});
