@@ -109,7 +109,7 @@ namespace Game.Tests
 			game.Click(InputCode + "BtnConfirm");
 
 			Assert.True(game.RunUntil(() => game.Server.Account.events.usedCoupons.Count == 1, 300), "the coupon was not used:\n" + game.Screen());
-			Assert.Contains(game.Server.Account.mails, mail => mail.text == "Welcome gift" && mail.rewardType == 0 && mail.rewardInfo == 500);
+			Assert.Contains(game.Server.Account.mails, mail => mail.text == "Welcome gift" && mail.rewardType == (int)REWARD_TYPE.eREWARD_GOLD && mail.rewardInfo == 500);
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Confirm + "OnlyConfirmUI/LabelDescription  \"Welcome gift\""), 60), game.Screen());
 			game.Wait(30);
 			game.Click(Confirm + "OnlyConfirmUI/ConfirmButton");
