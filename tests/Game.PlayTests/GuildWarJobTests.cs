@@ -97,7 +97,7 @@ namespace Game.Tests
 			game.Wait(15);
 			game.Click(War + "BtnGroup/RightTopAnchor/BtnClose");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Window + "GuildInfo/BtnGuildWar\n"), 60), game.Screen());
-			game.Server.GuildWar.phase = 6;
+			game.Server.GuildWar.phase = (int)GuildWarManager.GuildWar_Schedule_State.GuildWar_Schedule_State_RESULT_UPDATE;
 			game.Click(Window + "GuildInfo/BtnGuildWar");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Result + "Title  \"Your guild won the guild war!\""), 300), game.Screen());
 			string screen = game.Screen();
@@ -114,7 +114,7 @@ namespace Game.Tests
 		public void GuildWar_DefenceDeck() => GameSession.Run(game =>
 		{
 			JoinDawnguard(game);
-			game.Server.GuildWar.phase = 3;
+			game.Server.GuildWar.phase = (int)GuildWarManager.GuildWar_Schedule_State.GuildWar_Schedule_State_BATTLE_READY;
 			GameServer.GuildWarStanding standing = game.Server.GuildWarOf(10001);
 			OpenGuildWar(game);
 			int level = GHGlobal.instance.userInfo.MaxLevel;
@@ -152,7 +152,7 @@ namespace Game.Tests
 		public void GuildWar_Cards() => GameSession.Run(game =>
 		{
 			JoinDawnguard(game);
-			game.Server.GuildWar.phase = 3;
+			game.Server.GuildWar.phase = (int)GuildWarManager.GuildWar_Schedule_State.GuildWar_Schedule_State_BATTLE_READY;
 			GameServer.GuildWarStanding standing = game.Server.GuildWarOf(10001);
 			OpenGuildWar(game);
 			OpenTactics(game, "");
@@ -200,7 +200,7 @@ namespace Game.Tests
 		public void GuildWar_Camp() => GameSession.Run(game =>
 		{
 			JoinDawnguard(game);
-			game.Server.GuildWar.phase = 3;
+			game.Server.GuildWar.phase = (int)GuildWarManager.GuildWar_Schedule_State.GuildWar_Schedule_State_BATTLE_READY;
 			GameServer.GuildWarStanding standing = game.Server.GuildWarOf(10001);
 			long key = game.Server.Account.accountKey;
 			standing.defence.Add(new GUILDWAR_GUARDIAN { eid = 301, cid = 800001, nLev = 1, eidUser = key });
