@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// Back navigation and quitting (issue 10, row 67) run from the start, as a player reaches them.
+	// Back navigation and quitting run from the start, as a player reaches them.
 	public class NavigationJobTests
 	{
 		const string Bottom = "MenuUI/MenuBtnUI/Camera/Panel/BottomAnchor/";

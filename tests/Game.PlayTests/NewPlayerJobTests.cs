@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// The first-launch jobs (issue 9) run from the start, as a player reaches them.
+	// The first-launch jobs run from the start, as a player reaches them.
 	public class NewPlayerJobTests
 	{
 		const string Languages = "TermsUIPrefab/Camera/Panel/MiddleAnchor/GHLanguageSelection";
@@ -38,7 +38,7 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => GameObject.Find(NickName + "/BtnConfirm") != null, 300), "no nickname window:\n" + Shown(game));
 		}
 
-		// Row 2-4: the language chosen on the first run (Korean, from its row) is kept and its texts
+		// The language chosen on the first run (Korean, from its row) is kept and its texts
 		// shown, the terms are recorded as agreed, and the opening story plays to its end on its own
 		// before the tutorial greets the player.
 		[Fact]
@@ -53,7 +53,7 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => OpeningStory.instance != null, 300), "no opening story:\n" + Shown(game));
 			Assert.Equal("Korean", PlayerPrefs.GetString("Language"));
 			Assert.True(game.RunUntil(() => game.Screen().Contains("OpeningStory/OpeningText  \"(오프닝 스토리, 1부)\""), 300), Shown(game));
-			// Its end opens the first tip (TipImageWindow, issue 10 row 66).
+			// Its end opens the first tip (TipImageWindow).
 			Assert.True(game.RunUntil(() => game.Screen().Contains("TipImageWindow/TipText  \"화면을 터치하면 다음 팁을 볼 수 있습니다.\""), 3000), "no first tip:\n" + Shown(game));
 			Assert.True(game.RunUntil(() => !string.IsNullOrEmpty(Sentence()), 3000), "the opening story did not end:\n" + Shown(game));
 			Assert.Equal("어서 오세요, 헌터님! 시작하기 전에 이름을 알려 주세요.", Sentence());
@@ -63,7 +63,7 @@ namespace Game.Tests
 			Assert.DoesNotContain(game.Exceptions, e => e.Contains("SavePlayerPrefs"));
 		}, returning: false);
 
-		// Row 6: an empty name is refused before any request; a good one creates the account
+		// An empty name is refused before any request; a good one creates the account
 		// (ACCOUNT_CREATE, then the login), and the tutorial greets the player by that name.
 		[Fact]
 		public void CreateAccount_EmptyNameRefusedThenCreated() => GameSession.Run(game =>
@@ -87,7 +87,7 @@ namespace Game.Tests
 			Assert.DoesNotContain(game.Exceptions, e => e.Contains("RefreshFriendAlarm") || e.Contains("RefreshMenuGarudianAlarm"));
 		}, returning: false);
 
-		// Row 7: at the skip question the player skips the tutorial: it is reported as ended
+		// At the skip question the player skips the tutorial: it is reported as ended
 		// (SET_TUTORIAL_PROGRESS), its item 500041 is deleted (DELETE_ITEM) and the tutorial closes.
 		[Fact]
 		public void Tutorial_SkipEndsItAndDeletesItsItem() => GameSession.Run(game =>
@@ -114,7 +114,7 @@ namespace Game.Tests
 			Assert.False(GHGlobal.instance.IshaveItem(500041));
 		}, returning: false);
 
-		// Row 7, resumed (a returning player whose tutorial stopped at its skip question): the start
+		// The tutorial resumed (a returning player whose tutorial stopped at its skip question): the start
 		// offers to go on, the castle and the menu scene come up without a throw; going on greets the
 		// player by name, then leads from the menu to the first stage by its steps (a tap on the
 		// tutorial's box passes the touch to the button it points at) and speaks in the battle.
@@ -179,7 +179,7 @@ namespace Game.Tests
 			return TutorialProcess.instance.delegeteCollidBox.enabled;
 		}
 
-		// Row 2, later from the options (returning player): picking the language in use sends
+		// The language, later from the options (returning player): picking the language in use sends
 		// nothing; another is sent (SET_LANGUAGE) and shown. The info tab's community button opens
 		// the page of each of the six languages (the code table's "공식카페" row of its language code).
 		[Fact]

@@ -5,7 +5,7 @@ using static Server.MsgStruct;
 
 namespace Game.Tests
 {
-	// The shop jobs from the main menu (issue 14): the boss-raid random shop and point shop, the
+	// The shop jobs from the main menu: the boss-raid random shop and point shop, the
 	// package offers and the cash shop.
 	public class ShopJobTests
 	{

@@ -1,5 +1,5 @@
-// The start (issue 7): the README's start, for a returning player, through the host's frame loop and
-// the server stand-in, to the main menu; a broken connection reconnecting (job 5).
+// The start: the README's start, for a returning player, through the host's frame loop and
+// the server stand-in, to the main menu; a broken connection reconnecting.
 using Xunit;
 
 namespace Game.Tests

@@ -233,7 +233,7 @@ namespace Game.Tests
 			UnityEngine.Object.DestroyImmediate(localization);
 		}
 
-		// Issue 50: each language the choice offers besides English has a text asset (assets/<language>.txt,
+		// Each language the choice offers besides English has a text asset (assets/<language>.txt,
 		// as Localization loads it) that holds every key of English.txt.
 		[Fact]
 		public void LanguageTexts_HoldEveryKeyOfTheEnglishOne()
@@ -256,7 +256,7 @@ namespace Game.Tests
 			UnityEngine.Object.DestroyImmediate(localization.gameObject);
 		}
 
-		// Issue 10 row 65: a rise of the top level from a multiple of 5 above 9 asks for a review
+		// A rise of the top level from a multiple of 5 above 9 asks for a review
 		// (shown at the next non-stage scene); other rises, or an answered prompt, do not.
 		[Theory]
 		[InlineData(10, 11, false, true)]
@@ -277,7 +277,7 @@ namespace Game.Tests
 			Assert.Equal(to, global.userInfo.MaxLevel);
 		}
 
-		// Issue 10 row 67: back closes the newest window still open, passing over those already
+		// Back closes the newest window still open, passing over those already
 		// closed; with none open it reports false (the menu then asks whether to quit).
 		[Fact]
 		public void UICloserStack_ClosesTheNewestOpenWindow()
