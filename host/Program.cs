@@ -61,7 +61,7 @@ namespace Host
 		}
 
 		// Points the settings at this machine and loads the assemblies; a new player starts with an
-		// empty settings folder, a returning one with the saved PlayerPrefs of 1.7.
+		// empty settings folder, a returning one with the PlayerPrefs saved after the first launch.
 		public static void Configure(string assets, string settings, string loginServer, bool newPlayer)
 		{
 			Engine.AssetsPath = assets;
@@ -93,8 +93,7 @@ namespace Host
 			return Directory.GetCurrentDirectory();
 		}
 
-		// What a player who has been through the first launch has saved (architecture.md 1.7, 3);
-		// what is saved already stays.
+		// What a player who has been through the first launch has saved; what is saved already stays.
 		static void PresetReturningPlayer()
 		{
 			if (!PlayerPrefs.HasKey("HspAgreeTerms"))

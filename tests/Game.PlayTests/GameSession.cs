@@ -204,7 +204,7 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// The main menu is reached (architecture.md 1.7): the castle is ready, the login data is
+		/// The main menu is reached: the castle is ready, the login data is
 		/// in and the game server socket is ready.
 		/// </summary>
 		public static bool InMainMenu
