@@ -210,7 +210,7 @@ namespace Game.Tests
 			}
 			Assert.Contains(MyGuardianList + "ItemInfo/AwakeningGroup/BtnAwakening", game.Screen());
 			Awaken("Max HP up");
-			// The window's first opening (its prefab saved hidden) throws no more (AwakeningReady.OnDisable).
+			// The window's first opening (its prefab saved hidden) throws nothing (AwakeningReady.OnDisable).
 			Assert.DoesNotContain("Exception:", log.Text);
 			Assert.Equal(1, goblin.awakeLev);
 			Assert.Equal(guardians - 1, game.Server.Account.guardians.Count);

@@ -64,7 +64,7 @@ namespace Game.Tests
 			Assert.Contains(Open(game, "LuckyBoxItem1", guardians).cid, new[] { 800001, 800002, 800003 });
 			Assert.Equal(crystals - 30, account.crystal + account.crystalFree);
 			Assert.Equal(crystals - 30, GHGlobal.instance.UserCrystal);
-			// The window's first opening (its prefab saved hidden) throws no more.
+			// The window's first opening (its prefab saved hidden) throws nothing.
 			Assert.DoesNotContain("Exception:", log.Text);
 			game.Click(Window + "ButtonConfirm");
 			game.Wait(60);
