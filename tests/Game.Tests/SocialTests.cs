@@ -105,7 +105,7 @@ namespace Game.Tests
 		[InlineData(REWARD_TYPE.eREWARD_MEDAL, MailUI.MailTapType.Medal)]
 		[InlineData(REWARD_TYPE.eREWARD_TICKET_GUARDIAN, MailUI.MailTapType.SummonTicket)]
 		[InlineData(REWARD_TYPE.eREWARD_ITEM, MailUI.MailTapType.Other)]
-		[InlineData((REWARD_TYPE)(-1), MailUI.MailTapType.Other)]
+		[InlineData(REWARD_TYPE.eREWARD_NONE, MailUI.MailTapType.Other)]
 		public void GetRewardMailFilterType_PutsEachMailInItsAttachmentsTab(REWARD_TYPE reward, MailUI.MailTapType tab)
 		{
 			if (GlobalData.instance == null)
