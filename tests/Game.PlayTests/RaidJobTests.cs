@@ -278,9 +278,9 @@ namespace Game.Tests
 		public void BossRaid_ResultMailShowsTheFinderAndTheJoiners() => GameSession.Run(game =>
 		{
 			game.Server.Account.mails.Clear();
-			game.Server.Account.mails.Add(new GameServer.Mail { eid = 405, type = 8, rewardType = -1, sendTime = DateTime.Now.AddHours(-1),
+			game.Server.Account.mails.Add(new GameServer.Mail { eid = 405, type = (short)eMAIL_TYPE.eMAIL_TYPE_BOSS_RAID_MAIN, rewardType = (int)REWARD_TYPE.eREWARD_NONE, sendTime = DateTime.Now.AddHours(-1),
 				text = "1&20000&2&9002&Bram&12000&4368&9001&Aria&8000&65536" });
-			game.Server.Account.mails.Add(new GameServer.Mail { eid = 406, type = 22, rewardType = -1, sendTime = DateTime.Now.AddHours(-2),
+			game.Server.Account.mails.Add(new GameServer.Mail { eid = 406, type = (short)eMAIL_TYPE.eMAIL_TYPE_GUILD_BOSS_RAID_MAIN, rewardType = (int)REWARD_TYPE.eREWARD_NONE, sendTime = DateTime.Now.AddHours(-2),
 				text = "1&20000&1&9001&Aria&8000&65536" });
 			game.ReachMainMenu();
 			game.Click("MenuUI/MenuBtnUI/Camera/Panel/TopRightAnchor/BtnMail");
