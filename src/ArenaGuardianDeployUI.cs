@@ -99,10 +99,10 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 		// The cost is checked as if the clicked guardian were already placed, by appending its eid
 		// to a copy of the current slots. Passing 0 checks only the current line-up, which is what
 		// IsDeployableGuardianDeck does.
-		long[] array = new long[preDeployedGuardianEids.Length + 1];
-		System.Array.Copy(preDeployedGuardianEids, 0, array, 0, preDeployedGuardianEids.Length);
-		array[array.Length - 1] = clickedEid;
-		int sumCost = GHGlobal.GetSumCost(array);
+		long[] candidateEids = new long[preDeployedGuardianEids.Length + 1];
+		System.Array.Copy(preDeployedGuardianEids, 0, candidateEids, 0, preDeployedGuardianEids.Length);
+		candidateEids[candidateEids.Length - 1] = clickedEid;
+		int sumCost = GHGlobal.GetSumCost(candidateEids);
 		int leagueCost = GHGlobal.GetLeagueCost();
 		return sumCost <= leagueCost;
 	}
@@ -119,16 +119,16 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 		// cannot appear in both halves. The clicked guardian's own entry is skipped.
 		if (currentMode == ArenaGuardianManagingUI.RefreshType.RaidMainDeck || currentMode == ArenaGuardianManagingUI.RefreshType.RaidSubDeck)
 		{
-			bool flag = false;
+			bool isSameGuardian = false;
 			for (int i = 0; i < currentRaidDeck.guardians.Count; i++)
 			{
 				if (currentRaidDeck.guardians[i].eid != clickedGuardianInfo.itemUID)
 				{
-					GuardianInfo byUID = GHGlobal.instance.guardianInfoMap.GetByUID(currentRaidDeck.guardians[i].eid);
-					if (byUID != null)
+					GuardianInfo deckGuardianInfo = GHGlobal.instance.guardianInfoMap.GetByUID(currentRaidDeck.guardians[i].eid);
+					if (deckGuardianInfo != null)
 					{
-						flag = GuardianBox.IsSameGuardianCheckForDeck(byUID.guardianID, clickedGuardianInfo.guardianID);
-						if (flag)
+						isSameGuardian = GuardianBox.IsSameGuardianCheckForDeck(deckGuardianInfo.guardianID, clickedGuardianInfo.guardianID);
+						if (isSameGuardian)
 						{
 							return "동일가디언배치시_교체문구";
 						}
@@ -137,42 +137,42 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 			}
 		}
 		// Only slots whose guardian still resolves to a GuardianInfo with a monsterAttribute are
-		// compared. Empty and stale eids are ignored, so the byUID3 lookup below finds a valid
+		// compared. Empty and stale eids are ignored, so the deployedGuardianInfo lookup below finds a valid
 		// entry.
-		System.Collections.Generic.List<long> list = new System.Collections.Generic.List<long>(preDeployedGuardianEids.Length);
+		System.Collections.Generic.List<long> deployedEids = new System.Collections.Generic.List<long>(preDeployedGuardianEids.Length);
 		for (int j = 0; j < preDeployedGuardianEids.Length; j++)
 		{
-			long num = preDeployedGuardianEids[j];
-			if (num == 0L)
+			long slotEid = preDeployedGuardianEids[j];
+			if (slotEid == 0L)
 			{
 				continue;
 			}
-			GuardianInfo byUID2 = GHGlobal.instance.guardianInfoMap.GetByUID(num);
-			if (byUID2 != null && byUID2.monsterAttribute != null)
+			GuardianInfo slotGuardianInfo = GHGlobal.instance.guardianInfoMap.GetByUID(slotEid);
+			if (slotGuardianInfo != null && slotGuardianInfo.monsterAttribute != null)
 			{
-				list.Add(num);
+				deployedEids.Add(slotEid);
 			}
 		}
 		int id = clickedGuardianInfo.monsterAttribute.Id;
-		for (int k = 0; k < list.Count; k++)
+		for (int k = 0; k < deployedEids.Count; k++)
 		{
-			long num2 = list[k];
+			long deployedEid = deployedEids[k];
 			// A guardian that is already placed is unmarked by ClickDeployableGuardianUI before it
 			// gets here, so reaching this branch means the selection state is out of sync.
-			if (num2 == clickedEid)
+			if (deployedEid == clickedEid)
 			{
 				UnityEngine.Debug.LogError("로직 에러, 이미 배치되어 있는가디언은 해제되어야 한다.");
 				return "가디언_이미배치됨";
 			}
-			GuardianInfo byUID3 = GHGlobal.instance.guardianInfoMap.GetByUID(num2);
+			GuardianInfo deployedGuardianInfo = GHGlobal.instance.guardianInfoMap.GetByUID(deployedEid);
 			// Two rules are checked: the same monster attribute id is refused with the replace
 			// message, and a guardian related by IsSameGuardianCheckForDeck is refused as already
 			// placed.
-			if (byUID3.monsterAttribute.Id == id)
+			if (deployedGuardianInfo.monsterAttribute.Id == id)
 			{
 				return "동일가디언배치시_교체문구";
 			}
-			if (GuardianBox.IsSameGuardianCheckForDeck(byUID3.guardianID, clickedGuardianInfo.guardianID))
+			if (GuardianBox.IsSameGuardianCheckForDeck(deployedGuardianInfo.guardianID, clickedGuardianInfo.guardianID))
 			{
 				return "가디언_이미배치됨";
 			}
@@ -194,17 +194,17 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 	private void ClickDeployableGuardianUI(GuardianInfo clickedGuardianInfo)
 	{
 		long itemUID = clickedGuardianInfo.itemUID;
-		bool flag = true;
+		bool accepted = true;
 		if (selectMarkMap.ContainsKey(clickedGuardianInfo))
 		{
 			RemoveSelectMark(clickedGuardianInfo);
 		}
 		else
 		{
-			string text = IsDeployableGuardian(clickedGuardianInfo, itemUID);
-			if (string.IsNullOrEmpty(text))
+			string rejectReason = IsDeployableGuardian(clickedGuardianInfo, itemUID);
+			if (string.IsNullOrEmpty(rejectReason))
 			{
-				int num = -1;
+				int slotIndex = -1;
 				// The guardian takes the first empty slot, not the end of the line-up. For
 				// example, slots [a,0,c,0,0] put the new guardian at index 1.
 				if (preDeployedGuardianEids.Length > 0)
@@ -214,27 +214,27 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 						if (preDeployedGuardianEids[i] == 0L)
 						{
 							preDeployedGuardianEids[i] = clickedGuardianInfo.itemUID;
-							num = i;
+							slotIndex = i;
 							break;
 						}
 					}
 				}
-				if (num != -1)
+				if (slotIndex != -1)
 				{
-					if (deployedGuardianBoxes[num] != null)
+					if (deployedGuardianBoxes[slotIndex] != null)
 					{
-						ShowSelectEffect(deployedGuardianBoxes[num].parentTr);
+						ShowSelectEffect(deployedGuardianBoxes[slotIndex].parentTr);
 					}
-					AddSelectMark(num, clickedGuardianInfo);
+					AddSelectMark(slotIndex, clickedGuardianInfo);
 				}
 			}
 			else
 			{
-				flag = false;
-				GHSingleton<ShortTimeMessageGuardianOverLap, ShortTimeMessageGuardianOverLapAttribute>.instance.Init(GetLoc.Get(text), new Vector3(206f, -155f, 0f), 2f, 80f, ShortTimeMessageGuardianOverLap.BalloonDirection.RightDown);
+				accepted = false;
+				GHSingleton<ShortTimeMessageGuardianOverLap, ShortTimeMessageGuardianOverLapAttribute>.instance.Init(GetLoc.Get(rejectReason), new Vector3(206f, -155f, 0f), 2f, 80f, ShortTimeMessageGuardianOverLap.BalloonDirection.RightDown);
 			}
 		}
-		if (flag)
+		if (accepted)
 		{
 			RefreshDeployedGuardianBox();
 			GHSingleton<ShortTimeMessageGuardianOverLap, ShortTimeMessageGuardianOverLapAttribute>.instance.Close();
@@ -357,38 +357,38 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 	{
 		if (currentMode != ArenaGuardianManagingUI.RefreshType.RaidMainDeck && currentMode != ArenaGuardianManagingUI.RefreshType.RaidSubDeck)
 		{
-			int num = 0;
+			int totalCost = 0;
 			for (int i = 0; i < preDeployedGuardianEids.Length; i++)
 			{
-				long num2 = preDeployedGuardianEids[i];
-				if (num2 != 0L)
+				long guardianEid = preDeployedGuardianEids[i];
+				if (guardianEid != 0L)
 				{
-					GuardianInfo byUID = GHGlobal.instance.guardianInfoMap.GetByUID(num2);
-					if (byUID != null)
+					GuardianInfo guardianInfo = GHGlobal.instance.guardianInfoMap.GetByUID(guardianEid);
+					if (guardianInfo != null)
 					{
-						num = ((currentMode != ArenaGuardianManagingUI.RefreshType.Crusader) ? (num + byUID.monsterAttribute.NeedPopulation) : (num + 1));
+						totalCost = ((currentMode != ArenaGuardianManagingUI.RefreshType.Crusader) ? (totalCost + guardianInfo.monsterAttribute.NeedPopulation) : (totalCost + 1));
 					}
 				}
 			}
 			int leagueCost = GlobalData.instance.costAttributeMap[GHGlobal.instance.userInfo.MaxLevel].LeagueCost;
 			if (currentMode == ArenaGuardianManagingUI.RefreshType.Crusader)
 			{
-				if (num > 20)
+				if (totalCost > 20)
 				{
-					cost.text = $"[ff0000]{num} / {20}[-]";
+					cost.text = $"[ff0000]{totalCost} / {20}[-]";
 				}
 				else
 				{
-					cost.text = $"{num} / {20}";
+					cost.text = $"{totalCost} / {20}";
 				}
 			}
-			else if (num > leagueCost)
+			else if (totalCost > leagueCost)
 			{
-				cost.text = $"[ff0000]{num} / {leagueCost}[-]";
+				cost.text = $"[ff0000]{totalCost} / {leagueCost}[-]";
 			}
 			else
 			{
-				cost.text = $"{num} / {leagueCost}";
+				cost.text = $"{totalCost} / {leagueCost}";
 			}
 		}
 	}
@@ -1065,10 +1065,10 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 
 	private void MessageConfirm()
 	{
-		string text = IsDeployableGuardianDeck();
-		if (!string.IsNullOrEmpty(text))
+		string rejectReason = IsDeployableGuardianDeck();
+		if (!string.IsNullOrEmpty(rejectReason))
 		{
-			GHSingleton<ShortTimeMessageGuardianOverLap, ShortTimeMessageGuardianOverLapAttribute>.instance.Init(GetLoc.Get(text), new Vector3(206f, -155f, 0f), 2f, 80f, ShortTimeMessageGuardianOverLap.BalloonDirection.RightDown);
+			GHSingleton<ShortTimeMessageGuardianOverLap, ShortTimeMessageGuardianOverLapAttribute>.instance.Init(GetLoc.Get(rejectReason), new Vector3(206f, -155f, 0f), 2f, 80f, ShortTimeMessageGuardianOverLap.BalloonDirection.RightDown);
 			return;
 		}
 		// Confirming completes the listed tutorial steps before the line-up is sent.
@@ -1094,10 +1094,10 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 		// tutorial steps. Crusader can always be closed.
 		if (currentMode != ArenaGuardianManagingUI.RefreshType.Crusader)
 		{
-			string text = IsDeployableGuardianDeck();
-			if (!string.IsNullOrEmpty(text))
+			string rejectReason = IsDeployableGuardianDeck();
+			if (!string.IsNullOrEmpty(rejectReason))
 			{
-				GHSingleton<ShortTimeMessageGuardianOverLap, ShortTimeMessageGuardianOverLapAttribute>.instance.Init(GetLoc.Get(text), new Vector3(206f, -155f, 0f), 2f, 80f, ShortTimeMessageGuardianOverLap.BalloonDirection.RightDown);
+				GHSingleton<ShortTimeMessageGuardianOverLap, ShortTimeMessageGuardianOverLapAttribute>.instance.Init(GetLoc.Get(rejectReason), new Vector3(206f, -155f, 0f), 2f, 80f, ShortTimeMessageGuardianOverLap.BalloonDirection.RightDown);
 				return;
 			}
 			if ((bool)TutorialProcess.instance && (TutorialProcess.instance.currentStep.Index == 20900 || TutorialProcess.instance.currentStep.Index == 21250 || TutorialProcess.instance.currentStep.Index == 30800))
