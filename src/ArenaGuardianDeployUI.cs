@@ -420,10 +420,10 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 		case ArenaGuardianManagingUI.RefreshType.Defender:
 		{
 			preDeployedGuardianEids = new long[5];
-			for (int num2 = 0; num2 < 5; num2++)
+			for (int slotIndex = 0; slotIndex < 5; slotIndex++)
 			{
-				long arenaGuardianUID = GHGlobal.instance.userInfo.GetArenaGuardianUID(num2);
-				preDeployedGuardianEids[num2] = arenaGuardianUID;
+				long arenaGuardianUID = GHGlobal.instance.userInfo.GetArenaGuardianUID(slotIndex);
+				preDeployedGuardianEids[slotIndex] = arenaGuardianUID;
 			}
 			break;
 		}
@@ -459,8 +459,8 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 			{
 				if (currentRaidDeck.guardians.Count > k + 4)
 				{
-					long eid2 = currentRaidDeck.guardians[k + 4].eid;
-					preDeployedGuardianEids[k] = eid2;
+					long eid = currentRaidDeck.guardians[k + 4].eid;
+					preDeployedGuardianEids[k] = eid;
 				}
 			}
 			break;
@@ -472,55 +472,55 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 		}
 		// The loaded eids go through ValidateCheckGuardianEid as a List, and the array is rebuilt
 		// from the result.
-		System.Collections.Generic.List<long> list = new System.Collections.Generic.List<long>(preDeployedGuardianEids);
-		GHGlobal.instance.ValidateCheckGuardianEid(list);
-		preDeployedGuardianEids = list.ToArray();
-		float num3 = -360f;
-		float x = 230f;
+		System.Collections.Generic.List<long> guardianEids = new System.Collections.Generic.List<long>(preDeployedGuardianEids);
+		GHGlobal.instance.ValidateCheckGuardianEid(guardianEids);
+		preDeployedGuardianEids = guardianEids.ToArray();
+		float firstSlotX = -360f;
+		float backgroundWidth = 230f;
 		int lineWidth = 200;
-		bool flag = true;
-		string text = GetLoc.Get("아레나 방어가디언 설명");
-		int num4 = 0;
+		bool showFifthSlot = true;
+		string explanationText = GetLoc.Get("아레나 방어가디언 설명");
+		int slotCount = 0;
 		switch (currentMode)
 		{
 		case ArenaGuardianManagingUI.RefreshType.Defender:
-			deployedGuardianBoxes[4].parentTr.gameObject.SetActive(flag);
-			num4 = 5;
-			explanation.text = text;
+			deployedGuardianBoxes[4].parentTr.gameObject.SetActive(showFifthSlot);
+			slotCount = 5;
+			explanation.text = explanationText;
 			break;
 		case ArenaGuardianManagingUI.RefreshType.Attacker:
-			text = GetLoc.Get("아레나 공격가디언 설명");
-			deployedGuardianBoxes[4].parentTr.gameObject.SetActive(flag);
-			num4 = 5;
-			explanation.text = text;
+			explanationText = GetLoc.Get("아레나 공격가디언 설명");
+			deployedGuardianBoxes[4].parentTr.gameObject.SetActive(showFifthSlot);
+			slotCount = 5;
+			explanation.text = explanationText;
 			break;
 		case ArenaGuardianManagingUI.RefreshType.RaidMainDeck:
 		case ArenaGuardianManagingUI.RefreshType.RaidSubDeck:
-			num4 = 4;
+			slotCount = 4;
 			lineWidth = 300;
-			x = 330f;
+			backgroundWidth = 330f;
 			break;
 		}
 		// The slot boxes are laid out 100 units apart, starting at x = -360. For example, slot 4
 		// sits at x = 40. Select effects left from the previous opening are removed here. Crusader
-		// has num4 = 0, so it is skipped.
-		for (int l = 0; l < num4; l++)
+		// has slotCount = 0, so it is skipped.
+		for (int l = 0; l < slotCount; l++)
 		{
-			deployedGuardianBoxes[l].parentTr.localPosition = new Vector3(num3 + (float)(l * 100), 0f, -50f);
+			deployedGuardianBoxes[l].parentTr.localPosition = new Vector3(firstSlotX + (float)(l * 100), 0f, -50f);
 			Transform transform = deployedGuardianBoxes[l].parentTr.Find(selectEffectName);
 			if (transform != null)
 			{
 				GameObject.Destroy(transform.gameObject);
 			}
 		}
-		explanationBackground.localScale = new Vector3(x, 90f, 1f);
+		explanationBackground.localScale = new Vector3(backgroundWidth, 90f, 1f);
 		explanation.lineWidth = lineWidth;
 	}
 
 	private void InitPrefab_ContentsDivision()
 	{
-		string empty = string.Empty;
-		int num = 0;
+		string listName = string.Empty;
+		int slotCount = 0;
 		objectColosseumDeployedList = base.transform.Find("DeployedList_Colosseum").gameObject;
 		objectRaidDeployedList = base.transform.Find("DeployedList_Raid").gameObject;
 		objectDeployedList = base.transform.Find("DeployedList").gameObject;
@@ -530,16 +530,16 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 		{
 		case ArenaGuardianManagingUI.RefreshType.Attacker:
 		case ArenaGuardianManagingUI.RefreshType.Defender:
-			empty = "DeployedList";
-			num = 5;
+			listName = "DeployedList";
+			slotCount = 5;
 			objectDeployedList.SetActive(value: true);
 			objectRaidDeployedList.SetActive(value: false);
 			objectColosseumDeployedList.SetActive(value: false);
 			break;
 		case ArenaGuardianManagingUI.RefreshType.RaidMainDeck:
 		case ArenaGuardianManagingUI.RefreshType.RaidSubDeck:
-			empty = "DeployedList_Raid";
-			num = 4;
+			listName = "DeployedList_Raid";
+			slotCount = 4;
 			objectDeployedList.SetActive(value: false);
 			objectRaidDeployedList.SetActive(value: true);
 			objectColosseumDeployedList.SetActive(value: false);
@@ -555,24 +555,24 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 			}
 			break;
 		case ArenaGuardianManagingUI.RefreshType.Crusader:
-			empty = "DeployedList_Colosseum";
-			num = 20;
+			listName = "DeployedList_Colosseum";
+			slotCount = 20;
 			objectDeployedList.SetActive(value: false);
 			objectRaidDeployedList.SetActive(value: false);
 			objectColosseumDeployedList.SetActive(value: true);
 			break;
 		}
-		explanationBackground = base.transform.Find($"{empty}/InfoGroup/Background");
-		explanation = base.transform.Find($"{empty}/InfoGroup/LabelGroup/_Explanation").GetComponent<UILabel>();
+		explanationBackground = base.transform.Find($"{listName}/InfoGroup/Background");
+		explanation = base.transform.Find($"{listName}/InfoGroup/LabelGroup/_Explanation").GetComponent<UILabel>();
 		// The array is always reallocated here, so the null check below always passes, and the
 		// slot boxes are rebuilt from the active list on every opening.
-		deployedGuardianBoxes = new GaurdianBoxSetting[num];
+		deployedGuardianBoxes = new GaurdianBoxSetting[slotCount];
 		if (deployedGuardianBoxes[0] == null)
 		{
 			for (int i = 0; i < deployedGuardianBoxes.Length; i++)
 			{
 				deployedGuardianBoxes[i] = new GaurdianBoxSetting();
-				deployedGuardianBoxes[i].SetParentTr(base.transform.Find($"{empty}/SelecetedGroup/SelectedGuardianIcon{i}"));
+				deployedGuardianBoxes[i].SetParentTr(base.transform.Find($"{listName}/SelecetedGroup/SelectedGuardianIcon{i}"));
 				deployedGuardianBoxes[i].SetChildTr();
 				deployedGuardianBoxes[i].onClickFn = MessageDeployedBox;
 			}
@@ -633,8 +633,8 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 		{
 			long itemUID = guardianBox_General.m_GuardianInfo.itemUID;
 			int deployedIndex = GetDeployedIndex(itemUID);
-			long num = 0L;
-			GaurdianBoxSetting.RefreshGuardianBox(deployedGuardianBoxes, num, deployedIndex, useSelfPanel: false);
+			long emptyEid = 0L;
+			GaurdianBoxSetting.RefreshGuardianBox(deployedGuardianBoxes, emptyEid, deployedIndex, useSelfPanel: false);
 			RemoveSelectMark(guardianBox_General.m_GuardianInfo);
 			RefreshCostUI();
 		}
@@ -697,8 +697,8 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 		boxInfo.IsScroll = true;
 		boxInfo.cbOnClickFn = OnClickDeployableBox;
 		boxInfo.IsOnBecame = true;
-		int num;
-		for (int i = 0; i < sortedGuardianList.Count; i = num)
+		int nextIndex;
+		for (int i = 0; i < sortedGuardianList.Count; i = nextIndex)
 		{
 			GuardianInfo guardianInfo = sortedGuardianList[i];
 			boxInfo.ItemEID = guardianInfo.itemUID;
@@ -712,7 +712,7 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 			{
 				yield return null;
 			}
-			num = i + 1;
+			nextIndex = i + 1;
 		}
 		SetSelectedGuardian();
 		SortAndRearrange();
@@ -720,7 +720,7 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 
 	/// <summary>
 	/// Rebuilds the marks from the saved line-up. Raid modes read currentRaidDeck directly and skip
-	/// slots past the end of the deck. Crusader always starts with no marks, because num4 is fixed
+	/// slots past the end of the deck. Crusader always starts with no marks, because eid is fixed
 	/// at 0.
 	/// </summary>
 	private void SetSelectedGuardian()
@@ -736,15 +736,15 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 				{
 					selectMarks[k] = GetSelectMark(k);
 				}
-				long num3 = preDeployedGuardianEids[k];
-				if (num3 == 0L)
+				long eid = preDeployedGuardianEids[k];
+				if (eid == 0L)
 				{
 					RemoveSelectMarkSprite(selectMarks[k]);
 				}
 				else
 				{
-					GuardianInfo _guardian3 = GHGlobal.instance.guardianInfoMap.GetByUID(num3);
-					AddSelectMark(k, _guardian3);
+					GuardianInfo guardian = GHGlobal.instance.guardianInfoMap.GetByUID(eid);
+					AddSelectMark(k, guardian);
 				}
 			}
 			break;
@@ -757,15 +757,15 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 				{
 					selectMarks[m] = GetSelectMark(m);
 				}
-				long num5 = preDeployedGuardianEids[m];
-				if (num5 == 0L)
+				long eid = preDeployedGuardianEids[m];
+				if (eid == 0L)
 				{
 					RemoveSelectMarkSprite(selectMarks[m]);
 				}
 				else
 				{
-					GuardianInfo _guardian5 = GHGlobal.instance.guardianInfoMap.GetByUID(num5);
-					AddSelectMark(m, _guardian5);
+					GuardianInfo guardian = GHGlobal.instance.guardianInfoMap.GetByUID(eid);
+					AddSelectMark(m, guardian);
 				}
 			}
 			break;
@@ -782,14 +782,14 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 				{
 					continue;
 				}
-				long eid3 = currentRaidDeck.guardians[o].eid;
-				if (eid3 == 0L)
+				long eid = currentRaidDeck.guardians[o].eid;
+				if (eid == 0L)
 				{
 					RemoveSelectMarkSprite(selectMarks[o]);
 					continue;
 				}
-				GuardianInfo _guardian7 = GHGlobal.instance.guardianInfoMap.GetByUID(eid3);
-				AddSelectMark(o, _guardian7);
+				GuardianInfo guardian = GHGlobal.instance.guardianInfoMap.GetByUID(eid);
+				AddSelectMark(o, guardian);
 			}
 			break;
 		}
@@ -805,14 +805,14 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 				{
 					continue;
 				}
-				long eid2 = currentRaidDeck.guardians[l + 4].eid;
-				if (eid2 == 0L)
+				long eid = currentRaidDeck.guardians[l + 4].eid;
+				if (eid == 0L)
 				{
 					RemoveSelectMarkSprite(selectMarks[l]);
 					continue;
 				}
-				GuardianInfo _guardian6 = GHGlobal.instance.guardianInfoMap.GetByUID(eid2);
-				AddSelectMark(l, _guardian6);
+				GuardianInfo guardian = GHGlobal.instance.guardianInfoMap.GetByUID(eid);
+				AddSelectMark(l, guardian);
 			}
 			break;
 		}
@@ -824,15 +824,15 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 				{
 					selectMarks[j] = GetSelectMark(j);
 				}
-				long num4 = 0L;
-				if (num4 == 0L)
+				long eid = 0L;
+				if (eid == 0L)
 				{
 					RemoveSelectMarkSprite(selectMarks[j]);
 				}
 				else
 				{
-					GuardianInfo _guardian4 = GHGlobal.instance.guardianInfoMap.GetByUID(num4);
-					AddSelectMark(j, _guardian4);
+					GuardianInfo guardian = GHGlobal.instance.guardianInfoMap.GetByUID(eid);
+					AddSelectMark(j, guardian);
 				}
 			}
 			break;
@@ -848,15 +848,15 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 		}
 		// A mark is shown only if the guardian is currently in a slot. The guardian must also have
 		// a box in deployableBoxes, or the indexer throws.
-		bool flag = false;
+		bool isDeployed = false;
 		for (int j = 0; j < preDeployedGuardianEids.Length; j++)
 		{
 			if (preDeployedGuardianEids[j] == guardian.itemUID)
 			{
-				flag = true;
+				isDeployed = true;
 			}
 		}
-		if (flag)
+		if (isDeployed)
 		{
 			selectMarks[i].enabled = true;
 			selectMarks[i].transform.parent = deployableBoxes[guardian].transform;
@@ -878,11 +878,11 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 				break;
 			}
 		}
-		GuardianInfo byUID = GHGlobal.instance.guardianInfoMap.GetByUID(clickedGuardianInfo.itemUID);
-		if (selectMarkMap.ContainsKey(byUID))
+		GuardianInfo guardianInfo = GHGlobal.instance.guardianInfoMap.GetByUID(clickedGuardianInfo.itemUID);
+		if (selectMarkMap.ContainsKey(guardianInfo))
 		{
-			RemoveSelectMarkSprite(selectMarkMap[byUID]);
-			selectMarkMap.Remove(byUID);
+			RemoveSelectMarkSprite(selectMarkMap[guardianInfo]);
+			selectMarkMap.Remove(guardianInfo);
 		}
 	}
 
@@ -929,18 +929,18 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 		System.Collections.Generic.Dictionary<long, GuardianInfo>.ValueCollection.Enumerator enumerator = GHGlobal.instance.guardianInfoMap.GetEnumerator();
 		while (enumerator.MoveNext())
 		{
-			GuardianInfo current = enumerator.Current;
+			GuardianInfo guardianInfo = enumerator.Current;
 			bool flag = true;
 			// Evolution and Enchant kinds are never listed.
-			switch (current.monsterAttribute.MonsterKind)
+			switch (guardianInfo.monsterAttribute.MonsterKind)
 			{
 			case MonsterType.Evolution:
 			case MonsterType.Enchant:
 				continue;
 			}
-			if (DeployGuardianList(current) && flag)
+			if (DeployGuardianList(guardianInfo) && flag)
 			{
-				sortedGuardianList.Add(current);
+				sortedGuardianList.Add(guardianInfo);
 			}
 		}
 	}
@@ -1006,11 +1006,11 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 	/// </summary>
 	private Vector3 GetLocalPosition(int deployedCount)
 	{
-		int num = 96;
-		int num2 = 9;
-		int num3 = deployedCount % num2;
-		int num4 = deployedCount / num2;
-		return new Vector3(num * num3, -num * num4, 0f);
+		int cellSize = 96;
+		int columnCount = 9;
+		int column = deployedCount % columnCount;
+		int row = deployedCount / columnCount;
+		return new Vector3(cellSize * column, -cellSize * row, 0f);
 	}
 
 	/// <summary>
@@ -1020,21 +1020,21 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 	private void RefreshBoxPosition()
 	{
 		m_TopListDot.transform.localPosition = Vector3.zero;
-		int num = 0;
+		int visibleCount = 0;
 		for (int i = 0; i < sortedGuardianList.Count; i++)
 		{
-			GuardianInfo key = sortedGuardianList[i];
-			if (deployableBoxes.ContainsKey(key))
+			GuardianInfo guardianInfo = sortedGuardianList[i];
+			if (deployableBoxes.ContainsKey(guardianInfo))
 			{
-				GameObject gameObject = deployableBoxes[key].gameObject;
+				GameObject gameObject = deployableBoxes[guardianInfo].gameObject;
 				if (gameObject.activeInHierarchy)
 				{
-					gameObject.transform.localPosition = GetLocalPosition(num);
-					num++;
+					gameObject.transform.localPosition = GetLocalPosition(visibleCount);
+					visibleCount++;
 				}
 			}
 		}
-		m_BotListDot.transform.localPosition = GetLocalPosition(num);
+		m_BotListDot.transform.localPosition = GetLocalPosition(visibleCount);
 	}
 
 	public override void AllDestroyBox()
@@ -1155,7 +1155,7 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 		{
 		case ArenaGuardianManagingUI.RefreshType.Defender:
 		{
-			bool flag2 = false;
+			bool changed = false;
 			// The defence line-up is sent only when a slot differs from the stored one. The local
 			// match map is rebuilt only after the server responds.
 			for (int i = 0; i < 5; i++)
@@ -1163,21 +1163,21 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 				long arenaGuardianUID = GHGlobal.instance.userInfo.GetArenaGuardianUID(i);
 				if (preDeployedGuardianEids[i] != arenaGuardianUID)
 				{
-					flag2 = true;
+					changed = true;
 					break;
 				}
 			}
-			if (flag2)
+			if (changed)
 			{
 				ServerMessage.instance.SendGuardianConfigChangeRequest(preDeployedGuardianEids, Definition.Protocol.CGNETMESSAGE_RESULT_GUARDIAN_DEPLOY_MONSTER_ARENA, delegate
 				{
 					GHGlobal.instance.userInfo.myMatchGuardianInfoMap.Clear();
 					for (int j = 0; j < preDeployedGuardianEids.Length; j++)
 					{
-						long num3 = preDeployedGuardianEids[j];
-						if (num3 != 0L)
+						long eid = preDeployedGuardianEids[j];
+						if (eid != 0L)
 						{
-							GHGlobal.instance.userInfo.myMatchGuardianInfoMap[num3] = new MyMatchGuardianInfo(GHGlobal.instance.guardianInfoMap.GetByUID(preDeployedGuardianEids[j]), j);
+							GHGlobal.instance.userInfo.myMatchGuardianInfoMap[eid] = new MyMatchGuardianInfo(GHGlobal.instance.guardianInfoMap.GetByUID(preDeployedGuardianEids[j]), j);
 						}
 					}
 					CloseUI();
@@ -1188,21 +1188,21 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 		}
 		case ArenaGuardianManagingUI.RefreshType.Attacker:
 		{
-			bool flag = false;
+			bool changed = false;
 			ArenaGuardianDeckGroup deck = GHGlobal.ArenaGuardianDeckManager.deck;
 			for (int k = 0; k < 5; k++)
 			{
-				long num = deck.guardianEids[k];
-				if (preDeployedGuardianEids[k] != num)
+				long eid = deck.guardianEids[k];
+				if (preDeployedGuardianEids[k] != eid)
 				{
 					// The attack deck is saved locally only, and the screen closes right away.
 					deck.guardianEids.Clear();
 					deck.guardianEids.AddRange(preDeployedGuardianEids);
-					flag = true;
+					changed = true;
 					break;
 				}
 			}
-			if (flag)
+			if (changed)
 			{
 				GHGlobal.ArenaGuardianDeckManager.SaveLocalData();
 				return false;
@@ -1224,8 +1224,8 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 					currentRaidDeck.guardians[l].eid = 0L;
 					continue;
 				}
-				long eid2 = currentRaidDeck.guardians[l].eid;
-				if (preDeployedGuardianEids[l] != eid2)
+				long eid = currentRaidDeck.guardians[l].eid;
+				if (preDeployedGuardianEids[l] != eid)
 				{
 					currentRaidDeck.guardians[l].eid = preDeployedGuardianEids[l];
 				}
@@ -1260,8 +1260,8 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 			{
 				if (preDeployedGuardianEids[i] > 0)
 				{
-					GuardianInfo byUID = GHGlobal.instance.guardianInfoMap.GetByUID(preDeployedGuardianEids[i]);
-					m_guardianInfos.Add(byUID.itemUID, new CRUSADE_GUARDIAN(byUID, 0, 0, 100f));
+					GuardianInfo guardianInfo = GHGlobal.instance.guardianInfoMap.GetByUID(preDeployedGuardianEids[i]);
+					m_guardianInfos.Add(guardianInfo.itemUID, new CRUSADE_GUARDIAN(guardianInfo, 0, 0, 100f));
 				}
 			}
 			GHSingleton<CrusaderSelectConfirm, CrusaderSelectConfirmAttribute>.instance.Init();
