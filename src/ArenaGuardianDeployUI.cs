@@ -507,10 +507,10 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 		for (int l = 0; l < slotCount; l++)
 		{
 			deployedGuardianBoxes[l].parentTr.localPosition = new Vector3(firstSlotX + (float)(l * 100), 0f, -50f);
-			Transform transform = deployedGuardianBoxes[l].parentTr.Find(selectEffectName);
-			if (transform != null)
+			Transform selectEffect = deployedGuardianBoxes[l].parentTr.Find(selectEffectName);
+			if (selectEffect != null)
 			{
-				GameObject.Destroy(transform.gameObject);
+				GameObject.Destroy(selectEffect.gameObject);
 			}
 		}
 		explanationBackground.localScale = new Vector3(backgroundWidth, 90f, 1f);
@@ -588,16 +588,16 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 	{
 		if (m_TopLeft == null)
 		{
-			GameObject gameObject = new GameObject("TopLeft");
-			GameObject gameObject2 = new GameObject("BottomRight");
-			m_TopLeft = gameObject.GetComponent<Transform>();
-			m_BottomRight = gameObject2.GetComponent<Transform>();
+			GameObject topLeftObject = new GameObject("TopLeft");
+			GameObject bottomRightObject = new GameObject("BottomRight");
+			m_TopLeft = topLeftObject.GetComponent<Transform>();
+			m_BottomRight = bottomRightObject.GetComponent<Transform>();
 		}
 		m_TopLeft.parent = m_CameraInitPosTr;
 		m_BottomRight.parent = m_CameraInitPosTr;
-		BoxCollider component = m_CameraInitPosTr.GetComponent<BoxCollider>();
-		m_TopLeft.localPosition = new Vector3((0f - component.size.x) * 0.5f + component.center.x, component.size.y * 0.5f + component.center.y, component.center.z);
-		m_BottomRight.localPosition = new Vector3(component.size.x * 0.5f + component.center.x, (0f - component.size.y) * 0.5f + component.center.y, component.center.z);
+		BoxCollider boxCollider = m_CameraInitPosTr.GetComponent<BoxCollider>();
+		m_TopLeft.localPosition = new Vector3((0f - boxCollider.size.x) * 0.5f + boxCollider.center.x, boxCollider.size.y * 0.5f + boxCollider.center.y, boxCollider.center.z);
+		m_BottomRight.localPosition = new Vector3(boxCollider.size.x * 0.5f + boxCollider.center.x, (0f - boxCollider.size.y) * 0.5f + boxCollider.center.y, boxCollider.center.z);
 	}
 
 	private void InitPrefab()
@@ -628,14 +628,14 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 	/// </summary>
 	private void MessageDeployedBox(Boxinterface _boxInfo)
 	{
-		GuardianBox_General guardianBox_General = (GuardianBox_General)_boxInfo;
-		if (!(guardianBox_General == null) && guardianBox_General.m_GuardianInfo != null)
+		GuardianBox_General guardianBox = (GuardianBox_General)_boxInfo;
+		if (!(guardianBox == null) && guardianBox.m_GuardianInfo != null)
 		{
-			long itemUID = guardianBox_General.m_GuardianInfo.itemUID;
+			long itemUID = guardianBox.m_GuardianInfo.itemUID;
 			int deployedIndex = GetDeployedIndex(itemUID);
 			long emptyEid = 0L;
 			GaurdianBoxSetting.RefreshGuardianBox(deployedGuardianBoxes, emptyEid, deployedIndex, useSelfPanel: false);
-			RemoveSelectMark(guardianBox_General.m_GuardianInfo);
+			RemoveSelectMark(guardianBox.m_GuardianInfo);
 			RefreshCostUI();
 		}
 	}
@@ -654,14 +654,14 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 
 	private Transform CreateDot(Transform parentTransform)
 	{
-		GameObject obj = new GameObject("dot");
-		UISprite uISprite = obj.AddComponent<UISprite>();
-		uISprite.atlas = AtlasInfo.atlasMap["bigatlas"];
-		uISprite.spriteName = "dot";
-		obj.layer = parentTransform.gameObject.layer;
-		obj.transform.parent = parentTransform;
-		obj.transform.localScale = Vector3.one;
-		return obj.transform;
+		GameObject dot = new GameObject("dot");
+		UISprite sprite = dot.AddComponent<UISprite>();
+		sprite.atlas = AtlasInfo.atlasMap["bigatlas"];
+		sprite.spriteName = "dot";
+		dot.layer = parentTransform.gameObject.layer;
+		dot.transform.parent = parentTransform;
+		dot.transform.localScale = Vector3.one;
+		return dot.transform;
 	}
 
 	private void SetCamera()
@@ -671,12 +671,12 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 		m_uiViewport.sourceCamera = TG.FindParentCamera("Camera", base.transform);
 		m_ItemBoxUIAnchor.uiCamera = TG.FindParentCamera("Camera", base.transform);
 		m_uiDraggableCamera.transform.position = m_CameraInitPosTr.position;
-		UIDragCamera uIDragCamera = m_CameraInitPosTr.GetComponent<UIDragCamera>();
-		if (uIDragCamera == null)
+		UIDragCamera dragCamera = m_CameraInitPosTr.GetComponent<UIDragCamera>();
+		if (dragCamera == null)
 		{
-			uIDragCamera = m_CameraInitPosTr.gameObject.AddComponent<UIDragCamera>();
+			dragCamera = m_CameraInitPosTr.gameObject.AddComponent<UIDragCamera>();
 		}
-		uIDragCamera.draggableCamera = m_uiDraggableCamera;
+		dragCamera.draggableCamera = m_uiDraggableCamera;
 	}
 
 	private void OnClickDeployableBox(Boxinterface ibox)
@@ -702,10 +702,10 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 		{
 			GuardianInfo guardianInfo = sortedGuardianList[i];
 			boxInfo.ItemEID = guardianInfo.itemUID;
-			GameObject gameObject = GHGlobal.instance.CreateGuardianBoxGeneral(m_ItemListParent, boxInfo);
-			gameObject.GetComponentInChildren<UIDragCamera>().draggableCamera = m_uiDraggableCamera;
-			gameObject.transform.localPosition = GetLocalPosition(deployedCount);
-			deployableBoxes.Add(guardianInfo, gameObject);
+			GameObject box = GHGlobal.instance.CreateGuardianBoxGeneral(m_ItemListParent, boxInfo);
+			box.GetComponentInChildren<UIDragCamera>().draggableCamera = m_uiDraggableCamera;
+			box.transform.localPosition = GetLocalPosition(deployedCount);
+			deployableBoxes.Add(guardianInfo, box);
 			deployedCount++;
 			// Yields one frame after every 36 boxes (4 rows of 9) to spread instantiation cost.
 			if (deployedCount % 36 == 0)
@@ -901,21 +901,21 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 	{
 		// Marks are found by the name "SelectMark<index>" and created only when missing, so
 		// reopening reuses existing ones.
-		string text = "SelectMark" + selectMarkIndex;
-		Transform transform = m_ItemListParent.Find(text);
-		if (transform == null)
+		string markName = "SelectMark" + selectMarkIndex;
+		Transform markTransform = m_ItemListParent.Find(markName);
+		if (markTransform == null)
 		{
-			GameObject gameObject = TG.Instantiate(m_SelectBox, true);
-			gameObject.name = text;
-			transform = gameObject.transform;
-			gameObject.layer = m_ItemListParent.gameObject.layer;
-			gameObject.SetActive(value: true);
-			Vector3 localScale = gameObject.transform.localScale;
-			gameObject.transform.parent = m_ItemListParent;
-			gameObject.transform.localScale = localScale;
-			gameObject.transform.localPosition = Vector3.zero;
+			GameObject mark = TG.Instantiate(m_SelectBox, true);
+			mark.name = markName;
+			markTransform = mark.transform;
+			mark.layer = m_ItemListParent.gameObject.layer;
+			mark.SetActive(value: true);
+			Vector3 localScale = mark.transform.localScale;
+			mark.transform.parent = m_ItemListParent;
+			mark.transform.localScale = localScale;
+			mark.transform.localPosition = Vector3.zero;
 		}
-		return transform.GetComponent<UISprite>();
+		return markTransform.GetComponent<UISprite>();
 	}
 
 	private void MessageShowSortingButton()
@@ -1026,10 +1026,10 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 			GuardianInfo guardianInfo = sortedGuardianList[i];
 			if (deployableBoxes.ContainsKey(guardianInfo))
 			{
-				GameObject gameObject = deployableBoxes[guardianInfo].gameObject;
-				if (gameObject.activeInHierarchy)
+				GameObject box = deployableBoxes[guardianInfo].gameObject;
+				if (box.activeInHierarchy)
 				{
-					gameObject.transform.localPosition = GetLocalPosition(visibleCount);
+					box.transform.localPosition = GetLocalPosition(visibleCount);
 					visibleCount++;
 				}
 			}
@@ -1340,12 +1340,12 @@ public class ArenaGuardianDeployUI : GHSingleton<ArenaGuardianDeployUI, ArenaGua
 
 	public static GameObject ShowSelectEffect(Transform _parentTransform)
 	{
-		GameObject gameObject = (GameObject)BundleManager.InstantiateObject(selectEffectName);
-		gameObject.layer = _parentTransform.gameObject.layer;
-		gameObject.transform.parent = _parentTransform;
-		gameObject.transform.localPosition = new Vector3(0f, 0f, -5f);
-		NGUITools.SetLayer(gameObject, _parentTransform.gameObject.layer);
-		return gameObject;
+		GameObject effect = (GameObject)BundleManager.InstantiateObject(selectEffectName);
+		effect.layer = _parentTransform.gameObject.layer;
+		effect.transform.parent = _parentTransform;
+		effect.transform.localPosition = new Vector3(0f, 0f, -5f);
+		NGUITools.SetLayer(effect, _parentTransform.gameObject.layer);
+		return effect;
 	}
 
 	private void MessageChangeScending()
