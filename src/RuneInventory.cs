@@ -270,13 +270,13 @@ public class RuneInventory : GHSingleton<RuneInventory, RuneInventoryAttribute>
 		// The guardian is looked up by sendChangeRuneEquipInfo[0], the same static buffer that
 		// EquipRuneCB fills before sending. The result handler has no other record of which
 		// guardian or runes were requested.
-		GuardianInfo byUID = GHGlobal.instance.guardianInfoMap.GetByUID(RuneInventory.sendChangeRuneEquipInfo[0]);
-		if (byUID != null)
+		GuardianInfo guardian = GHGlobal.instance.guardianInfoMap.GetByUID(RuneInventory.sendChangeRuneEquipInfo[0]);
+		if (guardian != null)
 		{
-			byUID.runeEid1 = RuneInventory.sendChangeRuneEquipInfo[0];
-			byUID.runeEid2 = RuneInventory.sendChangeRuneEquipInfo[1];
-			byUID.runeEid3 = RuneInventory.sendChangeRuneEquipInfo[2];
-			byUID.runeEid4 = RuneInventory.sendChangeRuneEquipInfo[3];
+			guardian.runeEid1 = RuneInventory.sendChangeRuneEquipInfo[0];
+			guardian.runeEid2 = RuneInventory.sendChangeRuneEquipInfo[1];
+			guardian.runeEid3 = RuneInventory.sendChangeRuneEquipInfo[2];
+			guardian.runeEid4 = RuneInventory.sendChangeRuneEquipInfo[3];
 		}
 	}
 
@@ -287,13 +287,13 @@ public class RuneInventory : GHSingleton<RuneInventory, RuneInventoryAttribute>
 		// This reads the same static buffer as OnResultEqiupRune. The extract path in
 		// UseRuneHammer does not write to that buffer, so the values are whatever the last equip
 		// request left in it.
-		GuardianInfo byUID = GHGlobal.instance.guardianInfoMap.GetByUID(RuneInventory.sendChangeRuneEquipInfo[0]);
-		if (byUID != null)
+		GuardianInfo guardian = GHGlobal.instance.guardianInfoMap.GetByUID(RuneInventory.sendChangeRuneEquipInfo[0]);
+		if (guardian != null)
 		{
-			byUID.runeEid1 = RuneInventory.sendChangeRuneEquipInfo[0];
-			byUID.runeEid2 = RuneInventory.sendChangeRuneEquipInfo[1];
-			byUID.runeEid3 = RuneInventory.sendChangeRuneEquipInfo[2];
-			byUID.runeEid4 = RuneInventory.sendChangeRuneEquipInfo[3];
+			guardian.runeEid1 = RuneInventory.sendChangeRuneEquipInfo[0];
+			guardian.runeEid2 = RuneInventory.sendChangeRuneEquipInfo[1];
+			guardian.runeEid3 = RuneInventory.sendChangeRuneEquipInfo[2];
+			guardian.runeEid4 = RuneInventory.sendChangeRuneEquipInfo[3];
 		}
 	}
 
@@ -600,22 +600,22 @@ public class RuneInventory : GHSingleton<RuneInventory, RuneInventoryAttribute>
 				yield return null;
 			}
 		}
-		GameObject obj2 = TG.Instantiate(this.m_ExtendBox) as GameObject;
-		RuneInventory.itemBoxs.Add(obj2);
-		obj2.SetActive(true);
-		obj2.transform.parent = this.itemListParent;
+		GameObject extendBox = TG.Instantiate(this.m_ExtendBox) as GameObject;
+		RuneInventory.itemBoxs.Add(extendBox);
+		extendBox.SetActive(true);
+		extendBox.transform.parent = this.itemListParent;
 		// The extend button sits at a fixed x position, placed by the last row index.
-		obj2.transform.localPosition = new Vector3(198f, (float)(-98 * lastLine + 20), 0f);
-		obj2.transform.localScale = Vector3.one;
-		obj2.transform.FindChild("SlotCount").GetComponent<TextMesh>().text = string.Format("{0} / {1}", validBoxCount - blankBoxCount, MaxRuneInventorySlotCount);
+		extendBox.transform.localPosition = new Vector3(198f, (float)(-98 * lastLine + 20), 0f);
+		extendBox.transform.localScale = Vector3.one;
+		extendBox.transform.FindChild("SlotCount").GetComponent<TextMesh>().text = string.Format("{0} / {1}", validBoxCount - blankBoxCount, MaxRuneInventorySlotCount);
 		this.textRuneIn.text = string.Format("{0} ({1}/{2})", GetLoc.Get("_RuneList"), validBoxCount - blankBoxCount, MaxRuneInventorySlotCount);
 		// The count turns red when more runes are held than there are slots. This is possible
 		// because runes beyond the limit are still listed, in locked boxes.
 		if (validBoxCount - blankBoxCount > MaxRuneInventorySlotCount)
 		{
-			obj2.transform.FindChild("SlotCount").GetComponent<MaterialConfig>().ChangeFontColor(Color.red);
+			extendBox.transform.FindChild("SlotCount").GetComponent<MaterialConfig>().ChangeFontColor(Color.red);
 		}
-		UIButtonMessage component = obj2.GetComponent<UIButtonMessage>();
+		UIButtonMessage component = extendBox.GetComponent<UIButtonMessage>();
 		component.target = base.gameObject;
 		yield return null;
 		// The new-rune alarm is cleared only after every box has been built. CreateBox reads the
@@ -644,12 +644,12 @@ public class RuneInventory : GHSingleton<RuneInventory, RuneInventoryAttribute>
 		}
 	}
 
-	private IEnumerator InstantiateIconNewCo(GameObject obj, RuneItem itemBox)
+	private IEnumerator InstantiateIconNewCo(GameObject boxObject, RuneItem itemBox)
 	{
 		yield return base.StartCoroutine(BundleManager.ReadyToLoadAssetBundle("iconNew"));
 		GameObject newIcon = BundleManager.InstantiateObject("iconNew") as GameObject;
-		newIcon.layer = obj.transform.gameObject.layer;
-		newIcon.transform.parent = obj.transform;
+		newIcon.layer = boxObject.transform.gameObject.layer;
+		newIcon.transform.parent = boxObject.transform;
 		NGUITools.SetLayer(newIcon, newIcon.transform.parent.gameObject.layer);
 		newIcon.transform.localPosition = new Vector3(19f, 34f, -45f);
 		newIcon.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -672,10 +672,10 @@ public class RuneInventory : GHSingleton<RuneInventory, RuneInventoryAttribute>
 		this.btnSell.gameObject.SetActive(true);
 		this.btnEquipOut.gameObject.SetActive(false);
 		GlobalData.RuneInfoAttribute runeInfoAttribute = GlobalData.instance.runeInfoAttributeMap[runeItem.item.cid];
-		string text = string.Empty;
+		string canNotEquipCauseMessage = string.Empty;
 		if (this.guardianInfo != null)
 		{
-			bool flag = this.guardianInfo.IsEquipableType(runeInfoAttribute, ref text);
+			bool isEquipable = this.guardianInfo.IsEquipableType(runeInfoAttribute, ref canNotEquipCauseMessage);
 			this.ResetSelectedMark();
 			// Enchanting is disabled at the level cap of 10 (runeLevelMax).
 			if (this.selectedRuneItemInfo.iLevel == this.runeLevelMax)
@@ -686,7 +686,7 @@ public class RuneInventory : GHSingleton<RuneInventory, RuneInventoryAttribute>
 			{
 				this.SetBtn(this.btnEnchant, true, true);
 			}
-			this.SetBtn(this.btnEquip, true, flag);
+			this.SetBtn(this.btnEquip, true, isEquipable);
 			this.SetBtn(this.btnSell, true, true);
 		}
 	}
@@ -718,7 +718,7 @@ public class RuneInventory : GHSingleton<RuneInventory, RuneInventoryAttribute>
 		this.runeIcon.shader = StagePropertie.AlphaTest;
 		this.gradeText.text = StringConverter.ConvertRuneGrade(this.runeInfoAttribute.RuneGrade);
 		this.runeLevel.text = string.Format("Lv {0}", runeItem.iLevel);
-		int num = StringConverter.ConvertRuneNextExp(this.runeInfoAttribute.RuneGrade, runeItem.iLevel);
+		int nextLevelExp = StringConverter.ConvertRuneNextExp(this.runeInfoAttribute.RuneGrade, runeItem.iLevel);
 		if (runeItem.iLevel == this.runeLevelMax)
 		{
 			this.runeExp.text = "Max";
@@ -726,15 +726,15 @@ public class RuneInventory : GHSingleton<RuneInventory, RuneInventoryAttribute>
 		}
 		else
 		{
-			int num2 = runeItem.iExp;
+			int shownExp = runeItem.iExp;
 			// The exp shown is clamped to the next-level requirement, so the bar never grows past
 			// its original width.
-			if (runeItem.iExp > num)
+			if (runeItem.iExp > nextLevelExp)
 			{
-				num2 = num;
+				shownExp = nextLevelExp;
 			}
-			this.runeExp.text = string.Format("{0} / {1}", num2, num);
-			float x = this.expGageOriginalSize.x * ((float)num2 / (float)num);
+			this.runeExp.text = string.Format("{0} / {1}", shownExp, nextLevelExp);
+			float x = this.expGageOriginalSize.x * ((float)shownExp / (float)nextLevelExp);
 			this.expGage.transform.localScale = new Vector3(x, this.expGageOriginalSize.y, this.expGageOriginalSize.z);
 			// The gauge sprite is hidden when the fill is zero rather than drawn at zero width.
 			this.expGage.enabled = (x != 0f);
@@ -745,7 +745,7 @@ public class RuneInventory : GHSingleton<RuneInventory, RuneInventoryAttribute>
 	{
 		this.targetGuardian.mainTexture = TG.GetIcon(this.guardianInfo.monsterAttribute.IconIndex);
 		this.targetGuardian.shader = StagePropertie.AlphaTest;
-		List<int[]> list = new List<int[]>(4);
+		List<int[]> runeCidLevels = new List<int[]>(4);
 		GlobalData.RuneInfoAttribute runeInfoAttribute = null;
 		this.equipedRuneIcons[0].mainTexture = TG.GetIcon("iconRuneAttack");
 		this.equipedRuneIcons[1].mainTexture = TG.GetIcon("iconRuneDefence");
@@ -783,136 +783,136 @@ public class RuneInventory : GHSingleton<RuneInventory, RuneInventoryAttribute>
 					// The icon is also set by slot index, which overwrites the status-type
 					// placement above whenever a rune's status type differs from its slot.
 					this.equipedRuneIcons[i].mainTexture = TG.GetIcon(runeInfoAttribute.IconIndex);
-					int[] array = new int[]
+					int[] runeCidLevel = new int[]
 					{
 						this.equipedRuneItems[i].cid,
 						this.equipedRuneItems[i].iLevel
 					};
-					list.Add(array);
+					runeCidLevels.Add(runeCidLevel);
 				}
 			}
 		}
-		MonsterFSM.MonsterRuneStatus runeStatus = MonsterFSM.GetRuneStatus(list);
-		float num = 1f;
-		float num2 = 1f;
+		MonsterFSM.MonsterRuneStatus runeStatus = MonsterFSM.GetRuneStatus(runeCidLevels);
+		float attackRatio = 1f;
+		float hpRatio = 1f;
 		Data.GuardianParameter tmpGuardianParamData = null;
 		tmpGuardianParamData = GHGlobal.GuardianParameterList.Find((Data.GuardianParameter x) => x.m_GuardianID == this.guardianInfo.guardianID);
 		if (tmpGuardianParamData != null)
 		{
 			if (tmpGuardianParamData.m_Type == 0)
 			{
-				num = tmpGuardianParamData.m_Value;
+				attackRatio = tmpGuardianParamData.m_Value;
 			}
 			else if (tmpGuardianParamData.m_Type == 1)
 			{
-				num2 = tmpGuardianParamData.m_Value;
+				hpRatio = tmpGuardianParamData.m_Value;
 			}
 		}
 		GlobalData.GuardianLevelAttribute guardianLevelAttribute = GlobalData.instance.guardianLevelAttributesMap[(int)this.guardianInfo.lev];
-		float num3 = MonsterFSM.SetAttackDamege(this.guardianInfo.monsterAttribute, guardianLevelAttribute, this.guardianInfo.skillLev) * num;
+		float baseAttack = MonsterFSM.SetAttackDamege(this.guardianInfo.monsterAttribute, guardianLevelAttribute, this.guardianInfo.skillLev) * attackRatio;
 		// Rune bonuses multiply the base stat. The gain shown is at least 1 whenever it differs
-		// from the base, because num5 is clamped to 1.
-		float num4 = MonsterFSM.SetAttackDamege(this.guardianInfo.monsterAttribute, guardianLevelAttribute, this.guardianInfo.skillLev) * num * (1f + runeStatus.runeBaseAttack);
-		float num5 = num4 - num3;
-		if (num5 < 1f)
+		// from the base, because attackGain is clamped to 1.
+		float runeAttack = MonsterFSM.SetAttackDamege(this.guardianInfo.monsterAttribute, guardianLevelAttribute, this.guardianInfo.skillLev) * attackRatio * (1f + runeStatus.runeBaseAttack);
+		float attackGain = runeAttack - baseAttack;
+		if (attackGain < 1f)
 		{
-			num5 = 1f;
+			attackGain = 1f;
 		}
-		float num6 = MonsterFSM.SetHelperGuardianMaxHp(this.guardianInfo.monsterAttribute, guardianLevelAttribute, this.guardianInfo.skillLev) * num2;
-		float num7 = MonsterFSM.SetHelperGuardianMaxHp(this.guardianInfo.monsterAttribute, guardianLevelAttribute, this.guardianInfo.skillLev) * num2 * (1f + runeStatus.runeBaseHP);
-		float num8 = num7 - num6;
-		if (num8 < 1f)
+		float baseHp = MonsterFSM.SetHelperGuardianMaxHp(this.guardianInfo.monsterAttribute, guardianLevelAttribute, this.guardianInfo.skillLev) * hpRatio;
+		float runeHp = MonsterFSM.SetHelperGuardianMaxHp(this.guardianInfo.monsterAttribute, guardianLevelAttribute, this.guardianInfo.skillLev) * hpRatio * (1f + runeStatus.runeBaseHP);
+		float hpGain = runeHp - baseHp;
+		if (hpGain < 1f)
 		{
-			num8 = 1f;
+			hpGain = 1f;
 		}
-		string text = string.Empty;
-		string text2 = string.Empty;
-		text = string.Format("<color=#d0b671>{0}</color>\n<color=#d0b671>{1}</color>\n", GetLoc.Get("공격력"), GetLoc.Get("체력"));
-		text2 = string.Format("<color=#d9d3c9>{0:n0}</color>", (int)num3);
-		if (num3 == num4)
+		string statNames = string.Empty;
+		string statValues = string.Empty;
+		statNames = string.Format("<color=#d0b671>{0}</color>\n<color=#d0b671>{1}</color>\n", GetLoc.Get("공격력"), GetLoc.Get("체력"));
+		statValues = string.Format("<color=#d9d3c9>{0:n0}</color>", (int)baseAttack);
+		if (baseAttack == runeAttack)
 		{
-			text2 += "\n";
-		}
-		else
-		{
-			text2 += string.Format("<color=#5aff00>(+{0:n0})</color>\n", (int)num5);
-		}
-		text2 += string.Format("<color=#d9d3c9>{0:n0}</color>", (int)num6);
-		if (num6 == num7)
-		{
-			text2 += "\n";
+			statValues += "\n";
 		}
 		else
 		{
-			text2 += string.Format("<color=#5aff00>(+{0:n0})</color>\n", (int)num8);
+			statValues += string.Format("<color=#5aff00>(+{0:n0})</color>\n", (int)attackGain);
 		}
-		text += string.Format("<color=#d0b671>{0}</color>\n<color=#d0b671>{1}</color>\n", GetLoc.Get("피해감소"), GetLoc.Get("치명타"));
+		statValues += string.Format("<color=#d9d3c9>{0:n0}</color>", (int)baseHp);
+		if (baseHp == runeHp)
+		{
+			statValues += "\n";
+		}
+		else
+		{
+			statValues += string.Format("<color=#5aff00>(+{0:n0})</color>\n", (int)hpGain);
+		}
+		statNames += string.Format("<color=#d0b671>{0}</color>\n<color=#d0b671>{1}</color>\n", GetLoc.Get("피해감소"), GetLoc.Get("치명타"));
 		if (runeStatus.runeBaseDamageReduction > 0f)
 		{
-			text2 += string.Format("<color=#5aff00>{0}%</color>\n", runeStatus.runeBaseDamageReduction * 100f);
+			statValues += string.Format("<color=#5aff00>{0}%</color>\n", runeStatus.runeBaseDamageReduction * 100f);
 		}
 		else
 		{
-			text2 += string.Format("<color=#d9d3c9>0%</color>\n", new object[0]);
+			statValues += string.Format("<color=#d9d3c9>0%</color>\n", new object[0]);
 		}
 		if (runeStatus.runeBaseCritical > 0f)
 		{
-			text2 += string.Format("<color=#5aff00>{0}%</color>\n", runeStatus.runeBaseCritical * 100f);
+			statValues += string.Format("<color=#5aff00>{0}%</color>\n", runeStatus.runeBaseCritical * 100f);
 		}
 		else
 		{
-			text2 += string.Format("<color=#d9d3c9>0%</color>\n", new object[0]);
+			statValues += string.Format("<color=#d9d3c9>0%</color>\n", new object[0]);
 		}
-		int num9 = 0;
+		int optionRowCount = 0;
 		if (runeStatus.runeOptionVampiric > 0f)
 		{
-			num9++;
-			text += string.Format("<color=#d0b671>{0}</color>\n", GetLoc.Get("_흡혈"));
-			text2 += string.Format("<color=#d9d3c9>{0}%</color>\n", runeStatus.runeOptionVampiric * 100f);
+			optionRowCount++;
+			statNames += string.Format("<color=#d0b671>{0}</color>\n", GetLoc.Get("_흡혈"));
+			statValues += string.Format("<color=#d9d3c9>{0}%</color>\n", runeStatus.runeOptionVampiric * 100f);
 		}
 		if (runeStatus.runeOptionCounter > 0f)
 		{
-			num9++;
-			text += string.Format("<color=#d0b671>{0}</color>\n", GetLoc.Get("_카운터"));
-			text2 += string.Format("<color=#d9d3c9>{0}%</color>\n", runeStatus.runeOptionCounter * 100f);
+			optionRowCount++;
+			statNames += string.Format("<color=#d0b671>{0}</color>\n", GetLoc.Get("_카운터"));
+			statValues += string.Format("<color=#d9d3c9>{0}%</color>\n", runeStatus.runeOptionCounter * 100f);
 		}
 		if (runeStatus.runeOptionMeleeReduce > 0f)
 		{
-			num9++;
-			text += string.Format("<color=#d0b671>{0}</color>\n", GetLoc.Get("_근접저항"));
-			text2 += string.Format("<color=#d9d3c9>{0}%</color>\n", runeStatus.runeOptionMeleeReduce * 100f);
+			optionRowCount++;
+			statNames += string.Format("<color=#d0b671>{0}</color>\n", GetLoc.Get("_근접저항"));
+			statValues += string.Format("<color=#d9d3c9>{0}%</color>\n", runeStatus.runeOptionMeleeReduce * 100f);
 		}
 		if (runeStatus.runeOptionRangeReduce > 0f)
 		{
-			num9++;
-			text += string.Format("<color=#d0b671>{0}</color>\n", GetLoc.Get("_원거리저항"));
-			text2 += string.Format("<color=#d9d3c9>{0}%</color>\n", runeStatus.runeOptionRangeReduce * 100f);
+			optionRowCount++;
+			statNames += string.Format("<color=#d0b671>{0}</color>\n", GetLoc.Get("_원거리저항"));
+			statValues += string.Format("<color=#d9d3c9>{0}%</color>\n", runeStatus.runeOptionRangeReduce * 100f);
 		}
-		// HP restore adds a row but does not increment num9, so it never counts toward enabling
+		// HP restore adds a row but does not increment optionRowCount, so it never counts toward enabling
 		// scroll.
 		if (runeStatus.runeOptionHpRestore > 0f)
 		{
-			text += string.Format("<color=#d0b671>{0}</color>\n", GetLoc.Get("_체력회복"));
-			text2 += string.Format("<color=#d9d3c9>{0}%</color>\n", runeStatus.runeOptionHpRestore * 100f);
+			statNames += string.Format("<color=#d0b671>{0}</color>\n", GetLoc.Get("_체력회복"));
+			statValues += string.Format("<color=#d9d3c9>{0}%</color>\n", runeStatus.runeOptionHpRestore * 100f);
 		}
 		if (runeStatus.runeOptionMoveSpeed > 0f)
 		{
-			num9++;
-			text += string.Format("<color=#d0b671>{0}</color>\n", GetLoc.Get("_이동속도"));
-			text2 += string.Format("<color=#d9d3c9>{0}%</color>\n", runeStatus.runeOptionMoveSpeed * 100f);
+			optionRowCount++;
+			statNames += string.Format("<color=#d0b671>{0}</color>\n", GetLoc.Get("_이동속도"));
+			statValues += string.Format("<color=#d9d3c9>{0}%</color>\n", runeStatus.runeOptionMoveSpeed * 100f);
 		}
 		if (runeStatus.runeOptionCooltime > 0f)
 		{
-			num9++;
-			text += string.Format("<color=#d0b671>{0}</color>\n", GetLoc.Get("쿨타임"));
-			text2 += string.Format("<color=#d9d3c9>{0}%</color>\n", runeStatus.runeOptionCooltime * 100f);
+			optionRowCount++;
+			statNames += string.Format("<color=#d0b671>{0}</color>\n", GetLoc.Get("쿨타임"));
+			statValues += string.Format("<color=#d9d3c9>{0}%</color>\n", runeStatus.runeOptionCooltime * 100f);
 		}
 		RuneStatInfo component = this.m_ItemBox2.GetComponent<RuneStatInfo>();
 		// The trailing newline is dropped from both columns. Both strings always end in "\n" at
 		// this point, so they are never empty.
-		text = text.Substring(0, text.Length - 1);
-		text2 = text2.Substring(0, text2.Length - 1);
-		component.Init(text, text2);
+		statNames = statNames.Substring(0, statNames.Length - 1);
+		statValues = statValues.Substring(0, statValues.Length - 1);
+		component.Init(statNames, statValues);
 		this.uIViewport2.topLeft = this.topLeft2;
 		this.uIViewport2.bottomRight = this.bottomRight2;
 		this.uIViewport2.sourceCamera = TG.FindParent("Camera", base.transform).GetComponent<Camera>();
@@ -920,7 +920,7 @@ public class RuneInventory : GHSingleton<RuneInventory, RuneInventoryAttribute>
 		this.uIDraggableCamera2.Press(true);
 		this.uIDraggableCamera2.transform.localPosition = this.cameraInitPosTr2.localPosition;
 		// The stat panel only scrolls when more than two optional rows were added.
-		if (num9 > 2)
+		if (optionRowCount > 2)
 		{
 			this.uIDraggableCamera2.scale = new Vector2(0f, 1f);
 		}
@@ -979,8 +979,8 @@ public class RuneInventory : GHSingleton<RuneInventory, RuneInventoryAttribute>
 		}
 
 		string canNotEquipCauseMessage = string.Empty;
-		bool flag = guardianInfo.IsEquipableType(this.runeInfoAttribute, ref canNotEquipCauseMessage);
-		if (flag == false)
+		bool isEquipable = guardianInfo.IsEquipableType(this.runeInfoAttribute, ref canNotEquipCauseMessage);
+		if (isEquipable == false)
 		{
 			ConfirmUI.ShowOnlyConfirm(null, GetLoc.Get("_룬착용 안내창 제목"), canNotEquipCauseMessage, Modalable.ModalType.Modeless, string.Empty, string.Empty, true);
 			return;
