@@ -219,19 +219,19 @@ public class GemInfoBox : GHSingleton<GemInfoBox, GemInfoBoxAttribute>
 				this.changeOptionButton.SetActive(false);
 			}
 		}
-		string text = string.Empty;
+		string gemName = string.Empty;
 		if (this.gemInventorySlotData.attribute.PartsType == 0)
 		{
 			// The localized name is a format string that takes the gem's shape name as its
 			// argument.
-			text = string.Format(GetLoc.Get(this.gemInventorySlotData.attribute.Name), GlobalData.GemInfoAttribute.GetShapeNameFromiStyleWeaponGem(this.gemInventorySlotData.iStyle));
+			gemName = string.Format(GetLoc.Get(this.gemInventorySlotData.attribute.Name), GlobalData.GemInfoAttribute.GetShapeNameFromiStyleWeaponGem(this.gemInventorySlotData.iStyle));
 		}
 		else if (this.gemInventorySlotData.attribute.PartsType == 1)
 		{
-			text = string.Format(GetLoc.Get(this.gemInventorySlotData.attribute.Name), GlobalData.GemInfoAttribute.GetShapeNameFromiStyleArmorGem(this.gemInventorySlotData.iStyle));
+			gemName = string.Format(GetLoc.Get(this.gemInventorySlotData.attribute.Name), GlobalData.GemInfoAttribute.GetShapeNameFromiStyleArmorGem(this.gemInventorySlotData.iStyle));
 		}
 		// The formatted name is passed through GetLoc a second time.
-		this.itemName.text = GetLoc.Get(text);
+		this.itemName.text = GetLoc.Get(gemName);
 		// The bundle name is IconIndex followed directly by the shape value with no separator.
 		string bundleName = string.Format("{0}{1}", this.gemInventorySlotData.attribute.IconIndex, GlobalData.GemInfoAttribute.GetShapeFromiStyle(this.gemInventorySlotData.iStyle));
 		// The icon loads asynchronously on the BundleManager coroutine, so it may appear after the
@@ -241,20 +241,20 @@ public class GemInfoBox : GHSingleton<GemInfoBox, GemInfoBoxAttribute>
 		this.itemIconBG.shader = StagePropertie.AlphaTest;
 		bool flag = true;
 		this.itemIcon.color = ((!flag) ? Color.red : Color.white);
-		string text2 = string.Empty;
-		string text3 = string.Empty;
+		string attributeType = string.Empty;
+		string attributePower = string.Empty;
 		this.textAttribute.gameObject.SetActive(true);
-		text2 = GlobalData.GemInfoAttribute.GetGemAttributeType(attribute);
-		text3 = GlobalData.GemInfoAttribute.GetGemAttributePower(attribute);
+		attributeType = GlobalData.GemInfoAttribute.GetGemAttributeType(attribute);
+		attributePower = GlobalData.GemInfoAttribute.GetGemAttributePower(attribute);
 		// Weapon gems show extra damage and armour gems show damage reduction, both from the same
 		// attribute type and power.
 		if (attribute.PartsType == 0)
 		{
-			this.textAttribute.text = string.Format(GetLoc.Get("_속성에게_추가데미지"), text2, text3);
+			this.textAttribute.text = string.Format(GetLoc.Get("_속성에게_추가데미지"), attributeType, attributePower);
 		}
 		else if (attribute.PartsType == 1)
 		{
-			this.textAttribute.text = string.Format(GetLoc.Get("_속성에게_피해감소"), text2, text3);
+			this.textAttribute.text = string.Format(GetLoc.Get("_속성에게_피해감소"), attributeType, attributePower);
 		}
 		// Stays 0 when the gem has no first option type, and that 0 is what the skill text then
 		// shows.
@@ -334,19 +334,19 @@ public class GemInfoBox : GHSingleton<GemInfoBox, GemInfoBoxAttribute>
 		{
 			// Starts from the item's current socket ids so the request resends the gems already
 			// mounted and changes only the chosen socket.
-			long num = this.inventorySlotData.eidGemLeftStyle;
-			long num2 = this.inventorySlotData.eidGemMidStyle;
-			long num3 = this.inventorySlotData.eidGemRightStyle;
+			long leftGemEid = this.inventorySlotData.eidGemLeftStyle;
+			long midGemEid = this.inventorySlotData.eidGemMidStyle;
+			long rightGemEid = this.inventorySlotData.eidGemRightStyle;
 			switch (this.slotNum)
 			{
 			case 1:
-				num = this.gemInventorySlotData.itemUID;
+				leftGemEid = this.gemInventorySlotData.itemUID;
 				break;
 			case 2:
-				num2 = this.gemInventorySlotData.itemUID;
+				midGemEid = this.gemInventorySlotData.itemUID;
 				break;
 			case 3:
-				num3 = this.gemInventorySlotData.itemUID;
+				rightGemEid = this.gemInventorySlotData.itemUID;
 				break;
 			default:
 				UnityEngine.Debug.Log("error");
@@ -354,9 +354,9 @@ public class GemInfoBox : GHSingleton<GemInfoBox, GemInfoBoxAttribute>
 			}
 			Server.MsgStruct.SMESSAGE_REQUEST_MOUNT_GEM smessage_REQUEST_MOUNT_GEM = new Server.MsgStruct.SMESSAGE_REQUEST_MOUNT_GEM();
 			smessage_REQUEST_MOUNT_GEM.eidMountedItem = this.inventorySlotData.itemUID;
-			smessage_REQUEST_MOUNT_GEM.eidLeftGem = num;
-			smessage_REQUEST_MOUNT_GEM.eidMidGem = num2;
-			smessage_REQUEST_MOUNT_GEM.eidRightGem = num3;
+			smessage_REQUEST_MOUNT_GEM.eidLeftGem = leftGemEid;
+			smessage_REQUEST_MOUNT_GEM.eidMidGem = midGemEid;
+			smessage_REQUEST_MOUNT_GEM.eidRightGem = rightGemEid;
 			// The item's fields are copied into locals before the request so the reply callback
 			// rebuilds the slot from these values and not from fields changed later.
 			GlobalData.NormalItemAttribute attribute = this.inventorySlotData.attribute;
@@ -365,9 +365,9 @@ public class GemInfoBox : GHSingleton<GemInfoBox, GemInfoBoxAttribute>
 			long leftStyle = this.inventorySlotData.leftStyle;
 			long midStyle = this.inventorySlotData.midStyle;
 			long rightStyle = this.inventorySlotData.rightStyle;
-			long eidLeftGem = num;
-			long eidMidGem = num2;
-			long eidRightGem = num3;
+			long eidLeftGem = leftGemEid;
+			long eidMidGem = midGemEid;
+			long eidRightGem = rightGemEid;
 			ServerMessage.instance.SendToServer(smessage_REQUEST_MOUNT_GEM, Definition.Protocol.CGNETMESSAGE_RESULT_MOUNT_GEM, delegate(byte[] rByte)
 			{
 				Server.MsgStruct.SMESSAGE_RESULT_MOUNT_GEM smessage_RESULT_MOUNT_GEM = new Server.MsgStruct.SMESSAGE_RESULT_MOUNT_GEM(rByte);
