@@ -99,13 +99,13 @@ public partial class ServerMessage : MonoBehaviour
 						this.ShowServerWaitUI(resultProtocol, sendServerString);
 					}
 				}
-				byte[] array = msgToSend.ToByte();
+				byte[] packetBytes = msgToSend.ToByte();
 				if (sendServerString == ServerMessage.ServerType.GameServer)
 				{
 					// Game-server packets carry a checksum in byte 3, computed over bytes 0 to 2.
 					// It has to be written after ToByte and before the bytes go out. Login and
 					// chat packets keep byte 3 as serialized.
-					array[3] = ServerMessage.crc.GetCRC(array, 0, 3);
+					packetBytes[3] = ServerMessage.crc.GetCRC(packetBytes, 0, 3);
 				}
 				try
 				{
@@ -113,17 +113,17 @@ public partial class ServerMessage : MonoBehaviour
 					{
 						if (sendServerString == ServerMessage.ServerType.ChatServer)
 						{
-							this.publicChatSocket.Send(array);
+							this.publicChatSocket.Send(packetBytes);
 						}
 						else
 						{
-							this.guildChatSocket.Send(array);
+							this.guildChatSocket.Send(packetBytes);
 						}
 					}
 					else
 					{
 						SocketAsyncEventArgs socketAsyncEventArgs = new SocketAsyncEventArgs();
-						socketAsyncEventArgs.SetBuffer(array, 0, array.Length);
+						socketAsyncEventArgs.SetBuffer(packetBytes, 0, packetBytes.Length);
 						socketAsyncEventArgs.Completed += new EventHandler<SocketAsyncEventArgs>(this.Send_Completed);
 						// The token carries everything Send_Completed needs to re-queue the
 						// message if the asynchronous send fails.
@@ -323,9 +323,9 @@ public partial class ServerMessage : MonoBehaviour
 		socketAsyncEventArgs.UserToken = new SocketMessage(this.gameServerSocket, null, ServerMessage.ServerType.None, Definition.Protocol.NULL_REQUEST, null);
 		socketAsyncEventArgs.SetBuffer(socketInfo.receiveBuffer, 0, socketInfo.receiveBuffer.Length);
 		socketAsyncEventArgs.Completed += new EventHandler<SocketAsyncEventArgs>(this.OnReceiveGame);
-		bool flag = this.gameServerSocket.ReceiveAsync(socketAsyncEventArgs);
-		print(string.Format("ret GameServer: {0}", flag));
-		if (!flag)
+		bool receivePending = this.gameServerSocket.ReceiveAsync(socketAsyncEventArgs);
+		print(string.Format("ret GameServer: {0}", receivePending));
+		if (!receivePending)
 			this.OnReceiveGame(this.gameServerSocket, socketAsyncEventArgs);
         // Check-in is posted only after the receive has been armed, so its reply can be read.
         gHGlobal.mainThreadExcuteNetworkFn.Add(RequestAccountcheckin);
@@ -458,9 +458,9 @@ public partial class ServerMessage : MonoBehaviour
 		{
 			Debug.Log(string.Format("ReSendWaitMessage : {0}", this.resultTrigger.Count));
 		}
-		Dictionary<Definition.Protocol, ServerMessage.TriggerParam> dictionary = new Dictionary<Definition.Protocol, ServerMessage.TriggerParam>();
-		List<int> list = new List<int>(5);
-		List<int> list2 = new List<int>();
+		Dictionary<Definition.Protocol, ServerMessage.TriggerParam> resendTriggers = new Dictionary<Definition.Protocol, ServerMessage.TriggerParam>();
+		List<int> chosenKeys = new List<int>(5);
+		List<int> requestGameKeys = new List<int>();
 		// Collects keys of pending SMESSAGE_REQUEST_GAME triggers that have a callback.
 		foreach (KeyValuePair<Definition.Protocol, Dictionary<int, ServerMessage.TriggerParam>> current in this.resultTrigger)
 		{
@@ -472,7 +472,7 @@ public partial class ServerMessage : MonoBehaviour
 					{
 						if (current2.Value.msgToSend is Server.MsgStruct.SMESSAGE_REQUEST_GAME)
 						{
-							list2.Add(current2.Key);
+							requestGameKeys.Add(current2.Key);
 						}
 					}
 				}
@@ -482,13 +482,13 @@ public partial class ServerMessage : MonoBehaviour
 		int count;
 		// Takes at most five keys, walking from the end of the collected list. With 8 keys,
 		// indexes 7 down to 3 are chosen.
-		for (i = list2.Count - 1, count = 0; i >= 0; i--, count++)
+		for (i = requestGameKeys.Count - 1, count = 0; i >= 0; i--, count++)
 		{
 			if (count >= 5)
 			{
 				break;
 			}
-			list.Add(list2[i]);
+			chosenKeys.Add(requestGameKeys[i]);
 		}
 		foreach (KeyValuePair<Definition.Protocol, Dictionary<int, ServerMessage.TriggerParam>> current3 in this.resultTrigger)
 		{
@@ -504,15 +504,15 @@ public partial class ServerMessage : MonoBehaviour
 				{
 					continue;
 				}
-				if (!list.Contains(current4.Key))
+				if (!chosenKeys.Contains(current4.Key))
 				{
 					continue;
 				}
 				if (current4.Value.msgToSend is Server.MsgStruct.SMESSAGE_REQUEST_GAME)
 				{
-					if (!dictionary.ContainsKey(current3.Key))
+					if (!resendTriggers.ContainsKey(current3.Key))
 					{
-						dictionary[current3.Key] = current4.Value;
+						resendTriggers[current3.Key] = current4.Value;
 					}
 					if (GHGlobal.ShowDebugLog)
 					{
@@ -531,43 +531,43 @@ public partial class ServerMessage : MonoBehaviour
 				// matching command reuses that trigger's callback under the trigger's protocol.
 				foreach (KeyValuePair<int, ServerMessage.TriggerParam> current7 in current6.Value)
 				{
-					if (current7.Value.msgToSend.cmdCommand == current5.cmdCommand && !dictionary.ContainsKey(current6.Key))
+					if (current7.Value.msgToSend.cmdCommand == current5.cmdCommand && !resendTriggers.ContainsKey(current6.Key))
 					{
-						dictionary[current6.Key] = new ServerMessage.TriggerParam(current7.Value.callBackFn, current5);
+						resendTriggers[current6.Key] = new ServerMessage.TriggerParam(current7.Value.callBackFn, current5);
 					}
 					break;
 				}
 			}
 			// Otherwise the queued message is resent under its own command, with no callback.
-			if (!dictionary.ContainsKey(current5.cmdCommand))
+			if (!resendTriggers.ContainsKey(current5.cmdCommand))
 			{
-				dictionary[current5.cmdCommand] = new ServerMessage.TriggerParam(null, current5);
+				resendTriggers[current5.cmdCommand] = new ServerMessage.TriggerParam(null, current5);
 			}
 		}
 		// Both stores are cleared before resending, because each resend registers its trigger
 		// again. Clearing afterwards would erase the new triggers.
 		this.onReconnectGameSendDataBuffer.Clear();
 		this.resultTrigger.Clear();
-		bool flag = false;
-		foreach (KeyValuePair<Definition.Protocol, ServerMessage.TriggerParam> current8 in dictionary)
+		bool anyResent = false;
+		foreach (KeyValuePair<Definition.Protocol, ServerMessage.TriggerParam> current8 in resendTriggers)
 		{
 			this.SendToServer(current8.Value.msgToSend, current8.Key, current8.Value.callBackFn, true, true);
-			flag = true;
+			anyResent = true;
 		}
-		if (flag)
+		if (anyResent)
 		{
 			// The wait UI opened by each resend is closed once the whole batch has been sent.
 			this.ServerWaitUI(false, null);
 		}
 		// The count is the number of distinct reply protocols resent.
-		return dictionary.Count;
+		return resendTriggers.Count;
 	}
 
 	private int resultTriggerGetDeleteKey(Definition.Protocol cmdCommand, byte[] byteData)
 	{
 		// Returns 0 when nothing is pending for cmdCommand. Otherwise it defaults to the first key
 		// stored for that protocol.
-		int num = 0;
+		int deleteKey = 0;
 		if (this.resultTrigger.ContainsKey(cmdCommand))
 		{
 			using (Dictionary<int, ServerMessage.TriggerParam>.Enumerator enumerator = this.resultTrigger[cmdCommand].GetEnumerator())
@@ -576,7 +576,7 @@ public partial class ServerMessage : MonoBehaviour
 				while (enumerator.MoveNext())
 				{
 					keyValuePair = enumerator.Current;
-					num = keyValuePair.Key;
+					deleteKey = keyValuePair.Key;
 					break;
 				}
 			}
@@ -584,22 +584,22 @@ public partial class ServerMessage : MonoBehaviour
 			{
 				// With resending on, a reply to SMESSAGE_REQUEST_GAME is matched to its request by
 				// idPacket instead of by arrival order.
-				if (this.resultTrigger[cmdCommand][num].msgToSend is Server.MsgStruct.SMESSAGE_REQUEST_GAME)
+				if (this.resultTrigger[cmdCommand][deleteKey].msgToSend is Server.MsgStruct.SMESSAGE_REQUEST_GAME)
 				{
-					ushort num2 = 0;
+					ushort replyIdPacket = 0;
 					try
 					{
 						// The reply is parsed as SMESSAGE_RESULT_GAME first. If that constructor
 						// throws, it falls back to SMESSAGE_RESULT_INT_GAME.
 						Server.MsgStruct.SMESSAGE_RESULT_GAME sMESSAGE_RESULT_GAME = new Server.MsgStruct.SMESSAGE_RESULT_GAME(byteData);
-						num2 = sMESSAGE_RESULT_GAME.idPacket;
+						replyIdPacket = sMESSAGE_RESULT_GAME.idPacket;
 					}
 					catch
 					{
 						Server.MsgStruct.SMESSAGE_RESULT_INT_GAME sMESSAGE_RESULT_INT_GAME = new Server.MsgStruct.SMESSAGE_RESULT_INT_GAME(byteData);
-						num2 = sMESSAGE_RESULT_INT_GAME.idPacket;
+						replyIdPacket = sMESSAGE_RESULT_INT_GAME.idPacket;
 					}
-					bool flag = false;
+					bool matched = false;
 					using (Dictionary<int, ServerMessage.TriggerParam>.Enumerator enumerator = this.resultTrigger[cmdCommand].GetEnumerator())
 					{
 						while (enumerator.MoveNext())
@@ -607,18 +607,18 @@ public partial class ServerMessage : MonoBehaviour
 							KeyValuePair<int, ServerMessage.TriggerParam> current = enumerator.Current;
 							// This cast assumes every entry under this protocol is an
 							// SMESSAGE_REQUEST_GAME.
-							if (num2 == ((Server.MsgStruct.SMESSAGE_REQUEST_GAME)current.Value.msgToSend).idPacket)
+							if (replyIdPacket == ((Server.MsgStruct.SMESSAGE_REQUEST_GAME)current.Value.msgToSend).idPacket)
 							{
-								num = current.Key;
-								flag = true;
+								deleteKey = current.Key;
+								matched = true;
 								break;
 							}
 						}
 					}
 					// When no idPacket matches, the first key is kept as the default.
-					if (!flag)
+					if (!matched)
 					{
-						Debug.LogWarning(string.Format("{0}에 해당하는 메시지에서 idPacket 값을 못 찾았습니다. {1}", cmdCommand, num2));
+						Debug.LogWarning(string.Format("{0}에 해당하는 메시지에서 idPacket 값을 못 찾았습니다. {1}", cmdCommand, replyIdPacket));
 					}
 				}
 			}
@@ -627,7 +627,7 @@ public partial class ServerMessage : MonoBehaviour
 		{
 			Debug.Log(string.Format("false == resultTrigger.ContainsKey(cmdCommand) :: {0}", cmdCommand));
 		}
-		return num;
+		return deleteKey;
 	}
 
     internal void BuyGuardianByHunterPoint(int _buyGuardianID, ServerMessage.CallBackFn cb, ECashType buyType)
