@@ -220,16 +220,16 @@ public class NewGuardianBook : GHSingleton<NewGuardianBook, NewGuardianBookAttri
 		}
 		int activeHeight = menuContentsUI.GetComponent<UIRoot>().activeHeight;
 		// Top-left corner of the tab background, taken as its centre minus half its world scale.
-		float num = GuardianBaseTab.position.x - GuardianBaseTab.lossyScale.x * 0.5f;
-		float num2 = GuardianBaseTab.position.y - GuardianBaseTab.lossyScale.y * 0.5f;
-		topLeft.position = new Vector3(num, num2, 0f);
+		float topLeftX = GuardianBaseTab.position.x - GuardianBaseTab.lossyScale.x * 0.5f;
+		float topLeftY = GuardianBaseTab.position.y - GuardianBaseTab.lossyScale.y * 0.5f;
+		topLeft.position = new Vector3(topLeftX, topLeftY, 0f);
 		// The right edge uses 0.55 of the scale, so the viewport reaches slightly past half the
 		// tab width.
-		float num3 = GuardianBaseTab.position.x + GuardianBaseTab.lossyScale.x * 0.55f;
+		float rightX = GuardianBaseTab.position.x + GuardianBaseTab.lossyScale.x * 0.55f;
 		// Sets the local y to half the UI root height below centre first; the world x is then
 		// replaced while keeping that y.
 		bottomRight.localPosition = new Vector3(0f, (float)(-activeHeight) * 0.5f, 0f);
-		bottomRight.position = new Vector3(num3, bottomRight.position.y, 0f);
+		bottomRight.position = new Vector3(rightX, bottomRight.position.y, 0f);
 		cameraInitPosTr.position = new Vector3(0f, (0f - GuardianBaseTab.lossyScale.y) * 0.2f, 0f);
 		uIViewport.topLeft = topLeft;
 		uIViewport.bottomRight = bottomRight;
@@ -361,16 +361,16 @@ public class NewGuardianBook : GHSingleton<NewGuardianBook, NewGuardianBookAttri
 				continue;
 			}
 			float ySize = 0f;
-			GameObject obj = (GameObject)TG.Instantiate(m_ItemBox.gameObject);
-			GuardianBookBox itemBox = obj.GetComponent<GuardianBookBox>();
+			GameObject boxObject = (GameObject)TG.Instantiate(m_ItemBox.gameObject);
+			GuardianBookBox itemBox = boxObject.GetComponent<GuardianBookBox>();
 			int nChapter = (int)selectCategory;
 			// A name entry must exist for every line in the chapter, or the dictionary lookup
 			// throws.
 			ySize = itemBox.Init(m_GuardianLists[i], m_CategoryName[nChapter][i]);
-			obj.transform.parent = itemListParent;
-			obj.transform.localPosition = new Vector3(3f, 0f - allYSize, 0f);
-			obj.transform.localScale = Vector3.one;
-			itemBoxs.Add(obj);
+			boxObject.transform.parent = itemListParent;
+			boxObject.transform.localPosition = new Vector3(3f, 0f - allYSize, 0f);
+			boxObject.transform.localScale = Vector3.one;
+			itemBoxs.Add(boxObject);
 			// For example, boxes of height 200 and 150 are placed at y = 0 and y = -300, giving a
 			// total of 550.
 			allYSize += ySize + 100f;
@@ -386,16 +386,16 @@ public class NewGuardianBook : GHSingleton<NewGuardianBook, NewGuardianBookAttri
 	{
 		// The data is read only when some chapter has no names; entries are added, so a partly
 		// filled set would throw on duplicate keys.
-		bool flag = true;
+		bool allChaptersNamed = true;
 		for (int i = 0; i < m_CategoryName.Length; i++)
 		{
 			if (m_CategoryName[i].Count == 0)
 			{
-				flag = false;
+				allChaptersNamed = false;
 				break;
 			}
 		}
-		if (!flag)
+		if (!allChaptersNamed)
 		{
 			GlobalData.ChapterDescription[] chapterDescriptions = GlobalData.instance.chapterDescriptions;
 			foreach (GlobalData.ChapterDescription chapterDescription in chapterDescriptions)
