@@ -179,10 +179,10 @@ class TagManager
         if (_TagIconList.ContainsKey(UID) == false)
             return;
 
-        foreach (var val in _TagIconList[UID])
+        foreach (var iconEntry in _TagIconList[UID])
         {
-            if (val.Value != null)
-                val.Value.SetActive(active);
+            if (iconEntry.Value != null)
+                iconEntry.Value.SetActive(active);
         }
     }
 
@@ -191,10 +191,10 @@ class TagManager
         if (_TagIconList.ContainsKey(UID) == false)
             return;
 
-        foreach (var val in _TagIconList[UID])
+        foreach (var iconEntry in _TagIconList[UID])
         {
-            if (val.Value != null)
-                Destroy(val.Value);
+            if (iconEntry.Value != null)
+                Destroy(iconEntry.Value);
         }
 
         _TagIconList.Remove(UID);
@@ -207,10 +207,10 @@ class TagManager
 
         foreach (var items in _TagIconList)
         {
-            foreach (var val in items.Value)
+            foreach (var iconEntry in items.Value)
             {
-                if (val.Value != null)
-                    Destroy(val.Value);
+                if (iconEntry.Value != null)
+                    Destroy(iconEntry.Value);
             }
         }
 
