@@ -361,26 +361,26 @@ public class GuildWarHistory : GHSingleton< GuildWarHistory, GuildWarHistoryAttr
 	void ShowOurBattleLog()
 	{
 		int positionValue						= 66;
-		int num									= 0;
+		int rowCount									= 0;
 
 		foreach( GUILDWAR_BATTLE_LOG_SUM value in ourBattleLog.Values )
 		{
 			GameObject byebye					= (GameObject)TG.Instantiate( m_ItemBox );
-			byebye.name							= m_ItemBox.name + num;
+			byebye.name							= m_ItemBox.name + rowCount;
 			byebye.transform.parent				= m_ItemListParent;
-			byebye.transform.localPosition		= new Vector3( 0, -positionValue * num );
+			byebye.transform.localPosition		= new Vector3( 0, -positionValue * rowCount );
 			byebye.transform.localScale			= Vector3.one;
 			byebye.SetActive(true);
 
 			GuildWarHistoryItem script			= byebye.GetComponent< GuildWarHistoryItem >();
-			script.Init(value, num);
+			script.Init(value, rowCount);
 			historyBoxList.Add(script);
 
-			num++;
+			rowCount++;
 		}
 
 		// No rows means neither logs nor qualifying members, so the empty notice is shown.
-		if (num <= 0)
+		if (rowCount <= 0)
 		{
 			m_EmptyHistory.SetActive(true);
 		}
@@ -389,26 +389,26 @@ public class GuildWarHistory : GHSingleton< GuildWarHistory, GuildWarHistoryAttr
 	void ShowEnemyBattleLog()
 	{
 		int positionValue						= 66;
-		int num									= 0;
+		int rowCount									= 0;
 
 		foreach( GUILDWAR_BATTLE_LOG_SUM value in enemyBattleLog.Values )
 		{
 			GameObject byebye					= (GameObject)TG.Instantiate( m_ItemBox );
-			byebye.name							= m_ItemBox.name + num;
+			byebye.name							= m_ItemBox.name + rowCount;
 			byebye.transform.parent				= m_ItemListParent;
-			byebye.transform.localPosition		= new Vector3( 0, -positionValue * num );
+			byebye.transform.localPosition		= new Vector3( 0, -positionValue * rowCount );
 			byebye.transform.localScale			= Vector3.one;
 			byebye.SetActive(true);
 
 			GuildWarHistoryItem script			= byebye.GetComponent< GuildWarHistoryItem >();
-			script.Init(value, num);
+			script.Init(value, rowCount);
 			historyBoxList.Add(script);
 
 
-			num++;
+			rowCount++;
 		}
 
-		if (num <= 0)
+		if (rowCount <= 0)
 		{
 			m_EmptyHistory.SetActive(true);
 		}
@@ -416,14 +416,14 @@ public class GuildWarHistory : GHSingleton< GuildWarHistory, GuildWarHistoryAttr
 
 
 	/// <summary>
-	/// num is never incremented, so this tab always shows the empty notice.
+	/// rowCount is never incremented, so this tab always shows the empty notice.
 	/// </summary>
 	void ShowCurrentBattleState()
 	{
-		int num = 0;
+		int rowCount = 0;
 
 
-		if (num <= 0)
+		if (rowCount <= 0)
 		{
 			m_EmptyHistory.SetActive(true);
 		}
