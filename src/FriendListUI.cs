@@ -353,8 +353,8 @@ public class FriendListUI : GHSingleton<FriendListUI, FriendListUIAttribute>
 			ConfirmUI.ShowOnlyConfirm(null, GetLoc.Get("입력_오류"), string.Format(GetLoc.Get("FriendListUI_이름길이체크"), 8), Modalable.ModalType.Modal, string.Empty, string.Empty, true);
 			return;
 		}
-		int num;
-		if (!GHGlobal.IsValidNickNameUniCode(this.sendName, out num, true))
+		int nickNameSize;
+		if (!GHGlobal.IsValidNickNameUniCode(this.sendName, out nickNameSize, true))
 		{
 			ConfirmUI.ShowOnlyConfirm(null, GetLoc.Get("입력_오류"), GetLoc.Get("이름_특수문자체크"), Modalable.ModalType.Modal, string.Empty, string.Empty, true);
 			return;
@@ -513,12 +513,12 @@ public class FriendListUI : GHSingleton<FriendListUI, FriendListUIAttribute>
 	private void SortByReceiveDateTime()
 	{
 		this.friendInfoRequestList.Sort((FriendInfo p1, FriendInfo p2) => p1.lastGamePlayTime.CompareTo(p2.lastGamePlayTime));
-		int num = 0;
+		int boxIndex = 0;
 		foreach (GameObject gameObject in FriendListUI.itemBoxs)
 		{
-			gameObject.transform.localPosition = new Vector3(0f, (float)(-105 * num), 0f);
+			gameObject.transform.localPosition = new Vector3(0f, (float)(-105 * boxIndex), 0f);
 			gameObject.transform.localScale = Vector3.one;
-			num++;
+			boxIndex++;
 		}
 		if (!this.isTabFBFriend)
 		{
@@ -721,32 +721,32 @@ public class FriendListUI : GHSingleton<FriendListUI, FriendListUIAttribute>
 		this.memberNoDic = _memberNoDic;
 		foreach (KeyValuePair<string, FriendListUI.FacebookFriendInfoST> keyValuePair in this.TempFacebookFriendInfoMap)
 		{
-			bool flag = false;
+			bool isGameFriend = false;
 			string nickName = string.Empty;
-			ulong num = 0uL;
+			ulong memberNo = 0uL;
 			if (this.memberNoDic.ContainsKey(keyValuePair.Value.id))
 			{
-				num = (ulong)this.memberNoDic[keyValuePair.Value.id];
+				memberNo = (ulong)this.memberNoDic[keyValuePair.Value.id];
 			}
 			for (int i = 0; i < GHGlobal.instance.friendInfos.Count; i++)
 			{
-				if (GHGlobal.instance.friendInfos[i].nSNO == num && !flag)
+				if (GHGlobal.instance.friendInfos[i].nSNO == memberNo && !isGameFriend)
 				{
 					nickName = GHGlobal.instance.friendInfos[i].userNickName;
-					flag = true;
+					isGameFriend = true;
 					break;
 				}
 				else
 				{
-					flag = false;
+					isGameFriend = false;
 				}
 			}
 			FriendListUI.FacebookFriendInfoST value = keyValuePair.Value;
 			value.pictureurl = keyValuePair.Value.pictureurl;
 			value.isGamefriend = false;
 			value.gameid = string.Empty;
-			value.hspID = num.ToString();
-			if (flag)
+			value.hspID = memberNo.ToString();
+			if (isGameFriend)
 			{
 				value.isGamefriend = true;
 				value.gameid = nickName;
