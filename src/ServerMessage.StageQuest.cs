@@ -183,9 +183,9 @@ public partial class ServerMessage : MonoBehaviour
                         bool[] difficultyClearFlags = new bool[3] { ByteFlags.IsSet(clearInfo, 1)
                                                       , ByteFlags.IsSet(clearInfo, 2)
                                                       , ByteFlags.IsSet(clearInfo, 4)};
-                        foreach (bool flag in difficultyClearFlags)
+                        foreach (bool isCleared in difficultyClearFlags)
                         {
-                            if (flag)
+                            if (isCleared)
                             {
                                 clearCount++;
                             }
@@ -214,9 +214,9 @@ public partial class ServerMessage : MonoBehaviour
                         // This count is for a single stage and holds from 0 to 3, one per
                         // difficulty bit that is set.
                         int clearCount = 0;
-                        foreach (bool flag in difficultyClearFlags)
+                        foreach (bool isCleared in difficultyClearFlags)
                         {
-                            if (flag)
+                            if (isCleared)
                             {
                                 clearCount++;
                             }
