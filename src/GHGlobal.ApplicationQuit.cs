@@ -85,14 +85,14 @@ public partial class GHGlobal : MonoBehaviour
             {
                 // Pads are copied to a list first, so that changes to screenPads while objects are
                 // activated do not break the enumeration.
-                List<GHScreenPad> list = new List<GHScreenPad>(GHScreenPad.screenPads.Values.Count);
+                List<GHScreenPad> screenPadList = new List<GHScreenPad>(GHScreenPad.screenPads.Values.Count);
                 foreach (GHScreenPad screenPad in GHScreenPad.screenPads.Values)
                 {
-                    list.Add(screenPad);
+                    screenPadList.Add(screenPad);
                 }
-                for (int i = 0; i < list.Count; i++)
+                for (int i = 0; i < screenPadList.Count; i++)
                 {
-                    GHScreenPad screenPad = list[i];
+                    GHScreenPad screenPad = screenPadList[i];
                     screenPad.transform.parent.gameObject.SetActive(true);
                 }
                 if (Player.SelectPlayer)
@@ -355,15 +355,15 @@ public partial class GHGlobal : MonoBehaviour
                 || deletedText == "」"
                 )
             {
-                string text1 = text.Substring(0, maximumText + 1);
+                string firstLine = text.Substring(0, maximumText + 1);
                 // Example with maximumText 10: if character 10 is ",", the first line holds 11
                 // characters. The rest is trimmed of leading spaces and wrapped at 11.
-                return text1 + "\r\n" + NewLineByTextLength(text.Substring(maximumText + 1, text.Length - maximumText - 1).TrimStart(), maximumText + 1);
+                return firstLine + "\r\n" + NewLineByTextLength(text.Substring(maximumText + 1, text.Length - maximumText - 1).TrimStart(), maximumText + 1);
             }
             else
             {
-                string text1 = text.Substring(0, maximumText);
-                return text1 + "\r\n" + NewLineByTextLength(text.Substring(maximumText, text.Length - maximumText).TrimStart(), maximumText);
+                string firstLine = text.Substring(0, maximumText);
+                return firstLine + "\r\n" + NewLineByTextLength(text.Substring(maximumText, text.Length - maximumText).TrimStart(), maximumText);
             }
         }
         else
