@@ -221,10 +221,10 @@ namespace Server
                 {
                     // Integer division drops leftover minutes. For example, 50 minutes at 20 per
                     // point gives 2 points.
-                    int num = (int)timeDurning.TotalMinutes / RestoreMinute;
-                    if (num > 0)
+                    int restoredPoints = (int)timeDurning.TotalMinutes / RestoreMinute;
+                    if (restoredPoints > 0)
                     {
-                        currentCount = (short)System.Math.Min(MaxStaminaCount, currentCount + num);
+                        currentCount = (short)System.Math.Min(MaxStaminaCount, currentCount + restoredPoints);
                         // When the count reaches the cap, the clock resets to now, so time spent
                         // full does not count toward the next point.
                         if (currentCount == MaxStaminaCount)
@@ -236,7 +236,7 @@ namespace Server
                             // Below the cap, the clock advances only by whole periods, so partial
                             // progress toward the next point carries over. For example, 50 minutes
                             // at 20 per point leaves 10 minutes credited.
-                            lastRefreshTime = lastRefreshTime.AddMinutes((double)(RestoreMinute * num));
+                            lastRefreshTime = lastRefreshTime.AddMinutes((double)(RestoreMinute * restoredPoints));
                         }
                     }
                 }                
