@@ -114,7 +114,7 @@ public class OtherPatternFSM : MonsterFSM
 	{
 		// The first call returns true and later calls return false, but the skill attributes and
 		// attacks are rebuilt on every call.
-		bool flag = this.isInitAttacks_Added;
+		bool alreadyAdded = this.isInitAttacks_Added;
 		this.isInitAttacks_Added = true;
 		
 		// Index i here lines up with otherPatternAttack[i] in InitBossAttack. RaidBossAttacks
@@ -126,7 +126,7 @@ public class OtherPatternFSM : MonsterFSM
 		
 		InitBossAttack (patternChange, _accueDamage);
 
-		return !flag;
+		return !alreadyAdded;
 	}
 
 	void InitBossAttack(bool patternChange, float _accuedamage = 0)
