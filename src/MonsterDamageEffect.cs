@@ -67,7 +67,7 @@ public class MonsterDamageEffect : MonsterDamageable {
 			}
 
 			if(IsInDamageRange(attackable)) {
-				bool flag = false;
+				bool exceedsCap = false;
 				// For capped skill damage, the hit is first added to the target's accrued total;
 				// OnAttackTarget runs when that returns false or the skill is not active.
 				if(maxSkillDamage != 0) {
@@ -75,11 +75,11 @@ public class MonsterDamageEffect : MonsterDamageable {
 					if(monsterFSM) {
 						monsterCol.Add(monsterFSM);
 						if(isActiveSkill) {
-							flag = monsterFSM.AddSkillDamagetoskillProjectileAccuedDamage(this.name, damage, maxSkillDamage);
+							exceedsCap = monsterFSM.AddSkillDamagetoskillProjectileAccuedDamage(this.name, damage, maxSkillDamage);
 						}
 					}
 				}
-				if(flag == false || isActiveSkill == false) {
+				if(exceedsCap == false || isActiveSkill == false) {
 					OnAttackTarget(attackable);
 				}
 			}
