@@ -444,8 +444,8 @@ public partial class MonsterFSM : AnimateEnemy
 		{
 			while (enumerator.MoveNext())
 			{
-				string item2 = enumerator.Current;
-				yield return base.StartCoroutine(BundleManager.ReadyToLoadAssetBundle(item2));
+				string soundBundleName = enumerator.Current;
+				yield return base.StartCoroutine(BundleManager.ReadyToLoadAssetBundle(soundBundleName));
 			}
 		}
 		// Sheep stay non-attackable with the collider off. Others become hittable after a 0.1
