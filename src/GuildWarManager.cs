@@ -101,9 +101,9 @@ public class GuildWarManager
         {
             SMESSAGE_RESULT_GUILD_GET_DEFENCE_GUARDIAN _response = new SMESSAGE_RESULT_GUILD_GET_DEFENCE_GUARDIAN(rByte);
 
-            foreach (var val in _response.vDefenceGuardian.Values)
+            foreach (var memberGuardians in _response.vDefenceGuardian.Values)
             {
-                var currentList = val;
+                var currentList = memberGuardians;
 
                 List<long> eidList = new List<long>();
 
