@@ -507,7 +507,7 @@ public class GuildWarDefender : MonoBehaviour
 		int itemPosY = 0;
 		
 		int wallWidth = 96;
-		int num = 9;
+		int columnCount = 9;
 
 		m_TopListDot.transform.localPosition = Vector3.zero;
 
@@ -554,8 +554,8 @@ public class GuildWarDefender : MonoBehaviour
 			GameObject guardianBox = TG.Instantiate(m_ItemBox) as GameObject;
 			// Nine boxes per row, 96 units apart. Only placed boxes advance count, so the grid has
 			// no gaps, e.g. count 10 sits at (96, -96).
-			itemPosX = (count % num);
-			itemPosY = (count / num);
+			itemPosX = (count % columnCount);
+			itemPosY = (count / columnCount);
 			guardianBox.name = m_ItemBox.name + count;
 			guardianBox.transform.parent = m_ItemListParent;
 			guardianBox.transform.localPosition = new Vector3(wallWidth * itemPosX, -wallWidth * itemPosY );
