@@ -4061,8 +4061,8 @@ public partial class GlobalData : MonoBehaviour {
 		{
 			get
 			{
-				int num = prefabName.Length - 6;
-				return prefabName.Remove(num, 1).Insert(num, "W");
+				int weaponLetterIndex = prefabName.Length - 6;
+				return prefabName.Remove(weaponLetterIndex, 1).Insert(weaponLetterIndex, "W");
 			}
 		}
 		public int Register
