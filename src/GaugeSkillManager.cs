@@ -194,11 +194,11 @@ public class GaugeSkillManager : MonoBehaviour
 		{
 			return;
 		}
-		string text = string.Empty;
-		text = this.gaugeMeshName;
-		this.gaugeObject = (GameObject)BundleManager.InstantiateObject(text);
-		Vector3 b = this.gaugeMeshPosition;
-		this.gaugeObject.transform.position = this.ownerUnit.GetEffectPos() + b;
+		string meshName = string.Empty;
+		meshName = this.gaugeMeshName;
+		this.gaugeObject = (GameObject)BundleManager.InstantiateObject(meshName);
+		Vector3 gaugeOffset = this.gaugeMeshPosition;
+		this.gaugeObject.transform.position = this.ownerUnit.GetEffectPos() + gaugeOffset;
 		this.gaugeObject.transform.parent = this.ownerUnit.transform;
 		this.gaugeMesh = this.gaugeObject.GetComponentInChildren<UIFilledSprite>();
 		// Registered with the owner so it is destroyed along with it.
@@ -242,8 +242,8 @@ public class GaugeSkillManager : MonoBehaviour
 			{
 				// OnlyGaugeActive gets 0.05 extra per skill level above 1, e.g. level 3 adds 1 +
 				// 0.1 = 1.1 per event.
-				float num = (float)((int)(this.ownerUnit.guardianSkillLevel - 1)) * 0.05f;
-				this.gaugeStock += num;
+				float skillLevelBonus = (float)((int)(this.ownerUnit.guardianSkillLevel - 1)) * 0.05f;
+				this.gaugeStock += skillLevelBonus;
 			}
 			if (this.gaugeTriggerType == GaugeSkillManager.GaugeTriggerType.IncreaseActive)
 			{
