@@ -248,16 +248,16 @@ public class FriendListItemBox : MonoBehaviour
         }
         else
         {
-            ulong num;
-            if (ulong.TryParse(_hspID, out num))
+            ulong memberNo;
+            if (ulong.TryParse(_hspID, out memberNo))
             {
                 if (GHGlobal.ShowDebugLog)
                 {
-                    Debug.Log(num);
+                    Debug.Log(memberNo);
                 }
                 for (int i = 0; i < GHFacebookManager.instance.facebookFriendGameinfo.Count; i++)
                 {
-                    if (GHFacebookManager.instance.facebookFriendGameinfo[i].nSNO == num)
+                    if (GHFacebookManager.instance.facebookFriendGameinfo[i].nSNO == memberNo)
                     {
                         return GHFacebookManager.instance.facebookFriendGameinfo[i];
                     }
@@ -278,12 +278,12 @@ public class FriendListItemBox : MonoBehaviour
             Debug.Log("FacebookFriendBoxInit");
         }
         this.GetPrefab();
-        bool flag = true;
+        bool isGameFriend = true;
         if (string.IsNullOrEmpty(friendInfost.gameid))
         {
-            flag = false;
+            isGameFriend = false;
         }
-        if (flag)
+        if (isGameFriend)
         {
             return;
         }
@@ -304,7 +304,7 @@ public class FriendListItemBox : MonoBehaviour
                 {
                     if (!string.IsNullOrEmpty(facebookFriendGameinfo.strNickName) && !string.IsNullOrEmpty(GHGlobal.instance.friendInfos[i].userNickName) && facebookFriendGameinfo.strNickName == GHGlobal.instance.friendInfos[i].userNickName)
                     {
-                        flag = true;
+                        isGameFriend = true;
                     }
                 }
             }
@@ -316,7 +316,7 @@ public class FriendListItemBox : MonoBehaviour
                 Debug.LogWarning(ex.Message);
             }
         }
-        if (flag)
+        if (isGameFriend)
         {
             return;
         }
@@ -345,7 +345,7 @@ public class FriendListItemBox : MonoBehaviour
         this.friendListType = friendListType;
         UIDragCamera component = base.GetComponent<UIDragCamera>();
         component.enabled = isScroll;
-        if (flag)
+        if (isGameFriend)
         {
             this.processTextmesh.text = GetLoc.Get("방문하기");
         }
