@@ -96,14 +96,14 @@ public class ElementalShield : MonoBehaviour
         shieldHP -= _realDamage;
         if (shieldHP <= 0.0f) { shieldHP = 0.0f; }
 
-        float val = 0.0f;
+        float hpRatio = 0.0f;
         // The check avoids dividing by a zero max.
         if (shieldHP != 0 && shieldMaxHP != 0)
         {
-            val = shieldHP / shieldMaxHP;
+            hpRatio = shieldHP / shieldMaxHP;
         }
 
-        hpBarMesh.fillAmount = val;
+        hpBarMesh.fillAmount = hpRatio;
 
         if (shieldHP <= 0.0f) { ShieldDestroy(); }
     }
