@@ -112,8 +112,8 @@ public partial class MsgStruct
             this.nEnterStageID = TG.ByteToCLASS_ID(data, ref bytePosition);
             this.cidTicket = TG.ByteToCLASS_ID(data, ref bytePosition);
             this.nUpdateStamina = TG.ByteToint(data, ref bytePosition);
-            this.timeUpdateRefresh.ByteToClass(data, ref bytePosition);
             this.nAddMedal = TG.ByteToint(data, ref bytePosition);
+            this.timeUpdateRefresh.ByteToClass(data, ref bytePosition);
             this.sUseCrystal = TG.ByteToshort(data, ref bytePosition);
 
             return bytePosition;

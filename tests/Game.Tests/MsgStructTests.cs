@@ -47,6 +47,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void EnterStageRequest_ReadsBackMedalAndRefreshTime()
+		{
+			var sent = new MsgStruct.SMESSAGE_REQUEST_ENTER_STAGE { nEnterStageID = 1001, nUpdateStamina = 4, nAddMedal = 5, sUseCrystal = 1 };
+			sent.timeUpdateRefresh = new SYSTEMTIME { wYear = 2024, wMonth = 5, wDay = 6 };
+			var read = new MsgStruct.SMESSAGE_REQUEST_ENTER_STAGE(sent.ToByte());
+
+			Assert.Equal(new[] { 1001, 4, 5 }, new[] { read.nEnterStageID, read.nUpdateStamina, read.nAddMedal });
+			Assert.Equal(new ushort[] { 2024, 5, 6 }, new[] { read.timeUpdateRefresh.wYear, read.timeUpdateRefresh.wMonth, read.timeUpdateRefresh.wDay });
+			Assert.Equal(1, read.sUseCrystal);
+		}
+
+		[Fact]
 		public void VersionInfoResult_ReadsBackCdnVersionAndBothStrings()
 		{
 			var sent = new MsgStruct.SMESSAGE_RESULT_CLIENT_VERSION_INFO_HEAD
