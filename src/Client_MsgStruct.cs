@@ -316,6 +316,7 @@ public class ADD_CHARACTERINFO
         Server.MsgStruct.AddMemoryStream(memStream, BitConverter.GetBytes(nDefaultArmorID2));
         Server.MsgStruct.AddMemoryStream(memStream, BitConverter.GetBytes(nDefaultEtcID3));
         Server.MsgStruct.AddMemoryStream(memStream, BitConverter.GetBytes(nDefaultEtcID4));
+        Server.MsgStruct.AddMemoryStream(memStream, new byte[] { IsSelect });
         return memStream.ToArray();
     }
 };

@@ -877,6 +877,7 @@ public class TG
 	{
 		byte[] tmp = new byte[1];
 		Array.Copy(data, bytePosition, tmp, 0, 1);
+		bytePosition += sizeof(byte);
 		return tmp[0];
 	}
 	

@@ -59,6 +59,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void CharacterDefaults_ReadBackTheirSelectByteAndTheNextRecord()
+		{
+			byte[] first = new ADD_CHARACTERINFO { cidCharacter = 1, nDefaultEtcID4 = 44, IsSelect = 1 }.ToByte();
+			byte[] bytes = new byte[first.Length * 2];
+			first.CopyTo(bytes, 0);
+			new ADD_CHARACTERINFO { cidCharacter = 2, sClassType = 3 }.ToByte().CopyTo(bytes, first.Length);
+			int position = 0;
+			var readFirst = new ADD_CHARACTERINFO();
+			var readSecond = new ADD_CHARACTERINFO();
+			readFirst.ByteToClass(bytes, ref position);
+			readSecond.ByteToClass(bytes, ref position);
+
+			Assert.Equal(new[] { 1, 44, 1 }, new[] { readFirst.cidCharacter, readFirst.nDefaultEtcID4, readFirst.IsSelect });
+			Assert.Equal(new[] { 2, 3 }, new[] { readSecond.cidCharacter, readSecond.sClassType });
+			Assert.Equal(bytes.Length, position);
+		}
+
+		[Fact]
 		public void VersionInfoResult_ReadsBackCdnVersionAndBothStrings()
 		{
 			var sent = new MsgStruct.SMESSAGE_RESULT_CLIENT_VERSION_INFO_HEAD
