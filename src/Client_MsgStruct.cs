@@ -98,13 +98,14 @@ public class RECOMMEND_FRIEND
     
     public RECOMMEND_FRIEND() { }
     /// <summary>
-    /// The short arguments are widened to int and go out as 4 bytes each. nRankScore is not set
-    /// here and keeps 0, and the rune ids keep their 0 defaults.
+    /// The short arguments are widened to int and go out as 4 bytes each. The rune ids keep their
+    /// 0 defaults.
     /// </summary>
     public RECOMMEND_FRIEND(Int64 p_llUserID, int p_nRankScore, int p_nPartnerGuardianID, short p_sPartnerGuardianLev
         , short p_sPartnerGuardianSkillLev, short p_sPartnerGuardianAwakeLev, SYSTEMTIME p_rtimeLastGamePlay, String p_pNickName)
     {
         eidUser = p_llUserID;
+        nRankScore = p_nRankScore;
         cidPartnerGuardian = p_nPartnerGuardianID;
         iPartnerGuardianLev = p_sPartnerGuardianLev;
         iPartnerGuardianSkillLev = p_sPartnerGuardianSkillLev;
