@@ -71,6 +71,8 @@ namespace Server
 				strContentsText			=	TG.ByteToVariableSizeUnicodeString(	data, ref bytePosition);
 				strNickName				=	TG.ByteToVariableSizeUnicodeString(	data, ref bytePosition);
 				strIconIndex			=	TG.ByteToVariableSizeUnicodeString(	data, ref bytePosition);
+				// A received mail registers its icon name under cidAttachItem.
+				GHGlobal.AddGroupItemName( cidAttachItem , strIconIndex ) ;
 				
 				return bytePosition;
 			}
@@ -84,10 +86,6 @@ namespace Server
 				MsgStruct.AddMemoryStream(m,	TG.ToByteVariableSizeUnicodeCharArray(strContentsText));
 				MsgStruct.AddMemoryStream(m,	TG.ToByteVariableSizeUnicodeCharArray(strNickName));
 				MsgStruct.AddMemoryStream(m,	TG.ToByteVariableSizeUnicodeCharArray(strIconIndex));
-
-				// This runs on every ToByte call, not only on receipt, so serializing a mail also
-				// registers strIconIndex under cidAttachItem.
-				GHGlobal.AddGroupItemName( cidAttachItem , strIconIndex ) ;
 				
 				return SetLength(m).ToArray();
 			}

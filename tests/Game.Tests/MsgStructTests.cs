@@ -77,6 +77,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ReceivedMail_RegistersItsIconName()
+		{
+			var sent = new MsgStruct.SMESSAGE_RECV_MAIL(new byte[256]) { cidAttachItem = 9123, strIconIndex = "iconMailBox" };
+			byte[] bytes = sent.ToByte();
+			GHGlobal.iconNameFromServer.Remove(9123);
+			try
+			{
+				var read = new MsgStruct.SMESSAGE_RECV_MAIL(bytes);
+
+				Assert.Equal("iconMailBox", read.strIconIndex);
+				Assert.Equal("iconMailBox", GHGlobal.GetGroupItemName(9123));
+			}
+			finally
+			{
+				GHGlobal.iconNameFromServer.Remove(9123);
+			}
+		}
+
+		[Fact]
 		public void VersionInfoResult_ReadsBackCdnVersionAndBothStrings()
 		{
 			var sent = new MsgStruct.SMESSAGE_RESULT_CLIENT_VERSION_INFO_HEAD
