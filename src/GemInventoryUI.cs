@@ -295,8 +295,8 @@ public class GemInventoryUI : GHSingleton<GemInventoryUI, GemInventoryUIAttribut
                 StartCoroutine("ItemCreateBox");
                 break;
             case eInvenTapType.ARMOR:
-                StopAllCoroutines();
                 TypeArmor_Show();
+                StopAllCoroutines();
                 StartCoroutine("ItemCreateBox");
                 break;
             default:

@@ -35,6 +35,12 @@ namespace Game.Tests
 		public void GemInventory() => GameSession.Run(game =>
 		{
 			OpenGemInventory(game);
+			// The armour tab lists its one gem (508) in one box.
+			Touch(game, Inventory + "/Inventory/ItemTpyeTap/Armor");
+			game.Wait(15);
+			Assert.Single(GemBoxes());
+			Touch(game, Inventory + "/Inventory/ItemTpyeTap/Weapon");
+			game.Wait(15);
 			int gold = game.Server.Account.gold;
 			int crystals = game.Server.Account.crystal;
 			game.Click(Inventory + "/Inventory/BtnAlign");
