@@ -54,7 +54,7 @@ public class GuildWarHistoryItem : MonoBehaviour
 
 
 	/// <summary>
-	/// _number is the zero-based row index, and it is also what the row displays.
+	/// _number is the zero-based row index; the row displays it one-based.
 	/// </summary>
 	public void Init(GuildWarHistory.GUILDWAR_BATTLE_LOG_SUM _battleLog, int _number)
 	{
@@ -68,7 +68,7 @@ public class GuildWarHistoryItem : MonoBehaviour
 		case GUILD_MEMBER_CLASS.GUILD_MEMBER_CLASS_NORMAL:		_Position.text = GetLoc.Get("GUILD_MEMBER_CLASS_NORMAL");		break;
 		}
 
-		_Number.text				= _number.ToString();
+		_Number.text				= (_number + 1).ToString();
 		_Nickname.text				= _battleLog.UserName;
 		_PointLabel.text			= _battleLog.FullScore.ToString();
 

@@ -237,6 +237,7 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => game.Screen().Contains(History + "GuildWarHistoryItem0/LabelGroup/IDGroup/_Nickname  \"Aria\""), 300), game.Screen());
 			Assert.Contains(History + "GuildWarHistoryItem0/LabelGroup/Attack1Group/_Defender1  \"Bram\"", game.Screen());
 			Assert.Contains(History + "GuildWarHistoryItem0/SpriteGroup/_PointLabel  \"3\"", game.Screen());
+			Assert.Contains(History + "GuildWarHistoryItem0/LabelGroup/IDGroup/_Number  \"1\"", game.Screen());
 			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/GuildWarHistory/Tab/TabEnemy");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(History + "GuildWarHistoryItem0/LabelGroup/IDGroup/_Nickname  \"Bram\""), 60), game.Screen());
 			Assert.Contains(History + "GuildWarHistoryItem0/LabelGroup/Attack1Group/_Defender1  \"Aria\"", game.Screen());
