@@ -8,6 +8,7 @@ public class UIConfirmWindow : MonoBehaviour {
 	TextMesh confirmText	= null;
 	public static UIConfirmWindow instance;		// 유일 객체
 	bool[] keepEnabled		= null;
+	Collider[] keptColliders	= null;
 	
 	GameObject yesButtonSet;
 	GameObject yesNoButtonSet;
@@ -61,10 +62,9 @@ public class UIConfirmWindow : MonoBehaviour {
 
 		confirmText.text = message;
 		
-		// Every collider's enabled state is saved by index so the dialog is the only touch target;
-		// CloseWindow restores by the same index, so the set of active colliders must stay the
-		// same until then.
-		Collider[] colliders = (Collider[])FindObjectsOfType(typeof( Collider ));
+		// Every collider's enabled state is saved with the collider so the dialog is the only touch
+		// target; CloseWindow restores these same colliders, so none may be destroyed until then.
+		Collider[] colliders = keptColliders = (Collider[])FindObjectsOfType(typeof( Collider ));
 		keepEnabled = new bool[colliders.Length];
 		
 		for( int i=0;i<colliders.Length;++i)
@@ -112,10 +112,10 @@ public class UIConfirmWindow : MonoBehaviour {
 	void CloseWindow()
 	{
 		
-		// Deactivating before the search keeps this window's collider out of it, since
-		// FindObjectsOfType returns only active objects.
+		// The colliders ShowMessage saved, this window's own among them when it was shown while
+		// active.
 		gameObject.SetActive( false );
-		Collider[] colliders = (Collider[])FindObjectsOfType(typeof( Collider ));
+		Collider[] colliders = keptColliders;
 		
 		for( int i=0;i<colliders.Length;++i)
 		{

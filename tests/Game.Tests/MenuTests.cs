@@ -165,5 +165,31 @@ namespace Game.Tests
 
 			Assert.Equal("1", read.Get(GHGlobal.OptionCheckBoxType.BGVolume, "1"));
 		}
+
+		// UIConfirmWindow: shown while up (its own collider among those it saves) and closed, it gives
+		// every other collider back its enabled state.
+		[Fact]
+		public void ConfirmWindow_ClosingRestoresEachCollider()
+		{
+			GameObject window = new GameObject("UIConfirmWindow");
+			new GameObject("YesButtonSet").transform.parent = window.transform;
+			new GameObject("YesNoButtonSet").transform.parent = window.transform;
+			new GameObject("ConfirmText").AddComponent<TextMesh>().transform.parent = window.transform;
+			window.AddComponent<BoxCollider>();
+			UIConfirmWindow dialog = window.AddComponent<UIConfirmWindow>();
+			BoxCollider off = new GameObject("Off").AddComponent<BoxCollider>(), on = new GameObject("On").AddComponent<BoxCollider>();
+			off.enabled = false;
+			Engine.RunFrame();
+			window.SetActive(true);
+
+			dialog.ShowMessage("?", UIConfirmWindow.ConfirmType.Ok, new GameObject("Receiver"));
+			Assert.False(on.enabled);
+			dialog.OnClickConfirm();
+
+			Assert.False(off.enabled);
+			Assert.True(on.enabled);
+			foreach (GameObject go in new[] { window, off.gameObject, on.gameObject })
+				UnityEngine.Object.DestroyImmediate(go);
+		}
 	}
 }
