@@ -20,8 +20,7 @@ public class ItemEnchantWindowAttribute : GHSingletonAttribute
 public class ItemEnchantWindow : GHSingleton<ItemEnchantWindow, ItemEnchantWindowAttribute>
 {
     /// <summary>
-    /// Arrays hold four entries, but SettingPrefabs binds only index 0, so entries 1 to 3 stay
-    /// null.
+    /// Arrays hold four entries, one a row; SettingPrefabs binds all four.
     /// </summary>
     private TextMesh[] textAttributeNames = new TextMesh[4];
     private TextMesh[] textAttributeValues = new TextMesh[4];
@@ -68,8 +67,7 @@ public class ItemEnchantWindow : GHSingleton<ItemEnchantWindow, ItemEnchantWindo
         normalEnchantButton = transform.FindChild("ConfirmButton").gameObject;
         cashEnchantButton = transform.FindChild("ConfirmCashButton").gameObject;
 
-        // Only index 0 is looked up; entries 1 to 3 are never bound.
-        for (int loop = 0; loop < 1; loop++)
+        for (int loop = 0; loop < textAttributeNames.Length; loop++)
         {
             textAttributeNames[loop] = transform.FindChild(string.Format("TextAttributeName{0:n0}", loop)).GetComponent<TextMesh>();
             textAttributeValues[loop] =  transform.FindChild(string.Format("TextAttributeValue{0:n0}", loop)).GetComponent<TextMesh>();
@@ -200,8 +198,8 @@ public class ItemEnchantWindow : GHSingleton<ItemEnchantWindow, ItemEnchantWindo
                 break;
             default:
 
-                // Each option uses the next row, so this needs no more options than rows are
-                // bound.
+                // Each option uses the next row; an item has at most four options
+                // (NormalItemAttribute), as many as there are rows.
                 foreach (GlobalData.OptionType opType in item.itemOption)
                 {
                     textAttributeNames[addressIndex].text =ItemUseMgr.GetOptionTypeToString(opType.optionType);

@@ -222,6 +222,11 @@ namespace Game.Tests
 			int grade = game.Server.Account.items.Find(i => i.eid == 101).grade;
 			Assert.Equal(grade, GHGlobal.inventoryItemUIDMap[101].enchantIndex);
 			Assert.Contains("ItemEnchantResultWindow/ResultMessage  \"" + (grade == 1 ? "Enchanted" : "The enchant failed") + "\"", game.Screen());
+
+			// An item of neither kind shows its options a row each: the EXP boost's two.
+			ItemEnchantWindow.instance.ShowItem(GHGlobal.inventoryItemUIDMap[106]);
+			game.Wait(5);
+			Assert.Contains("ItemEnchantWindow/TextAttributeValue1  \"2\"", game.Screen());
 		});
 
 		// Item shop: Summon, the consumables tab (ShopUI), the SP potion (cid 100201, not held), Buy,
