@@ -230,7 +230,7 @@ public class CrusaderModeManager
         for (int i = 0; i < baseGuardianUsedValue; i++)
         {
             _name = string.Format("CrusaderBattleBaseUID{0}", i);
-            CRUSADE_GUARDIAN _guardian = GetBaseGuardian(PlayerPrefs.GetInt(_name, 0));
+            CRUSADE_GUARDIAN _guardian = GetBaseGuardian(Int64.Parse(PlayerPrefs.GetString(_name, PlayerPrefs.GetInt(_name, 0).ToString())));
             if (_guardian == null)
             {
                 continue;
@@ -257,13 +257,13 @@ public class CrusaderModeManager
 
             if (_GuardianBattleInfos.Count > i)
             {
-                // The uid is narrowed to int because PlayerPrefs stores ints, and restore reads it
-                // back through that same int value.
-                PlayerPrefs.SetInt(_name, (int)_GuardianBattleInfos[i].eid);
+                // The uid is kept as text because PlayerPrefs has no 64-bit int; restore parses it
+                // back (a slot saved by an older build as an int is read as that int).
+                PlayerPrefs.SetString(_name, _GuardianBattleInfos[i].eid.ToString());
             }
             else
             {
-                PlayerPrefs.SetInt(_name, 0);
+                PlayerPrefs.SetString(_name, "0");
             }
         }
         PlayerPrefs.Save();

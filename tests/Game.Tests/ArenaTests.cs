@@ -90,5 +90,28 @@ namespace Game.Tests
 			Assert.Equal(today.AddDays(1), crusade.m_CrusaderResetTime.Date);
 			Assert.True(crusade.m_CrusaderResetTime.TimeOfDay < TimeSpan.FromSeconds(1));
 		}
+
+		// The crusade team is saved in PlayerPrefs and restored from it; a uid past the 32-bit range
+		// comes back whole and its guardian stays in the team.
+		[Fact]
+		public void CrusadeTeamKeepsALargeUidThroughSaveAndRestore()
+		{
+			CrusaderModeManager crusade = CrusaderModeManager.instance;
+			CRUSADE_GUARDIAN guardian = new CRUSADE_GUARDIAN { eid = 5000000302L, hp = 100f };
+			crusade._GuardianBaseInfos = new System.Collections.Generic.List<CRUSADE_GUARDIAN> { guardian };
+			crusade._GuardianBattleInfos.Clear();
+			try
+			{
+				crusade.AddBattleGuardian(guardian);
+				crusade.GetCrusaderBattleGuardianData();
+
+				Assert.Equal(new[] { guardian }, crusade._GuardianBattleInfos);
+			}
+			finally
+			{
+				crusade._GuardianBaseInfos = null;
+				crusade._GuardianBattleInfos.Clear();
+			}
+		}
 	}
 }
