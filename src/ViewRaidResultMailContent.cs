@@ -115,8 +115,8 @@ public class ViewRaidResultMailContent : MonoBehaviour
 		int rewardCount		= 0;
 		string reward		= string.Empty;
 
-		// Sorted by damage, highest first, so the row order below is the damage ranking and
-		// attackerCount doubles as the rank number.
+		// Sorted by damage, highest first, so a joiner's place in this list, the finder counted,
+		// is its damage rank.
 		bossRaidRewardInfo.lstJoiner.Sort(new Damage_Comparer());
 
 		foreach (BR_JOINER_INFO item in bossRaidRewardInfo.lstJoiner)
@@ -241,12 +241,12 @@ public class ViewRaidResultMailContent : MonoBehaviour
 
 				fighterItemObject.transform.parent		= transform;
 				// Rows start 25 units under the heading and step down 27 each. The count is raised
-				// after placing, so the first row sits at offset zero and gets rank 1.
+				// after placing, so the first row sits at offset zero.
 				fighterItemObject.transform.localPosition = new Vector3(0, textHelper.localPosition.y - 25 - (27 * attackerCount), 0);
 				fighterItemObject.transform.localScale	= Vector3.one;
 				attackerCount++;
 				
-				SetDamageInfo(fighterItemObject, attackerCount, item, bossRaidRewardInfo.BossMaxHP);
+				SetDamageInfo(fighterItemObject, bossRaidRewardInfo.lstJoiner.IndexOf(item) + 1, item, bossRaidRewardInfo.BossMaxHP);
 
 				fighterItemObject.SetActive(true);
 			}

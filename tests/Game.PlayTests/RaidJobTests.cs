@@ -273,7 +273,8 @@ namespace Game.Tests
 
 		// A boss raid's result mail (type 8, eMAIL_TYPE_BOSS_RAID_MAIN; its text the boss, its HP and each joiner's id,
 		// nickname, damage and reward flags) opens the raid result window from the mail list: the finder Bram with
-		// his damage and Aria's row with hers; Close shuts it. A guild raid's result mail (type 22) has its own note.
+		// his damage and Aria's row with hers, ranked second behind him; Close shuts it. A guild raid's result mail
+		// (type 22) has its own note.
 		[Fact]
 		public void BossRaid_ResultMailShowsTheFinderAndTheJoiners() => GameSession.Run(game =>
 		{
@@ -292,6 +293,7 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Content + "OpenerTr/OpenerName  \"<color=#00d2ff>Bram</color>\""), 300), "no raid result:\n" + game.Screen());
 			Assert.Contains(Content + "OpenerTr/OpenerDamage  \"12,000\"", game.Screen());
 			Assert.Contains("/Damage  \"8,000\"", game.Screen());
+			Assert.Contains(Content + "FighterItem/RankName  \"2. Aria\"", game.Screen());
 			Assert.Contains("MiddleAnchor/ViewRaidResultMail/BtnDelete/Text  \"Delete\"", game.Screen());
 			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/ViewRaidResultMail/BtnClose");
 			game.Wait(15);
