@@ -181,11 +181,11 @@ public class TowerInfo : GHSingleton<TowerInfo, TowerInfoUIAttribute> {
 		m_UnderPrisonFloorInfoObj.SetActive (true);
 		gameObject.SetActive (true);
 
+		// Counted before the coroutines start: CreateFloorBox runs up to its first yield (floor 10)
+		// at once, so floors 3 to 9 reach CameraMoveToBoxInfo, which reads dungeonCount, right away.
+		GetMaxCount ();
 		StartCoroutine (CreateFloorBox ());
 		StartCoroutine (CreateBackImage ());
-		// Runs after the coroutines start, but they yield before they read dungeonCount, so the
-		// count is ready when CameraMoveToBoxInfo uses it.
-		GetMaxCount ();
 	}
 
     bool isMove = false;
