@@ -19,6 +19,7 @@ public class MonsterDamageEffect : MonsterDamageable {
 	public float stunReconveryTime = 0f;
 
 	void Start () {
+		ChangeChildIsAlly ();
 		if(beginDamageTime > 0) {
 			StartCoroutine(BeginDamage());
 		} else {

@@ -33,7 +33,7 @@ public class MonsterDamageable : MonoBehaviour {
 	/// 부모 isAlly에 따른 뿌려진 자식 isAlly 변경 
 	/// 예제 : 도적 단검map (단검단 단검어택)
 	/// </summary>
-	void ChangeChildIsAlly () {
+	protected void ChangeChildIsAlly () {
 		MonsterDamageable[] childScript = transform.GetComponentsInChildren<MonsterDamageable>();
 		if (childScript.Length > 0) {
 			foreach (MonsterDamageable go in childScript) {

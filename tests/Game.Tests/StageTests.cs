@@ -198,5 +198,22 @@ namespace Game.Tests
 			Assert.False(buff.MoveNext());
 			Assert.Equal(attack, player.AttackDamage, 3);
 		}
+
+		// A damage effect's scattered children (MonsterDamageable.ChangeChildIsAlly) hit the side it hits.
+		[Fact]
+		public void DamageEffectChildrenTakeItsSide()
+		{
+			GameObject effect = new GameObject("DaggerMap");
+			GameObject dagger = new GameObject("Dagger");
+			dagger.transform.parent = effect.transform;
+			effect.AddComponent<MonsterDamageEffect>().isAlly = true;
+			MonsterDamageEffect child = dagger.AddComponent<MonsterDamageEffect>();
+			child.beginDamageTime = 1f;
+
+			Engine.RunFrame();
+
+			Assert.True(child.isAlly);
+			UnityEngine.Object.DestroyImmediate(effect);
+		}
 	}
 }
