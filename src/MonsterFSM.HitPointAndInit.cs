@@ -489,9 +489,9 @@ public partial class MonsterFSM : AnimateEnemy
     {
 		for(int i = 0; i < 2; i++)
         {
+			Color oriColor = meshRenderer.material.color;
 			meshRenderer.material.shader = attackedShader;
 			meshRenderer.material.color = attackedColorStart;
-			Color oriColor = meshRenderer.material.color;
 			yield return new WaitForSeconds(selectedColorStartInterval);
 			meshRenderer.material.color = attackedColorEnd;
 			yield return new WaitForSeconds(selectedColorEndInterval);

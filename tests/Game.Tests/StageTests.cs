@@ -215,5 +215,19 @@ namespace Game.Tests
 			Assert.True(child.isAlly);
 			UnityEngine.Object.DestroyImmediate(effect);
 		}
+
+		// A selected monster flashes twice, then has its own colour back.
+		[Fact]
+		public void SelectedMonsterFlashesBackToItsColour()
+		{
+			MonsterFSM monster = holder.AddComponent<MonsterFSM>();
+			monster.meshRenderer = holder.AddComponent<MeshRenderer>();
+			monster.meshRenderer.material.color = Color.red;
+			System.Collections.IEnumerator flash = (System.Collections.IEnumerator)typeof(MonsterFSM).GetMethod("EnemySelectTargetMaterialCo", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(monster, null);
+
+			while (flash.MoveNext()) { }
+
+			Assert.Equal(Color.red, monster.meshRenderer.material.color);
+		}
 	}
 }
