@@ -544,6 +544,7 @@ public partial class GHGlobal : MonoBehaviour {
 					Debug.Log(string.Format("{0}, length = {1}", iniKey, keyValue.Length));
 
 				mapCount = 0;
+				keyValue = new int[0];
 				Clear ();
 			}
 			

@@ -229,5 +229,14 @@ namespace Game.Tests
 
 			Assert.Equal(Color.red, monster.meshRenderer.material.color);
 		}
+
+		// The stage's remembered difficulties: a broken (odd) saved array is dropped, not read past its end.
+		[Fact]
+		public void OddSavedDifficultiesAreDropped()
+		{
+			PlayerPrefsX.SetIntArray("keepDifficultLevelTest", new[] { 1001, (int)DungeonType.StageHard, 1002 });
+
+			Assert.Equal(0, new GHGlobal.IntKeyValueData("keepDifficultLevelTest").Get(1001));
+		}
 	}
 }
