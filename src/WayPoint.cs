@@ -126,11 +126,10 @@ public class WayPoint : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Destroying any one waypoint nulls the whole shared registry; Awake recreates it when the
-	/// next waypoint wakes.
+	/// A destroyed waypoint leaves the shared registry; the others stay in it.
 	/// </summary>
 	void OnDestroy() { 
-		WayPoint.WayPointList = null; 
+		RemoveWayPoint(this);
 	}
 
 

@@ -238,5 +238,23 @@ namespace Game.Tests
 
 			Assert.Equal(0, new GHGlobal.IntKeyValueData("keepDifficultLevelTest").Get(1001));
 		}
+
+		// A waypoint destroyed mid-stage leaves the route; the others still check in and are searched.
+		[Fact]
+		public void WayPointsCheckInAfterAnotherIsDestroyed()
+		{
+			WayPoint.WayPointList.Clear();
+			WayPoint first = new GameObject("WayPoint1").AddComponent<WayPoint>();
+			WayPoint second = new GameObject("WayPoint2").AddComponent<WayPoint>();
+			WayPoint third = new GameObject("WayPoint3").AddComponent<WayPoint>();
+			third.priority = 20f;
+
+			UnityEngine.Object.DestroyImmediate(first.gameObject);
+			second.OnBroken();
+
+			Assert.Same(third, WayPoint.GetHighPriorityNearDistance(Vector3.zero));
+			UnityEngine.Object.DestroyImmediate(second.gameObject);
+			UnityEngine.Object.DestroyImmediate(third.gameObject);
+		}
 	}
 }
