@@ -800,8 +800,12 @@ public class MenuMainCastle : MonoBehaviour
 
         int result = recvMessage.nResult;
 
-        // The gem map is rebuilt from the reply before the result is checked. Only the stone
-        // deduction and the steps after it depend on success.
+        // An error result returns before the gem map is touched, so a refused change keeps the gem.
+        if (ErrorDefinition.ShowErrorConfirmMessage(result))
+        {
+            return;
+        }
+
         GHGlobal.inventoryGemUIDMap.Remove(recvMessage.eidPrevGemUID);
 
         int gemID = recvMessage.eChangedGem.cid;
@@ -818,11 +822,6 @@ public class MenuMainCastle : MonoBehaviour
         // previous UID.
         GHGlobal.inventoryGemUIDMap[gemUID] = new GemInventorySlotData(gemAttribute, gemid, style, optionType1, optionLev1, gemUID);
         gemInventorySlotData = GHGlobal.inventoryGemUIDMap[gemUID];
-
-        if (ErrorDefinition.ShowErrorConfirmMessage(result))
-        {
-            return;
-        }
 
         GHGlobal.instance.UserEnchantStone.Count -= cost;
 

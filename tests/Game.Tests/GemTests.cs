@@ -10,8 +10,8 @@ using Xunit;
 namespace Game.Tests
 {
 	// The rules under the gem and rune jobs: how the gem inventory sorts, which gems may be picked for a
-	// fusion, what an option change shows next to the previous option, what the rune status tables give
-	// by grade and level, and what rune materials are worth (at most 8 of them).
+	// fusion, what an option change shows next to the previous option (a refused one keeps the gem), what
+	// the rune status tables give by grade and level, and what rune materials are worth (at most 8 of them).
 	public class GemTests : IDisposable
 	{
 		readonly GameObject holder;
@@ -46,6 +46,8 @@ namespace Game.Tests
 		public void Dispose()
 		{
 			GlobalData.instance = null;
+			GHGlobal.instance = null;
+			ServerMessage.instance = null;
 			UnityEngine.Object.DestroyImmediate(holder);
 		}
 
@@ -128,6 +130,34 @@ namespace Game.Tests
 			window.RefreshUI(Slot(1, 850101, optionType: 2, optionLev: 3));
 			Assert.Equal(first, a1.text);
 			Assert.NotEqual(first, b1.text);
+		}
+
+		// MenuMainCastle.ChangeGemOptionCB: a refused option change (an error reply that carries no gem)
+		// leaves the gem in the inventory as it was.
+		[Fact]
+		public void GemOptionChange_RefusedKeepsTheGem()
+		{
+			GemInventorySlotData gem = Slot(507, 850101, optionType: 2, optionLev: 4);
+			GHGlobal.inventoryGemUIDMap[507] = gem;
+			Server.MsgStruct.SMESSAGE_RESULT_OPTIONCHANGE_GEM reply = new Server.MsgStruct.SMESSAGE_RESULT_OPTIONCHANGE_GEM();
+			reply.nResult = (int)ERROR_REASON.ERROR_REASON_INVALID_DATA;
+			reply.eidPrevGemUID = 507;
+			MenuMainCastle castle = holder.AddComponent<MenuMainCastle>();
+			// The refusal goes the native way here (no menu popups); its answer hides ServerMessage's overlays.
+			GHGlobal.instance = holder.AddComponent<GHGlobal>();
+			ServerMessage.instance = holder.AddComponent<ServerMessage>();
+			SetField(ServerMessage.instance, "gHGlobal", GHGlobal.instance);
+			foreach (string overlay in new[] { "endGameWindow", "reConnectBtn", "ServerConnectWaitIcon" })
+			{
+				GameObject part = new GameObject(overlay);
+				part.transform.parent = holder.transform;
+				SetField(ServerMessage.instance, overlay, overlay == "ServerConnectWaitIcon" ? part.AddComponent<UIFilledSprite>() : part);
+			}
+
+			typeof(MenuMainCastle).GetMethod("ChangeGemOptionCB", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(castle, new object[] { reply.ToByte() });
+
+			Assert.Same(gem, GHGlobal.inventoryGemUIDMap[507]);
+			GHGlobal.inventoryGemUIDMap.Remove(507);
 		}
 
 		// StringConverter reads the rune status table of the rune's grade (1 low, 2 middle, 3 high) at its
