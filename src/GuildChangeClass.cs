@@ -542,8 +542,11 @@ public class GuildChangeClassItem : MonoBehaviour
     Server.MsgStruct.SMESSAGE_REQUEST_GUILD_CLASS_CHANGE sMsg;
     void OnResultGulidClassChange(byte[] rByte)
     {
-        // The server reply is not parsed, so the local record takes the requested class as soon as
-        // the callback runs.
+        // An error result is shown and the local record keeps its class; on success it takes the
+        // requested class.
+        Server.MsgStruct.SMESSAGE_RESULT_GUILD_CLASS_CHANGE result = new Server.MsgStruct.SMESSAGE_RESULT_GUILD_CLASS_CHANGE(rByte);
+        if (ErrorDefinition.ShowErrorConfirmMessage(result.nResult, null))
+            return;
         _MemberInfo.nGuildMemberClass = sMsg.nClass;
         ConfirmUI.ShowOnlyConfirm(delegate(ConfirmUI.QueryType queryType)
         {
@@ -634,6 +637,8 @@ public class GuildChangeClassItem : MonoBehaviour
         Debug.Log("Refuse join guild complete!");    
         Server.MsgStruct.SMESSAGE_RESULT_REFUSE_JOIN_GUILD result = new Server.MsgStruct.SMESSAGE_RESULT_REFUSE_JOIN_GUILD(byteData);
         print(result.nResult);
+        if (ErrorDefinition.ShowErrorConfirmMessage(result.nResult, null))
+            return;
 
         GHSingleton<GuildChangeClass, GuildChangeClassAttribute>.instance.Init();
 
@@ -647,6 +652,8 @@ public class GuildChangeClassItem : MonoBehaviour
         Debug.Log("Unjoin guild complete!");
         Server.MsgStruct.SMESSAGE_RESULT_UNJOIN_GUILD result = new Server.MsgStruct.SMESSAGE_RESULT_UNJOIN_GUILD(byteData);
         print(result.nResult);
+        if (ErrorDefinition.ShowErrorConfirmMessage(result.nResult, null))
+            return;
 
         // The member is removed from the local list and the count goes down before the screen is
         // rebuilt, so the removed row is gone after the refresh.

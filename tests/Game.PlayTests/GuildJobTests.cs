@@ -310,6 +310,28 @@ namespace Game.Tests
 			Assert.Equal((int)GUILD_CLASS.MEMBER, dawnguard.members.Find(m => m.nickName == "Bram").guildClass);
 		});
 
+		// The master of Dawnguard makes Aria the third sub-master, but a third one came in on the
+		// server after the list was read: the server's refusal shows and Aria stays a member.
+		[Fact]
+		public void Guild_ChangeClassRefused() => GameSession.Run(game =>
+		{
+			GameServer.Guild dawnguard = JoinDawnguard(game, GUILD_CLASS.MASTER);
+			dawnguard.members.Find(m => m.nickName == "Aria").guildClass = (int)GUILD_CLASS.MEMBER;
+			dawnguard.members.Add(new GameServer.GuildMemberRecord { eid = 9002, nickName = "Bram", guildClass = (int)GUILD_CLASS.OPERATE });
+			dawnguard.members.Add(new GameServer.GuildMemberRecord { eid = 9003, nickName = "Cleo", guildClass = (int)GUILD_CLASS.OPERATE });
+			OpenGuildWindow(game, Window + "Tab/TabGuildManagement\n", "TabGuildManagement");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Members + "GuildChangeClassItem4/PlayerName  \"Aria\""), 300), game.Screen());
+			game.Click(Members + "GuildChangeClassItem4/ClassChange/Normal");
+			game.Wait(15);
+			game.Click(Members + "GuildChangeClassItem4/ClassChange/DropdownList/item2");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("Make Aria Sub-master?"), 60), game.Screen());
+			dawnguard.members.Add(new GameServer.GuildMemberRecord { eid = 9020, nickName = "Gale", guildClass = (int)GUILD_CLASS.OPERATE });
+			game.Click(Dialogs + "ConfirmUI/ConfirmButton");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("A guild has at most 3 sub-masters."), 300), game.Screen());
+			Assert.DoesNotContain("Aria is now Sub-master.", game.Screen());
+			Assert.Equal((int)GUILD_MEMBER_CLASS.GUILD_MEMBER_CLASS_NORMAL, GuildManager.instance.MyGuildMember.Find(m => m.strNickname == "Aria").nGuildMemberClass);
+		});
+
 		const string Members = "MenuUI/MenuMainItemListUI/AnchorCenter/PanelIgnoreRaycast/GuildChangeClassItemList/";
 
 		// The master of Dawnguard expels Aria, a member, from the class list (UNJOIN_GUILD with her
@@ -332,6 +354,25 @@ namespace Game.Tests
 			Assert.Equal(1, GuildManager.instance.MyGuildInfo.nNowMemberCount);
 			Assert.DoesNotContain(Members + "GuildChangeClassItem2/", game.Screen());
 			Assert.Contains(Window + "GuildManagement/GuildManagement/Member/MemberCount  \"1/20\"", game.Screen());
+		});
+
+		// Aria left Dawnguard after its master read the list: the server refuses her expulsion, the
+		// refusal shows and her row and the member count stay.
+		[Fact]
+		public void Guild_ExpelRefused() => GameSession.Run(game =>
+		{
+			GameServer.Guild dawnguard = JoinDawnguard(game, GUILD_CLASS.MASTER);
+			GameServer.GuildMemberRecord aria = dawnguard.members.Find(m => m.nickName == "Aria");
+			aria.guildClass = (int)GUILD_CLASS.MEMBER;
+			OpenGuildWindow(game, Window + "Tab/TabGuildManagement\n", "TabGuildManagement");
+			Assert.True(game.RunUntil(() => game.Screen().Contains(Members + "GuildChangeClassItem2/PlayerName  \"Aria\""), 300), game.Screen());
+			game.Click(Members + "GuildChangeClassItem2/ClassChange/ButtonDelete");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("Expel Aria from the guild?"), 60), game.Screen());
+			dawnguard.members.Remove(aria);
+			game.Click(Dialogs + "ConfirmUI/ConfirmButton");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("The server refused the request."), 300), game.Screen());
+			Assert.Equal(2, GuildManager.instance.MyGuildInfo.nNowMemberCount);
+			Assert.Contains(Members + "GuildChangeClassItem2/PlayerName  \"Aria\"", game.Screen());
 		});
 
 		// A sub-master of Dawnguard refuses Bram's join request (REFUSE_JOIN_GUILD): it goes.
