@@ -401,12 +401,15 @@ public partial class ServerMessage : MonoBehaviour
             instance.connectedState = ConnectedState.Connected;
 
             if ( GHGlobal.ShowDebugLog ) TG.LogCallStack( 2, "OnConnectGameServerCB::HideReConnectWindow" );
-            gHGlobal.mainThreadExcuteNetworkFn.Add( HideReConnectAndConnectWaitUI );
+            lock (gHGlobal.mainThreadExcuteNetworkFn)
+            {
+                gHGlobal.mainThreadExcuteNetworkFn.Add( HideReConnectAndConnectWaitUI );
 
-            // Drops the pending connect-related actions so that a queued retry does not reopen the
-            // socket that just connected.
-            DeleteNetworkFn();
-            gHGlobal.mainThreadExcuteNetworkFn.Add( DisableDisconnectServerCo );
+                // Drops the pending connect-related actions so that a queued retry does not reopen the
+                // socket that just connected.
+                DeleteNetworkFn();
+                gHGlobal.mainThreadExcuteNetworkFn.Add( DisableDisconnectServerCo );
+            }
 
             try {
                 OnConnectGameServer();
