@@ -526,6 +526,10 @@ public class MailUI : BasicMainUI<MailUI,MailUIAttribute>
 	
 	void DeleteMailCB( byte[] byteData )
 	{
+		Server.MsgStruct.SMESSAGE_RESULT_DELETE_MAIL receiveData = new Server.MsgStruct.SMESSAGE_RESULT_DELETE_MAIL( byteData );
+		if( ErrorDefinition.ShowErrorConfirmMessage( receiveData.nResult ) )
+			return;
+
 		ConfirmUI.ShowOnlyConfirm( null, GetLoc.Get("삭제_완료"), GetLoc.Get("해당 메일을 삭제하였습니다."), Modalable.ModalType.Modal, string.Empty, string.Empty, true );
 		
 		// The shared UID list is read when the reply arrives, so starting another delete before

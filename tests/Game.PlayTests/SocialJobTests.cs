@@ -204,6 +204,25 @@ namespace Game.Tests
 			Assert.Null(MailManager.instance.FindMail(403));
 		});
 
+		// Mail: Aria's mail, read, is deleted from its view (DELETE_MAIL), but the server no longer
+		// holds it: the server's refusal shows and the mail stays in the game.
+		[Fact]
+		public void Mail_DeleteRefused() => GameSession.Run(game =>
+		{
+			game.ReachMainMenu();
+			game.Click("MenuUI/MenuBtnUI/Camera/Panel/TopRightAnchor/BtnMail");
+			game.Wait(30);
+			game.Click(Mail + "MailTypeTaps/TabOtherList");
+			game.Wait(15);
+			game.Click(Rows + "ReceiveMailBoxList/ReceiveMailBox(Clone)1");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("ViewMail/Content  \"Hello hunter!\""), 300), game.Screen());
+			game.Server.Account.mails.RemoveAll(m => m.eid == 403);
+			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/ViewMail/BtnDelete");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("The server refused the request."), 300), game.Screen());
+			Assert.DoesNotContain("The mail was deleted.", game.Screen());
+			Assert.NotNull(MailManager.instance.FindMail(403));
+		});
+
 		// Mail, a group item: touching the group mail lists the items of its group to choose from
 		// (GROUPITEM_LIST); the enchant stones chosen and confirmed (SELECT_GROUPITEM) go into the
 		// account, three of them, and the mail goes.
