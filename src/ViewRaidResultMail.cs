@@ -173,6 +173,10 @@ public class ViewRaidResultMail : GHSingleton<ViewRaidResultMail, ViewRaidResult
 	/// <summary>Delete Mail callback</summary>
 	private void DeleteMailCB(byte[] byteData)
 	{
+		Server.MsgStruct.SMESSAGE_RESULT_DELETE_MAIL receiveData = new Server.MsgStruct.SMESSAGE_RESULT_DELETE_MAIL(byteData);
+		if (ErrorDefinition.ShowErrorConfirmMessage(receiveData.nResult))
+			return;
+
 		ConfirmUI.ShowOnlyConfirm( null, GetLoc.Get( "삭제_완료" )
 				, GetLoc.Get( "해당 메일을 삭제하였습니다." ), Modalable.ModalType.Modal);
 

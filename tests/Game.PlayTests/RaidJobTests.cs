@@ -274,7 +274,7 @@ namespace Game.Tests
 		// A boss raid's result mail (type 8, eMAIL_TYPE_BOSS_RAID_MAIN; its text the boss, its HP and each joiner's id,
 		// nickname, damage and reward flags) opens the raid result window from the mail list: the finder Bram with
 		// his damage and Aria's row with hers, ranked second behind him; Close shuts it. A guild raid's result mail
-		// (type 22) has its own note.
+		// (type 22) has its own note; a delete the server refuses keeps it.
 		[Fact]
 		public void BossRaid_ResultMailShowsTheFinderAndTheJoiners() => GameSession.Run(game =>
 		{
@@ -301,6 +301,12 @@ namespace Game.Tests
 			Assert.DoesNotContain("MiddleAnchor/ViewRaidResultMail/", game.Screen());
 			game.Click("MenuUI/MenuMainItemListUI/AnchorCenter/Panel/ReceiveMailBoxList/ReceiveMailBox(Clone)1");
 			Assert.True(game.RunUntil(() => game.Screen().Contains(Content + "ViewRaidResultMailContent_Text3  \"The guild raid's rewards come in separate mails.\""), 300), game.Screen());
+			// A delete the server refuses (the mail is gone there) shows its error and keeps the mail.
+			game.Server.Account.mails.RemoveAll(m => m.eid == 406);
+			game.Click("MenuContentsUI2/Camera/Panel/MiddleAnchor/ViewRaidResultMail/BtnDelete");
+			Assert.True(game.RunUntil(() => game.Screen().Contains("The server refused the request."), 300), game.Screen());
+			Assert.DoesNotContain("The mail was deleted.", game.Screen());
+			Assert.NotNull(MailManager.instance.FindMail(406));
 			Assert.Empty(game.Exceptions);
 		});
 
