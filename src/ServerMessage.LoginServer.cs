@@ -107,9 +107,12 @@ public partial class ServerMessage : MonoBehaviour
         {
             Debug.Log("OnConnectLoginServer");
         }
-        this.DeleteNetworkFn();
+        lock (gHGlobal.mainThreadExcuteNetworkFn)
+        {
+            this.DeleteNetworkFn();
 
-        gHGlobal.mainThreadExcuteNetworkFn.Add(DisableDisconnectServerCo);
+            gHGlobal.mainThreadExcuteNetworkFn.Add(DisableDisconnectServerCo);
+        }
         try
         {
             // When the host was changed, the receive is armed in RequestLoginServerLogin after the
