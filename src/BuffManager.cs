@@ -175,8 +175,8 @@ public class BuffManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Sets both stop flags and also stops all coroutines. Any coroutine stopped before its restore
-    /// step leaves the unit's stats as they were.
+    /// Sets both stop flags. The coroutines leave their wait at the next check and run their
+    /// restore steps.
     /// </summary>
     public void EndAllBuff()
     {
@@ -188,7 +188,6 @@ public class BuffManager : MonoBehaviour
         {
             m_target.meshRenderer.material.shader = this.originalShader;
         }
-        StopAllCoroutines();
     }
 
 

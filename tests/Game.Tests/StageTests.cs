@@ -199,6 +199,29 @@ namespace Game.Tests
 			Assert.Equal(attack, player.AttackDamage, 3);
 		}
 
+		// A hero who falls while invincible and silenced (BeginDie ends every effect through
+		// BuffManager.EndAllBuff) has both taken off by the next frame, so a revived hero keeps neither.
+		[Fact]
+		public void EffectsEndedAtDeathAreTakenOff()
+		{
+			GoblinHunterOption option = GoblinHunterOption.instance = holder.AddComponent<GoblinHunterOption>();
+			option.invincible.effectName = option.silence.effectName = null;	// no visual to load
+			Player player = holder.AddComponent<Player>();
+			GameObject unit = new GameObject("Unit");
+			BuffManager buffs = unit.AddComponent<BuffManager>();
+			buffs.OnDotDamageOrDebuff(player, player, 10f, 1f, BuffManager.BuffType.invincible);
+			buffs.OnDotDamageOrDebuff(player, player, 10f, 1f, BuffManager.BuffType.Silence);
+			Assert.True(player.invincible && player.GetisSilence());
+
+			buffs.EndAllBuff();
+			Engine.RunFrame();
+
+			Assert.False(player.invincible);
+			Assert.False(player.GetisSilence());
+			GoblinHunterOption.instance = null;
+			UnityEngine.Object.DestroyImmediate(unit);
+		}
+
 		// A damage effect's scattered children (MonsterDamageable.ChangeChildIsAlly) hit the side it hits.
 		[Fact]
 		public void DamageEffectChildrenTakeItsSide()
