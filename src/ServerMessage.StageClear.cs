@@ -28,7 +28,7 @@ public partial class ServerMessage : MonoBehaviour
         title = GetLoc.Get("_Network_Error");
         showMessage = GetLoc.Get("_Network_Error_Msg");
         // '$' in a localized string marks a line break, so every '$' becomes '\n' before display.
-        string convertedStr = showMessage.Replace( '$', '\n' );
+        string convertedStr = showMessage == null ? null : showMessage.Replace( '$', '\n' );
         // Localization으로 코드 변환 실패했다면 강제로 영어 출력
         if ( string.IsNullOrEmpty( title ) || string.IsNullOrEmpty( showMessage ) )
         {
@@ -64,7 +64,7 @@ public partial class ServerMessage : MonoBehaviour
                 }
             }
             // Recomputed because showMessage was replaced by a fallback. Otherwise convertedStr
-            // would still hold the empty localized text.
+            // would still hold the empty or null localized text.
             convertedStr = showMessage.Replace( '$', '\n' );
         }
         // Stored in a static field that the static button handler reads. A second alert shown
