@@ -582,7 +582,7 @@ public partial class ServerMessage : MonoBehaviour
                 {
                     // 현재 레밸 - 1을 하고 NextExp 를 얻어서 차감을 해야 정확하다.
                     msgRestult.eCharacter.nLev -= 1;
-                    Server.ClassType classType = GHGlobal.instance.userInfo.startCharacterClassType;
+                    Server.ClassType classType = (Server.ClassType)msgRestult.eCharacter.cid;
                     int nextExp = GlobalData.instance.playerDataMap[classType].playerAttributeMap[msgRestult.eCharacter.nLev].NextExp;
                     msgRestult.eCharacter.iExp = nextExp + msgRestult.eCharacter.iExp - addedExp;
                 }
