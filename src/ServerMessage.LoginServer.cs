@@ -737,9 +737,9 @@ public partial class ServerMessage : MonoBehaviour
                 {
                     Debug.LogError(string.Format("GetIpEndPoint hostname {0}, Exception : {1}\n{2}", hostname, e.Message, e.StackTrace));
                 }
-                // The callback always runs, even after an exception. In that case the address may
-                // be null.
-                fn(new IPEndPoint(ipAdress, port));
+                // The callback always runs, even after an exception. In that case the endpoint is
+                // null.
+                fn(ipAdress != null ? new IPEndPoint(ipAdress, port) : null);
             }, null);
     }
 

@@ -1,6 +1,9 @@
 using System.IO;
+using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using System.Threading.Tasks;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -27,6 +30,35 @@ namespace Game.Tests
 			Task<SimpleSocket.ConnectState> check = Task.Run(() => SimpleSocket.SocketConnected(client));
 			Assert.True(check.Wait(5000), "the check waited for the send buffer");
 			Assert.Equal(SimpleSocket.ConnectState.Connected, check.Result);
+		}
+
+		// A host name that resolves to no address (".invalid" never does) is answered with no
+		// endpoint; the game goes on running.
+		[Fact]
+		public void AsyncGetIpEndPoint_AnUnresolvableNameCallsBackWithNoEndpoint()
+		{
+			var go = new GameObject("Resolver");
+			var called = new ManualResetEventSlim();
+			IPEndPoint endPoint = new IPEndPoint(IPAddress.Loopback, 1);
+			go.AddComponent<Runner>().StartCoroutine(ServerMessage.AsyncGetIpEndPoint("game.invalid", 10200, (iPEndPoint) =>
+			{
+				endPoint = iPEndPoint;
+				called.Set();
+			}));
+
+			for (int i = 0; i < 300 && !called.IsSet; i++)
+			{
+				Engine.RunFrame();
+				called.Wait(100);
+			}
+
+			Assert.True(called.IsSet, "the lookup did not call back");
+			Assert.Null(endPoint);
+			UnityEngine.Object.DestroyImmediate(go);
+		}
+
+		class Runner : MonoBehaviour
+		{
 		}
 	}
 }
