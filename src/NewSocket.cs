@@ -979,6 +979,7 @@ public static NewSocket getInstance
 		}
 		else
 		{
+			ar.SetBuffer(ar.Offset + ar.BytesTransferred, ar.Count - ar.BytesTransferred);
 			StartSend(ar);
 		}
 	}
@@ -1221,12 +1222,13 @@ public static NewSocket getInstance
 			}}
 
 		/// <summary>
-		/// Complete means the most recent async operation moved the whole buffer. A partial send is
-		/// carried on by StartSend from Offset.
+		/// Complete means the most recent async operation moved the rest of the buffer from Offset.
+		/// After a partial send ProcessSend moves Offset past the bytes sent, and StartSend carries
+		/// on from there.
 		/// </summary>
 		public bool isComplete
 		{
-            get { return (Buffer.Length == saeaSend.BytesTransferred); }
+            get { return (Offset + saeaSend.BytesTransferred == Buffer.Length); }
 		}
 		public int remainLength
 		{
