@@ -42,11 +42,11 @@ public class SpawnMonster : MonoBehaviour
 
 		while (true)
 		{
-			int sleepTime = respawnCycleMinute;
+			int sleepTime = respawnCycleMinute * 60;
 			for (int i = 0; i < lastSpawnCount; ++i)
 			{			
-				// Each spawned monster takes one second off the wait, so 60 minus 2 spawns gives a
-				// 58-second sleep; the value is waited in seconds, not minutes.
+				// Each spawned monster takes one second off the wait, so a 60-minute cycle minus 2
+				// spawns gives a 3598-second sleep.
 				--sleepTime;
 				Vector3 respawnPosition = new Vector3(transform.position.x + Random.Range(-5, 5), 0, this.transform.position.z + Random.Range(-5, 5));
 				TG.Instantiate(spawnMonster, respawnPosition, this.transform.rotation);
