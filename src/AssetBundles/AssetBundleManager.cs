@@ -391,8 +391,9 @@ namespace AssetBundles
         }
 
         /// <summary>
-        /// Unloads every loaded bundle that is not pinned and not in keepResources. Entries whose
-        /// bundle is already null are always collected for removal.
+        /// Unloads every loaded bundle that is not pinned, not in keepResources and not a dependency
+        /// of a bundle that stays loaded. Entries whose bundle is already null are always collected
+        /// for removal.
         /// </summary>
         public static void UnloadAllAssetBundle(HashSet<string> keepResources) // For GC manager
 		{
@@ -436,6 +437,22 @@ namespace AssetBundles
             return false;
         }
 
+        private static bool IsDependencyOfLoadedBundle(string assetName)
+        {
+            foreach (var item in m_LoadedAssetBundles)
+            {
+                string[] dependencies = null;
+                if (item.Key == assetName || !m_Dependencies.TryGetValue(item.Key, out dependencies))
+                    continue;
+                foreach (var dependency in dependencies)
+                {
+                    if (GetAssetName(dependency) == assetName)
+                        return true;
+                }
+            }
+            return false;
+        }
+
         //For GC manager
         private static void UnloadLoadedAsset(string assetBundleName)
         {
@@ -472,12 +489,15 @@ namespace AssetBundles
             }
         }
         /// <summary>
-        /// Pinned bundles and pinned dependencies are never unloaded here. The dependency check is
-        /// skipped so a bundle can be found even when its dependencies are missing.
+        /// Pinned bundles, pinned dependencies and dependencies of another loaded bundle are never
+        /// unloaded here. The dependency check is skipped so a bundle can be found even when its
+        /// dependencies are missing.
         /// </summary>
         protected static void UnloadAssetBundleInternal(string assetBundleName) 
         {
             if (IsKeepAsset(assetBundleName))
+                return;
+            if (IsDependencyOfLoadedBundle(assetBundleName))
                 return;
 
             string error;
