@@ -209,7 +209,7 @@ public class InventoryStateUI : MonoBehaviour
 			float gagePer = 0.01f;
 			// Level 50 is treated as the cap: text shows MAX and the bar takes the background's x
 			// scale. A NextExp of 0 below level 50 would make the ratio infinite.
-			if (GHGlobal.classAttributeMap[classType].Level != 50)
+			if (playerAttribute.Lv != 50)
 			{
 				base_exp.text = string.Format("{0} / {1}", characterExp, playerAttribute.NextExp);
 
@@ -227,7 +227,7 @@ public class InventoryStateUI : MonoBehaviour
 				base_expGage.transform.localScale = new Vector3(expGageBG.transform.localScale.x, originalExpGageSize.y, originalExpGageSize.z);
 			}
 			
-			base_level.text = string.Format("Lv {0}", GHGlobal.classAttributeMap[classType].Level);
+			base_level.text = string.Format("Lv {0}", playerAttribute.Lv);
 		}
 	}
 
