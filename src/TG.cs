@@ -1153,13 +1153,13 @@ public class TG
 			if(existObjectFound == null)
 			{
 				// With no prefab name and no existing object, the last segment becomes the prefab
-				// name. For example, "B" is created under "Root/A".
+				// name. For example, "B" is created under "Root/A", and for "Root/B" under "Root".
 				int lastIndexOf = origianlPath.LastIndexOf('/');
 				prefabName = origianlPath.Substring(lastIndexOf+1, origianlPath.Length-lastIndexOf-1);
 				origianlPath = origianlPath.Substring(0, lastIndexOf);
 				
 				int existObjectsLastIndexOf = singleRootChildObjects.LastIndexOf('/');
-				singleRootChildObjects = singleRootChildObjects.Substring(0, existObjectsLastIndexOf);
+				singleRootChildObjects = existObjectsLastIndexOf < 0 ? "" : singleRootChildObjects.Substring(0, existObjectsLastIndexOf);
 			}
 			else
 			{
